@@ -1,0 +1,34 @@
+using VelraNo.Application.DTOs.Requests.CenterSetting;
+using VelraNo.Domain.Entities;
+using VelraNo.Services.Dto.Requests;
+
+namespace VelraNo.Application.Contracts.Services
+{
+    public interface ICenterSettingService
+    {
+        Task AddCenterSettingAsync(int clinicId);
+
+        /// <summary>
+        /// clinicId is optional and defaults to null.
+        /// </summary>
+        Task UpdateCenterSettingAsync(CenterSettingDto centerSettingDto, int ?clinicId = null);
+
+        /// <summary>
+        /// The async and sync reads both accept null centre info, which is their default.
+        /// </summary>
+        Task<CenterSettingDto> GetCenterSettingAsync(BaseCenterDto centerInfo = null);
+
+        CenterSettingDto GetCenterSetting(BaseCenterDto centerInfo = null);
+
+        /// <summary>
+        /// Returns nothing. IsCenterUseTariffAsync below returns the same condition as a bool.
+        /// </summary>
+        Task ValidateIsCenterUseTariffAsync();
+
+        Task<bool> IsCenterUseTariffAsync();
+
+        Task<CenterSetting> GetByClinicId(int? clinicId);
+
+        Task<CenterSetting> GetByOfficeId(int? officeId);
+    }
+}

@@ -1,0 +1,23 @@
+using VelraNo.Application.DTOs.Requests.DynamicReport;
+using VelraNo.Shared.AppEnums;
+
+namespace VelraNo.Application.Contracts.Services;
+
+/// <summary>
+/// Every report takes a year plus a settingId. DoctorMonthlyReportAsync also takes a month.
+/// </summary>
+public interface IDynamicReportService
+{
+    Task<DynamicReportResponse> CenterIncomeStatementAsync(int year, int settingId);
+    Task<DynamicReportResponse> SubsidyBreakdownReportAsync(int year, int settingId);
+    Task CreateAsync(UpdateDynamicReportDto request);
+    /// <summary>
+    /// Reads by DynamicReportType rather than by an id, while CreateAsync takes the update DTO.
+    /// </summary>
+    Task<UpdateDynamicReportDto> GetAsync(DynamicReportType reportType);
+    Task<DynamicReportResponse> ReceptionBreakdownReportAsync(int year, int settingId);
+    Task<DynamicReportResponse> DoctorMonthlyReportAsync(int year, int month, int settingId);
+    Task<DynamicReportResponse> DoctorSalariesReportAsync(int year, int settingId);
+    Task<DynamicReportResponse> CenterIncomeDetailStatementAsync(int year, int settingId);
+    Task<DynamicReportResponse> ParamedicDoctorSalariesReportAsync(int year, int settingId);
+}

@@ -1,0 +1,56 @@
+using VelraNo.Application.DTOs.Requests.ReserveTime;
+using VelraNo.Application.DTOs.Requests;
+using VelraNo.Application.DTOs.Responses.DoctorQueue;
+using VelraNo.Application.DTOs.Responses.ReserveTimes;
+using VelraNo.Domain.Entities.Reception;
+using VelraNo.Services.Dto.Requests;
+
+namespace VelraNo.Application.Contracts.Services;
+
+/// <summary>
+/// Contract for booking, listing, confirming and deleting patient reserve times against doctor
+/// queues and shifts.
+/// </summary>
+public interface IReserveTimeService
+{
+    Task<List<CreateDoctorQueueResponse>> GetDoctorReserveTimeAsync(GetDoctorReserveTimeParams getDoctorReserveTimeParams);
+    Task ReserveTimeAsync(ReserveTimeDto reserveTimeDto);
+    Task DeleteReservedTimeAsync(int id);
+    Task DeleteAllReservedTimeAsync(DeleteAllReserveTimeDto deleteAllTimesDto);
+
+    /// <summary>
+    /// Returns nothing. doctorTimes, v2 and centerInfo all have defaults, so a caller can pass only
+    /// the dto.
+    /// </summary>
+    Task ValidateAddReserveTimeAsync(ReserveTimeDto reserveTimeDto,
+        List<CreateDoctorQueueResponse>? doctorTimes = null,
+        bool v2 = false, BaseCenterDto? centerInfo = null);
+
+    Task ConfirmReserveTimeAsync(ConfirmReserveTimeDto dto);
+    Task<IEnumerable<GetPatientReserveTimesResponse>> GetPatientReserveTimesAsync(GetPatientReserveTimesPrams parameters);
+
+    Task<IEnumerable<GetPatientReserveTimesResponse>> GetCenterPatientReserveTimesAsync(
+        GetCenterPatientReserveTimesPrams parameters);
+
+    Task<List<CreateDoctorQueueResponse>> GetDoctorReserveTimeRangeAsync(
+        GetDoctorReserveTimeRangeParams getDoctorReserveTimeParams);
+    Task<List<GetServicesForReserveTimeDto>> GetServicesForReserveTimeAsync(GetServicesForReserveTimeParams request);
+    Task<List<GetDoctorsForReserveTimeDto>> GetDoctorsAsync(GetDoctorsForReserveTimeParams request);
+    /// <summary>
+    /// throwIfNotFound defaults to true. Passing false is the caller's only way to opt out of that
+    /// default.
+    /// </summary>
+    Task<List<GetFreeTimesForReserveTimeDto>> GetDoctorShiftTimesAsync(GetCenterFreeTimesParams request,BaseCenterDto? centerInfo=null,bool throwIfNotFound = true);
+    Task<GetDoctorReserveTimeResponse> GetDoctorReserveTimeV2Async(GetDoctorReserveTimeParamsV2 request,BaseCenterDto? centerInfo=null);
+    Task<IEnumerable<GetFilterReserveTimesResponse>> GetFilterReserveTimesAsync(GetFilterReserveTimesPrams parameters);
+    /// <summary>
+    /// Returns a list of int. createdByIxlaLix defaults to false, and centerInfo may be null.
+    /// </summary>
+    Task<List<int>> ReserveTimeV2Async(ReserveTimeDto reserveTimeDto,BaseCenterDto?centerInfo=null, bool createdByIxlaLix = false);
+    /// <summary>
+    /// Has the same return type and optional arguments as ReserveTimeV2Async, but takes a
+    /// ReplaceReserveTimeDto.
+    /// </summary>
+    Task<List<int>> ReplaceReserveTimeV2Async(ReplaceReserveTimeDto reserveTimeDto, BaseCenterDto? centerInfo = null, bool createdByIxlaLix = false);
+    Task UpdateReserveTimeCommentAsync(UpdateReserveTimeCommentDto request);
+}

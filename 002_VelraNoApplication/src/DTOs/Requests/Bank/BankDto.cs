@@ -1,0 +1,109 @@
+using Newtonsoft.Json;
+using VelraNo.Shared.AppEnums;
+using System.ComponentModel.DataAnnotations;
+
+namespace VelraNo.Application.DTOs.Requests.Bank
+{
+    public class BankDto : IValidatableObject
+    {
+        private BankOwnerType _bankOwnerType;
+        public int? Id { get; set; }
+        [MaxLength(100)]
+        public string Name { get; set; }
+        [MaxLength(100)]
+        public string AccountNumber { get; set; }
+        [MaxLength(150)]
+        public string Sheba { get; set; }
+        [Range(1, 3)]
+        public BankAccountType AccountTypeId { get; set; }
+        [MaxLength(100)]
+        public string Branch { get; set; }
+
+        public int OwnerId { get; set; }
+
+        /// <summary>
+        /// برای سازمان ها
+        /// </summary>
+        public bool IsOnlinePayment { get; set; }
+
+        public bool ShowInReception {  get; set; }
+
+        public bool IsCash { get; set; }
+
+        [Range(1, 2)]
+        public BankAccountClassification? AccountClassification { get; set; }
+        /// <summary>
+        /// The setter copies the current OwnerId into the matching field, so OwnerId must be set
+        /// first: OwnerId 7 then City gives CityId 7, reversed gives 0.
+        /// </summary>
+        public BankOwnerType OwnerType
+        {
+            get => _bankOwnerType;
+            set
+            {
+                _bankOwnerType = value;
+                SetOwnerId(_bankOwnerType);
+            }
+        }
+
+
+        /// <summary>
+        /// Newtonsoft.Json skips these, so they are filled only through the OwnerType setter.
+        /// </summary>
+        [JsonIgnore]
+        public int? OrganizationId { get; set; }
+        [JsonIgnore]
+        public int? StateId { get; set; }
+        [JsonIgnore]
+        public int? CityId { get; set; }
+        [JsonIgnore]
+        public int? OfficeId { get; set; }
+        [JsonIgnore]
+        public int? ClinicId { get; set; }
+
+        private void SetOwnerId(BankOwnerType owner)
+        {
+            switch (owner)
+            {
+                case BankOwnerType.Organization:
+                    OrganizationId = OwnerId;
+                    break;
+                case BankOwnerType.State:
+                    StateId = OwnerId;
+                    break;
+                case BankOwnerType.City:
+                    CityId = OwnerId;
+                    break;
+                case BankOwnerType.Clinic:
+                    ClinicId = OwnerId;
+                    break;
+                case BankOwnerType.Office:
+                    OfficeId = OwnerId;
+                    break;
+                // Other owner types leave every owner-specific id unset.
+                default:
+                    break;
+            }
+        }
+
+        public IEnumerable<ValidationResult> Validate(ValidationContext validationContext)
+        {
+            // Sahmi without Sheba reports one message and stops, skipping the format check.
+            if (AccountTypeId == BankAccountType.Sahmi && string.IsNullOrWhiteSpace(Sheba))
+            {
+                yield return new ValidationResult("وارد کردن شمار شبا در نوع حساب تسهیمی الزامی می باشد");
+                yield break;
+            }
+            if (!string.IsNullOrEmpty(Sheba))
+            {
+                // Needs "IR" and exactly 26 characters, e.g. IR plus 24 digits; digits are not
+                // checked and whitespace-only fails.
+                if (!Sheba.StartsWith("IR") || Sheba.Length != 26)
+                {
+                    yield return new ValidationResult("شماره شبا وارد شده معتبر نمی باشد");
+                }
+            }
+
+        }
+    }
+}

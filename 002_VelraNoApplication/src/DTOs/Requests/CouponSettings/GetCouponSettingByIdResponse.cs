@@ -1,0 +1,11 @@
+namespace VelraNo.Application.DTOs.Requests.CouponSettings;
+/// <summary>
+/// Same fields as the create request, plus Id.
+/// </summary>
+public class GetCouponSettingByIdResponse
+{
+    public int Id { get; set; }
+    public string Title { get; set; }
+    public decimal ScoresNeeded { get; set; }
+    public decimal DiscountPercent { get; set; }
+}

@@ -1,0 +1,22 @@
+namespace VelraNo.Application.DTOs.Requests.Departmetns;
+/// <summary>
+/// Every field except CenterId may be null.
+/// </summary>
+public class IxlaLixGetCenterSelectListResponse
+{
+    public int? OfficeId { get; set; }
+    public int? ClinicId { get; set; }
+    public Guid CenterId { get; set; }
+    public string? Name { get; set; }
+    public string? Phone { get; set; }
+    public string? Address { get; set; }
+    public string? Email { get; set; }
+    public string? SecretKey { get; set; }
+    public string? CityName { get; set; }
+    public string? StateName { get; set; }
+    /// <summary>
+    /// Both sequences, and their items, may be null.
+    /// </summary>
+    public IEnumerable<string?>? ServiceNames { get; set; }
+    public IEnumerable<string?>? Departments { get; set; }
+}

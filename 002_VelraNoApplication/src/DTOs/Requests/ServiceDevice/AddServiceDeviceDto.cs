@@ -1,0 +1,47 @@
+using VelraNo.Shared.AppEnums;
+using System.ComponentModel.DataAnnotations;
+
+namespace VelraNo.Application.DTOs.Requests.ServiceDevice;
+
+public class AddServiceDeviceDto : IValidatableObject
+{
+    public string Name { get; set; }
+    public string Description { get; set; }
+    public int DepartmentId { get; set; }
+
+    [Range(1, 4)]
+    public ServiceDeviceConsumptionUnitType ConsumptionUnitType { get; set; }
+
+    public ServiceDeviceType DeviceType { get; set; }
+
+    public long? Price { get; set; }
+
+    /// <summary>
+    /// Delivery takes at most 360 minutes, i.e. six hours.
+    /// </summary>
+    [Range(0, 360)]
+    public int DeliveryDurationInMinutes { get; set; }
+
+    public RentalDeviceCalculationType? CalculationType { get; set; }
+
+    /// <summary>
+    /// The rules below apply only to leased devices; other types skip them.
+    /// </summary>
+    public IEnumerable<ValidationResult> Validate(ValidationContext validationContext)
+    {
+        if (DeviceType == ServiceDeviceType.Leased)
+        {
+            // A leased device needs a Price that is neither null nor zero.
+            if (Price is null or 0)
+            {
+                yield return new ValidationResult("وارد کردن هزینه اجاره دستگاه الزامی می باشد");
+            }
+            // Compared by underlying value, so CalculationType must fall between Hourly and Daily
+            // inclusive.
+            if (CalculationType is null or < RentalDeviceCalculationType.Hourly or > RentalDeviceCalculationType.Daily)
+            {
+                yield return new ValidationResult("نوع محاسبه مبلغ دستگاه به درستی وارد نشده است");
+            }
+        }
+    }
+}

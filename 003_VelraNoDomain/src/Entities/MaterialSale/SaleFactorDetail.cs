@@ -1,0 +1,28 @@
+using VelraNo.Domain.Common;
+
+namespace VelraNo.Domain.Entities.MaterialSale;
+
+/// <summary>
+/// One line of a sale invoice, priced per material insurance amount row.
+/// </summary>
+public class SaleFactorDetail : BaseEntity
+{
+    public int MaterialInsuranceAmountId { get; set; }
+
+    public long UnitPrice { get; set; }
+    public long Discount { get; set; }
+
+    /// <summary>
+    /// Count is decimal so fractional quantities such as half a pack can be sold, while prices stay
+    /// whole long values.
+    /// </summary>
+    public decimal Count { get; set; }
+
+    public long SupplementInsuranceShareAmount { get; set; }
+    public long InsuranceShareAmount { get; set; }
+    public long UserShareAmount { get; set; }
+
+    public int FactorId { get; set; }
+    public SaleFactor Factor { get; set; }
+    public AccountingObjects.MaterialInsuranceAmount MaterialInsuranceAmount { get; set; }
+}

@@ -1,0 +1,10 @@
+namespace VelraNo.Domain.Entities.SalarySetting;
+/// <summary>
+/// Adds a second optional percentage for each shift to the base percentages.
+/// </summary>
+public class AssistantSalaryShareParticipation : SalaryShareParticipation
+{
+    public int? SecondPercentagePerMorningShift { get; set; }
+    public int? SecondPercentagePerEveningShift { get; set; }
+    public int? SecondPercentagePerNightShift { get; set; }
+}

@@ -1,0 +1,10 @@
+namespace VelraNo.Domain.Entities.SalarySetting;
+/// <summary>
+/// Percentage per shift; null means no percentage set for that shift.
+/// </summary>
+public class SalaryShareParticipation
+{
+    public int? PercentagePerMorningShift { get; set; }
+    public int? PercentagePerEveningShift { get; set; }
+    public int? PercentagePerNightShift { get; set; }
+}

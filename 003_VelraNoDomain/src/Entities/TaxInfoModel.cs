@@ -1,0 +1,10 @@
+namespace VelraNo.Domain.Entities;
+
+/// <summary>
+/// Value-added percent as a decimal, plus an optional tax code.
+/// </summary>
+public class TaxInfoModel
+{
+    public decimal ValueAddedPercent { get; set; }
+    public string? Code { get; set; }
+}

@@ -1,0 +1,150 @@
+using Dapper;
+using VelraNo.Application;
+using VelraNo.Application.Extensions;
+using VelraNo.Shared.AppEnums;
+using LicenseManager.Services.Services;
+using Microsoft.EntityFrameworkCore;
+using VelraNo.Application.Contracts.Helpers;
+using VelraNo.Application.Contracts.Logging;
+using VelraNo.Application.Contracts.Persistence;
+using VelraNo.Application.Contracts.Persistence.SeedWorks;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.Contracts.Services.Common;
+using VelraNo.Application.DTOs.Logs;
+using VelraNo.Application.DTOs.Requests.AlbenorLog;
+using VelraNo.Application.DTOs.Requests.Sms;
+using VelraNo.Application.DTOs.Responses.Common;
+using VelraNo.Application.DTOs.Responses.Patient;
+using VelraNo.Application.DTOs.Responses.Reservation;
+using VelraNo.Application.Exceptions;
+using VelraNo.Domain.Common;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.DigitalSignature;
+using VelraNo.Persistence;
+using VelraNo.Persistence.Extensions;
+using VelraNo.Persistence.Helpers;
+using VelraNo.Persistence.Services;
+using VelraNo.Services.Dto.Requests;
+using VelraNo.Services.Dto.Responses.Common;
+using DNTPersianUtils.Core;
+using System.Collections.Generic;
+using System.Linq;
+using System;
+using System.Threading.Tasks;
+
+namespace VelraNo.Infrastructure.Services;
+
+public partial class AssistantReserveTimeService(AlbenorDbContext albenorDbContext, IDapperContext context, IAlbenorLogService albenorLogService, ISmsService smsService, IHttpContextAccessorWrapper contextAccessorWrapper) : IAssistantReserveTimeService, IScopedDependency
+{
+    private readonly AlbenorDbContext _dbContext = albenorDbContext;
+    private readonly IAlbenorLogService _albenorLogService = albenorLogService;
+    private readonly IDapperContext _context = context;
+    private readonly ISmsService _smsService = smsService;
+    private readonly IHttpContextAccessorWrapper _contextAccessorWrapper = contextAccessorWrapper;
+    /// <summary>
+    /// Deletes every assistant-booked reservation of the current center on the calendar day of
+    /// requestDate. The time part of requestDate is ignored. Either the whole day is removed or, if
+    /// any check fails, nothing is.
+    /// </summary>
+    public async Task DeleteAssistantReserveTimes(DateTime requestDate)
+    {
+        var centerId = _contextAccessorWrapper.GetCenterId();
+        var centerSetting = await GetCenterSettingAsync();
+        #region delete
+
+        // The includes are required. Receptions feed the admission check, Patient.User.Name feeds
+        // the log text, and Patient.SmsPhone feeds the messages.
+        var assistantReserves = await _dbContext.DoctorReserveTimes.FilterCenter(centerId)
+            .Include(x => x.Receptions)
+            .Include(x => x.Patient).ThenInclude(x => x.User)
+            .Where(x => x.AssistantId != null && x.Date.Date == requestDate.Date).ToListAsync();
+        // An empty day is rejected with an error rather than treated as a no-op.
+        if (!assistantReserves.Any())
+            throw new BadRequestException("نوبتی یافت نشد");
+
+        // One reservation with an admission blocks the entire day.
+        if (assistantReserves.SelectMany(x => x.Receptions).Any())
+            throw new BadRequestException("نوبت هایی که منجر به پذیرش شده اند قابل حذف نمی باشند");
+
+        // Reservations carrying a ReceptionId are rejected here and must be handled where they
+        // were created.
+        if (assistantReserves.Any(x => x.ReceptionId.HasValue))
+            throw new BadRequestException("  نوبت هایی که از طریق طول درمان ایجاد شده اند تنها از همان بخش قابل حذف و یا ویرایش می باشند");
+
+        _dbContext.DoctorReserveTimes.RemoveRange(assistantReserves);
+
+        // Changes are committed before logging and SMS run. If either of those later steps throws,
+        // the deletion stays in place. The removed entities stay in memory, so the later steps
+        // still read their loaded data.
+        await _dbContext.SaveChangesAsync();
+
+        #endregion
+        #region log 
+
+        // Grouping uses both id and name, so one id stored under two names yields two log entries.
+        // For example, three reservations for two assistants give two entries.
+        var groupedAssistants = assistantReserves.GroupBy(x => new { x.AssistantId, x.AssistantName }).ToList();
+
+        var logDetail = new List<string>(groupedAssistants.Count);
+
+        foreach (var assistant in groupedAssistants)
+        {
+            logDetail.Add("[\r\n دستیار " + assistant.Key.AssistantName + " :\r\n , نوبت ها : " + string.Join(",\r\n", assistant.Select(x => @$"{x.Date.ToGeorgianDateTimeStringWithoutSecond(centerId)} - {x.Patient.User.Name}")) + "\r\n]");
+        }
+
+        await _albenorLogService.AddLogsAsync(new AddLogDto
+        {
+            LogType = PrilalorLogType.DeleteAssistantReserves,
+            Description = string.Join(',', logDetail),
+            ObjectCreationDate = requestDate
+        });
+
+        #endregion
+        #region send sms
+        // Both the cancellation texts and the removal of scheduled reminders happen only when this
+        // setting is on.
+        if (centerSetting.SendSmsCancelQueue)
+        {
+            var centerName = centerSetting.GetCenterName();
+            foreach (var reserveTime in assistantReserves.Where(x => x.Patient.SmsPhone != null).ToList())
+            {
+                await _smsService.SendWithPatternAsync(new SendSmsWithPatternDto
+                {
+                    ClinicId = centerSetting.ClinicId,
+                    OfficeId = centerSetting.OfficeId,
+                    Mobile = reserveTime.Patient.SmsPhone,
+                    PatternType = SmsPatternType.CancelReservationClinic,
+                    PatternValues = [requestDate.ToJalaliDate(), centerName]
+                });
+            }
+            // Sends one message per distinct DoctorId, no matter how many reservations that doctor
+            // had.
+            foreach (var doctorReserveTime in assistantReserves.Where(x => x.DoctorId != null).DistinctBy(x => x.DoctorId).ToList())
+            {
+                await _smsService.SendWithPatternAsync(new SendSmsWithPatternDto
+                {
+                    ClinicId = centerSetting.ClinicId,
+                    OfficeId = centerSetting.OfficeId,
+                    Mobile = doctorReserveTime.Patient.SmsPhone,
+                    PatternType = SmsPatternType.CancelReservationClinic,
+                    PatternValues = [requestDate.ToJalaliDate(), centerName]
+                });
+            }
+            //delete sms queue
+            foreach (var reserveTime in assistantReserves.Where(x => x.Patient.SmsPhone != null).ToList())
+            {
+                // Any failure here is swallowed so the remaining reminders are still processed.
+                // That includes ReminderSmsId having no value, since .Value then throws.
+                try
+                {
+                    await _smsService.DeleteScheduledSmsAsync(reserveTime.ReminderSmsId.Value);
+                }
+                catch
+                {
+                    //ignore
+                }
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,11 @@
+using Dapper;
+using Microsoft.Data.SqlClient;
+using VelraNo.Application.ViewModels.Home;
+using VelraNo.Shared.Enumerations;
+
+namespace VelraNo.Infrastructure.Services;
+
+/// <summary>
+/// Record type, so two items with equal ServiceDetailId and Order compare equal.
+/// </summary>
+public record CustomListModel(int ServiceDetailId, int Order);

@@ -1,0 +1,67 @@
+using DNTPersianUtils.Core;
+using Microsoft.EntityFrameworkCore;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.Contracts.Services.Common;
+using VelraNo.Application.DTOs.Requests.DynamicReport;
+using VelraNo.Application.Helpers;
+using VelraNo.Domain.Entities.DynamicReport;
+using VelraNo.Persistence.DataContext;
+using VelraNo.Shared.AppEnums;
+
+namespace VelraNo.Infrastructure.Services;
+
+public partial class DynamicReportService : IDynamicReportService, IScopedDependency
+{
+    /// <summary>
+    /// Each lookup branch issues its own database query through this context.
+    /// </summary>
+    private readonly ApplicationDbContext _db;
+
+    /// <summary>
+    /// Resolves the display title for one child column. Fixed kinds (discount, counts, costs,
+    /// shares, profession) return a constant Persian label; lookup kinds query their table by the
+    /// first id only, so any further ids never affect the title.
+    /// </summary>
+    private async Task<string> GetChildColumnTitleAsync(DynamicReportChildColumnType columnType, int[] ids)
+    {
+        // A null or empty ids array is replaced by { 0 } so ids[0] cannot throw; lookup kinds then
+        // query Id == 0 instead of failing.
+        ids = ids == null || !ids.Any() ? [0] : ids;
+        var id = ids[0];
+        // Every lookup ends in FirstOrDefaultAsync on a projected string, so an id with no
+        // matching row yields null rather than an exception. None and any enum value not listed
+        // here yield an empty string.
+        return columnType switch
+        {
+            DynamicReportChildColumnType.Group => await _db.PatientGroups.Where(x => x.Id == id)
+                .Select(x => x.Name).FirstOrDefaultAsync(),
+            DynamicReportChildColumnType.Discount => "تخفیف",
+            DynamicReportChildColumnType.Insurance => await _db.Insurances.Where(x => x.Id == id)
+                .Select(x => x.Name)
+                .FirstOrDefaultAsync(),
+            DynamicReportChildColumnType.SupplementInsurance => await _db.SupplementaryInsurances
+                .Where(x => x.Id == id).Select(x => x.Title).FirstOrDefaultAsync(),
+            DynamicReportChildColumnType.Bank => await _db.Banks.Where(x => x.Id == id).Select(x => x.Name)
+                .FirstOrDefaultAsync(),
+            DynamicReportChildColumnType.Credit => await _db.ServiceDetailGroups.Where(x => x.Id == id)
+                .Select(x => x.Name).FirstOrDefaultAsync(),
+            DynamicReportChildColumnType.PatientSevenShare => "سهم بیمار",
+            DynamicReportChildColumnType.ServiceCount => "تعداد",
+            DynamicReportChildColumnType.ServiceCost => "هزینه خدمات",
+            DynamicReportChildColumnType.DoctorShare => "سهم پزشک",
+            DynamicReportChildColumnType.CenterShare => "سهم مرکز",
+            DynamicReportChildColumnType.Profession => "تخصص",
+            DynamicReportChildColumnType.DoctorShareWithPlus => "درصد سهم پزشک",
+            DynamicReportChildColumnType.InsuranceContracts => await _db.InsuranceContracts
+                .Where(x => x.Id == id).Select(x => x.Title)
+                .FirstOrDefaultAsync(),
+            DynamicReportChildColumnType.SupplementInsuranceContracts => await _db.SupplementaryInsuranceContracts.Where(x => x.Id == id).Select(x => x.Title).FirstOrDefaultAsync(),
+            DynamicReportChildColumnType.None => string.Empty,
+            DynamicReportChildColumnType.Service => await _db.ServiceDetails.Where(x => x.Id == id).Select(x => x.Title).FirstOrDefaultAsync(),
+            DynamicReportChildColumnType.ReportServiceGroups => await _db.ReportServiceGroups
+                .Where(x => x.Id == id)
+                .Select(x => x.Title).FirstOrDefaultAsync(),
+            _ => string.Empty
+        };
+    }
+}

@@ -1,0 +1,234 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.EntityFrameworkCore;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.Contracts.Services.Common;
+using VelraNo.Application.DTOs.Requests.Departmetns;
+using VelraNo.Application.DTOs.Requests.IxlaLix;
+using VelraNo.Application.Enums;
+using VelraNo.Application.Exceptions;
+using VelraNo.Application.Extensions;
+using VelraNo.Application.Helpers;
+using VelraNo.Domain.Common.Enums;
+using VelraNo.Domain.Entities;
+using VelraNo.Services.Dto.Requests;
+
+namespace VelraNo.Infrastructure.Services
+{
+    public partial class IxlaLixService : IIxlaLixService, IScopedDependency
+    {
+        public async Task<IEnumerable<string>> GetCentersForPatientAsync(IxlaLixGetCentersForPatientParams request)
+        {
+            var SecretKeies = new List<string>();
+            SecretKeies.AddRange(await gbo.CenterPatients.Where(x => x.Patient.User.NationalCode == request.NationalCode).Select(x => x.Office != null ? x.Office.AccountingSecretKey : x.Clinic.AccountingSecretKey).ToListAsync());
+            SecretKeies.AddRange(await gbo.DoctorReserveTimes.Where(x => x.Patient.User.NationalCode == request.NationalCode).Select(x => x.Office != null ? x.Office.AccountingSecretKey : x.Clinic.AccountingSecretKey).ToListAsync());
+
+            return SecretKeies;
+        }
+        public async Task<IEnumerable<string>> GetDoctorsForPatientAsync(IxlaLixGetDoctorsForPatientParams request)
+        {
+            var DoctorIds = new List<string>();
+            DoctorIds.AddRange(await gbo.DoctorReserveTimes.Where(x => x.Patient.User.NationalCode == request.NationalCode && x.DoctorId != null).Select(x => x.Doctor.User.NationalCode).Distinct().ToListAsync());
+
+            return DoctorIds;
+        }
+
+        public async Task<List<IxlaLixGetCenterSelectListResponse>> GetCenterSelectListAsync(IxlaLixGetCenterSelectListParams request)
+        {
+            return await gbo.DoctorReserveTimes
+            .Where(r =>
+                r.Patient.User.NationalCode == request.NationalCode &&
+                r.Clinic.Doctors.Any(d => d.User.NationalCode == request.DoctorNationalCode) &&
+                r.ReserveDate.Date >= DateTime.Now.Date &&
+                r.ReserveDate.Date <= DateTime.Now.Date.AddDays(5))
+            .Select(r => new IxlaLixGetCenterSelectListResponse
+            {
+                CenterName = r.Clinic != null ? r.Clinic.Name : r.Office.Name,
+                SecretKey = r.Clinic != null ? r.Clinic.AccountingSecretKey : r.Office.AccountingSecretKey,
+                CenterId = r.Clinic != null ? r.ClinicId.Value : r.OfficeId.Value,
+                GeoLocation = new IxlaLixGetCenterSelectListResponse.GeoLocationDto
+                {
+                    Lat = r.Clinic != null ? r.Clinic.Location.Y : r.Office.Location.Y,
+                    Lon = r.Clinic != null ? r.Clinic.Location.X : r.Office.Location.X,
+                },
+                Address = r.Clinic != null ?
+                new IxlaLixGetCenterSelectListResponse.AddressDto
+                {
+                    City = r.Clinic.City.Title,
+                    Location = $"{r.Clinic.Address} {(r.Clinic.UniCode != null ? "-" + r.Clinic.UniCode : "")}"
+                } :
+                new IxlaLixGetCenterSelectListResponse.AddressDto
+                {
+                    City = r.Office.City.Title,
+                    Location = $"{r.Office.Address} {(r.Office.UniCode != null ? "-" + r.Office.UniCode : "")}"
+                }
+            }).ToListAsync();
+        }
+        public async Task<List<IxlaLixGetDoctorSelectListResponse>> GetDoctorSelectListAsync(IxlaLixGetDoctorSelectListParams request)
+        {
+            return await gbo.DoctorReserveTimes
+            .Where(r =>
+                r.Patient.User.NationalCode == request.NationalCode &&
+                r.Clinic != null &&
+                (r.ReserveDate.Subtract(DateTime.Now)).TotalMinutes >= -60 &&
+                r.Clinic.Doctors.Any(d => d.User.NationalCode == request.DoctorNationalCode)
+            )
+                .Select(r => new IxlaLixGetDoctorSelectListResponse
+                {
+                    DoctorName = r.Clinic.Doctors.Select(x => new { Name = $"دکتر {x.Sex.GetNamePrefix()} {x.User.FirstName} {x.User.LastName}" }).FirstOrDefault() != null ?
+                    r.Clinic.Doctors.Select(x => new { Name = $"دکتر {x.Sex.GetNamePrefix()} {x.User.FirstName} {x.User.LastName}" }).FirstOrDefault().Name :
+                    r.Clinic.DoctorWorkerSecretaries.Select(x => new { Name = $"دکتر {x.Sex.GetNamePrefix()} {x.User.FirstName} {x.User.LastName}" }).FirstOrDefault().Name,
+                    NationalCode = r.Clinic.Doctors.Select(x => new { x.User.NationalCode }).FirstOrDefault() != null ?
+                    r.Clinic.Doctors.Select(x => new { x.User.NationalCode }).FirstOrDefault().NationalCode :
+                    r.Clinic.DoctorWorkerSecretaries.Select(x => new { x.User.NationalCode }).FirstOrDefault().NationalCode,
+                    ConsultReserveTimeId = r.Clinic.Doctors.Select(x => new { x.ConsultReserveTimes.Where(x => x.WeekDay == (int)r.ReserveDate.DayOfWeek).FirstOrDefault().Id }).FirstOrDefault() != null ?
+                    r.Clinic.Doctors.Select(x => new { x.ConsultReserveTimes.Where(x => x.WeekDay == (int)r.ReserveDate.DayOfWeek).FirstOrDefault().Id }).FirstOrDefault().Id :
+                    r.Clinic.DoctorWorkerSecretaries.Select(x => new { x.ConsultReserveTimes.Where(x => x.WeekDay == (int)r.ReserveDate.DayOfWeek).FirstOrDefault().Id }).FirstOrDefault().Id,
+                    ReserveDateTime = r.ReserveDate,
+                    ReserveTimeId = r.Id,
+                    Invoice = new IxlaLixGetDoctorSelectListResponse.InvoiceDto
+                    {
+                        Id = r.Invoice.UniqeId,
+                        Date = r.Invoice.CreationDate,
+                        Payments = r.Invoice.InvoiceInqueryResults != null ? new IxlaLixGetDoctorSelectListResponse.InvoiceDto.Payment
+                        {
+                            Date = r.Invoice.InvoiceInqueryResults.First().PaymentDate,
+                            TransactionNumber = r.Invoice.InvoiceInqueryResults.First().TransactionNumber,
+                            FinalPrice = r.Invoice.InvoiceInqueryResults.First().FinalAmount,
+                            Tax = r.Invoice.InvoiceInqueryResults.First().TaxAmount,
+                            PaymentType = r.Invoice.InvoiceInqueryResults.First().PaymentType,
+                            PaymentTypeTitle = r.Invoice.InvoiceInqueryResults.First().PaymentType.GetDescription()
+                        } : null,
+                        PaymentMethod = r.Invoice.PaymentMethod
+                    },
+                    IsDone = r.IsDone,
+                    ServiceId = r.Clinic.Doctors.Select(x => new { x.ServiceDoctors.Where(x => x.ConsultationType == ConsultationType.First && x.Service.Enabled).FirstOrDefault().ServiceId }).FirstOrDefault() != null ?
+                    r.Clinic.Doctors.Select(x => new { x.ServiceDoctors.Where(x => x.ConsultationType == ConsultationType.First && x.Service.Enabled).FirstOrDefault().ServiceId }).FirstOrDefault().ServiceId :
+                    r.Clinic.DoctorWorkerSecretaries.Select(x => new { x.ServiceDoctors.Where(x => x.ConsultationType == ConsultationType.First && x.Service.Enabled).FirstOrDefault().ServiceId }).FirstOrDefault().ServiceId,
+                    CheckoutDetails = r.Invoice.CheckoutDetails.Select(x => new IxlaLixGetDoctorSelectListResponse.InvoiceDto.CheckoutDetail { ServiceId = x.Service.UniqeId, ServiceName = x.Service.Title, ServicePrice = x.Price }).ToList()
+                })
+                .ToListAsync();
+        }
+        public async Task<List<IxlaLixGetPatientSelectListResponse>> GetPatientSelectListAsync(IxlaLixGetPatientSelectListParams request)
+        {
+            if (request.SecretKey != null)
+            {
+                var secretKey = request.SecretKey.Replace("-", "");
+                bool isClinic = await gbo.Clinics.AnyAsync(x => x.AccountingSecretKey == secretKey);
+
+                var x = await gbo.Users
+                .AsSplitQuery()
+                .Where(x => x.NationalCode == request.NationalCode)
+                .Select(r => new
+                {
+                    PersonnelIds = r.Secretaries.Where(x => isClinic ? x.Clinic.AccountingSecretKey == secretKey : x.Office.AccountingSecretKey == secretKey).Select(x => x.PersonnelCode).ToList(),
+                    ClinicIds = r.DoctorWorkerSecretaries.Any() ? new List<IxlaLixGetPatientSelectListResponse.SecretaryDto.SecretaryClinic> { new IxlaLixGetPatientSelectListResponse.SecretaryDto.SecretaryClinic { ClinicName = r.DoctorWorkerSecretaries.FirstOrDefault().Clinic.Name, DoctorName = $"دکتر {r.DoctorWorkerSecretaries.Where(x => x.Clinic.AccountingSecretKey == request.SecretKey).Select(x => x.Sex.GetNamePrefix()).FirstOrDefault() ?? ""} {r.DoctorWorkerSecretaries.Where(x => x.Clinic.AccountingSecretKey == request.SecretKey).Select(x => x.User.FirstName).FirstOrDefault() ?? ""} {r.DoctorWorkerSecretaries.Where(x => x.Clinic.AccountingSecretKey == request.SecretKey).Select(x => x.User.LastName).FirstOrDefault() ?? ""}" } } : null,
+                    IsDoctorWorkerSecretary = r.DoctorWorkerSecretaries.Any(x => x.Clinic.AccountingSecretKey == request.SecretKey)
+                }).FirstOrDefaultAsync();
+
+                return await gbo.CenterPatients
+                .AsSplitQuery()
+                .Where(r =>
+                    x.IsDoctorWorkerSecretary && x.ClinicIds != null ? r.Clinic.AccountingSecretKey == request.SecretKey : x.PersonnelIds.Contains(r.RegistrarPersonnelCode) &&
+                    r.Patient.User.NationalCode == request.SearchKey &&
+                    r.CreationDate.Date == DateTime.Now.Date
+                )
+                .Select(r => new IxlaLixGetPatientSelectListResponse
+                {
+                    PatientName = r.Patient.User.FirstName + " " + r.Patient.User.LastName,
+                    FatherName = r.Patient.User.FatherName,
+                    NationalCode = r.Patient.User.NationalCode,
+                    BirthDate = r.Patient.BirthDate,
+                    InsuranceType = r.InsuranceType,
+                    InsuranceName = r.InsuranceType.Title,
+                    InsuranceNumber = r.InsuranceNumber,
+                    Sex = r.Sex,
+                    Description = r.Description,
+                    IranianCitizen = r.IranianCitizen,
+                    MaritalStatus = r.MaritalStatus,
+                    Age = r.Patient.BirthDate != null ? r.Patient.BirthDate.GetCustomAge(r.CreationDate) : "",
+                    Mobile = r.Patient.User.PhoneNumber,
+                    PhoneNumber = r.Patient.User.Mobile,
+                    PatientId = r.Id,
+                    IsDoctorWorkerSecretary = x.IsDoctorWorkerSecretary,
+                    SecretaryData = x.ClinicIds != null ? x.ClinicIds :
+                    new IxlaLixGetPatientSelectListResponse.SecretaryDto
+                    {
+                        ClinicName = r.Office.Name,
+                        DoctorName = $"دکتر {r.Doctor.Sex.GetNamePrefix()} {r.Doctor.User.FirstName} {r.Doctor.User.LastName}"
+                    },
+                    Id = r.IranianCitizen == false && r.Country != null ? r.Country.TafsiliId != null ? r.Country.TafsiliId.ToString() : r.Country.TightId.ToString() : r.Patient.User.NationalCode,
+                })
+                .ToListAsync();
+            }
+            else
+                return new List<IxlaLixGetPatientSelectListResponse>();
+        }
+
+        public async Task<int> CreatePatientAsync(IxlaLixCreatePatientDto request)
+        {
+            var dbUser = await gbo.Users.Where(x => x.NationalCode == request.NationalCode).Select(x => new { x.Id, x.Mobile }).FirstOrDefaultAsync();
+            if (dbUser != null)
+            {
+                if (await gbo.Patients.AnyAsync(x => x.UserId == dbUser.Id))
+                {
+                    throw new BadRequestException("اطلاعات شما قبلا در سامانه به ثبت رسیده است");
+                }
+                else
+                {
+                    var patient = new Patient
+                    {
+                        UserId = dbUser.Id,
+                        SmsPhone = dbUser.Mobile,
+                        HomePhone = dbUser.Mobile
+                    };
+                    gbo.Patients.Add(patient);
+                    await gbo.SaveChangesAsync();
+
+                    return patient.Id;
+                }
+            }
+            else
+            {
+                var user = new User
+                {
+                    FirstName = request.FirstName,
+                    LastName = request.LastName,
+                    NationalCode = request.NationalCode,
+                    PhoneNumber = request.Mobile,
+                    Mobile = request.Mobile,
+                    UserName = request.NationalCode,
+                    Password = request.Password.CreateSha256Hash(),
+                    UniqueId = Guid.NewGuid(),
+                    Patients = new List<Patient>()
+                {
+                    new Patient{ SmsPhone = request.Mobile,HomePhone = request.Mobile}
+                },
+                    FatherName = null,
+                    LastActivity = DateTimeOffset.Now,
+                    LastLogin = DateTime.Now,
+                };
+                gbo.Users.Add(user);
+                await gbo.SaveChangesAsync();
+
+                return user.Patients.First().Id;
+            }
+        }
+        public async Task<BaseCenterDto> GetPatientSecretKeyAsync(string SecretKey)
+        {
+            var office = await gbo.Offices.Where(x => x.AccountingSecretKey == SecretKey).Select(x => new { x.Id, x.UniqeId }).FirstOrDefaultAsync();
+            var clinic = await gbo.Clinics.Where(x => x.AccountingSecretKey == SecretKey).Select(x => new { x.Id, x.UniqeId }).FirstOrDefaultAsync();
+
+            var baseCenter = new BaseCenterDto
+            {
+                OfficeId = office?.Id,
+                ClinicId = clinic?.Id,
+                CenterId = clinic != null ? clinic.UniqeId.ToString() : office.UniqeId.ToString()
+            };
+
+            return baseCenter;
+        }
+    }
+}

@@ -1,0 +1,99 @@
+using System;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Net.Sockets;
+using System.Security.Claims;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using System.Threading.Tasks;
+using System.Web;
+using AutoMapper;
+using DNTPersianUtils.Core;
+using Dapper;
+using DNTCommon.Web.Core;
+using DocumentFormat.OpenXml.Office2013.Word;
+using DocumentFormat.OpenXml.Spreadsheet;
+using HtmlAgilityPack;
+using HtmlToOpenXml;
+using Microsoft.AspNetCore.Http;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Configuration;
+using Microsoft.IdentityModel.Tokens;
+using Newtonsoft.Json;
+using VelraNo.Application.Contracts.Persistence;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.Contracts.Services.Common;
+using VelraNo.Application.DTOs.Requests.CenterServiceDetail;
+using VelraNo.Application.DTOs.Requests.Core;
+using VelraNo.Application.DTOs.Requests.CenterSetting;
+using VelraNo.Application.DTOs.Requests.DoneService;
+using VelraNo.Application.DTOs.Requests.Lab;
+using VelraNo.Application.DTOs.Requests.Laboratory;
+using VelraNo.Application.DTOs.Requests.Reception;
+using VelraNo.Application.DTOs.Requests.ReceptionResult;
+using VelraNo.Application.DTOs.Requests.Sender;
+using VelraNo.Application.DTOs.Requests.ServiceDetailGroup;
+using VelraNo.Application.DTOs.Requests.ServiceDetailGroupClassification;
+using VelraNo.Application.DTOs.Requests.ServiceDetails;
+using VelraNo.Application.DTOs.Requests.SupportTicket;
+using VelraNo.Application.DTOs.Requests.SupportTicketAttachment;
+using VelraNo.Application.DTOs.Requests.UserGroup;
+using VelraNo.Application.DTOs.Responses.Reception;
+using VelraNo.Application.DTOs.Responses.Report;
+using VelraNo.Application.DTOs.Responses.ReportTemplate;
+using VelraNo.Application.Exceptions;
+using VelraNo.Application.RequestParameters;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.Identity;
+using VelraNo.License;
+using VelraNo.Persistence.Context;
+using VelraNo.Services.Contracts.Services;
+using VelraNo.Services.Dto.Requests;
+using VelraNo.Services.Dto.Responses;
+using VelraNo.Services.Dto.Responses.ReceptionTemplateResponse;
+using VelraNo.Shared.AppConsts;
+using VelraNo.Shared.AppEnums;
+using VelraNo.Shared.Authentication;
+using VelraNo.Shared.Enums;
+using VelraNo.Shared.Extensions;
+using VelraNo.Shared.Services.Calculation;
+using VelraNo.Shared.Services.Contracts;
+using IDbConnection = Microsoft.Data.SqlClient.SqlConnection;
+
+namespace VelraNo.Infrastructure.Services;
+
+public partial class LaboratoryReportService : ILaboratoryReportService, IScopedDependency
+{
+    #region UpdateDoneServiceResults
+    /// <summary>
+    /// Recalculates the formula-based results of one reception after its results have been entered.
+    /// </summary>
+    private async Task UpdateFormulaDoneServicesAsync(int receptionId)
+    {
+        var rq = await SearchFormulaDoneServicesAsync(receptionId);
+        // The property pattern fails for both null and an empty list, so no update call is made
+        // when the reception has no formula results.
+        if (rq is {Count : > 0})
+        {
+            // All formula results of the reception are recalculated in a single call with their
+            // DoneServiceIds.
+            await this.UpdateDoneServiceResultAsync(rq.Select(x=>x.DoneServiceId).ToList());
+        }
+    }
+
+    private async Task ValidateDifferentialResultAsync(UpdateDoneServiceResultDto request)
+    {
+        // The reception is not on the request DTO, so the done service is loaded first to get its
+        // ReceptionId and RequestId.
+        var rq = await _repository.DoneServiceRepository.GetByIdAsync(request.DoneServiceId);
+        var dResult = await _repository.DoneServiceRepository.AnyDifferentialResultAsync(rq.ReceptionId);
+        // Runs only when the changed result's request is among the differential results for the
+        // same reception; otherwise the method returns without updating anything.
+        if (dResult.All(x=> x.RequestId != rq.RequestId)) return;
+        // Updates every differential request of the reception, not just the one that changed, so a
+        // change to one request refreshes all related requests.
+        await this.UpdateDifferentialResultAsync(dResult.Select(x=>x.RequestId).ToList());
+    }
+    #endregion
+}

@@ -1,0 +1,149 @@
+using System.Linq.Expressions;
+using AutoMapper;
+using AutoMapper.QueryableExtensions;
+using Microsoft.EntityFrameworkCore;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.Contracts.Services.Common;
+using VelraNo.Application.DTOs.Requests.DoneService;
+using VelraNo.Application.DTOs.Requests.LaboratoryReport;
+using VelraNo.Application.DTOs.Requests.ReceptionResult;
+using VelraNo.Application.Extensions;
+using VelraNo.Persistence.DataContext;
+using VelraNo.Persistence.Extensions;
+using VelraNo.Services.Responses.PagedList;
+using VelraNo.Shared.AppEnums;
+using VelraNo.Shared.Exceptions;
+
+namespace VelraNo.Infrastructure.Services;
+
+public class LaboratoryReportService : ILaboratoryReportService, IScopedDependency
+{
+
+    #region [- Fields / Ctor -]
+
+    private readonly ApplicationDbContext _context;
+    private readonly IMapper _mapper;
+    private readonly IUserService _userService;
+    private readonly ICenterSettingService _centerSettingService;
+    private readonly ICenterService _centerService;
+    private readonly IDoneServiceService _doneServiceService;
+    private readonly IServiceDetailFormulaService _formulaService;
+
+    public LaboratoryReportService(ApplicationDbContext context, IMapper mapper, IUserService userService, ICenterSettingService centerSettingService, ICenterService centerService, IDoneServiceService doneServiceService, IServiceDetailFormulaService formulaService)
+    {
+        _context = context;
+        _mapper = mapper;
+        _userService = userService;
+        _centerSettingService = centerSettingService;
+        _centerService = centerService;
+        _doneServiceService = doneServiceService;
+        _formulaService = formulaService;
+    }
+
+    #endregion
+
+    #region [- LabReport Functions -]
+
+
+    /// <summary>
+    /// Only undeleted laboratory receptions of the current center are listed; every null filter is
+    /// skipped.
+    /// </summary>
+    public async Task<PagedList<GetPatientWaitingForLabReportResponse>> GetWaitingForReportAsync(GetPatientWaitingForLabParams request)
+    {
+         var centerInfo = _centerService.GetCenterId();
+
+        var receptions = _context.Receptions
+            .FilterCenter(centerInfo).Include(x => x.Group)
+            .Include(x => x.Patient).ThenInclude(x => x.User)
+            .Include(x => x.Doctor).ThenInclude(x => x.User)
+            .Include(x => x.Patient).ThenInclude(x => x.CustomPatientIds.Where(c => c.ClinicId == centerInfo.ClinicId && c.OfficeId == centerInfo.OfficeId))
+            .Where(x => x.Department.Type == DepartmentType.Laboratory && !x.IsDelete)
+            .AsNoTracking().AsQueryable();
+
+
+        // Only the date part of ReceptionDate is compared, so UpTo includes every reception on
+        // that day whatever its time.
+        if (request.From != null)
+            receptions = receptions.Where(x => x.ReceptionDate.Date >= request.From.Value);
+
+        if (request.UpTo != null)
+            receptions = receptions.Where(x => x.ReceptionDate.Date <= request.UpTo.Value);
+
+        if (request.DoctorId != null)
+            receptions = receptions.Where(x => x.DoctorId == request.DoctorId.Value);
+
+        if (request.ReceptionCustomId != null)
+            receptions = receptions.Where(x => x.CustomId == request.ReceptionCustomId.Value);
+        if (request.PatientId != null)
+            receptions = receptions.Where(x => x.PatientId == request.PatientId.Value);
+        if (request.StatusId != null)
+            receptions = receptions.Where(x => x.StatusId == request.StatusId.Value);
+
+        // The ordering is set here, before the remaining filters; the later Where calls keep this
+        // ordering, so paging below still sees receptions newest first by AnswerDate or
+        // ReceptionDate.
+        receptions = request.OrderBy == OrderType.ByPpmId ? receptions.OrderByDescending(x => x.AnswerDate) : receptions.OrderByDescending(x => x.ReceptionDate);
+
+        if (request.ExternalDoctorId != null)
+            receptions = receptions.Where(x => x.ExternalDoctorId == request.ExternalDoctorId.Value);
+
+
+
+        // The clinic and office must match too, because the same patient custom ID can exist at
+        // several centers.
+        if (request.PatientCustomId != null)
+            receptions = receptions.Where(p => p.Patient.CustomPatientIds.Any(x => x.CustomId == request.PatientCustomId && x.ClinicId == centerInfo.ClinicId && x.OfficeId == centerInfo.OfficeId));
+        if (!string.IsNullOrWhiteSpace(request.PatientName))
+            receptions = receptions.Where(p => p.Patient.User.FirstName.Contains(request.PatientName) || p.Patient.User.LastName.Contains(request.PatientName) || (p.Patient.User.FirstName + " " + p.Patient.User.LastName).Contains(request.PatientName));
+
+        // Mapping is projected in the database query through the AutoMapper configuration, and
+        // paging is applied after all filters.
+        var datas = await receptions.ToPagedList<Domain.Entities.Reception, GetPatientWaitingForLabReportResponse>(_mapper.ConfigurationProvider, request.PageNumber,request.PageSize);
+       
+        return datas;
+    }
+
+    /// <summary>
+    ///  ویرایش نتیجه ی ازمایش
+    /// </summary>
+    /// <param name="request">شامل کد نمونه ی  گزارش از ازمایشگاه و نتیجه ی ازمایش</param>
+    public async Task UpdateAsync(UpdateDoneServiceResultDto request)
+    {
+        // The result is written through the done-service rule for paid samples, so this method
+        // adds no payment check of its own.
+        await _doneServiceService.UpdateResultForPaid(request.SampleId,request.Result,request.IsAbnormal);
+    }
+ 
+    /// <summary>
+    /// گرفتن اطلاعات مربوط به نمونه برای چاپ 
+    /// </summary>
+    /// <returns>
+    /// نوبت همراه با وضعیت پرداخت  و میانگین هزینه ها و ترتیب فرمولها
+    /// </returns>
+    /// <exception cref="ExceptionResult">درصورت بدرستی ارایه نشدن داده ها</exception>
+    public async Task<ReceptionResultForLabDto> GetForPrintAsync(int receptionId)
+    {
+        // The center filter makes a reception from another center look the same as a missing one.
+        var reception = await _context.Receptions.AsNoTracking()
+          .FilterCenter(_centerService.GetCenterId())
+          .Where(c => c.ReceptionId == receptionId)
+          .ProjectTo<ReceptionResultForLabDto>(_mapper.ConfigurationProvider)
+          .FirstOrDefaultAsync() ?? throw new ExceptionResult("اطلاعات پیدا نشد");
+
+
+        // The paid check comes before the transfer check, so an unpaid reception reports
+        // non-payment even if its results are also missing.
+        if (reception.IsPaid == false)
+            throw new ExceptionResult("پذیرش مورد نظر هنوز تسویه نشده است");
+
+        if (!reception.IsLabTransfer)
+            throw new ExceptionResult("نتیجه نمونه ها هنوز از ازمایشگاه وارد پذیرش نشده است");
+
+        var response = _mapper.Map<ReceptionResultForLabDto>(reception);
+
+        return response;
+
+    }
+    #endregion
+}

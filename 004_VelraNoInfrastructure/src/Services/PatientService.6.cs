@@ -1,0 +1,277 @@
+using AutoMapper;
+using AutoMapper.QueryableExtensions;
+using DNTCommon.Web.Core;
+using DocumentFormat.OpenXml.Vml;
+using DocumentFormat.OpenXml.Wordprocessing;
+using HtmlAgilityPack;
+using Microsoft.AspNetCore.Http;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Logging;
+using OfficeOpenXml;
+using VelraNo.Application.Contracts.Persistence;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.Contracts.Services.Base;
+using VelraNo.Application.Contracts.Services.Common;
+using VelraNo.Application.DTOs.Requests.Accounting;
+using VelraNo.Application.DTOs.Requests.AppointedDrug;
+using VelraNo.Application.DTOs.Requests.Calculate;
+using VelraNo.Application.DTOs.Requests.CardRecognition;
+using VelraNo.Application.DTOs.Requests.CompanionInfo;
+using VelraNo.Application.DTOs.Requests.NerkhNameh;
+using VelraNo.Application.DTOs.Requests.Patient;
+using VelraNo.Application.DTOs.Requests.PatientDocuments;
+using VelraNo.Application.DTOs.Requests.Reception;
+using VelraNo.Application.DTOs.Requests.Tooth;
+using VelraNo.Application.DTOs.Requests.User;
+using VelraNo.Application.DTOs.Responses.Base;
+using VelraNo.Application.DTOs.Responses.DashboardReport;
+using VelraNo.Application.DTOs.Responses.Files;
+using VelraNo.Application.DTOs.Responses.NerkhNameh;
+using VelraNo.Application.DTOs.Responses.Patient;
+using VelraNo.Application.DTOs.Responses.Report;
+using VelraNo.Application.Exceptions;
+using VelraNo.Application.Extensions;
+using VelraNo.Application.Features.Patients.PublicQueries;
+using VelraNo.Application.Helpers;
+using VelraNo.Application.Services.Wallets;
+using VelraNo.Application.Utilities;
+using VelraNo.Domain.Common;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.DentalLaboratory;
+using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Domain.Entities.Rooms;
+using VelraNo.Domain.Entities.Teeth;
+using VelraNo.Domain.Entities.Users;
+using VelraNo.Domain.Repositories;
+using VelraNo.License.License.Helpers.Package;
+using VelraNo.Persistence.DataContext;
+using VelraNo.Persistence.Extensions;
+using VelraNo.Services.Dto.Requests;
+using VelraNo.Services.Extensions;
+using VelraNo.Services.Responses;
+using VelraNo.Services.Responses.PagedList;
+using VelraNo.Shared.AppEnums;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Runtime.InteropServices.JavaScript;
+using System.Security.Claims;
+using System.Threading.Tasks;
+using System.Web;
+
+namespace VelraNo.Infrastructure.Services;
+
+public partial class PatientService : IPatientService, IScopedDependency
+{
+    public async Task<PagedList<GetPatientFinancialHistoryResponse>> GetPatientFinancialHistoryAsync(GetPatientFinancialHistoryRequest request)
+    {
+        var centerInfo = giw.GetCenterId();
+
+        var patientReceptionIds = await gin.Receptions
+            .FilterCenter(centerInfo)
+            .Where(x => x.PatientId == request.PatientId)
+            .Select(x => x.Id)
+            .ToListAsync();
+
+        if (!patientReceptionIds.Any())
+        {
+            return new PagedList<GetPatientFinancialHistoryResponse>();
+        }
+
+        return await gin.BankTransactions
+            .Include(x => x.Bank)
+            .Where(x => x.WalletId == null && x.ReceptionIds.Any(rId => patientReceptionIds.Contains(rId.ReceptionId)))
+            .ToPagedList<BankTransaction, GetPatientFinancialHistoryResponse>(giq.ConfigurationProvider, request.PageNumber, request.PageSize);
+
+
+    }
+    public async Task<string> ImportPatientFromExcelAsync(IFormFile excelFile)
+    {
+        if (excelFile == null || excelFile.Length == 0)
+        {
+            throw new ArgumentException("فایل نامعتبر است.");
+        }
+
+        using (var stream = new MemoryStream())
+        {
+            await excelFile.CopyToAsync(stream);
+            using var package = new ExcelPackage(stream);
+            var worksheet = package.Workbook.Worksheets.FirstOrDefault();
+            if (worksheet == null)
+            {
+                throw new Exception("Worksheet یافت نشد.");
+            }
+            var cnt = 0;
+            for (int row = 2; worksheet.Cells[row, 1].Value != null; row++)
+            {
+
+                var firstName = worksheet.Cells[row, 1].Text?.Trim();
+                var lastName = worksheet.Cells[row, 2].Text?.Trim();
+                var fatherName = worksheet.Cells[row, 3].Text?.Trim();
+                var nationalCode = worksheet.Cells[row, 4].Text?.Trim();
+                var birthDate = worksheet.Cells[row, 5].Text?.Trim();
+                var genderText = worksheet.Cells[row, 6].Text?.Trim();
+                var insurance = worksheet.Cells[row, 7].Text?.Trim();
+                var address = worksheet.Cells[row, 8].Text?.Trim();
+                var phoneNumber = worksheet.Cells[row, 9].Text?.Trim();
+                var mobile = worksheet.Cells[row, 10].Text?.Trim();
+                var secretary = worksheet.Cells[row, 11].Text?.Trim();
+                var shortMobile = worksheet.Cells[row, 12].Text?.Trim();
+
+                if (GetByNationalCodeAsync(nationalCode) is null)
+                {
+                    var patient = new CreatePatientDto
+                    {
+                        Patient = new PatientForCreateDto()
+                        {
+                            InsuranceId = await gjd.getInsuranceId(insurance),
+                            AccountBalance = 0,
+                            SmsPhone = phoneNumber,
+                            DisableSmsNotifications = false
+                        },
+                        User = new UserForCreateDto()
+                        {
+                            FirstName = firstName,
+                            LastName = lastName,
+                            NationalCode = nationalCode,
+                            PhoneNumber = phoneNumber,
+                            Mobile = mobile,
+                            UserName = nationalCode,
+                            Password = nationalCode,
+                            BirthDate = gjd.GetMiladiDate(birthDate),
+                            FatherName = fatherName,
+                            Gender = gjd.getGender(genderText),
+                            UserType = AppUserType.Patient
+                        }
+
+                    };
+                    AddAsync(patient);
+                    cnt++;
+                }
+            }
+            return "تعداد " + cnt + " نفر به مشتریان اضافه شدند";
+        }
+
+    }
+
+
+
+    public async Task<string> GetSmsPhoneByPatientId(int patientId)
+    {
+        return await gin.Patients
+            .AsNoTracking()
+            .Where(x => x.Id == patientId)
+            .Select(x => x.SmsPhone)
+            .FirstOrDefaultAsync();
+    }
+
+    public async Task PayPatientDebtAsync(PatientDebtSettlementDto debtSettlementDto)
+    {
+        Ensure.ArgumentNotNull(debtSettlementDto, nameof(debtSettlementDto));
+
+        long patientBalance = await GetPatientBalanceAsync(new GetPatientBalanceDto
+        {
+            OfficeId = debtSettlementDto.OfficeId,
+            ClinicId = debtSettlementDto.ClinicId,
+            PatientId = debtSettlementDto.PatientId
+        });
+
+        if (patientBalance == 0)
+        {
+            throw new BadRequestException("این بیمار در این مرکز بدهی ندارد");
+        }
+
+        if (debtSettlementDto.TotalPaidAmount > patientBalance)
+        {
+            throw new BadRequestException("جمع مبالغ پرداختی نمی تواند بیشتر از بدهی بیمار باشد");
+        }
+
+        var accountingObjects = await git.GetAccountingObjectForAccountDocumentAsync(new AddReceptionAccountingObjectDto
+        {
+            PatientIds = [debtSettlementDto.PatientId],
+            Banks = [.. debtSettlementDto.Payments
+                    .Where(x => x.BankId != null && !x.PaidFromPatientAccount)
+                    .Select(x=> x.BankId!.Value)]
+        });
+
+        List<AddAccountDocumentDto.TransactionDto> transactions = [];
+
+        foreach (var item in debtSettlementDto.Payments)
+        {
+            if (item.PaidFromPatientAccount)
+                throw new BadRequestException("پرداخت از حساب بیمار موقتا پشتیبانی نمی شود");
+
+            {
+                var accountingObject = accountingObjects.BanksAcc
+                    .FirstOrDefault(x => x.BankId == item.BankId);
+
+                var subId = AccountingHelper.GetDefaultActionSubId(AccountingAction.PatientPaymentReception);
+                var bankName = await gin.Banks
+                    .Where(x => x.Id == item.BankId)
+                    .Select(x => x.Name)
+                    .FirstOrDefaultAsync();
+
+                transactions.Add(new AddAccountDocumentDto.TransactionDto
+                {
+                    AccountingObjectId = accountingObject.AccountingObjectId,
+                    Amount = Convert.ToDecimal(item.Amount),
+                    TransactionType = AccountTransactionType.Bedehkar,
+                    SubsidiaryAccountId = subId,
+                    Description = $"تراکنش واریز به حساب {bankName} بابت تسویه بدهی"
+                });
+            }
+        }
+
+        int patientSubId = AccountingHelper.GetDefaultActionSubId(AccountingAction.ReceptionGetOfPatient);
+        var patientName = await gin.Patients
+            .Where(x => x.Id == debtSettlementDto.PatientId)
+            .Select(x => x.User.FirstName + " " + x.User.LastName)
+            .FirstOrDefaultAsync();
+
+        transactions.Add(new()
+        {
+            AccountingObjectId = accountingObjects.PatientAcc.First().AccountingObjectId,
+            Amount = Convert.ToDecimal(debtSettlementDto.TotalPaidAmount),
+            TransactionType = AccountTransactionType.Bestankar,
+            SubsidiaryAccountId = patientSubId,
+            Description = $"تراکنش تسویه بدهی بیمار {patientName}"
+        });
+
+
+        AddAccountDocumentDto acc = new()
+        {
+            Transactions = [.. transactions],
+            Type = AccountingDocumentType.PatientPayment,
+            Status = AccountDocumentStatus.Verified,
+            RegisterDate = DateTime.Now,
+            Description = "سند تسویه بدهی",
+            CreatorId = giv.HttpContext.User.Identity!.GetUserId().ToString(),
+            CustomType = 5,
+        };
+
+        await git.AddAccountDocumentAsync(acc);
+    }
+
+    public async Task<IEnumerable<GetAllSmsPatientResponseDto>> GetAllSmsPhoneByCenterIdAsync(BaseCenterDto baseCenterDto)
+    {
+        var patients = await gin.Receptions
+            .FilterCenter(baseCenterDto)
+            .Include(x => x.Patient)
+            .ThenInclude(x => x.User)
+            .Where(x => x.Patient.DisableSmsNotifications == false && x.Patient.SmsPhone != null && x.Patient.SmsPhone != "")
+            .GroupBy(x => new { x.Patient.Id })
+            .Select(x => new GetAllSmsPatientResponseDto
+            {
+                FirstName = x.First().Patient.User.FirstName,
+                LastName = x.First().Patient.User.LastName,
+                SmsPhoneNumber = x.First().Patient.SmsPhone!,
+                PatientId = x.First().PatientId
+            })
+            .ToListAsync();
+
+        return patients;
+    }
+}

@@ -1,0 +1,281 @@
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.Contracts.Services.Common;
+using VelraNo.Application.DTOs.Requests;
+using VelraNo.Application.DTOs.Requests.Accounting;
+using VelraNo.Application.DTOs.Requests.CenterSetting;
+using VelraNo.Application.Enums.Accounting;
+using VelraNo.Domain.Entities;
+using Microsoft.EntityFrameworkCore;
+
+namespace VelraNo.Infrastructure.Services;
+
+public partial class ReceptionAccountDocumentService : IReceptionAccountDocumentService, IScopedDependency
+{
+    /// <summary>
+    /// Builds the accounting entry lines for one reception in a fixed order: patient debt,
+    /// insurance, supplementary insurance, payments, discount, then optional doctor and assistant
+    /// fee lines. The sales line comes last because it is computed from every line added before it.
+    /// </summary>
+    private async Task<List<AddAccountDocumentDto.TransactionDto?>> GetTransactionDtos(Reception reception)
+    {
+        #region Get Accounting
+
+        CenterSettingDto dto = await _centerService.GetCenterSettingAsync();
+
+        List<AddAccountDocumentDto.TransactionDto?> transactionDtos = new List<AddAccountDocumentDto.TransactionDto?>();
+
+        // Projects only the user id and full name. The name is used as the description on patient
+        // debt and wallet lines.
+        var patient = await _db.Patients.Where(x => x.Id == reception.PatientId)
+            .Select(x =>
+                new
+                {
+                    UserId = x.UserId,
+                    FullName = x.User.FirstName + " " + x.User.LastName
+                }).FirstOrDefaultAsync();
+
+        // Uses the reception's own doctor if set, otherwise the first done-service user with a
+        // positive DoctorId. Null means no doctor account is requested.
+        int? docId = reception.DoctorId ?? reception.DoneServices.SelectMany(x => x.DoneServiceUsers)
+            .FirstOrDefault(x => x.DoctorId > 0)?.DoctorId;
+
+        int? assistantId = reception.AssistantId ?? reception.DoneServices.SelectMany(x => x.DoneServiceUsers)
+            .FirstOrDefault(x => x.AssistantId > 0)?.AssistantId;
+
+        // دریافت حساب معین طرف حساب و بیمه
+        var accountingObjectResult = await _albenorAccountingService.GetAccountingObjectForAccountDocumentAsync(
+            new AddReceptionAccountingObjectDto()
+            {
+                AssistantIds = assistantId != null ? new[] { assistantId.Value } : [],
+                DoctorIds = docId != null ? new[] { docId.Value } : [],
+                InsuranceIds = reception.InsuranceId == null ? [] : [reception.InsuranceId.Value],
+                PatientIds = [reception.PatientId],
+                SupplementInsuranceIds = reception.SupplementInsuranceId == null
+                    ? []
+                    : [reception.SupplementInsuranceId.Value],
+                Banks = reception.ReceptionPayments.Where(x => x.BankId > 0).Select(x => x.BankId.Value).ToArray()
+            });
+        #endregion
+
+        // Every Get*Transaction helper may return null, which is treated as "no line", so each
+        // result is null-checked before it is added.
+        var patientDebtTransaction = await GetPatientDebtTransaction(
+            reception.CalculatePatientDebt(),
+            accountingObjectResult.PatientAcc.FirstOrDefault()?.AccountingObjectId,
+            patient.FullName);
+
+        if(patientDebtTransaction != null)
+            transactionDtos.Add(patientDebtTransaction);
+
+        var insuranceTransaction = await GetInsuranceTransaction(
+            reception.InsuranceShare,
+            accountingObjectResult.InsuranceAcc.FirstOrDefault()?.AccountingObjectId,
+            insuranceId: reception.InsuranceId);
+
+        if (insuranceTransaction != null)
+        {
+            transactionDtos.Add(insuranceTransaction);
+        }
+
+        var service =
+            reception.CalculateSupplementShareAmount();
+
+        var supplementInsuranceTransaction = await GetSupplementInsuranceTransaction(service,
+            accountingObjectResult.SupplementInsuranceAcc.FirstOrDefault()?.AccountingObjectId,
+            supplementInsuranceId: reception.SupplementInsuranceId);
+
+        if (supplementInsuranceTransaction != null)
+        {
+            transactionDtos.Add(supplementInsuranceTransaction);
+        }
+
+        // A null payment collection is treated as having no payments.
+        foreach (var item in reception.ReceptionPayments ?? new List<ReceptionPayment>())
+        {
+            // A wallet payment posts against the patient's account instead of a bank, so it takes
+            // the patient accounting object and name.
+            if (item.PaidFromPatientAccount)
+            {
+                var paidFromPatientWalletTransaction = await GetPaidFromPatientWalletTransaction(item.Amount,
+                    accountingObjectResult.PatientAcc.FirstOrDefault()?.AccountingObjectId,
+                    patient.FullName,
+                    isRefunded: false);
+                if (paidFromPatientWalletTransaction != null)
+                {
+                    transactionDtos.Add(paidFromPatientWalletTransaction);
+                }
+            }
+            else
+            {
+                // Matches the payment's bank to the accounts fetched for the Banks list above. The
+                // null-forgiving access assumes every non-wallet payment has a bank account in
+                // that result.
+                var bankNameIsCash = accountingObjectResult.BanksAcc.FirstOrDefault(x => x.FilterTypeId == item.BankId);
+                var bankAndIsCash = await _db.Banks.Where(x => x.Id == item.BankId)
+                    .Select(x => new ValueTuple<string, bool>(x.Name, x.IsCash))
+                    .FirstOrDefaultAsync();
+
+                var bankTransaction = await GetBankTransaction(
+                    item.Amount,
+                    bankAndIsCash,
+                    bankNameIsCash!.AccountingObjectId, isRefunded: false);
+
+                if (bankTransaction != null)
+                {
+                    transactionDtos.Add(bankTransaction);
+                }
+            }
+        }
+
+        var discounts = reception.CalculateDiscounts();
+
+        var discountTransaction = await GetDiscountTransaction(discounts);
+        if (discountTransaction != null)
+        {
+            transactionDtos.Add(discountTransaction);
+        }
+
+        #region آماده سازی ردیف حساب سود سهم پزشک
+
+        // Fee lines are built only when the center setting enables employee fee calculation. The
+        // per-person dictionaries keep one line per doctor or assistant.
+        if (dto.Accounting.CalculateEmployeeFee)
+        {
+            var doctorName = new Dictionary<int, string>();
+            var doctorFee = new Dictionary<int, long>();
+            var assistantName = new Dictionary<int, string>();
+            var assistantFee = new Dictionary<int, long>();
+
+            foreach (var df in reception.DoneServices ?? new List<DoneService>())
+            {
+                var docs = df.DoneServiceUsers?.Where(x => x.DoctorId is > 0).Select(x=>x.DoctorId).ToList();
+
+                if (docs?.Any() == true)
+                {
+                    foreach (var doctorId in docs)
+                    {
+                        // اگر نام پزشک از قبل گرفته نشده باشد
+                        if (!doctorName.TryGetValue(doctorId, out var dName))
+                        {
+                            //گرفتن نام دوباره از دیتابیس
+                            dName = await _db.Doctors.Where(x => x.Id == doctorId)
+                                .Select(x => x.User.FirstName + " " + x.User.LastName).FirstOrDefaultAsync();
+
+                            doctorName.Add(doctorId, dName);
+                        }
+
+                        var value =
+                            await CalculateDoctorAmountFromDoneService(df, doctorId, dName);
+
+                        // Zero amounts are skipped so they create no fee entry. Nonzero amounts
+                        // for the same doctor across services are added together into one total.
+                        if (value != 0)
+                        {
+                            if (!doctorFee.TryAdd(doctorId, value))
+                            {
+                                doctorFee[doctorId] += value;
+                            }
+                        }
+                    }
+                }
+
+
+                var assistants = df.DoneServiceUsers?.Where(x => x.AssistantId is > 0).Select(x=>x.AssistantId).ToList();
+
+                if (assistants?.Any() == true)
+                {
+                    foreach (var assistantId in assistants)
+                    {
+                        if (!assistantName.TryGetValue(assistantId, out var aName))
+                        {
+                            aName = await _db.Users.Where(x => x.Id == assistantId)
+                                .Select(x => x.FirstName + " " + x.LastName).FirstOrDefaultAsync();
+                            assistantName.Add(assistantId, aName);
+                        }
+
+
+                        var value =
+                            await CalculateAssistantAmountFromDoneService(df, assistantId, aName);
+
+                        if (value != 0)
+                        {
+                            if (!assistantFee.TryAdd(assistantId, value))
+                            {
+                                assistantFee[assistantId] += value;
+                            }
+                        }
+                    }
+                }
+            }
+
+            #region ردیف حساب سود پزشک
+            if (doctorFee.Count != 0)
+            {
+                foreach (var drItem in doctorFee)
+                {
+                    // This sum does not depend on drItem, so with several doctors the same type-5
+                    // modifier total is subtracted from every doctor's share.
+                    var service1 = reception.DoneServices.Where(x => x.ServiceTypeId == 5)
+                        .Sum(x => x.ServiceNetModifier);
+
+                    // Fee lines subtract half of the reception's service discount, and the
+                    // assistant share below subtracts the other half. Because this is integer
+                    // division when ServiceDiscount is integral, an odd discount of 7 takes 3 from
+                    // each share.
+                    var docShare = drItem.Value - service1 - reception.ServiceDiscount / 2;
+
+                    // Every doctor's line uses the first doctor accounting object. It was
+                    // requested only for docId, so with several doctors each line posts to that
+                    // one account. First() throws if no doctor account was returned.
+                    var transactionDto = await GetDoctorFeeTransaction(docShare, accountingObjectResult.DoctorAcc.First().AccountingObjectId, doctorName[drItem.Key]);
+                    if (transactionDto is not null)
+                    {
+                        transactionDtos.Add(transactionDto);
+                    }
+                }
+            }
+            #endregion
+
+
+
+            #region ردیف حساب سود دستیار
+            if (assistantFee.Count != 0)
+            {
+                foreach (var asItem in assistantFee)
+                {
+                    // Summed over all done services, not only those involving this assistant, and
+                    // subtracted from each assistant's share.
+                    var service1 = reception.DoneServices
+                        .Sum(x => x.AssistantHospitalFeeModifier);
+
+                    var assistantShare = asItem.Value - service1 - reception.ServiceDiscount / 2;
+
+                    // Like the doctor lines, every assistant line posts to the first assistant
+                    // account, which was requested only for assistantId.
+                    var transactionDto = await GetAssistantFeeTransaction(assistantShare, accountingObjectResult.AssistantAcc.First().AccountingObjectId,
+                        assistantName[asItem.Key]);
+                    if (transactionDto is not null)
+                    {
+                        transactionDtos.Add(transactionDto);
+                    }
+                }
+            }
+            #endregion
+        }
+
+        #region سند حسابداری با اطلاعات تشکیل شده برگشت می خورد
+
+        // Must stay the final line added, since it balances against all preceding transactions.
+        // Any line appended after this call would leave the entry unbalanced.
+        var saleTransaction = await GetSaleTransaction(transactionDtos);
+
+        if (saleTransaction != null)
+        {
+            transactionDtos.Add(saleTransaction);
+        }
+        #endregion
+
+        return transactionDtos;
+        #endregion
+    }
+}

@@ -1,0 +1,147 @@
+using VelraNo.Application.Contracts.Services.Common;
+
+namespace VelraNo.Infrastructure.Services;
+
+public partial class ReceptionAccountDocumentService(IApplicationDbContext dbContext, IAccountingService accountingService,
+        IAccountingSubtitleService subtitleService, IApplicationUserManager userManager, IDepartmentService departmentService,
+        ILaboratoryAppRequestService laboratoryAppRequestService, IExceptionLogService exceptionLogService) : IReceptionAccountDocumentService, IScopedDependency
+{
+    private async Task<AddAccountDocumentDto.TransactionDto?> Sale_Rc_RcItem(long saleAmount)
+    {
+        // Zero or negative sales produce no line.
+        if (saleAmount <= 0) return null;
+
+        return new AddAccountDocumentDto.TransactionDto
+        {
+            Amount = saleAmount,
+            TransactionType = AccountTransactionType.Credit,
+            SubsidiaryAccountId = await GetDefaultActionSubIdAsync(AccountingAction.Sale),
+            Description = "فروش"
+        };
+    }
+    /// <summary>
+    /// Must run after every other line is in the list, since it balances against their totals.
+    /// </summary>
+    private async Task<AddAccountDocumentDto.TransactionDto?> Sale_Cost_RcItem(List<AddAccountDocumentDto.TransactionDto> transactions)
+    {
+        var allDebt = transactions.Where(x => x.TransactionType == AccountTransactionType.Debit)
+         .Sum(x => x.Amount);
+        var allCredit = transactions.Where(x => x.TransactionType == AccountTransactionType.Credit)
+         .Sum(x => x.Amount);
+
+
+        // The balancing line covers only an excess of debits. For example, debits of 1,200 and
+        // credits of 900 give a sales credit of 300; if credits already match or exceed debits,
+        // nothing is added.
+        var dif = allDebt - allCredit;
+        if (dif <= 0)
+            return null;
+        return new AddAccountDocumentDto.TransactionDto
+        {
+
+            Amount = dif,
+            TransactionType = AccountTransactionType.Credit,
+            SubsidiaryAccountId = await GetDefaultActionSubIdAsync(AccountingAction.Sale),
+            Description = "فروش"
+        };
+    }
+    private async Task<AddAccountDocumentDto.TransactionDto?> PatientReceptionCancellationPay(int? patientId, long credAmount, int? accountingObjectId, string? patientName)
+    {
+        // A line with no amount or no accounting object is skipped rather than failing; callers
+        // must handle the null.
+        if (credAmount <= 0 || accountingObjectId is null)
+            return null;
+        // A name or an id is required to label the line; missing both is treated as a caller
+        // error.
+        if (patientName is null && patientId is null)
+            throw new InvalidOperationException("patient id can not be null");
+        // An explicit name wins over the database lookup. If the patient id matches no row, the
+        // name is null and the description is built without it.
+        var patientsidiaryCode = patientName ?? await dbContext.Patients.Where(x => x.Id == patientId).Select(x => x.User.FirstName + " " + x.User.LastName).FirstOrDefaultAsync();
+        var transaction = new AddAccountDocumentDto.TransactionDto
+        {
+            AccountingObjectId = accountingObjectId,
+            Amount = credAmount,
+            TransactionType = AccountTransactionType.Credit,
+            SubsidiaryAccountId = await GetDefaultActionSubIdAsync(AccountingAction.PatientCredit),
+            Description = "طلب بیمار " + patientsidiaryCode + " بابت ابطال پذیرش"
+        };
+        return transaction;
+    }
+    private async Task<AddAccountDocumentDto.TransactionDto?> SupplementaryInsCreditTransaction(int? supplementInsuranceId, long supplementShareAmount, int? accountingObjectId, string? supplementInsuranceName)
+    {
+        // Non-positive shares yield no insurer line.
+        if (supplementShareAmount <= 0 || accountingObjectId is null)
+            return null;
+        if (supplementInsuranceName is null && supplementInsuranceId is null)
+            throw new InvalidOperationException("supplementInsuranceId  cannot be null");
+        // The title lookup runs only when no name is passed; an unknown id leaves the title out of
+        // the description.
+        var insuranceName = supplementInsuranceName ?? await dbContext.SupplementaryInsurances.Where(x => x.Id == supplementInsuranceId).Select(x => x.Title).FirstOrDefaultAsync();
+        var transaction = new AddAccountDocumentDto.TransactionDto
+        {
+            AccountingObjectId = accountingObjectId,
+            Amount = supplementShareAmount,
+            TransactionType = AccountTransactionType.Debit,
+            SubsidiaryAccountId = await GetDefaultActionSubIdAsync(AccountingAction.SupplementaryInsuranceTransactions),
+            Description = "سهم بیمه تکمیلی  " + insuranceName + " از پذیرش"
+        };
+        return transaction;
+    }
+
+    private async Task<AddAccountDocumentDto.TransactionDto?> PatientReceptionDebt(int? patientId, long debtAmount, int? accountingObjectId, string? patientName)
+    {
+        if (debtAmount <= 0 || accountingObjectId is null)
+            return null;
+        if (patientName is null && patientId is null)
+            throw new InvalidOperationException("patient id can not be null");
+        var patientsidiaryCode = patientName ?? await dbContext.Patients.Where(x => x.Id == patientId).Select(x => x.User.FirstName + " " + x.User.LastName).FirstOrDefaultAsync();
+        var transaction = new AddAccountDocumentDto.TransactionDto
+        {
+            AccountingObjectId = accountingObjectId,
+            Amount = debtAmount,
+            TransactionType = AccountTransactionType.Debit,
+            SubsidiaryAccountId = await GetDefaultActionSubIdAsync(AccountingAction.PatientDebt),
+            Description = "بدهی بیمار " + patientsidiaryCode + " بابت پذیرش"
+        };
+        return transaction;
+    }
+    private async Task<AddAccountDocumentDto.TransactionDto?> PatientDebtCreditAsync(int? patientId, long amount, int? accountingObjectId, string? patientName)
+    {
+        // Unlike the other patient lines, the amount is not checked here, so a zero or negative
+        // settlement still produces a line.
+        if (accountingObjectId is null)
+            return null;
+        if (patientName is null && patientId is null)
+            throw new InvalidOperationException("patientId  cannot be null");
+        var patientsidiaryCode = patientName ?? (await dbContext.Patients.Where(x => x.Id == patientId).Select(x => x.User.FirstName + " " + x.User.LastName).FirstOrDefaultAsync()!);
+        var transaction = new AddAccountDocumentDto.TransactionDto
+        {
+            AccountingObjectId = accountingObjectId,
+            Amount = amount,
+            TransactionType = AccountTransactionType.Credit,
+            SubsidiaryAccountId = await GetDefaultActionSubIdAsync(AccountingAction.PatientDebt),
+            Description = "تراکنش تسویه بدهی بیمار " + patientsidiaryCode
+        };
+        return transaction;
+    }
+    private async Task<int> GetDefaultActionSubIdAsync(AccountingAction accountingAction,
+        CancellationToken cancellationToken = default)
+    {
+        var accountingActionDto = accountingAction.ToDto();
+        // A null main code means the pair of document type and kind has no configured subtitle,
+        // and building the line cannot go on.
+        var sub2Code = await subtitleService.GetSubtitleMainCodeFromPatientDocumentTypeAndKind(accountingActionDto.DocumentType, accountingActionDto.DocumentKind);
+
+        if (sub2Code is null)
+            throwExp($"آیتم حسابداری یافت نشد DocumentType = {accountingActionDto.DocumentType} - action = {accountingActionDto.DocumentKind}");
+        // Picks the first active subtitle whose parent code is the resolved main code; the query
+        // has no ordering, so with several active children the one chosen is not fixed.
+        var sub3 =
+            await dbContext.AccountingSubtitles.AsNoTracking()
+                .FirstOrDefaultAsync(x => x.ParentCode == sub2Code! && x.Status == Status.Active, cancellationToken) ??
+            throwExp($"آیتم شماره 3 یافت نشد  action = {accountingAction} - parentCode = {sub2Code}");
+
+        return sub3.Id;
+    }
+}

@@ -1,0 +1,161 @@
+#nullable disable
+using AutoMapper;
+using AutoMapper.QueryableExtensions;
+using DNTCommon.Web.Core;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
+using Microsoft.EntityFrameworkCore;
+using VelraNo.Application.Contracts.Infrastructure;
+using VelraNo.Shared.Utils;
+using HtmlToOpenXml;
+using VelraNo.Application.ApiResult;
+using VelraNo.Application.Contracts.Repositories;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.Contracts.Services.Common;
+using VelraNo.Application.DTOs.Requests.Doctor;
+using VelraNo.Application.DTOs.Requests.Report;
+using VelraNo.Application.DTOs.Responses.Report;
+using VelraNo.Domain.Entities;
+using VelraNo.Persistence;
+using System.Linq.Expressions;
+using DNTPersianUtils.Core;
+using Microsoft.EntityFrameworkCore.Internal;
+using VelraNo.Domain.Entityes;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using VelraNo.Application.Contract.Persistence.Repositories;
+using VelraNo.Application.DTOs.Requests.Report.GenericReport;
+using VelraNo.Application.DTOs.Requests.UnitOfMeasurement;
+using VelraNo.Application.DTOs.Responses.DoneService;
+using VelraNo.Application.DTOs.Responses.Doctor;
+using VelraNo.Application.DTOs.Responses.Reception;
+using VelraNo.Persistence.SPResult;
+using Dapper;
+using VelraNo.Infrastructure.Dapper;
+using System.Text.Json;
+using System.Threading;
+using VelraNo.Application.DTOs.SongInformation;
+using VelraNo.Application.DTOs.Tariff;
+using VelraNo.Application.DTOs.Warehouse;
+using VelraNo.Domain.Entityes.Report;
+using VelraNo.Domain.Entities.ValueObjects;
+using VelraNo.Persistence.Contracts;
+using VelraNo.Domain.Entities.Stimulsoft;
+using VelraNo.Domain.Enumerations;
+using static VelraNo.Application.DTOs.Requests.AhvalMotefareghe.SearchAhvalMotefareghBasedOnCodeMelliRequestDto;
+using VelraNo.Application.DTOs.Requests.Insurance;
+using static VelraNo.Application.DTOs.Responses.Report.ServiceCostPeriodic.GetServiceCostPeriodicReportResponse;
+using VelraNo.Application.DTOs.Responses.Report.DashboardNew;
+using VelraNo.Application.DTOs.Responses.Report.DeliveredService;
+using VelraNo.Application.DTOs.Responses.Report.DeliveredWork;
+using VelraNo.Domain.Entities.Identity;
+using VelraNo.Domain.Entities.InstitutionContracting;
+using static VelraNo.Application.DTOs.Responses.InstitutionContracting.GetContractingPricingDetailResponse;
+using VelraNo.Application.DTOs.Responses.SongInformation;
+using VelraNo.Domain.Entities.Facilities;
+using VelraNo.Domain.Entities.FacilityReception;
+using VelraNo.Domain.Entities.ProductsAndServices;
+using VelraNo.Domain.Entities.TreasuryReceiptManagement;
+using VelraNo.Domain.Entities.TreeInformationManagement.Node;
+using VelraNo.Domain.Entities.UserDismissal;
+using VelraNo.Domain.Entities.UserMovementBetweenUnits;
+using VelraNo.Domain.Entities.Warehouses;
+using VelraNo.Infrastructure.Services;
+using Stimulsoft.Base.Events;
+using Stimulsoft.Base;
+using VelraNo.Infrastructure.ArchiveReport.BrokerDailyBalanceRoro;
+using VelraNo.Infrastructure.Filter;
+using System.Diagnostics.CodeAnalysis;
+using System.Reflection.Metadata;
+using DocumentFormat.OpenXml;
+using Group = VelraNo.Application.DTOs.Requests.Report.CreditPatientFinancial.Group;
+using VelraNo.Infrastructure.Extensions;
+
+namespace VelraNo.Infrastructure.Services;
+
+public partial class ReportService : IReportService, IScopedDependency
+{
+    public async Task<GetReceptionDailyReportResponseDto> GetReceptionDailyReport(GetReceptionReportParams request)
+    {
+        // The shared query builder applies the request's filters, so this report and the other
+        // reception reports select the same receptions.
+        var query = GetReceptionReportsQuery(request);
+
+        // The projection runs in the database and only these five columns are loaded. Ordering by
+        // reception date decides which row is first in each group below, but it does not change
+        // the group totals.
+        var data = await query
+            .OrderByDescending(x => x.ReceptionDate)
+            .Select(x => new
+            {
+                x.CreatorId,
+                x.DoctorId,
+                Creator = x.Creator.FirstName + " " + x.Creator.LastName,
+                Doctor = x.Doctor.User.FirstName + " " + x.Doctor.User.LastName,
+                Paid = x.Paid
+            })
+            .ToListAsync(CancellationToken.None);
+
+        // Rows are grouped in memory by doctor and creator together, so one creator who registered
+        // patients for several doctors yields one row per doctor. Names come from the first row of
+        // each group, which is enough because every row sharing an id pair carries the same joined
+        // names.
+        var result = data.GroupBy(x => new { x.DoctorId, x.CreatorId })
+            .Select(x => new GetReceptionDailyReportResponseDto.GetReceptionDailyReportResponseDetailDto()
+            {
+                CreatorId = x.Key.CreatorId,
+                DoctorId = x.Key.DoctorId.GetValueOrDefault(),
+                CreatorFullName = x.First().Creator,
+                DoctorFullName = x.First().Doctor,
+                Count = x.Count(),
+                ReceivedAmount = x.Sum(p => p.Paid),
+            }).ToList();
+
+        return new GetReceptionDailyReportResponseDto()
+        {
+            List = result
+        };
+    }
+
+    /// <summary>
+    /// This method runs synchronously inside an async signature, because the stored procedure call
+    /// is not awaited.
+    /// </summary>
+    public async Task<AssistantDeliveredServicesReportResponse> GetAssistantDeliveredServicesReport(
+        GetAssistantDeliveredServicesReportParams request)
+    {
+        // Parameters are passed by position, so their order must match the stored procedure's
+        // parameter list. Reordering, adding or removing one without changing the procedure shifts
+        // every value after it.
+        var spResult = _sqlRepository.ExecStoredProcedure<AssistantDeliveredServiceReportSpResult>(
+            "AssistantDeliveredServicesReport",
+            new(request.FromDate),
+            new(request.ToDate),
+            new(request.AssistantId),
+            new(request.InsuranceId.HasValue ? request.InsuranceId.Value : 0),
+            new(request.DepartmentId),
+            new (request.Formol),
+            new(request.OnlyFormol),
+            new(request.WidthDate),
+            new(request.WidthPartyDate)
+            );
+
+        // Every row is labelled "Insurance" whatever its insurance id. The numeric id and code are
+        // turned into strings for the response DTO.
+        var result = spResult.Select(x => new GetAssistantDeliveredServicesReportDto()
+        {
+            Id = x.Id.ToString(),
+            AssistantCode = x.AssistantCode.ToString(),
+            AssistantName = x.AssistantName,
+            Total = x.Total,
+            InsuranceIds = x.InsuranceId,
+            Type = "Insurance",
+            Amount = x.Amount,
+        }).ToArray();
+
+        return new AssistantDeliveredServicesReportResponse() { Data = result };
+    }
+}

@@ -1,0 +1,121 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Query;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.Contracts.Services.Common;
+using VelraNo.Application.DTOs.Requests.Report;
+using VelraNo.Application.DTOs.Responses.Report;
+using VelraNo.Application.Exceptions;
+using VelraNo.Application.Helpers;
+using VelraNo.Domain.Common;
+using VelraNo.Domain.Entities;
+using VelraNo.Infrastructure.Token.Extentions;
+using VelraNo.Persistence;
+using VelraNo.Persistence.Extensions;
+using VelraNo.Services.Dto.Requests;
+using User = VelraNo.Domain.Entities.User;
+
+namespace VelraNo.Infrastructure.Services;
+
+public partial class ReportService(IUnitOfWork uow, ICurrentUser currentUser, ICenterProviderService centerProviderService) : IReportService, IScopedDependency
+{
+    
+    public async Task<GetSecretaryRollCallReportResponse> GetSecretaryRollCallAsync(int secretaryId, GetSecretaryWorkTimeParams request)
+    {
+        Ensure.ArgumentNotNull(request, nameof(request));
+
+        var centerId = centerProviderService.GetCenterId();
+
+        request.From ??= DateTime.Now;
+        request.UpTo ??= DateTime.Now;
+        var daysDifference = (request.UpTo.Value - request.From.Value).TotalDays;
+
+        //دریافت ورود و خروج منشی
+        var secLog = await uow.History.FilterCenter(centerId)
+            .Where(x => ((int)x.LogType == 1 || (int)x.LogType == 2) && x.SecretaryId == secretaryId)
+            .OrderBy(x => x.CreateDate).AsNoTracking().ToListAsync();
+
+        var days = Enumerable.Range(0, (int)Math.Round(daysDifference + 1))
+            .Select(day => new GetSecretaryRollCallDaysReport
+            {
+                WorkDurationPerDay = 0,
+                AttendanceReports = new List<GetSecretaryRollCallAttendanceReports>()
+            }).ToList();
+
+        return new GetSecretaryRollCallReportResponse
+        {
+            Days = days,
+            DailyWorkingHours = 0
+        };
+    }
+
+    public async Task<GetSecretaryWorkTimeResponse> GetSecretaryWorkTimeAsync(GetSecretaryWorkTimeParams request)
+    {
+        Ensure.ArgumentNotNull(request, nameof(request));
+
+        var centerId = centerProviderService.GetCenterId();
+
+        var userId = currentUser.CurrentUserId();
+
+        var receptions = await uow.Receptions
+            .AsNoTracking()
+            .AsSplitQuery()
+            .Include(x => x.Doctor)
+            .ThenInclude(x => x.User)
+            .Include(x => x.DoneServices)
+            .ThenInclude(x => x.CenterServiceDetail)
+            .ThenInclude(x => x.ServiceDetail)
+            .FilterByDateTime(request, s => s.ReceptionDate)
+            .FilterCenter(centerId).Where(x => x.DoctorId != null && x.CreatorId == userId)
+            .ToListAsync();
+
+        var doctorServices = receptions.GroupBy(x => x.DoctorId).ToList();
+
+        var newPatientRegisteredCount = await uow.CenterPatients
+            .FilterByDateTime(request, s => s.CreateDate)
+            .Where(x => x.CreatorId == userId).CountAsync();
+
+        var secLogs = await uow.History
+            .FilterByDateTime(request, s => s.CreateDate)
+            .Where(x => ((int)x.LogType == 1 || (int)x.LogType == 2) && x.SecretaryId == userId)
+            .OrderBy(x => x.CreateDate)
+            .AsNoTracking()
+            .ToListAsync();
+
+        var result = new GetSecretaryWorkTimeResponse
+        {
+            ServiceCost = receptions.Sum(x => x.ServicesCost),
+            VisitsCost = receptions.Sum(x => x.CostOfVisit),
+            NewPatientRegisteredCount = newPatientRegisteredCount,
+            CenterDiscountAmount = receptions.Sum(x => x.CenterDiscount),
+            DoctorDiscountAmount = receptions.Sum(x=> x.DoctorDiscount),
+            PatientAmount = receptions.Sum(x=> x.PatientShare),
+            TotalPaidAmount = receptions.Sum(x=> x.Paid),
+            InsuranceSharedAmount = receptions.Sum(x=> x.InsuranceShare),
+            WorkTime = CalculateWorkTimeAsync(secLogs).Item1
+        };
+        
+        foreach (var reception in doctorServices)
+        {
+            result.Receptions.Add(new GetSecretaryWorkTimeReceptionsResponse()
+            {
+                DoctorId = reception.Key.Value,
+                DoctorFullName = $@"{reception.First().Doctor.User.FirstName} {reception.First().Doctor.User.LastName}",
+                ReceptionCount = reception.Count(),
+                RevokedReceptionCount = reception.Count(x => x.IsDelete)
+            });
+        }
+        
+        var services = receptions.SelectMany(x => x.DoneServices).GroupBy(x => x.CenterServiceDetailId).ToList();
+        
+        foreach (var grouping in services)
+        {
+            result.Services.Add(new GetSecretaryWorkShiftServices()
+            {
+                ServiceName = grouping.First().CenterServiceDetail.ServiceDetail.Title,
+                Count = grouping.Count()
+            });
+        }
+        
+        return result;
+    }
+}

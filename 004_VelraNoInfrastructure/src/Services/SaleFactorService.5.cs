@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.Contracts.Services.Common;
+using VelraNo.Shared.AppEnums;
+using VelraNo.Application.DTOs.Requests.Factor;
+using VelraNo.Application.DTOs.Requests.Material;
+using VelraNo.Application.DTOs.Requests.MaterialInsuranceAmount;
+using VelraNo.Application.DTOs.Responses;
+using VelraNo.Application.DTOs.Responses.Commons;
+using System.Data;
+using VelraNo.Shared.Extensions;
+using System.Data.Common;
+using VelraNo.Logging;
+using Microsoft.Data.SqlClient;
+using VelraNo.Shared.Constants;
+using VelraNo.Application.DTOs.Responses.Factor;
+using GenericFilter;
+using VelraNo.Application.Helpers;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.ChangeTracking;
+using Microsoft.Extensions.Options;
+using VelraNo.Application.Exceptions;
+using System.Threading.Tasks;
+using VelraNo.Domain.Entities;
+
+namespace VelraNo.Infrastructure.Services
+{
+    public partial class SaleFactorService : ISaleFactorService, IScopedDependency
+    {
+        /// <summary>
+        /// Records consumable usage for one reception. Nothing is saved here: removals and
+        /// additions stay tracked on the context until the caller saves, so a failure part way
+        /// leaves no rows written by this method.
+        /// </summary>
+        public async Task SaveMaterialsAsync(int receptionId, List<SaleFactorDetailDto> materials, bool editMode)
+        {
+            Ensure.ArgumentNotNull(materials, nameof(materials));
+
+            var reception = await _dbContext.Receptions.AsNoTracking().FirstOrDefaultAsync(x => x.Id == receptionId);
+            if (reception is null)
+            {
+                throw new BadRequestException($"اطلاعات  پذیرش  یافت نشد");
+            }
+
+
+            if (editMode)
+            {
+                // Only usage rows not tied to a done service are cleared, so materials recorded
+                // against a service survive an edit and are not priced twice.
+                _dbContext.UsedMaterials.RemoveRange(await _dbContext.UsedMaterials.Where(x =>
+                    x.ReceptionId == receptionId && x.DoneServiceId == null).ToListAsync());
+            }
+
+
+            foreach (var material in materials)
+            {
+                var materialInsuranceAmount = await _dbContext.MaterialInsuranceAmount.AsNoTracking()
+                    .FirstOrDefaultAsync(x => x.Id == material.MaterialInsuranceAmountId);
+
+                if (materialInsuranceAmount is null)
+                {
+                        throw new BadRequestException($"اقلام مصرفی با کد بیمه ای {material.MaterialInsuranceAmountId} یافت نشد ");
+                }
+
+                if (editMode)
+                {
+                    // In edit mode the earlier stock move for this material is undone before
+                    // deducting again; without it the same visit would reduce stock twice.
+                    // Materials dropped from the list get no rollback here, since the loop only
+                    // covers materials still sent.
+                    await _warehouseService.RollBackWareHouseOperationAsync(new RollbackWarehouseOperationDto
+                    {
+                        MaterialId = materialInsuranceAmount.MaterialId,
+                        ReceptionId = receptionId
+                    });
+                }
+
+                // Stock is taken from the reception's department, and the `!` assumes every
+                // reception has one; a null DepartmentId throws here. Quantitative deduction is
+                // not allowed and the department constraint check is skipped.
+                await _warehouseService.DecreaseMaterialInventoryCountByDepartmentAsync(new UpdateMaterialInventoryCountByDepartmentDto
+                {
+                    MaterialId = materialInsuranceAmount.MaterialId,
+                    ReceptionId = receptionId,
+                    DepartmentId = reception.DepartmentId!.Value,
+                    Count = material.Count
+                }, quantitativeDeductionAllowed: false, checkDepartmentConstraint: false);
+
+
+                // Pricing takes the insurance and supplement rules from the tariff row, not from
+                // the request, so the client cannot change shares.
+                var response = await _materialInsuranceAmountService.CalculatePriceAsync(new CalculateMaterialInsuranceAmountDto()
+                {
+                    Count = material.Count,
+                    MaterialId = materialInsuranceAmount.MaterialId,
+                    PaymentMethod = materialInsuranceAmount.PaymentMethod,
+                    InsurancePercent = materialInsuranceAmount.InsurancePercent,
+                    InsurancePaymentCeiling = materialInsuranceAmount.InsurancePaymentCeiling,
+                    InsuranceFixedAmount = materialInsuranceAmount.InsuranceFixedAmount,
+                    SupplementInsurancePaymentMethod = materialInsuranceAmount.SupplementInsurancePaymentMethod,
+                    SupplementInsurancePercent = materialInsuranceAmount.SupplementInsurancePercent,
+                    SupplementInsurancePaymentCeiling = materialInsuranceAmount.SupplementInsurancePaymentCeiling,
+                    SupplementInsuranceFixedAmount = materialInsuranceAmount.SupplementInsuranceFixedAmount,
+                });
+
+                // The price split is stored as computed now, so later tariff changes do not alter
+                // this visit's amounts.
+                _dbContext.UsedMaterials.Add(new UsedMaterial
+                {
+                    Count = material.Count,
+                    MaterialInsuranceAmountId = material.MaterialInsuranceAmountId,
+                    ReceptionId = receptionId,
+                    UnitCost = response.UnitPrice,
+                    MaterialCost = response.Price,
+                    InsuranceShareAmount = response.InsuranceShareAmount,
+                    SupplementInsuranceShareAmount = response.SupplementInsuranceShareAmount,
+                    PatientShareAmount = response.PatientShareAmount,
+                });
+            }
+        }
+    }
+}

@@ -1,0 +1,210 @@
+using System.Linq;
+using System.Threading.Tasks;
+using AutoMapper;
+using LicenseManager.Services.Services;
+using Microsoft.EntityFrameworkCore;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.Contracts.Services.Common;
+using VelraNo.Application.DTOs.Requests.ReserveTime;
+using VelraNo.Application.DTOs.Requests.TreatmentPeriod;
+using VelraNo.Application.DTOs.Responses.TreatmentPeriod;
+using VelraNo.Application.Exceptions;
+using VelraNo.Application.Helpers;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.Patients;
+using VelraNo.Domain.Entities.Physiotherapy;
+using VelraNo.Domain.Enums;
+using VelraNo.Persistence.DataContext;
+using VelraNo.Services.Dto.Requests;
+using VelraNo.Services.Dto.Responses;
+
+namespace VelraNo.Infrastructure.Services;
+
+public partial class TreatmentPeriodService(
+    ApplicationDbContext context,
+    IMapper mapper,
+    ICenterServiceDetailService centerServiceDetailService,
+    ICenterService centerService,
+    IReserveTimeService reserveTimeService,
+    IAssistantReserveTimeService assistantReserveTimeService,
+    ISmsService smsService
+    ) : ITreatmentPeriodService , IScopedDependency
+{
+    private readonly ApplicationDbContext _context = context;
+    private readonly IMapper _mapper = mapper;
+    private readonly ICenterServiceDetailService _centerServiceDetailService = centerServiceDetailService;
+    private readonly ICenterService _centerService = centerService;
+    private readonly IReserveTimeService _reserveTimeService = reserveTimeService;
+    private readonly IAssistantReserveTimeService _assistantReserveTimeService = assistantReserveTimeService;
+    private readonly ISmsService _smsService = smsService;
+
+    /// <summary>
+    /// Adds a treatment period: fills any session lacking a shift range with the earliest free
+    /// slot, validates, prices each service from its center service detail, saves, then schedules
+    /// reminder texts.
+    /// </summary>
+    public async Task<TreatmentPeriod> AddAsync(AddTreatmentPeriodDto request)
+    {
+        foreach (var item in request.TreatmentPeriodTimes)
+        {
+            // A session that already names an assistant or doctor shift range, with a nonzero id,
+            // is left as sent; zero counts as no shift range.
+            if (item.CenterAssistantShiftRangeId != null && item.CenterAssistantShiftRangeId != 0)
+                continue;
+            if(item.CenterDoctorShiftRangeId != null && item.CenterDoctorShiftRangeId != 0)
+                continue;
+            // Auto-booking needs exactly one provider, so sending both DoctorId and AssistantId,
+            // or neither, is rejected.
+            if(item.DoctorId != null && item.AssistantId != null)
+                throw new BadRequestException("فقط یکی از فیلدهای DoctorId یا AssistantId باید ارسال شود.");
+            if(item.DoctorId == null && item.AssistantId == null)
+                throw new BadRequestException("برای ثبت نوبت باید DoctorId یا AssistantId ارسال شود.");
+            
+            if (item.DoctorId != null)
+            {
+                var doctorSifts = await _reserveTimeService.GetDoctorShiftTimesAsync(
+                    new GetCenterFreeTimesParams { DoctorId = item.DoctorId.Value }, null, true);
+                // Only the first returned day and its first free time are used, so the session
+                // lands on the earliest slot the reservation service lists.
+                var firstTime = doctorSifts.FirstOrDefault();
+                if (doctorSifts == null || doctorSifts.Count == 0 || firstTime.FreeTimes == null || firstTime.FreeTimes.Count == 0)
+                    throw new BadRequestException("نوبت آزاد برای پزشک یافت نشد");
+                var shift = firstTime.FreeTimes.FirstOrDefault();
+                
+                // The chosen shift range, date and time are written back onto the request item so
+                // validation and mapping below see a fully specified session.
+                item.CenterDoctorShiftRangeId = firstTime.CenterDoctorShiftRangeId;
+                item.Date = firstTime.Date;
+                item.Time = shift.Time;
+            }
+            else if (item.AssistantId != null)
+            {
+                var assistantsSifts = await _assistantReserveTimeService.GetShiftTimesAsync(
+                    new GetCenterFreeTimesParams { AssistantId = item.AssistantId.Value }, null, true);
+                var firstTime = assistantsSifts.FirstOrDefault();
+                if (assistantsSifts == null || assistantsSifts.Count == 0 || firstTime.FreeTimes == null || firstTime.FreeTimes.Count == 0)
+                    throw new BadRequestException("نوبت آزاد برای دستار یافت نشد");
+                var shift = firstTime.FreeTimes.FirstOrDefault();
+                
+                item.CenterAssistantShiftRangeId = firstTime.CenterAssistantShiftRangeId;
+                item.Date = firstTime.Date;
+                item.Time = shift.Time;
+            }
+            
+
+        }
+        
+        // This check runs after the loop above, which already reads request.TreatmentPeriodTimes.
+        Ensure.ArgumentNotNull(request, nameof(request));
+
+        var centerInfo = _centerService.GetCenterId();
+        
+        await ValidateTempTimeAndServices(request.TreatmentPeriodTempTimes);
+        await ValidateTreatmentPeriod(request);
+
+        var data = _mapper.Map<TreatmentPeriod>(request);
+
+        data.SetCenter(centerInfo);
+
+        // Sessions are validated and stamped only when the request has any; a period with none is
+        // saved without them.
+        if (request.TreatmentPeriodTimes?.Any() == true)
+        {
+            await ValidateTreatmentPeriodTime(request.TreatmentPeriodTimes);
+            foreach (var treatment in data.TreatmentPeriodTimes)
+            {
+                // Each session inherits clinic, office and patient from the center and request
+                // rather than from client input.
+                treatment.ClinicId = centerInfo.ClinicId;
+                treatment.OfficeId = centerInfo.OfficeId;
+                treatment.PatientId = request.PatientId;
+                if (treatment.TreatmentPeriodTimeServices?.Any() == true)
+                {
+
+                    // ToList takes a snapshot so the loop does not enumerate the navigation
+                    // collection while it is being changed.
+                    foreach (var service in treatment.TreatmentPeriodTimeServices.ToList())
+                    {
+                        var centerServiceDetail =
+                            await _context.CenterServiceDetails.AsNoTracking().FirstOrDefaultAsync(x => x.Id == service.CenterServiceDetailId);
+
+                        // Cost is looked up from the stored service detail on each save, so the
+                        // saved price reflects current center pricing, not a value sent by the
+                        // client.
+                        service.ServiceCost = await _centerServiceDetailService.GetCenterServiceCostAsync(centerServiceDetail);
+                    }
+                }
+            }
+        }
+
+        //Save
+        _context.TreatmentPeriods.Add(data);
+        // Reminders are created only after the save succeeds, so they refer to stored ids.
+        await _context.SaveChangesAsync();
+        
+        await CreateReminderSmsAsync(data, null);
+
+        
+        return data;
+    }
+
+    /// <summary>
+    /// Update is scoped to the current center; a period of another center is reported as not found.
+    /// </summary>
+    public async Task UpdateAsync(UpdateTreatmentPeriodDto request)
+    {
+        var centerInfo = _centerService.GetCenterId();
+
+        await ValidateTempTimeAndServices(request.TreatmentPeriodTempTimes , true);
+        await ValidateTreatmentPeriod(request , true);
+
+        var data = await _context.TreatmentPeriods
+            .FirstOrDefaultAsync(x => x.Id == request.Id && x.CenterId == centerInfo.CenterId);
+
+        if (data == null)
+            throw new BadRequestException("اطلاعاتی برای ویرایش یافت نشد");
+
+        // This reads the tracked entity before mapping, and is not used further in this method.
+        var oldTreatmentPeriodTimeId = data.TreatmentPeriodTimes?.FirstOrDefault()?.Id;
+        // An untracked copy with sessions and services is loaded before mapping, so the reminder
+        // step can compare the old schedule with the new one.
+        var oldData = await _context.TreatmentPeriods
+            .Include(x => x.TreatmentPeriodTimes)
+            .ThenInclude(x => x.TreatmentPeriodTimeServices)
+            .AsNoTracking()
+            .FirstOrDefaultAsync(x => x.Id == request.Id && x.CenterId == centerInfo.CenterId);
+
+        _mapper.Map(request, data);
+
+        if (request.TreatmentPeriodTimes?.Any() == true)
+        {
+            await ValidateTreatmentPeriodTime(request.TreatmentPeriodTimes , true);
+
+            foreach (var treatment in data.TreatmentPeriodTimes)
+            {
+                // Unlike add, clinic and office are not reassigned here; only the patient is
+                // refreshed.
+                treatment.PatientId = request.PatientId;
+
+                if (treatment.TreatmentPeriodTimeServices?.Any() == true)
+                {
+                    foreach (var service in treatment.TreatmentPeriodTimeServices.ToList())
+                    {
+                        var centerServiceDetail =
+                            await _context.CenterServiceDetails.AsNoTracking().FirstOrDefaultAsync(x => x.Id == service.CenterServiceDetailId);
+
+                        service.ServiceCost = await _centerServiceDetailService.GetCenterServiceCostAsync(centerServiceDetail);
+                    }
+                }
+            }
+        }
+
+        // Save
+        _context.TreatmentPeriods.Update(data);
+        await _context.SaveChangesAsync();
+        
+        // Passing the previous state lets reminder creation react to what changed.
+        await CreateReminderSmsAsync(data , oldData);
+
+    }
+}

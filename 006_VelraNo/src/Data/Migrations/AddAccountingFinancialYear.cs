@@ -1,0 +1,15 @@
+using Microsoft.EntityFrameworkCore.Migrations;
+
+#nullable disable
+
+namespace VelraNo.Data.Migrations;
+
+public partial class AddAccountingFinancialYear : Migration
+{
+    /// <summary>
+    /// EF Core instantiates migrations by reflection, so this stays public and parameterless.
+    /// </summary>
+    public AddAccountingFinancialYear()
+    {
+    }
+}

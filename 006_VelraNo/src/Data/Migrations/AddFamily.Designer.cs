@@ -1,0 +1,10 @@
+using Microsoft.EntityFrameworkCore.Migrations;
+
+#nullable disable
+
+namespace VelraNo.Data.Migrations
+{
+    public partial class AddFamily : Migration
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using VelraNo.Persistence.DataContext;
+
+#nullable disable
+
+namespace VelraNo.Data.Migrations
+{
+    [DbContext(typeof(ApplicationDbContext))]
+    [Migration("20240708121945_AddFilenameToGallery")]
+    public partial class AddFilenameToGallery : Migration
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using Microsoft.EntityFrameworkCore.Migrations;
+
+#nullable disable
+
+namespace VelraNo.Data.Migrations
+{
+    public partial class AddHealthInfoSetting : Migration
+    {
+        /// <summary>
+        /// EF Core creates migrations by reflection; keep this public and parameterless.
+        /// </summary>
+        public AddHealthInfoSetting()
+        { }
+    }
+}

@@ -1,0 +1,14 @@
+#pragma warning disable 1591
+
+using Microsoft.EntityFrameworkCore.Migrations;
+
+namespace VelraNo.Data.Migrations
+{
+    public partial class AddPatientCity : Migration
+    {
+        public AddPatientCity()
+        {
+        }
+    }
+}
+#pragma warning restore 1591

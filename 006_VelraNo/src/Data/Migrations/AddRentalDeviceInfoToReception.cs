@@ -1,0 +1,9 @@
+using Microsoft.EntityFrameworkCore.Migrations;
+
+namespace VelraNo.Data.Migrations
+{
+    /// <inheritdoc />
+    public partial class AddRentalDeviceInfoToReception : Migration
+    {
+    }
+}

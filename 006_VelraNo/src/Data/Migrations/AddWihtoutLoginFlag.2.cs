@@ -1,0 +1,14 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
+using VelraNo.Persistence.DataContext;
+
+#nullable disable
+
+namespace VelraNo.Data.Migrations
+{
+    public partial class AddWihtoutLoginFlag : Migration
+    {
+    }
+}

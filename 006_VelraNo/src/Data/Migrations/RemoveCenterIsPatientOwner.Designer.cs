@@ -1,0 +1,11 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+#nullable disable
+
+namespace VelraNo.Data.Migrations
+{
+    public partial class RemoveCenterIsPatientOwner : Migration
+    {
+    }
+}

@@ -1,0 +1,16 @@
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using VelraNo.Persistence.DataContext;
+
+#nullable disable
+
+namespace VelraNo.Data.Migrations
+{
+    /// <inheritdoc />
+    [DbContext(typeof(ApplicationDbContext))]
+    [Migration("20240901174633_UpdateDoneServiceForSharedFolders")]
+    public partial class UpdateDoneServiceForSharedFolders : Migration
+    {
+        
+    }
+}

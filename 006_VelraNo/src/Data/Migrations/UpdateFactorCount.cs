@@ -1,0 +1,12 @@
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using VelraNo.Persistence.DataContext;
+
+namespace VelraNo.Data.Migrations
+{
+    [DbContext(typeof(ApplicationDbContext))]
+    [Migration("20240821123639_UpdateFactorCount")]
+    public partial class UpdateFactorCount : Migration
+    {
+    }
+}

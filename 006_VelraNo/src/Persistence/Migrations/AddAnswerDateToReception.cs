@@ -1,0 +1,13 @@
+#nullable disable
+
+using Microsoft.EntityFrameworkCore.Migrations;
+
+#nullable disable
+
+namespace VelraNo.Persistence.Migrations
+{
+    /// <inheritdoc />
+    public partial class AddAnswerDateToReception : Migration
+    {
+    }
+}

@@ -1,0 +1,10 @@
+#pragma warning disable
+using Microsoft.EntityFrameworkCore.Migrations;
+
+namespace VelraNo.Persistence.Migrations
+{
+    /// <inheritdoc />
+    public partial class AddCreatedByIxlaLixToReserveTime : Migration
+    {
+    }
+}

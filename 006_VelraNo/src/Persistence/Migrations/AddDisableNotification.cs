@@ -1,0 +1,10 @@
+using Microsoft.EntityFrameworkCore.Migrations;
+
+#nullable disable
+
+namespace VelraNo.Persistence.Migrations
+{
+    public partial class AddDisableNotification : Migration
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Migrations;
+
+#nullable disable
+
+namespace VelraNo.Persistence.Migrations
+{
+    public partial class AddDoNotShowInLabLabelPrint : Migration
+    {
+    }
+}

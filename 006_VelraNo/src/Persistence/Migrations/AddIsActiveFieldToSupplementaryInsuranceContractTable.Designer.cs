@@ -1,0 +1,16 @@
+using VelraNo.Persistence.DataContext;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
+
+#nullable disable
+
+namespace VelraNo.Persistence.Migrations
+{
+    [DbContext(typeof(ApplicationDbContext))]
+    [Migration("20260524114713_AddIsActiveFieldToSupplementaryInsuranceContractTable")]
+    public partial class AddIsActiveFieldToSupplementaryInsuranceContractTable
+    {
+    }
+}

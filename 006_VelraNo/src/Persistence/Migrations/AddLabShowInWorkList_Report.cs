@@ -1,0 +1,11 @@
+#nullable disable
+
+using Microsoft.EntityFrameworkCore.Migrations;
+
+namespace VelraNo.Persistence.Migrations
+{
+    /// <inheritdoc />
+    public partial class AddLabShowInWorkList_Report : Migration
+    {
+    }
+}

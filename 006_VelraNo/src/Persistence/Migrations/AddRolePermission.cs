@@ -1,0 +1,9 @@
+using Microsoft.EntityFrameworkCore.Migrations;
+
+#nullable disable
+
+namespace VelraNo.Persistence.Migrations;
+/// <inheritdoc />
+public partial class AddRolePermission : Migration
+{
+}

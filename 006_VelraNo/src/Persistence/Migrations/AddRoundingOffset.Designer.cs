@@ -1,0 +1,16 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
+using VelraNo.Persistence.DataContext;
+
+#nullable disable
+
+namespace VelraNo.Persistence.Migrations
+{
+    [DbContext(typeof(ApplicationDbContext))]
+    [Migration("20250205071817_AddRoundingOffset")]
+    public partial class AddRoundingOffset : Migration
+    {
+    }
+}

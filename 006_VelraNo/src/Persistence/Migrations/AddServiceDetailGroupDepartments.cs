@@ -1,0 +1,12 @@
+using Microsoft.EntityFrameworkCore.Migrations;
+using Microsoft.EntityFrameworkCore.SqlServer.Metadata;
+
+#nullable disable
+
+namespace VelraNo.Persistence.Migrations
+{
+    /// <inheritdoc />
+    public partial class AddServiceDetailGroupDepartments : Migration
+    {
+    }
+}

@@ -1,0 +1,12 @@
+#nullable disable
+
+using Microsoft.EntityFrameworkCore.Migrations;
+
+#nullable disable
+
+namespace VelraNo.Persistence.Migrations;
+
+/// <inheritdoc />
+public partial class AddStartQueueNumber : Migration
+{
+}

@@ -1,0 +1,15 @@
+#pragma warning disable 1591
+
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using VelraNo.Persistence.DataContext;
+
+namespace VelraNo.Persistence.Migrations
+{
+    [DbContext(typeof(ApplicationDbContext))]
+    [Migration("20250917075855_AddVistalSignDate")]
+    public partial class AddVistalSignDate : Migration
+    {
+    }
+}
+#pragma warning restore 1591

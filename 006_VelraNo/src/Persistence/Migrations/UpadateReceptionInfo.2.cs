@@ -1,0 +1,8 @@
+using Microsoft.EntityFrameworkCore.Migrations;
+
+namespace VelraNo.Persistence.Migrations;
+
+/// <inheritdoc />
+public partial class UpadateReceptionInfo : Migration
+{
+}

@@ -1,0 +1,14 @@
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using VelraNo.Persistence.DataContext;
+
+#nullable disable
+
+namespace VelraNo.Persistence.Migrations;
+
+/// <inheritdoc />
+[DbContext(typeof(ApplicationDbContext))]
+[Migration("20250309073629_UpdateDoneService")]
+public partial class UpdateDoneService : Migration
+{
+}

@@ -1,0 +1,11 @@
+using Microsoft.EntityFrameworkCore.Migrations;
+
+#nullable disable
+
+namespace VelraNo.Persistence.Migrations
+{
+    /// <inheritdoc />
+    public partial class _140504010935AddWareHouseReleaseTotalAmount : Migration
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace VelraNo.Shared.AppEnums;
+
+/// <summary>
+/// Values are fixed, non-sequential identifiers; Azad is 1, not the first-declared value.
+/// </summary>
+public enum Insurances
+{
+    Tamin = 7,
+    Salamat = 11,
+    Azad = 1
+}
