@@ -1,0 +1,26 @@
+using VelraNo.Application.Contracts;
+using VelraNo.Application.Contracts.Services.Common;
+using VelraNo.Shared.Common;
+
+var builder = WebApplication.CreateBuilder(args);
+builder.Services.Configure<AppConfiguration>(builder.Configuration);
+builder.Services.AddHttpContextAccessor();
+builder.Services.AddMemoryCache();
+
+// Every class marked IScopedDependency or ISingletonDependency is registered against its own
+// interfaces with that lifetime.
+var types = typeof(Program).Assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition).ToList();
+foreach (var type in types)
+{
+    ServiceLifetime? lifetime = typeof(ISingletonDependency).IsAssignableFrom(type) ? ServiceLifetime.Singleton
+        : typeof(IScopedDependency).IsAssignableFrom(type) ? ServiceLifetime.Scoped : null;
+    if (lifetime is null)
+        continue;
+    foreach (var contract in type.GetInterfaces().Where(i => i != typeof(IScopedDependency) && i != typeof(ISingletonDependency)))
+        builder.Services.Add(new ServiceDescriptor(contract, type, lifetime.Value));
+}
+
+var app = builder.Build();
+foreach (var type in types.Where(t => typeof(IEndpoint).IsAssignableFrom(t)))
+    ((IEndpoint)Activator.CreateInstance(type)!).MapEndpoint(app);
+app.Run();
