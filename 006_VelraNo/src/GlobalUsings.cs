@@ -1,2 +1,8 @@
 // The namespaces that the files of parts 002 to 007 use without a using directive.
 global using System.ComponentModel.DataAnnotations;
+global using AutoMapper;
+global using Microsoft.EntityFrameworkCore;
+global using VelraNo.Application.Contracts.Services;
+global using VelraNo.Application.Contracts.Services.Common;
+global using VelraNo.Domain.Entities;
+global using VelraNo.Shared.AppEnums;
