@@ -1,0 +1,36 @@
+// Stands in for SQL Server on a machine that can't have it: runs VelraNo's EF Core model on
+// PostgreSQL (Npgsql) and makes PostgreSQL take the model as it is, without changing the model.
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Storage;
+
+namespace VelraNo.Stubs.PostgreSql;
+
+public static class PostgreSqlStandIn
+{
+    /// <summary>
+    /// Uses PostgreSQL for the context. DateTime values keep SQL Server's meaning (no time zone),
+    /// and the SQL Server forms in the model (bracketed names in index filters) are read in
+    /// PostgreSQL's form.
+    /// </summary>
+    public static DbContextOptionsBuilder UsePostgreSqlStandIn(this DbContextOptionsBuilder options, string connectionString)
+    {
+        AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
+        return options.UseNpgsql(connectionString, o => o.CommandTimeout(600))
+            .ReplaceService<IModelCustomizer, SqlServerFormsModelCustomizer>();
+    }
+
+    /// <summary>
+    /// Creates the database and the schema from the model when the database is empty. The
+    /// functions that the model's default values call (NEWID()) are made first.
+    /// </summary>
+    public static void CreateSchemaIfEmpty(DbContext context)
+    {
+        var creator = context.GetService<IRelationalDatabaseCreator>();
+        if (!creator.Exists())
+            creator.Create();
+        context.Database.ExecuteSqlRaw("CREATE OR REPLACE FUNCTION newid() RETURNS uuid AS 'SELECT gen_random_uuid()' LANGUAGE SQL");
+        if (!creator.HasTables())
+            creator.CreateTables();
+    }
+}
