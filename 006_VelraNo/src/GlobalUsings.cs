@@ -6,3 +6,4 @@ global using VelraNo.Application.Contracts.Services;
 global using VelraNo.Application.Contracts.Services.Common;
 global using VelraNo.Domain.Entities;
 global using VelraNo.Shared.AppEnums;
+global using AppEnums = VelraNo.Shared.AppEnums;

@@ -39,7 +39,7 @@ public class Doctor : BaseEntity
     /// <summary>
     /// New doctors default to the specialists' offices group when no code is given.
     /// </summary>
-    public MunicipalityDoctorGroup? MunicipalityDoctorCode { get; set; } = MunicipalityDoctorGroup.DoctorsOfficesSpecialists;
+    public MunicipalityDoctorGroup? MunicipalityDoctorCode { get; set; } = MunicipalityDoctorGroup.Doctor;
     /// <summary>
     /// Controls whether this doctor appears for online booking.
     /// </summary>

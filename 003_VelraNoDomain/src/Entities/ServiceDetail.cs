@@ -8,7 +8,6 @@ using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.Laboratory;
 using VelraNo.Domain.Entities.SupplementaryInsurances;
 using VelraNo.Shared;
-using AppEnums = VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Domain.Entities;
 
@@ -247,8 +246,8 @@ public class ServiceDetail : BaseCenterEntity
             {
                 switch (normalValue.Operator)
                 {
-                    case AppEnums.LabNormalValueOperator.Between:
-                        // Between needs both bounds; MinValue 10 and MaxValue 20 render as
+                    case AppEnums.LabNormalValueOperator.Range:
+                        // Range needs both bounds; MinValue 10 and MaxValue 20 render as
                         // "10-20".
                         if (normalValue.MinValue != null && normalValue.MaxValue != null)
                             value = $"{normalValue.MinValue}-{normalValue.MaxValue}";
@@ -258,9 +257,9 @@ public class ServiceDetail : BaseCenterEntity
                             ? $"{GetDisplayName(AppEnums.LabNormalValueOperator.LessThan)} {normalValue.Value}" 
                             : "";
                         break;
-                    case AppEnums.LabNormalValueOperator.LessThanOrEqual:
+                    case AppEnums.LabNormalValueOperator.LessThanEqual:
                         value = normalValue.Value != null 
-                            ? $"{GetDisplayName(AppEnums.LabNormalValueOperator.LessThanOrEqual)} {normalValue.Value}" 
+                            ? $"{GetDisplayName(AppEnums.LabNormalValueOperator.LessThanEqual)} {normalValue.Value}" 
                             : "";
                         break;
                     case AppEnums.LabNormalValueOperator.GreaterThan:
@@ -268,12 +267,12 @@ public class ServiceDetail : BaseCenterEntity
                             ? $"{GetDisplayName(AppEnums.LabNormalValueOperator.GreaterThan)} {normalValue.Value}" 
                             : "";
                         break;
-                    case AppEnums.LabNormalValueOperator.GreaterThanOrEqual:
+                    case AppEnums.LabNormalValueOperator.GreaterThanEqual:
                         value = normalValue.Value != null 
-                            ? $"{GetDisplayName(AppEnums.LabNormalValueOperator.GreaterThanOrEqual)} {normalValue.Value}" 
+                            ? $"{GetDisplayName(AppEnums.LabNormalValueOperator.GreaterThanEqual)} {normalValue.Value}" 
                             : "";
                         break;
-                    case AppEnums.LabNormalValueOperator.Equal:
+                    case AppEnums.LabNormalValueOperator.Value:
                         value = normalValue.Value != null ? $"{normalValue.Value}" : "";
                         break;
                 }

@@ -55,6 +55,6 @@ namespace VelraNo.Domain.Entities
         /// </summary>
         [StringLength(1000)]
         public string TimeZoneInfoId { get; set; }
-        public Center Center { get; set; }
+        public BaseCenter Center { get; set; }
     }
 }

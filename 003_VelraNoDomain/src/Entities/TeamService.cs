@@ -2,8 +2,6 @@ using VelraNo.Domain.Common;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using VelraNo.Domain.Entities.TreatmentFlow;
-using VelraNo.Domain.Entities.Commission;
 
 namespace VelraNo.Domain.Entities
 {

@@ -15,7 +15,7 @@ namespace VelraNo.Domain.Entities
         public int CenterId { get; set; }
 
         [ForeignKey(nameof(CenterId))]
-        public Center Center { get; set; }
+        public BaseCenter Center { get; set; }
 
         public int TeamServiceId { get; set; }
 

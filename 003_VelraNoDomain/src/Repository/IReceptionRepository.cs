@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Models;
-using VelraNo.Shared.Entities;
 using VelraNo.Services.Dto.Requests;
 
 

@@ -57,9 +57,9 @@ public class InsuranceContract : BaseCenterEntity
     public ICollection<Reception> Receptions { get; set; }
     public ICollection<TreatmentPeriod> TreatmentPeriods { get; set; }
     /// <summary>
-    /// New contracts start as Main unless the type is set.
+    /// New contracts start as Insurance unless the type is set.
     /// </summary>
-    public InsuranceContractType ContractType { get; set; } = InsuranceContractType.Main;
+    public InsuranceContractType ContractType { get; set; } = InsuranceContractType.Insurance;
 
     /// <summary>
     /// درصد تخفیف روی کل نوبت

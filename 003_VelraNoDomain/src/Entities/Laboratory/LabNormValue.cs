@@ -1,6 +1,5 @@
 using System.ComponentModel.DataAnnotations;
 using VelraNo.Domain.Common;
-using VelraNo.Domain.Entities.Centers;
 using VelraNo.Shared;
 
 namespace VelraNo.Domain.Entities.Laboratory;

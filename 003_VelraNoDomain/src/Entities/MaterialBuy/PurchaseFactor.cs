@@ -1,5 +1,4 @@
 using VelraNo.Domain.Common;
-using VelraNo.Domain.Entities.WareHouse;
 using VelraNo.Shared;
 using System.ComponentModel.DataAnnotations;
 

@@ -1,0 +1,71 @@
+using VelraNo.Domain.Common;
+using VelraNo.Domain.Entities.FamilyMembers;
+using VelraNo.Domain.Entities.MaterialSale;
+using VelraNo.Domain.Entities.Physiotherapy;
+using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Domain.Entities.SalarySetting;
+using VelraNo.Shared.AppEnums;
+
+namespace VelraNo.Domain.Entities;
+
+/// <summary>
+/// A person who can sign in; doctors, patients, secretaries and assistants all point at one user
+/// row, and UserTypes says which roles the user holds in which center.
+/// </summary>
+public class User : BaseEntity
+{
+    [MaxLength(100)]
+    public string FirstName { get; set; }
+    [MaxLength(100)]
+    public string LastName { get; set; }
+    [MaxLength(200)]
+    public string UserName { get; set; }
+    /// <summary>
+    /// SHA-256 hash of the password, never the plain text.
+    /// </summary>
+    public string Password { get; set; }
+    [MaxLength(10)]
+    public string NationalCode { get; set; }
+    [MaxLength(11)]
+    public string PhoneNumber { get; set; }
+    [MaxLength(11)]
+    public string Mobile { get; set; }
+    [MaxLength(200)]
+    public string Email { get; set; }
+    public Gender? Gender { get; set; }
+    public DateTime? BirthDate { get; set; }
+    public byte[] Picture { get; set; }
+    /// <summary>
+    /// Guid.Empty marks a user that cannot sign in.
+    /// </summary>
+    public Guid UniqueId { get; set; }
+
+    public ICollection<UserType> UserTypes { get; set; }
+    public ICollection<Message> MessageRecipients { get; set; }
+    public ICollection<Message> MessageSenders { get; set; }
+    public ICollection<History> SecretaryHistories { get; set; }
+    public ICollection<History> AssistantHistories { get; set; }
+    public ICollection<History> LogCreatorHistories { get; set; }
+    public ICollection<CalenderEvent> SubmittedEvents { get; set; }
+    public ICollection<CalenderEvent> ReceivedEvents { get; set; }
+    public ICollection<ReceptionAssistantSelected> ReceptionAssistantSelected { get; set; }
+    public ICollection<Reception> ApprovedReceptions { get; set; }
+    public ICollection<Reception> Receptions { get; set; }
+    public ICollection<Reception> AssistantReceptions { get; set; }
+    public ICollection<Reception> RevokedReceptions { get; set; }
+    public ICollection<Reception> StatusChangedReceptions { get; set; }
+    public ICollection<Reception> MedicalRecordApprovedReceptions { get; set; }
+    public ICollection<SaleFactor> AssistantSaleFactors { get; set; }
+    public ICollection<SaleFactor> SecretarySaleFactors { get; set; }
+    public ICollection<WarehouseTransfer> WarehouseTransfersOfDeliveryUser { get; set; }
+    public ICollection<WarehouseTransfer> WarehouseTransfersOfTransfereeUser { get; set; }
+    public ICollection<Family> Parents { get; set; }
+    public ICollection<Family> FamilyMembers { get; set; }
+    public ICollection<SecretarySalarySetting> SecretarySalarySettings { get; set; }
+    public ICollection<AssistantSalarySetting> AssistantSalarySetting { get; set; }
+    public ICollection<WareHouseRelease> WareHouseUserReceives { get; set; }
+    public ICollection<WareHouseRelease> WareHouseUserReleases { get; set; }
+    public ICollection<DoneService> DeliveredServices { get; set; }
+    public ICollection<DoneService> GrabbedServices { get; set; }
+    public ICollection<TreatmentPeriodLog> TreatmentPeriodLogs { get; set; }
+}
