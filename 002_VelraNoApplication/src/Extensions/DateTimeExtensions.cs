@@ -1,0 +1,19 @@
+using System.Globalization;
+
+namespace VelraNo.Application.Extensions;
+
+/// <summary>
+/// Jalali (Persian calendar) formatting of dates.
+/// </summary>
+public static class DateTimeExtensions
+{
+    private static readonly PersianCalendar Calendar = new();
+
+    /// <summary>
+    /// The date as a Jalali yyyy/MM/dd string, e.g. 2024-03-20 gives 1403/01/01.
+    /// </summary>
+    public static string ToJalaliDate(this DateTime date)
+    {
+        return $"{Calendar.GetYear(date):0000}/{Calendar.GetMonth(date):00}/{Calendar.GetDayOfMonth(date):00}";
+    }
+}

@@ -1,0 +1,15 @@
+using System.Reflection;
+
+namespace VelraNo.Application.Extensions;
+
+public static class EnumExtensions
+{
+    /// <summary>
+    /// The Name of the value's [Display] attribute, or the value's own name when it has none.
+    /// </summary>
+    public static string GetDisplayName(this Enum value)
+    {
+        var member = value.GetType().GetMember(value.ToString()).FirstOrDefault();
+        return member?.GetCustomAttribute<DisplayAttribute>()?.GetName() ?? value.ToString();
+    }
+}

@@ -1,0 +1,12 @@
+namespace VelraNo.Application.Extensions;
+
+public static class MoneyExtensions
+{
+    /// <summary>
+    /// Rounds an amount to a whole rial, halves away from zero (12.5 gives 13, -12.5 gives -13).
+    /// </summary>
+    public static long ToRoundMoney(this decimal amount)
+    {
+        return (long)Math.Round(amount, MidpointRounding.AwayFromZero);
+    }
+}
