@@ -20,6 +20,6 @@ namespace VelraNo.License
         /// Passing forceFromServer as true skips any stored result; the bool reports validity
         /// alongside the licence details.
         /// </summary>
-        Task<(bool, LicenseInfoResponseDto)> CheckLicenseAsync(BaseCenterDto centerInfo, bool forceFromServer = false);
+        Task<(bool isValid, LicenseInfoResponseDto licenseInfo)> CheckLicenseAsync(BaseCenterDto centerInfo, bool forceFromServer = false);
     }
 }
