@@ -10,6 +10,11 @@ namespace VelraNo.Data.Migrations
     [Migration("20240501122442_AddAccountingChecks")]
     public partial class AddAccountingChecks : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
         public AddAccountingChecks()
         {
         }

@@ -6,6 +6,11 @@ namespace VelraNo.Data.Migrations;
 
 public partial class AddAccountingFinancialYear : Migration
 {
+    /// <inheritdoc />
+    protected override void Up(MigrationBuilder migrationBuilder)
+    {
+    }
+
     /// <summary>
     /// EF Core instantiates migrations by reflection, so this stays public and parameterless.
     /// </summary>

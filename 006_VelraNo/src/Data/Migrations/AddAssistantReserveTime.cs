@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20231231114251_AddAssistantReserveTime")]
     public partial class AddAssistantReserveTime : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20241031061029_AddAttendence")]
     public partial class AddAttendence : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -13,5 +13,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240921163219_AddBankToWalletTransaction")]
     public partial class AddBankToWalletTransaction : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -16,5 +16,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240714102528_AddCenterUniqueId")]
     public partial class AddCenterUniqueId : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

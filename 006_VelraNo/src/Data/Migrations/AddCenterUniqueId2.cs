@@ -11,6 +11,11 @@ namespace VelraNo.Data.Migrations
     [Migration("20240714102932_AddCenterUniqueId2")]
     public partial class AddCenterUniqueId2 : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
         /// <summary>
         /// EF Core creates migrations by reflection, so this public parameterless constructor must
         /// remain.

@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240831103037_AddDiscountToSaleFactorDetails")]
     public partial class AddDiscountToSaleFactorDetails : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

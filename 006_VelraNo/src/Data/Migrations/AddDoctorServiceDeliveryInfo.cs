@@ -13,5 +13,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20241020085822_AddDoctorServiceDeliveryInfo")]
     public partial class AddDoctorServiceDeliveryInfo : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -15,5 +15,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20231105062323_AddDoctorSignature")]
     public partial class AddDoctorSignature : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -12,5 +12,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240709104818_AddDoneServiceDrug")]
     public partial class AddDoneServiceDrug : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -8,4 +8,10 @@ namespace VelraNo.Data.Migrations;
 
 [DbContext(typeof(ApplicationDbContext))]
 [Migration("20240829062446_AddEmployeeCenter")]
-public partial class AddEmployeeCenter : Migration;
+public partial class AddEmployeeCenter : Migration
+{
+    /// <inheritdoc />
+    protected override void Up(MigrationBuilder migrationBuilder)
+    {
+    }
+}

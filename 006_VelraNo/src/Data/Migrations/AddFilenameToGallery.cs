@@ -15,7 +15,7 @@ namespace VelraNo.Data.Migrations
             // also renames the column here, no longer matching databases that already applied
             // this.
             migrationBuilder.AddColumn<string>(
-                name: nameof(Domain.BlogModels.Gallery.FileName),
+                name: nameof(Domain.Entities.Gallery.FileName),
                 table: "Galleries",
                 type: "nvarchar(max)",
                 nullable: true
@@ -27,7 +27,7 @@ namespace VelraNo.Data.Migrations
         {
             // Remove the Filename column from the Galleries table
             migrationBuilder.DropColumn(
-                name: nameof(Domain.BlogModels.Gallery.FileName),
+                name: nameof(Domain.Entities.Gallery.FileName),
                 table: "Galleries"
             );
         }

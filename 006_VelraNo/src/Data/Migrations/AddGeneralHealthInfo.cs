@@ -8,6 +8,11 @@ namespace VelraNo.Data.Migrations
     public partial class AddGeneralHealthInfo : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             // Dropping the table permanently discards every health record row stored in it.

@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240928192409_AddGeneralHealthInfoGroup")]
     public partial class AddGeneralHealthInfoGroup : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -15,6 +15,10 @@ namespace VelraNo.Data.Migrations
     /// <inheritdoc />
     public partial class AddInsuranceConstractDiscountToReception : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }
 

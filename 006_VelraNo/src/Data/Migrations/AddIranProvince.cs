@@ -12,6 +12,11 @@ namespace VelraNo.Data.Migrations
     [Migration("20240713095005_AddIranProvince")]
     public partial class AddIranProvince : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
         public AddIranProvince()
         { }
     }

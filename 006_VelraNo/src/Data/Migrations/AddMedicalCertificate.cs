@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240718101515_AddMedicalCertificate")]
     public partial class AddMedicalCertificate : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

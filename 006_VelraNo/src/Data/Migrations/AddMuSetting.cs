@@ -13,5 +13,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240720112123_AddMuSetting")]
     public partial class AddMuSetting : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

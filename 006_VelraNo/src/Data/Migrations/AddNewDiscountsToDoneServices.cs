@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240901080918_AddNewDiscountsToDoneServices")]
     public partial class AddNewDiscountsToDoneServices : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -6,6 +6,11 @@ namespace VelraNo.Data.Migrations
 {
     public partial class AddPatientCity : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
         public AddPatientCity()
         {
         }

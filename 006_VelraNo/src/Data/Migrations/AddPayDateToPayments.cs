@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240828100503_AddPayDateToPayments")]
     public partial class AddPayDateToPayments : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -12,5 +12,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240327063501_AddPosDevice")]
     public partial class AddPosDevice : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20241029102855_AddPrescribeGroup")]
     public partial class AddPrescribeGroup : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20231105084842_AddReagent")]
     public partial class AddReagent : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -7,5 +7,9 @@ namespace VelraNo.Data.Migrations
     /// <inheritdoc />
     public partial class AddRoomtype : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

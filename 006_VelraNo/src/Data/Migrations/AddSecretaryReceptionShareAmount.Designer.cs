@@ -7,5 +7,9 @@ namespace VelraNo.Data.Migrations
 
     public partial class AddSecretaryReceptionShareAmount : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

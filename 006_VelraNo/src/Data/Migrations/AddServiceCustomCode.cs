@@ -6,5 +6,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240915182717_AddServiceCustomCode")]
     public partial class AddServiceCustomCode : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -12,6 +12,11 @@ namespace VelraNo.Data.Migrations
 
     public partial class AddSharedFolder : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
         /// <summary>
         /// EF Core creates migrations through a public parameterless constructor, so keep this one
         /// public.

@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20241019164819_AddSharedFolderUser")]
     public partial class AddSharedFolderUser : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -14,6 +14,11 @@ namespace VelraNo.Data.Migrations;
 public partial class AddSupplementInsuranceContract : Migration
 {
     /// <inheritdoc />
+    protected override void Up(MigrationBuilder migrationBuilder)
+    {
+    }
+
+    /// <inheritdoc />
     protected override void Down(MigrationBuilder migrationBuilder)
     {
         // Every foreign key is dropped first because SQL Server will not drop a primary key that a

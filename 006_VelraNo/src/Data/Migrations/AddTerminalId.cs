@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20241015082438_AddTerminalId")]
     public partial class AddTerminalId : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

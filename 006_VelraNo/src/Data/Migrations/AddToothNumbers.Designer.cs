@@ -11,6 +11,11 @@ namespace VelraNo.Data.Migrations
     [Migration("20231115061018_AddToothNumbers")]
     public partial class AddToothNumbers : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
         public AddToothNumbers()
         {
         }

@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240923074326_AddUniqueIdToCenterShifts")]
     public partial class AddUniqueIdToCenterShifts : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

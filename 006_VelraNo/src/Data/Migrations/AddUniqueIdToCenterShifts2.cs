@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240923094415_AddUniqueIdToCenterShifts2")]
     public partial class AddUniqueIdToCenterShifts2 : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240828110124_AddUnlimitedToSupplementInsuranceConstracts")]
     public partial class AddUnlimitedToSupplementInsuranceConstracts : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

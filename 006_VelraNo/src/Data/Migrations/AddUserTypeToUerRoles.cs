@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20241028103120_AddUserTypeToUerRoles")]
     public partial class AddUserTypeToUerRoles : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

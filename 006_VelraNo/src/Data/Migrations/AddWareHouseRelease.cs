@@ -10,4 +10,8 @@ namespace VelraNo.Data.Migrations;
 [Migration("20240708102648_AddWareHouseRelease")]
 public partial class AddWareHouseRelease : Migration
 {
+    /// <inheritdoc />
+    protected override void Up(MigrationBuilder migrationBuilder)
+    {
+    }
 }

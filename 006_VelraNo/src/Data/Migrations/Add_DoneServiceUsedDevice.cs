@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240706103916_Add_DoneServiceUsedDevice")]
     public partial class Add_DoneServiceUsedDevice : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -10,5 +10,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240420074301_Add_OverFifteenYearsExperience_To_Doctors")]
     public partial class Add_OverFifteenYearsExperience_To_Doctors : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

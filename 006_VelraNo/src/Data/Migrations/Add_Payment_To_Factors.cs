@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240424062917_Add_Payment_To_Factors")]
     public partial class Add_Payment_To_Factors : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

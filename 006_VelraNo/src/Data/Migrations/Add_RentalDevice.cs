@@ -7,6 +7,10 @@ namespace VelraNo.Data.Migrations
     /// <inheritdoc />
     public partial class Add_RentalDevice : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
 
         /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)

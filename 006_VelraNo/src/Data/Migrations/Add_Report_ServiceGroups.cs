@@ -8,5 +8,8 @@ namespace VelraNo.Data.Migrations;
 
 public partial class Add_Report_ServiceGroups : Migration
 {
-
+    /// <inheritdoc />
+    protected override void Up(MigrationBuilder migrationBuilder)
+    {
+    }
 }

@@ -7,5 +7,9 @@ namespace VelraNo.Data.Migrations
     /// <inheritdoc />
     public partial class Add_Title_To_InsuranceContract : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -10,4 +10,8 @@ using VelraNo.Persistence.DataContext;
 
 internal partial class ApplicationDbContextModelSnapshot : ModelSnapshot
 {
+    /// <inheritdoc />
+    protected override void BuildModel(ModelBuilder modelBuilder)
+    {
+    }
 }

@@ -7,4 +7,8 @@ using Microsoft.EntityFrameworkCore.Infrastructure;
 [Migration("20240713123255_CustomMaterialName")]
 public partial class CustomMaterialName : Migration
 {
+    /// <inheritdoc />
+    protected override void Up(MigrationBuilder migrationBuilder)
+    {
+    }
 }

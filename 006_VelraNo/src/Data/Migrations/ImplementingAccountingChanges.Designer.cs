@@ -9,6 +9,11 @@ using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 namespace VelraNo.Data.Migrations
 {
     public partial class ImplementingAccountingChanges : Migration {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
         public ImplementingAccountingChanges() {
             
         }

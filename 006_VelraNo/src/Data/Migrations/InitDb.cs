@@ -8,6 +8,11 @@ namespace VelraNo.Data.Migrations
     public partial class InitDb : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             // Reverting this migration removes every table listed here along with all of its rows.

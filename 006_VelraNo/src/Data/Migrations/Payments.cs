@@ -4,5 +4,9 @@ namespace VelraNo.Data.Migrations
 {
     public partial class Payments : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240818072840_RemoveCenterMaterials")]
     public partial class RemoveCenterMaterials : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -10,5 +10,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240624053716_Remove_Unnecessary_Columns")]
     public partial class Remove_Unnecessary_Columns : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

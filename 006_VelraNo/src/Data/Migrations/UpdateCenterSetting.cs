@@ -6,8 +6,6 @@ using VelraNo.Persistence.DataContext;
 
 namespace VelraNo.Data.Migrations
 {
-    [DbContext(typeof(ApplicationDbContext))]
-    [Migration("20240911184614_UpdateCenterSetting")]
     public partial class UpdateCenterSetting : Migration
     {
         protected override void Up(MigrationBuilder migrationBuilder)

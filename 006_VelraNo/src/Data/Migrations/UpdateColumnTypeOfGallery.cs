@@ -4,5 +4,9 @@ namespace VelraNo.Data.Migrations
 {
     public partial class UpdateColumnTypeOfGallery : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -5,8 +5,15 @@ using Microsoft.EntityFrameworkCore.Migrations;
 namespace VelraNo.Data.Migrations
 {
     /// <inheritdoc />
+    [Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(VelraNo.Persistence.DataContext.ApplicationDbContext))]
+    [Microsoft.EntityFrameworkCore.Migrations.Migration("20240923065607_UpdateDoctorReserveTime")]
     public partial class UpdateDoctorReserveTime : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
         /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {

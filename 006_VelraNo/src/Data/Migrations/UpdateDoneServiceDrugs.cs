@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240827092829_UpdateDoneServiceDrugs")]
     public partial class UpdateDoneServiceDrugs : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

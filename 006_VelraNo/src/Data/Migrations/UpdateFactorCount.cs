@@ -8,5 +8,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240821123639_UpdateFactorCount")]
     public partial class UpdateFactorCount : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -10,5 +10,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20231224122126_UpdateGeneralAccount")]
     public partial class UpdateGeneralAccount : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

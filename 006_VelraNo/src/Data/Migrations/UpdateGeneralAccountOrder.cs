@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20231224122400_UpdateGeneralAccountOrder")]
     public partial class UpdateGeneralAccountOrder : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -8,5 +8,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240821122450_UpdateMaterialCountType")]
     public partial class UpdateMaterialCountType : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

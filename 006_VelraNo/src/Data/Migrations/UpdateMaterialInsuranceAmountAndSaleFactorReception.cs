@@ -12,6 +12,11 @@ namespace VelraNo.Data.Migrations
     public partial class UpdateMaterialInsuranceAmountAndSaleFactorReception : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             // Foreign keys are dropped first because SQL Server refuses to drop an index or column

@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240912175059_UpdateReceptionAccountDocuments")]
     public partial class UpdateReceptionAccountDocuments: Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

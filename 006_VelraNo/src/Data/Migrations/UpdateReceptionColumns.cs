@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240813055354_UpdateReceptionColumns")]
     public partial class UpdateReceptionColumns : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240706061221_UpdateSalamatDrugRepo")]
     public partial class UpdateSalamatDrugRepo : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

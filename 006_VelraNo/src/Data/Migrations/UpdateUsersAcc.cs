@@ -8,6 +8,11 @@ namespace VelraNo.Data.Migrations
     public partial class UpdateUsersAcc : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             migrationBuilder.DropTable(

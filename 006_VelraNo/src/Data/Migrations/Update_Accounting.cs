@@ -13,6 +13,11 @@ namespace VelraNo.Data.Migrations
     public partial class Update_Accounting : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             // Constraints go first, then indexes, then columns, because SQL Server refuses to drop

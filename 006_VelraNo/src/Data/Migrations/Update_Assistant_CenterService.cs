@@ -10,5 +10,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240130084141_Update_Assistant_CenterService")]
     public partial class Update_Assistant_CenterService : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

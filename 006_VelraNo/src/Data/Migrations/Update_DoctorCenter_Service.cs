@@ -12,6 +12,11 @@ namespace VelraNo.Data.Migrations
     [Migration("20240111105348_Update_DoctorCenter_Service")]
     public partial class Update_DoctorCenter_Service : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
         /// <summary>
         /// EF Core creates migration instances through a public parameterless constructor, so this
         /// must stay public.

@@ -14,5 +14,9 @@ namespace VelraNo.Data.Migrations
     public partial class Update_Reception_InsuranceId : Migration
 
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20240311110551_Update_Reception_Rental_Device")]
     public partial class Update_Reception_Rental_Device : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

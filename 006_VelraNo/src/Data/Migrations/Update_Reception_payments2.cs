@@ -7,5 +7,9 @@ using VelraNo.Persistence.DataContext;
 
 namespace VelraNo.Data.Migrations {
     public partial class Update_Reception_payments2 : Migration {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

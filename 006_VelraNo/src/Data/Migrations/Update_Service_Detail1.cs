@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20231227095111_Update_Service_Detail1")]
     public partial class Update_Service_Detail1 : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -7,5 +7,9 @@ namespace VelraNo.Data.Migrations
     [DbContext(typeof(VelraNo.Persistence.DataContext.ApplicationDbContext))]
     [Migration("20231230071210_Update_Teeth")]
     public partial class Update_Teeth : Migration {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

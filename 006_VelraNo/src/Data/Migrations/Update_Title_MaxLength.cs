@@ -13,5 +13,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20231204060538_Update_Title_MaxLength")]
     public partial class Update_Title_MaxLength : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

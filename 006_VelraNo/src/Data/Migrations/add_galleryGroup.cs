@@ -9,5 +9,9 @@ namespace VelraNo.Data.Migrations
     /// <inheritdoc />
     public partial class add_galleryGroup : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

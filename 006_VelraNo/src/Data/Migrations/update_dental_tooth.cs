@@ -11,5 +11,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20231227111906_update_dental_tooth")]
     public partial class update_dental_tooth : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

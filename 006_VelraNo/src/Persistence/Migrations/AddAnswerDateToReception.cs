@@ -9,5 +9,9 @@ namespace VelraNo.Persistence.Migrations
     /// <inheritdoc />
     public partial class AddAnswerDateToReception : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

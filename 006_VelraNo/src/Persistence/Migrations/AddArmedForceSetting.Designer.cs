@@ -12,5 +12,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20251204035104_AddArmedForceSetting")]
     public partial class AddArmedForceSetting : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

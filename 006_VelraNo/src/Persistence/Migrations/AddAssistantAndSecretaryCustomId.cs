@@ -9,6 +9,11 @@ namespace VelraNo.Persistence.Migrations
 {
     public partial class AddAssistantAndSecretaryCustomId : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
         /// <summary>
         /// Rolling back drops both tables outright, so every stored custom assistant and secretary
         /// identifier is lost.

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250204095319_AddAssistantDetail")]
     public partial class AddAssistantDetail : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

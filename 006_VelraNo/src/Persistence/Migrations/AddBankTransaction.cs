@@ -8,6 +8,11 @@ namespace VelraNo.Persistence.Migrations
     public partial class AddBankTransaction : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             // Rolling back drops the whole table, deleting every stored bank transaction.

@@ -8,4 +8,8 @@ namespace VelraNo.Persistence.Migrations;
 
 public partial class AddBasicPercent : Migration
 {
+    /// <inheritdoc />
+    protected override void Up(MigrationBuilder migrationBuilder)
+    {
+    }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20251224084535_AddConversionRateToMaterial")]
     public partial class AddConversionRateToMaterial : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20241221061927_AddCustomCodeToParaCliniceReportTemplate")]
     public partial class AddCustomCodeToParaCliniceReportTemplate : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -8,6 +8,11 @@ namespace VelraNo.Persistence.Migrations
     public partial class AddCustomerClub : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             // The foreign key from Receptions goes first, because SQL Server refuses to drop

@@ -9,5 +9,9 @@ namespace VelraNo.Persistence.Migrations
 {
     public partial class AddDicountAmountForInsurances : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -6,5 +6,9 @@ namespace VelraNo.Persistence.Migrations
 {
     public partial class AddDisableNotification : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20241127111116_AddDiscountToPirchaseFactor")]
     public partial class AddDiscountToPirchaseFactor : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -9,5 +9,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20251014114146_AddDitasInfoToReception")]
     public partial class AddDitasInfoToReception : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

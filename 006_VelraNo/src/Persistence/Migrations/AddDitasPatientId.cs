@@ -10,5 +10,9 @@ namespace VelraNo.Persistence.Migrations
 {
     public partial class AddDitasPatientId : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,6 +11,11 @@ namespace VelraNo.Persistence.Migrations;
 public partial class AddDoNotShowInLabLabelPrint : Migration
 {
     /// <inheritdoc />
+    protected override void Up(MigrationBuilder migrationBuilder)
+    {
+    }
+
+    /// <inheritdoc />
     protected override void Down(MigrationBuilder migrationBuilder)
     {
         // Rolling back deletes these tables and all their rows, and nothing here keeps a copy.

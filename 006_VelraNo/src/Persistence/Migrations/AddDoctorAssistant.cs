@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20251220113746_AddDoctorAssistant")]
     public partial class AddDoctorAssistant : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20251027075437_AddDoctorCenterInfo")]
     public partial class AddDoctorCenterInfo : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -16,11 +16,5 @@ namespace VelraNo.Persistence.Migrations
         {
 
         }
-
-        /// <inheritdoc />
-        protected override void Down(MigrationBuilder migrationBuilder)
-        {
-
-        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250624052254_AddDoctorShareOfassistant")]
     public partial class AddDoctorShareOfassistant : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -7,6 +7,11 @@ namespace VelraNo.Persistence.Migrations
     public partial class AddDynamicReport : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             // Dropped first because the index removed below is on this key's column.

@@ -8,6 +8,11 @@ namespace VelraNo.Persistence.Migrations
     public partial class AddEmployeeSalary : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             // Rolling back drops all four tables, so every stored salary setting, deduction and

@@ -13,5 +13,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20241204090941_AddExpertiseCustomCode")]
     public partial class AddExpertiseCustomCode : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

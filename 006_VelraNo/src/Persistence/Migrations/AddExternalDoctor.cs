@@ -6,6 +6,11 @@ namespace VelraNo.Persistence.Migrations
     public partial class AddExternalDoctor : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             // Runs first because SQL Server won't drop a table that this foreign key still

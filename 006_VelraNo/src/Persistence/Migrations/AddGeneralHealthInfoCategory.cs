@@ -13,5 +13,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250409200442_AddGeneralHealthInfoCategory")]
     public partial class AddGeneralHealthInfoCategory : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250308092125_AddIranArea")]
     public partial class AddIranArea : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

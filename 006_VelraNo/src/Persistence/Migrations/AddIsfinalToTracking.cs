@@ -9,5 +9,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20260526105827_AddIsfinalToTracking")]
     public partial class AddIsfinalToTracking : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

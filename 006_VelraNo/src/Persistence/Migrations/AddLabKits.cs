@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20260217103411_AddLabKits")]
     public partial class AddLabKits : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

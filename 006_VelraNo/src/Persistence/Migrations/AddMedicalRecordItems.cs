@@ -12,6 +12,11 @@ namespace VelraNo.Persistence.Migrations
     public partial class AddMedicalRecordItems : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             // The foreign key and then its index must go before the MedicalRecordsApprovedBy

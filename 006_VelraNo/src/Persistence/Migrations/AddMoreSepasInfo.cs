@@ -10,5 +10,9 @@ namespace VelraNo.Persistence.Migrations
     [Microsoft.EntityFrameworkCore.Migrations.Migration("20251021064100_AddMoreSepasInfo")]
     public partial class AddMoreSepasInfo : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

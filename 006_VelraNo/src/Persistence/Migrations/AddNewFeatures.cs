@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250729080145_AddNewFeatures")]
     public partial class AddNewFeatures : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

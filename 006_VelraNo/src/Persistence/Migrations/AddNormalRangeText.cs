@@ -10,6 +10,11 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250618090738_AddNormalRangeText")]
     public partial class AddNormalRangeText : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
         /// <summary>
         /// EF Core creates migrations by reflection, so this constructor must stay public and
         /// parameterless.

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250111180848_AddParaClinicReportHelpFile")]
     public partial class AddParaClinicReportHelpFile : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250325071110_AddPatientGroup")]
     public partial class AddPatientGroup : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

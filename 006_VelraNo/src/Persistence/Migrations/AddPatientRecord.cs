@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250415062802_AddPatientRecord")]
     public partial class AddPatientRecord : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

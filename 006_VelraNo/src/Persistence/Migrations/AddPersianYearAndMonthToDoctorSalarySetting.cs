@@ -9,4 +9,8 @@ namespace VelraNo.Persistence.Migrations;
 /// <inheritdoc />
 public partial class AddPersianYearAndMonthToDoctorSalarySetting : Migration
 {
+    /// <inheritdoc />
+    protected override void Up(MigrationBuilder migrationBuilder)
+    {
+    }
 }

@@ -12,6 +12,11 @@ namespace VelraNo.Persistence.Migrations;
 public partial class AddPharmacyFactor : Migration
 {
     /// <inheritdoc />
+    protected override void Up(MigrationBuilder migrationBuilder)
+    {
+    }
+
+    /// <inheritdoc />
     protected override void Down(MigrationBuilder migrationBuilder)
     {
         // Constraints go first because SQL Server refuses to drop a column while a foreign key or

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20260210074159_AddReceptionCount")]
     public partial class AddReceptionCount : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

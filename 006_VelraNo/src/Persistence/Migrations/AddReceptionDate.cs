@@ -11,6 +11,11 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250121063443_AddReceptionDate")]
     public partial class AddReceptionDate : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
         /// <summary>
         /// EF Core creates migrations through a public parameterless constructor; this one adds no
         /// setup.

@@ -5,8 +5,15 @@ using Microsoft.EntityFrameworkCore.Migrations;
 namespace VelraNo.Persistence.Migrations
 {
     /// <inheritdoc />
+    [Microsoft.EntityFrameworkCore.Infrastructure.DbContext(typeof(VelraNo.Persistence.DataContext.ApplicationDbContext))]
+    [Microsoft.EntityFrameworkCore.Migrations.Migration("20260114071525_AddReceptionFinancialConfirmation")]
     public partial class AddReceptionFinancialConfirmation : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
         /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {

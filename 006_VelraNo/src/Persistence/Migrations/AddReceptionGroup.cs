@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250524162629_AddReceptionGroup")]
     public partial class AddReceptionGroup : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -13,5 +13,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250524192928_AddReceptionResultApprover")]
     public partial class AddReceptionResultApprover : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,6 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250601112223_AddReceptionServiceGroup")]
     public partial class AddReceptionServiceGroup : Migration
     {
-
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

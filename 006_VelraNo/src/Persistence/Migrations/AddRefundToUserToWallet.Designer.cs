@@ -13,5 +13,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250922055324_AddRefundToUserToWallet")]
     public partial class AddRefundToUserToWallet : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -12,6 +12,11 @@ namespace VelraNo.Persistence.Migrations
     public partial class AddResultToDoneService : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             // Foreign keys go first because SQL Server will not drop or rename a column that a

@@ -10,6 +10,11 @@ namespace VelraNo.Persistence.Migrations
     public partial class AddRoleGroup : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             migrationBuilder.DropTable(

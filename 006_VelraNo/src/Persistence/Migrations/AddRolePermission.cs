@@ -6,4 +6,8 @@ namespace VelraNo.Persistence.Migrations;
 /// <inheritdoc />
 public partial class AddRolePermission : Migration
 {
+    /// <inheritdoc />
+    protected override void Up(MigrationBuilder migrationBuilder)
+    {
+    }
 }

@@ -13,5 +13,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250417063709_AddRoomNumber")]
     public partial class AddRoomNumber : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

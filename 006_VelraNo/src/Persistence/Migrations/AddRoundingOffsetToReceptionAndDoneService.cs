@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250205075617_AddRoundingOffsetToReceptionAndDoneService")]
     public partial class AddRoundingOffsetToReceptionAndDoneService : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -12,5 +12,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20251218044613_AddSalaryMonthlyItem")]
     public partial class AddSalaryMonthlyItem : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

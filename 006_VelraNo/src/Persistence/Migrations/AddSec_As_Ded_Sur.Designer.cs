@@ -10,6 +10,11 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20251112113440_AddSec_As_Ded_Sur")]
     public partial class AddSec_As_Ded_Sur : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             migrationBuilder.DropTable(

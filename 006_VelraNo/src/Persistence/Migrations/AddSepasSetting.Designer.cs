@@ -12,6 +12,11 @@ namespace VelraNo.Persistence.Migrations
     public partial class AddSepasSetting : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             migrationBuilder.DropTable(

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20251013064127_AddSepasSettingToCenters")]
     public partial class AddSepasSettingToCenters : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -8,5 +8,9 @@ namespace VelraNo.Persistence.Migrations
     /// <inheritdoc />
     public partial class AddServiceDetailGroupDepartments : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

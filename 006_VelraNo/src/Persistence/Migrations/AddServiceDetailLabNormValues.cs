@@ -10,6 +10,11 @@ namespace VelraNo.Persistence.Migrations
     public partial class AddServiceDetailLabNormValues : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             // Rolling back drops both tables, deleting every stored lab norm value and label.

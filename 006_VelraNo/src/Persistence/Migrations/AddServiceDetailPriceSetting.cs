@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250311062734_AddServiceDetailPriceSetting")]
     public partial class AddServiceDetailPriceSetting : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

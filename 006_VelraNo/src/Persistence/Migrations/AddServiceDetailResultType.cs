@@ -11,4 +11,8 @@ namespace VelraNo.Persistence.Migrations;
 [Migration("20250722085820_AddServiceDetailResultType")]
 public partial class AddServiceDetailResultType : Migration
 {
+    /// <inheritdoc />
+    protected override void Up(MigrationBuilder migrationBuilder)
+    {
+    }
 }

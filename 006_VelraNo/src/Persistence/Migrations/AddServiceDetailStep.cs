@@ -11,4 +11,8 @@ namespace VelraNo.Persistence.Migrations;
 [Migration("20250304095255_AddServiceDetailStep")]
 public partial class AddServiceDetailStep : Migration
 {
+    /// <inheritdoc />
+    protected override void Up(MigrationBuilder migrationBuilder)
+    {
+    }
 }

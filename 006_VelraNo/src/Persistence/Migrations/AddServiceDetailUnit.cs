@@ -5,5 +5,10 @@ namespace VelraNo.Persistence.Migrations
 
     [DbContext(typeof(DataContext.ApplicationDbContext))]
     [Migration("20250520092418_AddServiceDetailUnit")]
-    public partial class AddServiceDetailUnit : Migration { }
+    public partial class AddServiceDetailUnit : Migration {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+    }
 }

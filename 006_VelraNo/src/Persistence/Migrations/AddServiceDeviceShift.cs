@@ -7,6 +7,11 @@ namespace VelraNo.Persistence.Migrations
     public partial class AddServiceDeviceShift : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             // Drop children before parents so no remaining foreign key blocks a drop.

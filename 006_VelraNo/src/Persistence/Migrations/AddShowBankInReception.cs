@@ -11,6 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20241119083706_AddShowBankInReception")]
     public partial class AddShowBankInReception : Migration
     {
-
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

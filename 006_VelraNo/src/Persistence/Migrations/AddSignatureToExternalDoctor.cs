@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250501093315_AddSignatureToExternalDoctor")]
     public partial class AddSignatureToExternalDoctor : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250204064647_AddSupplementInsuranceContractToReceptionAndDoneService")]
     public partial class AddSupplementInsuranceContractToReceptionAndDoneService : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

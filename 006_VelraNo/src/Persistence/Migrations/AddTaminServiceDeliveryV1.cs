@@ -8,6 +8,11 @@ namespace VelraNo.Persistence.Migrations
     public partial class AddTaminServiceDeliveryV1 : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20260112061626_AddTaxInfo")]
     public partial class AddTaxInfo : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250902055753_AddTitleToDynamicReport")]
     public partial class AddTitleToDynamicReport : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250925095031_AddTransferDateToWarehouseTransfer")]
     public partial class AddTransferDateToWarehouseTransfer : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

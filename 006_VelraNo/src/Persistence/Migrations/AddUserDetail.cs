@@ -13,5 +13,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250215091609_AddUserDetail")]
     public partial class AddUserDetail : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20251206113744_AddUserPercentinDoneServiceUsers")]
     public partial class AddUserPercentinDoneServiceUsers : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -10,6 +10,10 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250917075855_AddVistalSignDate")]
     public partial class AddVistalSignDate : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }
 #pragma warning restore 1591

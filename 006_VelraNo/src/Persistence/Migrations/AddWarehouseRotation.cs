@@ -8,6 +8,11 @@ namespace VelraNo.Persistence.Migrations
     public partial class AddWarehouseRotation : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             // Foreign keys go first because SQL Server will not drop WarehouseRotations while

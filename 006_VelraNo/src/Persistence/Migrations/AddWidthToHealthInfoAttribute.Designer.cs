@@ -12,5 +12,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250419115819_AddWidthToHealthInfoAttribute")]
     public partial class AddWidthToHealthInfoAttribute : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250719114006_FixReceptionBalance")]
     public partial class FixReceptionBalance : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250816062455_MakeReceptionDoctorIdNullable")]
     public partial class MakeReceptionDoctorIdNullable : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250811121439_RemoveAdminCenter")]
     public partial class RemoveAdminCenter : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250617050700_RemoveDoneServiceStatus")]
     public partial class RemoveDoneServiceStatus : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

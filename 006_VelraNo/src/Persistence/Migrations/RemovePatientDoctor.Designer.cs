@@ -9,5 +9,9 @@ namespace VelraNo.Persistence.Migrations
 {
     public partial class RemovePatientDoctor : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20260208111828_RemoveTaxProducts")]
     public partial class RemoveTaxProducts : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

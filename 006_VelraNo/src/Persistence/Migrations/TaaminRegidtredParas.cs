@@ -8,6 +8,11 @@ namespace VelraNo.Persistence.Migrations
     public partial class TaaminRegidtredParas : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             // Reverting this migration drops the table and discards every row stored in it.

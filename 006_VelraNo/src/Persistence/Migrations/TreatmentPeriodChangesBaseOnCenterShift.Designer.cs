@@ -12,5 +12,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20241222060209_TreatmentPeriodChangesBaseOnCenterShift")]
     public partial class TreatmentPeriodChangesBaseOnCenterShift : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -8,5 +8,10 @@ using VelraNo.Persistence.DataContext;
 
 namespace VelraNo.Persistence.Migrations
 {
-    public partial class UpdateAssistantSalarySetting : Migration { }
+    public partial class UpdateAssistantSalarySetting : Migration {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+    }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20251208092150_UpdateAssistantSalarySettingItems")]
     public partial class UpdateAssistantSalarySettingItems : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -10,6 +10,11 @@ namespace VelraNo.Persistence.Migrations
     public partial class UpdateCenterData : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             // Each drop deletes the column and its stored values. Rolling back loses any hours,

@@ -10,6 +10,11 @@ namespace VelraNo.Persistence.Migrations;
 public partial class UpdateCenterInfos : Migration
 {
     /// <inheritdoc />
+    protected override void Up(MigrationBuilder migrationBuilder)
+    {
+    }
+
+    /// <inheritdoc />
     protected override void Down(MigrationBuilder migrationBuilder)
     {
         // Rolling back discards every role holder stored in these columns, so back up the data

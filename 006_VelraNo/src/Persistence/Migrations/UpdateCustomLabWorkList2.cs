@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20251210050014_UpdateCustomLabWorkList2")]
     public partial class UpdateCustomLabWorkList2 : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

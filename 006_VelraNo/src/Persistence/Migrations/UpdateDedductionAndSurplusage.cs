@@ -11,6 +11,11 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20251211093822_UpdateDedductionAndSurplusage")]
     public partial class UpdateDedductionAndSurplusage : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
         /// <summary>
         /// EF Core creates migrations through a public parameterless constructor, so keep it
         /// parameterless.

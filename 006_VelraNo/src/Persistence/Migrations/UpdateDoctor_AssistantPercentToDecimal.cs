@@ -9,5 +9,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20251020053432_UpdateDoctor_AssistantPercentToDecimal")]
     public partial class UpdateDoctor_AssistantPercentToDecimal : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

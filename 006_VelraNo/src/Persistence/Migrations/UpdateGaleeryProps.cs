@@ -14,6 +14,11 @@ namespace VelraNo.Persistence.Migrations
     public partial class UpdateGaleeryProps : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             // Dropped first so DoctorId can be altered, then re-added below with cascade delete.

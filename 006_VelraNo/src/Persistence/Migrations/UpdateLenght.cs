@@ -11,6 +11,11 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250206070735_UpdateLenght")]
     public partial class UpdateLenght : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
         /// <summary>
         /// EF Core creates migrations by reflection, so this needs a public parameterless
         /// constructor.

@@ -11,6 +11,11 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20251215060852_UpdateMaterialUnits")]
     public partial class UpdateMaterialUnits : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
         /// <summary>
         /// Reverts UpdateMaterialUnits. Columns dropped here lose their stored values, and running
         /// Up again does not bring them back.

@@ -13,5 +13,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250415075854_UpdatePatientRecordSetting")]
     public partial class UpdatePatientRecordSetting : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -1,6 +1,5 @@
 using Microsoft.EntityFrameworkCore.Migrations;
 using Microsoft.EntityFrameworkCore.Migrations.Operations;
-using VelraNo.Persistence.Utilities;
 
 #nullable disable
 
@@ -8,5 +7,9 @@ namespace VelraNo.Persistence.Migrations
 {
     public partial class UpdateReserveTimeComment : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20251026105658_UpdateSalarySetting2")]
     public partial class UpdateSalarySetting2 : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -12,6 +12,11 @@ namespace VelraNo.Persistence.Migrations
     public partial class UpdateSepasSetting : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             // Rolling back drops these columns outright, so every stored SiamId, SystemId and

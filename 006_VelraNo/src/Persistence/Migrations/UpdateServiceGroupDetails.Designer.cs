@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20250825051508_UpdateServiceGroup&Details")]
     public partial class UpdateServiceGroupDetails : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -14,6 +14,11 @@ namespace VelraNo.Persistence.Migrations
     public partial class UpdateTextLaboratoryValuesNumber : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             // Reverting this migration drops these columns together with everything stored in

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20260312054449_UpdateVisitNoteTemplate")]
     public partial class UpdateVisitNoteTemplate : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

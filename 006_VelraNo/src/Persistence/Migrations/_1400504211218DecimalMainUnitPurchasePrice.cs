@@ -9,5 +9,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20260712085131_1400504211218DecimalMainUnitPurchasePrice")]
     public partial class _1400504211218DecimalMainUnitPurchasePrice : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

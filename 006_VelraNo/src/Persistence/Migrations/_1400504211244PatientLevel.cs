@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20260712091550_1400504211244PatientLevel")]
     public partial class _1400504211244PatientLevel : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

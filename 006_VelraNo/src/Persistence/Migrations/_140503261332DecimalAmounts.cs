@@ -11,7 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20260616102403_140503261332DecimalAmounts")]
     public partial class _140503261332DecimalAmounts : Migration
     {
-
-
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20260622103604_140504011403AddCardNumberAndTrackCodeToPayment")]
     public partial class _140504011403AddCardNumberAndTrackCodeToPayment : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

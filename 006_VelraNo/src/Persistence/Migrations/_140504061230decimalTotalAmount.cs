@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20260627090033_140504061230decimalTotalAmount")]
     public partial class _140504061230decimalTotalAmount : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

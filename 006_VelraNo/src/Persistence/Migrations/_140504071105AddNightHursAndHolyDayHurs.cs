@@ -12,6 +12,11 @@ namespace VelraNo.Persistence.Migrations
     public partial class _140504071105AddNightHursAndHolyDayHurs : Migration
     {
         /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+
+        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             // Rolling back discards every value stored in these columns, so recorded night-shift

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20260628082223_140504071141AddOfficeSummary")]
     public partial class _140504071141AddOfficeSummary : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20260704091525_140504131225AddCustomIdToExternalDoctor")]
     public partial class _140504131225AddCustomIdToExternalDoctor : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -13,5 +13,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20260602050151_add-DoctorMedicalTest")]
     public partial class addDoctorMedicalTest : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

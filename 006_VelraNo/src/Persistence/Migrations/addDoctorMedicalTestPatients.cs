@@ -10,5 +10,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20260613051707_add-DoctorMedicalTestPatients")]
     public partial class addDoctorMedicalTestPatients : Migration
     {
-}
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
+    }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20260502063439_add-DueDate-PatientReminder")]
     public partial class addDueDatePatientReminder : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -11,5 +11,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20260708073153_add-HasShareParticipation-DoneServiceUser-Add-ShiftRevenueShare")]
     public partial class addHasShareParticipationDoneServiceUserAddShiftRevenueShare : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -6,5 +6,9 @@ namespace VelraNo.Persistence.Migrations
 {
     public partial class addIsReceptionBalanceWalletTransaction : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

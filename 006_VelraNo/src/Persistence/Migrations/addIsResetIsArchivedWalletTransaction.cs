@@ -7,5 +7,9 @@ namespace VelraNo.Persistence.Migrations
     /// <inheritdoc />
     public partial class addIsResetIsArchivedWalletTransaction : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }

@@ -13,6 +13,9 @@ namespace VelraNo.Persistence.Migrations
     [Migration("20260704044727_add-ReceptionAssistantSelected")]
     public partial class addReceptionAssistantSelected : Migration
     {
-
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }
