@@ -8,11 +8,6 @@ using VelraNo.Services.Dto.Requests;
 
 namespace VelraNo.Persistence.Repository;
 
-public interface IDoctorNotAllowedCenterServiceRepository : IRepositoryBase<DoctorNotAllowedCenterService>
-{
-    Task<List<NotAllowedServiceModel>> GetByDoctorIds(int[] doctorIds, BaseCenterDto centerInfo);
-}
-
 public class DoctorNotAllowedCenterServiceRepository(ApplicationDbContext context) : IDoctorNotAllowedCenterServiceRepository
 {
 
