@@ -5,7 +5,6 @@ using Microsoft.EntityFrameworkCore.Metadata;
 using Microsoft.EntityFrameworkCore.Migrations;
 using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 using VelraNo.Domain.Entities;
-using VelraNo.Domain.Entities.Archive;
 using VelraNo.Persistence.DataContext;
 #nullable disable
 

@@ -2,7 +2,6 @@ namespace VelraNo.Data.Migrations;
 
 using Microsoft.EntityFrameworkCore.Metadata;
 using Microsoft.EntityFrameworkCore.Migrations;
-using VelraNo.Domain.Enums;
 using VelraNo.Persistence.DataContext;
 
 public partial class AddSrvCode : Migration

@@ -8,12 +8,6 @@ namespace VelraNo.Data.Migrations
     public partial class UpdateCenterSetting : Migration
     {
         /// <inheritdoc />
-        protected override void Up(MigrationBuilder migrationBuilder)
-        {
-
-        }
-
-        /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
 

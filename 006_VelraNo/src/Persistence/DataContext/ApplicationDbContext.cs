@@ -1,6 +1,5 @@
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Diagnostics;
-using VelraNo.Application.InitialSetup;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Domain.Entities.CenterService;
@@ -353,7 +352,7 @@ public class ApplicationDbContext : DbContext
     /// </summary>
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {
-        ModelConfiguration.OnModelCreating(modelBuilder);
+        ModelConfiguration.ConfigureModel(modelBuilder);
     }
     /// <summary>
     /// This set holds the same entity type as SecretarySalarySetting above, so both properties read

@@ -8,7 +8,6 @@ using VelraNo.Domain.Entities.MaterialSale;
 using VelraNo.Domain.Entities.Physiotherapy;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Domain.Entities.SalarySetting;
-using VelraNo.Persistence.DataContext.Converter;
 using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Persistence.DataContext
@@ -197,12 +196,12 @@ namespace VelraNo.Persistence.DataContext
             });
 
             //owened configuration
-            _ = modelBuilder.Entity<CenterSetting>().OwnsOne(b => b.ReceptionReceiptSetting, b => b.ToJson());
-            _ = modelBuilder.Entity<CenterSetting>().OwnsOne(b => b.LabSetting, b => b.ToJson());
-            _ = modelBuilder.Entity<CenterSetting>().OwnsOne(b => b.AccountDocumentCodingSetting, b => b.ToJson());
-            _ = modelBuilder.Entity<CenterSetting>().OwnsOne(b => b.ReceptionSetting, b => b.ToJson());
-            _ = modelBuilder.Entity<DoctorSetting>().OwnsOne(b => b.DoctorVitalSignSetting, b => b.ToJson());
-            _ = modelBuilder.Entity<BankTransaction>().OwnsOne(b => b.BankTransactionReceptionId, b => b.ToJson());
+            _ = modelBuilder.Entity<CenterSetting>().OwnsMany(b => b.ReceptionReceipt, b => b.ToJson());
+            _ = modelBuilder.Entity<CenterSetting>().OwnsOne(b => b.Lab, b => b.ToJson());
+            _ = modelBuilder.Entity<CenterSetting>().OwnsMany(b => b.AccountDocumentCodingSettings, b => b.ToJson());
+            _ = modelBuilder.Entity<CenterSetting>().OwnsMany(b => b.ReceptionSetting, b => b.ToJson());
+            _ = modelBuilder.Entity<DoctorSetting>().OwnsOne(b => b.DoctorVitalSign, b => b.ToJson());
+            _ = modelBuilder.Entity<BankTransaction>().OwnsMany(b => b.ReceptionIds, b => b.ToJson());
 
 
 
@@ -223,7 +222,7 @@ namespace VelraNo.Persistence.DataContext
             // Complex property: its values live inline in CenterSetting's own columns. The fixed
             // column names keep the schema unchanged if the C# members are renamed. IsRequired
             // means the complex value itself may not be null.
-            _ = modelBuilder.Entity<CenterSetting>().ComplexProperty(x => x.EvraFen, b =>
+            _ = modelBuilder.Entity<UserDetail>().ComplexProperty(x => x.EvraFen, b =>
             {
                 b.IsRequired();
                 _ = b.Property(x => x.Username).HasColumnName("EvraFen_Username").HasMaxLength(100);
@@ -232,15 +231,15 @@ namespace VelraNo.Persistence.DataContext
             });
 
 
-            _ = modelBuilder.Entity<GeneralHealthInfoAttribute>().OwnsOne(b => b.GeneralHealthInfoAttributeOption, b => b.ToJson());
-            _ = modelBuilder.Entity<TaminDeliveredPrescribtionV1>().OwnsOne(b => b.TaminDeliveredPrescribtionV1PrescriptionDetail, b => b.ToJson());
+            _ = modelBuilder.Entity<GeneralHealthInfoAttribute>().OwnsMany(b => b.Options, b => b.ToJson());
+            _ = modelBuilder.Entity<TaminDeliveredPrescribtionV1>().OwnsMany(b => b.Details, b => b.ToJson());
 
 
 
 
             // The JSON mapping spells out two levels of Children below the head column. Only these
             // levels are mapped.
-            _ = modelBuilder.Entity<DynamicReport>().OwnsOne(b => b.DynamicReportHeadColumn, b =>
+            _ = modelBuilder.Entity<DynamicReport>().OwnsMany(b => b.Columns, b =>
             {
                 b.ToJson();
                 b.OwnsMany(x => x.Children, cb =>
@@ -248,7 +247,7 @@ namespace VelraNo.Persistence.DataContext
                     _ = cb.OwnsMany(ch => ch.Children);
                 });
             });
-            _ = modelBuilder.Entity<DynamicReportSetting>().OwnsOne(b => b.DynamicReportSettingDataHeadType, b =>
+            _ = modelBuilder.Entity<DynamicReportSetting>().OwnsMany(b => b.Columns, b =>
             {
                 b.ToJson();
                 b.OwnsMany(x => x.Children, cb =>
@@ -294,19 +293,19 @@ namespace VelraNo.Persistence.DataContext
             // Each owned collection gets its own table, keyed through the owning setting, and its
             // rows are always deleted with their owner. WithMany() with no argument: the salary
             // item has no navigation back to these rows.
-            _ = modelBuilder.Entity<DoctorSalarySetting>().OwnsMany(x => x.DoctorSalarySettingPerMonths, o =>
+            _ = modelBuilder.Entity<DoctorSalarySetting>().OwnsMany(x => x.MonthSalary, o =>
             {
                 _ = o.ToTable("DoctorSalarySettingPerMonth");
                 _ = o.HasOne(x => x.MonthlySalaryItem).WithMany()
                   .HasForeignKey(x => x.MonthlySalaryItemId);
             });
-            _ = modelBuilder.Entity<AssistantSalarySetting>().OwnsMany(x => x.AssistantSalarySettingPerMonths, o =>
+            _ = modelBuilder.Entity<AssistantSalarySetting>().OwnsMany(x => x.MonthSalary, o =>
             {
                 _ = o.ToTable("AssistantSalarySettingPerMonth");
                 _ = o.HasOne(x => x.MonthlySalaryItem).WithMany()
                   .HasForeignKey(x => x.MonthlySalaryItemId);
             });
-            _ = modelBuilder.Entity<EmployeeSalarySetting>().OwnsMany(x => x.EmployeeSalarySettingPerMonths, o =>
+            _ = modelBuilder.Entity<EmployeeSalarySetting>().OwnsMany(x => x.MonthSalary, o =>
             {
                 _ = o.ToTable("EmployeeSalarySettingPerMonth");
                 _ = o.HasOne(x => x.MonthlySalaryItem).WithMany()
@@ -314,31 +313,31 @@ namespace VelraNo.Persistence.DataContext
             });
             // Surplusages and deductions follow the same owned-table pattern as the per-month
             // items.
-            _ = modelBuilder.Entity<EmployeeSalarySetting>().OwnsMany(x => x.EmployeeSurplusages, o =>
+            _ = modelBuilder.Entity<EmployeeSalarySetting>().OwnsMany(x => x.Surplusages, o =>
             {
                 _ = o.ToTable("EmployeeSurplusages");
                 _ = o.HasOne(x => x.Surplusage).WithMany()
                   .HasForeignKey(x => x.SurplusageId);
             });
-            _ = modelBuilder.Entity<EmployeeSalarySetting>().OwnsMany(x => x.EmployeeDeductions, o =>
+            _ = modelBuilder.Entity<EmployeeSalarySetting>().OwnsMany(x => x.Deductions, o =>
             {
                 _ = o.ToTable("EmployeeDeductions");
                 _ = o.HasOne(x => x.Deduction).WithMany()
                   .HasForeignKey(x => x.DeductionId);
             });
-            _ = modelBuilder.Entity<SecretarySalarySetting>().OwnsMany(x => x.SecretarySalarySettingPerMonths, o =>
+            _ = modelBuilder.Entity<SecretarySalarySetting>().OwnsMany(x => x.MonthSalary, o =>
             {
                 _ = o.ToTable("SecretarySalarySettingPerMonth");
                 _ = o.HasOne(x => x.MonthlySalaryItem).WithMany()
                   .HasForeignKey(x => x.MonthlySalaryItemId);
             });
-            _ = modelBuilder.Entity<SecretarySalarySetting>().OwnsMany(x => x.SecretarySurplusages, o =>
+            _ = modelBuilder.Entity<SecretarySalarySetting>().OwnsMany(x => x.Surplusages, o =>
             {
                 _ = o.ToTable("SecretarySurplusages");
                 _ = o.HasOne(x => x.Surplusage).WithMany()
                   .HasForeignKey(x => x.SurplusageId);
             });
-            _ = modelBuilder.Entity<SecretarySalarySetting>().OwnsMany(x => x.SecretaryDeductions, o =>
+            _ = modelBuilder.Entity<SecretarySalarySetting>().OwnsMany(x => x.Deductions, o =>
             {
                 _ = o.ToTable("SecretaryDeductions");
                 _ = o.HasOne(x => x.Deduction).WithMany()
@@ -352,7 +351,7 @@ namespace VelraNo.Persistence.DataContext
                 entity.HasOne(s => s.SubUnitType).WithMany(d => d.SubUnitMaterials).HasForeignKey(d => d.SubUnitTypeId);
             });
 
-            _ = modelBuilder.Entity<SecretarySalarySetting>().OwnsMany(x => x.SecretaryCenterServices, o =>
+            _ = modelBuilder.Entity<SecretarySalarySetting>().OwnsMany(x => x.Services, o =>
             {
                 _ = o.ToTable("SecretaryCenterServices");
                 _ = o.HasOne(x => x.ServiceDetail).WithMany()
@@ -362,19 +361,19 @@ namespace VelraNo.Persistence.DataContext
 
             // NoAction: the database refuses to delete a Reception or Bank that is still
             // referenced by a financial confirmation row.
-            _ = modelBuilder.Entity<ReceptionFinancialConfirmation>().OwnsMany(x => x.ReceptionFinancialConfirmationReceptions, o =>
+            _ = modelBuilder.Entity<ReceptionFinancialConfirmation>().OwnsMany(x => x.Receptions, o =>
             {
                 _ = o.ToTable("ReceptionFinancialConfirmationReceptions");
                 _ = o.HasOne(x => x.Reception).WithMany()
                 .HasForeignKey(x => x.ReceptionId).OnDelete(DeleteBehavior.NoAction);
             });
-            _ = modelBuilder.Entity<ReceptionFinancialConfirmation>().OwnsMany(x => x.ReceptionFinancialConfirmationBanks, o =>
+            _ = modelBuilder.Entity<ReceptionFinancialConfirmation>().OwnsMany(x => x.Banks, o =>
             {
                 _ = o.ToTable("ReceptionFinancialConfirmationBanks");
                 _ = o.HasOne(x => x.Bank).WithMany()
                 .HasForeignKey(x => x.BankId).OnDelete(DeleteBehavior.NoAction);
             });
-            _ = modelBuilder.Entity<RoleGroup>().OwnsMany(x => x.RoleGroupRoles, o =>
+            _ = modelBuilder.Entity<RoleGroup>().OwnsMany(x => x.Roles, o =>
             {
                 _ = o.ToTable("RoleGroupRoles");
                 _ = o.HasOne(x => x.Role).WithMany().HasForeignKey(x => x.RoleId);

@@ -1,5 +1,5 @@
 using VelraNo.Domain.Entities;
-using VelraNo.Domain.Enums;
+using VelraNo.Shared.AppEnums;
 using VelraNo.Domain.Repository;
 using Microsoft.EntityFrameworkCore;
 using VelraNo.Persistence.DataContext;

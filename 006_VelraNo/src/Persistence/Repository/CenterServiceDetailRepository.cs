@@ -105,7 +105,7 @@ public class CenterServiceDetailRepository : ICenterServiceDetailRepository
         // Turnaround times of 24 and 48 give 48.
         return await _context.CenterServiceDetails
             .Where(x => centerServiceDetailIds.Contains(x.Id))
-            .Select(x => x.ServiceDetail.TurnaroundTimeInHours)
+            .Select(x => (int?)x.ServiceDetail.TurnaroundTimeInHours)
             .DefaultIfEmpty()
             .MaxAsync() ?? 0;
     }

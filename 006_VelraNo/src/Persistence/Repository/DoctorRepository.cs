@@ -26,7 +26,7 @@ public class DoctorRepository : IDoctorRepository
     {
         // A doctor belongs to the center only through a department of this clinic and office whose
         // link is not deleted.
-        var q = _context.Doctors.Where(x => x.DoctorDepartments.Any(d => d.Department.ClinicId == centerInfo.ClinicId && d.Department.OfficeId == centerInfo.OfficeId && d.IsDelete is false));
+        var q = _context.Doctors.Where(x => x.DoctorDepartments.Any(d => d.Department.ClinicId == centerInfo.ClinicId && d.Department.OfficeId == centerInfo.OfficeId && d.IsDelete == false));
 
         if (!string.IsNullOrWhiteSpace(query))
         {

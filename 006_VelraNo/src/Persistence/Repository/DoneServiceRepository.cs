@@ -184,7 +184,7 @@ public class DoneServiceRepository : IDoneServiceRepository
                 .SetProperty(x => x.AssistantId, assistantId)
                 .SetProperty(x => x.UserShareAmount, userShareAmount)
                 .SetProperty(x => x.CenterShareAmount, centerShareAmount)
-                .SetProperty(x => x.Percent, userPercent)
+                .SetProperty(x => x.UserPercent, userPercent)
             );
     }
 }

@@ -256,7 +256,7 @@ namespace VelraNo.Persistence.Repository
         public async Task Update(ReceptionUpdateModel receptionUpdateModel)
         {
             var reception = await _context.Receptions.Include(r => r.ReceptionAssistantSelected)
-                .FirstOrDefaultAsync(r => r.Id == receptionUpdateModel.Id);
+                .FirstOrDefaultAsync(r => r.Id == receptionUpdateModel.ReceptionId);
             reception.MapReceptionUpdateModel(receptionUpdateModel);
             // Must run after the mapping, because it copies the Status the mapping has just set.
             var doneServices = await _context.DoneServices.Where(x => x.ReceptionId == reception.Id).ToListAsync();
@@ -279,7 +279,7 @@ namespace VelraNo.Persistence.Repository
         {
             var reception = await _context.Receptions.FilterCenter(centerInfo)
                 .FirstOrDefaultAsync(r => r.Id == receptionId);
-            reception.Comments = comment;
+            reception.Comment = comment;
             reception.CommentTime = DateTime.Now;
         }
 
