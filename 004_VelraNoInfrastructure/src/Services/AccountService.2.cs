@@ -21,7 +21,7 @@ public partial class AccountService :IAccountService, IScopedDependency
 
         if (await _context.Users.AllAsync(x => x.UserName.Trim().ToLower() != username))
         {
-            await CreateUserAsync(username, userType);
+            await RegisterDoctorAssistantSecretary(username, userType);
         }
 
         User? user = null;
@@ -30,7 +30,7 @@ public partial class AccountService :IAccountService, IScopedDependency
 
         if (user == null)
         {
-            await _albenorLogService.AddLogsAsync(new AddLogDto()
+            await _log.AddLogsAsync(new AddLogDto()
             {
                 LogType = PrilalorLogType.Failed,
                 Description = "Username :" + username
@@ -66,7 +66,7 @@ public partial class AccountService :IAccountService, IScopedDependency
                 .Select(x => x.Doctor).AsNoTracking().ToListAsync());
         }
 
-        await _albenorLogService.AddLogsAsync(new AddLogDto
+        await _log.AddLogsAsync(new AddLogDto
         {
             SecretaryId = user.IsSecretary() ? user.Id : null,
             LogType = PrilalorLogType.Successful,
@@ -117,7 +117,7 @@ public partial class AccountService :IAccountService, IScopedDependency
 
         if (user == null)
         {
-            await _albenorLogService.AddLogsAsync(new AddLogDto()
+            await _log.AddLogsAsync(new AddLogDto()
             {
                 LogType = PrilalorLogType.Failed,
                 Description = "Username :" + username
@@ -153,7 +153,7 @@ public partial class AccountService :IAccountService, IScopedDependency
                 .Select(x => x.Doctor).AsNoTracking().ToListAsync());
         }
 
-        await _albenorLogService.AddLogsAsync(new AddLogDto
+        await _log.AddLogsAsync(new AddLogDto
         {
             SecretaryId = user.IsSecretary() ? user.Id : null,
             LogType = PrilalorLogType.Successful,

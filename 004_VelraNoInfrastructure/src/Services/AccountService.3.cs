@@ -28,14 +28,14 @@ public partial class AccountService : IAccountService, IScopedDependency
     public async Task<string> GetAutomationTokenAsync(GetAutomationTokenDto getAutomationTokenDto)
     {
         var doctorDetail = getAutomationTokenDto.DoctorId.HasValue
-            ? (await fsl.GetDoctorAsync(getAutomationTokenDto.DoctorId.Value))
-            : (await fsl.GetDoctorByUserIdAsync(fsr.CurrentUserId()));
+            ? (await _doctorService.GetDoctorAsync(getAutomationTokenDto.DoctorId.Value))
+            : (await _doctorService.GetDoctorByUserIdAsync(_userService.CurrentUserId()));
 
         if (string.IsNullOrWhiteSpace(doctorDetail.AutomationUsername) ||
             string.IsNullOrWhiteSpace(doctorDetail.AutomationPassword))
             throw new BadRequestException("اطلاعات اتوماسیون اداری پزشک کامل نشده است");
 
-        var token = await fsm.LoginAsync(new LoginDto()
+        var token = await _automationService.LoginAsync(new LoginDto()
         {
             Username = doctorDetail.AutomationUsername,
             Password = doctorDetail.AutomationPassword
@@ -51,24 +51,24 @@ public partial class AccountService : IAccountService, IScopedDependency
     {
         Ensure.ArgumentNotNull(changeUserPasswordDto);
 
-        var currentUserId = fsr.CurrentUserId();
+        var currentUserId = _userService.CurrentUserId();
 
-        if (!await fsg.UserType.AnyAsync(x =>
+        if (!await _context.UserType.AnyAsync(x =>
                 x.UserId == currentUserId && (x.UserTypeId == AppUserType.SuperAdmin || x.UserTypeId == AppUserType.Manager)))
             throw new BadRequestException("دسترسی به این بخش برای شما مقدور نمی باشد");
 
-        var user = await fsg.Users
+        var user = await _context.Users
             .FirstOrDefaultAsync(x => x.Id == changeUserPasswordDto.UserId);
         if (user is null)
             throw new BadRequestException("اطلاعات کاربر یافت نشد");
 
-        if (await fsg.Users.AnyAsync(x => 
+        if (await _context.Users.AnyAsync(x => 
                 string.Equals(x.UserName.Trim(),changeUserPasswordDto.Username.Trim()) && x.Id != changeUserPasswordDto.UserId))
             throw new BadRequestException("نام کاربری وارد شده تکراری می باشد");
         
         user.Password = changeUserPasswordDto.Password.CreateSha256Hash();
         user.UserName = changeUserPasswordDto.Username.Trim().ToLower();
-        await fsg.SaveChangesAsync();
+        await _context.SaveChangesAsync();
     }
 
     #endregion
@@ -81,7 +81,7 @@ public partial class AccountService : IAccountService, IScopedDependency
 
         resetPasswordDto.Username = resetPasswordDto.Username.TrimToLower().PersianToEnglish();
 
-        var userDetail = await fsg.Users
+        var userDetail = await _context.Users
             .FirstOrDefaultAsync(x => x.UserName == resetPasswordDto.Username);
         if (userDetail is null)
             throw new BadRequestException("کاربر مورد نظر یافت نشد");
@@ -93,7 +93,7 @@ public partial class AccountService : IAccountService, IScopedDependency
             throw new BadRequestException("کد تایید وارد شده منقضی شده است");
 
         userDetail.Password = resetPasswordDto.NewPassword.CreateSha256Hash();
-        await fsg.SaveChangesAsync();
+        await _context.SaveChangesAsync();
     }
 
     #endregion
@@ -115,24 +115,24 @@ public partial class AccountService : IAccountService, IScopedDependency
         switch (logOutDto.UserType)
         {
             case AppUserType.Doctor:
-                var doctor = await fsl.GetDoctorByUserIdAsync(logOutDto.UserId);
+                var doctor = await _doctorService.GetDoctorByUserIdAsync(logOutDto.UserId);
                 addLogDto.DoctorId = doctor.Id;
                 break;
             case AppUserType.Patient:
-                var patient = await fso.GetByUserIdAsync(logOutDto.UserId);
+                var patient = await _patientService.GetByUserIdAsync(logOutDto.UserId);
                 addLogDto.PatientId = patient.Id;
                 break;
             case AppUserType.Secretary:
-                var secretary = await fsp.GetAsync(logOutDto.UserId);
+                var secretary = await _secretaryService.GetAsync(logOutDto.UserId);
                 addLogDto.SecretaryId = secretary.Id;
                 break;
             case AppUserType.Assistant:
-                var assistant = await fsq.GetAsync(logOutDto.UserId);
+                var assistant = await _assistantService.GetAsync(logOutDto.UserId);
                 addLogDto.AssistantId = assistant.Id;
                 break;
         }
 
-        await fsj.AddLogsAsync(addLogDto);
+        await _log.AddLogsAsync(addLogDto);
     }
 
     #endregion
@@ -154,32 +154,32 @@ public partial class AccountService : IAccountService, IScopedDependency
             switch (userType.UserTypeId)
             {
                 case AppUserType.Doctor:
-                    doctorIsActive = await fsg.DoctorDepartments
+                    doctorIsActive = await _context.DoctorDepartments
                         .AnyAsync(x => (!x.IsDelete) && x.Doctor.UserId == user.Id && !x.Doctor.WithoutLogin);
                     break;
                 case AppUserType.Secretary:
-                    secretaryActive = await fsg.SecretaryDepartments
+                    secretaryActive = await _context.SecretaryDepartments
                         .AnyAsync(x => (!x.IsDelete) && x.SecretaryId == user.Id);
                     break;
                 case AppUserType.Assistant:
-                    assistantActive = await fsg.AssistantDepartments
+                    assistantActive = await _context.AssistantDepartments
                         .AnyAsync(x => (!x.IsDelete) && x.Assistant.AssistantDetails.Any(a =>
                             !a.WithoutLogin && x.Assistant.Id == user.Id));
                     break;
                 case AppUserType.Manager:
-                    adminActive = await fsg.EmployeeCenters
+                    adminActive = await _context.EmployeeCenters
                         .AnyAsync(x => (!x.IsDelete) & (x.EmployeeId == user.Id));
                     break;
                 case AppUserType.SuperAdmin:
-                    superAdminActive = await fsg.Users
+                    superAdminActive = await _context.Users
                         .AnyAsync(x => (!x.IsDelete) && x.Id == user.Id);
                     break;
                 case AppUserType.Patient:
-                    patientIsActive = await fsg.CenterPatients
+                    patientIsActive = await _context.CenterPatients
                         .AnyAsync(x => (!x.IsDelete) && x.Patient.UserId == user.Id);
                     break;
                 case AppUserType.Accountant:
-                    accountantIsActive = await fsg.EmployeeCenters
+                    accountantIsActive = await _context.EmployeeCenters
                         .AnyAsync(x => (!x.IsDelete) && x.EmployeeId == user.Id);
                     break;
             }

@@ -20,29 +20,16 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Infrastructure.Services;
 
-public partial class AccountService(
-    ResumePortalDbContext context,
-    ICacheService cacheService,
-    IBriritiaMicipalityService evraFenService,
-    IUserService userService,
-    IAssistantService assistantService,
-    IDoctorService doctorService,
-    IDoctorSecretaryService doctorSecretaryService,
-    IDoctorDepartmentservice doctorDepartmentService,
-    ISecretaryDepartmentService secretaryDepartmentService,
-    IAssistantDepartmentService assistantDepartmentService,
-    IDoctorCenterServiceService doctorCenterServiceService,
-    IAssistantCenterServiceService assistantCenterServiceService,
-    IAppUserService appUserService) : IAccountService, IScopedDependency
+public partial class AccountService : IAccountService, IScopedDependency
 {
     public async Task<int> RegisterDoctorAssistantSecretary(string username, AppUserType userType)
     {
-        var infoGovermant = await evraFenService.GetProfileByUsernameAsync(new GetProfileByUsernameModel.Request(username));
+        var infoGovermant = await _evraFenApiService.GetProfileByUsernameAsync(new GetProfileByUsernameModel.Request(username));
 
-        int? departmentId = await context.Departments.Select(x => (int?)x.Id).FirstOrDefaultAsync();
-        int? clinicId = await context.Clinics.Select(x => (int?)x.Id).FirstOrDefaultAsync();
+        int? departmentId = await _context.Departments.Select(x => (int?)x.Id).FirstOrDefaultAsync();
+        int? clinicId = await _context.Clinics.Select(x => (int?)x.Id).FirstOrDefaultAsync();
 
-        cacheService.Set("CenterInfo",new BaseCenterDto(clinicId,null),10);
+        _cacheService.Set("CenterInfo",new BaseCenterDto(clinicId,null),10);
 
         if (departmentId == null || clinicId == null)
         {
@@ -50,7 +37,7 @@ public partial class AccountService(
         }
 
         // شروع تراکنش برای اطمینان از موفقیت یا شکست کامل عملیات
-        await using var transaction = await context.Database.BeginTransactionAsync();
+        await using var transaction = await _context.Database.BeginTransactionAsync();
 
         var mobileNumber = infoGovermant.MobileNumber.Replace("+98", "0").Trim();
         DateTime.TryParse(infoGovermant.BirthDate, out DateTime birthDate);
@@ -68,16 +55,16 @@ public partial class AccountService(
             UserType = userType,
             Password = mobileNumber.CreateSha256Hash()
         };
-        var roleIds = await context.Roles.Select(x => x.Id).ToListAsync();
+        var roleIds = await _context.Roles.Select(x => x.Id).ToListAsync();
         var userId = 0;
 
         switch (userType)
         {
             case AppUserType.Doctor:
                 // ایجاد پزشک
-                var expertiseId = await context.Expertise.Select(x => x.Id).FirstOrDefaultAsync();
+                var expertiseId = await _context.Expertise.Select(x => x.Id).FirstOrDefaultAsync();
 
-                var createdDoctor = await doctorService.AddAsync(new CreateDoctorDto()
+                var createdDoctor = await _doctorService.AddAsync(new CreateDoctorDto()
                 {
                     ClinicId = clinicId,
                     User = userCreateDto,
@@ -88,13 +75,13 @@ public partial class AccountService(
                     }
                 });
 
-                await doctorDepartmentService.CreateAsync(new CreateDoctorDepartmentDto()
+                await _doctorDepartmentService.CreateAsync(new CreateDoctorDepartmentDto()
                 {
                     DoctorId = createdDoctor.Id,
                     DepartmentId = departmentId.Value
                 });
 
-                var serviceDetailsD = await context.CenterServiceDetails.Where(x => x.ClinicId == clinicId).Select(x => new DoctorCenterServiceDto()
+                var serviceDetailsD = await _context.CenterServiceDetails.Where(x => x.ClinicId == clinicId).Select(x => new DoctorCenterServiceDto()
                 {
                     ServiceDetailId = x.ServiceDetailId,
                     PaymentMethod = CenterServicePaymentMethodForProvider.Irregular, // مقدار دهی زمان دریافت خدمت
@@ -102,7 +89,7 @@ public partial class AccountService(
                 }).Distinct().ToArrayAsync();
                 if (serviceDetailsD.Any())
                 {
-                    await doctorCenterServiceService.AddDoctorCenterServiceAsync(new AddDoctorCenterServiceDto()
+                    await _doctorCenterService.AddDoctorCenterServiceAsync(new AddDoctorCenterServiceDto()
                     {
                         ClinicId = clinicId,
                         DoctorId = createdDoctor.Id,
@@ -115,20 +102,20 @@ public partial class AccountService(
 
             case AppUserType.Secretary:
                 // ایجاد منشی
-                var createdSecretary = await userService.AddAsync(userCreateDto);
+                var createdSecretary = await _userService.AddAsync(userCreateDto);
 
-                await secretaryDepartmentService.CreateAsync(new CreateSecretaryDepartmentDto()
+                await _secretaryDepartmentService.CreateAsync(new CreateSecretaryDepartmentDto()
                 {
                     SecretaryId = createdSecretary.Id,
                     DepartmentId = departmentId.Value
                 });
 
                 // همه پزشکان یک مرکز
-                var doctorsInClinic = await context.Doctors.Select(x => x.Id).ToListAsync();
+                var doctorsInClinic = await _context.Doctors.Select(x => x.Id).ToListAsync();
 
                 foreach (var doctorId in doctorsInClinic)
                 {
-                    await doctorSecretaryService.AddDoctorSecretaryAsync(new AddDoctorSecretaryDto()
+                    await _doctorSecretaryService.AddDoctorSecretaryAsync(new AddDoctorSecretaryDto()
                     {
                         DoctorId = doctorId,
                         SecretaryIds = new[] { createdSecretary.Id }
@@ -140,15 +127,15 @@ public partial class AccountService(
 
             case AppUserType.Assistant:
                 // ایجاد دستیار
-                var createdAssistant = await assistantService.AddAsync((CreateAssistantDto)(object)userCreateDto);
+                var createdAssistant = await _assistantService.AddAsync((CreateAssistantDto)(object)userCreateDto);
 
-                await assistantDepartmentService.CreateAsync(new UpdateAssistantDepartmentDto
+                await _assistantDepartmentService.CreateAsync(new UpdateAssistantDepartmentDto
                 {
                     AssistantId = createdAssistant.Id,
                     DepartmentId = departmentId.Value
                 });
 
-                var serviceDetailsA = await context.CenterServiceDetails.Where(x => x.ClinicId == clinicId).Select(x => new AssistantCenterServiceDto()
+                var serviceDetailsA = await _context.CenterServiceDetails.Where(x => x.ClinicId == clinicId).Select(x => new AssistantCenterServiceDto()
                 {
                     ServiceDetailId = x.ServiceDetailId,
                     PaymentMethod = CenterServicePaymentMethodForProvider.Irregular, // مقدار دهی زمان دریافت خدمت
@@ -156,7 +143,7 @@ public partial class AccountService(
                 }).DistinctBy(x => x.ServiceDetailId).ToArrayAsync();
                 if (serviceDetailsA.Any())
                 {
-                    await assistantCenterServiceService.AddAssistantCenterServiceAsync(new AddAssistantCenterServiceDto()
+                    await _assistantCenterServiceService.AddAssistantCenterServiceAsync(new AddAssistantCenterServiceDto()
                     {
                         ClinicId = clinicId,
                         AssistantId = createdAssistant.Id,
@@ -170,7 +157,7 @@ public partial class AccountService(
             case AppUserType.PreReceptionist :
             case AppUserType.Employee:
 
-                var createdAppUser = await appUserService.AddAsync(userCreateDto);
+                var createdAppUser = await _employeeService.AddAsync(userCreateDto);
 
                 userId = createdAppUser.Id;
 
@@ -181,12 +168,12 @@ public partial class AccountService(
         }
 
         // افزودن نقش به کاربر
-        context.UserRoles.AddRange(roleIds.Select(roleId => new UserRole { RoleId = roleId, UserId = userId }));
-        await context.SaveChangesAsync();
+        _context.UserRoles.AddRange(roleIds.Select(roleId => new UserRole { RoleId = roleId, UserId = userId }));
+        await _context.SaveChangesAsync();
 
         // ثبت و تأیید تراکنش
         await transaction.CommitAsync();
-        cacheService.Clear("CenterInfo");
+        _cacheService.Clear("CenterInfo");
         return userId;
     }
 }

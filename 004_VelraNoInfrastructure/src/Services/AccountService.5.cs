@@ -22,26 +22,20 @@ using VelraNo.Services.Dto.Requests;
 
 namespace VelraNo.Infrastructure.Services;
 
-public partial class AccountService(
-    IUserRoleService userRoleService,
-    IJwtService jwtService,
-    IMapper mapper,
-    IUnitOfWork<int> uow,
-    IHttpContextAccessor httpContext,
-    ICurrentUserService currentUserService) : IAccountService, IScopedDependency
+public partial class AccountService : IAccountService, IScopedDependency
 {
     /// <summary>
     /// Enters the signed-in user into one clinic or office under one role and returns a
     /// centre-scoped token. The role and centre are checked before any user data is loaded.
     /// </summary>
-    public async Task<JwtToken> LogInToCenterAsync(LogInToCenterRequestDto request)
+    public async Task<JwtToken> GetCenterTokenAsync(LogInToCenterRequestDto request)
     {
-        var userId = currentUserService.CurrentUserId();
-        var authorization = httpContext.HttpContext.Request.Headers.Authorization.FirstOrDefault();
+        var userId = _userService.CurrentUserId();
+        var authorization = _httpContextAccessor.HttpContext.Request.Headers.Authorization.FirstOrDefault();
         // Strips the scheme word case-insensitively. The remaining token is passed on to
         // CreateCenterToken along with the user and request.
         var token = authorization.Replace("bearer", "", StringComparison.InvariantCultureIgnoreCase);
-        var roleGroups = await currentUserService.GetUserInfoForLoginAsync(userId);
+        var roleGroups = await _userService.GetUserInfoForLoginAsync(userId);
 
         var userType =
             roleGroups.UserTypes.FirstOrDefault(x => x.UserType == request.UserType);
@@ -67,7 +61,7 @@ public partial class AccountService(
                 $"کاربر مجوز ورود با نقش '{request.UserType.GetDisplayName()}' در این مرکز را ندارد");
         }
 
-        var user = await uow.Users
+        var user = await _context.Users
             .Include(x => x.UserRoles.Where(r =>
                 r.UserType == null || r.UserType == request.UserType))
             .ThenInclude(x => x.Role)
@@ -84,12 +78,12 @@ public partial class AccountService(
         var centerUniqeId = Guid.Empty;
         if (request.OfficeId != null)
         {
-            centerUniqeId = await uow.Offices.Where(x => x.Id == request.OfficeId)
+            centerUniqeId = await _context.Offices.Where(x => x.Id == request.OfficeId)
                 .Select(x => x.UniqeId).FirstOrDefaultAsync();
         }
         else
         {
-            centerUniqeId = await uow.Clinics.Where(x => x.Id == request.ClinicId)
+            centerUniqeId = await _context.Clinics.Where(x => x.Id == request.ClinicId)
                 .Select(x => x.UniqeId).FirstOrDefaultAsync();
         }
 
@@ -107,7 +101,7 @@ public partial class AccountService(
         // above are discarded.
         if (request.UserType == AppUserType.Admin || request.UserType == AppUserType.Owner)
         {
-            user.UserRoles = await uow.Roles.Select(x => new UserRole()
+            user.UserRoles = await _context.Roles.Select(x => new UserRole()
                 {
                     Role = new Role()
                     {
@@ -129,7 +123,7 @@ public partial class AccountService(
         };
 
 
-        var result = jwtService.CreateCenterToken(user, request, token);
+        var result = _jwtService.CreateCenterToken(user, request, token);
 
         return result;
     }

@@ -44,7 +44,7 @@ public partial class AccountService : IAccountService, IScopedDependency
             if (doctorSalamatInfo is null)
                 throw new BadRequestException("اطلاعات پزشک بر اساس کد otp یافت نشد");
 
-            var otpResult = await _salamatAPIService.SendCPartyOtp(new()
+            var otpResult = await _salamatApiService.SendCPartyOtp(new()
             {
                 cpartySessionId = doctorSalamatInfo.Session!,
                 otp = otpCode.Value
@@ -101,7 +101,7 @@ public partial class AccountService : IAccountService, IScopedDependency
         }
         else
         {
-            var session = await _salamatAPIService.CreateCPartySession(new()
+            var session = await _salamatApiService.CreateCPartySession(new()
             {
                 cpartyUsername = username,
                 cpartyPassword = password

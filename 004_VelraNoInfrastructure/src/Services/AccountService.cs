@@ -112,7 +112,7 @@ public partial class AccountService : IAccountService, IScopedDependency
         // ورود به عنوان پزشک با اطلاعات سامانه سلامت
         if (request.LoginWithSalamatInfo is true)
         {
-            (user, var isTwoStep) = await GetOrAddDoctorWithSalamatInfo(request.Username, request.Password, request.OTP);
+            (user, var isTwoStep) = await CheckUserHasSalamatSettingAndGetDoctor(request.Username, request.Password, request.OTP);
 
             if (isTwoStep is true)
             {
