@@ -23,18 +23,11 @@ using VelraNo.Application.Services.Gallery.Queries.GalleryFile;
 
 namespace VelraNo.Infrastructure.Services;
 
-public class IxlaLixService(
-    ApplicationDbContext context,
-    IMapper mapper ,
-    IFileStoreApiService fileStoreApiService
-    ,IJwtService jwtService
-    
-    ) :
-    IIxlaLixService, IScopedDependency
+public partial class IxlaLixService : IIxlaLixService, IScopedDependency
 {
     public async Task<PagedList<IxlaLixGetPatientAppointmentResponse>> GetPatientAppointmentsAsync(IxlaLixGetPatientAppointmentParams request)
     {
-        IQueryable<DoctorReserveTime> query = context.DoctorReserveTimes.AsNoTracking().OrderByDescending(x => x.Date)
+        IQueryable<DoctorReserveTime> query = _context.DoctorReserveTimes.AsNoTracking().OrderByDescending(x => x.Date)
             .Include(x => x.Clinic)
             .Include(x => x.Office)
             .Include(x => x.Patient).ThenInclude(x => x.User)
@@ -96,7 +89,7 @@ public class IxlaLixService(
 
     public async Task<PagedList<IxlaLixGetCenterAppointmentResponse>> GetCenterAppointmentsAsync(IxlaLixGetCenterAppointmentParams request)
     {
-        IQueryable<DoctorReserveTime> query = context.DoctorReserveTimes.AsNoTracking().Include(x=>x.Clinic)
+        IQueryable<DoctorReserveTime> query = _context.DoctorReserveTimes.AsNoTracking().Include(x=>x.Clinic)
             .Include(x=>x.Office).Include(x=>x.Doctor.User).Include(x=>x.Patient.User);
 
         if (!string.IsNullOrWhiteSpace(request.CenterSecretKey))
@@ -133,7 +126,7 @@ public class IxlaLixService(
 
     public async Task<IxlaLixGetPatientByIdResponse> GetPatientByIdAsync(int patientId)
     {
-        var result = await context.Patients.Select(x => new IxlaLixGetPatientByIdResponse
+        var result = await _context.Patients.Select(x => new IxlaLixGetPatientByIdResponse
         {
             NationalCode = x.User.NationalCode,
             FirstName = x.User.FirstName,
@@ -147,14 +140,14 @@ public class IxlaLixService(
 
     public async Task<PagedList<GetPatientMedicalFileResponse>> GetPatientMedicalFilesAsync(GetPatientMedicalFileParams request)
     {
-        var patientQuery = context.Galleries.Where(x => x.Patient.User.NationalCode == request.PatientNationalCode);
+        var patientQuery = _context.Galleries.Where(x => x.Patient.User.NationalCode == request.PatientNationalCode);
         
         var centerInfo = await GetCenterInfo(request.CenterId);
         var result = await patientQuery.FilterCenter(centerInfo).ToPagedList<Gallery, GetPatientMedicalFileResponse>(mapper, request.PageNumber, request.PageSize);
 
-        var centerToken = jwtService.CreateCenterToken(centerInfo);
+        var centerToken = _jwtService.CreateCenterToken(centerInfo);
         
-        var files = await fileStoreApiService.GetAsync(new FileStoreGetMedicalFilesModel.Request
+        var files = await _fileStoreService.GetAsync(new FileStoreGetMedicalFilesModel.Request
         {
             Page = request.PageNumber ?? 1,
             PageSize = request.PageSize ?? 50,
@@ -211,8 +204,8 @@ public class IxlaLixService(
             MajorDiseases = null,
             Vip = false,
         };
-        await context.Patients.AddAsync(patient);
-        await context.SaveChangesAsync();
+        await _context.Patients.AddAsync(patient);
+        await _context.SaveChangesAsync();
         return patient.Id;
     }
 
@@ -227,11 +220,11 @@ public class IxlaLixService(
         
             if (centerId.IsClinicId())
             {
-                result = new BaseCenterDto(await context.Clinics.Where(x=>x.UniqeId== normalizedCenterId).Select(x=>(int?)x.Id).FirstOrDefaultAsync(), null);
+                result = new BaseCenterDto(await _context.Clinics.Where(x=>x.UniqeId== normalizedCenterId).Select(x=>(int?)x.Id).FirstOrDefaultAsync(), null);
             }
             else
             {
-                var officeId = await context.Offices.Where(x=>x.UniqeId==normalizedCenterId).Select(x=>(int?)x.Id).FirstOrDefaultAsync();
+                var officeId = await _context.Offices.Where(x=>x.UniqeId==normalizedCenterId).Select(x=>(int?)x.Id).FirstOrDefaultAsync();
                 result = new BaseCenterDto(null,officeId);
             }
 
@@ -249,7 +242,7 @@ public class IxlaLixService(
         try
         {
             BaseCenterDto result = null;
-            var clinicId=await context.Clinics
+            var clinicId=await _context.Clinics
                 .Where(x => x.AccountingSecretKey == secretKey).Select(x => (int?)x.Id)
                 .FirstOrDefaultAsync();
             if(clinicId != null)
@@ -258,7 +251,7 @@ public class IxlaLixService(
             }
             else
             {
-                var officeId=await context.Offices
+                var officeId=await _context.Offices
                     .Where(x => x.AccountingSecretKey == secretKey).Select(x => (int?)x.Id)
                     .FirstOrDefaultAsync();
                 
@@ -275,14 +268,14 @@ public class IxlaLixService(
 
     public async Task<int> GetPatientId(string NationalCode)
     {
-        var _ = await context.Patients.Where(a => a.User.NationalCode == NationalCode).Select(a => a.Id).FirstOrDefaultAsync();
+        var _ = await _context.Patients.Where(a => a.User.NationalCode == NationalCode).Select(a => a.Id).FirstOrDefaultAsync();
         return _;
     }
 
     public async Task<Guid?> GetCenterId(string AccountingSecretKey)
     {
-        var ClinicCenterId = await context.Clinics.Where(a => a.AccountingSecretKey == AccountingSecretKey).Select(a => a.UniqeId).FirstOrDefaultAsync();
-        var OfficeCenterId = await context.Offices.Where(a => a.AccountingSecretKey == AccountingSecretKey).Select(a => a.UniqeId).FirstOrDefaultAsync();
+        var ClinicCenterId = await _context.Clinics.Where(a => a.AccountingSecretKey == AccountingSecretKey).Select(a => a.UniqeId).FirstOrDefaultAsync();
+        var OfficeCenterId = await _context.Offices.Where(a => a.AccountingSecretKey == AccountingSecretKey).Select(a => a.UniqeId).FirstOrDefaultAsync();
         Guid? CenterId=(Guid.Empty != ClinicCenterId) ? ClinicCenterId : (Guid.Empty == OfficeCenterId) ? null : OfficeCenterId;
         return CenterId;
     }

@@ -24,7 +24,7 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
     public Task<PagedList<GetPatientAllergiesResponse>> GetPatientAllergiesAsync(
         GetPatientAllergiesParams request)
     {
-        var patientDataList = gbo.PatientAllergies
+        var patientDataList = _context.PatientAllergies
             .AsNoTracking()
             .Include(x => x.AllergiesGroup)
             .Include(x => x.AllergiesSign)
@@ -39,26 +39,26 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
         if(request.ClinicId != null && request.ClinicId != 0)
             patientDataList = patientDataList.Where(x => x.Reception.ClinicId == request.ClinicId);
 
-        return patientDataList.ToPagedList<PatientAllergy, GetPatientAllergiesResponse>(gbr, request.PageNumber, request.PageSize);
+        return patientDataList.ToPagedList<PatientAllergy, GetPatientAllergiesResponse>(_mapper, request.PageNumber, request.PageSize);
     }
     
     public Task<PagedList<VitalSignForResponse>> GetVitalSignsAsync(
         GetVitalSignsParams request)
     {
-        var vitalSignList = gbo.VitalSigns.AsNoTracking()
+        var vitalSignList = _context.VitalSigns.AsNoTracking()
             .Include(x => x.Doctor).ThenInclude(x => x.User)
             .Where(x => x.PatientId == request.PatientId)
             .AsSplitQuery()
             .OrderByDescending(x => x.VitalSignDate)
             .AsNoTracking();
 
-        return vitalSignList.ToPagedList<VitalSign, VitalSignForResponse>(gbr, request.PageNumber, request.PageSize);
+        return vitalSignList.ToPagedList<VitalSign, VitalSignForResponse>(_mapper, request.PageNumber, request.PageSize);
     }
 
     public Task<PagedList<PatientDiseaseForResponse>> GetPatientDiseaseAsync(
         GetPatientDiseaseParams request)
     {
-        var patientDataList = gbo.PatientDiseases
+        var patientDataList = _context.PatientDiseases
             .AsNoTracking()
             .Include(x => x.Diseases)
             .Include(x => x.Diseases).ThenInclude(x => x.Parent)
@@ -73,7 +73,7 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
         if (request.ClinicId != null && request.ClinicId != 0)
             patientDataList = patientDataList.Where(x => x.Reception.ClinicId == request.ClinicId);
 
-        return patientDataList.ToPagedList<PatientDisease, PatientDiseaseForResponse>(gbr, request.PageNumber, request.PageSize);
+        return patientDataList.ToPagedList<PatientDisease, PatientDiseaseForResponse>(_mapper, request.PageNumber, request.PageSize);
     }
 
     public async Task<IEnumerable<GetDepartmentResponse>> GetDepartmentAsync( 
@@ -81,7 +81,7 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
     {
         var centerInfo  = await GetCenter(request.SecretKey);
 
-        var results = gbo.Departments
+        var results = _context.Departments
            .Where(x=> x.OfficeId== centerInfo.OfficeId && x.ClinicId == centerInfo.ClinicId );
         
         if (!string.IsNullOrEmpty(request.Name))
@@ -91,37 +91,37 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
         
         
 
-        return gbr.Map<IEnumerable<GetDepartmentResponse>>( await results.AsNoTracking().ToListAsync());
+        return _mapper.Map<IEnumerable<GetDepartmentResponse>>( await results.AsNoTracking().ToListAsync());
     }
     
     public async Task<List<GetFreeTimesForReserveTimeDto>> GetDoctorShiftTimesAsync(IxlaLixGetCenterFreeTimesParams request, bool throwIfNotFound = true)
     {
-        var doctorId = await gbo.Doctors.Where(x => x.User.NationalCode == request.NationalCode)
+        var doctorId = await _context.Doctors.Where(x => x.User.NationalCode == request.NationalCode)
             .Select(x => x.Id)
             .FirstOrDefaultAsync();
 
         var  centerInfo = await GetCenter(request.SecretKey);
         
 
-        var dto = gbr.Map<GetCenterFreeTimesParams>(request);
+        var dto = _mapper.Map<GetCenterFreeTimesParams>(request);
         dto.DoctorId = doctorId;
         
-        var centerReserves = await gbp.GetDoctorShiftTimesAsync(dto,centerInfo);
+        var centerReserves = await _reserveTimeService.GetDoctorShiftTimesAsync(dto,centerInfo);
         return centerReserves;
     }
 
     public async Task<List<DateTime>> GetDoctorShiftDatesAsync(IxlaLixGetCenterFreeTimesParams request, bool throwIfNotFound = true)
     {
-        var doctorId = await gbo.Doctors.Where(x => x.User.NationalCode == request.NationalCode)
+        var doctorId = await _context.Doctors.Where(x => x.User.NationalCode == request.NationalCode)
             .Select(x => x.Id)
             .FirstOrDefaultAsync();
 
         var  centerInfo = await GetCenter(request.SecretKey);
 
-        var dto = gbr.Map<GetCenterFreeTimesParams>(request);
+        var dto = _mapper.Map<GetCenterFreeTimesParams>(request);
         dto.DoctorId = doctorId;
         
-        var centerReserves = await gbp.GetDoctorShiftTimesAsync(dto,centerInfo);
+        var centerReserves = await _reserveTimeService.GetDoctorShiftTimesAsync(dto,centerInfo);
 
 
         return centerReserves.Select(x => x.Date).ToList();
@@ -129,7 +129,7 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
 
     private async Task<BaseCenterDto> GetCenter(string SecretKey)
     {
-        return  await gbo.Centers.Where(x => SecretKey == x.AccountingSecretKey)
+        return  await _context.Centers.Where(x => SecretKey == x.AccountingSecretKey)
             .Select(x => new BaseCenterDto()
             {
                 OfficeId = x.RecentlyAdded.OfficeId,
@@ -145,8 +145,8 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
     {
         var centerInfo = await GetCenter(reserveTimeDto.SecretKey);
         
-        var request = gbr.Map<ReserveTimeDto>(reserveTimeDto);
-        var doctorId = await gbo.Doctors.Where(x => x.User.NationalCode == reserveTimeDto.DoctorNationalCode)
+        var request = _mapper.Map<ReserveTimeDto>(reserveTimeDto);
+        var doctorId = await _context.Doctors.Where(x => x.User.NationalCode == reserveTimeDto.DoctorNationalCode)
             .Select(x => x.Id)
             .FirstOrDefaultAsync();
         request.DoctorId = doctorId;
@@ -158,34 +158,34 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
             InputDate = request.RequestDate,
         };
         
-        var doctorReserveTimes = await gbp.GetDoctorReserveTimeV2Async(requestReserveTime, centerInfo);
+        var doctorReserveTimes = await _reserveTimeService.GetDoctorReserveTimeV2Async(requestReserveTime, centerInfo);
         List<CreateDoctorQueueResponse> centerReserveResult = doctorReserveTimes.Days.SelectMany(x => x.ReserveTimes).ToList();
-        await gbp.ValidateAddReserveTimeAsync(request, centerReserveResult,true,centerInfo);
+        await _reserveTimeService.ValidateAddReserveTimeAsync(request, centerReserveResult,true,centerInfo);
     }
     public async Task<List<int>> ReserveTimeV2Async(IxlaLixReserveTimeDto reserveTimeDto,bool createdByIxlaLix = false)
     {
-        var doctorId = await gbo.Doctors
+        var doctorId = await _context.Doctors
             .Where(x => x.User.NationalCode == reserveTimeDto.DoctorNationalCode)
             .Select(x => x.Id)
             .FirstOrDefaultAsync();
 
-        var patientId = await gbo.Patients.Where(x => x.User.NationalCode == reserveTimeDto.PatientNationalCode)
+        var patientId = await _context.Patients.Where(x => x.User.NationalCode == reserveTimeDto.PatientNationalCode)
             .Select(x => x.Id)
             .FirstOrDefaultAsync();
         
         var  centerInfo = await GetCenter(reserveTimeDto.SecretKey);
 
-        var dto = gbr.Map<ReserveTimeDto>(reserveTimeDto);
+        var dto = _mapper.Map<ReserveTimeDto>(reserveTimeDto);
         dto.DoctorId = doctorId;
         dto.PatientId = patientId;
         
-        var centerReserves = await gbp.ReserveTimeV2Async(dto,centerInfo,createdByIxlaLix);
+        var centerReserves = await _reserveTimeService.ReserveTimeV2Async(dto,centerInfo,createdByIxlaLix);
         return centerReserves;
     }
 
     public async Task<List<string>> GetCentersByDoctor( string NationalCode)
     {
-        var centers = gbo.Doctors.Include(x => x.DoctorDepartments).ThenInclude(x => x.Department)
+        var centers = _context.Doctors.Include(x => x.DoctorDepartments).ThenInclude(x => x.Department)
             .Where(x => x.User.NationalCode == NationalCode)
             .SelectMany(x => x.DoctorDepartments)
             .Select(x => x.Department.Clinic.AccountingSecretKey ?? x.Department.Office.AccountingSecretKey??string.Empty);
@@ -196,17 +196,17 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
 
     public async Task UpdatePaidByIxlaLixReserveTimeV2Async(IxlaLixUpdateReserveTimeDto request)
     {
-        var ixlaLixReserveTime = await gbo.DoctorReserveTimes.FirstOrDefaultAsync(x => x.Id == request.ReserveTimeId);
+        var ixlaLixReserveTime = await _context.DoctorReserveTimes.FirstOrDefaultAsync(x => x.Id == request.ReserveTimeId);
         if (ixlaLixReserveTime != null)
         {
             ixlaLixReserveTime.PaidByIxlaLix = request.IsPaid;
-            await gbo.SaveChangesAsync();
+            await _context.SaveChangesAsync();
         }
     }
     
     public async Task ExpiredAppointmentCleanerAsync()
     {
-        var expiredReservations = await gbo.DoctorReserveTimes
+        var expiredReservations = await _context.DoctorReserveTimes
             .Where(x =>
                 x.CreatedByIxlaLix == true &&
                 x.CreateDate < DateTime.UtcNow.AddMinutes(-10) &&
@@ -216,8 +216,8 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
         
         if (expiredReservations != null)
         {
-            gbo.RemoveRange(expiredReservations);
-            await gbo.SaveChangesAsync();
+            _context.RemoveRange(expiredReservations);
+            await _context.SaveChangesAsync();
         }
     }
 }

@@ -22,22 +22,22 @@ namespace VelraNo.Infrastructure.Services
         public async Task<IEnumerable<string>> GetCentersForPatientAsync(IxlaLixGetCentersForPatientParams request)
         {
             var SecretKeies = new List<string>();
-            SecretKeies.AddRange(await gbo.CenterPatients.Where(x => x.Patient.User.NationalCode == request.NationalCode).Select(x => x.Office != null ? x.Office.AccountingSecretKey : x.Clinic.AccountingSecretKey).ToListAsync());
-            SecretKeies.AddRange(await gbo.DoctorReserveTimes.Where(x => x.Patient.User.NationalCode == request.NationalCode).Select(x => x.Office != null ? x.Office.AccountingSecretKey : x.Clinic.AccountingSecretKey).ToListAsync());
+            SecretKeies.AddRange(await _context.CenterPatients.Where(x => x.Patient.User.NationalCode == request.NationalCode).Select(x => x.Office != null ? x.Office.AccountingSecretKey : x.Clinic.AccountingSecretKey).ToListAsync());
+            SecretKeies.AddRange(await _context.DoctorReserveTimes.Where(x => x.Patient.User.NationalCode == request.NationalCode).Select(x => x.Office != null ? x.Office.AccountingSecretKey : x.Clinic.AccountingSecretKey).ToListAsync());
 
             return SecretKeies;
         }
         public async Task<IEnumerable<string>> GetDoctorsForPatientAsync(IxlaLixGetDoctorsForPatientParams request)
         {
             var DoctorIds = new List<string>();
-            DoctorIds.AddRange(await gbo.DoctorReserveTimes.Where(x => x.Patient.User.NationalCode == request.NationalCode && x.DoctorId != null).Select(x => x.Doctor.User.NationalCode).Distinct().ToListAsync());
+            DoctorIds.AddRange(await _context.DoctorReserveTimes.Where(x => x.Patient.User.NationalCode == request.NationalCode && x.DoctorId != null).Select(x => x.Doctor.User.NationalCode).Distinct().ToListAsync());
 
             return DoctorIds;
         }
 
         public async Task<List<IxlaLixGetCenterSelectListResponse>> GetCenterSelectListAsync(IxlaLixGetCenterSelectListParams request)
         {
-            return await gbo.DoctorReserveTimes
+            return await _context.DoctorReserveTimes
             .Where(r =>
                 r.Patient.User.NationalCode == request.NationalCode &&
                 r.Clinic.Doctors.Any(d => d.User.NationalCode == request.DoctorNationalCode) &&
@@ -68,7 +68,7 @@ namespace VelraNo.Infrastructure.Services
         }
         public async Task<List<IxlaLixGetDoctorSelectListResponse>> GetDoctorSelectListAsync(IxlaLixGetDoctorSelectListParams request)
         {
-            return await gbo.DoctorReserveTimes
+            return await _context.DoctorReserveTimes
             .Where(r =>
                 r.Patient.User.NationalCode == request.NationalCode &&
                 r.Clinic != null &&
@@ -116,9 +116,9 @@ namespace VelraNo.Infrastructure.Services
             if (request.SecretKey != null)
             {
                 var secretKey = request.SecretKey.Replace("-", "");
-                bool isClinic = await gbo.Clinics.AnyAsync(x => x.AccountingSecretKey == secretKey);
+                bool isClinic = await _context.Clinics.AnyAsync(x => x.AccountingSecretKey == secretKey);
 
-                var x = await gbo.Users
+                var x = await _context.Users
                 .AsSplitQuery()
                 .Where(x => x.NationalCode == request.NationalCode)
                 .Select(r => new
@@ -128,7 +128,7 @@ namespace VelraNo.Infrastructure.Services
                     IsDoctorWorkerSecretary = r.DoctorWorkerSecretaries.Any(x => x.Clinic.AccountingSecretKey == request.SecretKey)
                 }).FirstOrDefaultAsync();
 
-                return await gbo.CenterPatients
+                return await _context.CenterPatients
                 .AsSplitQuery()
                 .Where(r =>
                     x.IsDoctorWorkerSecretary && x.ClinicIds != null ? r.Clinic.AccountingSecretKey == request.SecretKey : x.PersonnelIds.Contains(r.RegistrarPersonnelCode) &&
@@ -169,10 +169,10 @@ namespace VelraNo.Infrastructure.Services
 
         public async Task<int> CreatePatientAsync(IxlaLixCreatePatientDto request)
         {
-            var dbUser = await gbo.Users.Where(x => x.NationalCode == request.NationalCode).Select(x => new { x.Id, x.Mobile }).FirstOrDefaultAsync();
+            var dbUser = await _context.Users.Where(x => x.NationalCode == request.NationalCode).Select(x => new { x.Id, x.Mobile }).FirstOrDefaultAsync();
             if (dbUser != null)
             {
-                if (await gbo.Patients.AnyAsync(x => x.UserId == dbUser.Id))
+                if (await _context.Patients.AnyAsync(x => x.UserId == dbUser.Id))
                 {
                     throw new BadRequestException("اطلاعات شما قبلا در سامانه به ثبت رسیده است");
                 }
@@ -184,8 +184,8 @@ namespace VelraNo.Infrastructure.Services
                         SmsPhone = dbUser.Mobile,
                         HomePhone = dbUser.Mobile
                     };
-                    gbo.Patients.Add(patient);
-                    await gbo.SaveChangesAsync();
+                    _context.Patients.Add(patient);
+                    await _context.SaveChangesAsync();
 
                     return patient.Id;
                 }
@@ -210,16 +210,16 @@ namespace VelraNo.Infrastructure.Services
                     LastActivity = DateTimeOffset.Now,
                     LastLogin = DateTime.Now,
                 };
-                gbo.Users.Add(user);
-                await gbo.SaveChangesAsync();
+                _context.Users.Add(user);
+                await _context.SaveChangesAsync();
 
                 return user.Patients.First().Id;
             }
         }
         public async Task<BaseCenterDto> GetPatientSecretKeyAsync(string SecretKey)
         {
-            var office = await gbo.Offices.Where(x => x.AccountingSecretKey == SecretKey).Select(x => new { x.Id, x.UniqeId }).FirstOrDefaultAsync();
-            var clinic = await gbo.Clinics.Where(x => x.AccountingSecretKey == SecretKey).Select(x => new { x.Id, x.UniqeId }).FirstOrDefaultAsync();
+            var office = await _context.Offices.Where(x => x.AccountingSecretKey == SecretKey).Select(x => new { x.Id, x.UniqeId }).FirstOrDefaultAsync();
+            var clinic = await _context.Clinics.Where(x => x.AccountingSecretKey == SecretKey).Select(x => new { x.Id, x.UniqeId }).FirstOrDefaultAsync();
 
             var baseCenter = new BaseCenterDto
             {
