@@ -54,7 +54,7 @@ public partial class PatientService : IPatientService, IScopedDependency
         {
             // A patient is matched by its custom id within one clinic. The same custom id may
             // belong to other patients in other clinics or offices, so the scope filter must stay.
-            patient = await gin.Patients.Include(x => x.CustomPatientIds).Include(x => x.User).Where(x => x.CustomPatientIds.Any(c => c.CustomId == getByCustomIdParams.CustomId && c.ClinicId == getByCustomIdParams.ClinicId)).FirstOrDefaultAsync();
+            patient = await context.Patients.Include(x => x.CustomPatientIds).Include(x => x.User).Where(x => x.CustomPatientIds.Any(c => c.CustomId == getByCustomIdParams.CustomId && c.ClinicId == getByCustomIdParams.ClinicId)).FirstOrDefaultAsync();
 
             if (patient is null)
             {
@@ -63,23 +63,23 @@ public partial class PatientService : IPatientService, IScopedDependency
 
             // The record is fetched again here to read the clinic-scoped CustomId and ArchiveCode.
             // The query above only proves that one exists.
-            customPatientId = await gin.CustomPatientIds.FirstOrDefaultAsync(x => x.ClinicId == getByCustomIdParams.ClinicId && x.PatientId == patient.Id);
+            customPatientId = await context.CustomPatientIds.FirstOrDefaultAsync(x => x.ClinicId == getByCustomIdParams.ClinicId && x.PatientId == patient.Id);
         }
         else
         {
             // Without a clinic id the lookup matches on OfficeId, so a null OfficeId matches only
             // custom ids stored with no office.
-            patient = await gin.Patients.Include(x => x.CustomPatientIds).Include(x => x.User).Where(x => x.CustomPatientIds.Any(c => c.CustomId == getByCustomIdParams.CustomId && c.OfficeId == getByCustomIdParams.OfficeId)).FirstOrDefaultAsync();
+            patient = await context.Patients.Include(x => x.CustomPatientIds).Include(x => x.User).Where(x => x.CustomPatientIds.Any(c => c.CustomId == getByCustomIdParams.CustomId && c.OfficeId == getByCustomIdParams.OfficeId)).FirstOrDefaultAsync();
 
             if (patient is null)
             {
                 throw new BadRequestException("اطلاعات بیمار یافت نشد");
             }
 
-            customPatientId = await gin.CustomPatientIds.FirstOrDefaultAsync(x => x.OfficeId == getByCustomIdParams.OfficeId && x.PatientId == patient.Id);
+            customPatientId = await context.CustomPatientIds.FirstOrDefaultAsync(x => x.OfficeId == getByCustomIdParams.OfficeId && x.PatientId == patient.Id);
         }
 
-        SinglePatientResponse singlePatientResponse = giq.Map<SinglePatientResponse>(patient);
+        SinglePatientResponse singlePatientResponse = mapper.Map<SinglePatientResponse>(patient);
 
         // A missing custom id record maps to 0 rather than null, so callers cannot tell "no id"
         // from an id of 0.
@@ -95,9 +95,9 @@ public partial class PatientService : IPatientService, IScopedDependency
     {
         // This is a read-only lookup, so it is not tracked. If no patient has this user id, the
         // null result is passed straight to the mapper and no not-found error is raised here.
-        var result = await gin.Patients.AsNoTracking().Include(x => x.Insurance).Include(x => x.User).FirstOrDefaultAsync(x => x.UserId == userId);
+        var result = await context.Patients.AsNoTracking().Include(x => x.Insurance).Include(x => x.User).FirstOrDefaultAsync(x => x.UserId == userId);
 
-        return giq.Map<SinglePatientResponse>(result);
+        return mapper.Map<SinglePatientResponse>(result);
     }
 
     #region Migration Method
@@ -120,14 +120,14 @@ public partial class PatientService : IPatientService, IScopedDependency
     private async Task ValidateAsync(PatientForCreateDto request)
     {
 
-        if (!await gje.IsInsuranceExists(request.InsuranceId))
+        if (!await insuranceService.IsInsuranceExists(request.InsuranceId))
         {
             throw new BadRequestException("کد بیمه وارد شده صحیح نمی باشد");
         }
 
         if (request.JobId.HasValue)
         {
-            if (!await gjo.IsExist(request.JobId.Value))
+            if (!await jobService.IsExist(request.JobId.Value))
             {
                 throw new BadRequestException("کد شغل وارد شده صحیح نمی باشد");
             }
@@ -135,7 +135,7 @@ public partial class PatientService : IPatientService, IScopedDependency
 
         if (request.EducationId.HasValue)
         {
-            if (!await gjn.IsExist(request.EducationId.Value))
+            if (!await educationService.IsExist(request.EducationId.Value))
             {
                 throw new BadRequestException("کد مدرک تحصیلی وارد شده صحیح نمی باشد");
             }
@@ -143,7 +143,7 @@ public partial class PatientService : IPatientService, IScopedDependency
 
         if (request.MaritalStatusId.HasValue)
         {
-            if (!await gjm.IsExistAsync(request.MaritalStatusId.Value))
+            if (!await maritalStatusService.IsExistAsync(request.MaritalStatusId.Value))
             {
                 throw new BadRequestException("کد وضعیت تاهل وارد شده صحیح نمی باشد");
             }
@@ -151,7 +151,7 @@ public partial class PatientService : IPatientService, IScopedDependency
 
         if (request.ReasonForReferenceId.HasValue)
         {
-            if (!await gjp.IsExistAsync(request.ReasonForReferenceId.Value))
+            if (!await reasonForReferenceService.IsExistAsync(request.ReasonForReferenceId.Value))
             {
                 throw new BadRequestException("کد علت مراجعه وارد شده صحیح نمی باشد");
             }
@@ -159,7 +159,7 @@ public partial class PatientService : IPatientService, IScopedDependency
 
         if (request.SupplementInuranceId.HasValue)
         {
-            if (!await gjl.IsExistAsync(request.SupplementInuranceId.Value))
+            if (!await supplementaryInsuranceService.IsExistAsync(request.SupplementInuranceId.Value))
             {
                 throw new BadRequestException("کد بیمه تکمیلی  وارد شده صحیح نمی باشد");
             }
@@ -167,7 +167,7 @@ public partial class PatientService : IPatientService, IScopedDependency
 
         if (request.CityId.HasValue)
         {
-            if (!await gjk.IsExistAsync(request.CityId.Value))
+            if (!await iranCities.IsExistAsync(request.CityId.Value))
             {
                 throw new BadRequestException("کد شهر وارد شده صحیح نمی باشد");
             }
@@ -175,7 +175,7 @@ public partial class PatientService : IPatientService, IScopedDependency
 
         if (request.AreaId.HasValue)
         {
-            if (!await gjj.IsExistAsync(request.AreaId.Value))
+            if (!await iranCityAreaService.IsExistAsync(request.AreaId.Value))
             {
                 throw new BadRequestException("کد منطقه وارد شده صحیح نمی باشد");
             }
@@ -183,7 +183,7 @@ public partial class PatientService : IPatientService, IScopedDependency
 
         if (request.InsuranceFundsId.HasValue)
         {
-            if (!await gji.IsExistAsync(request.InsuranceFundsId.Value))
+            if (!await insuranceFundsService.IsExistAsync(request.InsuranceFundsId.Value))
             {
                 throw new BadRequestException("کد صندوق بیمه صحیح نمی باشد");
             }
@@ -191,14 +191,14 @@ public partial class PatientService : IPatientService, IScopedDependency
 
         if (request.ReagentId.HasValue)
         {
-            if (!await gjh.IsExistsAsync(request.ReagentId.Value))
+            if (!await reagentService.IsExistsAsync(request.ReagentId.Value))
             {
                 throw new BadRequestException("کد معرف  صحیح نمی باشد");
             }
         }
         if (request.AwarenessMethodId.HasValue)
         {
-            if (!await gjg.AwarenessMethodIsExist(request.AwarenessMethodId.Value))
+            if (!await awarenessMethodService.AwarenessMethodIsExist(request.AwarenessMethodId.Value))
             {
                 throw new BadRequestException("کد نحوه آشنایی صحیح نمی باشد");
             }
@@ -211,7 +211,7 @@ public partial class PatientService : IPatientService, IScopedDependency
     public async Task UpdatePatientInsuranceAsync(UpdatePatientInsuranceDto updatePatientInsuranceDto)
     {
         // This must be a tracked entity, or the assignment below is not saved by SaveChangesAsync.
-        var patient = await gio.FindAsync(updatePatientInsuranceDto.PatientId);
+        var patient = await patientRepository.FindAsync(updatePatientInsuranceDto.PatientId);
 
         if (patient is null)
         {
@@ -221,7 +221,7 @@ public partial class PatientService : IPatientService, IScopedDependency
         // The insurance is checked directly against the Insurances set rather than through the
         // insurance validator used at creation. Both paths reject unknown insurance ids with the
         // same message.
-        if (!await gin.Insurances.AnyAsync(x => x.Id == updatePatientInsuranceDto.InsuranceId))
+        if (!await context.Insurances.AnyAsync(x => x.Id == updatePatientInsuranceDto.InsuranceId))
         {
             throw new BadRequestException("کد بیمه وارد شده صحیح نمی باشد");
         }
@@ -230,7 +230,7 @@ public partial class PatientService : IPatientService, IScopedDependency
 
         // The patient check runs first, then the insurance check. Nothing is written unless both
         // pass.
-        await gin.SaveChangesAsync();
+        await context.SaveChangesAsync();
     }
 
     #endregion

@@ -30,8 +30,8 @@ public partial class PatientService : IPatientService, IScopedDependency
     {
         // Receptions are limited to the current center. The vital-sign and text-lab queries below
         // filter only by patient and date.
-        var centerId = _centerService.GetCenterId();
-        var receptions = _dbContext.Receptions
+        var centerId = centerService.GetCenterId();
+        var receptions = context.Receptions
             .Include(x => x.Doctor.User)
             .Include(x => x.PrescribedLaboratories)
             .Include(x => x.PrescribedDrugs)
@@ -79,13 +79,13 @@ public partial class PatientService : IPatientService, IScopedDependency
         // Dates are reduced to calendar days so that vital signs and text labs recorded at any
         // time on a visit day are picked up. Both follow-up queries load only those days.
         var dates = result.Select(x => x.VisitDate.Date).Distinct().ToList();
-        var vitalSigns = await _dbContext.VitalSigns
+        var vitalSigns = await context.VitalSigns
             .Where(x => x.PatientId == request.PatientId && dates.Contains(x.CreateDate.Date))
-            .ProjectTo<GetVisitSummaryResponse.VitalSignDto>(_mapper.ConfigurationProvider)
+            .ProjectTo<GetVisitSummaryResponse.VitalSignDto>(mapper.ConfigurationProvider)
             .ToListAsync();
 
         // آزمایش های متنی
-        var textLaboratoryValues = await _dbContext.TextLaboratoryValue.AsNoTracking()
+        var textLaboratoryValues = await context.TextLaboratoryValue.AsNoTracking()
             .Include(x => x.LaboratoryGroup)
             .Where(x => x.PatientId == request.PatientId &&
                         dates.Contains(x.CreateDate.Date)).ToListAsync();
@@ -102,7 +102,7 @@ public partial class PatientService : IPatientService, IScopedDependency
         {
             var txtLabGroups = textLaboratories.SelectMany(t => t).Select(c => c.LaboratoryGroupId).Distinct()
                 .ToList();
-            textLabGroups = await _dbContext.TextLaboratoryLabel.AsNoTracking()
+            textLabGroups = await context.TextLaboratoryLabel.AsNoTracking()
                 .Where(x => txtLabGroups.Contains(x.LaboratoryGroupId)).ToListAsync();
         }
 
@@ -291,7 +291,7 @@ public partial class PatientService : IPatientService, IScopedDependency
         var images = new List<string>();
         // Only the first page of at most 50 files is requested. With more than 50 ids, the ids
         // outside that page come back as empty strings.
-        var file = await _fileStoreApiService.GetAsync(new FileStoreGetMedicalFilesModel.Request
+        var file = await fileStoreService.GetAsync(new FileStoreGetMedicalFilesModel.Request
         {
             Page = 1,
             PageSize = 50,
@@ -318,11 +318,11 @@ public partial class PatientService : IPatientService, IScopedDependency
         if (!request.PatientId.HasValue)
             return 0;
 
-        var patient = await _dbContext.Patients.FindAsync(request.PatientId);
+        var patient = await context.Patients.FindAsync(request.PatientId);
         if (patient is null)
             return 0;
 
-        var payments = await _dbContext.Payments.Where(x => x.PatientId == patient.Id)
+        var payments = await context.Payments.Where(x => x.PatientId == patient.Id)
             .AsNoTracking().ToListAsync();
         if (payments.Count == 0)
             return 0;

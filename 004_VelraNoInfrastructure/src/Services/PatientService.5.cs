@@ -29,7 +29,7 @@ public partial class PatientService : IPatientService, IScopedDependency
     {
         // Read-only query. The includes feed the listing mapping, and FilterCenter keeps it to the
         // caller's center before any other filter.
-        var query = gin.CenterPatients
+        var query = context.CenterPatients
             .Include(x => x.Patient.User)
             .Include(x => x.Patient.CustomPatientIds)
             .Include(x => x.Patient.ReasonForReference)

@@ -68,9 +68,9 @@ public partial class PatientService : IPatientService, IScopedDependency
 {
     public async Task<PagedList<GetPatientFinancialHistoryResponse>> GetPatientFinancialHistoryAsync(GetPatientFinancialHistoryRequest request)
     {
-        var centerInfo = giw.GetCenterId();
+        var centerInfo = centerService.GetCenterId();
 
-        var patientReceptionIds = await gin.Receptions
+        var patientReceptionIds = await context.Receptions
             .FilterCenter(centerInfo)
             .Where(x => x.PatientId == request.PatientId)
             .Select(x => x.Id)
@@ -81,10 +81,10 @@ public partial class PatientService : IPatientService, IScopedDependency
             return new PagedList<GetPatientFinancialHistoryResponse>();
         }
 
-        return await gin.BankTransactions
+        return await context.BankTransactions
             .Include(x => x.Bank)
             .Where(x => x.WalletId == null && x.ReceptionIds.Any(rId => patientReceptionIds.Contains(rId.ReceptionId)))
-            .ToPagedList<BankTransaction, GetPatientFinancialHistoryResponse>(giq.ConfigurationProvider, request.PageNumber, request.PageSize);
+            .ToPagedList<BankTransaction, GetPatientFinancialHistoryResponse>(mapper.ConfigurationProvider, request.PageNumber, request.PageSize);
 
 
     }
@@ -127,7 +127,7 @@ public partial class PatientService : IPatientService, IScopedDependency
                     {
                         Patient = new PatientForCreateDto()
                         {
-                            InsuranceId = await gjd.getInsuranceId(insurance),
+                            InsuranceId = await staticDataService.getInsuranceId(insurance),
                             AccountBalance = 0,
                             SmsPhone = phoneNumber,
                             DisableSmsNotifications = false
@@ -141,9 +141,9 @@ public partial class PatientService : IPatientService, IScopedDependency
                             Mobile = mobile,
                             UserName = nationalCode,
                             Password = nationalCode,
-                            BirthDate = gjd.GetMiladiDate(birthDate),
+                            BirthDate = staticDataService.GetMiladiDate(birthDate),
                             FatherName = fatherName,
-                            Gender = gjd.getGender(genderText),
+                            Gender = staticDataService.getGender(genderText),
                             UserType = AppUserType.Patient
                         }
 
@@ -161,7 +161,7 @@ public partial class PatientService : IPatientService, IScopedDependency
 
     public async Task<string> GetSmsPhoneByPatientId(int patientId)
     {
-        return await gin.Patients
+        return await context.Patients
             .AsNoTracking()
             .Where(x => x.Id == patientId)
             .Select(x => x.SmsPhone)
@@ -189,7 +189,7 @@ public partial class PatientService : IPatientService, IScopedDependency
             throw new BadRequestException("جمع مبالغ پرداختی نمی تواند بیشتر از بدهی بیمار باشد");
         }
 
-        var accountingObjects = await git.GetAccountingObjectForAccountDocumentAsync(new AddReceptionAccountingObjectDto
+        var accountingObjects = await albenorAccountingService.GetAccountingObjectForAccountDocumentAsync(new AddReceptionAccountingObjectDto
         {
             PatientIds = [debtSettlementDto.PatientId],
             Banks = [.. debtSettlementDto.Payments
@@ -209,7 +209,7 @@ public partial class PatientService : IPatientService, IScopedDependency
                     .FirstOrDefault(x => x.BankId == item.BankId);
 
                 var subId = AccountingHelper.GetDefaultActionSubId(AccountingAction.PatientPaymentReception);
-                var bankName = await gin.Banks
+                var bankName = await context.Banks
                     .Where(x => x.Id == item.BankId)
                     .Select(x => x.Name)
                     .FirstOrDefaultAsync();
@@ -226,7 +226,7 @@ public partial class PatientService : IPatientService, IScopedDependency
         }
 
         int patientSubId = AccountingHelper.GetDefaultActionSubId(AccountingAction.ReceptionGetOfPatient);
-        var patientName = await gin.Patients
+        var patientName = await context.Patients
             .Where(x => x.Id == debtSettlementDto.PatientId)
             .Select(x => x.User.FirstName + " " + x.User.LastName)
             .FirstOrDefaultAsync();
@@ -248,16 +248,16 @@ public partial class PatientService : IPatientService, IScopedDependency
             Status = AccountDocumentStatus.Verified,
             RegisterDate = DateTime.Now,
             Description = "سند تسویه بدهی",
-            CreatorId = giv.HttpContext.User.Identity!.GetUserId().ToString(),
+            CreatorId = httpContextAccessor.HttpContext.User.Identity!.GetUserId().ToString(),
             CustomType = 5,
         };
 
-        await git.AddAccountDocumentAsync(acc);
+        await albenorAccountingService.AddAccountDocumentAsync(acc);
     }
 
     public async Task<IEnumerable<GetAllSmsPatientResponseDto>> GetAllSmsPhoneByCenterIdAsync(BaseCenterDto baseCenterDto)
     {
-        var patients = await gin.Receptions
+        var patients = await context.Receptions
             .FilterCenter(baseCenterDto)
             .Include(x => x.Patient)
             .ThenInclude(x => x.User)

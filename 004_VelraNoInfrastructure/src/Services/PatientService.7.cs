@@ -29,15 +29,7 @@ using VelraNo.Services.Requests;
 
 namespace VelraNo.Infrastructure.Services;
 
-public partial class PatientService(
-	IAppDbContext context,
-	IAutoMapper mapper,
-	ICenterService centerService,
-	ICacheApi cacheApi,
-	ISqlServiceGateway sqlServiceGateway,
-	IStaticCacheManager staticCacheManager,
-	IAccountingGateway accountingGateway)
-	: IPatientService, IScopedDependency
+public partial class PatientService : IPatientService, IScopedDependency
 {
 
 	/// <summary>
@@ -66,8 +58,8 @@ public partial class PatientService(
 		Ensure.ArgumentNotNull(request, nameof(request));
 		// The cache is read only when a key can be generated for this request; otherwise the query
 		// always runs and nothing is stored.
-		if (cacheApi.TryGenerateGetPatientsCacheKey(request, out var cachKey)
-				&& staticCacheManager.TryGetValue(cachKey, out PagedList<PatientListResponse> result))
+		if (cacheKeyService.TryGenerateGetPatientsCacheKey(request, out var cachKey)
+				&& cacheService.TryGetValue(cachKey, out PagedList<PatientListResponse> result))
 		{
 			return result;
 		}
@@ -119,7 +111,7 @@ public partial class PatientService(
 		if (cachKey != null)
 		{
 			// The mapped page, custom IDs included, is cached for 240 in the cache manager's unit.
-			staticCacheManager.Set(cachKey, toPagedList, 240);
+			cacheService.Set(cachKey, toPagedList, 240);
 		}
 		return toPagedList;
 	}
@@ -147,7 +139,7 @@ public partial class PatientService(
 			// balance.
 			return default;
 		}
-		var accountingBalanceModel =await accountingGateway.GetAccountingObjectBalanceAsync(new AccountingGetAccountingObjectBalanceModel.Request
+		var accountingBalanceModel =await albenorAccountingService.GetAccountingObjectBalanceAsync(new AccountingGetAccountingObjectBalanceModel.Request
 		{
 			AccountingObjectId = accountingObject.AccountingObjectId
 		});
