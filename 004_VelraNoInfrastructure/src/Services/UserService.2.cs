@@ -45,7 +45,7 @@ namespace VelraNo.Infrastructure.Services
             // Assumes a current HttpContext with an identity; GetUserId supplies the numeric id.
             int userId = _httpContextAccessor.HttpContext.User.Identity.GetUserId();
             // Any matching UserType row grants access; the user may hold other types as well.
-            bool HasAccess = await _db.UserType.AnyAsync(x => x.UserId == userId && x.UserTypeId == AppUserType.Superadmin);
+            bool HasAccess = await _context.UserType.AnyAsync(x => x.UserId == userId && x.UserTypeId == AppUserType.Superadmin);
             if (!HasAccess)
                 throw new BadRequestException("دسترسی به این بخش برای شما مقدور نمی باشد");
         }
@@ -53,14 +53,14 @@ namespace VelraNo.Infrastructure.Services
         {
             int userId = _httpContextAccessor.HttpContext.User.Identity.GetUserId();
             // Either Superadmin or Doctor is enough to pass.
-            bool HasAccess = await _db.UserType.AnyAsync(x => x.UserId == userId && (x.UserTypeId == AppUserType.Superadmin || x.UserTypeId == AppUserType.Doctor));
+            bool HasAccess = await _context.UserType.AnyAsync(x => x.UserId == userId && (x.UserTypeId == AppUserType.Superadmin || x.UserTypeId == AppUserType.Doctor));
             if (!HasAccess)
                 throw new BadRequestException("دسترسی به این بخش برای شما مقدور نمی باشد");
         }
         public async Task ValidateUserIsDoctor()
         {
             int userId = _httpContextAccessor.HttpContext.User.Identity.GetUserId();
-            bool hasAccess = await _db.UserType.AnyAsync(x => x.UserId == userId && x.UserTypeId == AppUserType.Superadmin);
+            bool hasAccess = await _context.UserType.AnyAsync(x => x.UserId == userId && x.UserTypeId == AppUserType.Superadmin);
             if (!hasAccess)
             {
                 throw new BadRequestException("دسترسی به این بخش برای شما مقدور نمی باشد");
@@ -74,7 +74,7 @@ namespace VelraNo.Infrastructure.Services
         /// </summary>
         public Task<bool> IsAdminAsync(int userId, BaseCenterDto centerInfo)
         {
-            return _db.EmployeeCenters
+            return _context.EmployeeCenters
             .FilterCenter(centerInfo)
             .AnyAsync(x => x.EmployeeId == userId &&
                          x.Employee.UserTypes.Any(t => t.UserTypeId == AppUserType.Superadmin));
@@ -92,7 +92,7 @@ namespace VelraNo.Infrastructure.Services
         /// </summary>
         public async Task<bool> IsSuperAdminAsync(int userId)
         {
-            return await _db.Users.AnyAsync(x =>
+            return await _context.Users.AnyAsync(x =>
                 x.Id == userId &&
                 x.UserTypes.Any(t => t.UserTypeId == AppUserType.SuperAdminSoftware));
         }
@@ -145,7 +145,7 @@ namespace VelraNo.Infrastructure.Services
                 .Select(x => new KeyValueDto<int, decimal> { Key = (int)x.UserTypeId, Value = x.Percentage, AutoIncludeInPritanex = x.AutoIncludeInPritanex })
                 .ToList();
 
-            var Offices = await _db.UserOfficeDepartments
+            var Offices = await _context.UserOfficeDepartments
       .Where(x => x.UserId == user.Id)
       .Select(x => new CenterRequest
       {
@@ -153,7 +153,7 @@ namespace VelraNo.Infrastructure.Services
           IsClinic = false
       })
       .ToListAsync();
-            var Clinic = await _db.UserClinicDepartments
+            var Clinic = await _context.UserClinicDepartments
       .Where(x => x.UserId == user.Id)
       .Select(x => new CenterRequest
       {
@@ -175,7 +175,7 @@ namespace VelraNo.Infrastructure.Services
             // The duplicate checks in the loop keep each clinic from being added twice.
             if (user.UserTypes.Any(x => x.UserTypeId == AppUserType.SuperAdminSoftware))
             {
-                var Centers = await _db.Clinics.Select(x => new CenterRequest
+                var Centers = await _context.Clinics.Select(x => new CenterRequest
                 {
                     Id = x.Id,
                     IsClinic = true
@@ -192,7 +192,7 @@ namespace VelraNo.Infrastructure.Services
                 // query is still issued once per distinct center.
                 if (center.IsClinic && !results.Clinics.Any(x => x.Id == center.Id))
                 {
-                    var items = await _db.Clinics.Select(x => new CenterResponse
+                    var items = await _context.Clinics.Select(x => new CenterResponse
                     {
                         Id = x.Id,
                         Name = x.Title,
@@ -215,7 +215,7 @@ namespace VelraNo.Infrastructure.Services
                 if (!center.IsClinic && !results.Offices.Any(x => x.Id == center.Id))
                 {
 
-                    var items = await _db.Offices.Select(x => new CenterResponse
+                    var items = await _context.Offices.Select(x => new CenterResponse
                     {
                         Id = x.Id,
                         Name = x.Title,
@@ -294,7 +294,7 @@ namespace VelraNo.Infrastructure.Services
 
                     // Doctors, Secretary and Assistant each assign results.Doctors outright, so
                     // when a user holds several of these types the one iterated last wins.
-                    results.Doctors = await _db.Doctors
+                    results.Doctors = await _context.Doctors
                    .Where(d =>
                        d.MasterDoctorId == doctorId &&
                        d.DoctorStatus == "فعال" &&
@@ -325,7 +325,7 @@ namespace VelraNo.Infrastructure.Services
                         Key = (int)AppUserType.Secretary,
                         Value = userTyp.Percentage
                     });
-                    var result = await _db.SecretaryDoctors
+                    var result = await _context.SecretaryDoctors
                         .Where(x => x.SecretaryId == user.Id)
                         .Select(x => new SecretaryDoctorDto
                         {
@@ -361,7 +361,7 @@ namespace VelraNo.Infrastructure.Services
                         Key = (int)AppUserType.Assistant,
                         Value = userTyp.Percentage
                     });
-                    var query = await _db.AssistantDoctors
+                    var query = await _context.AssistantDoctors
                         .Where(x => x.AssistantId == user.Id)
                         .Select(x => new AssistantDoctorDto
                         {
@@ -396,7 +396,7 @@ namespace VelraNo.Infrastructure.Services
                 {
                     // A reception user with no settings row gets no secretary or assistant data;
                     // continue moves on to the next user type.
-                    var receptionSettings = await _db.ReceptionSetting.FirstOrDefaultAsync(x => x.UserId == user.Id);
+                    var receptionSettings = await _context.ReceptionSetting.FirstOrDefaultAsync(x => x.UserId == user.Id);
                     if (receptionSettings is null)
                         continue;
                     // With access to all secretaries, doctors are gathered in memory from the
@@ -471,8 +471,8 @@ namespace VelraNo.Infrastructure.Services
                     // Without the all-secretaries flag, only secretary-doctor links assigned to
                     // this reception through ReceptionSecretaries are returned. The doctor's own
                     // centers are not filled in this projection.
-                    var query = (from rs in _db.ReceptionSecretaries
-                                 join rd in _db.SecretaryDoctors on rs.SecretaryDoctorId equals rd.Id
+                    var query = (from rs in _context.ReceptionSecretaries
+                                 join rd in _context.SecretaryDoctors on rs.SecretaryDoctorId equals rd.Id
                                  where rs.ReceptionId == user.Id
                                  select new SecretaryDoctorDto
                                  {
@@ -501,13 +501,13 @@ namespace VelraNo.Infrastructure.Services
                     // Nurse ids include every assistant under this supervisor, with or without a
                     // course. Assistant ids are the subset that has a CourseId, so the two lists
                     // can overlap.
-                    var nurseIds = await _db.AssistantDetails
+                    var nurseIds = await _context.AssistantDetails
                         .Where(x => x.AssistantSupervisorId == user.Id)
                         .Select(x => x.AssistantId)
                         .Distinct()
                         .ToListAsync();
 
-                    var asistantrIds = await _db.AssistantDetails
+                    var asistantrIds = await _context.AssistantDetails
                         .Where(x => x.AssistantSupervisorId == user.Id && x.CourseId != null)
                         .Select(x => x.AssistantId)
                         .Distinct()
@@ -522,7 +522,7 @@ namespace VelraNo.Infrastructure.Services
             // SuperAdminSoftware users receive every defined permission; everyone else receives
             // only those linked through user.Permissions. Either way the results are de-duplicated
             // per user type and claim, keeping the first of each pair.
-            var permissionQuery = (isSuperAdmin ? await _db.UserPermissions
+            var permissionQuery = (isSuperAdmin ? await _context.UserPermissions
                 .AsNoTracking()
                 .Select(p => new PermissionResponse
                 {
@@ -532,7 +532,7 @@ namespace VelraNo.Infrastructure.Services
                     IsAllowed = true
                 }).ToListAsync()
 
-            : await _db.UserPermissions
+            : await _context.UserPermissions
                 .AsNoTracking()
                 .Where(p => user.Permissions.Select(x => x.UserPermissionId).Contains(p.Id))
                 .Select(p => new PermissionResponse
@@ -568,7 +568,7 @@ namespace VelraNo.Infrastructure.Services
         /// </summary>
         public async Task<UserInfoForLoginResponse> GetUserInfoForLoginAsync(int userId)
         {
-            var user = await _db.Users
+            var user = await _context.Users
                 .Include(x => x.UserTypes)
                 .AsNoTracking()
                 .FirstOrDefaultAsync(x => x.Id == userId);

@@ -32,14 +32,14 @@ public partial class UserService : IUserService, IScopedDependency
     {
         Ensure.ArgumentNotNull(request, nameof(request));
 
-        var centerInfo = identityInfo.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
         // Page number and size fall back to 1 and 50 only when null; a zero or negative value
         // passes through unchanged.
         var pageNumber = request.PageNumber ?? 1;
         var pageSize = request.PageSize ?? 50; // پیش‌فرض 50 رکورد
 
         // 1. پزشکان
-        var doctorsList = await applicationDbContext.DoctorDepartments
+        var doctorsList = await _context.DoctorDepartments
             .Include(x =>
                 x.Doctor.User)
             .Where(x => x.Department.ClinicId == centerInfo.ClinicId &&
@@ -49,7 +49,7 @@ public partial class UserService : IUserService, IScopedDependency
             .ToListAsync();
 
         // 2. منشی‌ها
-        var assistants = await applicationDbContext.AssistantDepartments
+        var assistants = await _context.AssistantDepartments
             .Include(x => x.Assistant)
             .Include(x => x.Assistant.UserDetail)
             .Where(x => x.Department.ClinicId == centerInfo.ClinicId &&
@@ -59,7 +59,7 @@ public partial class UserService : IUserService, IScopedDependency
             .ToListAsync();
 
         // 3. منشی‌های بخش
-        var departmentSecretaries = await applicationDbContext.SecretaryDepartments
+        var departmentSecretaries = await _context.SecretaryDepartments
             .Include(x => x.Secretary)
             .Include(x => x.Secretary.UserDetail)
             .Where(x => x.Department.ClinicId == centerInfo.ClinicId &&

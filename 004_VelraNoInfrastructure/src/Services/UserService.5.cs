@@ -16,11 +16,7 @@ using System.Linq;
 
 namespace VelraNo.Infrastructure.Services;
 
-public partial class UserService(
-    DatabaseContext context,
-    IHttpContextAccessor httpContextAccessor,
-    IGeneralServices generalServices,
-    IMapper mapper) : IUserService, IScopedDependency
+public partial class UserService : IUserService, IScopedDependency
 {
     /// <summary>
     /// دریافت اطلاعات پروفایل کاربر
@@ -28,14 +24,14 @@ public partial class UserService(
     /// <returns></returns>
     public async Task<UserInfoResponse> GetUserProfileAsync()
     {
-        var centerInfo = generalServices.GetCenterId();
-        var userId = httpContextAccessor.HttpContext!.User.Identity.GetUserId();
+        var centerInfo = _centerService.GetCenterId();
+        var userId = _httpContextAccessor.HttpContext!.User.Identity.GetUserId();
         var userTypeId = CurrentUserTypeId();
         // Only roles for the current clinic, office and user type are loaded, plus roles whose
         // UserType is null, which apply whatever the center. Role groups have no such null case,
         // so they must match the center and user type exactly. If no user matches userId, user is
         // null and the next line throws.
-        var user = await context.Users
+        var user = await _context.Users
             .Include(x => x.UserTypes)
             .Include(x => x.UserRoles.Where(r =>
                 r.ClinicId == centerInfo.ClinicId && r.OfficeId == centerInfo.OfficeId && (int?)r.UserType == userTypeId ||
@@ -57,7 +53,7 @@ public partial class UserService(
         // fields stay unset for them.
         if (user.UserTypes.Any(x => x.UserTypeId == AppUserType.None))
         {
-            var anonymousRole = await context.Roles.AsNoTracking().ToListAsync();
+            var anonymousRole = await _context.Roles.AsNoTracking().ToListAsync();
             user.UserRoles = anonymousRole.Select(x => new UserRole
             {
                 Role = new Role
@@ -71,7 +67,7 @@ public partial class UserService(
 
         // The DTO is mapped before the per-type sections run, so every center list and id set
         // below is written into the DTO, not the entity.
-        var dto = mapper.Map<UserInfoResponse>(user);
+        var dto = _mapper.Map<UserInfoResponse>(user);
 
         #region Include Doctor
 
@@ -83,25 +79,25 @@ public partial class UserService(
         {
             var doctorTypes = dto.UserTypes.First(x => x.Id == AppUserType.Doctor);
             var centers = doctorTypes.Centers;
-            centers.AddRange((await context.DoctorDepartments.Include(x => x.Department.Clinic)
+            centers.AddRange((await _context.DoctorDepartments.Include(x => x.Department.Clinic)
                 .Include(x => x.Department.Clinic.Departments)
                 .Where(x => x.Department.ClinicId != null && x.Doctor.UserId == user.Id && !x.IsDelete)
                 .Select(x => x.Department.Clinic).AsNoTracking()
-                .ProjectTo<CenterResponse>(mapper.ConfigurationProvider)
+                .ProjectTo<CenterResponse>(_mapper.ConfigurationProvider)
                 .ToListAsync()).DistinctBy(x => x.Id)
             );
 
             //بارگزاری مطب ها
-            centers.AddRange((await context.DoctorDepartments.Include(x => x.Department.Office)
+            centers.AddRange((await _context.DoctorDepartments.Include(x => x.Department.Office)
                 .Include(x => x.Department.Office.Departments)
                 .Where(x => x.Department.OfficeId != null && x.Doctor.UserId == user.Id && !x.IsDelete)
                 .Select(x => x.Department.Office).AsNoTracking()
-                .ProjectTo<CenterResponse>(mapper.ConfigurationProvider)
+                .ProjectTo<CenterResponse>(_mapper.ConfigurationProvider)
                 .ToListAsync()).DistinctBy(x => x.Id)
             );
             // The doctor's own Doctor.Id is used here, not user.Id; FirstOrDefaultAsync gives 0
             // when no Doctor row exists.
-            doctorTypes.DoctorId = await context.Doctors.Where(x => x.UserId == user.Id).Select(x => x.Id)
+            doctorTypes.DoctorId = await _context.Doctors.Where(x => x.UserId == user.Id).Select(x => x.Id)
                 .FirstOrDefaultAsync();
         }
 
@@ -116,19 +112,19 @@ public partial class UserService(
             var doctorDto = dto.UserTypes;
             var secretaryTypes = doctorDto.First(x => x.Id == AppUserType.Secretary);
             var centers = secretaryTypes.Centers;
-            centers.AddRange((await context.SecretaryDepartments.Include(x => x.Department.Clinic)
+            centers.AddRange((await _context.SecretaryDepartments.Include(x => x.Department.Clinic)
                 .Include(x => x.Department.Clinic.Departments)
                 .Where(x => x.Department.ClinicId != null && x.SecretaryId == user.Id && !x.IsDelete)
                 .Select(x => x.Department.Clinic).AsNoTracking()
-                .ProjectTo<CenterResponse>(mapper.ConfigurationProvider)
+                .ProjectTo<CenterResponse>(_mapper.ConfigurationProvider)
                 .ToListAsync()).DistinctBy(x => x.Id)
             );
             //بارگزاری مطب ها 
-            centers.AddRange((await context.SecretaryDepartments.Include(x => x.Department.Office)
+            centers.AddRange((await _context.SecretaryDepartments.Include(x => x.Department.Office)
                 .Where(x => x.Department.OfficeId != null && x.SecretaryId == user.Id && !x.IsDelete)
                 .Include(x => x.Department.Office.Departments)
                 .Select(x => x.Department.Office).AsNoTracking()
-                .ProjectTo<CenterResponse>(mapper.ConfigurationProvider)
+                .ProjectTo<CenterResponse>(_mapper.ConfigurationProvider)
                 .ToListAsync()).DistinctBy(x => x.Id)
             );
             secretaryTypes.SecretaryId = user.Id;
@@ -145,19 +141,19 @@ public partial class UserService(
             var doctorDto = dto.UserTypes;
             var secretaryTypes = doctorDto.First(x => x.Id == AppUserType.Assistant);
             var centers = secretaryTypes.Centers;
-            centers.AddRange((await context.AssistantDepartments.Include(x => x.Department.Clinic)
+            centers.AddRange((await _context.AssistantDepartments.Include(x => x.Department.Clinic)
                 .Include(x => x.Department.Clinic.Departments)
                 .Where(x => x.Department.ClinicId != null && x.AssistantId == user.Id && !x.IsDelete)
                 .Select(x => x.Department.Clinic).AsNoTracking()
-                .ProjectTo<CenterResponse>(mapper.ConfigurationProvider)
+                .ProjectTo<CenterResponse>(_mapper.ConfigurationProvider)
                 .ToListAsync()).DistinctBy(x => x.Id)
             );
             //بارگزاری مطب ها 
-            centers.AddRange((await context.AssistantDepartments.Include(x => x.Department.Office)
+            centers.AddRange((await _context.AssistantDepartments.Include(x => x.Department.Office)
                 .Include(x => x.Department.Office.Departments)
                 .Where(x => x.Department.OfficeId != null && x.AssistantId == user.Id && !x.IsDelete)
                 .Select(x => x.Department.Office).AsNoTracking()
-                .ProjectTo<CenterResponse>(mapper.ConfigurationProvider)
+                .ProjectTo<CenterResponse>(_mapper.ConfigurationProvider)
                 .ToListAsync()).DistinctBy(x => x.Id)
             );
             secretaryTypes.AssistantId = user.Id;
@@ -174,19 +170,19 @@ public partial class UserService(
             var doctorDto = dto.UserTypes;
             var accountantTypes = doctorDto.First(x => x.Id == AppUserType.Accountant);
             var centers = accountantTypes.Centers;
-            centers.AddRange((await context.EmployeeCenters.Include(x => x.Clinic)
+            centers.AddRange((await _context.EmployeeCenters.Include(x => x.Clinic)
                 .Include(x => x.Clinic.Departments)
                 .Where(x => x.EmployeeId == user.Id && x.ClinicId != null && !x.IsDelete)
                 .Select(x => x.Clinic).AsNoTracking()
-                .ProjectTo<CenterResponse>(mapper.ConfigurationProvider)
+                .ProjectTo<CenterResponse>(_mapper.ConfigurationProvider)
                 .ToListAsync()).DistinctBy(x => x.Id)
             );
             //بارگزاری مطب ها 
-            centers.AddRange((await context.EmployeeCenters.Include(x => x.Office)
+            centers.AddRange((await _context.EmployeeCenters.Include(x => x.Office)
                 .Include(x => x.Office.Departments)
                 .Where(x => x.EmployeeId == user.Id && x.OfficeId != null && !x.IsDelete)
                 .Select(x => x.Office).AsNoTracking()
-                .ProjectTo<CenterResponse>(mapper.ConfigurationProvider)
+                .ProjectTo<CenterResponse>(_mapper.ConfigurationProvider)
                 .ToListAsync()).DistinctBy(x => x.Id)
             );
             accountantTypes.AccountantId = user.Id;
@@ -203,19 +199,19 @@ public partial class UserService(
             var doctorDto = dto.UserTypes;
             var adminTypes = doctorDto.First(x => x.Id == AppUserType.Admin);
             var centers = adminTypes.Centers;
-            centers.AddRange(await context.EmployeeCenters.Include(x => x.Clinic.City.State)
+            centers.AddRange(await _context.EmployeeCenters.Include(x => x.Clinic.City.State)
                 .Include(x => x.Clinic.Departments)
                 .Where(x => x.ClinicId != null && x.EmployeeId == user.Id && !x.Clinic.IsDelete && !x.IsDelete)
                 .Select(x => x.Clinic).AsNoTracking()
-                .ProjectTo<CenterResponse>(mapper.ConfigurationProvider)
+                .ProjectTo<CenterResponse>(_mapper.ConfigurationProvider)
                 .ToListAsync()
             );
             //بارگزاری مطب ها 
-            centers.AddRange(await context.EmployeeCenters.Include(x => x.Office.City.State)
+            centers.AddRange(await _context.EmployeeCenters.Include(x => x.Office.City.State)
                 .Include(x => x.Office.Departments)
                 .Where(x => x.OfficeId != null && x.EmployeeId == user.Id && !x.Office.IsDelete && !x.IsDelete)
                 .Select(x => x.Office).AsNoTracking()
-                .ProjectTo<CenterResponse>(mapper.ConfigurationProvider)
+                .ProjectTo<CenterResponse>(_mapper.ConfigurationProvider)
                 .ToListAsync()
             );
             adminTypes.AdminId = user.Id;
@@ -231,7 +227,7 @@ public partial class UserService(
         // below.
         if (user.IsDoctor()) // if(user has doctor userType):
         {
-            availableDoctors.AddRange(await context.Doctors
+            availableDoctors.AddRange(await _context.Doctors
                 .Include(x => x.User)
                 .Include(x => x.SalamatDoctorSettings)
                 .Include(x => x.Expertise)
@@ -243,7 +239,7 @@ public partial class UserService(
         {
             // Only doctors with at least one department link that is not soft-deleted are
             // included; a doctor whose department links are all deleted drops out.
-            availableDoctors.AddRange(await context.DoctorsSecretaries
+            availableDoctors.AddRange(await _context.DoctorsSecretaries
                 .Include(x => x.Doctor.User)
                 .Include(x => x.Doctor.SalamatDoctorSettings)
                 .Include(x => x.Doctor.Expertise)
@@ -254,7 +250,7 @@ public partial class UserService(
 
         // Duplicates are removed after mapping, by DoctorDto.Id, so the doctor's own entry is kept
         // first when it is also reached through a secretary link.
-        dto.AvailableDoctors = mapper.Map<List<DoctorDto>>(availableDoctors)?.DistinctBy(x => x.Id)?.ToList();
+        dto.AvailableDoctors = _mapper.Map<List<DoctorDto>>(availableDoctors)?.DistinctBy(x => x.Id)?.ToList();
         #endregion
         return dto;
     }
