@@ -1,7 +1,5 @@
 using Dapper;
 using Microsoft.Data.SqlClient;
-using VelraNo.Application.ViewModels.Home;
-using VelraNo.Shared.Enumerations;
 
 namespace VelraNo.Infrastructure.Services;
 

@@ -23,12 +23,12 @@ public partial class LaboratoryReportService : ILaboratoryReportService, IScoped
 
     public async Task<GetLaboratoryByIdResponse> GetDetailAsync(int receptionId)
     {
-        var centerId = geo.GetCenterId();
+        var centerId = _centerService.GetCenterId();
 
         // FilterCenter limits the lookup to the current center, so an id from another center comes
         // back as not found. Split queries keep the many DoneServices includes from multiplying
         // rows. No tracking is needed because the data is only read.
-        var reception = await gek.Receptions
+        var reception = await _context.Receptions
             .FilterCenter(centerId)
             .Include(x => x.Patient).ThenInclude(x => x.User)
             .Include(x => x.Doctor).ThenInclude(x => x.User)

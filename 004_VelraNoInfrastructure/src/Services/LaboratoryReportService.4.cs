@@ -34,7 +34,7 @@ namespace VelraNo.Infrastructure.Services
     {
         public async Task<ReceptionResultForLabDto> GetReceptionResultForLabAsync(int receptionId)
         {
-            var centerInfo = _userContextService.GetCenterId();
+            var centerInfo = _centerService.GetCenterId();
 
             var center = await _centerSettingService.GetCenterSettingAsync(centerInfo);
 

@@ -17,7 +17,7 @@ public partial class LaboratoryReportService : ILaboratoryReportService, IScoped
 
         // Only differential services are loaded, so other results never affect any sum.
         var servicesData =
-            await dbContext.DoneServices
+            await _context.DoneServices
             .Where(x => doneServiceIds.Contains(x.Id) && x.CenterServiceDetail.ServiceDetail.IsDifferential)
             .Select(x => new
             {
@@ -49,7 +49,7 @@ public partial class LaboratoryReportService : ILaboratoryReportService, IScoped
                 {
                     // The message lists every differential test of the group, not only those in
                     // this request.
-                    var serviceDetails = await dbContext.ServiceDetails.Where(x => x.GroupId == groupId && x.IsDifferential).Select(x => x.Title).ToListAsync();
+                    var serviceDetails = await _context.ServiceDetails.Where(x => x.GroupId == groupId && x.IsDifferential).Select(x => x.Title).ToListAsync();
                     throw new BadRequestException($"جمع تست های {string.Join(',', serviceDetails)} می بایست برابر با {differentialSum} باشد");
                 }
             }

@@ -16,7 +16,7 @@ using VelraNo.Shared.Exceptions;
 
 namespace VelraNo.Infrastructure.Services;
 
-public class LaboratoryReportService : ILaboratoryReportService, IScopedDependency
+public partial class LaboratoryReportService : ILaboratoryReportService, IScopedDependency
 {
 
     #region [- Fields / Ctor -]
