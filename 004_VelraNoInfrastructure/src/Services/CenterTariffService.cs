@@ -28,7 +28,7 @@ public class CenterTariffService(
     IUserService userService,
     ICenterService centerService,
     IDocumentService documentService,
-    IAlbenorLogService albenorLogService) : ICenterTariffService
+    IAlbenorLogService albenorLogService) : ICenterTariffService, IScopedDependency
 {
     public async Task<CenterTariff> AddTariffAsync(AddCenterTriffDto addCenterTriffDto)
     {

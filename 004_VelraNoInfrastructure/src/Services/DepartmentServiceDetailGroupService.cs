@@ -1,7 +1,7 @@
 namespace VelraNo.Infrastructure.Services;
 
 public class DepartmentServiceDetailGroupService(ApplicationDbContext context, ICenterService centerService)
-    : IDepartmentServiceDetailGroupService
+    : IDepartmentServiceDetailGroupService, IScopedDependency
 {
     private readonly ApplicationDbContext _context = context;
     private readonly ICenterService _centerService = centerService;

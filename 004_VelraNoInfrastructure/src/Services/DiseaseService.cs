@@ -1,6 +1,6 @@
 namespace VelraNo.Infrastructure.Services;
 
-public class DiseaseService(ApplicationDbContext context, IMapper mapper) : IDiseaseService
+public class DiseaseService(ApplicationDbContext context, IMapper mapper) : IDiseaseService, IScopedDependency
 {
     private readonly ApplicationDbContext _context = context;
     private readonly IMapper _mapper = mapper;
