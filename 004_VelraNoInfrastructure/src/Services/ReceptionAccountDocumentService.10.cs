@@ -14,8 +14,7 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Infrastructure.Services
 {
-    public partial class ReceptionAccountDocumentService(VelraNoDbContext db, IMapper mapper, IAlbenorAccountingService albenorAccounting
-        , IUserSession userSession, ILogger<ReceptionAccountDocumentService> logger) : IReceptionAccountDocumentService, IScopedDependency
+    public partial class ReceptionAccountDocumentService : IReceptionAccountDocumentService, IScopedDependency
     {
         #region Private Methods
 
@@ -26,7 +25,7 @@ namespace VelraNo.Infrastructure.Services
         /// </summary>
         private async Task HandleAccountingObject(Reception reception, int? bankId)
         {
-            var patientFullName = await db.Patients.Where(x => x.Id == reception.PatientId)
+            var patientFullName = await context.Patients.Where(x => x.Id == reception.PatientId)
                 .Select(x => $"{x.User.FirstName} {x.User.LastName}")
                 .FirstOrDefaultAsync();
 
@@ -49,7 +48,7 @@ namespace VelraNo.Infrastructure.Services
             // Every id taken from the admission is sent in one request, so each transaction below
             // reads its ledger from this single result. PatientAcc must hold at least one entry,
             // because First() is called on it below.
-            var aoResult = await albenorAccounting.GetAccountingObjectForAccountDocumentAsync(new AddReceptionAccountingObjectDto
+            var aoResult = await accountingService.GetAccountingObjectForAccountDocumentAsync(new AddReceptionAccountingObjectDto
             {
                 AssistantIds = assistantId.HasValue ? new[] { assistantId.Value } : [],
                 Banks = banks.Distinct().ToArray(),
@@ -96,7 +95,7 @@ namespace VelraNo.Infrastructure.Services
                         // throws.
                         var bankAo = aoResult.BanksAcc.FirstOrDefault(x => x.AccountingObjectId == item.BankAccountId);
                         var bankSubsidiary =
-                        await db.Banks.Where(x => x.Id == item.BankId)
+                        await context.Banks.Where(x => x.Id == item.BankId)
                             .Select(x => new { x.Name, x.IsCash })
                             .FirstOrDefaultAsync();
                         // Cash desks and electronic banks post to different default subsidiary
@@ -134,7 +133,7 @@ namespace VelraNo.Infrastructure.Services
             {
                 try
                 {
-                    await albenorAccounting.DeleteAccountDocumentAsync(new AccountingDeleteAccountDocumentModel.Request
+                    await accountingService.DeleteAccountDocumentAsync(new AccountingDeleteAccountDocumentModel.Request
                     {
                         AccountDocumentId = accDocument.AccountDocumentId,
                     });
@@ -152,7 +151,7 @@ namespace VelraNo.Infrastructure.Services
             // An admission with no payments gets no payment voucher.
             if (paymentDoc.Transactions.Any())
             {
-                var accDocId = await albenorAccounting.AddAccountDocumentAsync(paymentDoc);
+                var accDocId = await accountingService.AddAccountDocumentAsync(paymentDoc);
                 rAccountDocs.Add(new ReceptionAccountDocument { AccountDocumentId = accDocId });
             }
 
@@ -168,7 +167,7 @@ namespace VelraNo.Infrastructure.Services
                     Status = AccountDocumentStatus.Final,
                     RegisterDate = DateTime.Now,
                     Description = "سند بازگشت وجه پذیرش",
-                    CreatorId = userSession.CurrentUserId().ToString(),
+                    CreatorId = userService.CurrentUserId().ToString(),
                     CustomType = (int)AccountDocumentCustomType.Reception,
                 };
 
@@ -187,7 +186,7 @@ namespace VelraNo.Infrastructure.Services
                 // bankId.
                 var bankAo = aoResult.BanksAcc.FirstOrDefault(x => x.AccountingObjectId == reception.BankAccountId);
                 var bankSubsidiary =
-                        await db.Banks.Where(x => x.Id == bankId)
+                        await context.Banks.Where(x => x.Id == bankId)
                             .Select(x => new { x.Name, x.IsCash })
                             .FirstOrDefaultAsync();
                 var bankSubsidiaryActionId = await
@@ -201,7 +200,7 @@ namespace VelraNo.Infrastructure.Services
                     Description = $" برداشت وجه از حساب {bankSubsidiary.Name} بابت ابطال پذیرش",
                 });
 
-                accountDocumentId = await albenorAccounting.AddAccountDocumentAsync(doc);
+                accountDocumentId = await accountingService.AddAccountDocumentAsync(doc);
 
                 // The refund voucher is linked to the admission only when the service returns an
                 // id.

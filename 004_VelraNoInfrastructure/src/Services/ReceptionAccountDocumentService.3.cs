@@ -10,7 +10,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
     /// </summary>
     private async Task<(bool AutoAddReceptionCredAccountDocument, bool AutoAddReceptionDebtAccountDocument, bool AutoAddReceptionDebtSettlementAccountDocument)> GetSettingAddAutoReceptionDebtCred()
     {
-        var centerId = userService.GetCenterId();
+        var centerId = centerService.GetCenterId();
         var centerSetting = await context.CenterSettings
             .FilterCenter(centerId)
             .Select(x => new
@@ -54,7 +54,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
         if (assistantCenterService.AssistantFinancialPercent is null && assistantCenterService.AssistantFinancialAmount is null)
             throw new BadRequestException($"درصد سهم دستیار  {assistantName} در خدمت کد {doneService.CenterServiceDetailId} مشخص نشده است");
 
-        var salaryResult = await salaryService.CalculateUserAndCenterIncome(new CalculateUserAndCenterAmountDto(assistantCenterService)
+        var salaryResult = await salaryCalculatorService.CalculateUserAndCenterIncome(new CalculateUserAndCenterAmountDto(assistantCenterService)
         {
             Paid = doneService.ServiceCost,
             UserDiscount = doneService.Discount,
@@ -88,7 +88,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
         if (doctorCenterService.DoctorFinancialPercent is null && doctorCenterService.DoctorFinancialAmount is null)
             throw new BadRequestException($"درصد سهم پزشک  {doctorName} در خدمت کد {doneService.CenterServiceDetailId} مشخص نشده است");
 
-        var salaryResult = await salaryService.CalculateUserAndCenterIncome(new CalculateUserAndCenterAmountDto(doctorCenterService)
+        var salaryResult = await salaryCalculatorService.CalculateUserAndCenterIncome(new CalculateUserAndCenterAmountDto(doctorCenterService)
         {
             Paid = doneService.ServiceCost,
             UserDiscount = doneService.Discount,

@@ -69,7 +69,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
 
 
                         var doneServices =
-                            dataContext.Set<DoneService>()
+                            context.Set<DoneService>()
                                 .Where(q => q.ReceptionId == reception.Id).ToList();
 
 
@@ -88,7 +88,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
                             {
 
                                 var definition =
-                                    dataContext.Set<Domain.Entities.Definition>().FirstOrDefault(q =>
+                                    context.Set<Domain.Entities.Definition>().FirstOrDefault(q =>
                                         q.Id == definitionItem);
 
                                 if (definition != null)
@@ -155,7 +155,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
         foreach (var receptionPayment in reception.Payments)
         {
             {
-                var (bankCode, check) = await dataContext.Load<Domain.Entities.Definition>().Where(q => q.Id == receptionPayment.PaymentMethod)
+                var (bankCode, check) = await context.Load<Domain.Entities.Definition>().Where(q => q.Id == receptionPayment.PaymentMethod)
                     .Select(q => new ValueTuple<string, bool>(q.Code, q.CheckVisibility))
                     .FirstOrDefaultAsync();
                 // Repeated methods overwrite the same key with the same lookup result.
@@ -169,7 +169,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
         var dic2 = new Dictionary<int, long>();
         // Maps each definition item to the amount credited per item in the health-center branch
         // below.
-        foreach (var doneService in dataContext.Load<DoneService>().Where(q => q.ReceptionId == reception.Id)
+        foreach (var doneService in context.Load<DoneService>().Where(q => q.ReceptionId == reception.Id)
                      .ToList())
         {
             var itemId = doneService.DefinitionItemsId != null
@@ -223,7 +223,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
                 // emitted, then the check handling below is skipped.
                 if (reception is { CenterId: 1293, HealthInsuranceServiceId: not null } && reception.PaymentMethod != null)
                 {
-                    transaction.AccountingCode = await dataContext.Load<Domain.Entities.Definition>()
+                    transaction.AccountingCode = await context.Load<Domain.Entities.Definition>()
                         .Where(q => q.Id == int.Parse(reception.PaymentMethod))
                         .Select(q => q.Code).FirstOrDefaultAsync();
                     transaction.Debit = receptionPayment.TotalAmount;
@@ -234,7 +234,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
                     // payments each item is credited once per payment.
                     foreach (var item in dic2.Keys)
                     {
-                        var code = await dataContext.Load<Domain.Entities.Definition>()
+                        var code = await context.Load<Domain.Entities.Definition>()
                             .Where(q => q.Id == item)
                             .Select(q => q.Code).FirstOrDefaultAsync();
 
@@ -257,7 +257,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
 
                // Resolves the account by matching a definition code; when none matches, the code
                // is null.
-               transaction.AccountingCode  = await dataContext.Load<Domain.Entities.Definition>()
+               transaction.AccountingCode  = await context.Load<Domain.Entities.Definition>()
                     .Where(q => q.Code == receptionPayment.AccountingCode)
                     .Select(q => q.Code)
                     .FirstOrDefaultAsync();
@@ -284,7 +284,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
                                 $"کاهش بابت بازپرداخت چک ({(await definitionService.FindById(receptionPayment.PaymentMethod))?.Description})  پذیرش شماره {reception.ReceptionNumber}",
                             AccountingObjectCode = reception.Patient?.NationalCode,
                             Reception = reception.Id == Guid.Empty ? null : reception,
-                            AccountingCode = await dataContext.Load<Domain.Entities.Definition>()
+                            AccountingCode = await context.Load<Domain.Entities.Definition>()
                                 .Where(q => q.Code == receptionPayment.AccountingCode)
                                 .Select(q => q.Code)
                                 .FirstOrDefaultAsync(),

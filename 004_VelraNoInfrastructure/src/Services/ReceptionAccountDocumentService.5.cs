@@ -20,13 +20,13 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
     {
         #region Get Accounting
 
-        CenterSettingDto dto = await _centerService.GetCenterSettingAsync();
+        CenterSettingDto dto = await centerSettingService.GetCenterSettingAsync();
 
         List<AddAccountDocumentDto.TransactionDto?> transactionDtos = new List<AddAccountDocumentDto.TransactionDto?>();
 
         // Projects only the user id and full name. The name is used as the description on patient
         // debt and wallet lines.
-        var patient = await _db.Patients.Where(x => x.Id == reception.PatientId)
+        var patient = await context.Patients.Where(x => x.Id == reception.PatientId)
             .Select(x =>
                 new
                 {
@@ -43,7 +43,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
             .FirstOrDefault(x => x.AssistantId > 0)?.AssistantId;
 
         // دریافت حساب معین طرف حساب و بیمه
-        var accountingObjectResult = await _albenorAccountingService.GetAccountingObjectForAccountDocumentAsync(
+        var accountingObjectResult = await accountingService.GetAccountingObjectForAccountDocumentAsync(
             new AddReceptionAccountingObjectDto()
             {
                 AssistantIds = assistantId != null ? new[] { assistantId.Value } : [],
@@ -111,7 +111,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
                 // null-forgiving access assumes every non-wallet payment has a bank account in
                 // that result.
                 var bankNameIsCash = accountingObjectResult.BanksAcc.FirstOrDefault(x => x.FilterTypeId == item.BankId);
-                var bankAndIsCash = await _db.Banks.Where(x => x.Id == item.BankId)
+                var bankAndIsCash = await context.Banks.Where(x => x.Id == item.BankId)
                     .Select(x => new ValueTuple<string, bool>(x.Name, x.IsCash))
                     .FirstOrDefaultAsync();
 
@@ -158,7 +158,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
                         if (!doctorName.TryGetValue(doctorId, out var dName))
                         {
                             //گرفتن نام دوباره از دیتابیس
-                            dName = await _db.Doctors.Where(x => x.Id == doctorId)
+                            dName = await context.Doctors.Where(x => x.Id == doctorId)
                                 .Select(x => x.User.FirstName + " " + x.User.LastName).FirstOrDefaultAsync();
 
                             doctorName.Add(doctorId, dName);
@@ -188,7 +188,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
                     {
                         if (!assistantName.TryGetValue(assistantId, out var aName))
                         {
-                            aName = await _db.Users.Where(x => x.Id == assistantId)
+                            aName = await context.Users.Where(x => x.Id == assistantId)
                                 .Select(x => x.FirstName + " " + x.LastName).FirstOrDefaultAsync();
                             assistantName.Add(assistantId, aName);
                         }

@@ -56,7 +56,7 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
         // dictionaries cache names and user ids, so each party is queried once per batch.
         List<Guid> _debtSettlementGroups=new List<Guid>();
         // Fees are only computed when this center setting enables them.
-        var generalSetting = await _centerSettingService.GetCenterSettingAsync();
+        var generalSetting = await centerSettingService.GetCenterSettingAsync();
         foreach (var reception in receptions)
         {
             
@@ -66,7 +66,7 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
                 _debtSettlementGroups.Add(reception.DebtSettlementGroup.Value);
                 if (!_patientsInfo.TryGetValue(reception.PatientId, out var patientInfo))
                 {
-                    var patientName = await _context.Patients
+                    var patientName = await context.Patients
                         .Where(x => x.Id == reception.PatientId)
                         .Select(x => new { x.UserId, Name = x.User.FirstName + " " + x.User.LastName })
                         .FirstOrDefaultAsync();
@@ -102,7 +102,7 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
                         // null-forgiving access throws otherwise.
                         if (!_bankInfo.TryGetValue(item.BankId!.Value, out var bankInfo))
                         {
-                            bankInfo = await _context.Banks.Where(x => x.Id == item.BankId)
+                            bankInfo = await context.Banks.Where(x => x.Id == item.BankId)
                                 .Select(x => new ValueTuple<string, bool>(x.Name, x.IsCash)).FirstOrDefaultAsync();
                             _bankInfo.Add(item.BankId!.Value, bankInfo);
                         }
@@ -120,7 +120,7 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
             {
                 if (!_patientsInfo.TryGetValue(reception.PatientId, out var patientInfo))
                 {
-                    var patientName = await _context.Patients
+                    var patientName = await context.Patients
                         .Where(x => x.Id == reception.PatientId)
                         .Select(x => new { x.UserId, Name = x.User.FirstName + " " + x.User.LastName })
                         .FirstOrDefaultAsync();
@@ -136,7 +136,7 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
             {
                 if (!_patientsInfo.TryGetValue(reception.PatientId, out var patientInfo))
                 {
-                    var patientName = await _context.Patients
+                    var patientName = await context.Patients
                         .Where(x => x.Id == reception.PatientId)
                         .Select(x => new { x.UserId, Name = x.User.FirstName + " " + x.User.LastName })
                         .FirstOrDefaultAsync();
@@ -150,7 +150,7 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
             {
                 if (!_patientsInfo.TryGetValue(reception.PatientId, out var patientInfo))
                 {
-                    var patientName = await _context.Patients
+                    var patientName = await context.Patients
                         .Where(x => x.Id == reception.PatientId)
                         .Select(x => new { x.UserId, Name = x.User.FirstName + " " + x.User.LastName })
                         .FirstOrDefaultAsync();
@@ -170,7 +170,7 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
                 // A positive insurer share requires an insurer id on the reception.
                 if (!_insurancesInfo.TryGetValue(reception.InsuranceId!.Value, out var insuranceName))
                 {
-                    insuranceName = await _context.Insurances.Where(x => x.Id == reception.InsuranceId).Select(x => x.Name)
+                    insuranceName = await context.Insurances.Where(x => x.Id == reception.InsuranceId).Select(x => x.Name)
                         .FirstOrDefaultAsync();
                     _insurancesInfo.Add(reception.InsuranceId!.Value, insuranceName!);
                 }
@@ -186,7 +186,7 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
                 if (!_supplementInsurancesInfo.TryGetValue(reception.SupplementInsuranceId!.Value, out var supplementaryInsurance))
                 {
                     supplementaryInsurance =
-                        await _context.SupplementaryInsurances.Where(x => x.Id == reception.SupplementInsuranceId).Select(x => x.Title)
+                        await context.SupplementaryInsurances.Where(x => x.Id == reception.SupplementInsuranceId).Select(x => x.Title)
                             .FirstOrDefaultAsync();
                     _supplementInsurancesInfo.Add(reception.SupplementInsuranceId!.Value, supplementaryInsurance!);
                 }
@@ -207,7 +207,7 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
                 {
                     if (!_patientsInfo.TryGetValue(reception.PatientId, out var patientInfo))
                     {
-                        var patientName = await _context.Patients
+                        var patientName = await context.Patients
                             .Where(x => x.Id == reception.PatientId)
                             .Select(x => new { x.UserId, Name = x.User.FirstName + " " + x.User.LastName })
                             .FirstOrDefaultAsync();
@@ -221,7 +221,7 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
                 {
                     if (!_bankInfo.TryGetValue(item.BankId!.Value, out var bankInfo))
                     {
-                        bankInfo = await _context.Banks.Where(x => x.Id == item.BankId)
+                        bankInfo = await context.Banks.Where(x => x.Id == item.BankId)
                             .Select(x => new ValueTuple<string, bool>(x.Name, x.IsCash)).FirstOrDefaultAsync();
                         _bankInfo.Add(item.BankId!.Value, bankInfo);
                     }
@@ -244,7 +244,7 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
                         {
                             if (!_doctorsInfo.TryGetValue(doctorId, out var doctorInfo))
                             {
-                                var doctorName = await _context.Doctors.Where(x => x.Id == doctorId).Select(x => new
+                                var doctorName = await context.Doctors.Where(x => x.Id == doctorId).Select(x => new
                                     { x.UserId, Name = x.User.FirstName + " " + x.User.LastName }).FirstOrDefaultAsync();
                                 doctorInfo = new(doctorName!.Name, doctorName.UserId);
                                 _doctorsInfo.Add(doctorId, doctorInfo);
@@ -272,7 +272,7 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
                             {
                                 // Assistants are looked up directly by user id, unlike doctors,
                                 // which go through the Doctors table.
-                                assistantInfo = await _context.Users.Where(x => x.Id == assistantId)
+                                assistantInfo = await context.Users.Where(x => x.Id == assistantId)
                                     .Select(x => x.FirstName + " " + x.LastName).FirstOrDefaultAsync();
                                 _assistantsInfo.Add(assistantId, assistantInfo!);
                             }
@@ -327,7 +327,7 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
          
          // A single lookup returns the accounting objects for all parties in the batch. The loops
          // below match each amount to its object by user id or entity id.
-         var dto = await _accountingObjectService.GetAccountingObjectForAccountDocumentAsync(new AddReceptionAccountingObjectDto()
+         var dto = await accountingService.GetAccountingObjectForAccountDocumentAsync(new AddReceptionAccountingObjectDto()
          {
              AssistantIds = assistantShare.Select(x => x.Key).ToArray(),
              DoctorIds = doctorShare.Select(x => x.Key).ToArray(),

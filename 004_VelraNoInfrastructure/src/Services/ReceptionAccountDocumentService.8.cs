@@ -17,10 +17,7 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Infrastructure.Services;
 
-public partial class ReceptionAccountDocumentService(
-    ApplicationDbContext context,
-    IMemoryCache memoryCache,
-    IUserProjectHelperService userProjectHelperService) : IReceptionAccountDocumentService, IScopedDependency
+public partial class ReceptionAccountDocumentService : IReceptionAccountDocumentService, IScopedDependency
 {
     public async Task<AddAccountDocumentDto.TransactionDto?> GetPatientBalanceTransactionAsync(long amount
         , int? patientId
@@ -168,11 +165,11 @@ public partial class ReceptionAccountDocumentService(
 
     public async Task<int> GetDefaultActionSubIdAsync(AccountingAction action)
     {
-        var center = userProjectHelperService.GetCenterId();
+        var center = centerService.GetCenterId();
         // Settings are cached per clinic and office pair, so two centres never share a list; a
         // change to the stored settings can take up to two minutes to show here.
         var cacheKey = $"C-{center.ClinicId}:O-{center.OfficeId}-AccountDocumentCodingSettings";
-        var cachedItems = memoryCache.TryGetValue<List<AccountDocumentCodingSetting>>(cacheKey, out var settings);
+        var cachedItems = cacheService.TryGetValue<List<AccountDocumentCodingSetting>>(cacheKey, out var settings);
         if (!cachedItems)
         {
             settings = await context.CenterSettings.AsNoTracking().FilterCenter(center)
@@ -180,7 +177,7 @@ public partial class ReceptionAccountDocumentService(
                 .FirstOrDefaultAsync();
             // A missing settings row is cached as null too, so the database is not queried again
             // for that centre until the entry expires.
-            memoryCache.Set(cacheKey, settings, TimeSpan.FromMinutes(2));
+            cacheService.Set(cacheKey, settings, 2);
         }
 
         // When the centre has no entry for this action, the ledger account falls back to the

@@ -2,9 +2,7 @@ using VelraNo.Application.Contracts.Services.Common;
 
 namespace VelraNo.Infrastructure.Services;
 
-public partial class ReceptionAccountDocumentService(IApplicationDbContext dbContext, IAccountingService accountingService,
-        IAccountingSubtitleService subtitleService, IApplicationUserManager userManager, IDepartmentService departmentService,
-        ILaboratoryAppRequestService laboratoryAppRequestService, IExceptionLogService exceptionLogService) : IReceptionAccountDocumentService, IScopedDependency
+public partial class ReceptionAccountDocumentService : IReceptionAccountDocumentService, IScopedDependency
 {
     private async Task<AddAccountDocumentDto.TransactionDto?> Sale_Rc_RcItem(long saleAmount)
     {
@@ -57,7 +55,7 @@ public partial class ReceptionAccountDocumentService(IApplicationDbContext dbCon
             throw new InvalidOperationException("patient id can not be null");
         // An explicit name wins over the database lookup. If the patient id matches no row, the
         // name is null and the description is built without it.
-        var patientsidiaryCode = patientName ?? await dbContext.Patients.Where(x => x.Id == patientId).Select(x => x.User.FirstName + " " + x.User.LastName).FirstOrDefaultAsync();
+        var patientsidiaryCode = patientName ?? await context.Patients.Where(x => x.Id == patientId).Select(x => x.User.FirstName + " " + x.User.LastName).FirstOrDefaultAsync();
         var transaction = new AddAccountDocumentDto.TransactionDto
         {
             AccountingObjectId = accountingObjectId,
@@ -77,7 +75,7 @@ public partial class ReceptionAccountDocumentService(IApplicationDbContext dbCon
             throw new InvalidOperationException("supplementInsuranceId  cannot be null");
         // The title lookup runs only when no name is passed; an unknown id leaves the title out of
         // the description.
-        var insuranceName = supplementInsuranceName ?? await dbContext.SupplementaryInsurances.Where(x => x.Id == supplementInsuranceId).Select(x => x.Title).FirstOrDefaultAsync();
+        var insuranceName = supplementInsuranceName ?? await context.SupplementaryInsurances.Where(x => x.Id == supplementInsuranceId).Select(x => x.Title).FirstOrDefaultAsync();
         var transaction = new AddAccountDocumentDto.TransactionDto
         {
             AccountingObjectId = accountingObjectId,
@@ -95,7 +93,7 @@ public partial class ReceptionAccountDocumentService(IApplicationDbContext dbCon
             return null;
         if (patientName is null && patientId is null)
             throw new InvalidOperationException("patient id can not be null");
-        var patientsidiaryCode = patientName ?? await dbContext.Patients.Where(x => x.Id == patientId).Select(x => x.User.FirstName + " " + x.User.LastName).FirstOrDefaultAsync();
+        var patientsidiaryCode = patientName ?? await context.Patients.Where(x => x.Id == patientId).Select(x => x.User.FirstName + " " + x.User.LastName).FirstOrDefaultAsync();
         var transaction = new AddAccountDocumentDto.TransactionDto
         {
             AccountingObjectId = accountingObjectId,
@@ -114,7 +112,7 @@ public partial class ReceptionAccountDocumentService(IApplicationDbContext dbCon
             return null;
         if (patientName is null && patientId is null)
             throw new InvalidOperationException("patientId  cannot be null");
-        var patientsidiaryCode = patientName ?? (await dbContext.Patients.Where(x => x.Id == patientId).Select(x => x.User.FirstName + " " + x.User.LastName).FirstOrDefaultAsync()!);
+        var patientsidiaryCode = patientName ?? (await context.Patients.Where(x => x.Id == patientId).Select(x => x.User.FirstName + " " + x.User.LastName).FirstOrDefaultAsync()!);
         var transaction = new AddAccountDocumentDto.TransactionDto
         {
             AccountingObjectId = accountingObjectId,
@@ -138,7 +136,7 @@ public partial class ReceptionAccountDocumentService(IApplicationDbContext dbCon
         // Picks the first active subtitle whose parent code is the resolved main code; the query
         // has no ordering, so with several active children the one chosen is not fixed.
         var sub3 =
-            await dbContext.AccountingSubtitles.AsNoTracking()
+            await context.AccountingSubtitles.AsNoTracking()
                 .FirstOrDefaultAsync(x => x.ParentCode == sub2Code! && x.Status == Status.Active, cancellationToken) ??
             throwExp($"آیتم شماره 3 یافت نشد  action = {accountingAction} - parentCode = {sub2Code}");
 

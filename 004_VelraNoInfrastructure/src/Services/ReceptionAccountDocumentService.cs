@@ -33,7 +33,7 @@ public partial class ReceptionAccountDocumentService(ApplicationDbContext contex
         // The three flags come from AutoAddAccSetting. Each flag that is off excludes one kind of
         // reception below: debt-settlement groups, refunds or negative balances, and part-paid
         // receptions.
-        var (tamin, bankPayment, debtSettlement) = await AutoAddAccSetting();
+        var (tamin, bankPayment, debtSettlement) = await GetSettingAddAutoReceptionDebtCred();
         var receptionQuery = context.Receptions.Include(x => x.ReceptionPayments).Include(x => x.DoneServices).ThenInclude(x => x.DoneServiceUsers).FilterCenter(centerInfo);
         // Without a non-empty ReceptionIds list or a From/UpTo range, no filter on existing
         // vouchers is added, so receptions that already have a voucher can be picked up again.
