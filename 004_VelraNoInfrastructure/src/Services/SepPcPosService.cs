@@ -98,8 +98,8 @@ public class SepPcPosService : IPcPosService, IScopedDependency
             Amount = request.Amount.ToString(),
             ResNum = transactionId,
             Identifier = transactionId,
-            TransactionType = SepTransactionType.Sale,
-            AccountType = SepAccountType.Normal,
+            TransactionType = SepTransactionType.Purchase,
+            AccountType = SepAccountType.Single,
             TerminalID = posDevice.TerminalId,
             
         };
