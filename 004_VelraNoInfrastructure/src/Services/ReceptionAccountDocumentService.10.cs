@@ -5,11 +5,9 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Accounting;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
-using VelraNo.Application.Utility;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Accounting;
 using VelraNo.Domain.Entities.RecentlyAdded;
-using VelraNo.Infrastructure.Persistence;
 using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Infrastructure.Services

@@ -3,16 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
-using Microsoft.Extensions.Caching.Memory;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Accounting;
 using VelraNo.Application.DTOs.Requests.Reception;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
-using VelraNo.Persistence.Contexts;
 using VelraNo.Persistence.Extensions;
-using VelraNo.Services.Contracts.Services;
 using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Infrastructure.Services;

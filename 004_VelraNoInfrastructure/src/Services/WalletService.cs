@@ -18,7 +18,6 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.AlbenorAccounting;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 using VelraNo.Application.DTOs.Requests.Sms;
-using VelraNo.Application.ExternalServices.Sepidar.DTOs.VoucherModel;
 using VelraNo.Application.Models;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Services.Responses.PagedList;
