@@ -98,7 +98,7 @@ namespace VelraNo.Infrastructure.Services
                         Amount = balance,
                         Description="مقدار اولیه",
                         CreatorId=_userService.CurrentUserId(),
-                        Type=WalletTransactionType.Initial
+                        Type=WalletTransactionType.Initialize
                     }
                 };
             }
@@ -168,7 +168,7 @@ namespace VelraNo.Infrastructure.Services
             }
             // A wallet in debt (negative balance) cannot be charged through this path. The
             // reception debts have to be settled first.
-            if (wallet.Balance < 0 && request.Type == WalletTransactionType.Charge)
+            if (wallet.Balance < 0 && request.Type == WalletTransactionType.Increase)
             {
                 throw new BadRequestException("جهت شارژ کیف پول باید ابتدا پذیرش های بدهکار تسویه شوند");
             }
@@ -189,10 +189,10 @@ namespace VelraNo.Infrastructure.Services
                 ReceptionId = request.ReceptionId,
                 CreateDate = createDate,
                 TransactionDate = transactionDate,
-                RefundToUser = request.Type == WalletTransactionType.Refund && request.RefundToUser
+                RefundToUser = request.Type == WalletTransactionType.Decrease && request.RefundToUser
             });
 
-            if (request.Type == WalletTransactionType.Charge)
+            if (request.Type == WalletTransactionType.Increase)
             {
                 // A bank deposit is recorded only when a bank is given. A charge without a bank
                 // adds to the balance without any bank transaction.
@@ -244,7 +244,7 @@ namespace VelraNo.Infrastructure.Services
             }
             // InternalRequest skips the debt rule. RecalculateAndUpdateBalanceAsync depends on
             // this to charge a negative wallet back to zero.
-            if (!request.InternalRequest && wallet.Balance < 0 && request.Type == WalletTransactionType.Charge)
+            if (!request.InternalRequest && wallet.Balance < 0 && request.Type == WalletTransactionType.Increase)
             {
                 throw new BadRequestException("جهت شارژ کیف پول باید ابتدا پذیرش های بدهکار تسویه شوند");
             }
@@ -266,11 +266,11 @@ namespace VelraNo.Infrastructure.Services
                 CreateDate = createDate,
                 FixReceptionBalance = request.FixReceptionBalance,
                 TransactionDate = transactionDate,
-                RefundToUser = request.Type == WalletTransactionType.Refund && request.RefundToUser,
+                RefundToUser = request.Type == WalletTransactionType.Decrease && request.RefundToUser,
                 IsReceptionDebt = request.IsReceptionDebt,
             });
 
-            if (request.Type == WalletTransactionType.Charge)
+            if (request.Type == WalletTransactionType.Increase)
             {
                 if (request.BankId.HasValue)
                 {
@@ -317,9 +317,9 @@ namespace VelraNo.Infrastructure.Services
                 // Any type other than Charge uses the same pattern as Refund.
                 var smsTextType = request.Type switch
                 {
-                    WalletTransactionType.Charge => SmsPatternType.WalletCharge,
-                    WalletTransactionType.Refund => SmsPatternType.WalletExtractFromReception,
-                    _ => SmsPatternType.WalletExtractFromReception
+                    WalletTransactionType.Increase => SmsPatternType.DepositWalletChargeNotification,
+                    WalletTransactionType.Decrease => SmsPatternType.WithdrawWalletChargeNotification,
+                    _ => SmsPatternType.WithdrawWalletChargeNotification
                 };
                 var centerSetting = await _centerSettingService.GetCenterSettingAsync();
                 string clinicName = await _context.Clinics.Where(_ => _.UniqeId == Guid.Parse(centerInfo.CenterId)).Select(_ => _.Name).FirstOrDefaultAsync();
@@ -489,7 +489,7 @@ namespace VelraNo.Infrastructure.Services
                                 Amount = walletBalance,
                                 Description="مقدار اولیه",
                                 CreatorId=superAdminUserId,
-                                Type=WalletTransactionType.Initial
+                                Type=WalletTransactionType.Initialize
                             }
                         };
                     }
@@ -517,7 +517,7 @@ namespace VelraNo.Infrastructure.Services
                 throw new BadRequestException("اطلاعات تراکنش یافت نشد");
             }
             // Initial transactions are never reversible, because they define the starting balance.
-            if (walletTransaction.Type == WalletTransactionType.Initial)
+            if (walletTransaction.Type == WalletTransactionType.Initialize)
             {
                 throw new BadRequestException("فرآیند مقدار اولیه کیف پول قابل بازگشت نمی باشد");
             }
@@ -545,7 +545,7 @@ namespace VelraNo.Infrastructure.Services
 
             }
 
-            if (walletTransaction.Type == WalletTransactionType.Charge)
+            if (walletTransaction.Type == WalletTransactionType.Increase)
             {
                 if (walletTransaction.BankId.HasValue)
                 {
@@ -557,7 +557,7 @@ namespace VelraNo.Infrastructure.Services
                 walletTransaction.Wallet.Balance -= walletTransaction.Amount;
             }
 
-            else if (walletTransaction.Type == WalletTransactionType.Refund)
+            else if (walletTransaction.Type == WalletTransactionType.Decrease)
             {
                 walletTransaction.Wallet.Balance += walletTransaction.Amount;
             }
@@ -615,7 +615,7 @@ namespace VelraNo.Infrastructure.Services
                 Amount = Math.Abs(balance.Balance),
                 Description = "تسویه موجودی",
                 UserId = userId,
-                Type = balance.Balance > 0 ? WalletTransactionType.Refund : WalletTransactionType.Charge,
+                Type = balance.Balance > 0 ? WalletTransactionType.Decrease : WalletTransactionType.Increase,
                 InternalRequest = true
             }, centerInfo);
         }
@@ -627,7 +627,7 @@ namespace VelraNo.Infrastructure.Services
         /// </summary>
         public async Task ConvertReceptionBalanceAsync()
         {
-            await _context.WalletTransactions.Where(x => x.Type == WalletTransactionType.Refund && x.ReceptionId != null)
+            await _context.WalletTransactions.Where(x => x.Type == WalletTransactionType.Decrease && x.ReceptionId != null)
                 .ExecuteDeleteAsync();
             int superAdminUserId = await _context.Users.Where(x => x.UserName == "superadmin")
                 .Select(x => x.Id)
@@ -673,7 +673,7 @@ namespace VelraNo.Infrastructure.Services
                             Amount = row.Balance,
                             Description = "بابت بدهی پذیرش",
                             ReceptionId = row.Id,
-                            Type = WalletTransactionType.Refund,
+                            Type = WalletTransactionType.Decrease,
                             FixReceptionBalance = true,
                             UserId = row.UserId
                         }, centerInfo, superAdminUserId);
@@ -700,7 +700,7 @@ namespace VelraNo.Infrastructure.Services
         public async Task DeleteReceptionDebtAsync(int userId, int[] receptionIds)
         {
             var transactions = await _context.WalletTransactions.Where(x => x.Wallet.UserId == userId
-            && (x.Type == WalletTransactionType.Refund || x.Type == WalletTransactionType.Charge)
+            && (x.Type == WalletTransactionType.Decrease || x.Type == WalletTransactionType.Increase)
             && x.IsReceptionDebt == true && x.ReceptionId.HasValue && receptionIds.Contains(x.ReceptionId.Value))
                 .Select(x => x.Id)
                 .ToArrayAsync();
@@ -755,7 +755,7 @@ namespace VelraNo.Infrastructure.Services
                 throw new BadRequestException("مبلغ تراکنش بروزرسانی موجودی کیف پول معتبر نمی باشد");
             }
 
-            if (request.Type != WalletTransactionType.Charge && request.Type != WalletTransactionType.Refund)
+            if (request.Type != WalletTransactionType.Increase && request.Type != WalletTransactionType.Decrease)
             {
                 throw new BadRequestException("تنها تراکنش های افزایش و کاهش مجاز می باشند");
             }
@@ -801,7 +801,7 @@ namespace VelraNo.Infrastructure.Services
             try
             {
                 // The broader delete right after this one removes these rows as well.
-                await _context.WalletTransactions.Where(x => x.Type == WalletTransactionType.Refund && x.ReceptionId != null).ExecuteDeleteAsync();
+                await _context.WalletTransactions.Where(x => x.Type == WalletTransactionType.Decrease && x.ReceptionId != null).ExecuteDeleteAsync();
 
                 await _context.WalletTransactions.ExecuteDeleteAsync();
                 await _context.Wallets.ExecuteDeleteAsync();
@@ -869,7 +869,7 @@ namespace VelraNo.Infrastructure.Services
                                     Amount = walletBalance,
                                     Description="مقدار اولیه",
                                     CreatorId=0,
-                                    Type=WalletTransactionType.Initial,
+                                    Type=WalletTransactionType.Initialize,
                                     CenterId = item.Key.ClinicId
                                 }
                             };
@@ -913,7 +913,7 @@ namespace VelraNo.Infrastructure.Services
                             Amount = row.Balance,
                             Description = "بابت بدهی پذیرش",
                             ReceptionId = row.Id,
-                            Type = WalletTransactionType.Refund,
+                            Type = WalletTransactionType.Decrease,
                             FixReceptionBalance = true,
                             UserId = row.UserId
                         }, baseCenterInfo, 0);

@@ -1,8 +1,8 @@
 namespace VelraNo.Application.DTOs.Requests.Wallet;
 
 /// <summary>
-/// What every wallet posting carries, by wallet id or by user: a positive amount, Charge or
-/// Refund, and an optional bank of the current center. TransactionDate must be set.
+/// What every wallet posting carries, by wallet id or by user: a positive amount, Increase or
+/// Decrease, and an optional bank of the current center. TransactionDate must be set.
 /// </summary>
 public class ChangeWalletBalanceDto
 {
@@ -14,7 +14,7 @@ public class ChangeWalletBalanceDto
     public int? AccountDocumentId { get; set; }
     public int? ReceptionId { get; set; }
     /// <summary>
-    /// Read only for a Refund: the money goes back to the person instead of being spent.
+    /// Read only for a Decrease: the money goes back to the person instead of being spent.
     /// </summary>
     public bool RefundToUser { get; set; }
 }
