@@ -22,7 +22,7 @@ public partial class AssistantReserveTimeService : IAssistantReserveTimeService,
     {
         Ensure.ArgumentNotNull(reserveTimeDto, nameof(reserveTimeDto));
 
-        var centerInfo = ftx.GetCenterId();
+        var centerInfo = centerService.GetCenterId();
 
         if (reserveTimeDto.RequestTimes == null || !reserveTimeDto.RequestTimes.Any())
         {
@@ -47,7 +47,7 @@ public partial class AssistantReserveTimeService : IAssistantReserveTimeService,
         // A null patient id skips this check, so a booking without a patient is allowed.
         if (reserveTimeDto.PatientId != null)
         {
-            var patientInfo = await ftt.Patients
+            var patientInfo = await context.Patients
                 .AnyAsync(x => x.Id == reserveTimeDto.PatientId);
 
             if (!patientInfo)
@@ -56,7 +56,7 @@ public partial class AssistantReserveTimeService : IAssistantReserveTimeService,
             }
         }
 
-        var departmentEx = await ftt.Departments
+        var departmentEx = await context.Departments
             .FilterCenter(centerInfo)
             .AllAsync(x => x.Id != reserveTimeDto.DepartmentId);
 
@@ -68,7 +68,7 @@ public partial class AssistantReserveTimeService : IAssistantReserveTimeService,
         }
 
         // The shift must exist and list this assistant among its persons.
-        var exShift = await ftt.CenterAssistantShiftRanges
+        var exShift = await context.CenterAssistantShiftRanges
             .AnyAsync(x => x.Id == reserveTimeDto.CenterAssistantShiftRangeId &&
                            x.Persons.Any(p => p.AssistantId == reserveTimeDto.AssistantId));
 
@@ -86,7 +86,7 @@ public partial class AssistantReserveTimeService : IAssistantReserveTimeService,
             throw new BadRequestException("زمان انتخاب شده معتبر نمی باشد");
         }
 
-        var centerSetting = await ftv.GetCenterSettingAsync(null);
+        var centerSetting = await centerSettingService.GetCenterSettingAsync(null);
         // A missing setting row counts as shared slots disabled, so booked times are then
         // rejected.
         if (centerSetting?.EnableReserveSameTimeMultiple != true)

@@ -14,10 +14,7 @@ using VelraNo.Persistence.Extensions;
 
 namespace VelraNo.Infrastructure.Services;
 
-public partial class AssistantReserveTimeService(
-    IAppDbContext appDbContext,
-    IMapper mapper,
-    IActiveUserService activeUserService) : IAssistantReserveTimeService, IScopedDependency
+public partial class AssistantReserveTimeService : IAssistantReserveTimeService, IScopedDependency
 {
     /// <summary>
     /// دریافت نوبت های دستیار
@@ -29,10 +26,10 @@ public partial class AssistantReserveTimeService(
         GetAssistantReserveTimeParams request)
     {
         Ensure.ArgumentNotNull(request, nameof(request));
-        var centerInfo = activeUserService.GetCenterId();
+        var centerInfo = centerService.GetCenterId();
         var assistantId = request.AssistantId;
 
-        var assistant = await appDbContext.AssistantDepartments
+        var assistant = await context.AssistantDepartments
             .Where(x =>
                 x.AssistantId == assistantId &&
                 x.DepartmentId == request.DepartmentId)
@@ -52,7 +49,7 @@ public partial class AssistantReserveTimeService(
 
         // The requested day must have a shift for this assistant in this department; it anchors
         // the range of later days.
-        var shiftDayRange = await appDbContext.CenterAssistantShiftRanges
+        var shiftDayRange = await context.CenterAssistantShiftRanges
             .Include(x => x.Persons)
             .AsTracking()
             .OrderBy(x => x.Date)
@@ -71,7 +68,7 @@ public partial class AssistantReserveTimeService(
         var nextDays = request.NextDays <= 0 ? 1 : request.NextDays;
         // At most 21 further ranges from the anchor date onwards are loaded; several ranges on one
         // date use up that budget, so fewer distinct days than requested may come back.
-        var assistantShiftRanges = await appDbContext.CenterAssistantShiftRanges
+        var assistantShiftRanges = await context.CenterAssistantShiftRanges
             .Include(x => x.Persons)
             .AsTracking()
             .OrderBy(x => x.Date)
@@ -93,7 +90,7 @@ public partial class AssistantReserveTimeService(
         foreach (var day in group.Take(nextDays))
         {
             var reserveTimes = new List<GetAssistantReserveTimeDetailResponse>();
-            var doctorReserveTimes = await appDbContext.DoctorReserveTimes
+            var doctorReserveTimes = await context.DoctorReserveTimes
                 .FilterCenter(centerInfo)
                 .Include(x => x.Receptions)
                 .Include(x => x.Patient).ThenInclude(x => x.User)
@@ -170,7 +167,7 @@ public partial class AssistantReserveTimeService(
                             // ID in another clinic.
                             if (queue.PatientId != null)
                             {
-                                data.PatientCustomId = (await appDbContext.CustomPatientIds
+                                data.PatientCustomId = (await context.CustomPatientIds
                                     .FirstOrDefaultAsync(x => x.PatientId == queue.PatientId &&
                                                               x.OfficeId == centerInfo.OfficeId &&
                                                               x.ClinicId ==

@@ -19,7 +19,7 @@ public partial class AssistantReserveTimeService : IAssistantReserveTimeService,
             bool throwIfNotFound = false, BaseCenterDto centerInfo = null!)
     {
         // Falls back to the current user's center when the caller passes none.
-        centerInfo ??= userServices.GetCenterId();
+        centerInfo ??= centerService.GetCenterId();
 
         var toDay = DateTime.Now.Date;
         // The upper bound is a whole date, so the last day is included in full. For example,

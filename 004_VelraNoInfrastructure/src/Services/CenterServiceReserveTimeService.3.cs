@@ -30,7 +30,7 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
     {
         // Only visits with a ServiceDetailId are found here; any other id is reported as not
         // found, the same as a missing one.
-        var queue = await _dbContext.DoctorReserveTimes
+        var queue = await context.DoctorReserveTimes
             .Include(x => x.Receptions)
             .Include(x => x.Patient.User)
             .Include(x => x.Clinic)
@@ -52,16 +52,16 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
         // sequence is never left half cancelled.
         if (queue.GroupId != null)
         {
-            var sequentialQueues = await _dbContext.DoctorReserveTimes
+            var sequentialQueues = await context.DoctorReserveTimes
                 .Where(x => x.GroupId == queue.GroupId)
                 .ToListAsync();
-            _dbContext.DoctorReserveTimes.RemoveRange(sequentialQueues);
+            context.DoctorReserveTimes.RemoveRange(sequentialQueues);
         }
-        else _dbContext.DoctorReserveTimes.Remove(queue);
+        else context.DoctorReserveTimes.Remove(queue);
         // Saving comes before logging and texting, so a failed save leaves no log entry and sends
         // no text.
-        await _dbContext.SaveChangesAsync();
-        await _albenorLogService.AddLogsAsync(new()
+        await context.SaveChangesAsync();
+        await log.AddLogsAsync(new()
         {
             LogType = PrilalorLogType.DoctorCanceledReceptionViaSoftware,
             PatientId = queue.PatientId,
@@ -76,7 +76,7 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
             // cancellation.
             if (!string.IsNullOrEmpty(queue?.Patient?.SmsPhone))
             {
-                await _smsService.SendWithPatternAsync(new SendSmsWithPatternDto()
+                await smsService.SendWithPatternAsync(new SendSmsWithPatternDto()
                 {
                     ClinicId = center.ClinicId,
                     OfficeId = center.OfficeId,
@@ -94,7 +94,7 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
         {
             try
             {
-                await _smsService.DeleteScheduledSmsAsync(queue.ReminderSmsId.Value);
+                await smsService.DeleteScheduledSmsAsync(queue.ReminderSmsId.Value);
             }
             catch { }
 

@@ -14,12 +14,12 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
 {
     public async Task<List<GetFreeTimesForReserveTimeDto>> GetCenterServiceReserveTimes(GetCenterServiceReserveTimesParams request)
     {
-        var centerInfo = _centerInfoService.GetCenterId();
+        var centerInfo = centerService.GetCenterId();
         var toDay = DateTime.Now.Date;
         // The window starts today and ends on the date ShowMonthCount months ahead. Both ends are
         // compared by date only, so the whole last day is included.
         var upTo = DateTime.Now.AddMonths(request.ShowMonthCount).Date;
-        var query = _db.CenterServiceShiftRanges
+        var query = context.CenterServiceShiftRanges
             .Where(x =>
                 x.CenterServiceShift.Department.ClinicId == centerInfo.ClinicId &&
                 x.CenterServiceShift.Department.OfficeId == centerInfo.OfficeId &&
@@ -41,7 +41,7 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
 
         // Booked times are loaded once for the whole window, then matched in memory for every
         // generated slot.
-        var reservedDoctorTimes = await _db.DoctorReserveTimes
+        var reservedDoctorTimes = await context.DoctorReserveTimes
             .Where(x =>
                 x.ServiceDetailId == request.ServiceDetailId &&
                 x.ClinicId == centerInfo.ClinicId &&

@@ -41,7 +41,7 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
 
         var centerName = centerSetting.GetCenterName();
 
-        var patient = await _dbContext.Patients.Include(x => x.User).AsNoTracking()
+        var patient = await _context.Patients.Include(x => x.User).AsNoTracking()
             .FirstOrDefaultAsync(x => x.Id == reserveTimeDto.PatientId);
 
         if (!string.IsNullOrEmpty(reserveTimeDto.GuestMobile))
@@ -75,7 +75,7 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
             // Each multi-slot booking gets a GroupId that no existing row uses, so every slot of
             // this request shares it and DeleteReservedTimeAsync can remove the whole group
             // together.
-            while (await _dbContext.DoctorReserveTimes.AnyAsync(x => x.GroupId == groupId))
+            while (await _context.DoctorReserveTimes.AnyAsync(x => x.GroupId == groupId))
             {
                 groupId = Guid.NewGuid();
             }
@@ -153,7 +153,7 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
                 CreatorId = _userService.CurrentUserId(),
                 UniqueId = await GetUniqueIdAsync()
             };
-            _dbContext.DoctorReserveTimes.Add(doctorReserveTime);
+            _context.DoctorReserveTimes.Add(doctorReserveTime);
         }
 
         // A failed save is caught here instead of thrown, so the scheduled reminder can be
@@ -161,7 +161,7 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
         var hasErrorInSave = 0;
         try
         {
-            await _dbContext.SaveChangesAsync();
+            await _context.SaveChangesAsync();
         }
         catch
         {
@@ -181,7 +181,7 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
             }
         }
 
-        await _albenorLogService.AddLogsAsync(new AddLogDto
+        await _log.AddLogsAsync(new AddLogDto
         {
             ClinicId = centerInfo.ClinicId,
             OfficeId = centerInfo.OfficeId,
@@ -207,7 +207,7 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
 
     public async Task DeleteReservedTimeAsync(int id)
     {
-        var queue = await _dbContext.DoctorReserveTimes.Include(x => x.Receptions).Include(x => x.Patient)
+        var queue = await _context.DoctorReserveTimes.Include(x => x.Receptions).Include(x => x.Patient)
             .ThenInclude(x => x.User).Include(x => x.Doctor).ThenInclude(x => x.User).Include(x => x.Clinic)
             .Include(x => x.Office)
             .FirstOrDefaultAsync(x => x.Id == id);
@@ -229,16 +229,16 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
         // Deleting any slot of a group removes all of its slots.
         if (queue.GroupId != null)
         {
-            var grouped = await _dbContext.DoctorReserveTimes.Where(x => x.GroupId == queue.GroupId)
+            var grouped = await _context.DoctorReserveTimes.Where(x => x.GroupId == queue.GroupId)
                 .ToListAsync();
-            _dbContext.DoctorReserveTimes.RemoveRange(grouped);
+            _context.DoctorReserveTimes.RemoveRange(grouped);
         }
         else
-            _dbContext.DoctorReserveTimes.Remove(queue);
+            _context.DoctorReserveTimes.Remove(queue);
 
-        await _dbContext.SaveChangesAsync();
+        await _context.SaveChangesAsync();
 
-        await _albenorLogService.AddLogsAsync(new AddLogDto
+        await _log.AddLogsAsync(new AddLogDto
         {
             ObjectCreationDate = queue.Date,
             LogType = PrilalorLogType.DeletedDoctorQueue,
@@ -309,14 +309,14 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
 
         if (reserveTimeDto.PatientId != null)
         {
-            var isPatientExist = await _dbContext.Patients.AnyAsync(x => x.Id == reserveTimeDto.PatientId);
+            var isPatientExist = await _context.Patients.AnyAsync(x => x.Id == reserveTimeDto.PatientId);
             if (!isPatientExist)
             {
                 throw new BadRequestException("کد بیمار ارسال شده معتبر نمی باشد");
             }
         }
 
-        var doctorExist = await _dbContext.Doctors.AnyAsync(x => x.Id == reserveTimeDto.DoctorId);
+        var doctorExist = await _context.Doctors.AnyAsync(x => x.Id == reserveTimeDto.DoctorId);
         if (!doctorExist)
         {
             throw new BadRequestException("کد پزشک ارسال شده معتبر نمی باشد");
@@ -327,13 +327,13 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
         if (v2)
         {
             // Negating AllAsync with != is true when at least one row has this id.
-            var departmentExists = !await _dbContext.Departments.AllAsync(x => x.Id != reserveTimeDto.DepartmentId);
+            var departmentExists = !await _context.Departments.AllAsync(x => x.Id != reserveTimeDto.DepartmentId);
             if (!departmentExists)
             {
                 throw new BadRequestException("کد دپارتمان ارسال شده معتبر نمی باشد");
             }
 
-            var shiftExists = await _dbContext.CenterDoctorShiftRanges.AnyAsync(x =>
+            var shiftExists = await _context.CenterDoctorShiftRanges.AnyAsync(x =>
                 x.Id == reserveTimeDto.CenterDoctorShiftRangeId
                 && x.Persons.Any(p => p.DoctorId == reserveTimeDto.DoctorId));
             if (!shiftExists)
@@ -345,7 +345,7 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
         if (reserveTimeDto.TreatmentPeriodId != null)
         {
             var treatmentExist =
-                !await _dbContext.TreatmentPeriods.AllAsync(x => x.Id != reserveTimeDto.TreatmentPeriodId.Value);
+                !await _context.TreatmentPeriods.AllAsync(x => x.Id != reserveTimeDto.TreatmentPeriodId.Value);
             if (!treatmentExist)
             {
                 throw new BadRequestException("اطلاعات طول درمان یافت نشد");

@@ -33,30 +33,6 @@ namespace VelraNo.Infrastructure.Services
 {
     public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
     {
-        #region Fields
-        private readonly IAppDbContext _context;
-        private readonly ICustomIdHelper _customIdHelper;
-        private readonly IAddLogService _logService;
-
-        private readonly ICenterContext _centerContext;
-        private readonly ISmsService _smsService;
-        #endregion Fields
-
-        #region Constructors
-
-        public ReserveTimeService(
-            IAppDbContext context,
-            ICustomIdHelper customIdHelper,
-            IAddLogService logService, ICenterContext centerContext, ISmsService smsService)
-        {
-            _context = context;
-            _customIdHelper = customIdHelper;
-            _logService = logService;
-            _centerContext = centerContext;
-            _smsService = smsService;
-        }
-
-        #endregion Constructors
 
         #region Methods
 
@@ -66,10 +42,10 @@ namespace VelraNo.Infrastructure.Services
         /// messages. All three checks run before any row is removed, so a refused request deletes
         /// nothing.
         /// </summary>
-        public async Task DeteleAll(DeleteAllReserveTimeDto deleteAllTimesDto)
+        public async Task DeleteAllReservedTimeAsync(DeleteAllReserveTimeDto deleteAllTimesDto)
         {
             Ensure.ArgumentNotNull(deleteAllTimesDto, nameof(deleteAllTimesDto));
-            var centerInfo = _centerContext.GetCenterId();
+            var centerInfo = _centerService.GetCenterId();
             var reserveTimes = await _context.DoctorReserveTimes
                 .Include(x => x.Patient)
                 .ThenInclude(x => x.User)
@@ -111,7 +87,7 @@ namespace VelraNo.Infrastructure.Services
                 );
             }
 
-            await _logService.AddLogsAsync(
+            await _log.AddLogsAsync(
                 new AddLogDto
                 {
                     ClinicId = centerInfo.ClinicId,

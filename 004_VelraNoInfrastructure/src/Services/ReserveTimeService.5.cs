@@ -50,15 +50,15 @@ namespace VelraNo.Infrastructure.Services
 {
     public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
     {
-        public async Task<GetDoctorReserveTimeResponse> GetDoctorReserveTime(GetDoctorReserveTimeParamsV2 request, CenterResultInfo centerInfo = null)
+        public async Task<GetDoctorReserveTimeResponse> GetDoctorReserveTime(GetDoctorReserveTimeParamsV2 request, BaseCenterDto centerInfo = null)
         {
             Ensure.ArgumentNotNull(request, nameof(request));
 
             // With no center given, the current tenant's center is used. Its ClinicId and OfficeId
             // scope both the bookings and the custom patient ids.
-            if (centerInfo == null) centerInfo = this.tenantService.GetCenterId();
+            if (centerInfo == null) centerInfo = _centerService.GetCenterId();
             var doctorId = request.DoctorId;
-            var doctorInfo = await this.context.Doctors
+            var doctorInfo = await _context.Doctors
                 .Where(x => x.Id == doctorId)
                 .Select(x => new { FullName = x.User.FirstName + " " + x.User.LastName })
                 .FirstOrDefaultAsync();
@@ -71,7 +71,7 @@ namespace VelraNo.Infrastructure.Services
             };
 
             // بازه کاری پزشک
-            var shiftDayRange = await this.context
+            var shiftDayRange = await _context
                 .CenterDoctorShiftRanges
                 .Include(x => x.Persons)
                 .AsTracking()
@@ -80,7 +80,7 @@ namespace VelraNo.Infrastructure.Services
                 .Where(x => x.Persons.Any(p => p.DoctorId == doctorId && !x.IsDelete))
                 .FirstOrDefaultAsync();
             // بازه کاری پزشک
-            var beforeChairDate = await this.context
+            var beforeChairDate = await _context
                 .CenterDoctorShiftRangePersons
                 .Include(x => x.CenterDoctorShiftRange)
                     .ThenInclude(x => x.CenterDoctorShift)
@@ -100,7 +100,7 @@ namespace VelraNo.Infrastructure.Services
             int nextDays = request.NextDays <= 0 ? 1 : request.NextDays;
 
             // بازه های کاری پزشک
-            var day_shiftRanges = await this.context.CenterDoctorShiftRanges
+            var day_shiftRanges = await _context.CenterDoctorShiftRanges
                 .Include(x => x.Persons)
                 .AsTracking()
                 .OrderBy(x => x.Date)
@@ -121,7 +121,7 @@ namespace VelraNo.Infrastructure.Services
                 var dayReserveTimes = new List<CreateDoctorQueueResponse>();
 
                 //تمام نوبت های پزشک در این تاریخ
-                var queues = await this.context.DoctorReserveTimes
+                var queues = await _context.DoctorReserveTimes
                 .Include(x => x.Notes)
                 .ThenInclude(r => r.Creator)
                 .Include(x => x.Receptions)
@@ -224,7 +224,7 @@ namespace VelraNo.Infrastructure.Services
                                 // query per booked patient and is skipped for guests.
                                 if (queue.PatientId != null)
                                 {
-                                    var customId = await this.context.CustomPatientIds.FirstOrDefaultAsync(x =>
+                                    var customId = await _context.CustomPatientIds.FirstOrDefaultAsync(x =>
                                        x.PatientId == queue.PatientId && x.OfficeId == centerInfo.OfficeId &&
                                         x.ClinicId == centerInfo.ClinicId);
                                     query.PatientCustomId = customId?.CustomId;

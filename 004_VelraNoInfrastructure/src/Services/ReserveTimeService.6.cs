@@ -16,23 +16,23 @@ using VelraNo.Shared.Helpers;
 
 namespace VelraNo.Infrastructure.Services;
 
-public partial class ReserveTimeService(ApplicationDbContext dbContext, GetSession getSession) : IReserveTimeService, IScopedDependency
+public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
 {
     /// <summary>
     /// Lists bookable slots per day for one doctor at the session's center, or at centerInfo when
     /// given; each shift range is cut into steps of the doctor's visit time.
     /// </summary>
-    public async Task<List<GetFreeTimesForReserveTimeDto>> GetCenterFreeTimes(GetCenterFreeTimesParams request, BaseCenterDto? centerInfo = null, bool throwIfNotFound = true)
+    public async Task<List<GetFreeTimesForReserveTimeDto>> GetDoctorShiftTimesAsync(GetCenterFreeTimesParams request, BaseCenterDto? centerInfo = null, bool throwIfNotFound = true)
     {
         if (centerInfo == null)
         {
-            centerInfo = getSession.GetCenterId();
+            centerInfo = _centerService.GetCenterId();
         }
         var toDay = DateTime.Now.Date;
         var upTo = DateTime.Now.AddMonths(request.ShowMonthCount).Date;
         var currentTime = DateTime.Now.TimeOfDay;
         
-        var query = dbContext.CenterDoctorShiftRanges
+        var query = _context.CenterDoctorShiftRanges
             .Where(x =>
                 x.CenterDoctorShift.Department.ClinicId == centerInfo.ClinicId &&
                 x.CenterDoctorShift.Department.OfficeId == centerInfo.OfficeId &&
@@ -78,7 +78,7 @@ public partial class ReserveTimeService(ApplicationDbContext dbContext, GetSessi
 
         var visitTime = await GetDoctorVisitTime(request.DoctorId);
 
-        var reserves = await dbContext.DoctorReserveTimes.Where(x =>
+        var reserves = await _context.DoctorReserveTimes.Where(x =>
                 x.DoctorId == request.DoctorId &&
                 x.ClinicId == centerInfo.ClinicId &&
                 x.OfficeId == centerInfo.OfficeId &&

@@ -25,7 +25,7 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
     /// Builds a 5-character booking code from the first hex digits of a new GUID, uppercased,
     /// retrying until no reserve time already uses it.
     /// </summary>
-    public async Task<string> BuildUniqueIdAsync() {
+    public async Task<string> GetUniqueIdAsync() {
         var uniqId = string.Empty;
         // Up to 101 attempts (i runs 0 through 100); the throw below fires only when the final
         // attempt also collides.
@@ -73,7 +73,7 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
         }
 
         // The link path ends in the booking code, so the code must stay URL-safe.
-        var prepaidUrl = $"{_applicationSettingsService.GetHostAddress()}/DRP/{reserveTimeInfo.UniqueId}";
+        var prepaidUrl = $"{_hostService.GetHostAddress()}/DRP/{reserveTimeInfo.UniqueId}";
         var centerName = await _centerService.GetCenterName(centerInfo);
         var text = Constants.SmsBuilder.BuildReserveTimePrePaidText(new Constants.SmsBuilder.BuildReserveTimePrePaidTextParams(prepaidUrl, centerName));
 

@@ -26,8 +26,8 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
 {
     public async Task<List<GetServiceDeviceForReserveTimeResponse>> GetDevicesForReserveTimeAsync(GetDevicesForReserveTimeParams request)
     {
-        BaseCenterDto centerInfo = gub.GetCenterId();
-        var data = gtx.ServiceDeviceShiftRangeDevices
+        BaseCenterDto centerInfo = _centerService.GetCenterId();
+        var data = _context.ServiceDeviceShiftRangeDevices
             .Where(x =>
                 x.ServiceDeviceShiftRange.ServiceDeviceShift.Department.OfficeId == centerInfo.OfficeId &&
                 x.ServiceDeviceShiftRange.ServiceDeviceShift.Department.ClinicId == centerInfo.ClinicId &&
@@ -53,12 +53,12 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
 
     public async Task<List<GetFreeTimesForReserveTimeDto>> GetServiceDeviceFreeTimesAsync(GetServiceDeviceFreeTimesParams request)
     {
-        BaseCenterDto centerInfo = gub.GetCenterId();
+        BaseCenterDto centerInfo = _centerService.GetCenterId();
         DateTime toDay = DateTime.Now.Date;
         DateTime upTo = toDay.AddDays(90);
         // The window covers tomorrow through 90 days from today, and today is excluded. Only shift
         // ranges that are not deleted, on shifts that are not deleted, are read.
-        var serviceDevices = await gtx.ServiceDeviceShiftRangeDevices.FilterCenter(centerInfo)
+        var serviceDevices = await _context.ServiceDeviceShiftRangeDevices.FilterCenter(centerInfo)
          .Where(x => x.ServiceDeviceId == request.ServiceDeviceId && x.ServiceDeviceShiftRange.Date > toDay && x.ServiceDeviceShiftRange.Date <= upTo &&
                      x.ServiceDeviceShiftRange.Date.Date > toDay
          && !x.ServiceDeviceShiftRange.IsDelete && !x.ServiceDeviceShiftRange.ServiceDeviceShift.IsDelete)
@@ -85,7 +85,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
 
         // Reservations only count while the patient and its user exist, are not deleted, and the
         // user is active. Bookings by inactive users therefore free their slot.
-        var serviceDeviceReceptions = await gtx.ServiceDeviceReserveTimes.FilterCenter(centerInfo)
+        var serviceDeviceReceptions = await _context.ServiceDeviceReserveTimes.FilterCenter(centerInfo)
             .Include(x => x.ServiceDevice)
             .Include(x => x.Patient)
             .ThenInclude(x => x.User)
@@ -117,10 +117,10 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
     /// </summary>
     public async Task<CalculateDurationForServiceResponse> CalculateDurationForServiceAsync(GetRequiredDurationForServiceDto request)
     {
-        BaseCenterDto centerInfo = gub.GetCenterId();
+        BaseCenterDto centerInfo = _centerService.GetCenterId();
 
         // دریافت اطلاعات دستگاه
-        var device = await gtx.ServiceDevices
+        var device = await _context.ServiceDevices
             .FilterCenter(centerInfo)
             .Where(x => x.Id == request.DeviceId)
             .Select(x => new { x.DeliveryDurationInMinutes })
@@ -139,7 +139,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
         }
 
         // دریافت مدت زمان خدمت
-        var serviceDetail = await gtx.CenterServiceDetails
+        var serviceDetail = await _context.CenterServiceDetails
             .FilterCenter(centerInfo)
             .Where(x => x.ServiceDetailId == request.ServiceDetailId)
             .Select(x => new { x.DeliveryDurationInMinutes })
@@ -188,14 +188,14 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
     }
     private async Task<CenterSetting> GetCenterSettingAsync()
     {
-        BaseCenterDto centerInfo = gub.GetCenterId();
+        BaseCenterDto centerInfo = _centerService.GetCenterId();
         // A clinic id, when present, takes precedence over the office id. When no settings row
         // exists, a new default CenterSetting is returned instead of null.
         return centerInfo.ClinicId.HasValue ?
-            await gtx.CenterSettings.Include(x => x.Clinic).AsNoTracking()
+            await _context.CenterSettings.Include(x => x.Clinic).AsNoTracking()
             .FirstOrDefaultAsync(x => x.ClinicId == centerInfo.ClinicId) ??
             new CenterSetting() :
-            await gtx.CenterSettings.Include(x => x.Office).AsNoTracking()
+            await _context.CenterSettings.Include(x => x.Office).AsNoTracking()
             .FirstOrDefaultAsync(x => x.OfficeId == centerInfo.OfficeId) ?? new CenterSetting();
     }
 }

@@ -16,12 +16,12 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
 
     public async Task<IEnumerable<GetTreatmentPeriodResponse>> GetAsync(GetTreatmentPeriodParameters getTreatmentPeriodParameters) {
         Ensure.ArgumentNotNull(getTreatmentPeriodParameters, nameof(getTreatmentPeriodParameters));
-        var center = gvy.GetCenterId();
+        var center = _centerService.GetCenterId();
 
         // Read-only listing, so entities are not tracked. Several sibling collections are
         // included, so AsSplitQuery sends one query per collection instead of a single join whose
         // rows would multiply across the draft times, times, services and body parts.
-        var query = gvv.TreatmentPeriods
+        var query = _context.TreatmentPeriods
                               .AsNoTracking()
                               .FilterCenter(center)
                               .Include(x => x.TreatmentPeriodTempTimes)
@@ -62,24 +62,24 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
 
         // The query runs here, and the mapping works on the loaded lists with their included
         // children.
-        return gvw.Map<IEnumerable<GetTreatmentPeriodResponse>>(await query.ToListAsync());
+        return _mapper.Map<IEnumerable<GetTreatmentPeriodResponse>>(await query.ToListAsync());
     }
 
     public async Task UpdateTreatmentPeriodTimeAsync(UpdateTreatmentPeriodTimesDto updateTreatmentPeriodDto) {
         Ensure.ArgumentNotNull(updateTreatmentPeriodDto, nameof(updateTreatmentPeriodDto));
-        var center = gvy.GetCenterId();
+        var center = _centerService.GetCenterId();
 
         // Filtering by the current center means an id from another center finds nothing and gets
         // the same error as an unknown id.
-        var treatmentPeriod = await gvv.DoctorReserveTimes.FilterCenter(center).FirstOrDefaultAsync(x => x.Id == updateTreatmentPeriodDto.Id);
+        var treatmentPeriod = await _context.DoctorReserveTimes.FilterCenter(center).FirstOrDefaultAsync(x => x.Id == updateTreatmentPeriodDto.Id);
         if (treatmentPeriod == null) {
             throw new BadRequestException("اطلاعات طول درمان یافت نشد");
         }
 
         // Maps onto the entity this context already tracks. The query above must stay tracked, or
         // SaveChangesAsync would write nothing.
-        gvw.Map(updateTreatmentPeriodDto, treatmentPeriod);
+        _mapper.Map(updateTreatmentPeriodDto, treatmentPeriod);
 
-        await gvv.SaveChangesAsync();
+        await _context.SaveChangesAsync();
     }
 }

@@ -24,8 +24,8 @@ namespace VelraNo.Infrastructure.Services
         {
             // Filtering by the caller's center means a period from another center behaves as not
             // found.
-            var centerId = gvy.GetCenterId();
-            var data = await gvv.TreatmentPeriods
+            var centerId = _centerService.GetCenterId();
+            var data = await _context.TreatmentPeriods
                 .Include(x => x.TreatmentPeriodTimes)
                 .ThenInclude(x => x.TreatmentPeriodTimeServices)
                 .ThenInclude(x => x.TreatmentServiceBodyOrgans)
@@ -40,39 +40,39 @@ namespace VelraNo.Infrastructure.Services
 
             // Any session of this period that already has a reception blocks the whole delete, so
             // nothing is removed in that case.
-            var ss = await gvv.DoctorReserveTimes.AnyAsync(x => x.Receptions.Any() && x.TreatmentPeriodId == id);
+            var ss = await _context.DoctorReserveTimes.AnyAsync(x => x.Receptions.Any() && x.TreatmentPeriodId == id);
             if (ss)
                 throw new BadRequestException("طول درمان هایی که برای آن ها پذیرش ثبت شده است قابل حذف نمی باشند");
 
             // Children go before parents: body areas, then services, then sessions, then the
             // period, so that removal order matches the foreign-key chain within the one save.
-            gvv.TreatmentTempServiceBodyOrgans.RemoveRange(data.TreatmentPeriodTempTimes.Where(x => x.TreatmentPeriodTempServices != null)
+            _context.TreatmentTempServiceBodyOrgans.RemoveRange(data.TreatmentPeriodTempTimes.Where(x => x.TreatmentPeriodTempServices != null)
                 .SelectMany(x => x.TreatmentPeriodTempServices).Where(x => x.TreatmentTempServiceBodyOrgans != null).SelectMany(x => x.TreatmentTempServiceBodyOrgans));
 
-            gvv.TreatmentServiceBodyOrgans.RemoveRange(data.TreatmentPeriodTimes.Where(x => x.TreatmentPeriodTimeServices != null)
+            _context.TreatmentServiceBodyOrgans.RemoveRange(data.TreatmentPeriodTimes.Where(x => x.TreatmentPeriodTimeServices != null)
                 .SelectMany(x => x.TreatmentPeriodTimeServices).Where(x => x.TreatmentServiceBodyOrgans != null).SelectMany(x => x.TreatmentServiceBodyOrgans));
 
-            gvv.TreatmentPeriodTempServices.RemoveRange(data.TreatmentPeriodTempTimes.Where(x => x.TreatmentPeriodTempServices != null)
+            _context.TreatmentPeriodTempServices.RemoveRange(data.TreatmentPeriodTempTimes.Where(x => x.TreatmentPeriodTempServices != null)
                 .SelectMany(x => x.TreatmentPeriodTempServices));
 
-            gvv.TreatmentPeriodTimeServices.RemoveRange(data.TreatmentPeriodTimes.Where(x => x.TreatmentPeriodTimeServices != null)
+            _context.TreatmentPeriodTimeServices.RemoveRange(data.TreatmentPeriodTimes.Where(x => x.TreatmentPeriodTimeServices != null)
                 .SelectMany(x => x.TreatmentPeriodTimeServices));
 
-            gvv.TreatmentPeriodTempTimes.RemoveRange(data.TreatmentPeriodTempTimes);
+            _context.TreatmentPeriodTempTimes.RemoveRange(data.TreatmentPeriodTempTimes);
             // Scheduled sessions are DoctorReserveTime rows; only those linked to this period were
             // loaded through the include.
-            gvv.DoctorReserveTimes.RemoveRange(data.TreatmentPeriodTimes);
-            gvv.TreatmentPeriods.Remove(data);
+            _context.DoctorReserveTimes.RemoveRange(data.TreatmentPeriodTimes);
+            _context.TreatmentPeriods.Remove(data);
 
-            await gvv.SaveChangesAsync();
+            await _context.SaveChangesAsync();
         }
 
 
         public async Task AddTreatmentPeriodTimesAsync(AddTreatmentPeriodTimesDto addTreatmentPeriodTimes)
         {
             Ensure.ArgumentNotNull(addTreatmentPeriodTimes, nameof(addTreatmentPeriodTimes));
-            var centerId = gvy.GetCenterId();
-            var data = await gvv.TreatmentPeriods
+            var centerId = _centerService.GetCenterId();
+            var data = await _context.TreatmentPeriods
                 .FilterCenter(centerId)
                 .Include(x => x.TreatmentPeriodTimes)
                 .ThenInclude(x => x.Receptions)
@@ -86,7 +86,7 @@ namespace VelraNo.Infrastructure.Services
             // changes nothing.
             await ValidateTreatmentPeriodTime(addTreatmentPeriodTimes.TreatmentPeriodTimes);
 
-            var times = gvw.Map<List<DoctorReserveTime>>(addTreatmentPeriodTimes.TreatmentPeriodTimes);
+            var times = _mapper.Map<List<DoctorReserveTime>>(addTreatmentPeriodTimes.TreatmentPeriodTimes);
             // Clinic, office and patient are always copied from the period, overriding whatever
             // the mapping produced.
             foreach (var time in times)
@@ -99,14 +99,14 @@ namespace VelraNo.Infrastructure.Services
 
             // The transaction ties removing the draft sessions to adding the scheduled ones, so a
             // failed save leaves the drafts in place.
-            var transaction = await gvv.Database.BeginTransactionAsync();
+            var transaction = await _context.Database.BeginTransactionAsync();
             try
             {
                 // Only entries that carry a draft session id remove a draft; entries without one
                 // are added as new sessions only.
                 await DeleteTreatmentPeriodTempTimesAsync(addTreatmentPeriodTimes.TreatmentPeriodTimes.Where(x => x.TreatmentPeriodTempTimeId.HasValue).Select(x => x.TreatmentPeriodTempTimeId.Value).ToList());
-                gvv.DoctorReserveTimes.AddRange(times);
-                await gvv.SaveChangesAsync();
+                _context.DoctorReserveTimes.AddRange(times);
+                await _context.SaveChangesAsync();
                 await transaction.CommitAsync();
             }
             finally
@@ -119,8 +119,8 @@ namespace VelraNo.Infrastructure.Services
         public async Task UpdateTreatmentPeriodTimeServicesAsync(AddTreatmentPeriodTimeServiceRangeDto addTreatmentPeriodTimeServiceDto)
         {
             Ensure.ArgumentNotNull(addTreatmentPeriodTimeServiceDto, nameof(addTreatmentPeriodTimeServiceDto));
-            var centerId = gvy.GetCenterId();
-            var data = await gvv.DoctorReserveTimes
+            var centerId = _centerService.GetCenterId();
+            var data = await _context.DoctorReserveTimes
                 .FilterCenter(centerId)
                 .Include(x => x.TreatmentPeriodTimeServices)
                 .ThenInclude(x => x.TreatmentServiceBodyOrgans)
@@ -132,12 +132,12 @@ namespace VelraNo.Infrastructure.Services
 
             // The session's old services and their body areas are removed before the new list is
             // attached, so this is a full replacement rather than a merge.
-            gvv.TreatmentServiceBodyOrgans.RemoveRange(data.TreatmentPeriodTimeServices.Where(x => x.TreatmentServiceBodyOrgans != null)
+            _context.TreatmentServiceBodyOrgans.RemoveRange(data.TreatmentPeriodTimeServices.Where(x => x.TreatmentServiceBodyOrgans != null)
                 .SelectMany(x => x.TreatmentServiceBodyOrgans));
 
-            gvv.TreatmentPeriodTimeServices.RemoveRange(data.TreatmentPeriodTimeServices);
+            _context.TreatmentPeriodTimeServices.RemoveRange(data.TreatmentPeriodTimeServices);
 
-            var services = gvw.Map<List<TreatmentPeriodTimeService>>(addTreatmentPeriodTimeServiceDto.Services);
+            var services = _mapper.Map<List<TreatmentPeriodTimeService>>(addTreatmentPeriodTimeServiceDto.Services);
             // An empty service list leaves the session with no services after the save.
             data.TreatmentPeriodTimeServices = services;
             if (data.TreatmentPeriodTimeServices?.Any() == true)
@@ -146,12 +146,12 @@ namespace VelraNo.Infrastructure.Services
                 {
                     // One lookup per service; the detail is read untracked because it is only used
                     // to compute the cost.
-                    var centerServiceDetail = await gvv.CenterServiceDetails.AsNoTracking().FirstOrDefaultAsync(x => x.Id == service.CenterServiceDetailId);
-                    service.ServiceCost = await gvx.GetCenterServiceCostAsync(centerServiceDetail);
+                    var centerServiceDetail = await _context.CenterServiceDetails.AsNoTracking().FirstOrDefaultAsync(x => x.Id == service.CenterServiceDetailId);
+                    service.ServiceCost = await _centerServiceDetailService.GetCenterServiceCostAsync(centerServiceDetail);
                 }
             }
 
-            await gvv.SaveChangesAsync();
+            await _context.SaveChangesAsync();
         }
     }
 }

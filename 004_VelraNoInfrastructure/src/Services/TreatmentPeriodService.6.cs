@@ -92,7 +92,7 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
             }
         }
         Ensure.ArgumentNotNull(request, nameof(request));
-        var centerId = _httpContextAccessor.GetCenterId();
+        var centerId = _centerService.GetCenterId();
 
         await ValidateTreatmentPeriod(request);
         var entity = await _context.TreatmentPeriods
@@ -196,7 +196,7 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
                                 if (service.TreatmentPeriodTimeId == 0 && service.ServiceCost == 0)
                                 {
                                     var centrServiceDetatil = await _context.CenterServiceDetails.AsNoTracking().FirstOrDefaultAsync(x => x.Id == service.CenterServiceDetailId);
-                                    newService.ServiceCost = await _serviceCostService.GetCenterServiceCostAsync(centrServiceDetatil);
+                                    newService.ServiceCost = await _centerServiceDetailService.GetCenterServiceCostAsync(centrServiceDetatil);
                                 }
 
                                 dbReserveTime.TreatmentPeriodTimeServices.Add(newService);
@@ -219,7 +219,7 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
                         if (service.TreatmentPeriodTimeId == 0 && service.ServiceCost == 0)
                         {
                             var centrServiceDetatil = await _context.CenterServiceDetails.AsNoTracking().FirstOrDefaultAsync(x => x.Id == service.CenterServiceDetailId);
-                            newService.ServiceCost = await _serviceCostService.GetCenterServiceCostAsync(centrServiceDetatil);
+                            newService.ServiceCost = await _centerServiceDetailService.GetCenterServiceCostAsync(centrServiceDetatil);
                         }
                         reserveTime.TreatmentPeriodTimeServices.Add(newService);
                     }

@@ -22,7 +22,7 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
         // A null or empty list passes without any check.
         if(times?.Any() == true)
         {
-            var centerId = _loginUserService.GetCenterId();
+            var centerId = _centerService.GetCenterId();
             // Entries whose ActionStatus is "PassengerTransport" skip the doctor check.
             foreach (var item in times.Where(x => x.ActionStatus != "PassengerTransport"))
             {

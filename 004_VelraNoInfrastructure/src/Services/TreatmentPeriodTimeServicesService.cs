@@ -5,7 +5,7 @@ using VelraNo.Persistence.DataContext;
 using System;
 namespace VelraNo.Infrastructure.Services
 {
-    public class TreatmentPeriodTimeServicesService : ITreatmentPeriodTimeServicesService, ITransientDependency
+    public class TreatmentPeriodTimeServicesService : ITreatmentPeriodTimeServicesService, IScopedDependency
     {
         private readonly ApplicationDbContext _context;
 
