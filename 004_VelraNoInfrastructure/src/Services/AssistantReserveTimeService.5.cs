@@ -22,7 +22,7 @@ public partial class AssistantReserveTimeService : IAssistantReserveTimeService,
     /// <param name="request"></param>
     /// <returns></returns>
     /// <exception cref="BadRequestException"></exception>
-    public async Task<GetAssistantReserveTimeResponse> GetAssistantReserveTime(
+    public async Task<GetAssistantReserveTimeResponse> GetReserveTimesAsync(
         GetAssistantReserveTimeParams request)
     {
         Ensure.ArgumentNotNull(request, nameof(request));

@@ -15,8 +15,8 @@ namespace VelraNo.Infrastructure.Services;
 public partial class AssistantReserveTimeService : IAssistantReserveTimeService, IScopedDependency
 {
     public async Task<List<GetFreeTimesForReserveTimeDto>>
-        GetCenterAssistantFreeReserveTimes(GetCenterFreeTimesParams request,
-            bool throwIfNotFound = false, BaseCenterDto centerInfo = null!)
+        GetShiftTimesAsync(GetCenterFreeTimesParams request,
+            BaseCenterDto centerInfo = null, bool throwIfNotFound = true)
     {
         // Falls back to the current user's center when the caller passes none.
         centerInfo ??= centerService.GetCenterId();

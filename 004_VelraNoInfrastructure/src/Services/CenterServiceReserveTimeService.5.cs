@@ -14,7 +14,7 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
     /// Builds the slot list for one service: starts from the first shift range on the requested
     /// date, then covers up to NextDays distinct dates, at most 22 shift ranges in all.
     /// </summary>
-    public async Task<GetCenterServiceReserveTimeResponse> GetCenterServiceReserveTime(GetCenterServiceReserveTimeParams request)
+    public async Task<GetCenterServiceReserveTimeResponse> GetReserveTimesAsync(GetCenterServiceReserveTimeParams request)
     {
 
         Ensure.ArgumentNotNull(request, nameof(request));

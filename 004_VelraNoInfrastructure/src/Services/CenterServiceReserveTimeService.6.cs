@@ -12,7 +12,7 @@ namespace VelraNo.Infrastructure.Services;
 
 public partial class CenterServiceReserveTimeService : ICenterServiceReserveTimeService, IScopedDependency
 {
-    public async Task<List<GetFreeTimesForReserveTimeDto>> GetCenterServiceReserveTimes(GetCenterServiceReserveTimesParams request)
+    public async Task<List<GetFreeTimesForReserveTimeDto>> GetServiceShiftTimesAsync(GetCenterServiceReserveTimesParams request)
     {
         var centerInfo = centerService.GetCenterId();
         var toDay = DateTime.Now.Date;

@@ -50,7 +50,7 @@ namespace VelraNo.Infrastructure.Services
 {
     public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
     {
-        public async Task<GetDoctorReserveTimeResponse> GetDoctorReserveTime(GetDoctorReserveTimeParamsV2 request, BaseCenterDto centerInfo = null)
+        public async Task<GetDoctorReserveTimeResponse> GetDoctorReserveTimeV2Async(GetDoctorReserveTimeParamsV2 request, BaseCenterDto centerInfo = null)
         {
             Ensure.ArgumentNotNull(request, nameof(request));
 

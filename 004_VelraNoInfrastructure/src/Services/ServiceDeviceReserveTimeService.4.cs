@@ -24,7 +24,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
     /// Only reservations tied to a service device in the current center can be found, and ones
     /// already admitted are never deleted.
     /// </summary>
-    public async Task DeleteAsync(int id)
+    public async Task DeleteReservedTimeAsync(int id)
     {
         //check exist 
         var queue = await _context.DoctorReserveTimes

@@ -13,7 +13,7 @@ namespace VelraNo.Infrastructure.Services
 {
     public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTimeService, IScopedDependency
     {
-        public async Task<GetServiceDeviceReserveTimeResponse> GetReserveTime(GetServiceDeviceReserveTimeParams request)
+        public async Task<GetServiceDeviceReserveTimeResponse> GetReserveTimesAsync(GetServiceDeviceReserveTimeParams request)
         {
             Ensure.ArgumentNotNull(request, nameof(request));
             var centerInfo = _centerService.GetCenterId();
