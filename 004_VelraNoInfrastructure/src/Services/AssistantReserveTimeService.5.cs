@@ -1,7 +1,5 @@
 using AutoMapper;
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Infrastructure;
-using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
@@ -9,7 +7,6 @@ using VelraNo.Application.DTOs.Responses.AssitantReserveTime;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Helpers;
 using VelraNo.Persistence;
-using VelraNo.Persistence.DbContexts;
 using VelraNo.Persistence.Extensions;
 
 namespace VelraNo.Infrastructure.Services;

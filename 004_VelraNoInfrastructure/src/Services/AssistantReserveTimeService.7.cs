@@ -2,12 +2,9 @@ using Microsoft.EntityFrameworkCore;
 using System.Linq.Expressions;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Application.DTOs.Requests.AssistantShift;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
-using VelraNo.Application.DTOs.Shared;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
-using VelraNo.Domain.Enums;
 using VelraNo.Services.Dto.Requests;
 
 namespace VelraNo.Infrastructure.Services;

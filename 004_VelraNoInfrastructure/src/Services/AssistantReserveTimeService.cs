@@ -135,7 +135,8 @@ public partial class AssistantReserveTimeService(ApplicationDbContext context, I
                 ReminderSmsId = queueSmsId,
                 DepartmentId = request.DepartmentId,
                 CreatorId = userService.CurrentUserId(),
-            }.SetCenter(centerInfo);
+            };
+            reserveTime.SetCenter(centerInfo);
             context.DoctorReserveTimes.Add(reserveTime);
             lstReserve.Add(reserveTime);
         }
@@ -250,7 +251,8 @@ public partial class AssistantReserveTimeService(ApplicationDbContext context, I
                 GuestNationalCode = request.GuestNationalCode,
                 GuestMobile = request.GuestMobile,
                 DepartmentId = request.DepartmentId
-            }.SetCenter(centerInfo);
+            };
+            reserveTime.SetCenter(centerInfo);
             context.DoctorReserveTimes.Add(reserveTime);
             lstReserve.Add(reserveTime);
         }

@@ -1,11 +1,9 @@
 using AutoMapper;
-using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
-using VelraNo.Services.Interface;
 using Microsoft.EntityFrameworkCore;
 
 namespace VelraNo.Infrastructure.Services;

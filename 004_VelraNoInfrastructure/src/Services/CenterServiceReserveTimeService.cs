@@ -386,7 +386,7 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
         
         foreach (var shift in shiftRanges)
         {
-            var generateTimesResult = GenerateReserveTimes(shift.FromTime, shift.ToTime, visitTime,
+            var generateTimesResult = GenerateReserveTimes(shift.StartTime, shift.EndTime, visitTime,
                 shift.Services.FirstOrDefault(x => x.ServiceDetailId == request.ServiceDetailId)?.Capacity ?? 1,
                 date.Date == DateTime.Today);
 

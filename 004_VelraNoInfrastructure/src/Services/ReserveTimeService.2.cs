@@ -17,7 +17,6 @@ using VelraNo.Persistence.DataContext;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
 using VelraNo.Shared.Constants;
-using VelraNo.Shared.SeedWork;
 using ReceptionModel = VelraNo.Domain.Entities.Reception;
 using ReceptionCategoryModel = VelraNo.Domain.Entities.ReceptionCategory;
 using UserModel = VelraNo.Domain.Entities.User;

@@ -11,8 +11,6 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 using VelraNo.Persistence;
 using VelraNo.Services.Dto.Requests;
-using VelraNo.Shared.Consts;
-using VelraNo.Shared.Helpers;
 
 namespace VelraNo.Infrastructure.Services;
 

@@ -3,20 +3,17 @@ using System.Linq;
 using System.Threading.Tasks;
 using AutoMapper;
 using DNTCommon.Web.Core;
-using VelraNo.Application.Contracts.Persistence;
 using LicenseManager.Services.Services;
 using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
 using VelraNo.Application.DTOs.Requests.Sms;
-using VelraNo.Application.DTOs.Responses.ReserveTime;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
-using VelraNo.Domain.Enums;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
-using VelraNo.Shared;
+using Constants = VelraNo.Shared.Constants;
 
 namespace VelraNo.Infrastructure.Services;
 

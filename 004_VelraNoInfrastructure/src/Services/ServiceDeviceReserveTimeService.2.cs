@@ -16,9 +16,6 @@ using VelraNo.Application.Extensions;
 using VelraNo.Domain.Entities;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Domain;
-using VelraNo.Services.SendAdminMessage;
-using VelraNo.Services.SmsServices.DotNetThreadSms;
-using VelraNo.Services.SmsServices.Helper;
 
 namespace VelraNo.Infrastructure.Services;
 

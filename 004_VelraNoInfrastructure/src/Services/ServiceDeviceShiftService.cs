@@ -11,7 +11,6 @@ using VelraNo.Domain.Entities.Physiotherapy;
 using System;
 using VelraNo.Application.DTOs.Requests.ServiceDeviceShift;
 using VelraNo.Application.Extensions;
-using VelraNo.Domain.Entities.Resources.Schedual;
 using VelraNo.Application.Contracts.Services.Common;
 
 namespace VelraNo.Infrastructure.Services;

@@ -1,5 +1,4 @@
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.TreatmentPeriod;
@@ -12,12 +11,9 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Physiotherapy;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
-using VelraNo.Services.Applications.Physiotherapy;
 using VelraNo.Services.Dto.Requests;
-using VelraNo.Services.Responses.PaginationModel;
 using VelraNo.Services.Responses.PagedList;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Shared.Dependency;
 
 namespace VelraNo.Infrastructure.Services;
 

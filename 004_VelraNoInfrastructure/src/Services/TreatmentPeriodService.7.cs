@@ -1,5 +1,4 @@
 using VelraNo.Domain.Entities;
-using VelraNo.Application.Common.Interfaces;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Persistence.DataContext;
@@ -17,7 +16,7 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
     /// Validates every referenced doctor, nurse, centre service and body organ, throwing
     /// BadRequestException on the first unknown id; nothing is written here.
     /// </summary>
-    public async Task AddByTempTimesDoctor(List<TreatmentPeriodTempTimeDto> times)
+    public async Task ValidateTempTimeAndServices(List<TreatmentPeriodTempTimeDto> times)
     {
         // A null or empty list passes without any check.
         if(times?.Any() == true)

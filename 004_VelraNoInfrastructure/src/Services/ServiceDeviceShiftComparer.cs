@@ -1,0 +1,20 @@
+namespace VelraNo.Infrastructure.Services;
+
+/// <summary>
+/// Two device shift ranges are the same range when they fall on the same day with the same start
+/// and end time; the devices on them are not compared.
+/// </summary>
+public class ServiceDeviceShiftComparer : IEqualityComparer<ServiceDeviceShiftRange>
+{
+    public bool Equals(ServiceDeviceShiftRange x, ServiceDeviceShiftRange y)
+    {
+        if (ReferenceEquals(x, y))
+            return true;
+        if (x is null || y is null)
+            return false;
+        return x.Date.Date == y.Date.Date && x.StartTime == y.StartTime && x.EndTime == y.EndTime;
+    }
+
+    public int GetHashCode(ServiceDeviceShiftRange obj) =>
+        HashCode.Combine(obj.Date.Date, obj.StartTime, obj.EndTime);
+}
