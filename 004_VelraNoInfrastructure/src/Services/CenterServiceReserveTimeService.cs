@@ -300,36 +300,6 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
         await context.SaveChangesAsync();
     }
 
-    private async Task<int> GetDurationOfDeliveryInMinutes(int serviceDetailId)
-    {
-        var centerInfo = centerService.GetCenterId();
-
-        var serviceDelivery = await context.ServiceDeliveryTimes
-            .Include(x => x.CenterTimeSetting)
-            .Where(x => x.ServiceDetailId == serviceDetailId)
-            .FilterCenter(centerInfo)
-            .FirstOrDefaultAsync();
-
-        if (serviceDelivery?.CenterTimeSetting != null)
-        {
-            return serviceDelivery.CenterTimeSetting.HowManyMinutesToVisit;
-        }
-
-        var serviceDetail = await context.ServiceDetails
-            .Include(x => x.Service)
-            .ThenInclude(x => x!.Category)
-            .Where(x => x.Id == serviceDetailId)
-            .FilterCenter(centerInfo)
-            .FirstOrDefaultAsync();
-
-        if (serviceDetail?.Service?.Category != null && serviceDetail.Service.Category.ServiceCategoryType != ServiceCategoryType.ForPatient)
-        {
-            return centerSettingService.GetCenterSetting(centerInfo)?.HowManyMinutesToVisitFortNonPatientService ?? 10;
-        }
-
-        return centerSettingService.GetCenterSetting(centerInfo)?.HowManyMinutesToVisitForPatientService ?? 5;
-    }
-
     public async Task<List<GetServicesForReserveTimeDto>> GetServicesForReserveTimeAsync(GetServicesForReserveTimeParams request)
     {
         var centerInfo = centerService.GetCenterId();

@@ -18,7 +18,6 @@ using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
 using VelraNo.Shared.Constants;
 using ReceptionModel = VelraNo.Domain.Entities.Reception;
-using ReceptionCategoryModel = VelraNo.Domain.Entities.ReceptionCategory;
 using UserModel = VelraNo.Domain.Entities.User;
 
 namespace VelraNo.Infrastructure.Services;

@@ -59,7 +59,7 @@ namespace VelraNo.Infrastructure.Services
             if (reserveTimes.SelectMany(x => x.Receptions).Any())
                 throw new BadRequestException("نوبت هایی که منجر به پذیرش شده اند قابل حذف نمی باشند");
 
-            if (reserveTimes.Any(x => x.IsTreatmentPeriodExecution))
+            if (reserveTimes.Any(x => x.TreatmentPeriodId != null))
                 throw new BadRequestException("  نوبت هایی که از طریق طول درمان ایجاد شده اند تنها از همان بخش قابل حذف و یا ویرایش می باشند");
 
             // Deletion is saved before logging and texting, so a failure in the log or SMS steps
@@ -69,7 +69,7 @@ namespace VelraNo.Infrastructure.Services
 
             // Grouping on both DoctorId and DoctorName means one doctor with two differing name
             // values yields two log blocks.
-            var groupByDoctor = reserveTimes.GroupBy(x => new { x.DoctorId, x.DoctorName }).ToList();
+            var groupByDoctor = reserveTimes.GroupBy(x => new { x.DoctorId, DoctorName = x.Doctor.GetFullName() }).ToList();
 
             var details = new List<string>();
 
@@ -102,7 +102,7 @@ namespace VelraNo.Infrastructure.Services
                 var clinicName = centerSetting.GetCenterName();
                 // Reserved appointments get one text each, so a patient with three reserved slots
                 // receives three messages.
-                foreach (var item in reserveTimes.Where(x => x.Status == ReserveStatusType.Reserved).ToList())
+                foreach (var item in reserveTimes.Where(x => x.IsConfirmed != true).ToList())
                     await _smsService.SendWithPatternAsync(new()
                     {
                         ClinicId = centerSetting.ClinicId,
@@ -119,7 +119,7 @@ namespace VelraNo.Infrastructure.Services
                 // Confirmed appointments are de-duplicated per patient, so each such patient is
                 // texted once; a patient with both a reserved and a confirmed slot still gets
                 // texts from both loops.
-                foreach (var item in reserveTimes.Where(x => x.Status == ReserveStatusType.Confirmed).DistinctBy(x => x.Patient!.Id).ToList())
+                foreach (var item in reserveTimes.Where(x => x.IsConfirmed == true).DistinctBy(x => x.Patient!.Id).ToList())
                     await _smsService.SendWithPatternAsync(new()
                     {
                         ClinicId = centerSetting.ClinicId,

@@ -240,7 +240,7 @@ namespace VelraNo.Infrastructure.Services
                 };
                 centerPatient.SetCenter(centerInfo);
                 _context.CenterPatients.Add(centerPatient);
-                await _customIdService.AddNewPatientCustomIdAsync(new GetCustomIdObj(reserveTimeDto.PatientId.Value) { CenterInfo = centerInfo });
+                await _customIdService.AddNewPatientCustomIdAsync(new GetCustomIdObj(reserveTimeDto.PatientId.Value) { CenterInfo = centerInfo }, null);
             }
 
             var error = 0;

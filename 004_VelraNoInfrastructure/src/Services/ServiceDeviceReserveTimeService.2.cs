@@ -82,7 +82,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
 
         // Reservations only count while the patient and its user exist, are not deleted, and the
         // user is active. Bookings by inactive users therefore free their slot.
-        var serviceDeviceReceptions = await _context.ServiceDeviceReserveTimes.FilterCenter(centerInfo)
+        var serviceDeviceReceptions = await _context.DoctorReserveTimes.FilterCenter(centerInfo)
             .Include(x => x.ServiceDevice)
             .Include(x => x.Patient)
             .ThenInclude(x => x.User)

@@ -368,10 +368,10 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
     
     private async Task<int> GetDurationOfDeliveryInMinutes(int deviceId)
     {
-        var setting = await _context.ServiceDetails.Select(x => new
+        var setting = await _context.ServiceDevices.Select(x => new
         {
             x.Id,
-            x.VisitTime,
+            VisitTime = x.DeliveryDurationInMinutes,
         }).FirstOrDefaultAsync(x => x.Id == deviceId);
 
         if (setting == null)

@@ -148,8 +148,8 @@ public class ServiceDeviceService : IServiceDeviceService, IScopedDependency
 		// The cost is the unit price times the rental period; a missing price counts as 0, e.g.
 		// price 50000 over 3 periods gives 150000.
 		var totalPrice = data.Price.GetValueOrDefault() * receptionRentalDeviceDto.RentalPeriod;
-		// A device without a calculation type is reported as Date.
-		return (totalPrice, data.CalculationType.GetValueOrDefault(RentalDeviceCalculationType.Date));
+		// A device without a calculation type is reported as PerDay.
+		return (totalPrice, data.CalculationType.GetValueOrDefault(RentalDeviceCalculationType.PerDay));
 	}
 
 	public async Task CopyAsync(CopyCenterServiceShiftRequestDto request)

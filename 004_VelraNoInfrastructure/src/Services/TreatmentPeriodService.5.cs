@@ -110,11 +110,11 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
                     SendDate = remindDate,
                     Mobiles = new[] { patient?.SmsPhone },
                     Text = text,
-                }, createJob: true);
+                }, raiseException: true);
 
                 // The new scheduled SMS id is stored on the time entity and saved by the
                 // SaveChangesAsync at the end.
-                time.ReminderSmsId = smsResponse.SmsId;
+                time.ReminderSmsId = smsResponse.messageCode;
             }
             catch
             {
@@ -196,10 +196,10 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
             OfficeId = getTreatmentPeriodParameters.OfficeId,
             Text = $"بیمار محترم {patient.GetFullName()}\r\nدر تاریخ {DateTime.Now.ToPersianDateString()} برای شما طرح درمان ثبت شده است\r\n{Center.Item1}" + "\n " + url,
             Mobiles = new[] {patient.SmsPhone}
-        }, createJob: true);
+        }, raiseException: true);
         
         // The result reflects only the SMS service's success flag for creating the job.
-        if (smsResponse.success)
+        if (smsResponse.result)
         {
             return true;
         }
