@@ -3,31 +3,21 @@ using DNTCommon.Web.Core;
 using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Application.DTOs.Requests.MedicalDocuments;
 using VelraNo.Application.DTOs.Requests.Physiotherapy;
-using VelraNo.Application.DTOs.Requests.PhysiotherapyReport;
-using VelraNo.Application.DTOs.Requests.Reserve;
 using VelraNo.Application.DTOs.Requests.Sms;
 using VelraNo.Application.DTOs.Requests.TreatmentPeriod;
 using VelraNo.Application.DTOs.Responses;
-using VelraNo.Application.DTOs.Responses.MedicalDocuments;
-using VelraNo.Application.DTOs.Responses.Reserve;
 using VelraNo.Application.DTOs.Responses.TreatmentPeriod;
 using VelraNo.Application.Extensions;
 using VelraNo.Application.Helpers;
-using VelraNo.Common.Tools;
 using VelraNo.Domain.Entities;
-using VelraNo.Domain.Entities.Files;
 using VelraNo.Domain.Entities.Physiotherapy;
 using VelraNo.Domain.Entities.RecentlyAdded;
-using VelraNo.License.Services;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Services.Dto.Responses;
 using VelraNo.Shared.Constants;
-using VelraNo.Shared.EnumModels;
 using ISmsService = LicenseManager.Services.Services.ISmsService;
-using VelraNo.Application.DTOs.Responses.Chat;
 
 namespace VelraNo.Infrastructure.Services;
 
@@ -120,11 +110,11 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
                     SendDate = remindDate,
                     Mobiles = new[] { patient?.SmsPhone },
                     Text = text,
-                }, createJob: true);
+                }, raiseException: true);
 
                 // The new scheduled SMS id is stored on the time entity and saved by the
                 // SaveChangesAsync at the end.
-                time.ReminderSmsId = smsResponse.SmsId;
+                time.ReminderSmsId = smsResponse.messageCode;
             }
             catch
             {
@@ -206,10 +196,10 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
             OfficeId = getTreatmentPeriodParameters.OfficeId,
             Text = $"بیمار محترم {patient.GetFullName()}\r\nدر تاریخ {DateTime.Now.ToPersianDateString()} برای شما طرح درمان ثبت شده است\r\n{Center.Item1}" + "\n " + url,
             Mobiles = new[] {patient.SmsPhone}
-        }, createJob: true);
+        }, raiseException: true);
         
         // The result reflects only the SMS service's success flag for creating the job.
-        if (smsResponse.success)
+        if (smsResponse.result)
         {
             return true;
         }
