@@ -1,11 +1,21 @@
 using VelraNo.Application.Contracts;
 using VelraNo.Application.Contracts.Services.Common;
+using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.Common;
+using VelraNo.Stubs.PostgreSql;
 
 var builder = WebApplication.CreateBuilder(args);
 builder.Services.Configure<AppConfiguration>(builder.Configuration);
 builder.Services.AddHttpContextAccessor();
 builder.Services.AddMemoryCache();
+// Until AddPersistence builds: the context factory it registers.
+builder.Services.AddDbContextFactory<ApplicationDbContext>(opt =>
+{
+    if (builder.Configuration["DatabaseProvider"] == "PostgreSql")
+        opt.UsePostgreSqlStandIn(builder.Configuration.GetConnectionString("VelraNoConnection"));
+    else
+        opt.UseSqlServer(builder.Configuration.GetConnectionString("VelraNoConnection"), o => o.CommandTimeout(600));
+}, ServiceLifetime.Singleton);
 
 // Every class marked IScopedDependency or ISingletonDependency is registered against its own
 // interfaces with that lifetime.
