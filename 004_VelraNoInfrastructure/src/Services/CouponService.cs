@@ -84,7 +84,7 @@ public class CouponService : ICouponService, IScopedDependency
                 .Where(x => spentIds.Contains(x.Id))
                 .ExecuteUpdateAsync(x => x.SetProperty(p => p.IsScoreSpent, true));
 
-            await _context.SaveChangesAsync(centerDto);
+            await _context.SaveChangesAsync();
 
             await transaction.CommitAsync();
         }
