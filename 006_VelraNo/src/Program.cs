@@ -17,16 +17,17 @@ builder.Services.AddDbContextFactory<ApplicationDbContext>(opt =>
         opt.UseSqlServer(builder.Configuration.GetConnectionString("VelraNoConnection"), o => o.CommandTimeout(600));
 }, ServiceLifetime.Singleton);
 
-// Every class marked IScopedDependency or ISingletonDependency is registered against its own
-// interfaces with that lifetime.
+// Every class marked IScopedDependency, ISingletonDependency or ITransientDependency is registered
+// against its own interfaces with that lifetime.
 var types = typeof(Program).Assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition).ToList();
 foreach (var type in types)
 {
     ServiceLifetime? lifetime = typeof(ISingletonDependency).IsAssignableFrom(type) ? ServiceLifetime.Singleton
-        : typeof(IScopedDependency).IsAssignableFrom(type) ? ServiceLifetime.Scoped : null;
+        : typeof(IScopedDependency).IsAssignableFrom(type) ? ServiceLifetime.Scoped
+        : typeof(ITransientDependency).IsAssignableFrom(type) ? ServiceLifetime.Transient : null;
     if (lifetime is null)
         continue;
-    foreach (var contract in type.GetInterfaces().Where(i => i != typeof(IScopedDependency) && i != typeof(ISingletonDependency)))
+    foreach (var contract in type.GetInterfaces().Where(i => i != typeof(IScopedDependency) && i != typeof(ISingletonDependency) && i != typeof(ITransientDependency)))
         builder.Services.Add(new ServiceDescriptor(contract, type, lifetime.Value));
 }
 
