@@ -1,0 +1,9 @@
+namespace VelraNo.Application.DTOs.Requests.Accounting;
+
+public class GetAccountingObjectsDto
+{
+    public List<int>? Ids { get; set; }
+    public bool CalculateBalance { get; set; }
+    public RentalDeviceCalculationType? CalculationType { get; set; }
+    public int AccountingObjectType { get; set; }
+}

@@ -1,0 +1,8 @@
+namespace VelraNo.Application.DTOs.Requests.Accounting;
+
+public class SearchAccountingFinancialMismatchRequestDto
+{
+    public string DebtAmountMoreThan { get; set; }
+    public string AccType { get; set; }
+    public int Id { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.AdministrativeCost;
+
+public class EditAdministrativeCostDto
+{
+    public int Id { get; set; }
+}

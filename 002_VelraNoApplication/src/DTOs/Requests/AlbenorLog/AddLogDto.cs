@@ -1,0 +1,20 @@
+namespace VelraNo.Application.DTOs.Requests.AlbenorLog;
+
+public class AddLogDto
+{
+    public DateTime? ObjectCreationDate { get; set; }
+    public int? ClinicId { get; set; }
+    public int? OfficeId { get; set; }
+    public PrilalorLogType LogType { get; set; }
+    public int PatientId { get; set; }
+    public int DoctorId { get; set; }
+    public string Description { get; set; }
+    public int ReceptionId { get; set; }
+    public int SecretaryId { get; set; }
+    public int AssistantId { get; set; }
+    public int ServiceDeviceId { get; set; }
+    public int? InsuranceContractId { get; set; }
+    public int? CenterTariffId { get; set; }
+    public int GalleryId { get; set; }
+    public int CreatorId { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.Assistant;
+
+public class DeleteAssistantCenterServiceRequestDto
+{
+    public List<int>? Ids { get; set; }
+}

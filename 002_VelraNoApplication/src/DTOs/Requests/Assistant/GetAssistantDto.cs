@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.Assistant;
+
+public class GetAssistantDto
+{
+    public bool IsDelete { get; set; }
+}

@@ -1,0 +1,17 @@
+namespace VelraNo.Application.DTOs.Requests.AssistantReserveTime;
+
+public class AssistantReserveTimeDto
+{
+    public int DepartmentId { get; set; }
+    public int AssistantId { get; set; }
+    public DateTime RequestDate { get; set; }
+    public int PatientId { get; set; }
+    public string GuestMobile { get; set; }
+    public bool InternalRequest { get; set; }
+    public string GuestFirstName { get; set; }
+    public string GuestLastName { get; set; }
+    public string GuestNationalCode { get; set; }
+    public TimeSpan[] RequestTimes { get; set; }
+    public int? CenterAssistantShiftRangeId { get; set; }
+    public string? Comment { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.AwarenessMethods;
+
+public class UpdateAwarenessMethodDto
+{
+    public int Id { get; set; }
+}

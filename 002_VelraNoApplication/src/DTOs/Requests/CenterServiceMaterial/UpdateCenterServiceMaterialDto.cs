@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.CenterServiceMaterial;
+
+public class UpdateCenterServiceMaterialDto
+{
+    public int Id { get; set; }
+}

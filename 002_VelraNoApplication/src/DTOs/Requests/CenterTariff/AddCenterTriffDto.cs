@@ -1,0 +1,12 @@
+using VelraNo.Application.DTOs.Responses.InsuranceContract;
+
+namespace VelraNo.Application.DTOs.Requests.CenterTariff;
+
+public class AddCenterTriffDto
+{
+    public string CenterTariffType { get; set; }
+    public DateTime EndDate { get; set; }
+    public string Title { get; set; }
+    public string Description { get; set; }
+    public ICollection<InsuranceContractServiceResponse>? Services { get; set; }
+}

@@ -1,0 +1,8 @@
+namespace VelraNo.Application.DTOs.Requests.Clinic;
+
+public class ClinicDto
+{
+    public int? CityId { get; set; }
+    public byte[] Logo { get; set; }
+    public int Id { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.Contact;
+
+public class EditContactDto
+{
+    public int Id { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.CouponSettings;
+
+public class UpdateCouponSettingRequest
+{
+    public int Id { get; set; }
+}

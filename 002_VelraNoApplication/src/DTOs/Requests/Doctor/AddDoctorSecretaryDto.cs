@@ -1,0 +1,7 @@
+namespace VelraNo.Application.DTOs.Requests.Doctor;
+
+public class AddDoctorSecretaryDto
+{
+    public int DoctorId { get; set; }
+    public List<int> SecretaryIds { get; set; }
+}

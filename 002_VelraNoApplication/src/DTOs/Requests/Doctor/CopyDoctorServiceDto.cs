@@ -1,0 +1,5 @@
+namespace VelraNo.Application.DTOs.Requests.Doctor;
+
+public class CopyDoctorServiceDto
+{
+}

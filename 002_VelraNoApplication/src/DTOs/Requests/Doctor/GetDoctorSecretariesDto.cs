@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.Doctor;
+
+public class GetDoctorSecretariesDto
+{
+    public int DrId { get; set; }
+}

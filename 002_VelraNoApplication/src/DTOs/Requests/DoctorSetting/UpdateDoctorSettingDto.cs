@@ -1,0 +1,8 @@
+namespace VelraNo.Application.DTOs.Requests.DoctorSetting;
+
+public class UpdateDoctorSettingDto
+{
+    public int DoctorId { get; set; }
+    public bool ElectronicPrescribe { get; set; }
+    public DoctorVitalSignSetting DoctorVitalSign { get; set; }
+}

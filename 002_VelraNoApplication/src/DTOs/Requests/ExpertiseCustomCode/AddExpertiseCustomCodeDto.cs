@@ -1,0 +1,7 @@
+namespace VelraNo.Application.DTOs.Requests.ExpertiseCustomCode;
+
+public class AddExpertiseCustomCodeDto
+{
+    public int ExpertiseId { get; set; }
+    public string Code { get; set; }
+}

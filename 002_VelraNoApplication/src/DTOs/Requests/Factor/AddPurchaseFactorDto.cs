@@ -1,0 +1,19 @@
+using VelraNo.Application.DTOs.Requests.DoctorFee;
+
+namespace VelraNo.Application.DTOs.Requests.Factor;
+
+public class AddPurchaseFactorDto
+{
+    public string Description { get; set; }
+    public string FactorType { get; set; }
+    public ICollection<DoctorFeePaymentDto> Payments { get; set; }
+    public DateTime PurchaseDate { get; set; }
+    public int WareHouseId { get; set; }
+    public int? WarehouseRotationId { get; set; }
+    public List<PurchaseFactorDetailDto> PurchaseFactorDetails { get; set; }
+    public int? AccountingPersonId { get; set; }
+    public long PaymentSum { get; set; }
+    public long Payable { get; set; }
+    public long Discount { get; set; }
+    public decimal FactorSum { get; set; }
+}

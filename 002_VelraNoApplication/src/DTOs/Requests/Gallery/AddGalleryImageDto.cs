@@ -1,0 +1,11 @@
+namespace VelraNo.Application.DTOs.Requests.Gallery;
+
+public class AddGalleryImageDto
+{
+    public int ImageTypeId { get; set; }
+    public int PatientId { get; set; }
+    public int DoctorId { get; set; }
+    public bool? SendSms { get; set; }
+    public string Files { get; set; }
+    public int DoneServiceId { get; set; }
+}

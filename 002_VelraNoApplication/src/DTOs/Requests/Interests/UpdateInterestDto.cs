@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.Interests;
+
+public class UpdateInterestDto
+{
+    public int Id { get; set; }
+}

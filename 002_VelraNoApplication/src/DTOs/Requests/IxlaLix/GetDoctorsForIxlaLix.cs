@@ -1,0 +1,27 @@
+namespace VelraNo.Application.DTOs.Requests.IxlaLix;
+
+public class GetDoctorsForIxlaLix
+{
+    public string DoctorName { get; set; }
+    public string sap_code { get; set; }
+    public string telext { get; set; }
+    public string phone { get; set; }
+    public string tel_ext { get; set; }
+    public string fix_tell { get; set; }
+    public string symbol_id { get; set; }
+    public string desc { get; set; }
+    public string hdtell { get; set; }
+    public string mobile { get; set; }
+    public string GuildText { get; set; }
+    public string specs_id { get; set; }
+    public string province_id { get; set; }
+    public string city_id { get; set; }
+    public string address { get; set; }
+    public string Location { get; set; }
+    public int ReceptionInfoHours { get; set; }
+    public string CodeMeli { get; set; }
+    public string FullName { get; set; }
+    public string? Picture { get; set; }
+    public string ApplicationsDictionariesCalendarType { get; set; }
+    public string ServiceCenters { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.IxlaLix;
+
+public class IxlaLixGetDoctorsForPatientParams
+{
+    public string? NationalCode { get; set; }
+}

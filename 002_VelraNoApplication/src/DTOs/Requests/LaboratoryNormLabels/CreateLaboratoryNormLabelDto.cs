@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.LaboratoryNormLabels;
+
+public class CreateLaboratoryNormLabelDto
+{
+    public string Title { get; set; }
+}

@@ -1,0 +1,9 @@
+namespace VelraNo.Application.DTOs.Requests.Material;
+
+public class UpdateMaterialInventoryCountByDepartmentDto
+{
+    public int MaterialId { get; set; }
+    public int ReceptionId { get; set; }
+    public int DepartmentId { get; set; }
+    public int Count { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.MaterialInsuranceAmount;
+
+public class UpdateMaterialInsuranceAmountDto
+{
+    public int Id { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.MaterialPacks;
+
+public class UpdateMaterialPackRequest
+{
+    public int Id { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.MaterialUnitType;
+
+public class UpdateMaterialUnitTypeRequest
+{
+    public int Id { get; set; }
+}

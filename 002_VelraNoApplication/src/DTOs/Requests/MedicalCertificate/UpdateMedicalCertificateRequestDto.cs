@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.MedicalCertificate;
+
+public class UpdateMedicalCertificateRequestDto
+{
+    public int Id { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace VelraNo.Application.DTOs.Requests.MedicalConsent;
+
+public class AddMedicalConsentDto
+{
+    public int PatientId { get; set; }
+    public int MedicalConsentTemplateId { get; set; }
+}

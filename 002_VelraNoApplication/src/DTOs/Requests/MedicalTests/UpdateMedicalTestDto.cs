@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.MedicalTests;
+
+public class UpdateMedicalTestDto
+{
+    public int Id { get; set; }
+}

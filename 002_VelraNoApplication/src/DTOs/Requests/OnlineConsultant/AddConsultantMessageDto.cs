@@ -1,0 +1,8 @@
+namespace VelraNo.Application.DTOs.Requests.OnlineConsultant;
+
+public class AddConsultantMessageDto
+{
+    public int OnlineConsultantId { get; set; }
+    public string File { get; set; }
+    public string Message { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.OnlineConsultant;
+
+public class CloseConsultantDto
+{
+    public List<int>? Ids { get; set; }
+}

@@ -1,0 +1,5 @@
+namespace VelraNo.Application.DTOs.Requests.OnlineConsultant;
+
+public class PayOnlineConsultantDto
+{
+}

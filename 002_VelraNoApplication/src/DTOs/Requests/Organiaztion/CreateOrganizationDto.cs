@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.Organiaztion;
+
+public class CreateOrganizationDto
+{
+    public string Name { get; set; }
+}

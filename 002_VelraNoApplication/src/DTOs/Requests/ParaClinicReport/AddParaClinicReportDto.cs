@@ -1,0 +1,8 @@
+namespace VelraNo.Application.DTOs.Requests.ParaClinicReport;
+
+public class AddParaClinicReportDto
+{
+    public int DoneServiceId { get; set; }
+    public int ReportType { get; set; }
+    public int? TemplateId { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.ParaClinicReport;
+
+public class RemoveFromWaitingFoReportDto
+{
+    public List<int> ReportIds { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace VelraNo.Application.DTOs.Requests.ParaClinicReportTemplate;
+
+public class UpdateParaClinicReportTemplateDto
+{
+    public int Id { get; set; }
+    public int ReportType { get; set; }
+}

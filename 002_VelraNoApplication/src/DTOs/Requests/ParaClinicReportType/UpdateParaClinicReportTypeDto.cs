@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.ParaClinicReportType;
+
+public class UpdateParaClinicReportTypeDto
+{
+    public int Id { get; set; }
+}

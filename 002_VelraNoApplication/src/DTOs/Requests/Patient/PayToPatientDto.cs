@@ -1,0 +1,5 @@
+namespace VelraNo.Application.DTOs.Requests.Patient;
+
+public class PayToPatientDto
+{
+}

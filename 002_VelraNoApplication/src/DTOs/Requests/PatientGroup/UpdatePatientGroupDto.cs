@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.PatientGroup;
+
+public class UpdatePatientGroupDto
+{
+    public int Id { get; set; }
+}

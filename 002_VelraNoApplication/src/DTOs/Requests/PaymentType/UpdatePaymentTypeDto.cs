@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.PaymentType;
+
+public class UpdatePaymentTypeDto
+{
+    public int Id { get; set; }
+}

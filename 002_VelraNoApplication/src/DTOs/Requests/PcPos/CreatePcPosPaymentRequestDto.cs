@@ -1,0 +1,8 @@
+namespace VelraNo.Application.DTOs.Requests.PcPos;
+
+public class CreatePcPosPaymentRequestDto
+{
+    public int PosDeviceId { get; set; }
+    public long Amount { get; set; }
+    public string WaitForResponse { get; set; }
+}

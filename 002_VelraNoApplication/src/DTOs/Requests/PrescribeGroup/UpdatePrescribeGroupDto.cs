@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.PrescribeGroup;
+
+public class UpdatePrescribeGroupDto
+{
+    public int Id { get; set; }
+}

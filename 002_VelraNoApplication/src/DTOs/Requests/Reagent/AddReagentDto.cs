@@ -1,0 +1,12 @@
+namespace VelraNo.Application.DTOs.Requests.Reagent;
+
+public class AddReagentDto
+{
+    public int? ClinicId { get; set; }
+    public int? OfficeId { get; set; }
+    public string? NationalCode { get; set; }
+    public int PhoneNumber { get; set; }
+    public string FirstName { get; set; }
+    public string? LastName { get; set; }
+    public string? Email { get; set; }
+}

@@ -1,0 +1,9 @@
+namespace VelraNo.Application.DTOs.Requests.ReasonForReference;
+
+public class CreateTaminPrescribeGroupParaClinicDto
+{
+    public int DoctorId { get; set; }
+    public int? PrescribeGroupId { get; set; }
+    public string Paraclinics { get; set; }
+    public int? ReasonForReferenceId { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.ReasonForReference;
+
+public class ReasonForReferenceDto
+{
+    public int Id { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.ReceptionGroup;
+
+public class UpdateReceptionGroupDto
+{
+    public int Id { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace VelraNo.Application.DTOs.Requests.RelatedImage;
+
+public class AddRelatedImageDto
+{
+    public int GalleryId { get; set; }
+    public int? GroupId { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace VelraNo.Application.DTOs.Requests.RelatedImage;
+
+public class AddRelatedImageWithGroupDto
+{
+    public int DoctorId { get; set; }
+    public int PatientId { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.RelatedImage;
+
+public class DeleteRelatedImageDto
+{
+    public List<int>? Ids { get; set; }
+}

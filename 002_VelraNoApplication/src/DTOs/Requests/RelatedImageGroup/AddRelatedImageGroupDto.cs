@@ -1,0 +1,5 @@
+namespace VelraNo.Application.DTOs.Requests.RelatedImageGroup;
+
+public class AddRelatedImageGroupDto
+{
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.RelatedImageGroup;
+
+public class UpdateRelatedImageGroupDto
+{
+    public int Id { get; set; }
+}

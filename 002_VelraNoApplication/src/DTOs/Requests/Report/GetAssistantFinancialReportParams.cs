@@ -1,0 +1,7 @@
+namespace VelraNo.Application.DTOs.Requests.Report;
+
+public class GetAssistantFinancialReportParams
+{
+    public int AssistantId { get; set; }
+    public bool IsDelete { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.Report;
+
+public class GetDoctorDeliveredServicesReportParams
+{
+    public int UserId { get; set; }
+}

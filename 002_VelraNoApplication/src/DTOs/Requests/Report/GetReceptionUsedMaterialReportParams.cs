@@ -1,0 +1,28 @@
+using VelraNo.Application.DTOs.Requests.Gallery;
+
+namespace VelraNo.Application.DTOs.Requests.Report;
+
+public class GetReceptionUsedMaterialReportParams
+{
+    public OrderBy? OrderBy { get; set; }
+    public int MaterialId { get; set; }
+    public int CreatorId { get; set; }
+    public int DoctorId { get; set; }
+    public int PatientId { get; set; }
+    public int MaterialInsuranceAmountId { get; set; }
+    public int InsuranceId { get; set; }
+    public List<int> InsuranceIds { get; set; }
+    public int DepartmentId { get; set; }
+    public List<int> CreatorIds { get; set; }
+    public int[] DoctorIds { get; set; }
+    public int[] AssistantIds { get; set; }
+    public List<int> DepartmentIds { get; set; }
+    public DateTime StartDate { get; set; }
+    public DateTime EndDate { get; set; }
+    public int CenterId { get; set; }
+    public int CurrentPage { get; set; }
+    public int PageSize { get; set; }
+    public bool UseExcelPaginate { get; set; }
+    public string SortBy { get; set; }
+    public int LastId { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.Report;
+
+public class GetSystemSummaryParams
+{
+    public int DoctorId { get; set; }
+}

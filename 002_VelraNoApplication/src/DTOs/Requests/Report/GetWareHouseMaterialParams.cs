@@ -1,0 +1,13 @@
+namespace VelraNo.Application.DTOs.Requests.Report;
+
+public class GetWareHouseMaterialParams
+{
+    public int InsuranceId { get; set; }
+    public int? SupplementInsuranceId { get; set; }
+    public List<int> SupplementInsuranceIds { get; set; }
+    public List<int> InsuranceIds { get; set; }
+    public int CenterId { get; set; }
+    public string WareHouseType { get; set; }
+    public DateTime StartDate { get; set; }
+    public DateTime EndDate { get; set; }
+}

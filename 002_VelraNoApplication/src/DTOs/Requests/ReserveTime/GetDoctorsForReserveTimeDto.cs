@@ -1,0 +1,5 @@
+namespace VelraNo.Application.DTOs.Requests.ReserveTime;
+
+public class GetDoctorsForReserveTimeDto
+{
+}

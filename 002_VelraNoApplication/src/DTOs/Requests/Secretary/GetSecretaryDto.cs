@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.Secretary;
+
+public class GetSecretaryDto
+{
+    public bool IsDelete { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace VelraNo.Application.DTOs.Requests.ServiceDetailCustomNationalCode;
+
+public class AddServiceDetailCustomCodeDto
+{
+    public int InsuranceId { get; set; }
+    public int ServiceDetailId { get; set; }
+}

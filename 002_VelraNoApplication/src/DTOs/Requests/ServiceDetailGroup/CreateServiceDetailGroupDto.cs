@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.ServiceDetailGroup;
+
+public class CreateServiceDetailGroupDto
+{
+    public int? ParentId { get; set; }
+}

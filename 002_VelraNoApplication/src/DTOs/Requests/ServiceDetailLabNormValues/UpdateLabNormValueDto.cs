@@ -1,0 +1,8 @@
+namespace VelraNo.Application.DTOs.Requests.ServiceDetailLabNormValues;
+
+public class UpdateLabNormValueDto
+{
+    public int ServiceDetailId { get; set; }
+    public int? LabKitId { get; set; }
+    public string NormValues { get; set; }
+}

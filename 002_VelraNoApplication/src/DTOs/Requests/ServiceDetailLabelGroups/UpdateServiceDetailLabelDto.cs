@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.ServiceDetailLabelGroups;
+
+public class UpdateServiceDetailLabelDto
+{
+    public int Id { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.ServiceDetailUnit;
+
+public class CreateServiceDetailUnitDto
+{
+    public string Name { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.ServiceDevice;
+
+public class GetServiceDeviceFreeTimesParams
+{
+    public int ServiceDeviceId { get; set; }
+}

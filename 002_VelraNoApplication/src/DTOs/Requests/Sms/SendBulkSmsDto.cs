@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.Sms;
+
+public class SendBulkSmsDto
+{
+    public string Text { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.SupplementaryInsuranceContract;
+
+public class UpdateSupplementaryInsuranceContractDto
+{
+    public int Id { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.TextLaboratory;
+
+public class TextLaboratoryGroupLabelDto
+{
+    public int LaboratoryGroupId { get; set; }
+}

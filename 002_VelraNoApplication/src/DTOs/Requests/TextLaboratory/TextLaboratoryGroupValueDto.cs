@@ -1,0 +1,10 @@
+namespace VelraNo.Application.DTOs.Requests.TextLaboratory;
+
+public class TextLaboratoryGroupValueDto
+{
+    public int PatientId { get; set; }
+    public int DoctorId { get; set; }
+    public int? ClinicId { get; set; }
+    public int? OfficeId { get; set; }
+    public int Id { get; set; }
+}

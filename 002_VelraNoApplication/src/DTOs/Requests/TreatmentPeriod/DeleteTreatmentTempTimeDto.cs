@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.TreatmentPeriod;
+
+public class DeleteTreatmentTempTimeDto
+{
+    public int TreatmentTempTimeId { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.TreatmentPeriod;
+
+public class GetTreatmentPeriodParameters
+{
+    public int PatientId { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.TreatmentPeriod;
+
+public class UpdateTreatmentPeriodTimesDto
+{
+    public int Id { get; set; }
+}

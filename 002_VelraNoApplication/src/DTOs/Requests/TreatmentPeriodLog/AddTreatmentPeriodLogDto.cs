@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.TreatmentPeriodLog;
+
+public class AddTreatmentPeriodLogDto
+{
+    public string Text { get; set; }
+}

@@ -1,0 +1,9 @@
+namespace VelraNo.Application.DTOs.Requests.User;
+
+public class LogOutDto
+{
+    public int UserId { get; set; }
+    public int? ClinicId { get; set; }
+    public int? OfficeId { get; set; }
+    public bool UserType { get; set; }
+}

@@ -1,0 +1,8 @@
+namespace VelraNo.Application.DTOs.Requests.UserRoles;
+
+public class UpdateUserRoleGroupDto
+{
+    public bool UserType { get; set; }
+    public int UserId { get; set; }
+    public int RoleGroupId { get; set; }
+}

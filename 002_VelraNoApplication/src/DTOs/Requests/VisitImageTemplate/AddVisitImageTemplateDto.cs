@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.VisitImageTemplate;
+
+public class AddVisitImageTemplateDto
+{
+    public byte[]? Image { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.VisitNote;
+
+public class UpdateVisitNoteTemplateDto
+{
+    public int Id { get; set; }
+}

@@ -1,0 +1,8 @@
+namespace VelraNo.Application.DTOs.Requests.WareHouseRelease;
+
+public class WareHouseReleaseItemDto
+{
+    public int MaterialId { get; set; }
+    public int Count { get; set; }
+    public long? UnitPrice { get; set; }
+}

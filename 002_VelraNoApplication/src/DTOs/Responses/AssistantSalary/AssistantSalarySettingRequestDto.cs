@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Responses.AssistantSalary;
+
+public class AssistantSalarySettingRequestDto
+{
+    public byte[] Data { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Responses.Automation;
+
+public class GetAutomationTokenDto
+{
+    public int DoctorId { get; set; }
+}

@@ -1,0 +1,5 @@
+namespace VelraNo.Application.DTOs.Responses.Clinic;
+
+public class ClinicForResponse
+{
+}

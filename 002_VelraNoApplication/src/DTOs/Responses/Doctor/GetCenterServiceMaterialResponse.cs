@@ -1,0 +1,10 @@
+namespace VelraNo.Application.DTOs.Responses.Doctor;
+
+public class GetCenterServiceMaterialResponse
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+    public int Count { get; set; }
+    public long TotalCost { get; set; }
+    public long TotalShareAmount { get; set; }
+}

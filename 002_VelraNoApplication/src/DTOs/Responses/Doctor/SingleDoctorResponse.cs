@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Responses.Doctor;
+
+public class SingleDoctorResponse
+{
+    public int Id { get; set; }
+}

@@ -1,0 +1,11 @@
+using VelraNo.Application.DTOs.Responses.AssitantReserveTime;
+
+namespace VelraNo.Application.DTOs.Responses.DoctorQueue;
+
+public class GetDoctorReserveTimeResponse
+{
+    public int DoctorId { get; set; }
+    public string DoctorFullName { get; set; }
+    public List<DateTime> SpecialDates { get; set; }
+    public List<AssistantReserveTimeDay> Days { get; set; }
+}

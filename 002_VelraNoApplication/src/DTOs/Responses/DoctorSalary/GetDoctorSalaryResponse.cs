@@ -1,0 +1,8 @@
+using VelraNo.Application.DTOs.Responses.AssitantReserveTime;
+
+namespace VelraNo.Application.DTOs.Responses.DoctorSalary;
+
+public class GetDoctorSalaryResponse
+{
+    public List<AssistantReserveTimeDay> Days { get; set; }
+}

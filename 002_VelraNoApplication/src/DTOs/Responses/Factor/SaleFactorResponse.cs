@@ -1,0 +1,8 @@
+namespace VelraNo.Application.DTOs.Responses.Factor;
+
+public class SaleFactorResponse
+{
+    public class CustomerDetail
+    {
+    }
+}

@@ -1,0 +1,5 @@
+namespace VelraNo.Application.DTOs.Responses.MedicalConsentTemplate;
+
+public class GetMedicalConsentTemplateResponse
+{
+}

@@ -1,0 +1,5 @@
+namespace VelraNo.Application.DTOs.Responses.Office;
+
+public class OfficeForResponse
+{
+}

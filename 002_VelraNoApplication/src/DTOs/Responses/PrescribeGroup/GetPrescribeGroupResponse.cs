@@ -1,0 +1,5 @@
+namespace VelraNo.Application.DTOs.Responses.PrescribeGroup;
+
+public class GetPrescribeGroupResponse
+{
+}

@@ -1,0 +1,5 @@
+namespace VelraNo.Application.DTOs.Responses.ReasonForReference;
+
+public class ReasonForReferenceForResponse
+{
+}

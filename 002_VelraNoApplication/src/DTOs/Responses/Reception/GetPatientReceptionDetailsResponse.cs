@@ -1,0 +1,5 @@
+namespace VelraNo.Application.DTOs.Responses.Reception;
+
+public class GetPatientReceptionDetailsResponse
+{
+}

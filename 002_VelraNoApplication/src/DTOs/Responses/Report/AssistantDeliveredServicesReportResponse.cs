@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Responses.Report;
+
+public class AssistantDeliveredServicesReportResponse
+{
+    public byte[] Data { get; set; }
+}

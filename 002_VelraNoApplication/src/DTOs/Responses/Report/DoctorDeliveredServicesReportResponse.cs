@@ -1,0 +1,7 @@
+namespace VelraNo.Application.DTOs.Responses.Report;
+
+public class DoctorDeliveredServicesReportResponse
+{
+    public byte[] Data { get; set; }
+    public string Insurances { get; set; }
+}

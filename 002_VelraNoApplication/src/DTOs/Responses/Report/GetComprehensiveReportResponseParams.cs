@@ -1,0 +1,11 @@
+namespace VelraNo.Application.DTOs.Responses.Report;
+
+public class GetComprehensiveReportResponseParams
+{
+    public DateTime From { get; set; }
+    public DateTime UpTo { get; set; }
+    public TimeSpan? FromTime { get; set; }
+    public TimeSpan? UpToTime { get; set; }
+    public int[] DoctorIds { get; set; }
+    public int[] AssistantIds { get; set; }
+}

@@ -1,0 +1,8 @@
+namespace VelraNo.Application.DTOs.Responses.Report;
+
+public class GetDoctorShareAmountOfAssistantServiceGroupReportResponse
+{
+    public long Share { get; set; }
+    public string Description { get; set; }
+    public string List { get; set; }
+}

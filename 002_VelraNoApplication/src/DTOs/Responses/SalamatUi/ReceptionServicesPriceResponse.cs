@@ -1,0 +1,8 @@
+namespace VelraNo.Application.DTOs.Responses.SalamatUi;
+
+public class ReceptionServicesPriceResponse
+{
+    public long VisitPrice { get; set; }
+    public string Message { get; set; }
+    public long ServicesPrice { get; set; }
+}

@@ -1,0 +1,8 @@
+namespace VelraNo.Application.DTOs.Responses.Salary;
+
+public class CalculateUserAndCenterSalaryResponse
+{
+    public long CenterShareAmount { get; set; }
+    public long? UserShareAmount { get; set; }
+    public bool UserPrecent { get; set; }
+}

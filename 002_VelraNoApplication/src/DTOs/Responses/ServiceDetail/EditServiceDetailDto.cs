@@ -1,0 +1,14 @@
+namespace VelraNo.Application.DTOs.Responses.ServiceDetail;
+
+public class EditServiceDetailDto
+{
+    public int Id { get; set; }
+    public int CustomId { get; set; }
+    public int? ServiceDetailLabelId { get; set; }
+    public int? UnitId { get; set; }
+    public int? DefaultResultId { get; set; }
+    public int? LabKitId { get; set; }
+    public string? CustomName { get; set; }
+    public string? NationalCode { get; set; }
+    public int? GroupId { get; set; }
+}

@@ -1,0 +1,5 @@
+namespace VelraNo.Application.DTOs.Responses.ServiceDetailGroup;
+
+public class GetServiceDetailGroupListResponse
+{
+}

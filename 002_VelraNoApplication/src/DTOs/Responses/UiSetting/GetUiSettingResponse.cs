@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Responses.UiSetting;
+
+public class GetUiSettingResponse
+{
+    public string BrowserAppearanceSetting { get; set; }
+}

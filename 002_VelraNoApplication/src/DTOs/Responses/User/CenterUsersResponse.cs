@@ -1,0 +1,8 @@
+namespace VelraNo.Application.DTOs.Responses.User;
+
+public class CenterUsersResponse
+{
+    public int Id { get; set; }
+    public string FullName { get; set; }
+    public bool UserTypes { get; set; }
+}

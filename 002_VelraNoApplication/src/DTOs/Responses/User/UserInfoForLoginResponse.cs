@@ -1,0 +1,15 @@
+using VelraNo.Application.DTOs.Responses.Assitant;
+
+namespace VelraNo.Application.DTOs.Responses.User;
+
+public class UserInfoForLoginResponse
+{
+    public int Id { get; set; }
+    public string UserName { get; set; }
+    public string SmsPanelUserName { get; set; }
+    public string SmsPanelPassWord { get; set; }
+    public bool IsFirstLogin { get; set; }
+    public bool UserTypes { get; set; }
+    public List<AssistantCenterResponse> Clinics { get; set; }
+    public List<AssistantCenterResponse> Offices { get; set; }
+}

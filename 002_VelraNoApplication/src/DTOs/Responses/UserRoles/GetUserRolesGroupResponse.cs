@@ -1,0 +1,8 @@
+namespace VelraNo.Application.DTOs.Responses.UserRoles;
+
+public class GetUserRolesGroupResponse
+{
+    public int RoleGroupId { get; set; }
+    public string Name { get; set; }
+    public bool UserType { get; set; }
+}

@@ -1,0 +1,5 @@
+namespace VelraNo.Application.DTOs.Responses.VitalSign;
+
+public class VitalSignForResponse
+{
+}

@@ -1,0 +1,17 @@
+namespace VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
+
+public record AccountingCreateAccountingPerson
+{
+    public record Request : BaseAlbenorAccountingRequest
+    {
+        public string CreatorId { get; set; }
+        public string Mobile { get; set; }
+        public string? Address { get; set; }
+        public string Province { get; set; }
+        public string? City { get; set; }
+    }
+
+    public record Response
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
+
+public record AccountingCreateSubsidiaryAccountLedgerModel
+{
+    public record Request : BaseAlbenorAccountingRequest
+    {
+    }
+}

@@ -1,0 +1,17 @@
+namespace VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
+
+public record AccountingGetLatestAccountDocumentInfoModel
+{
+    public record Request : BaseAlbenorAccountingRequest
+    {
+        public int? FinancialYearId { get; set; }
+        public string DocumentType { get; set; }
+        public int CenterId { get; set; }
+        public int ApartmentId { get; set; }
+    }
+
+    public record Response
+    {
+        public int TrackingSerialNumber { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+namespace VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
+
+public record AccountingGetNewsPaperReportModel
+{
+    public record Request : BaseAlbenorAccountingRequest
+    {
+        public DateTime From { get; set; }
+        public DateTime UpTo { get; set; }
+        public int PageSize { get; set; }
+        public int PageNumber { get; set; }
+    }
+
+    public record Response
+    {
+    }
+}

@@ -1,0 +1,5 @@
+namespace VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
+
+public class GetCenterTransactionsResponse
+{
+}

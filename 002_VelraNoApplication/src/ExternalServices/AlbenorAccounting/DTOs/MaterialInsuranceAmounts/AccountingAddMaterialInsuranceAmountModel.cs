@@ -1,0 +1,12 @@
+namespace VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialInsuranceAmounts;
+
+public record AccountingAddMaterialInsuranceAmountModel
+{
+    public record Request : BaseAlbenorAccountingRequest
+    {
+    }
+
+    public record Response
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace VelraNo.Application.ExternalServices.ArmedForces;
+
+public class ArmedForcesPrintPrescribeDto
+{
+    public class Request
+    {
+    }
+}

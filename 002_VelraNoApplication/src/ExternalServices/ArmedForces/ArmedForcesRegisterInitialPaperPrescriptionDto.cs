@@ -1,0 +1,12 @@
+namespace VelraNo.Application.ExternalServices.ArmedForces;
+
+public class ArmedForcesRegisterInitialPaperPrescriptionDto
+{
+    public class Request
+    {
+    }
+
+    public class Response
+    {
+    }
+}

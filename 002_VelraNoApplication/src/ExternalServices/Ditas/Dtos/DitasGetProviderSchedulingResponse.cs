@@ -1,0 +1,5 @@
+namespace VelraNo.Application.ExternalServices.Ditas.Dtos;
+
+public class DitasGetProviderSchedulingResponse
+{
+}

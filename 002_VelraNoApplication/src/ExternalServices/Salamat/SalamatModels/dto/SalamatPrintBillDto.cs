@@ -1,0 +1,5 @@
+namespace VelraNo.Application.ExternalServices.Salamat.SalamatModels.dto;
+
+public class SalamatPrintBillDto
+{
+}

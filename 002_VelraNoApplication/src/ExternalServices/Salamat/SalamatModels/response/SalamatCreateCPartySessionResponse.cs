@@ -1,0 +1,6 @@
+namespace VelraNo.Application.ExternalServices.Salamat.SalamatModels.response;
+
+public class SalamatCreateCPartySessionResponse
+{
+    public string Info { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace VelraNo.Application.ExternalServices.Salamat.SalamatModels.response;
+
+public class SalamatGetPrescriptionByPrintCodeResponse
+{
+    public string Info { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace VelraNo.Application.Models;
+
+public class JwtToken
+{
+    public string Token { get; set; }
+    public DateTime? ExpireDate { get; set; }
+}
