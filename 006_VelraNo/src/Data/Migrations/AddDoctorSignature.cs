@@ -5,7 +5,6 @@ using Microsoft.EntityFrameworkCore.Metadata;
 using Microsoft.EntityFrameworkCore.Migrations;
 using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 using VelraNo.Domain.Entities;
-using VelraNo.Domain.Entities.Archive;
 using VelraNo.Persistence.DataContext;
 #nullable disable
 
@@ -15,5 +14,9 @@ namespace VelraNo.Data.Migrations
     [Migration("20231105062323_AddDoctorSignature")]
     public partial class AddDoctorSignature : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+        }
     }
 }
