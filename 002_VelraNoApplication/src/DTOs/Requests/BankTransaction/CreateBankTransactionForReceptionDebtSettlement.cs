@@ -1,0 +1,9 @@
+namespace VelraNo.Application.DTOs.Requests.BankTransaction;
+
+public class CreateBankTransactionForReceptionDebtSettlement
+{
+    public int BankId { get; set; }
+    public List<BankTransactionReceptionId> ReceptionIds { get; set; }
+    public long Amount { get; set; }
+    public DateTime TransactionDate { get; set; }
+}

@@ -1,0 +1,24 @@
+namespace VelraNo.Application.DTOs.Requests.CenterSetting;
+
+public class CenterSettingDto
+{
+    public int PatientAccId { get; set; }
+    public int MoneyBackToPatientsAccId { get; set; }
+    public AccountingSetting Accounting { get; set; }
+    public bool? EnableReserveSameTimeMultiple { get; set; }
+    public bool? SendWalletSms { get; set; }
+    public bool AddAutoVisitInReception { get; set; }
+    public bool CheckHasMetric { get; set; }
+    public bool AskToPrintReceptionFactor { get; set; }
+    public DailyReportSetting DailyReport { get; set; }
+    public InstalmentSetting InstalmentSetting { get; set; }
+    public ParaClinicReportSetting ParaClinicReport { get; set; }
+    public LabSetting Lab { get; set; }
+    public bool ReceptionNeedApproval { get; set; }
+    public bool SendSmsAfterReception { get; set; }
+    public int DisableOperationBeforeEndOperationInMinute { get; set; }
+    public bool? SendSurveySms { get; set; }
+    public string CreateDefaultInsuranceContracts { get; set; }
+    public string VisitPageVersion { get; set; }
+    public bool ElectronicPrescribe { get; set; }
+}

@@ -1,0 +1,61 @@
+namespace VelraNo.Application.DTOs.Requests.Patient;
+
+public class SearchPatientDto
+{
+    public bool IsDelete { get; set; }
+    public int PageSize { get; set; }
+    public int PageNumber { get; set; }
+    public int PatientId { get; set; }
+    public string ArchiveCode { get; set; }
+    public string FirstName { get; set; }
+    public string? LastName { get; set; }
+    public string? NationalCode { get; set; }
+    public string Mobile { get; set; }
+    public string? SmsPhone { get; set; }
+    public string? FatherName { get; set; }
+    public DateTime? BirthDate { get; set; }
+    public int InsuranceId { get; set; }
+    public string DebtAmountMoreThan { get; set; }
+    public int Gender { get; set; }
+    public Job? Job { get; set; }
+    public Education? Education { get; set; }
+    public int CustomId { get; set; }
+    public int? ReasonForReferenceId { get; set; }
+    public int? AreaId { get; set; }
+    public int? GroupId { get; set; }
+    public List<int> InsuranceIds { get; set; }
+    public List<int> SupplementInsuranceIds { get; set; }
+    public List<int> ServiceDetailIds { get; set; }
+    public int[] ServiceDetailGroupIds { get; set; }
+    public List<int> ReceptionDoctorIds { get; set; }
+    public List<int> ReceptionAssistantIds { get; set; }
+    public List<int> ReceptionCreatorIds { get; set; }
+    public List<int> ReceptionDepartmentIds { get; set; }
+    public DateTime ReceptionDateFrom { get; set; }
+    public DateTime ReceptionDateUpTo { get; set; }
+    public int GeneralHealthInfoAttributeId { get; set; }
+    public string GeneralHealthInfoValues { get; set; }
+    public string? BirthPlace { get; set; }
+    public string BloodGroup { get; set; }
+    public int? MaritalStatusId { get; set; }
+    public string? HomeAddress { get; set; }
+    public string UserName { get; set; }
+    public int? CityId { get; set; }
+    public int? ReagentId { get; set; }
+    public string BookLetNumber { get; set; }
+    public int? CountChild { get; set; }
+    public string? HomePhone { get; set; }
+    public int? AwarenessMethodId { get; set; }
+    public int? JobId { get; set; }
+    public string? Comment { get; set; }
+    public string? Email { get; set; }
+    public string? WebSite { get; set; }
+    public int? GeneralHealthInfoGroupId { get; set; }
+    public int? GeneralHealthInfoCategoryId { get; set; }
+    public string LoadDeleted { get; set; }
+    public DateTime? DiagnosisDate { get; set; }
+    public DateTime BirthDateFrom { get; set; }
+    public DateTime BirthDateUpTo { get; set; }
+    public DateTime DebtAmountFrom { get; set; }
+    public DateTime DebtAmountUpTo { get; set; }
+}

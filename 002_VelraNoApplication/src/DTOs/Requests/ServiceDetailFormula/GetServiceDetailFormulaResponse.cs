@@ -1,0 +1,7 @@
+namespace VelraNo.Application.DTOs.Requests.ServiceDetailFormula;
+
+public class GetServiceDetailFormulaResponse
+{
+    public int ServiceDetailId { get; set; }
+    public List<FormulaNode> Nodes { get; set; }
+}

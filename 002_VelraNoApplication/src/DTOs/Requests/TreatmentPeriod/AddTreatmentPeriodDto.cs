@@ -1,0 +1,13 @@
+using VelraNo.Domain.Entities.Physiotherapy;
+
+namespace VelraNo.Application.DTOs.Requests.TreatmentPeriod;
+
+public class AddTreatmentPeriodDto
+{
+    public int? InsuranceContractId { get; set; }
+    public int? ReasonForReferenceId { get; set; }
+    public int? DiseaseId { get; set; }
+    public int PatientId { get; set; }
+    public List<DoctorReserveTime> TreatmentPeriodTimes { get; set; }
+    public ICollection<TreatmentPeriodTempTime> TreatmentPeriodTempTimes { get; set; }
+}

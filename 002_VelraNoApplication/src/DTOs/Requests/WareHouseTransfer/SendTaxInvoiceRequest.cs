@@ -1,0 +1,6 @@
+namespace VelraNo.Application.DTOs.Requests.WareHouseTransfer;
+
+public class SendTaxInvoiceRequest
+{
+    public List<BankTransactionReceptionId> ReceptionIds { get; set; }
+}

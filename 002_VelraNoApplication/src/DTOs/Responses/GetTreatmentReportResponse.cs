@@ -1,0 +1,15 @@
+using VelraNo.Domain.Entities.Physiotherapy;
+
+namespace VelraNo.Application.DTOs.Responses;
+
+public class GetTreatmentReportResponse
+{
+    public int? TreatmentPeriodId { get; set; }
+    public string? PatientName { get; set; }
+    public DateTime CreateDate { get; set; }
+    public int NumberOfTreatmentTimes { get; set; }
+    public string NumberOfDeliveredTimes { get; set; }
+    public string NumberOfOverdueTimes { get; set; }
+    public string TreatmentPeriodTitle { get; set; }
+    public ICollection<TreatmentPeriodLog> Logs { get; set; }
+}

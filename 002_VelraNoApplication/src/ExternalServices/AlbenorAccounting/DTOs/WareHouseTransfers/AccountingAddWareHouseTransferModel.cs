@@ -1,0 +1,24 @@
+namespace VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.WareHouseTransfers;
+
+public record AccountingAddWareHouseTransferModel
+{
+    public record Request : BaseAlbenorAccountingRequest
+    {
+        public int SourceWareHouseId { get; set; }
+        public int DestinationWareHouseId { get; set; }
+        public string TransfereeUserId { get; set; }
+        public string DeliveryUserId { get; set; }
+        public DateTime TransferDate { get; set; }
+        public ICollection<Material> Materials { get; set; }
+    }
+
+    public record Response
+    {
+    }
+
+    public record WarehouseTransferMaterialDto
+    {
+        public int MaterialId { get; set; }
+        public int Count { get; set; }
+    }
+}
