@@ -1,0 +1,10 @@
+namespace VelraNo.Application.DTOs.Requests.WareHouseRelease;
+
+public class UpdateWareHouseReleaseDto
+{
+    public int ReleaserId { get; set; }
+    public int? ReceiverId { get; set; }
+    public int? AccountingObjectReceiverId { get; set; }
+    public int WareHouseId { get; set; }
+    public ICollection<global::VelraNo.Domain.Entities.Material> Materials { get; set; }
+}

@@ -1,0 +1,21 @@
+using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
+using VelraNo.Domain.Entities.RecentlyAdded;
+
+namespace VelraNo.Application.ExternalServices.AlbenorAccounting;
+
+public record AccountingGetAccountingPersonById
+{
+    public record Request : BaseAlbenorAccountingRequest
+    {
+        public int Id { get; set; }
+    }
+
+    public record Response
+    {
+        public string Name { get; set; }
+        public string FirstName { get; set; }
+        public string? LastName { get; set; }
+        public string PhoneNumbers { get; set; }
+        public ICollection<global::VelraNo.Domain.Entities.RecentlyAdded.AccountingObject>? AccountingObjects { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
+namespace VelraNo.Application.ExternalServices.AlbenorAccounting;
+
+public record AccountingLoginModel
+{
+    public record Request : BaseAlbenorAccountingRequest
+    {
+    }
+
+    public record Response
+    {
+        public string Token { get; set; }
+        public DateTime? ExpireDate { get; set; }
+    }
+}

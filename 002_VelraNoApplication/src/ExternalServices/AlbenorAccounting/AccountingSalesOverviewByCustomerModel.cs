@@ -1,0 +1,15 @@
+using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
+namespace VelraNo.Application.ExternalServices.AlbenorAccounting;
+
+public record AccountingSalesOverviewByCustomerModel
+{
+    public record Request : BaseAlbenorAccountingRequest
+    {
+        public DateTime From { get; set; }
+        public DateTime UpTo { get; set; }
+    }
+
+    public record Response
+    {
+    }
+}
