@@ -1,8 +1,4 @@
 using Newtonsoft.Json;
-using VelraNo.Application.DTOs.Requests.Insurance.AddDoctorFile;
-using VelraNo.Shared.Configs;
-using VelraNo.Shared.Data;
-using VelraNo.Shared.DependencyInjection;
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text.Json;

@@ -1,5 +1,4 @@
 using VelraNo.Application.DTOs.Requests.AssistantReserveTime;
-using VelraNo.Application.DTOs.Requests.AsistantOnlineReserveTime;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
 using VelraNo.Application.DTOs.Responses.AssitantReserveTime;
 using VelraNo.Services.Dto.Requests;

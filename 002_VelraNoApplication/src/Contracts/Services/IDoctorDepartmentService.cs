@@ -1,5 +1,4 @@
 using VelraNo.Application.DTOs.Requests.DoctorDepartment;
-using VelraNo.Application.DTOs.Responses.DoctorDepartment;
 
 namespace VelraNo.Application.Contracts.Services
 {

@@ -1,6 +1,5 @@
 using VelraNo.Application.DTOs.Requests.DoneService;
 using VelraNo.Application.DTOs.Requests.Reception;
-using VelraNo.Application.DTOs.Responses.DoneService;
 
 namespace VelraNo.Application.Contracts.Services
 {

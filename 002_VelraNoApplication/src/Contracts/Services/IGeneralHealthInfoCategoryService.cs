@@ -1,6 +1,5 @@
 using VelraNo.Application.Helpers;
 using VelraNo.Application.DTOs.Requests.GeneralHealthInfoCategory;
-using VelraNo.Application.DTOs.Responses.GeneralHealthInfoCategory;
 using VelraNo.Domain.Entities;
 
 namespace VelraNo.Application.Contracts.Services;

@@ -1,4 +1,3 @@
-using VelraNo.Domain.Core.Common;
 
 namespace VelraNo.Application.Contracts.Services;
 

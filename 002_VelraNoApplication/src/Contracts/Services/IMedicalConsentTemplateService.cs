@@ -1,6 +1,5 @@
 using VelraNo.Application.DTOs.Requests.MedicalConsentTemplate;
 using VelraNo.Application.DTOs.Responses.MedicalConsentTemplate;
-using VelraNo.Domain.Core.Common;
 using VelraNo.Domain.Entities;
 using VelraNo.Services.Dto.Requests;
 

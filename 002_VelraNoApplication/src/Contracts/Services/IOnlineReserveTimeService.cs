@@ -2,7 +2,6 @@ using System.ComponentModel.DataAnnotations;
 using VelraNo.Application.DTOs.Requests.OnlineReserveTime;
 using VelraNo.Application.DTOs.Responses;
 using VelraNo.Application.DTOs.Responses.DoctorQueue;
-using VelraNo.Application.DTOs.Responses.OnlineRerserveTime;
 using VelraNo.Application.DTOs.Responses.ReserveTimes;
 using VelraNo.Services.Responses.PagedList;
 namespace VelraNo.Application.Contracts.Services;

@@ -5,7 +5,6 @@ using VelraNo.Application.DTOs.Requests.Patient;
 using VelraNo.Application.DTOs.Responses.Patient;
 using VelraNo.Domain.Entities;
 using VelraNo.Services.Dto.Requests;
-using VelraNo.Services.Dto.Responses;
 using VelraNo.Services.Responses.PagedList;
 
 namespace VelraNo.Application.Contracts.Services;

@@ -1,5 +1,4 @@
 using VelraNo.Application.DTOs.Requests.Pharmacy;
-using VelraNo.Application.DTOs.Responses.Pharmacy;
 using VelraNo.Domain.Entities.MaterialSale;
 using VelraNo.Services.Responses.PagedList;
 

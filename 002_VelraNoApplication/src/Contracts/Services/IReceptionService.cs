@@ -1,11 +1,8 @@
-using VelraNo.Application.DTOs.Requests.Guarantor;
 using VelraNo.Application.DTOs.Requests.Patient;
 using VelraNo.Application.DTOs.Requests.Reception;
-using VelraNo.Application.DTOs.Requests.Physiotherapy;
 using VelraNo.Application.DTOs.Responses.Reception;
 using VelraNo.Application.DTOs.Responses.Patient;
 using VelraNo.Domain.Entities;
-using VelraNo.Services.Contracts.Services;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Services.Responses.PagedList;
 using VelraNo.Application.DTOs.Requests.CustomId;

@@ -1,10 +1,8 @@
 using VelraNo.Application.DTOs.Responses.Report;
 using VelraNo.Application.DTOs.Requests.Report;
 using VelraNo.Domain.Entities;
-using VelraNo.Services.Contracts.Services;
 using VelraNo.Services.Responses.PagedList;
 using VelraNo.Application.DTOs.Responses;
-using VelraNo.Application.DTOs.Requests.Physiotherapy;
 
 namespace VelraNo.Application.Contracts.Services;
 

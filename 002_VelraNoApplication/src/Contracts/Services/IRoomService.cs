@@ -1,6 +1,5 @@
 using VelraNo.Application.DTOs.Requests.Room;
 using VelraNo.Application.Helpers;
-using VelraNo.Application.Services.Implementations;
 using VelraNo.Domain.Entities;
 using VelraNo.Services.Dto.Requests;
 

@@ -1,7 +1,6 @@
 using VelraNo.Application.DTOs.Requests;
 using VelraNo.Application.Helpers;
 using VelraNo.Application.DTOs.Requests.RoleGroups;
-using VelraNo.Domain.Entities.Salamat;
 
 namespace VelraNo.Application.Contracts.Services;
 

@@ -1,6 +1,5 @@
 using VelraNo.Application.DTOs.Requests.SalamatUi;
 using VelraNo.Application.DTOs.Responses.SalamatUi;
-using VelraNo.Domain.Entities.Salamat;
 
 namespace VelraNo.Application.Contracts.Services;
 

@@ -1,10 +1,6 @@
 using VelraNo.Application.DTOs.Requests.Reception;
 using VelraNo.Application.DTOs.Requests.SalaryService;
 using VelraNo.Application.DTOs.Responses.Salary;
-using VelraNo.Domain.Entities.DoctorSalary;
-using VelraNo.Domain.Entities.PaymentTypes;
-using VelraNo.Domain.Entities.Percenting;
-using VelraNo.Shared.Domain.Entities;
 
 namespace VelraNo.Application.Contracts.Services;
 

@@ -2,7 +2,6 @@ using VelraNo.Domain.Entities.MaterialSale;
 using VelraNo.Application.DTOs.Requests.Factor;
 using VelraNo.Application.DTOs.Responses.Factor;
 using VelraNo.Application.DTOs.Requests.SaleFactors;
-using VelraNo.Application.DTOs.Requests.StepConfirmings;
 
 namespace VelraNo.Application.Contracts.Services;
 

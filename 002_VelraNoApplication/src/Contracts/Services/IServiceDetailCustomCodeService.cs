@@ -1,5 +1,4 @@
 using VelraNo.Application.DTOs.Requests.ServiceDetailCustomNationalCode;
-using VelraNo.Application.DTOs.Responses.ServiceDetailCustomNationalCode;
 using VelraNo.Domain.Entities;
 
 namespace VelraNo.Application.Contracts.Services;

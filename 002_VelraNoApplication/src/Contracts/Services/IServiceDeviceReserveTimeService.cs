@@ -1,6 +1,5 @@
 using VelraNo.Application.DTOs.Requests.ReserveTime;
 using VelraNo.Application.DTOs.Requests.ServiceDevice;
-using VelraNo.Application.DTOs.Requests.ServiceDeviceReseveTime;
 using VelraNo.Application.DTOs.Responses.ServiceDevice;
 using VelraNo.Application.DTOs.Responses.ServiceDeviceReserveTime;
 using VelraNo.Domain.Entities.Physiotherapy;

@@ -1,11 +1,9 @@
-using VelraNo.Application.DTOs.Requests.SupplementInsuranceContract;
 using VelraNo.Application.DTOs.Requests.SupplementaryInsuranceContract;
 using VelraNo.Application.DTOs.Responses.SupplementaryInsuranceContract;
 using VelraNo.Application.DTOs.Responses.SupplementInsurance;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities.SupplementaryInsurances;
 using VelraNo.Services.Dto.Requests;
-using VelraNo.Services.Responses.Reception;
 
 namespace VelraNo.Application.Contracts.Services;
 

@@ -1,5 +1,4 @@
 using VelraNo.Application.DTOs.Requests.Wallet;
-using VelraNo.Application.DTOs.Responses.Wallet;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Services.Responses.PagedList;
 

@@ -1,4 +1,3 @@
-using VelraNo.Application.DTOs.Requests.ExpertRequest;
 using VelraNo.Application.DTOs.Requests.Factor;
 using VelraNo.Application.DTOs.Requests.Material;
 using VelraNo.Application.DTOs.Requests.WareHouse;

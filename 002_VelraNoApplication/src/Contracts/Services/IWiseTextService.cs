@@ -1,4 +1,3 @@
-using VelraNo.Application.DTOs.Requests.DoctorsTimeShare;
 using VelraNo.Application.DTOs.Requests.WiseText;
 using VelraNo.Application.DTOs.Responses.WiseText;
 using VelraNo.Domain.Entities;

@@ -4,7 +4,6 @@ using DNTPersianUtils.Core;
 using VelraNo.Domain.Entities;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Shared.Utility;
 
 
 namespace VelraNo.Application.DTOs.Requests.SalaryService;

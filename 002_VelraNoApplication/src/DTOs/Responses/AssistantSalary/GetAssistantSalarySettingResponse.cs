@@ -2,8 +2,6 @@ using VelraNo.Domain.Entities.SalarySetting;
 using VelraNo.Application.DTOs.Requests.DoctorSalary;
 using VelraNo.Application.DTOs.Requests.Salary;
 using System.Collections.Generic;
-using VelraNo.Application.DTOs.Requests.AssistantDeductions;
-using VelraNo.Application.DTOs.Requests.AssistantSurplusage;
 
 namespace VelraNo.Application.DTOs.Responses.AssistantSalary
 {

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using VelraNo.Application.DTOs.Responses.DoctorService;
-using VelraNo.Application.DTOs.Responses.Payment;
 using VelraNo.Shared;
 
 namespace VelraNo.Application.DTOs.Responses.Reception;

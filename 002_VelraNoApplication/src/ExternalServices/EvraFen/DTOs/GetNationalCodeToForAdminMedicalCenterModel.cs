@@ -1,4 +1,3 @@
-using VelraNo.Application.ExternalServices.EvraFen.Enums;
 
 namespace VelraNo.Application.ExternalServices.EvraFen.DTOs;
 public sealed record GetNationalCodeToForAdminMedicalCenterModel

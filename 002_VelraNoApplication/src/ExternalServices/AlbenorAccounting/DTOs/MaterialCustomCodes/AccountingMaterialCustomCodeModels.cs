@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using VelraNo.Application.Common.Enums;
 
 namespace VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialCustomCodes;
 

@@ -1,4 +1,3 @@
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.Common;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.MaterialBuy;
 using VelraNo.Domain.Entities.MaterialSale;

@@ -1,4 +1,3 @@
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.Common;
 
 namespace VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.WarwHouses;
 

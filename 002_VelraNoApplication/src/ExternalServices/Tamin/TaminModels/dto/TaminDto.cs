@@ -1,5 +1,3 @@
-using VelraNo.Application.Dtos;
-using VelraNo.Domain.Entities.Insurances;
 using static VelraNo.Application.ExternalServices.Tamin.TaminModels.dto.TaminGetPrescriptionDto;
 using static VelraNo.Application.ExternalServices.Tamin.TaminModels.dto.TaminGetLaboratoryPrecriptionDto;
 
