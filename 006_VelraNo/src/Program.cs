@@ -18,7 +18,7 @@ builder.Services.AddDbContextFactory<ApplicationDbContext>(opt =>
 }, ServiceLifetime.Singleton);
 
 // Every class marked IScopedDependency, ISingletonDependency or ITransientDependency is registered
-// against its own interfaces with that lifetime.
+// as itself and against its own interfaces with that lifetime.
 var types = typeof(Program).Assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition).ToList();
 foreach (var type in types)
 {
@@ -27,8 +27,9 @@ foreach (var type in types)
         : typeof(ITransientDependency).IsAssignableFrom(type) ? ServiceLifetime.Transient : null;
     if (lifetime is null)
         continue;
+    builder.Services.Add(new ServiceDescriptor(type, type, lifetime.Value));
     foreach (var contract in type.GetInterfaces().Where(i => i != typeof(IScopedDependency) && i != typeof(ISingletonDependency) && i != typeof(ITransientDependency)))
-        builder.Services.Add(new ServiceDescriptor(contract, type, lifetime.Value));
+        builder.Services.Add(new ServiceDescriptor(contract, sp => sp.GetRequiredService(type), lifetime.Value));
 }
 
 var app = builder.Build();
