@@ -1,7 +1,5 @@
 using AutoMapper;
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Infrastructure;
-using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
@@ -9,15 +7,11 @@ using VelraNo.Application.DTOs.Responses.AssitantReserveTime;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Helpers;
 using VelraNo.Persistence;
-using VelraNo.Persistence.DbContexts;
 using VelraNo.Persistence.Extensions;
 
 namespace VelraNo.Infrastructure.Services;
 
-public partial class AssistantReserveTimeService(
-    IAppDbContext appDbContext,
-    IMapper mapper,
-    IActiveUserService activeUserService) : IAssistantReserveTimeService, IScopedDependency
+public partial class AssistantReserveTimeService : IAssistantReserveTimeService, IScopedDependency
 {
     /// <summary>
     /// دریافت نوبت های دستیار
@@ -25,14 +19,14 @@ public partial class AssistantReserveTimeService(
     /// <param name="request"></param>
     /// <returns></returns>
     /// <exception cref="BadRequestException"></exception>
-    public async Task<GetAssistantReserveTimeResponse> GetAssistantReserveTime(
+    public async Task<GetAssistantReserveTimeResponse> GetReserveTimesAsync(
         GetAssistantReserveTimeParams request)
     {
         Ensure.ArgumentNotNull(request, nameof(request));
-        var centerInfo = activeUserService.GetCenterId();
+        var centerInfo = centerService.GetCenterId();
         var assistantId = request.AssistantId;
 
-        var assistant = await appDbContext.AssistantDepartments
+        var assistant = await context.AssistantDepartments
             .Where(x =>
                 x.AssistantId == assistantId &&
                 x.DepartmentId == request.DepartmentId)
@@ -52,7 +46,7 @@ public partial class AssistantReserveTimeService(
 
         // The requested day must have a shift for this assistant in this department; it anchors
         // the range of later days.
-        var shiftDayRange = await appDbContext.CenterAssistantShiftRanges
+        var shiftDayRange = await context.CenterAssistantShiftRanges
             .Include(x => x.Persons)
             .AsTracking()
             .OrderBy(x => x.Date)
@@ -71,7 +65,7 @@ public partial class AssistantReserveTimeService(
         var nextDays = request.NextDays <= 0 ? 1 : request.NextDays;
         // At most 21 further ranges from the anchor date onwards are loaded; several ranges on one
         // date use up that budget, so fewer distinct days than requested may come back.
-        var assistantShiftRanges = await appDbContext.CenterAssistantShiftRanges
+        var assistantShiftRanges = await context.CenterAssistantShiftRanges
             .Include(x => x.Persons)
             .AsTracking()
             .OrderBy(x => x.Date)
@@ -93,7 +87,7 @@ public partial class AssistantReserveTimeService(
         foreach (var day in group.Take(nextDays))
         {
             var reserveTimes = new List<GetAssistantReserveTimeDetailResponse>();
-            var doctorReserveTimes = await appDbContext.DoctorReserveTimes
+            var doctorReserveTimes = await context.DoctorReserveTimes
                 .FilterCenter(centerInfo)
                 .Include(x => x.Receptions)
                 .Include(x => x.Patient).ThenInclude(x => x.User)
@@ -170,7 +164,7 @@ public partial class AssistantReserveTimeService(
                             // ID in another clinic.
                             if (queue.PatientId != null)
                             {
-                                data.PatientCustomId = (await appDbContext.CustomPatientIds
+                                data.PatientCustomId = (await context.CustomPatientIds
                                     .FirstOrDefaultAsync(x => x.PatientId == queue.PatientId &&
                                                               x.OfficeId == centerInfo.OfficeId &&
                                                               x.ClinicId ==
