@@ -39,8 +39,34 @@ public class User : BaseEntity
     /// Guid.Empty marks a user that cannot sign in.
     /// </summary>
     public Guid UniqueId { get; set; }
+    [MaxLength(100)]
+    public string FatherName { get; set; }
+    [MaxLength(200)]
+    public string WebSite { get; set; }
+    public string Comment { get; set; }
+    /// <summary>
+    /// Null until the user first signs in.
+    /// </summary>
+    public DateTime? LastLogin { get; set; }
+    /// <summary>
+    /// One-time code sent by SMS; it no longer counts after ConfirmCodeExpireDate.
+    /// </summary>
+    [MaxLength(10)]
+    public string ConfirmCode { get; set; }
+    public DateTime? ConfirmCodeExpireDate { get; set; }
+    public bool? IsSyncWithAutomation { get; set; }
+    public byte[] FingerPrintData { get; set; }
+    public byte[] FingerPrintImage { get; set; }
 
     public ICollection<UserType> UserTypes { get; set; }
+    public ICollection<UserRole> UserRoles { get; set; }
+    public ICollection<Doctor> Doctors { get; set; }
+    public ICollection<Patient> Patients { get; set; }
+    public ICollection<AssistantDepartment> AssistantDepartments { get; set; }
+    public ICollection<SecretaryDepartment> SecretaryDepartments { get; set; }
+    public ICollection<AssistantDetail> AssistantDetails { get; set; }
+    public ICollection<DoctorsSecretary> SecretaryDoctors { get; set; }
+    public ICollection<Wallet> Wallets { get; set; }
     public ICollection<Message> MessageRecipients { get; set; }
     public ICollection<Message> MessageSenders { get; set; }
     public ICollection<History> SecretaryHistories { get; set; }
@@ -68,4 +94,22 @@ public class User : BaseEntity
     public ICollection<DoneService> DeliveredServices { get; set; }
     public ICollection<DoneService> GrabbedServices { get; set; }
     public ICollection<TreatmentPeriodLog> TreatmentPeriodLogs { get; set; }
+
+    /// <summary>
+    /// The role checks below read UserTypes, so it must be loaded (filtered to a center when the
+    /// answer should hold for that center only); with UserTypes not loaded they all give false.
+    /// </summary>
+    public bool IsDoctor() => HasUserType(AppUserType.Doctor);
+
+    public bool IsSecretary() => HasUserType(AppUserType.Secretary);
+
+    public bool IsAssistant() => HasUserType(AppUserType.Assistant);
+
+    public bool IsAccountant() => HasUserType(AppUserType.Accountant);
+
+    public bool IsAdmin() => HasUserType(AppUserType.Admin);
+
+    public bool IsSuperAdmin() => HasUserType(AppUserType.SuperAdmin);
+
+    private bool HasUserType(AppUserType type) => UserTypes?.Any(x => x.UserTypeId == type && !x.IsDelete) == true;
 }
