@@ -11,6 +11,6 @@ public class PatientDisease : BaseEntity
     public int DiseaseId { get; set; }
     public int? ReceptionId { get; set; }
     public Patient Patient { get; set; }
-    public Disease Disease { get; set; }
+    public Disease Diseases { get; set; }
     public Reception Reception { get; set; }
 }

@@ -9,7 +9,13 @@ public class PatientRecordSetting : BaseCenterEntity
 {
     public int? DoctorId { get; set; }
     public int? LaboratoryGroupId { get; set; }
-    public string TextLaboratoryFields { get; set; }
-    public string VitalSignFields { get; set; }
+    /// <summary>
+    /// Property names of TextLaboratoryValue to show; names that match no property are skipped.
+    /// </summary>
+    public List<string> TextLaboratoryFields { get; set; }
+    /// <summary>
+    /// Property names of VitalSign to show; names that match no property are skipped.
+    /// </summary>
+    public List<string> VitalSignFields { get; set; }
     public Doctor Doctor { get; set; }
 }

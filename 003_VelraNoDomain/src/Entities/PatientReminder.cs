@@ -9,7 +9,11 @@ namespace VelraNo.Domain.Entities;
 public class PatientReminder : BaseCenterEntity
 {
     public int PatientId { get; set; }
-    public DateTime ReminderDate { get; set; }
+    /// <summary>
+    /// Null for a reminder that is always shown rather than due on a date.
+    /// </summary>
+    public DateTime? DueDate { get; set; }
+    [MaxLength(1000)]
     public string Description { get; set; }
     public bool IsFinal { get; set; }
     public int? UserId { get; set; }

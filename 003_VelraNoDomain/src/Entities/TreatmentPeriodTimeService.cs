@@ -16,6 +16,10 @@ public class TreatmentPeriodTimeService : BaseCenterEntity
     public int CenterServiceDetailId { get; set; }
     public DoctorReserveTime TreatmentPeriodTime { get; set; }
     public CenterServiceDetail CenterServiceDetail { get; set; }
+    /// <summary>
+    /// Null when no cost was fixed for this booking.
+    /// </summary>
+    public long? ServiceCost { get; set; }
     public ICollection<DoneService> DoneServices { get; set; }
     public ICollection<BodyOrgan> BodyOrgans { get; set; }
     public ICollection<TreatmentServiceBodyOrgan> TreatmentServiceBodyOrgans { get; set; }
