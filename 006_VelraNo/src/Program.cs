@@ -1,22 +1,33 @@
 using VelraNo.Application.Contracts;
 using VelraNo.Application.Contracts.Services.Common;
+using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.Common;
+using VelraNo.Stubs.PostgreSql;
 
 var builder = WebApplication.CreateBuilder(args);
 builder.Services.Configure<AppConfiguration>(builder.Configuration);
 builder.Services.AddHttpContextAccessor();
 builder.Services.AddMemoryCache();
+// Until AddPersistence builds: the context factory it registers.
+builder.Services.AddDbContextFactory<ApplicationDbContext>(opt =>
+{
+    if (builder.Configuration["DatabaseProvider"] == "PostgreSql")
+        opt.UsePostgreSqlStandIn(builder.Configuration.GetConnectionString("VelraNoConnection"));
+    else
+        opt.UseSqlServer(builder.Configuration.GetConnectionString("VelraNoConnection"), o => o.CommandTimeout(600));
+}, ServiceLifetime.Singleton);
 
-// Every class marked IScopedDependency or ISingletonDependency is registered against its own
-// interfaces with that lifetime.
+// Every class marked IScopedDependency, ISingletonDependency or ITransientDependency is registered
+// against its own interfaces with that lifetime.
 var types = typeof(Program).Assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition).ToList();
 foreach (var type in types)
 {
     ServiceLifetime? lifetime = typeof(ISingletonDependency).IsAssignableFrom(type) ? ServiceLifetime.Singleton
-        : typeof(IScopedDependency).IsAssignableFrom(type) ? ServiceLifetime.Scoped : null;
+        : typeof(IScopedDependency).IsAssignableFrom(type) ? ServiceLifetime.Scoped
+        : typeof(ITransientDependency).IsAssignableFrom(type) ? ServiceLifetime.Transient : null;
     if (lifetime is null)
         continue;
-    foreach (var contract in type.GetInterfaces().Where(i => i != typeof(IScopedDependency) && i != typeof(ISingletonDependency)))
+    foreach (var contract in type.GetInterfaces().Where(i => i != typeof(IScopedDependency) && i != typeof(ISingletonDependency) && i != typeof(ITransientDependency)))
         builder.Services.Add(new ServiceDescriptor(contract, type, lifetime.Value));
 }
 

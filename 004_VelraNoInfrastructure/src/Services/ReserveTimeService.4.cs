@@ -2,10 +2,7 @@ using LicenseManager.Services.Services;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs;
-using VelraNo.Application.DTOs.Base;
 using VelraNo.Application.DTOs.Requests;
-using VelraNo.Application.DTOs.Requests.ClinicSetting;
-using VelraNo.Application.DTOs.Requests.MedicalTrace;
 using VelraNo.Application.DTOs.Requests.AlbenorLog;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
 using VelraNo.Application.DTOs.Requests.Sms;
@@ -18,7 +15,6 @@ using VelraNo.Persistence;
 using VelraNo.Services;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Shared.AppUtils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,30 +29,6 @@ namespace VelraNo.Infrastructure.Services
 {
     public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
     {
-        #region Fields
-        private readonly IAppDbContext _context;
-        private readonly ICustomIdHelper _customIdHelper;
-        private readonly IAddLogService _logService;
-
-        private readonly ICenterContext _centerContext;
-        private readonly ISmsService _smsService;
-        #endregion Fields
-
-        #region Constructors
-
-        public ReserveTimeService(
-            IAppDbContext context,
-            ICustomIdHelper customIdHelper,
-            IAddLogService logService, ICenterContext centerContext, ISmsService smsService)
-        {
-            _context = context;
-            _customIdHelper = customIdHelper;
-            _logService = logService;
-            _centerContext = centerContext;
-            _smsService = smsService;
-        }
-
-        #endregion Constructors
 
         #region Methods
 
@@ -66,10 +38,10 @@ namespace VelraNo.Infrastructure.Services
         /// messages. All three checks run before any row is removed, so a refused request deletes
         /// nothing.
         /// </summary>
-        public async Task DeteleAll(DeleteAllReserveTimeDto deleteAllTimesDto)
+        public async Task DeleteAllReservedTimeAsync(DeleteAllReserveTimeDto deleteAllTimesDto)
         {
             Ensure.ArgumentNotNull(deleteAllTimesDto, nameof(deleteAllTimesDto));
-            var centerInfo = _centerContext.GetCenterId();
+            var centerInfo = _centerService.GetCenterId();
             var reserveTimes = await _context.DoctorReserveTimes
                 .Include(x => x.Patient)
                 .ThenInclude(x => x.User)
@@ -87,7 +59,7 @@ namespace VelraNo.Infrastructure.Services
             if (reserveTimes.SelectMany(x => x.Receptions).Any())
                 throw new BadRequestException("نوبت هایی که منجر به پذیرش شده اند قابل حذف نمی باشند");
 
-            if (reserveTimes.Any(x => x.IsTreatmentPeriodExecution))
+            if (reserveTimes.Any(x => x.TreatmentPeriodId != null))
                 throw new BadRequestException("  نوبت هایی که از طریق طول درمان ایجاد شده اند تنها از همان بخش قابل حذف و یا ویرایش می باشند");
 
             // Deletion is saved before logging and texting, so a failure in the log or SMS steps
@@ -97,7 +69,7 @@ namespace VelraNo.Infrastructure.Services
 
             // Grouping on both DoctorId and DoctorName means one doctor with two differing name
             // values yields two log blocks.
-            var groupByDoctor = reserveTimes.GroupBy(x => new { x.DoctorId, x.DoctorName }).ToList();
+            var groupByDoctor = reserveTimes.GroupBy(x => new { x.DoctorId, DoctorName = x.Doctor.GetFullName() }).ToList();
 
             var details = new List<string>();
 
@@ -111,7 +83,7 @@ namespace VelraNo.Infrastructure.Services
                 );
             }
 
-            await _logService.AddLogsAsync(
+            await _log.AddLogsAsync(
                 new AddLogDto
                 {
                     ClinicId = centerInfo.ClinicId,
@@ -130,7 +102,7 @@ namespace VelraNo.Infrastructure.Services
                 var clinicName = centerSetting.GetCenterName();
                 // Reserved appointments get one text each, so a patient with three reserved slots
                 // receives three messages.
-                foreach (var item in reserveTimes.Where(x => x.Status == ReserveStatusType.Reserved).ToList())
+                foreach (var item in reserveTimes.Where(x => x.IsConfirmed != true).ToList())
                     await _smsService.SendWithPatternAsync(new()
                     {
                         ClinicId = centerSetting.ClinicId,
@@ -147,7 +119,7 @@ namespace VelraNo.Infrastructure.Services
                 // Confirmed appointments are de-duplicated per patient, so each such patient is
                 // texted once; a patient with both a reserved and a confirmed slot still gets
                 // texts from both loops.
-                foreach (var item in reserveTimes.Where(x => x.Status == ReserveStatusType.Confirmed).DistinctBy(x => x.Patient!.Id).ToList())
+                foreach (var item in reserveTimes.Where(x => x.IsConfirmed == true).DistinctBy(x => x.Patient!.Id).ToList())
                     await _smsService.SendWithPatternAsync(new()
                     {
                         ClinicId = centerSetting.ClinicId,

@@ -3,20 +3,17 @@ using System.Linq;
 using System.Threading.Tasks;
 using AutoMapper;
 using DNTCommon.Web.Core;
-using VelraNo.Application.Contracts.Persistence;
 using LicenseManager.Services.Services;
 using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
 using VelraNo.Application.DTOs.Requests.Sms;
-using VelraNo.Application.DTOs.Responses.ReserveTime;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
-using VelraNo.Domain.Enums;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
-using VelraNo.Shared;
+using Constants = VelraNo.Shared.Constants;
 
 namespace VelraNo.Infrastructure.Services;
 
@@ -25,7 +22,7 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
     /// Builds a 5-character booking code from the first hex digits of a new GUID, uppercased,
     /// retrying until no reserve time already uses it.
     /// </summary>
-    public async Task<string> BuildUniqueIdAsync() {
+    public async Task<string> GetUniqueIdAsync() {
         var uniqId = string.Empty;
         // Up to 101 attempts (i runs 0 through 100); the throw below fires only when the final
         // attempt also collides.
@@ -73,7 +70,7 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
         }
 
         // The link path ends in the booking code, so the code must stay URL-safe.
-        var prepaidUrl = $"{_applicationSettingsService.GetHostAddress()}/DRP/{reserveTimeInfo.UniqueId}";
+        var prepaidUrl = $"{_hostService.GetHostAddress()}/DRP/{reserveTimeInfo.UniqueId}";
         var centerName = await _centerService.GetCenterName(centerInfo);
         var text = Constants.SmsBuilder.BuildReserveTimePrePaidText(new Constants.SmsBuilder.BuildReserveTimePrePaidTextParams(prepaidUrl, centerName));
 
