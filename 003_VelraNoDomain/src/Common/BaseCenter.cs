@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
+using Microsoft.EntityFrameworkCore;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Domain.Entities.CenterService;
@@ -47,6 +48,7 @@ namespace VelraNo.Domain.Common
         /// Nested so the working and answering hours stay part of the center itself rather than
         /// standing as entities of their own.
         /// </summary>
+        [Owned]
         public class WorkHourModel
         {
             public TimeSpan StartTime { get; set; }
@@ -56,6 +58,7 @@ namespace VelraNo.Domain.Common
         /// <summary>
         /// Same time window as WorkHourModel, plus its own Website value.
         /// </summary>
+        [Owned]
         public class AnsweringModel
         {
             public TimeSpan StartTime { get; set; }

@@ -1,10 +1,12 @@
 using System.ComponentModel.DataAnnotations;
+using Microsoft.EntityFrameworkCore;
 
 namespace VelraNo.Domain.Common;
 
 /// <summary>
 /// Credentials and identifiers for the health-network connection, stored with the center.
 /// </summary>
+[Owned]
 public class SepasSetting
 {
     [MaxLength(2000)]

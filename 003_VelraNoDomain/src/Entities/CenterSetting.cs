@@ -1,3 +1,4 @@
+using Microsoft.EntityFrameworkCore;
 using VelraNo.Domain.Common;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared;
@@ -94,6 +95,7 @@ public class CenterSetting : BaseCenterEntity
 /// <summary>
 /// Accounting options; each AutoAdd flag covers one kind of record.
 /// </summary>
+[Owned]
 public class AccountingSetting
 {
     public bool CalculateEmployeeFee { get; set; }
@@ -168,11 +170,13 @@ public class ReceptionReceiptSetting
     public int PrintCountLimit { get; set; }
     public bool ShowSupplementInsuranceAmount { get; set; }
 }
+[Owned]
 public class ElectronicPrescribe
 {
     public bool UseSiamCode { get; set; }
 
 }
+[Owned]
 public class DailyReportSetting
 {
     public bool SendSummaryReportSms { get; set; }
@@ -190,6 +194,7 @@ public class DailyReportSetting
 /// <summary>
 /// Both day counts are optional.
 /// </summary>
+[Owned]
 public class InstalmentSetting
 {
     public int? SendDaysBeforeDueSms { get; set; } // روز ارسال قبل سرسید قسط

@@ -1,3 +1,4 @@
+using Microsoft.EntityFrameworkCore;
 using VelraNo.Domain.Common;
 using VelraNo.Shared.AppEnums;
 using System.Collections.Generic;
@@ -61,6 +62,7 @@ namespace VelraNo.Domain.Entities
     /// <summary>
     /// Owned value with no key of its own; all parts are optional.
     /// </summary>
+    [Owned]
     public class ExternalDoctorAddress
     {
         public int? ProvinceId { get; set; }

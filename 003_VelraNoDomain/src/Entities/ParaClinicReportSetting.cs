@@ -1,5 +1,7 @@
+using Microsoft.EntityFrameworkCore;
 namespace VelraNo.Domain.Entities;
 
+[Owned]
 public class ParaClinicReportSetting
 {
     public byte[]? HeaderFile { get; set; }

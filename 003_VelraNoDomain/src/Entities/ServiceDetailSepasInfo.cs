@@ -1,3 +1,4 @@
+using Microsoft.EntityFrameworkCore;
 using System.ComponentModel.DataAnnotations;
 
 namespace VelraNo.Domain.Entities;
@@ -5,6 +6,7 @@ namespace VelraNo.Domain.Entities;
 /// <summary>
 /// Extra coding for a service; each field is optional, up to 200 characters.
 /// </summary>
+[Owned]
 public class ServiceDetailSepasInfo
 {
     [MaxLength(200)]

@@ -1,3 +1,4 @@
+using System.ComponentModel.DataAnnotations.Schema;
 using VelraNo.Domain.Common;
 using VelraNo.Domain.Entities.FamilyMembers;
 using VelraNo.Domain.Entities.MaterialSale;
@@ -67,31 +68,58 @@ public class User : BaseEntity
     public ICollection<AssistantDetail> AssistantDetails { get; set; }
     public ICollection<DoctorsSecretary> SecretaryDoctors { get; set; }
     public ICollection<Wallet> Wallets { get; set; }
+    [InverseProperty(nameof(Message.Receiver))]
+    /// <summary>
+    /// The collections below pair with one of several user navigations of their entity, so each
+    /// names its inverse; the remaining user navigations of those entities have no collection here.
+    /// </summary>
     public ICollection<Message> MessageRecipients { get; set; }
+    [InverseProperty(nameof(Message.Sender))]
     public ICollection<Message> MessageSenders { get; set; }
+    [InverseProperty(nameof(History.Secretary))]
     public ICollection<History> SecretaryHistories { get; set; }
+    [InverseProperty(nameof(History.Assistant))]
     public ICollection<History> AssistantHistories { get; set; }
+    [InverseProperty(nameof(History.LogCreator))]
     public ICollection<History> LogCreatorHistories { get; set; }
+    [InverseProperty(nameof(CalenderEvent.Submitter))]
     public ICollection<CalenderEvent> SubmittedEvents { get; set; }
+    [InverseProperty(nameof(CalenderEvent.Receiver))]
     public ICollection<CalenderEvent> ReceivedEvents { get; set; }
     public ICollection<ReceptionAssistantSelected> ReceptionAssistantSelected { get; set; }
+    [InverseProperty(nameof(Reception.Approver))]
     public ICollection<Reception> ApprovedReceptions { get; set; }
+    [InverseProperty(nameof(Reception.Creator))]
     public ICollection<Reception> Receptions { get; set; }
+    [InverseProperty(nameof(Reception.Assistant))]
     public ICollection<Reception> AssistantReceptions { get; set; }
+    [InverseProperty(nameof(Reception.Revoker))]
     public ICollection<Reception> RevokedReceptions { get; set; }
+    [InverseProperty(nameof(Reception.StatusChanger))]
     public ICollection<Reception> StatusChangedReceptions { get; set; }
+    [InverseProperty(nameof(Reception.MedicalRecordsApprover))]
     public ICollection<Reception> MedicalRecordApprovedReceptions { get; set; }
+    [InverseProperty(nameof(SaleFactor.Assistant))]
     public ICollection<SaleFactor> AssistantSaleFactors { get; set; }
+    [InverseProperty(nameof(SaleFactor.Secretary))]
     public ICollection<SaleFactor> SecretarySaleFactors { get; set; }
+    [InverseProperty(nameof(WarehouseTransfer.DeliveryUser))]
     public ICollection<WarehouseTransfer> WarehouseTransfersOfDeliveryUser { get; set; }
+    [InverseProperty(nameof(WarehouseTransfer.TransfereeUser))]
     public ICollection<WarehouseTransfer> WarehouseTransfersOfTransfereeUser { get; set; }
+    [InverseProperty(nameof(Family.Parent))]
     public ICollection<Family> Parents { get; set; }
+    [InverseProperty(nameof(Family.Member))]
     public ICollection<Family> FamilyMembers { get; set; }
     public ICollection<SecretarySalarySetting> SecretarySalarySettings { get; set; }
     public ICollection<AssistantSalarySetting> AssistantSalarySetting { get; set; }
+    [InverseProperty(nameof(WareHouseRelease.Receiver))]
     public ICollection<WareHouseRelease> WareHouseUserReceives { get; set; }
+    [InverseProperty(nameof(WareHouseRelease.Releaser))]
     public ICollection<WareHouseRelease> WareHouseUserReleases { get; set; }
+    [InverseProperty(nameof(DoneService.Deliverer))]
     public ICollection<DoneService> DeliveredServices { get; set; }
+    [InverseProperty(nameof(DoneService.Grabber))]
     public ICollection<DoneService> GrabbedServices { get; set; }
     public ICollection<TreatmentPeriodLog> TreatmentPeriodLogs { get; set; }
 

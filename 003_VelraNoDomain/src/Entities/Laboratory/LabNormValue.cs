@@ -1,3 +1,4 @@
+using Microsoft.EntityFrameworkCore;
 using System.ComponentModel.DataAnnotations;
 using VelraNo.Domain.Common;
 using VelraNo.Shared;
@@ -43,6 +44,7 @@ public class LabNormValue : BaseCenterEntity
     /// <summary>
     /// Age bounds may be a range via Min and Max or an exact Value; all are optional.
     /// </summary>
+    [Owned]
     public class AgeModel
     {
         public int? Min { get; set; }

@@ -1,9 +1,11 @@
+using Microsoft.EntityFrameworkCore;
 using System.ComponentModel.DataAnnotations;
 
 namespace VelraNo.Domain.Entities.SalarySetting;
 /// <summary>
 /// تعداد شیفت های کاری
 /// </summary>
+[Owned]
 public class WorkedShiftModel
 {
     /// <summary>
