@@ -3,6 +3,8 @@ using VelraNo.Application.DTOs.Requests.Report;
 using VelraNo.Domain.Entities;
 using VelraNo.Services.Responses.PagedList;
 using VelraNo.Application.DTOs.Responses;
+using VelraNo.Application.DTOs.Requests.AsssistantSalary;
+using VelraNo.Application.DTOs.Responses.AssistantSalary;
 
 namespace VelraNo.Application.Contracts.Services;
 

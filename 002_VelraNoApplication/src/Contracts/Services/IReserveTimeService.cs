@@ -2,7 +2,6 @@ using VelraNo.Application.DTOs.Requests.ReserveTime;
 using VelraNo.Application.DTOs.Requests;
 using VelraNo.Application.DTOs.Responses.DoctorQueue;
 using VelraNo.Application.DTOs.Responses.ReserveTimes;
-using VelraNo.Domain.Entities.Reception;
 using VelraNo.Services.Dto.Requests;
 
 namespace VelraNo.Application.Contracts.Services;

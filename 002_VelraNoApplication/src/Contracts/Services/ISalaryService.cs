@@ -1,5 +1,6 @@
 using VelraNo.Application.DTOs.Requests.DoctorSalary;
 using VelraNo.Application.DTOs.Requests.Salary;
+using VelraNo.Application.DTOs.Responses.DoctorSalary;
 using VelraNo.Application.Helpers;
 using Microsoft.AspNetCore.Http;
 

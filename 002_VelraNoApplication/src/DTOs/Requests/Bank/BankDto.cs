@@ -65,19 +65,19 @@ namespace VelraNo.Application.DTOs.Requests.Bank
         {
             switch (owner)
             {
-                case BankOwnerType.Organization:
+                case BankOwnerType.ArganBanks:
                     OrganizationId = OwnerId;
                     break;
-                case BankOwnerType.State:
+                case BankOwnerType.StateBanks:
                     StateId = OwnerId;
                     break;
-                case BankOwnerType.City:
+                case BankOwnerType.CityBanks:
                     CityId = OwnerId;
                     break;
-                case BankOwnerType.Clinic:
+                case BankOwnerType.ClinicBanks:
                     ClinicId = OwnerId;
                     break;
-                case BankOwnerType.Office:
+                case BankOwnerType.OfficineBanks:
                     OfficeId = OwnerId;
                     break;
                 // Other owner types leave every owner-specific id unset.
@@ -88,8 +88,8 @@ namespace VelraNo.Application.DTOs.Requests.Bank
 
         public IEnumerable<ValidationResult> Validate(ValidationContext validationContext)
         {
-            // Sahmi without Sheba reports one message and stops, skipping the format check.
-            if (AccountTypeId == BankAccountType.Sahmi && string.IsNullOrWhiteSpace(Sheba))
+            // Sharing without Sheba reports one message and stops, skipping the format check.
+            if (AccountTypeId == BankAccountType.Sharing && string.IsNullOrWhiteSpace(Sheba))
             {
                 yield return new ValidationResult("وارد کردن شمار شبا در نوع حساب تسهیمی الزامی می باشد");
                 yield break;

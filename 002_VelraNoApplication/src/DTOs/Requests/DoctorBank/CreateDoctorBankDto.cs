@@ -24,12 +24,12 @@ public class CreateDoctorBankDto : IValidatableObject
     public BankAccountClassification? AccountClassification { get; set; }
 
     /// <summary>
-    /// A blank Sheba on an AccountsToBePaid account yields one error and stops, so the format error
+    /// A blank Sheba on a Sharing account yields one error and stops, so the format error
     /// is not added on top.
     /// </summary>
     public IEnumerable<ValidationResult> Validate(ValidationContext validationContext)
     {
-        if (AccountTypeId == BankAccountType.AccountsToBePaid)
+        if (AccountTypeId == BankAccountType.Sharing)
         {
             if (string.IsNullOrWhiteSpace(Sheba))
             {

@@ -43,7 +43,7 @@ public class AddDoctorCenterServiceDto : BaseCenterDto, IValidatableObject
                 yield return new ValidationResult("ارسال مبلغ در نوع پرداخت درصدی مجاز نمی باشد");
             }
             // A fixed-amount service may not carry the base percent or any per-shift percent.
-            if (CenterServices.Any(x => (x.PaymentMethod == CenterServicePaymentMethodForProvider.fixedAmount) && (x.DoctorFinancialPercent != null || x.MorningDoctorFinancialPercent != null || x.EveningDoctorFinancialPercent != null || x.NightDoctorFinancialPercent != null)))
+            if (CenterServices.Any(x => (x.PaymentMethod == CenterServicePaymentMethodForProvider.Amount) && (x.DoctorFinancialPercent != null || x.MorningDoctorFinancialPercent != null || x.EveningDoctorFinancialPercent != null || x.NightDoctorFinancialPercent != null)))
             {
                 yield return new ValidationResult("ارسال درصد در نوع پرداخت مبلغ ثابت مجاز نمی باشد");
             }
@@ -99,7 +99,7 @@ public class DoctorCenterServiceDto : IValidatableObject
                 yield return new ValidationResult("درصد سهم پزشک مشخص نشده است");
             }
         }
-        if (PaymentMethod == CenterServicePaymentMethodForProvider.fixedAmount)
+        if (PaymentMethod == CenterServicePaymentMethodForProvider.Amount)
         {
             if (DoctorFinancialAmount == null)
             {

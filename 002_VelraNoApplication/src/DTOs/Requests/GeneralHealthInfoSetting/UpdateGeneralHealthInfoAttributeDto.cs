@@ -71,18 +71,18 @@ public class UpdateGeneralHealthInfoAttributeBodyDto : IValidatableObject
 
     public IEnumerable<ValidationResult> Validate(ValidationContext validationContext)
     {
-        // Options are accepted only for Select, MultiSelect and RadioButton; any other type must
+        // Options are accepted only for Select, SelectMultiple and RadioButton; any other type must
         // send none.
-        if (AttributeType is not (GeneralHealthInfoAttributeType.Select or GeneralHealthInfoAttributeType.MultiSelect or
+        if (AttributeType is not (GeneralHealthInfoAttributeType.Select or GeneralHealthInfoAttributeType.SelectMultiple or
             GeneralHealthInfoAttributeType.RadioButton) && Options?.Any() == true)
             yield return new ValidationResult(
                 "ارسال مقدار options در حالت های غیر رادیو باتن و سلکت مجاز نمی باشد");
 
-        // RadioButton and Select need at least one option; MultiSelect may have none.
+        // RadioButton and Select need at least one option; SelectMultiple may have none.
         if (AttributeType is GeneralHealthInfoAttributeType.RadioButton or GeneralHealthInfoAttributeType.Select && Options?.Any() != true)
             yield return new ValidationResult("مقدار options نمی تواند خالی باشد");
 
-        if ((DecimalScale.HasValue || (IntegerScale.HasValue && AttributeType != GeneralHealthInfoAttributeType.Money)))
+        if ((DecimalScale.HasValue || (IntegerScale.HasValue && AttributeType != GeneralHealthInfoAttributeType.Price)))
             yield return new ValidationResult(
                 $"وارد کردن تعداد ارقام صحیح و اعشار برای نوع {AttributeType.GetDisplayName()} مجاز نمی باشد");
     }

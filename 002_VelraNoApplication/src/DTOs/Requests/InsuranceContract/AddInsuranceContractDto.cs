@@ -104,7 +104,7 @@ namespace VelraNo.Application.DTOs.Requests.InsuranceContract
                     yield return new ValidationResult("انتخاب بیمه و صندوق بیمه الزامی می باشد");
 
             }
-            if (ContractType == InsuranceContractType.GeneralPhysician)
+            if (ContractType == InsuranceContractType.FamilyDoctor)
             {
                 // Family-physician contracts must carry neither id.
                 if (InsuranceFundId != null || InsuranceId != null)
@@ -113,7 +113,7 @@ namespace VelraNo.Application.DTOs.Requests.InsuranceContract
             // The discount is a percent or a fixed amount, never both; sending neither passes.
             if (DiscountPercent != null && DiscountAmount != null)
                 yield return new ValidationResult("وارد کردن درصد و مبلغ تخفیف بصورت همزمان مجاز نمی باشد");
-            if (ContractType == InsuranceContractType.GeneralPhysician)
+            if (ContractType == InsuranceContractType.FamilyDoctor)
             {
                 // Family-physician services may not set an insurance share or ceiling; values of
                 // zero still pass.

@@ -39,10 +39,10 @@ namespace VelraNo.Application.DTOs.Requests.InsuranceContract
         public float PatientPercent => 100 - InsurancePercent;
 
         /// <summary>
-        /// Always Percentage, read-only and kept out of JSON.
+        /// Always PercentOfAmount, read-only and kept out of JSON.
         /// </summary>
         [JsonIgnore]
-        public ComputingDoctorServiceAmountType PaymentMethod => ComputingDoctorServiceAmountType.Percentage;
+        public ComputingDoctorServiceAmountType PaymentMethod => ComputingDoctorServiceAmountType.PercentOfAmount;
 
         /// <summary>
         /// سقف پرداخت بیمه

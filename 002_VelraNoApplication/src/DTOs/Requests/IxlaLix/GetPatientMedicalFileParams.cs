@@ -4,6 +4,6 @@ public class GetPatientMedicalFileParams
 {
     public string PatientNationalCode { get; set; }
     public int CenterId { get; set; }
-    public int PageNumber { get; set; }
-    public int PageSize { get; set; }
+    public int? PageNumber { get; set; }
+    public int? PageSize { get; set; }
 }

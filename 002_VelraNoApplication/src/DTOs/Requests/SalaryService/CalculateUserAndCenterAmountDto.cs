@@ -7,6 +7,7 @@ using VelraNo.Shared.AppEnums;
 
 
 namespace VelraNo.Application.DTOs.Requests.SalaryService;
+using DoctorCenterService = VelraNo.Domain.Entities.DoctorCenterService;
 
 /// <summary>
 /// Holds one provider's share settings for one service, plus the billing figures needed to split a

@@ -29,16 +29,16 @@ public class AddServiceDeviceDto : IValidatableObject
     /// </summary>
     public IEnumerable<ValidationResult> Validate(ValidationContext validationContext)
     {
-        if (DeviceType == ServiceDeviceType.Leased)
+        if (DeviceType == ServiceDeviceType.Rental)
         {
             // A leased device needs a Price that is neither null nor zero.
             if (Price is null or 0)
             {
                 yield return new ValidationResult("وارد کردن هزینه اجاره دستگاه الزامی می باشد");
             }
-            // Compared by underlying value, so CalculationType must fall between Hourly and Daily
+            // Compared by underlying value, so CalculationType must fall between PerDay and PerHour
             // inclusive.
-            if (CalculationType is null or < RentalDeviceCalculationType.Hourly or > RentalDeviceCalculationType.Daily)
+            if (CalculationType is null or < RentalDeviceCalculationType.PerDay or > RentalDeviceCalculationType.PerHour)
             {
                 yield return new ValidationResult("نوع محاسبه مبلغ دستگاه به درستی وارد نشده است");
             }

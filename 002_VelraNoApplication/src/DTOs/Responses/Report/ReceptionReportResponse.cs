@@ -8,6 +8,20 @@ public class ReceptionPaymentsForReportResponse
 }
 
 /// <summary>
+/// One reception row of the reception report.
+/// </summary>
+public class ReceptionReportResponse
+{
+    public int Id { get; set; }
+
+    public class PatientTypeDto
+    {
+        public int Id { get; set; }
+        public string Title { get; set; }
+    }
+}
+
+/// <summary>
 /// Adds a center code and a totals block to one page of rows.
 /// </summary>
 public class ReceptionReportPagedList : Services.Responses.PagedList.PagedList<ReceptionReportResponse>

@@ -20,7 +20,7 @@ public record AccountingAddAccountDocumentModel
         /// <summary>
         /// Documents go out confirmed unless Status is changed before sending.
         /// </summary>
-        public AccountDocumentStatus Status { get; set; } = AccountDocumentStatus.Confirm;
+        public AccountDocumentStatus Status { get; set; } = AccountDocumentStatus.Confirmed;
 
         public string? CreatorId { get; set; }
         public int? CustomType { get; set; }

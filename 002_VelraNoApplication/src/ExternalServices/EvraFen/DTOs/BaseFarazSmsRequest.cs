@@ -1,6 +1,6 @@
 namespace VelraNo.Application.ExternalServices.EvraFen.DTOs;
 
-public class BaseFarazSmsRequest
+public record BaseFarazSmsRequest
 {
     public string Username { get; set; }
     public string? Password { get; set; }

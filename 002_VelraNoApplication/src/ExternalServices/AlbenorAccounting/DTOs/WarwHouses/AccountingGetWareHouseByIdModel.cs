@@ -3,6 +3,7 @@ using VelraNo.Domain.Entities.MaterialBuy;
 using VelraNo.Domain.Entities.MaterialSale;
 
 namespace VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.WarwHouses;
+using SaleFactor = VelraNo.Domain.Entities.MaterialSale.SaleFactor;
 
 public class AccountingGetWareHouseByIdModel
 {

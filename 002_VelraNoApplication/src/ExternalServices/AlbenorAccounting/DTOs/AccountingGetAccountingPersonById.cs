@@ -1,7 +1,6 @@
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 using VelraNo.Domain.Entities.RecentlyAdded;
 
-namespace VelraNo.Application.ExternalServices.AlbenorAccounting;
+namespace VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 
 public record AccountingGetAccountingPersonById
 {

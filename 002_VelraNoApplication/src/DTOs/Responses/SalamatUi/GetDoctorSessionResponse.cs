@@ -1,4 +1,4 @@
-namespace VelraNo.Application.DTOs.Responses.Doctor;
+namespace VelraNo.Application.DTOs.Responses.SalamatUi;
 
 public class GetDoctorSessionResponse
 {

@@ -1,4 +1,4 @@
-namespace VelraNo.Application.DTOs.Responses.Patient;
+namespace VelraNo.Application.DTOs.Responses.SalamatUi;
 
 public class GetPatientSessionResponse
 {

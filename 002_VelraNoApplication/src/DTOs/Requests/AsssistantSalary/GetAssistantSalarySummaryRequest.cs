@@ -1,4 +1,4 @@
-namespace VelraNo.Application.DTOs.Requests.Report;
+namespace VelraNo.Application.DTOs.Requests.AsssistantSalary;
 
 public class GetAssistantSalarySummaryRequest
 {

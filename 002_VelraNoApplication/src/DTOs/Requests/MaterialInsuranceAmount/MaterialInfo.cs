@@ -1,5 +1,0 @@
-namespace VelraNo.Application.DTOs.Requests.MaterialInsuranceAmount;
-
-public class MaterialInfo
-{
-}

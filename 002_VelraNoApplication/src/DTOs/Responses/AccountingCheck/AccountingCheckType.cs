@@ -1,5 +1,0 @@
-namespace VelraNo.Application.DTOs.Responses.AccountingCheck;
-
-public class AccountingCheckType
-{
-}

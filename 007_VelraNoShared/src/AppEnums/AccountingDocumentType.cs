@@ -1,0 +1,14 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace VelraNo.Shared.AppEnums;
+
+/// <summary>
+/// The kind of an accounting document: a daily document, the document of one reception, or the
+/// one document that gathers several receptions.
+/// </summary>
+public enum AccountingDocumentType
+{
+    [Display(Name = "روزانه")] Daily = 1,
+    [Display(Name = "سند پذیرش")] ReceptionAccountDocument = 2,
+    [Display(Name = "سند تجمیعی پذیرش")] ConsolidatedReceptionAccountDocument = 3
+}
