@@ -57,7 +57,7 @@ public class DentalService : IDentalService, IScopedDependency
 
         // The null-conditional chain covers receptions that have no doctor or expertise, so these
         // throw the specialty error rather than a NullReferenceException.
-        if (reception.Doctor?.Expertise?.SpecializedModules == null || reception.Doctor.Expertise.SpecializedModules.All(x => x.Key != SpecializedDoctorModules.DentalGroups))
+        if (reception.Doctor?.Expertise?.SpecializedModules == null || reception.Doctor.Expertise.SpecializedModules.All(x => x.Key != SpecializedDoctorModules.Dental))
         {
             throw new BadRequestException(
                 "شرط تخصص برای ثبت خدمات دندان پزشکی رعایت نشده است");
