@@ -21,26 +21,18 @@ using System.Threading.Tasks;
 using VelraNo.Domain.Entities.SupplementaryInsurances;
 using System.IO;
 using VelraNo.Domain.Entities;
-using VelraNo.Shared.Extensions;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Primitives;
 using Newtonsoft.Json;
 using VelraNo.Application.Models;
-using VelraNo.Shared.Models;
-using VelraNo.Services.Helpers;
 using Microsoft.Extensions.Hosting;
 using VelraNo.Domain.Entities.RecentlyAdded;
-using VelraNo.Domain.Entities.Tariff;
-using VelraNo.Domain.Entities.Financial;
-using VelraNo.Domain.Entities.Tariff.Enums;
 using DNTCommon.Web.Core;
-using VelraNo.Application.DTOs.Requests.Common;
 using VelraNo.Shared;
 using VelraNo.Domain.Entities.CustomerClub;
 using VelraNo.Application.DTOs.Requests.CenterTariff;
 using VelraNo.Application.DTOs.Requests.DoctorService;
 using VelraNo.Application.DTOs.Responses.DoctorService;
-using VelraNo.Domain.Entities.FinantialTransactions;
 
 namespace VelraNo.Infrastructure.Services;
 

@@ -14,10 +14,8 @@ using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
-using VelraNo.Services.Extentions.SystemException;
 using VelraNo.Services.Responses.PagedList;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Shared.Classes;
 using CenterTariffServiceEntity = VelraNo.Domain.Entities.CenterService.CenterTariffService;
 
 namespace VelraNo.Infrastructure.Services;

@@ -6,8 +6,6 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.DoneService;
 using VelraNo.Application.DTOs.Requests.GeneralHealthInfo;
-using VelraNo.Application.DTOs.Requests.Pro;
-using VelraNo.Application.DTOs.Requests.Referral;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;

@@ -6,7 +6,6 @@ using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.CenterService;
 using VelraNo.Application.DTOs.Requests.InsuranceContract;
 using VelraNo.Application.DTOs.Requests.AlbenorLog;
-using VelraNo.Application.DTOs.Requests.StaffService;
 using VelraNo.Application.DTOs.Responses;
 using VelraNo.Application.DTOs.Responses.InsuranceContract;
 using VelraNo.Application.Exceptions;

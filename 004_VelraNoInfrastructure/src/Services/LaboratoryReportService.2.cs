@@ -5,7 +5,6 @@ using VelraNo.Application.DTOs.Requests.Laboratory;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Extensions;
 using VelraNo.Application.Helpers;
-using VelraNo.Common.Extensions;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.Laboratory;

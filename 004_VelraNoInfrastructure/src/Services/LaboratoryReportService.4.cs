@@ -1,24 +1,16 @@
 using AutoMapper;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Application.Services.Common;
 using DNTPersianUtils.Core;
 using HtmlAgilityPack;
 using Microsoft.Data.SqlClient;
 using Microsoft.EntityFrameworkCore;
 using VelraNo.Application;
-using VelraNo.Application.Contracts.Persistence;
-using VelraNo.Application.DTOs.CenterService;
-using VelraNo.Application.DTOs.Common;
-using VelraNo.Application.DTOs.Dashboard.Dto;
-using VelraNo.Application.DTOs.Dashboard.Request;
-using VelraNo.Application.DTOs.Reception;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.Laboratory;
-using VelraNo.Domain.Enums;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
 using System;
@@ -26,7 +18,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using VelraNo.Application.DTOs.Requests.ReceptionResult;
 using VelraNo.Application.DTOs.Requests.CenterSetting;
-using VelraNo.Application.Contracts.Services.Reception;
 
 namespace VelraNo.Infrastructure.Services
 {

@@ -12,7 +12,6 @@ using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Responses.PagedList;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Shared.Exceptions;
 
 namespace VelraNo.Infrastructure.Services;
 

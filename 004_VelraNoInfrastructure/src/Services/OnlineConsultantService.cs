@@ -11,7 +11,6 @@ using VelraNo.Application.Extensions;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
 using VelraNo.Persistence.DataContext;
-using VelraNo.Shared.Extensions;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -13,7 +13,6 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Application.Extensions;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
-using VelraNo.Domain.Entities900s;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;

@@ -12,7 +12,6 @@ using VelraNo.Domain.Entities;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
-using VelraNo.Shared.Extensions;
 
 namespace VelraNo.Infrastructure.Services;
 

@@ -2,7 +2,6 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Application.DTOs.Requests.ServiceDetail;
 using VelraNo.Application.DTOs.Requests.ServiceDetailFormula;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;

@@ -12,7 +12,6 @@ using VelraNo.Application.DTOs.Requests.Center;
 using VelraNo.Shared.AppEnums;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities.CenterService;
-using VelraNo.Domain.Entities.TaminService;
 using VelraNo.Application.Contracts.Services.Common;
 
 namespace VelraNo.Infrastructure.Services;

@@ -8,7 +8,6 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Application.Helpers;
 using VelraNo.Application.Extensions;
-using VelraNo.Domain.Entities.Enabled;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 using VelraNo.Domain.Entities;

@@ -268,7 +268,7 @@ public class VisitNoteService : IVisitNoteService, IScopedDependency
                     Code = code!,
                     Text = text!,
                     Text2 = text2!,
-                    Type= VisitNoteType.Diagonosis
+                    Type= VisitNoteType.Diagnosis
                 });
             }
 

@@ -159,7 +159,7 @@ public class WiseTextService : IWiseTextService, IScopedDependency
         var userId = _contextAccessor.HttpContext.User.Identity.GetUserId();
 
         var userType = await _context.UserType
-            .AnyAsync(x => x.UserId == userId && x.UserTypeId == Domain.Shared.AppEnums.UserType.Admin);
+            .AnyAsync(x => x.UserId == userId && x.UserTypeId == AppUserType.Admin);
 
         if (!userType)
         {
