@@ -5,7 +5,7 @@ using VelraNo.Persistence.DataContext;
 using System;
 namespace VelraNo.Infrastructure.Services
 {
-    public class TreatmentPeriodTimeServicesService : ITreatmentPeriodTimeServicesService, IScopedDependency
+    public class TreatmentPeriodTimeServicesService : ITreatmentPeriodTimeServicesService, ITransientDependency
     {
         private readonly ApplicationDbContext _context;
 
