@@ -1,7 +1,7 @@
 using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.Contracts.Services;
-using VelraNo.Application.DTOs.Requests.AsistantOnlineReserveTime;
+using VelraNo.Application.DTOs.Requests.AssistantReserveTime;
 using VelraNo.Application.DTOs.Responses.AssitantReserveTime;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Helpers;

@@ -4,7 +4,6 @@ using LicenseManager.Services.Services;
 using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Application.DTOs.Requests.AsistantOnlineReserveTime;
 using VelraNo.Application.DTOs.Requests.AssistantReserveTime;
 using VelraNo.Application.DTOs.Requests.AlbenorLog;
 using VelraNo.Application.DTOs.Requests.ReserveTime;

@@ -10,7 +10,6 @@ using VelraNo.Application.DTOs.Requests.ReserveTime;
 using VelraNo.Application.DTOs.Requests.Sms;
 using VelraNo.Application.DTOs.Responses;
 using VelraNo.Application.DTOs.Responses.DoctorQueue;
-using VelraNo.Application.DTOs.Responses.OnlineRerserveTime;
 using VelraNo.Application.DTOs.Responses.ReserveTimes;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Extensions;

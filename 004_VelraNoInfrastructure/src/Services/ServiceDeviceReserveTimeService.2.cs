@@ -3,7 +3,6 @@ using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
 using VelraNo.Application.DTOs.Requests.ServiceDevice;
-using VelraNo.Application.DTOs.Requests.ServiceDeviceReseveTime;
 using VelraNo.Application.DTOs.Responses.ServiceDevice;
 using VelraNo.Application.DTOs.Responses.ServiceDeviceReserveTime;
 using VelraNo.Application.Exceptions;

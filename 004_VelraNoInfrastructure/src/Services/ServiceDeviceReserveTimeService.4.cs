@@ -13,7 +13,6 @@ using VelraNo.Domain.Entities.Physiotherapy;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Application.DTOs.Requests.ServiceDeviceReseveTime;
 using VelraNo.Application.Extensions;
 
 namespace VelraNo.Infrastructure.Services;

@@ -1,7 +1,6 @@
 using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Application.DTOs.Requests.ServiceDeviceReseveTime;
 using VelraNo.Application.DTOs.Responses.ServiceDeviceReserveTime;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Helpers;

@@ -5,7 +5,6 @@ using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.AlbenorLog;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
 using VelraNo.Application.DTOs.Requests.Sms;
-using VelraNo.Application.DTOs.Requests.ServiceDeviceReseveTime;
 using VelraNo.Application.DTOs.Responses.ServiceDeviceReserveTime;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Extensions;
@@ -128,9 +127,9 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
                         SendDate = date2,
                         Mobiles = [patient.SmsPhone],
                         Text = text,
-                    } , addToSheduleList: true);
+                    } , true);
                 
-                    queueSmsId = res.ScheduledSmsId;
+                    queueSmsId = res.messageCode;
                 }
                 catch (Exception)
                 {
