@@ -165,7 +165,7 @@ public partial class AssistantReserveTimeService(ApplicationDbContext context, I
         await albenorLogService.AddLogsAsync(new()
         {
             ObjectCreationDate = request.RequestDate,
-            LogType = PrilalorLogType.ReservetimePatient,
+            LogType = PrilalorLogType.AssistantReserveTime,
             PatientId = request.PatientId,
             AssistantId = request.AssistantId,
             Description =$" دستیار {assistantFullName} \r\n, نوبت : {patient?.User?.FirstName} {patient?.User?.LastName}-{request.RequestDate.Date.ToJalaliDate()}:{string.Join(',',request.RequestTimes.Select(x=>x.To24Time()))}",
@@ -180,7 +180,7 @@ public partial class AssistantReserveTimeService(ApplicationDbContext context, I
                     ClinicId = centerSetting.ClinicId,
                     OfficeId = centerSetting.OfficeId,
                     Mobile = patient?.SmsPhone,
-                    PatternType = SmsPatternType.ReservetimePatient,
+                    PatternType = SmsPatternType.AddReserveTime2,
                     PatternValues =
                     [
                         centerName, request.RequestDate.ToJalaliDate(), request.RequestTimes.FirstOrDefault().To24Time(),

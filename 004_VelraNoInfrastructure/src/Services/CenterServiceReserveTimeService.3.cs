@@ -63,7 +63,7 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
         await context.SaveChangesAsync();
         await log.AddLogsAsync(new()
         {
-            LogType = PrilalorLogType.DoctorCanceledReceptionViaSoftware,
+            LogType = PrilalorLogType.DeleteReserveTime,
             PatientId = queue.PatientId,
             DoctorId = queue.DoctorId
         });
@@ -81,7 +81,7 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
                     ClinicId = center.ClinicId,
                     OfficeId = center.OfficeId,
                     Mobile = queue.Patient.SmsPhone,
-                    PatternType = SmsPatternType.PatientReservationCancelledByDoctor,
+                    PatternType = SmsPatternType.CancelReserveTime,
                     PatternValues = [queue.Date.ToJalaliDate(), centerName]
                 });
             }

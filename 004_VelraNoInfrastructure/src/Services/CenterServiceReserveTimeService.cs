@@ -159,7 +159,7 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
         {
             ClinicId = centerInfo.ClinicId,
             OfficeId = centerInfo.OfficeId,
-            LogType = PrilalorLogType.ReserveCenterServiceShiftRange,
+            LogType = PrilalorLogType.ReserveTime,
             PatientId = reserveTimeDto.PatientId
         });
 
@@ -172,7 +172,7 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
                     ClinicId = centerSetting.ClinicId,
                     OfficeId = centerSetting.OfficeId,
                     Mobile = patient?.SmsPhone,
-                    PatternType = SmsPatternType.ReserveQueue,
+                    PatternType = SmsPatternType.AddReserveTime,
                     PatternValues =
                     [
                         centerName, reserveTimeDto.RequestDate.ToJalaliDate(),

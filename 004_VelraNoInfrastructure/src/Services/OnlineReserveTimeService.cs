@@ -239,7 +239,7 @@ public class OnlineReserveTimeService : IOnlineReserveTimeService, IScopedDepend
                 ClinicId = dto.CenterType == CenterType.Clinic ? dto.CenterId : null,
                 IsCenterSms = true,
                 Mobile = dto.Mobile,
-                PatternType = SmsPatternType.OilineReserveTimeSms,
+                PatternType = SmsPatternType.ConfirmCode,
                 PatternValues = new[] { randomCode.ToString() }
             });
     }

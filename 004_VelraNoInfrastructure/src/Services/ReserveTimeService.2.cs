@@ -183,7 +183,7 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
         {
             ClinicId = centerInfo.ClinicId,
             OfficeId = centerInfo.OfficeId,
-            LogType = PrilalorLogType.AddDoctorQueue,
+            LogType = PrilalorLogType.ReserveTime,
             PatientId = reserveTimeDto.PatientId,
             DoctorId = reserveTimeDto.DoctorId,
         });
@@ -196,7 +196,7 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
                     ClinicId = centerSetting.ClinicId,
                     OfficeId = centerSetting.OfficeId,
                     Mobile = patient?.SmsPhone,
-                    PatternType = SmsPatternType.GetQueue,
+                    PatternType = SmsPatternType.AddReserveTime,
                     PatternValues = [centerName, reserveTimeDto.RequestDate.ToJalaliDate(), reserveTimeDto.RequestTimes[0].ToString(@"hh\:mm")]
                 });
             }
@@ -239,7 +239,7 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
         await _log.AddLogsAsync(new AddLogDto
         {
             ObjectCreationDate = queue.Date,
-            LogType = PrilalorLogType.DeletedDoctorQueue,
+            LogType = PrilalorLogType.DeleteReserveTime,
             PatientId = queue.PatientId,
             DoctorId = queue.DoctorId,
             Description =
@@ -258,7 +258,7 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
                     ClinicId = centerSetting.ClinicId,
                     OfficeId = centerSetting.OfficeId,
                     Mobile = queue.Patient.SmsPhone,
-                    PatternType = SmsPatternType.CancelQueue,
+                    PatternType = SmsPatternType.CancelReserveTime,
                     PatternValues = [queue.Date.ToJalaliDate(), centerName]
                 });
             }

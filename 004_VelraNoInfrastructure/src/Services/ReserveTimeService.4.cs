@@ -88,7 +88,7 @@ namespace VelraNo.Infrastructure.Services
                 {
                     ClinicId = centerInfo.ClinicId,
                     OfficeId = centerInfo.OfficeId,
-                    LogType = PrilalorLogType.DeleteDoctorQueue,
+                    LogType = PrilalorLogType.DeleteAllReserveTime,
                     Description = string.Join(',', details),
                     ObjectCreationDate = deleteAllTimesDto.RequestDate,
                 });
@@ -108,7 +108,7 @@ namespace VelraNo.Infrastructure.Services
                         ClinicId = centerSetting.ClinicId,
                         OfficeId = centerSetting.OfficeId,
                         Mobile = item.Patient!.SmsPhone,
-                        PatternType = SmsPatternType.CancelDoctorQueue,
+                        PatternType = SmsPatternType.CancelAllReserveTime,
                         PatternValues =
                         [
                             deleteAllTimesDto.RequestDate.ToJalaliDate(),
@@ -125,7 +125,7 @@ namespace VelraNo.Infrastructure.Services
                         ClinicId = centerSetting.ClinicId,
                         OfficeId = centerSetting.OfficeId,
                         Mobile = item.Patient!.SmsPhone,
-                        PatternType = SmsPatternType.CancelDoctorQueue,
+                        PatternType = SmsPatternType.CancelAllReserveTime,
                         PatternValues =
                         [
                             deleteAllTimesDto.RequestDate.ToJalaliDate(),

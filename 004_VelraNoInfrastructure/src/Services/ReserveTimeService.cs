@@ -272,7 +272,7 @@ namespace VelraNo.Infrastructure.Services
                 ObjectCreationDate = reserveTimeDto.RequestDate,
                 ClinicId = centerInfo.ClinicId,
                 OfficeId = centerInfo.OfficeId,
-                LogType = PrilalorLogType.CreateReserveQueue,
+                LogType = PrilalorLogType.ReserveTime,
                 PatientId = reserveTimeDto.PatientId,
                 DoctorId = reserveTimeDto.DoctorId,
                 Description =
@@ -290,7 +290,7 @@ namespace VelraNo.Infrastructure.Services
                         ClinicId = centerInfo.ClinicId,
                         OfficeId = centerInfo.OfficeId,
                         Mobile = patient?.SmsPhone,
-                        PatternType = SmsPatternType.ReserveTime,
+                        PatternType = SmsPatternType.AddReserveTime2,
                         PatternValues = new string[]
                                             {
                                                 centerName,

@@ -64,14 +64,14 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
             .Select(x => x.Name).FirstOrDefaultAsync();
         await _log.AddLogsAsync(new AddLogDto
         {
-            LogType = PrilalorLogType.DeleteDoctorReserveTime,
+            LogType = PrilalorLogType.DeleteReserveTime,
             PatientId = queue.PatientId,
             DoctorId = queue.DoctorId,
         });
         await _log.AddLogsAsync(new AddLogDto
         {
             ObjectCreationDate = queue.Date,
-            LogType = PrilalorLogType.DeleteServiceDeviceReserveTime,
+            LogType = PrilalorLogType.ServiceDeviceDeleteReserveTime,
             PatientId = queue.PatientId,
             ServiceDeviceId = queue.ServiceDeviceId,
             Description =
@@ -90,7 +90,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
                     ClinicId = center.ClinicId,
                     OfficeId = center.OfficeId,
                     Mobile = queue.Patient.SmsPhone,
-                    PatternType = SmsPatternType.SendSmsDeleteQueue,
+                    PatternType = SmsPatternType.CancelReserveTime,
                     PatternValues = new string[] { queue.Date.ToJalaliDate(), centerName }
                 });
             }

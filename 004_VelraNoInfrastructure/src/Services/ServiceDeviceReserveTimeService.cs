@@ -197,7 +197,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
         await _log.AddLogsAsync(new AddLogDto()
         {
             ObjectCreationDate = reserveTimeDto.RequestDate,
-            LogType = PrilalorLogType.NobatDelivery,
+            LogType = PrilalorLogType.ServiceDeviceReserveTime,
             PatientId = reserveTimeDto.PatientId,
             ServiceDeviceId = reserveTimeDto.ServiceDeviceId,
             Description = $" دستگاه {serviceDeviceName} \r\n, نوبت : {patient?.User?.FirstName} {patient?.User?.LastName}-{reserveTimeDto.RequestDate.ToJalaliDate()}:{reserveTimeDto.RequestTimes[0].To24Time()}",
@@ -212,7 +212,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
                     ClinicId = centerSetting.ClinicId,
                     OfficeId = centerSetting.OfficeId,
                     Mobile = patient.SmsPhone,
-                    PatternType = SmsPatternType.GetQueue,
+                    PatternType = SmsPatternType.AddReserveTime2,
                     PatternValues =
                     [
                         centerName,
