@@ -3,7 +3,6 @@ using DNTCommon.Web.Core;
 using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Application.DTOs.Requests.Physiotherapy;
 using VelraNo.Application.DTOs.Requests.Sms;
 using VelraNo.Application.DTOs.Requests.TreatmentPeriod;
 using VelraNo.Application.DTOs.Responses;
@@ -15,7 +14,6 @@ using VelraNo.Domain.Entities.Physiotherapy;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Services.Dto.Requests;
-using VelraNo.Services.Dto.Responses;
 using VelraNo.Shared.Constants;
 using ISmsService = LicenseManager.Services.Services.ISmsService;
 

@@ -14,7 +14,6 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Physiotherapy;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Services.Dto.Requests;
-using VelraNo.Services.Dto.Responses;
 
 namespace VelraNo.Infrastructure.Services;
 
