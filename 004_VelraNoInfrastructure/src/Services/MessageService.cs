@@ -5,7 +5,6 @@ using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.DefaultChatMessages;
-using VelraNo.Application.DTOs.Requests.ExtraService;
 using VelraNo.Application.DTOs.Requests.Message;
 using VelraNo.Application.DTOs.Responses.Message;
 using VelraNo.Application.Exceptions;

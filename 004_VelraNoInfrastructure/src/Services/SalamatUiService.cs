@@ -11,7 +11,6 @@ using VelraNo.Application.DTOs.Responses.Patient;
 using VelraNo.Application.DTOs.Responses.SalamatUi;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.EPresServiceApi;
-using VelraNo.Application.ExternalServices.Salamat.SalamatConstants;
 using VelraNo.Application.ExternalServices.Salamat.SalamatModels.dto;
 using VelraNo.Application.ExternalServices.Salamat.SalamatModels.response;
 using VelraNo.Application.Extensions;

@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Responses.Drugs;
-using VelraNo.Application.ExternalServices.ArmedForces.DTOs.ArmedForcedGetServicesModel;
+using static VelraNo.Application.ExternalServices.ArmedForces.DTOs.ArmedForcedGetServicesModel;
 using VelraNo.Application.ExternalServices.EPresServiceApi;
 using VelraNo.Application.ExternalServices.EPresServiceApi.DTOs;
 using VelraNo.Shared.Common;

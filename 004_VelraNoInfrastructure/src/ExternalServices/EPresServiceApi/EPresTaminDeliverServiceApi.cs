@@ -1,3 +1,5 @@
+using VelraNo.Shared.Common;
+using Microsoft.Extensions.Options;
 using System.Collections.Specialized;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
@@ -20,6 +22,15 @@ public class EPresTaminDeliverServiceApi : BaseEpresApiService, IEPresTaminDeliv
     private IHttpService _httpService;
     private IHttpContextAccessor _httpContextAccessor;
     private IAppSettingService _appSettingService;
+
+    public EPresTaminDeliverServiceApi(IHttpService httpService, ICacheService cacheService, IHttpContextAccessor httpContextAccessor,
+        IJwtService jwtService, IOptions<AppConfiguration> options, IAppSettingService appSettingService)
+        : base(cacheService, httpContextAccessor, jwtService, options)
+    {
+        _httpService = httpService;
+        _httpContextAccessor = httpContextAccessor;
+        _appSettingService = appSettingService;
+    }
 
     public async Task<TaminDeliverBaseResponse<List<TaminDeliverGetParaEpresListDto>>> GetParaEPrescListAsync(string nationalCode, string trackingCode)
     {

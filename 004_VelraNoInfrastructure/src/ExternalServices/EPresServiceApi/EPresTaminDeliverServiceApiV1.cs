@@ -1,3 +1,5 @@
+using VelraNo.Shared.Common;
+using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
@@ -17,6 +19,14 @@ public class EPresTaminDeliverServiceApiV1 : BaseEpresApiService, ISingletonDepe
 {
     private IHttpService _eService;
     private IHttpContextAccessor _contextAccessor;
+
+    public EPresTaminDeliverServiceApiV1(IHttpService eService, ICacheService cacheService, IHttpContextAccessor contextAccessor,
+        IJwtService jwtService, IOptions<AppConfiguration> options)
+        : base(cacheService, contextAccessor, jwtService, options)
+    {
+        _eService = eService;
+        _contextAccessor = contextAccessor;
+    }
 
     public async Task<TaminDeliverBaseResponseV1<object>> GetAcceptableParTypesAsync()
     {

@@ -11,7 +11,6 @@ using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Domain.Entities;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
-using VelraNo.Services.Enum;
 using VelraNo.Shared.Common;
 using RestSharp;
 

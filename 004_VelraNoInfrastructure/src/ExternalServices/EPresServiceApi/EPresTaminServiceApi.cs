@@ -1,3 +1,5 @@
+using VelraNo.Shared.Common;
+using Microsoft.Extensions.Options;
 using System.Collections.Specialized;
 using System.Text.Json;
 using Microsoft.AspNetCore.Http;
@@ -12,7 +14,6 @@ using VelraNo.Application.ExternalServices.Tamin.TaminModels.dto;
 using VelraNo.Application.ExternalServices.Tamin.TaminModels.Response;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
-using VelraNo.Infrastructure.ExternalServices.EPresServiceApi.Utils;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
 using RestSharp;
@@ -24,6 +25,15 @@ public class EPresTaminServiceApi : BaseEpresApiService, IEPresTaminServiceApi, 
     private readonly IHttpService httpService;
     private readonly IHttpContextAccessor _httpContextAccessor;
     private readonly IAppSettingService _appSettingsService;
+
+    public EPresTaminServiceApi(IHttpService httpService, ICacheService cacheService, IHttpContextAccessor httpContextAccessor,
+        IJwtService jwtService, IOptions<AppConfiguration> options, IAppSettingService appSettingsService)
+        : base(cacheService, httpContextAccessor, jwtService, options)
+    {
+        this.httpService = httpService;
+        _httpContextAccessor = httpContextAccessor;
+        _appSettingsService = appSettingsService;
+    }
 
     #region Prescription
 

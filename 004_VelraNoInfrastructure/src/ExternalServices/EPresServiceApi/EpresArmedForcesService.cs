@@ -1,3 +1,5 @@
+using VelraNo.Shared.Common;
+using Microsoft.Extensions.Options;
 using DNTCommon.Web.Core;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
@@ -20,6 +22,14 @@ namespace VelraNo.Infrastructure.ExternalServices.EPresServiceApi
     {
         private IHttpService _httpService;
         private IHttpContextAccessor _contextAccessor;
+
+        public EpresArmedForcesService(IHttpService httpService, ICacheService cacheService, IHttpContextAccessor contextAccessor,
+            IJwtService jwtService, IOptions<AppConfiguration> options)
+            : base(cacheService, contextAccessor, jwtService, options)
+        {
+            _httpService = httpService;
+            _contextAccessor = contextAccessor;
+        }
         #region --[AUTH]
 
         public Task<List<ArmedForcesSendOtpDto.Response>> SendOtpAsync(ArmedForcesSendOtpDto.Request request)

@@ -3,7 +3,7 @@ using Newtonsoft.Json;
 using RestSharp;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Exceptions;
-using VelraNo.Application.ExternalServices.EvraFen.DTOs.GetEsbTokenModel;
+using static VelraNo.Application.ExternalServices.EvraFen.DTOs.GetEsbTokenModel;
 using VelraNo.Shared.Common;
 using System.Text.Json.Nodes;
 

@@ -4,11 +4,8 @@ using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Application.ExternalServices.FendeTraManagementOrganization.Contracts;
 using VelraNo.Application.ExternalServices.EvraFen;
-using VelraNo.Application.ExternalServices.EvraFen.DTOs.GetListOfUsersModel;
-using VelraNo.Application.ExternalServices.EvraFen.DTOs.GetProfileByNationalCodeModel;
-using VelraNo.Application.ExternalServices.EvraFen.DTOs.GetProfileByUsernameModel;
+using VelraNo.Application.ExternalServices.EvraFen.DTOs;
 using VelraNo.Shared.Common;
 using VelraNo.Shared.Extensions;
 

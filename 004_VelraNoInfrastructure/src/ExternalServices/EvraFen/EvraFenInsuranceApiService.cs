@@ -7,7 +7,6 @@ using VelraNo.Shared.Common;
 using RestSharp;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using static VelraNo.Application.ExternalServices.EvraFen.DTOs.VerfiyIdentificationModel;
 
 namespace VelraNo.Infrastructure.ExternalServices.EvraFen
 {
