@@ -7,3 +7,7 @@ global using VelraNo.Application.Contracts.Services.Common;
 global using VelraNo.Domain.Entities;
 global using VelraNo.Shared.AppEnums;
 global using AppEnums = VelraNo.Shared.AppEnums;
+global using VelraNo.Persistence.DataContext;
+global using VelraNo.Application.Helpers;
+global using VelraNo.Application.Exceptions;
+global using VelraNo.Application.DTOs.Requests.DoctorReasonForReference;

@@ -13,7 +13,6 @@ using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Shared.Extensions;
 
 namespace VelraNo.Infrastructure.Services;
 

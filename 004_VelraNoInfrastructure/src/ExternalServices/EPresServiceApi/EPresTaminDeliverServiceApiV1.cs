@@ -277,9 +277,9 @@ public class EPresTaminDeliverServiceApiV1 : BaseEpresApiService, ISingletonDepe
 
         var validationRes = doctorInfo.ValidateForServiceDelivery();
 
-        if (!validationRes.Succeed)
+        if (!validationRes.Success)
         {
-            throw new BadRequestException(validationRes.responseMessage);
+            throw new BadRequestException(validationRes.Message);
         }
 
         var headers = GetHeaders();

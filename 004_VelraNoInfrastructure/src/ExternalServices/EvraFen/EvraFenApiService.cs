@@ -7,7 +7,6 @@ using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.ExternalServices.EvraFen;
 using VelraNo.Application.ExternalServices.EvraFen.DTOs;
 using VelraNo.Shared.Common;
-using VelraNo.Shared.Extensions;
 
 namespace VelraNo.Infrastructure.ExternalServices.EvraFen;
 
