@@ -1,0 +1,117 @@
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace VelraNo.Tests.I9;
+
+/// <summary>
+/// Stands in for the outside servers that the I9 clients call (file store, tax, automation, SMS,
+/// e-prescription): a small HTTP server on 127.0.0.1 (a free port) that records each request and
+/// answers with the status and body the test sets; Drop makes it close the connection unanswered.
+/// </summary>
+public sealed class Loopback : IAsyncDisposable
+{
+    /// <summary>One request as received; Form holds the fields and, for each file, its name and text.</summary>
+    public record Call(string Method, string Path, string Query, Dictionary<string, string> Headers, string Body, Dictionary<string, string> Form);
+
+    private readonly WebApplication _app;
+    public List<Call> Calls { get; } = [];
+    public int Status { get; set; } = 200;
+    public string Reply { get; set; } = "{}";
+    public bool Drop { get; set; }
+    public string Url { get; private set; }
+
+    public Loopback()
+    {
+        var builder = WebApplication.CreateSlimBuilder();
+        builder.WebHost.UseUrls("http://127.0.0.1:0");
+        _app = builder.Build();
+        _app.Run(async ctx =>
+        {
+            Dictionary<string, string> form = null;
+            string body = null;
+            if (ctx.Request.HasFormContentType)
+            {
+                var read = await ctx.Request.ReadFormAsync();
+                form = read.ToDictionary(f => f.Key, f => f.Value.ToString());
+                foreach (var file in read.Files)
+                    form[file.Name] = file.FileName + ":" + await new StreamReader(file.OpenReadStream()).ReadToEndAsync();
+            }
+            else
+                body = await new StreamReader(ctx.Request.Body).ReadToEndAsync();
+            var headers = ctx.Request.Headers.ToDictionary(h => h.Key, h => h.Value.ToString(), StringComparer.OrdinalIgnoreCase);
+            Calls.Add(new Call(ctx.Request.Method, ctx.Request.Path, ctx.Request.QueryString.Value, headers, body, form));
+            if (Drop)
+            {
+                ctx.Abort();
+                return;
+            }
+            ctx.Response.StatusCode = Status;
+            ctx.Response.ContentType = "application/json";
+            await ctx.Response.WriteAsync(Reply);
+        });
+    }
+
+    public async Task StartAsync()
+    {
+        await _app.StartAsync();
+        Url = _app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.First();
+    }
+
+    /// <summary>The next answers: this status and body, and the calls recorded so far forgotten.</summary>
+    public void Answer(int status, string body)
+    {
+        Calls.Clear();
+        Status = status;
+        Reply = body;
+        Drop = false;
+    }
+
+    public async ValueTask DisposeAsync() => await _app.DisposeAsync();
+}
+
+/// <summary>
+/// The program's start with every outside address of the I9 clients pointed at one loopback server.
+/// </summary>
+public sealed class I9Fixture : IAsyncLifetime
+{
+    public Loopback Api { get; } = new();
+    public WebApplicationFactory<Program> Factory { get; private set; }
+
+    public async Task InitializeAsync()
+    {
+        await Api.StartAsync();
+        Factory = new WebApplicationFactory<Program>().WithWebHostBuilder(b =>
+        {
+            b.UseSetting("Setting:FileStoreBaseUrl", Api.Url);
+            b.UseSetting("Setting:TaxServiceBaseUrl", Api.Url);
+            b.UseSetting("Setting:AutomationBaseUrl", Api.Url);
+            b.UseSetting("Setting:AutomationAppId", "app-1");
+            b.UseSetting("Setting:AutomationSecretId", "secret-1");
+        });
+    }
+
+    /// <summary>The service as a request of the program gets it (scoped services from a new scope).</summary>
+    public T Get<T>() => Factory.Services.CreateScope().ServiceProvider.GetRequiredService<T>();
+
+    /// <summary>Runs the rest of the test as inside a request that carries this Authorization header.</summary>
+    public void AsRequest(string authorization)
+    {
+        var context = new DefaultHttpContext();
+        context.Request.Headers.Authorization = authorization;
+        Get<IHttpContextAccessor>().HttpContext = context;
+    }
+
+    public async Task DisposeAsync()
+    {
+        await Factory.DisposeAsync();
+        await Api.DisposeAsync();
+    }
+}
+
+[CollectionDefinition("I9")]
+public class I9Collection : ICollectionFixture<I9Fixture>;
