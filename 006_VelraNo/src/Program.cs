@@ -8,6 +8,7 @@ var builder = WebApplication.CreateBuilder(args);
 builder.Services.Configure<AppConfiguration>(builder.Configuration);
 builder.Services.AddHttpContextAccessor();
 builder.Services.AddMemoryCache();
+builder.Services.AddAutoMapper(typeof(Program).Assembly);
 // Until AddPersistence builds: the context factory it registers.
 builder.Services.AddDbContextFactory<ApplicationDbContext>(opt =>
 {
