@@ -1,0 +1,20 @@
+using System.Security.Claims;
+using System.Security.Principal;
+
+namespace VelraNo.Application.Extensions;
+
+/// <summary>
+/// The signed-in user as the request's identity carries it.
+/// </summary>
+public static class IdentityExtensions
+{
+    /// <summary>
+    /// The user id in the identity's NameIdentifier claim; 0, which no user has, when the identity
+    /// carries no such claim or it is not a number.
+    /// </summary>
+    public static int GetUserId(this IIdentity identity)
+    {
+        var value = (identity as ClaimsIdentity)?.FindFirst(ClaimTypes.NameIdentifier)?.Value;
+        return int.TryParse(value, out var userId) ? userId : 0;
+    }
+}
