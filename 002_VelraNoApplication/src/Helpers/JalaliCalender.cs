@@ -6,8 +6,9 @@ namespace VelraNo.Application.Helpers;
 /// <summary>
 /// Conversions between the Persian (Jalali) calendar and DateTime, built on PersianCalendar.
 /// Dates carry no time of day; a month runs from its first day to its last day, both inclusive.
+/// Stateless, so the start registers it once (ISingletonDependency) for the services that take it.
 /// </summary>
-public class JalaliCalender
+public class JalaliCalender : ISingletonDependency
 {
     private static readonly PersianCalendar Calendar = new();
 

@@ -12,7 +12,6 @@ using VelraNo.Application.DTOs.Requests.Report;
 using VelraNo.Application.DTOs.Requests.Reception;
 using VelraNo.Application.DTOs.Requests.SecretarySalary;
 using VelraNo.Domain.Entities;
-using VelraNo.Domain.Entities.CenterSetting;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Domain.Entities.SalarySetting;
 using VelraNo.Domain.Entities.SupplementaryInsurances;
