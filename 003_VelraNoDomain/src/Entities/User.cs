@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations.Schema;
 using VelraNo.Domain.Common;
+using VelraNo.Domain.Entities.CustomId;
 using VelraNo.Domain.Entities.FamilyMembers;
 using VelraNo.Domain.Entities.MaterialSale;
 using VelraNo.Domain.Entities.Physiotherapy;
@@ -67,6 +68,7 @@ public class User : BaseEntity
     public ICollection<SecretaryDepartment> SecretaryDepartments { get; set; }
     public ICollection<AssistantDetail> AssistantDetails { get; set; }
     public ICollection<DoctorsSecretary> SecretaryDoctors { get; set; }
+    public ICollection<CustomAssistantId> CustomAssistantIds { get; set; }
     public ICollection<Wallet> Wallets { get; set; }
     [InverseProperty(nameof(Message.Receiver))]
     /// <summary>
@@ -122,6 +124,14 @@ public class User : BaseEntity
     [InverseProperty(nameof(DoneService.Grabber))]
     public ICollection<DoneService> GrabbedServices { get; set; }
     public ICollection<TreatmentPeriodLog> TreatmentPeriodLogs { get; set; }
+
+    /// <summary>
+    /// First and last name with one space between; a missing part leaves only the space.
+    /// </summary>
+    public string GetFullName()
+    {
+        return FirstName + " " + LastName;
+    }
 
     /// <summary>
     /// The role checks below read UserTypes, so it must be loaded (filtered to a center when the
