@@ -17,6 +17,7 @@ builder.Services.AddDbContextFactory<ApplicationDbContext>(opt =>
     else
         opt.UseSqlServer(builder.Configuration.GetConnectionString("VelraNoConnection"), o => o.CommandTimeout(600));
 }, ServiceLifetime.Singleton);
+builder.Services.AddScoped<VelraNo.Domain.Repository.IUnitOfWork, VelraNo.Persistence.Repository.UnitOfWork>();
 
 // Every class marked IScopedDependency, ISingletonDependency or ITransientDependency is registered
 // as itself and against its own interfaces with that lifetime.
