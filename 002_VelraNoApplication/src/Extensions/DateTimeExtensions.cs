@@ -25,4 +25,53 @@ public static class DateTimeExtensions
     {
         return $"{date.ToJalaliDate()} {date:HH:mm}";
     }
+
+    /// <summary>
+    /// The time of day on a 24-hour clock, e.g. 14:05.
+    /// </summary>
+    public static string To24Time(this DateTime date)
+    {
+        return date.ToString("HH:mm");
+    }
+
+    public static string To24Time(this TimeSpan time)
+    {
+        return time.ToString(@"hh\:mm");
+    }
+
+    /// <summary>
+    /// Empty for no time.
+    /// </summary>
+    public static string To24Time(this TimeSpan? time)
+    {
+        return time?.To24Time() ?? string.Empty;
+    }
+
+    /// <summary>
+    /// The last moment of the day, 23:59:59.999, that an end time of 23:59 stands for.
+    /// </summary>
+    private static readonly TimeSpan FixTime = new(0, 23, 59, 59, 999);
+
+    /// <summary>
+    /// An end time in the day's last minute (23:59) becomes the day's last moment, so a range up
+    /// to it takes in the whole minute; any other time is kept.
+    /// </summary>
+    public static TimeSpan ToFixTime(this TimeSpan time)
+    {
+        return time.Hours == 23 && time.Minutes == 59 && time.Days == 0 ? FixTime : time;
+    }
+
+    public static TimeSpan? ToFixTime(this TimeSpan? time)
+    {
+        return time?.ToFixTime();
+    }
+
+    /// <summary>
+    /// Whether the time is the day's last moment that ToFixTime gives; such an end is compared
+    /// exactly, any other at minute precision.
+    /// </summary>
+    public static bool IsFixTime(this TimeSpan time)
+    {
+        return time == FixTime;
+    }
 }
