@@ -5,7 +5,6 @@ using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.AlbenorLog;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
 using VelraNo.Application.DTOs.Requests.Sms;
-using VelraNo.Application.DTOs.Requests.ServiceDeviceReseveTime;
 using VelraNo.Application.DTOs.Responses.ServiceDeviceReserveTime;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Extensions;
@@ -128,9 +127,9 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
                         SendDate = date2,
                         Mobiles = [patient.SmsPhone],
                         Text = text,
-                    } , addToSheduleList: true);
+                    } , true);
                 
-                    queueSmsId = res.ScheduledSmsId;
+                    queueSmsId = res.messageCode;
                 }
                 catch (Exception)
                 {
@@ -198,7 +197,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
         await _log.AddLogsAsync(new AddLogDto()
         {
             ObjectCreationDate = reserveTimeDto.RequestDate,
-            LogType = PrilalorLogType.NobatDelivery,
+            LogType = PrilalorLogType.ServiceDeviceReserveTime,
             PatientId = reserveTimeDto.PatientId,
             ServiceDeviceId = reserveTimeDto.ServiceDeviceId,
             Description = $" دستگاه {serviceDeviceName} \r\n, نوبت : {patient?.User?.FirstName} {patient?.User?.LastName}-{reserveTimeDto.RequestDate.ToJalaliDate()}:{reserveTimeDto.RequestTimes[0].To24Time()}",
@@ -213,7 +212,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
                     ClinicId = centerSetting.ClinicId,
                     OfficeId = centerSetting.OfficeId,
                     Mobile = patient.SmsPhone,
-                    PatternType = SmsPatternType.GetQueue,
+                    PatternType = SmsPatternType.AddReserveTime2,
                     PatternValues =
                     [
                         centerName,
