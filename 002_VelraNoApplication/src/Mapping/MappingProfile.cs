@@ -19,8 +19,8 @@ namespace VelraNo.Application.Mapping
             // everything else shows the unknown label.
             if (contract?.InsuranceId == null)
             {
-                return contract?.ContractType == InsuranceContractType.Cache
-                    ? InsuranceContractType.Cache.GetDisplayName()
+                return contract?.ContractType == InsuranceContractType.Cash
+                    ? InsuranceContractType.Cash.GetDisplayName()
                     : "نا مشخص";
             }
 
