@@ -1,5 +1,6 @@
 using VelraNo.Application.Contracts;
 using VelraNo.Application.Contracts.Services.Common;
+using VelraNo.Persistence;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.Common;
 using VelraNo.Stubs.PostgreSql;
@@ -9,15 +10,7 @@ builder.Services.Configure<AppConfiguration>(builder.Configuration);
 builder.Services.AddHttpContextAccessor();
 builder.Services.AddMemoryCache();
 builder.Services.AddAutoMapper(typeof(Program).Assembly);
-// Until AddPersistence builds: the context factory it registers.
-builder.Services.AddDbContextFactory<ApplicationDbContext>(opt =>
-{
-    if (builder.Configuration["DatabaseProvider"] == "PostgreSql")
-        opt.UsePostgreSqlStandIn(builder.Configuration.GetConnectionString("VelraNoConnection"));
-    else
-        opt.UseSqlServer(builder.Configuration.GetConnectionString("VelraNoConnection"), o => o.CommandTimeout(600));
-}, ServiceLifetime.Singleton);
-builder.Services.AddScoped<VelraNo.Domain.Repository.IUnitOfWork, VelraNo.Persistence.Repository.UnitOfWork>();
+builder.Services.AddPersistence(builder.Configuration);
 
 // Every class marked IScopedDependency, ISingletonDependency or ITransientDependency is registered
 // as itself and against its own interfaces with that lifetime.

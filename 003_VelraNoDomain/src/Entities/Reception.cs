@@ -83,6 +83,7 @@ namespace VelraNo.Domain.Entities
         public bool IsVisited { get; set; }
         [MaxLength(200)]
         public string Comment { get; set; }
+        public DateTime? CommentTime { get; set; }
         public bool IsTemporary { get; set; }
         public bool IsVisit { get; set; }
         [MaxLength(200)]
@@ -234,6 +235,15 @@ namespace VelraNo.Domain.Entities
         public ShiftTime ShiftTime { get; set; }
 
         #region methods
+        /// <summary>
+        /// Copies the assignees of the update model as they stand, so a null clears that assignee.
+        /// </summary>
+        public void MapReceptionUpdateModel(VelraNo.Domain.Models.ReceptionUpdateModel model)
+        {
+            AssistantId = model.AssistantId;
+            DoctorId = model.DoctorId;
+            ExternalDoctorId = model.ExternalDoctorId;
+        }
         /// <summary>
         /// Adds the center, doctor and service discounts of the done services. A null list counts
         /// as zero, and any total at or below zero returns 0, so a negative sum never reaches the

@@ -9,6 +9,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Configuration;
 using VelraNo.Application.Extensions;
+using VelraNo.Stubs.PostgreSql;
 
 namespace VelraNo.Persistence
 {
@@ -32,7 +33,7 @@ namespace VelraNo.Persistence
             // The factory is a singleton, so these options are built once and must not depend on
             // scoped services. CommandTimeout is in seconds: 600 allows each SQL command up to 10
             // minutes before it is aborted.
-            services.AddDbContextFactory<ApplicationDbContext>(opt => { opt.UseSqlServer(configuration.ConnectionStrings.VelraNoConnection, 
+            services.AddDbContextFactory<ApplicationDbContext>(opt => { if (conf["DatabaseProvider"] == "PostgreSql") opt.UsePostgreSqlStandIn(configuration.ConnectionStrings.VelraNoConnection); else opt.UseSqlServer(configuration.ConnectionStrings.VelraNoConnection, 
                 serverOption => serverOption.CommandTimeout(600)); }
                 , ServiceLifetime.Singleton);
 

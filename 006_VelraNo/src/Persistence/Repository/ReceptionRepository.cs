@@ -1,4 +1,3 @@
-using VelraNo.Domain.Constants;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Accounting;
 using VelraNo.Domain.Models;
@@ -248,21 +247,16 @@ namespace VelraNo.Persistence.Repository
         }
 
         /// <summary>
-        /// Loads the reception with its selected assistants so the mapping can change them, then
-        /// copies the new Status onto every done service and gallery of the reception. Nothing is
-        /// saved here; the caller must save the context for the reception and its children to be
-        /// written together.
+        /// Loads the reception with its selected assistants so the mapping can change them. Nothing
+        /// is saved here; the caller must save the context. (The reception's status is not copied to
+        /// its done services and galleries: a done service holds a lab-test status of its own and a
+        /// gallery holds none.)
         /// </summary>
         public async Task Update(ReceptionUpdateModel receptionUpdateModel)
         {
             var reception = await _context.Receptions.Include(r => r.ReceptionAssistantSelected)
                 .FirstOrDefaultAsync(r => r.Id == receptionUpdateModel.ReceptionId);
             reception.MapReceptionUpdateModel(receptionUpdateModel);
-            // Must run after the mapping, because it copies the Status the mapping has just set.
-            var doneServices = await _context.DoneServices.Where(x => x.ReceptionId == reception.Id).ToListAsync();
-            doneServices.ForEach(x => { x.Status = reception.Status; });
-            var galleries = await _context.Galleries.Where(x => x.ReceptionId == reception.Id).ToListAsync();
-            galleries.ForEach(x => { x.Status = reception.Status; });
         }
 
         public async Task<Reception?> GetWithReceptionPayment(int receptionId, BaseCenterDto centerInfo)
