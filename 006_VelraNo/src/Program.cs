@@ -28,6 +28,9 @@ foreach (var type in types)
 }
 
 var app = builder.Build();
+if (app.Configuration["DatabaseProvider"] == "PostgreSql")
+    using (var context = app.Services.GetRequiredService<IDbContextFactory<ApplicationDbContext>>().CreateDbContext())
+        PostgreSqlStandIn.CreateSchemaIfEmpty(context);
 foreach (var type in types.Where(t => typeof(IEndpoint).IsAssignableFrom(t)))
     ((IEndpoint)Activator.CreateInstance(type)!).MapEndpoint(app);
 app.Run();

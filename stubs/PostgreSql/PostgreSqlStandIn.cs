@@ -13,24 +13,33 @@ public static class PostgreSqlStandIn
     /// and the SQL Server forms in the model (bracketed names in index filters) are read in
     /// PostgreSQL's form.
     /// </summary>
-    public static DbContextOptionsBuilder UsePostgreSqlStandIn(this DbContextOptionsBuilder options, string connectionString)
+    public static TBuilder UsePostgreSqlStandIn<TBuilder>(this TBuilder options, string connectionString)
+        where TBuilder : DbContextOptionsBuilder
     {
         AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
-        return options.UseNpgsql(connectionString, o => o.CommandTimeout(600))
+        options.UseNpgsql(connectionString, o => o.CommandTimeout(600))
             .ReplaceService<IModelCustomizer, SqlServerFormsModelCustomizer>();
+        return options;
     }
 
     /// <summary>
     /// Creates the database and the schema from the model when the database is empty. The
-    /// functions that the model's default values call (NEWID()) are made first.
+    /// functions that the model's default values call (NEWID()) are made first. Programs started
+    /// together in one process (the tests) take turns, so only the first creates the schema.
     /// </summary>
     public static void CreateSchemaIfEmpty(DbContext context)
     {
-        var creator = context.GetService<IRelationalDatabaseCreator>();
-        if (!creator.Exists())
-            creator.Create();
-        context.Database.ExecuteSqlRaw("CREATE OR REPLACE FUNCTION newid() RETURNS uuid AS 'SELECT gen_random_uuid()' LANGUAGE SQL");
-        if (!creator.HasTables())
+        lock (SchemaLock)
+        {
+            var creator = context.GetService<IRelationalDatabaseCreator>();
+            if (!creator.Exists())
+                creator.Create();
+            if (creator.HasTables())
+                return;
+            context.Database.ExecuteSqlRaw("CREATE OR REPLACE FUNCTION newid() RETURNS uuid AS 'SELECT gen_random_uuid()' LANGUAGE SQL");
             creator.CreateTables();
+        }
     }
+
+    private static readonly object SchemaLock = new();
 }

@@ -193,6 +193,8 @@ namespace VelraNo.Persistence.DataContext
             {
                 entity.HasOne(s => s.Deliverer).WithMany(d => d.DeliveredServices).HasForeignKey(d => d.DeliveredBy).OnDelete(DeleteBehavior.Restrict);
                 entity.HasOne(s => s.Grabber).WithMany(d => d.GrabbedServices).HasForeignKey(d => d.GrabbedBy).OnDelete(DeleteBehavior.Restrict);
+                entity.HasOne(s => s.ResultSubmitter).WithMany().HasForeignKey(d => d.ResultSubmitterUserId).OnDelete(DeleteBehavior.Restrict);
+                entity.HasOne(s => s.StatusChanger).WithMany().HasForeignKey(d => d.StatusChangerUserId).OnDelete(DeleteBehavior.Restrict);
             });
 
             //owened configuration
@@ -202,6 +204,11 @@ namespace VelraNo.Persistence.DataContext
             _ = modelBuilder.Entity<CenterSetting>().OwnsMany(b => b.ReceptionSetting, b => b.ToJson());
             _ = modelBuilder.Entity<DoctorSetting>().OwnsOne(b => b.DoctorVitalSign, b => b.ToJson());
             _ = modelBuilder.Entity<BankTransaction>().OwnsMany(b => b.ReceptionIds, b => b.ToJson());
+            _ = modelBuilder.Entity<Clinic>().OwnsMany(b => b.SiamIds, b => b.ToJson());
+            // The modules and their names are kept as one JSON value in the expertise's row.
+            _ = modelBuilder.Entity<Expertise>().Property(x => x.SpecializedModules).HasConversion(
+                v => System.Text.Json.JsonSerializer.Serialize(v, (System.Text.Json.JsonSerializerOptions)null),
+                v => System.Text.Json.JsonSerializer.Deserialize<Dictionary<SpecializedDoctorModules, string>>(v, (System.Text.Json.JsonSerializerOptions)null));
 
 
 
