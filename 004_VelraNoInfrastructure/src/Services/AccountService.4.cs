@@ -14,7 +14,6 @@ using VelraNo.Application.ExternalServices.EvraFen;
 using VelraNo.Application.ExternalServices.EvraFen.DTOs;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
-using VelraNo.Persistence.Context;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
 

@@ -4,7 +4,6 @@ using DNTCommon.Web.Core;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.IdentityModel.Tokens;
-using VelraNo.Application.Contracts.Infrastructure;
 using VelraNo.Application.DTOs.Requests.User;
 using VelraNo.Application.DTOs.Responses.Clinic;
 using VelraNo.Application.DTOs.Responses.User;
@@ -16,8 +15,6 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Infrastructure.MultiPersistence;
-using VelraNo.Application.DTOs.Responses.Role;
 using VelraNo.Services.Dto.Requests;
 
 namespace VelraNo.Infrastructure.Services;

@@ -9,7 +9,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using VelraNo.Domain.Entities;
-using VelraNo.Application.ExternalServices.Salamat.SalamatAPIs;
 using VelraNo.Persistence;
 using VelraNo.Shared.AppEnums;
 

@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Assistant;
@@ -9,7 +8,6 @@ using VelraNo.Application.DTOs.Responses.Assitant;
 using VelraNo.Domain;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
-using VelraNo.Domain.Enums;
 
 namespace VelraNo.Infrastructure.Services;
 

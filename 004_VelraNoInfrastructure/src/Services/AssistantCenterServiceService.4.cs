@@ -11,14 +11,10 @@ using System.IO.Compression;
 using DNTPersianUtils.Core;
 using VelraNo.Domain.Common;
 using System.Linq.Expressions;
-using VelraNo.Application.DTOs.Responses.Doctor.DoctorStatDtos;
-using VelraNo.Infrastructure.Services.Jobs.Recurring;
-using VelraNo.Application.DTOs.Responses.ReceptionDashboardResponse;
 using Microsoft.AspNetCore.Http;
 using VelraNo.Application.DTOs.Requests.Assistant;
 using VelraNo.Application.DTOs.Responses.Assitant;
 using VelraNo.Domain.Entities.AccountingObjects;
-using VelraNo.Domain.Entities.Enums;
 
 namespace VelraNo.Infrastructure.Services;
 

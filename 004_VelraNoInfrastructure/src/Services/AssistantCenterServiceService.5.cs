@@ -10,7 +10,6 @@ using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Domain.Entities.CenterService;
-using VelraNo.Persistence.Contexts;
 using VelraNo.Persistence.Extensions;
 
 namespace VelraNo.Infrastructure.Services;

@@ -7,13 +7,11 @@ using VelraNo.Application;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.Helpers;
-using VelraNo.Persistence.Contexts;
 using System.Collections.Generic;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.DTOs.Requests.Assistant;
 using VelraNo.Application.DTOs.Responses.Assitant;
 using VelraNo.Domain.Entities.CenterService;
-using VelraNo.Application.Common.Models;
 using System;
 using AutoMapper;
 

@@ -6,7 +6,6 @@ using VelraNo.Application.DTOs.Responses.DoctorCenterService;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities.CenterService;
-using VelraNo.Domain.Entities.TariffCenter;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
 

@@ -1,17 +1,12 @@
 using Newtonsoft.Json;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Application.Contracts.Services.CostAndInsurance;
-using VelraNo.Application.Contracts.Services.DoctorCenterService;
 using VelraNo.Application.DTOs.Requests.DoctorCenterService;
 using VelraNo.Application.DTOs.Responses.Doctor;
 using VelraNo.Application.DTOs.Responses.DoctorCenterService;
 using VelraNo.Application.Extensions;
-using VelraNo.Application.Services.Helpers;
 using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Persistence.Extensions;
-using VelraNo.Shared.DTOs.CostAndInsurance;
-using VelraNo.Shared.Enums;
 
 namespace VelraNo.Infrastructure.Services;
 

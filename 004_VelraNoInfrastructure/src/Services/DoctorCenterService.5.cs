@@ -4,13 +4,11 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.DoctorCenterService;
 using VelraNo.Application.DTOs.Requests.Material;
-using VelraNo.Application.DTOs.Requests.ServiceDetail;
 using VelraNo.Application.DTOs.Responses.DoctorCenterService;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Domain.Entities.CenterService;
-using VelraNo.Infrastructure.Persistence;
 using VelraNo.Persistence.Extensions;
 
 namespace VelraNo.Infrastructure.Services

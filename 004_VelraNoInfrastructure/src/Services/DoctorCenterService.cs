@@ -1,19 +1,12 @@
 using System.Linq;
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.DoctorCenterService;
 using VelraNo.Application.DTOs.Responses.DoctorCenterService;
 using VelraNo.Application.DTOs.Responses.User;
-using VelraNo.Application.Features.CenterServices.Queries.GetDoctorCenterServices;
-using VelraNo.Application.Features.Doctors.Queries.GetDoctorByCode;
-using VelraNo.Application.Features.Doctors.Queries.GetDoctorByUserName;
-using VelraNo.Application.Features.Login.Queries.GetUserAndRoles;
-using VelraNo.Application.Features.Users.Queries.GetUserById;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
-using VelraNo.Domain.Entities.CustomIdGenerator;
 using VelraNo.Domain.Entities.Doctor.Request;
 
 namespace VelraNo.Infrastructure.Services;

@@ -5,7 +5,6 @@ using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.DTOs.Requests.IxlaLix;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.FileStore;
-using VelraNo.Application.ExternalServices.FileStore.DTOs.FileStoreGetMedicalFilesModel;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.Extensions;
@@ -17,7 +16,6 @@ using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Services.Responses.PagedList;
 using System.Data;
-using VelraNo.Application.Services.Gallery.Queries.GalleryFile;
 
 
 

@@ -7,11 +7,9 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Departmetns;
 using VelraNo.Application.DTOs.Requests.IxlaLix;
-using VelraNo.Application.Enums;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Extensions;
 using VelraNo.Application.Helpers;
-using VelraNo.Domain.Common.Enums;
 using VelraNo.Domain.Entities;
 using VelraNo.Services.Dto.Requests;
 

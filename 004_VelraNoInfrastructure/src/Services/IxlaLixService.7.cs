@@ -4,7 +4,6 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.IxlaLix;
 using VelraNo.Application.DTOs.Requests.Departmetns;
-using VelraNo.Application.DTOs.ResponseBase;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
 using VelraNo.Persistence.DataContext;

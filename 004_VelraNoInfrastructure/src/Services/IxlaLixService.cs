@@ -5,7 +5,6 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.IxlaLix;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
-using VelraNo.Application.DTOs.Services.Responses;
 using VelraNo.Application.ExternalServices.FileStore;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Extensions;

@@ -8,7 +8,6 @@ using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Services.Responses.PagedList;
-using static VelraNo.Application.Extensions.CollectionExtensions;
 
 namespace VelraNo.Infrastructure.Services;
 

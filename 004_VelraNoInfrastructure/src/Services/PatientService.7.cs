@@ -1,6 +1,5 @@
 using AutoMapper;
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Gateways;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Patient;
@@ -8,24 +7,16 @@ using VelraNo.Application.DTOs.Responses.Patient;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Extensions;
 using VelraNo.Application.Helpers;
-using VelraNo.Application.Helpers.Extensions;
-using VelraNo.Application.Wrappers;
 using VelraNo.Domain.Entities.CustomId;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Services.Responses.PagedList;
 using VelraNo.Persistence.Extensions;
-using VelraNo.Services.Consts;
-using VelraNo.Domain.Common.Enums;
 using VelraNo.Domain.Entities;
-using VelraNo.Services.Dto.Responses;
-using VelraNo.Application.DTOs.Responses.Patient.PatientGalleries;
 using VelraNo.Services.Dto.Requests;
-using VelraNo.Services.Wrappers.ApplicationResults;
 using VelraNo.Services.Dto;
 using DNTPersianUtils.Core;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 using System.Linq.Expressions;
-using VelraNo.Services.Requests;
 
 namespace VelraNo.Infrastructure.Services;
 

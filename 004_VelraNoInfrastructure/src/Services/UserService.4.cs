@@ -1,21 +1,16 @@
 using AutoMapper;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Repositories;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Application.DTOs.Requests.Login;
 using VelraNo.Application.DTOs.Requests.User;
 using VelraNo.Application.DTOs.Responses.User;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Common;
 using VelraNo.Domain.Entities;
-using VelraNo.Persistence.Context;
-using VelraNo.Services.Models;
 using VelraNo.Services.Responses.PagedList;
 using VelraNo.Shared.AppEnums;
 using System.ComponentModel.DataAnnotations;
-using static VelraNo.Application.Common.Exceptions;
 
 namespace VelraNo.Infrastructure.Services;
 

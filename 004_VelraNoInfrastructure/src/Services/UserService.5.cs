@@ -10,7 +10,6 @@ using VelraNo.Application.Extensions;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
-using VelraNo.Persistence.Contexts;
 using VelraNo.Shared.AppEnums;
 using System.Linq;
 
