@@ -23,3 +23,4 @@ global using VelraNo.Application.DTOs.Responses.PatientReminder;
 global using VelraNo.Application.DTOs.Responses.PatientReminderTracking;
 global using VelraNo.Domain.Entities.CenterService;
 global using VelraNo.Domain.Repository;
+global using LicenseManager.Services.Services;

@@ -19,7 +19,7 @@ namespace VelraNo.Infrastructure.Services;
 /// IScopedDependency lets Scrutor scanning register it with a scoped lifetime, so it shares the
 /// request's DbContext.
 /// </summary>
-public class AssistantCenterServiceService(
+public partial class AssistantCenterServiceService(
     ApplicationDbContext context,
     IMapper mapper,
     ICenterServiceDetailService centerServiceDetailService, ICenterSettingService centerSettingService,

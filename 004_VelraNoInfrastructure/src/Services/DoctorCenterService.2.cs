@@ -23,12 +23,12 @@ public partial class DoctorCenterService : IDoctorCenterService, IScopedDependen
     /// Every item is validated before any row is added, so one bad item throws and nothing from the
     /// batch is saved.
     /// </summary>
-    public async Task AddDoctorCenterServices(AddDoctorCenterServiceDto addDoctorCenterServiceDto)
+    public async Task AddDoctorCenterServiceAsync(AddDoctorCenterServiceDto addDoctorCenterServiceDto)
     {
         Ensure.ArgumentNotNull(addDoctorCenterServiceDto, nameof(addDoctorCenterServiceDto));
 
         // AllAsync is true when no doctor has this id, which also covers an empty Doctors table.
-        if (await _dbContext.Doctors.AllAsync(x =>
+        if (await ctx.Doctors.AllAsync(x =>
                 x.Id != addDoctorCenterServiceDto.DoctorId))
         {
             throw new BadRequestException("کد پزشک صحیح نمی باشد");
@@ -38,7 +38,7 @@ public partial class DoctorCenterService : IDoctorCenterService, IScopedDependen
         {
             // The service detail must belong to the same clinic and office as the request. Only
             // its id and cost are read, without tracking.
-            var serviceDetail = await _dbContext.CenterServiceDetails.AsNoTracking().Where(x =>
+            var serviceDetail = await ctx.CenterServiceDetails.AsNoTracking().Where(x =>
                     x.ServiceDetailId == item.ServiceDetailId && x.ClinicId == addDoctorCenterServiceDto.ClinicId &&
                     x.OfficeId == addDoctorCenterServiceDto.OfficeId)
                 .Select(x =>
@@ -81,7 +81,7 @@ public partial class DoctorCenterService : IDoctorCenterService, IScopedDependen
 
             // This checks only rows already in the database for the same doctor, service, clinic
             // and office.
-            if (await _dbContext.DoctorCenterServices.AnyAsync(x =>
+            if (await ctx.DoctorCenterServices.AnyAsync(x =>
                     x.DoctorId == addDoctorCenterServiceDto.DoctorId && x.ServiceDetailId == item.ServiceDetailId &&
                     x.ClinicId == addDoctorCenterServiceDto.ClinicId &&
                     x.OfficeId == addDoctorCenterServiceDto.OfficeId))
@@ -93,7 +93,7 @@ public partial class DoctorCenterService : IDoctorCenterService, IScopedDependen
 
         // These entities are built from the items changed in the loop above, so each cleared share
         // field is stored as null.
-        await _dbContext.DoctorCenterServices.AddRangeAsync(addDoctorCenterServiceDto.CenterServices!.Select(
+        await ctx.DoctorCenterServices.AddRangeAsync(addDoctorCenterServiceDto.CenterServices!.Select(
             addDoctorCenterService => new Domain.Entities.DoctorCenterService
             {
                 ClinicId = addDoctorCenterServiceDto.ClinicId,
@@ -106,6 +106,6 @@ public partial class DoctorCenterService : IDoctorCenterService, IScopedDependen
                 PaymentMethod = addDoctorCenterService.PaymentMethod
             }));
         // A single save writes the whole batch at once.
-        await _dbContext.SaveChangesAsync();
+        await ctx.SaveChangesAsync();
     }
 }

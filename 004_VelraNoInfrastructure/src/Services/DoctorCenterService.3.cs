@@ -11,10 +11,7 @@ using VelraNo.Services.Dto.Requests;
 
 namespace VelraNo.Infrastructure.Services;
 
-public partial class DoctorCenterService(
-	IApplicationDbContext db,
-	ICurrentUserService currentUserService) 
-	: IDoctorCenterService, IScopedDependency {
+public partial class DoctorCenterService : IDoctorCenterService, IScopedDependency {
 	#region Get
 
 	/// <summary>
@@ -22,18 +19,18 @@ public partial class DoctorCenterService(
 	/// and whether each service is auto-added. Throws BadRequestException when no doctor has the
 	/// given id.
 	/// </summary>
-	public async Task<IEnumerable<GetDoctorCenterServiceResponse>> GetDoctorCenterServices(GetDoctorCenterServicesParams parameters) {
+	public async Task<IEnumerable<GetDoctorCenterServiceResponse>> GetDoctorCenterServicesAsync(GetDoctorCenterServicesParams parameters) {
 		Ensure.ArgumentNotNull(parameters, nameof(parameters));
 		// AllAsync is true when no doctor matches the id, so the flag is set for an unknown doctor
 		// despite its name. An empty Doctors table also counts as unknown.
-		var isExistDoctor = await db.Doctors.AllAsync(x => x.Id != parameters.DoctorId);
+		var isExistDoctor = await ctx.Doctors.AllAsync(x => x.Id != parameters.DoctorId);
 		if (isExistDoctor) {
 			throw new BadRequestException(message: "کد پزشک صحیح نمی باشد");
 		}
-		var centerInfo = currentUserService.GetCenterId();
+		var centerInfo = drCenterServiceRepository.GetCenterId();
 		// The query is started here and awaited on the next line; the doctor's rows are needed in
 		// memory before the service-detail filter and the response mapping use them.
-		var drCenterServices = db.DoctorCenterServices.FilterCenter(centerInfo)
+		var drCenterServices = ctx.DoctorCenterServices.FilterCenter(centerInfo)
 								.Where(x => x.DoctorId == parameters.DoctorId)
 								.Select(x => new {
 									x.Id,
@@ -56,7 +53,7 @@ public partial class DoctorCenterService(
 		var drCenterServiceDetails = await drCenterServices;
 		// The custom-name include is limited to the current clinic and office, so FirstOrDefault
 		// in the mapping picks that center's name or yields null.
-		var query = db.CenterServiceDetails
+		var query = ctx.CenterServiceDetails
 			.FilterCenter(centerInfo)
 			.Include(x => x.ServiceDetail)
 				.ThenInclude(x => x.ServiceDetailCustomIds
@@ -74,7 +71,7 @@ public partial class DoctorCenterService(
 			.ToListAsync();
 		// Holds service detail ids, not row ids, so membership is tested against ServiceDetailId
 		// in the mapping.
-		var doctorAutoAddCenterServices = await db.AutoAddDoctorCenterServices.FilterCenter(centerInfo)
+		var doctorAutoAddCenterServices = await ctx.AutoAddDoctorCenterServices.FilterCenter(centerInfo)
 												.AsNoTracking()
 												.Where(x => x.DoctorId == parameters.DoctorId)
 												.Select(x => x.DoctorCenterService.ServiceDetailId)

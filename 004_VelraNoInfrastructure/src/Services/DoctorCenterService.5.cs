@@ -13,19 +13,19 @@ using VelraNo.Persistence.Extensions;
 
 namespace VelraNo.Infrastructure.Services
 {
-    public partial class DoctorCenterService(IDataBaseContext ctx, IMapper mapper, ICenterService drCenterServiceRepository, IMaterialService materialService) : IDoctorCenterService, IScopedDependency
+    public partial class DoctorCenterService(ApplicationDbContext ctx, IMapper mapper, ICenterService drCenterServiceRepository, ICenterServiceDetailService centerServiceDetailService, ICenterSettingService centerSettingService, IMaterialService materialService) : IDoctorCenterService, IScopedDependency
     {
         /// <summary>
         /// Returns the services the doctor may perform at the current center, with each entry's
         /// cost, child services, not-allowed and auto-add flags, and priced materials.
         /// </summary>
-        public async Task<IEnumerable<GetDoctorCenterServiceResponseForReception>> GetDoctorCenterServiceAsync(GetDoctorCenterServicesParameters request)
+        public async Task<IEnumerable<GetDoctorCenterServiceResponseForReception>> GetDoctorCenterServicesForReceptionAsync(GetDoctorCenterServicesParameters request)
         {
             Ensure.ArgumentNotNull(request, nameof(request));
             
             // A center that uses tariffs prices services per contract, so a contract id is
             // required before any lookup.
-            if (await ctx.DatabaseInfos.IsCenterUseTariffAsync())
+            if (await centerSettingService.IsCenterUseTariffAsync())
             {
                 if (request.InsuranceContractId == null)
                 {
@@ -158,7 +158,7 @@ namespace VelraNo.Infrastructure.Services
             {
                 // Cost is set on the entities before mapping so the mapper carries it into the
                 // response.
-                item.ServiceCost = await drCenterServiceRepository.GetCenterServiceCostAsync(item);
+                item.ServiceCost = await centerServiceDetailService.GetCenterServiceCostAsync(item);
             }
 
             var result = mapper.Map<List<GetDoctorCenterServiceResponseForReception>>(list);
