@@ -47,7 +47,7 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
                 // Only users who have the Assistant user type count as found. The name is loaded
                 // only for the duplicate message.
                 var assistant = await _context.Users
-                    .Where(x => x.Id == asId && x.UserTypes.Any(c => c.UserTypeId == UserType.UserTypeEnum.Assistant))
+                    .Where(x => x.Id == asId && x.UserTypes.Any(c => c.UserTypeId == AppUserType.Assistant))
                     .Select(x => new { x.FirstName, x.LastName }).FirstOrDefaultAsync();
 
                 if (assistant == null)

@@ -22,7 +22,7 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
         
         // A center that uses tariffs must send a contract id, so the checks below always see one
         // in that case.
-        var isCenterUseTariff = await _contractService.IsCenterUseTariffAsync();
+        var isCenterUseTariff = await _centerSettingService.IsCenterUseTariffAsync();
         if (isCenterUseTariff)
         {
             if (request.InsuranceContractId == null)
@@ -123,7 +123,7 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
         
         foreach (var row in list)
         {
-            row.ServiceCost = await _billingService.GetCenterServiceCostAsync(row);
+            row.ServiceCost = await _centerServiceDetailService.GetCenterServiceCostAsync(row);
         }
         
         var result = _mapper.Map<List<GetAssistantCenterServiceForReceptionResponse>>(list);

@@ -82,7 +82,7 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
             };
             result.Add(res);
         }
-        return result.ToPagedList<IxlaLixGetPatientAppointmentResponse, IxlaLixGetPatientAppointmentResponse>(mapper,  request.PageNumber, request.PageSize);
+        return result.ToPagedList<IxlaLixGetPatientAppointmentResponse, IxlaLixGetPatientAppointmentResponse>(_mapper,  request.PageNumber, request.PageSize);
     }
 
     public async Task<PagedList<IxlaLixGetCenterAppointmentResponse>> GetCenterAppointmentsAsync(IxlaLixGetCenterAppointmentParams request)
@@ -119,7 +119,7 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
             query = query.Where(x=>x.Date<=toDate);
         }
 
-        return await query.OrderBy(x=>x.Date).ToPagedList<DoctorReserveTime, IxlaLixGetCenterAppointmentResponse>(mapper,request.PageNumber,request.PageSize);
+        return await query.OrderBy(x=>x.Date).ToPagedList<DoctorReserveTime, IxlaLixGetCenterAppointmentResponse>(_mapper,request.PageNumber,request.PageSize);
     }
 
     public async Task<IxlaLixGetPatientByIdResponse> GetPatientByIdAsync(int patientId)
@@ -141,7 +141,7 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
         var patientQuery = _context.Galleries.Where(x => x.Patient.User.NationalCode == request.PatientNationalCode);
         
         var centerInfo = await GetCenterInfo(request.CenterId);
-        var result = await patientQuery.FilterCenter(centerInfo).ToPagedList<Gallery, GetPatientMedicalFileResponse>(mapper, request.PageNumber, request.PageSize);
+        var result = await patientQuery.FilterCenter(centerInfo).ToPagedList<Gallery, GetPatientMedicalFileResponse>(_mapper,  request.PageNumber, request.PageSize);
 
         var centerToken = _jwtService.CreateCenterToken(centerInfo);
         

@@ -303,26 +303,4 @@ public partial class PatientService : IPatientService, IScopedDependency
 
         return images;
     }
-
-    public async Task DebtSettlementAsync(PatientDebtSettlementDto debtSettlementDto)
-    {
-    }
-
-    public async Task<long> GetPatientBalanceAsync(GetPatientBalanceDto request)
-    {
-        // A missing patient id, an unknown patient and a patient with no payments all return 0.
-        if (!request.PatientId.HasValue)
-            return 0;
-
-        var patient = await context.Patients.FindAsync(request.PatientId);
-        if (patient is null)
-            return 0;
-
-        var payments = await context.Payments.Where(x => x.PatientId == patient.Id)
-            .AsNoTracking().ToListAsync();
-        if (payments.Count == 0)
-            return 0;
-
-        return 0;
-    }
 }

@@ -145,7 +145,7 @@ public partial class PatientService : IPatientService, IScopedDependency
             .FirstOrDefaultAsync();
     }
 
-    public async Task PayPatientDebtAsync(PatientDebtSettlementDto debtSettlementDto)
+    public async Task DebtSettlementAsync(PatientDebtSettlementDto debtSettlementDto)
     {
         Ensure.ArgumentNotNull(debtSettlementDto, nameof(debtSettlementDto));
 
@@ -232,7 +232,7 @@ public partial class PatientService : IPatientService, IScopedDependency
         await albenorAccountingService.AddAccountDocumentAsync(acc);
     }
 
-    public async Task<IEnumerable<GetAllSmsPatientResponseDto>> GetAllSmsPhoneByCenterIdAsync(BaseCenterDto baseCenterDto)
+    public async Task<IEnumerable<GetAllSmsPatientResponseDto>> GetAllSmsPatients(BaseCenterDto baseCenterDto, int? doctorId)
     {
         var patients = await context.Receptions
             .FilterCenter(baseCenterDto)

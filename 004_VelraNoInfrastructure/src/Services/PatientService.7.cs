@@ -43,7 +43,7 @@ public partial class PatientService : IPatientService, IScopedDependency
 			.Distinct()
 			.ToListAsync();
 
-	public async Task<PagedList<PatientListResponse>> GetAllAsync(
+	public async Task<PagedList<PatientListResponse>> GetAsync(
 	   SearchPatientDto? request)
 	{
 		Ensure.ArgumentNotNull(request, nameof(request));
@@ -107,7 +107,7 @@ public partial class PatientService : IPatientService, IScopedDependency
 		return toPagedList;
 	}
 
-	public async Task<long> GetAccountingObjectBalance(GetPatientBalanceDto request)
+	public async Task<long> GetPatientBalanceAsync(GetPatientBalanceDto request)
 	{
 		var user = await context.Patients
 			.Where(x => x.Id == request.PatientId)
