@@ -24,3 +24,4 @@ global using VelraNo.Application.DTOs.Responses.PatientReminderTracking;
 global using VelraNo.Domain.Entities.CenterService;
 global using VelraNo.Domain.Repository;
 global using LicenseManager.Services.Services;
+global using VelraNo.Application.Extensions;

@@ -32,7 +32,7 @@ public partial class AccountService :IAccountService, IScopedDependency
         {
             await _log.AddLogsAsync(new AddLogDto()
             {
-                LogType = PrilalorLogType.Failed,
+                LogType = PrilalorLogType.LoginFailed,
                 Description = "Username :" + username
             });
             throw new BadRequestException("کاربری با نام کاربری " + username + " یافت نشد");
@@ -69,7 +69,7 @@ public partial class AccountService :IAccountService, IScopedDependency
         await _log.AddLogsAsync(new AddLogDto
         {
             SecretaryId = user.IsSecretary() ? user.Id : null,
-            LogType = PrilalorLogType.Successful,
+            LogType = PrilalorLogType.Login,
             Description = "Username :" + username
         });
 
@@ -119,7 +119,7 @@ public partial class AccountService :IAccountService, IScopedDependency
         {
             await _log.AddLogsAsync(new AddLogDto()
             {
-                LogType = PrilalorLogType.Failed,
+                LogType = PrilalorLogType.LoginFailed,
                 Description = "Username :" + username
             });
             throw new BadRequestException("کاربری با نام کاربری " + username + " یافت نشد");
@@ -156,7 +156,7 @@ public partial class AccountService :IAccountService, IScopedDependency
         await _log.AddLogsAsync(new AddLogDto
         {
             SecretaryId = user.IsSecretary() ? user.Id : null,
-            LogType = PrilalorLogType.Successful,
+            LogType = PrilalorLogType.Login,
             Description = "Username :" + username
         });
 

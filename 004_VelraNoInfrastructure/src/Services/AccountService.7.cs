@@ -137,7 +137,7 @@ public partial class AccountService : IAccountService, IScopedDependency
                         ? "0" + session?.Info?.CellPhone
                         : session?.Info?.CellPhone,
                     Gender = session?.Info?.Gender.StartsWith("F", StringComparison.OrdinalIgnoreCase) == true
-                        ? Gender.Famale
+                        ? Gender.Female
                         : Gender.Male,
                     MedicalSystemCode = medicalSystemCode,
                     CreateDate = DateTime.Now
@@ -171,7 +171,7 @@ public partial class AccountService : IAccountService, IScopedDependency
                         ? "0" + session?.Info?.CellPhone
                         : session?.Info?.CellPhone,
                     Gender = session?.Info?.Gender.StartsWith("F", StringComparison.OrdinalIgnoreCase) == true
-                        ? Gender.Famale
+                        ? Gender.Female
                         : Gender.Male,
                     MedicalSystemCode = medicalSystemCode,
                     CreateDate = DateTime.Now

@@ -127,7 +127,7 @@ public partial class AccountService : IAccountService, IScopedDependency
         {
             await _log.AddLogsAsync(new AddLogDto
             {
-                LogType = PrilalorLogType.None,
+                LogType = PrilalorLogType.LoginFailed,
                 Description = "Username :" + request.Username + " - Password : " + new string(request.Password.Select(_ => '*').ToArray())
             });
 

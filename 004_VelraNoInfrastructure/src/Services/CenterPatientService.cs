@@ -72,7 +72,7 @@ public class CenterPatientService(
         //ثبت لاگ
         await log.AddLogsAsync(new AddLogDto
         {
-            LogType = PrilalorLogType.AddPatientToCenter,
+            LogType = PrilalorLogType.AssignPatientToCenterOrDoctor,
             PatientId = addCenterPatientDto.PatientId,
             ClinicId = addCenterPatientDto.ClinicId,
             OfficeId = addCenterPatientDto.OfficeId

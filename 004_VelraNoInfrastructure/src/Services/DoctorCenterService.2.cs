@@ -49,7 +49,7 @@ public partial class DoctorCenterService : IDoctorCenterService, IScopedDependen
                 throw new BadRequestException($"کد خدمت مرکز {item.ServiceDetailId} صحیح نمی باشد");
             }
 
-            if (item.PaymentMethod == CenterServicePaymentMethodForProvider.Percent)
+            if (item.PaymentMethod == CenterServicePaymentMethodForProvider.Percentage)
             {
                 if (item.DoctorFinancialPercent == null)
                 {

@@ -409,7 +409,7 @@ public class DoctorService : IDoctorService, IScopedDependency
         var bank = await _bankService.AddAsync(new BankDto()
         {
             OwnerId = office.Id,
-            OwnerType = BankOwnerType.Office,
+            OwnerType = BankOwnerType.OfficineBanks,
         }, false);
 
         await _receptionBankService.ToggleAsync(bank.Id, new BaseCenterDto() { OfficeId = office.Id });
@@ -426,7 +426,7 @@ public class DoctorService : IDoctorService, IScopedDependency
             await _smsService.SendWithPatternAsync(new SendSmsWithPatternDto()
             {
                 OfficeId = office.Id,
-                PatternType = SmsPatternType.CreateUserAccount,
+                PatternType = SmsPatternType.RegisterNewDoctor,
                 Mobile = doctorDto.DoctorInfo.User.Mobile,
                 PatternValues = new[] { doctorDto.DoctorInfo.User.UserName, doctorDto.DoctorInfo.User.Password },
                 IsCenterSms = true
@@ -482,7 +482,7 @@ public class DoctorService : IDoctorService, IScopedDependency
 
             await _log.AddLogsAsync(new AddLogDto()
             {
-                LogType = PrilalorLogType.UpdateDoctor,
+                LogType = PrilalorLogType.EditDoctor,
                 DoctorId = doctor.Id
             });
 
@@ -529,7 +529,7 @@ public class DoctorService : IDoctorService, IScopedDependency
                 ClinicId = addAutoDoctorCenterService.ClinicId,
                 OfficeId = addAutoDoctorCenterService.OfficeId,
                 ServiceCost = 1000,
-                PaymentMethod = ComputingDoctorServiceAmountType.Fixed,
+                PaymentMethod = ComputingDoctorServiceAmountType.FixedAmount,
                 InsurancePaymentCeiling = 0,
                 PatientPercent = 100,
                 DiscountPercent = 0,
@@ -552,7 +552,7 @@ public class DoctorService : IDoctorService, IScopedDependency
                     {
                         ServiceDetailId = centerService.ServiceDetailId,
                         DoctorFinancialPercent = percentTaminPercent,
-                        PaymentMethod = CenterServicePaymentMethodForProvider.FixedPrice
+                        PaymentMethod = CenterServicePaymentMethodForProvider.Amount
                     }
                 },
                 DoctorId = addAutoDoctorCenterService.DoctorId,

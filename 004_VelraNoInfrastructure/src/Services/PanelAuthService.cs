@@ -170,7 +170,7 @@ public class PanelAuthService : IPanelAuthService, IScopedDependency
         var context = await _contextFactory.CreateDbContextAsync();
         try
         {
-            PanelSignInType signInType = PanelSignInType.ReporterDoctor;
+            PanelSignInType signInType = PanelSignInType.Reporter;
             if (!_smsService.VerifyAnonymousConfirmationCode(mobile, otpCode))
             {
                 return (null, "کد وارد شده صحیح نمی باشد");

@@ -98,7 +98,7 @@ public partial class PatientService : IPatientService, IScopedDependency
                 var secretary = worksheet.Cells[row, 11].Text?.Trim();
                 var shortMobile = worksheet.Cells[row, 12].Text?.Trim();
 
-                if (GetByNationalCodeAsync(nationalCode) is null)
+                if (await GetByNationalCodeAsync(nationalCode) is null)
                 {
                     var patient = new CreatePatientDto
                     {
@@ -125,7 +125,7 @@ public partial class PatientService : IPatientService, IScopedDependency
                         }
 
                     };
-                    AddAsync(patient);
+                    await AddAsync(patient);
                     cnt++;
                 }
             }
@@ -195,7 +195,7 @@ public partial class PatientService : IPatientService, IScopedDependency
                 {
                     AccountingObjectId = accountingObject.AccountingObjectId,
                     Amount = Convert.ToDecimal(item.Amount),
-                    TransactionType = AccountTransactionType.Bedehkar,
+                    TransactionType = AccountTransactionType.Debtor,
                     SubsidiaryAccountId = subId,
                     Description = $"تراکنش واریز به حساب {bankName} بابت تسویه بدهی"
                 });
@@ -212,7 +212,7 @@ public partial class PatientService : IPatientService, IScopedDependency
         {
             AccountingObjectId = accountingObjects.PatientAcc.First().AccountingObjectId,
             Amount = Convert.ToDecimal(debtSettlementDto.TotalPaidAmount),
-            TransactionType = AccountTransactionType.Bestankar,
+            TransactionType = AccountTransactionType.Creditor,
             SubsidiaryAccountId = patientSubId,
             Description = $"تراکنش تسویه بدهی بیمار {patientName}"
         });
@@ -222,7 +222,7 @@ public partial class PatientService : IPatientService, IScopedDependency
         {
             Transactions = [.. transactions],
             Type = AccountingDocumentType.PatientPayment,
-            Status = AccountDocumentStatus.Verified,
+            Status = AccountDocumentStatus.Confirmed,
             RegisterDate = DateTime.Now,
             Description = "سند تسویه بدهی",
             CreatorId = httpContextAccessor.HttpContext.User.Identity!.GetUserId().ToString(),

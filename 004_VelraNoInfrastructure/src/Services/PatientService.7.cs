@@ -80,7 +80,7 @@ public partial class PatientService : IPatientService, IScopedDependency
 		// ordered.
 		var customIdDictionary = customIds.DistinctBy(x => x.PatientId).ToDictionary(x => x.PatientId, x => new { x.CustomId, x.ArchiveCode });
 
-		var toPagedList = await data.ToPagedList(
+		var toPagedList = await data.ToPagedList<PatientDbSelect, PatientListResponse>(
 		mapper,
 			request.PageNumber,
 			request.PageSize);

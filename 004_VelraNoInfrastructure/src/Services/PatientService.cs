@@ -150,7 +150,7 @@ namespace VelraNo.Infrastructure.Services
                                 ClinicId = centerInfo.ClinicId,
                                 OfficeId = centerInfo.OfficeId,
                                 Mobile = patient?.SmsPhone,
-                                PatternType = SmsPatternType.Register,
+                                PatternType = SmsPatternType.CreateArchive,
                                 PatternValues =
                                 [
                                     clinicName,

@@ -40,7 +40,7 @@ namespace VelraNo.Infrastructure.Services
             // Assumes a current HttpContext with an identity; GetUserId supplies the numeric id.
             int userId = _httpContextAccessor.HttpContext.User.Identity.GetUserId();
             // Any matching UserType row grants access; the user may hold other types as well.
-            bool HasAccess = await _context.UserType.AnyAsync(x => x.UserId == userId && x.UserTypeId == AppUserType.Superadmin);
+            bool HasAccess = await _context.UserType.AnyAsync(x => x.UserId == userId && x.UserTypeId == AppUserType.SuperAdmin);
             if (!HasAccess)
                 throw new BadRequestException("دسترسی به این بخش برای شما مقدور نمی باشد");
         }
@@ -48,14 +48,14 @@ namespace VelraNo.Infrastructure.Services
         {
             int userId = _httpContextAccessor.HttpContext.User.Identity.GetUserId();
             // Either Superadmin or Doctor is enough to pass.
-            bool HasAccess = await _context.UserType.AnyAsync(x => x.UserId == userId && (x.UserTypeId == AppUserType.Superadmin || x.UserTypeId == AppUserType.Doctor));
+            bool HasAccess = await _context.UserType.AnyAsync(x => x.UserId == userId && (x.UserTypeId == AppUserType.SuperAdmin || x.UserTypeId == AppUserType.Doctor));
             if (!HasAccess)
                 throw new BadRequestException("دسترسی به این بخش برای شما مقدور نمی باشد");
         }
         public async Task ValidateUserIsDoctor()
         {
             int userId = _httpContextAccessor.HttpContext.User.Identity.GetUserId();
-            bool hasAccess = await _context.UserType.AnyAsync(x => x.UserId == userId && x.UserTypeId == AppUserType.Superadmin);
+            bool hasAccess = await _context.UserType.AnyAsync(x => x.UserId == userId && x.UserTypeId == AppUserType.SuperAdmin);
             if (!hasAccess)
             {
                 throw new BadRequestException("دسترسی به این بخش برای شما مقدور نمی باشد");
@@ -72,7 +72,7 @@ namespace VelraNo.Infrastructure.Services
             return _context.EmployeeCenters
             .FilterCenter(centerInfo)
             .AnyAsync(x => x.EmployeeId == userId &&
-                         x.Employee.UserTypes.Any(t => t.UserTypeId == AppUserType.Superadmin));
+                         x.Employee.UserTypes.Any(t => t.UserTypeId == AppUserType.SuperAdmin));
         }
 
         public bool IsAuthenticated()
