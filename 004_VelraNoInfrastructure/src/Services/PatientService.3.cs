@@ -4,18 +4,14 @@ using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Patient;
-using VelraNo.Application.DTOs.Responses.CentralCenter;
 using VelraNo.Application.DTOs.Responses.Patient;
 using VelraNo.Application.ExternalServices.FileStore;
 using VelraNo.Application.ExternalServices.FileStore.DTOs;
 using VelraNo.Application.Extensions;
 using VelraNo.Domain.Entities;
-using VelraNo.Domain.Enums;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
-using VelraNo.Services.Dto.Responses;
-using VelraNo.Services.Extensions;
 using VelraNo.Services.Responses.PagedList;
 using System;
 using System.Collections.Generic;
@@ -306,27 +302,5 @@ public partial class PatientService : IPatientService, IScopedDependency
         }
 
         return images;
-    }
-
-    public async Task DebtSettlementAsync(PatientDebtSettlementDto debtSettlementDto)
-    {
-    }
-
-    public async Task<long> GetPatientBalanceAsync(GetPatientBalanceDto request)
-    {
-        // A missing patient id, an unknown patient and a patient with no payments all return 0.
-        if (!request.PatientId.HasValue)
-            return 0;
-
-        var patient = await context.Patients.FindAsync(request.PatientId);
-        if (patient is null)
-            return 0;
-
-        var payments = await context.Payments.Where(x => x.PatientId == patient.Id)
-            .AsNoTracking().ToListAsync();
-        if (payments.Count == 0)
-            return 0;
-
-        return 0;
     }
 }
