@@ -45,8 +45,9 @@ namespace VelraNo.Infrastructure.Services
                     formula = new ServiceDetailFormula()
                     {
                         ServiceDetailId = request.ServiceDetailId,
-                        CenterId = centerId.Id,
-                        CreateDateTime = DateTime.Now,
+                        ClinicId = centerId.ClinicId,
+                        OfficeId = centerId.OfficeId,
+                        CreateDate = DateTime.Now,
                     };
 
                     // ایجاد فرمول جدید
@@ -213,7 +214,27 @@ namespace VelraNo.Infrastructure.Services
             List<FormulaNode> nodes,
             Dictionary<int, decimal> values)
         {
-            return decimal.Zero;
+            // Nodes run in their order; * and / bind before + and -, so each product is finished
+            // before it is added to the sum.
+            var ordered = nodes.OrderBy(n => n.Order).ToList();
+            decimal ValueOf(FormulaNode node) => node is OperandNode o ? values[o.ServiceDetailId] : (decimal)((ConstantNode)node).Value;
+
+            decimal sum = 0, term = ValueOf(ordered[0]);
+            var sign = "+";
+            for (var i = 1; i + 1 < ordered.Count; i += 2)
+            {
+                var oper = (ordered[i] as OperatorNode)?.Operator;
+                var next = ValueOf(ordered[i + 1]);
+                if (oper is "*" or "/")
+                    term = Calculate(term, next, oper);
+                else
+                {
+                    sum = Calculate(sum, term, sign);
+                    (sign, term) = (oper, next);
+                }
+            }
+
+            return Calculate(sum, term, sign);
         }
 
         /// <summary>
