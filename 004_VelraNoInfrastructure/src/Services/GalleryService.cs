@@ -113,7 +113,7 @@ public class GalleryService : IGalleryService, IScopedDependency
                 //افزودن لاگ
                 await _log.AddLogsAsync(new AddLogDto
                 {
-                    LogType = PrilalorLogType.PatientGalleryAdd,
+                    LogType = PrilalorLogType.AddGallery,
                     PatientId = newGallery.PatientId,
                     ClinicId = newGallery.ClinicId,
                     OfficeId = newGallery.OfficeId,
@@ -294,7 +294,7 @@ public class GalleryService : IGalleryService, IScopedDependency
         //افزودن لاگ
         await _log.AddLogsAsync(new AddLogDto
         {
-            LogType = PrilalorLogType.PatientGalleryEdit,
+            LogType = PrilalorLogType.EditGallery,
             PatientId = gallery.PatientId,
             DoctorId = gallery.DoctorId,
             ClinicId = gallery.ClinicId,
@@ -330,7 +330,7 @@ public class GalleryService : IGalleryService, IScopedDependency
         //افزودن لاگ
         await _log.AddLogsAsync(new AddLogDto
         {
-            LogType = PrilalorLogType.PatientGalleryDelete,
+            LogType = PrilalorLogType.DeleteGallery,
             PatientId = gallery.PatientId,
             ClinicId = id.ClinicId,
             OfficeId = id.OfficeId

@@ -118,7 +118,7 @@ public class InsuranceContractService : IInsuranceContractService, IScopedDepend
 
         await _albenorLogService.AddLogsAsync(new AddLogDto
         {
-            LogType = PrilalorLogType.AddInsuranceContract,
+            LogType = PrilalorLogType.CreateInsuranceContract,
             Description = data.Title,
             InsuranceContractId = data.Id
         });
@@ -266,7 +266,7 @@ public class InsuranceContractService : IInsuranceContractService, IScopedDepend
 
         await _albenorLogService.AddLogsAsync(new AddLogDto
         {
-            LogType = PrilalorLogType.EditInsuranceContract,
+            LogType = PrilalorLogType.UpdateInsuranceContract,
             Description = data.Title,
             InsuranceContractId = data.Id
         });

@@ -105,7 +105,7 @@ public class PrescribeDrugService : IPrescribeDrugService, IScopedDependency
 
         await _log.AddLogsAsync(new AddLogDto
         {
-            LogType = PrilalorLogType.AddDrugPrescription,
+            LogType = PrilalorLogType.AddDrugElectronicPrescribe,
             ReceptionId = addPrescribeDrugDto.ReceptionId,
             PatientId = reception.PatientId,
             DoctorId = addPrescribeDrugDto.DoctorId,
@@ -151,7 +151,7 @@ public class PrescribeDrugService : IPrescribeDrugService, IScopedDependency
         
         await _log.AddLogsAsync(new AddLogDto()
         {
-            LogType = PrilalorLogType.RemoveDrugPrescription,
+            LogType = PrilalorLogType.DeleteDrugElectronicPrescribe,
             ReceptionId = model.ReceptionId,
             PatientId = await _context.Receptions.Where(x => x.Id == model.ReceptionId).Select(x => x.PatientId)
                 .FirstOrDefaultAsync(),

@@ -22,7 +22,7 @@ public class SharedArchiveService(ApplicationDbContext context, IMapper mapper) 
 
     public async Task SharePatientArchiveAsync(SharePatientArchiveDto patientArchiveDto)
     {
-        Ensure.ArgumentNotNull(patientArchiveDto);
+        Ensure.ArgumentNotNull(patientArchiveDto, nameof(patientArchiveDto));
 
         if (patientArchiveDto.ReceiverDoctorIds == null || !patientArchiveDto.ReceiverDoctorIds.Any())
             throw new BadRequestException("ارسال کد پزشکان دریافت کننده الزامی می باشد");
@@ -61,7 +61,7 @@ public class SharedArchiveService(ApplicationDbContext context, IMapper mapper) 
 
     public async Task<IEnumerable<GetSharedPatientArchiveResponse>> GetSharedArchiveAsync(GetSharedArchiveParams getSharedArchiveParams)
     {
-        Ensure.ArgumentNotNull(getSharedArchiveParams);
+        Ensure.ArgumentNotNull(getSharedArchiveParams, nameof(getSharedArchiveParams));
 
         var query = _context.SharedPatientArchives.Where(x => x.PatientDoctorId == getSharedArchiveParams.PatientDoctorId);
 

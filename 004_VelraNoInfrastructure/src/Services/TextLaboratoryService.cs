@@ -184,7 +184,7 @@ public class TextLaboratoryService : ITextLaboratoryService, IScopedDependency
 
         await _log.AddLogsAsync(new AddLogDto
         {
-            LogType = PrilalorLogType.SaveLabratory,
+            LogType = PrilalorLogType.AddTextLaboratory,
             PatientId = textLaboratoryGroupValue.PatientId,
             DoctorId = textLaboratoryGroupValue.DoctorId,
             ClinicId = textLaboratoryGroupValue.ClinicId,

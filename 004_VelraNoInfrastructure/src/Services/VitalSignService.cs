@@ -37,7 +37,7 @@ public class VitalSignService : IVitalSignService, IScopedDependency
         await _context.SaveChangesAsync();
         await _log.AddLogsAsync(new()
         {
-            LogType = PrilalorLogType.AddVitalSign,
+            LogType = PrilalorLogType.AddTextVitalSign,
             PatientId = addVitalSignDto.PatientId,
             DoctorId = addVitalSignDto.DoctorId,
             ClinicId = addVitalSignDto.ClinicId,
@@ -60,7 +60,7 @@ public class VitalSignService : IVitalSignService, IScopedDependency
         await _context.SaveChangesAsync();
         await _log.AddLogsAsync(new()
         {
-            LogType = PrilalorLogType.UpdateVitalSign,
+            LogType = PrilalorLogType.EditVitalSign,
             PatientId = updateVitalSignDto.PatientId,
             DoctorId = updateVitalSignDto.DrId,
             ClinicId = updateVitalSignDto.ClinicId,
@@ -101,7 +101,7 @@ public class VitalSignService : IVitalSignService, IScopedDependency
         await _context.SaveChangesAsync();
         await _log.AddLogsAsync(new()
         {
-            LogType = PrilalorLogType.RemoveVitalSign,
+            LogType = PrilalorLogType.DeleteVitalSign,
             PatientId = vitalSign.PatientId
         });
     }
