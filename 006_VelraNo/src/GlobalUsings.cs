@@ -9,3 +9,6 @@ global using VelraNo.Shared.AppEnums;
 global using AppEnums = VelraNo.Shared.AppEnums;
 global using VelraNo.Persistence.DataContext;
 global using VelraNo.Persistence.Extensions;
+global using VelraNo.Application.Helpers;
+global using VelraNo.Application.Exceptions;
+global using VelraNo.Application.DTOs.Requests.DoctorReasonForReference;
