@@ -81,7 +81,7 @@ public class ServiceResultService(ApplicationDbContext context,
         if (request.Type != null)
             query = query.Where(x => x.Type == request.Type);
 
-        var result = await query.ToPagedList(_mapper.ConfigurationProvider, request.PageNumber, request.PageSize);
+        var result = await query.ToPagedList<ServiceResult, GetServiceResultDto>(_mapper.ConfigurationProvider, request.PageNumber, request.PageSize);
 
         return result;
     }
