@@ -15,7 +15,7 @@ namespace VelraNo.Infrastructure.Services;
 /// Every query is narrowed by FilterCenter with the current center id, so a list that belongs to
 /// another center reads as not found and is never returned, changed or deleted here.
 /// </summary>
-public class CustomLabWorkListService : ICustomLabWorkListService, IScopedDependency
+public partial class CustomLabWorkListService : ICustomLabWorkListService, IScopedDependency
 {
     private readonly ApplicationDbContext _context;
     private readonly IMapper _mapper;
