@@ -159,7 +159,7 @@ public class CenterServiceDetailService : ICenterServiceDetailService, IScopedDe
 
 
         // Get Result
-        var result = servicesExcelExport.DistinctBy(x => x.ServiceDetailId).ToList().ToPagedList(_mapper, request.PageNumber, request.PageSize);
+        var result = servicesExcelExport.DistinctBy(x => x.ServiceDetailId).ToList().ToPagedList<CenterServiceDetail, GetCenterServicesResponse>(_mapper, request.PageNumber, request.PageSize);
 
         var centerInfo = _centerService.GetCenterId();
 
@@ -871,7 +871,7 @@ public class CenterServiceDetailService : ICenterServiceDetailService, IScopedDe
         }
     }
 
-    public GetCenterServicePriceWithTariffDto GetCenterServiceCostUseTariff(InsuranceContract contract, CenterTariffService diffTariffService)
+    public GetCenterServicePriceWithTariffDto GetCenterServiceCostUseTariff(InsuranceContract contract, Domain.Entities.CenterService.CenterTariffService diffTariffService)
     {
         if (contract?.Services?.Any() is not true)
         {

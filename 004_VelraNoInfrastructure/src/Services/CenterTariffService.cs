@@ -648,7 +648,7 @@ public class CenterTariffService(
     public async Task<PagedList<CenterTariffServiceResponse>> GetCenterTariffServicesAsync(
         GetCenterTariffServicesRequest request)
     {
-        var model = await GetQuery(request).ToPagedList(mapper.ConfigurationProvider, request.PageNumber,
+        var model = await GetQuery(request).ToPagedList<CenterTariffServiceEntity, CenterTariffServiceResponse>(mapper.ConfigurationProvider, request.PageNumber,
             request.PageSize);
         return model;
     }

@@ -140,7 +140,7 @@ public class ParaClinicReportService(
         if (request.DoneServiceId.HasValue)
             query = query.Where(x => x.DoneServiceId == request.DoneServiceId);
 
-        return await query.ToPagedList(mapper.ConfigurationProvider, request.PageNumber, request.PageSize);
+        return await query.ToPagedList<ParaClinicReport, GetParaClinicReportResponse>(mapper.ConfigurationProvider, request.PageNumber, request.PageSize);
     }
 
     public async Task DeleteAsync(int id)
@@ -209,7 +209,7 @@ public class ParaClinicReportService(
             tmp = tmp.Where(x => request.ServiceDetailIds.Any(s => s == x.CenterServiceDetail.ServiceDetailId));
 
         return await tmp.OrderByDescending(x => x.Reception.ReceptionDate)
-            .ToPagedList(mapper.ConfigurationProvider, request.PageNumber, request.PageSize);
+            .ToPagedList<DoneService, GetWaitingForReportPatientsResponse>(mapper.ConfigurationProvider, request.PageNumber, request.PageSize);
     }
 
     public async Task<bool> SendParaClinicReportSmsAsync(int id)
