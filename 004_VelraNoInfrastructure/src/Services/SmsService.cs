@@ -63,7 +63,7 @@ public class SmsService : ISmsService, IScopedDependency
         _imapper = imapper;
     }
 
-    public async Task<(bool success, int? schedualesSmsId)> SendSimpleAsync(SimpleSmsDto simpleSmsDto, bool raiseException = true)
+    public async Task<(bool result, int? messageCode)> SendSimpleAsync(SimpleSmsDto simpleSmsDto, bool raiseException = true)
     {
         Ensure.ArgumentNotNull(simpleSmsDto, nameof(simpleSmsDto));
 
@@ -285,7 +285,7 @@ public class SmsService : ISmsService, IScopedDependency
         return data;
     }
 
-    public async Task<(bool success, string code)> SendConfirmationCode(string username)
+    public async Task<(bool result, string confirmationCode)> SendConfirmationCode(string username)
     {
         try
         {
@@ -331,7 +331,7 @@ public class SmsService : ISmsService, IScopedDependency
         return (false, string.Empty);
     }
 
-    public async Task<(bool success, string code, DateTime? expireDate)> SendAnonymousConfirmationCode(string mobile)
+    public async Task<(bool result, string confirmationCode, DateTime? expireTime)> SendAnonymousConfirmationCode(string mobile)
     {
         try
         {
@@ -376,7 +376,7 @@ public class SmsService : ISmsService, IScopedDependency
         return (false, null, null);
     }
 
-    public async Task<(bool success, string code, DateTime? expireDate)> SendAnonymousConfirmationCode(string mobile, BaseCenterDto centerInfo)
+    public async Task<(bool result, string confirmationCode, DateTime? expireTime)> SendAnonymousConfirmationCode(string mobile, BaseCenterDto centerInfo)
     {
         try
         {

@@ -5,7 +5,7 @@ using VelraNo.Application.DTOs.Requests.CenterSetting;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.AlbenorAccounting;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingCreateTaxInvoiceModel;
+using static VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingCreateTaxInvoiceModel;
 using VelraNo.Application.Models;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.MaterialSale;

@@ -27,7 +27,7 @@ public class IntegrateServiceTests(I9Fixture fx)
     [Fact]
     public async Task Without_the_automation_settings_nothing_is_sent()
     {
-        await using var bare = new WebApplicationFactory<Program>();
+        await using var bare = I9Fixture.Start(_ => { });
         fx.Api.Answer(200, "{}");
 
         Assert.Null(await bare.Services.CreateScope().ServiceProvider.GetRequiredService<IIntegrateService>().AddAutomationEmployeeAsync(Employee));

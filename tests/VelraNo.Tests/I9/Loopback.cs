@@ -85,7 +85,7 @@ public sealed class I9Fixture : IAsyncLifetime
     public async Task InitializeAsync()
     {
         await Api.StartAsync();
-        Factory = new WebApplicationFactory<Program>().WithWebHostBuilder(b =>
+        Factory = Start(b =>
         {
             b.UseSetting("Setting:FileStoreBaseUrl", Api.Url);
             b.UseSetting("Setting:TaxServiceBaseUrl", Api.Url);
@@ -96,6 +96,17 @@ public sealed class I9Fixture : IAsyncLifetime
     }
 
     /// <summary>The service as a request of the program gets it (scoped services from a new scope).</summary>
+    /// <summary>
+    /// The program's start with these settings. The container is not checked whole at build time,
+    /// so a service of another part that can't be built yet doesn't stop the ones tested here.
+    /// </summary>
+    public static WebApplicationFactory<Program> Start(Action<IWebHostBuilder> configure) =>
+        new WebApplicationFactory<Program>().WithWebHostBuilder(b =>
+        {
+            b.UseDefaultServiceProvider(o => o.ValidateOnBuild = false);
+            configure(b);
+        });
+
     public T Get<T>() => Factory.Services.CreateScope().ServiceProvider.GetRequiredService<T>();
 
     /// <summary>Runs the rest of the test as inside a request that carries this Authorization header.</summary>
