@@ -23,6 +23,8 @@ public sealed class Loopback : IAsyncDisposable
     public int Status { get; set; } = 200;
     public string Reply { get; set; } = "{}";
     public bool Drop { get; set; }
+    /// <summary>Paths that always get the same answer (a login a client makes before each call).</summary>
+    public Dictionary<string, (int Status, string Body)> Fixed { get; } = new(StringComparer.OrdinalIgnoreCase);
     public string Url { get; private set; }
 
     public Loopback()
@@ -50,9 +52,10 @@ public sealed class Loopback : IAsyncDisposable
                 ctx.Abort();
                 return;
             }
-            ctx.Response.StatusCode = Status;
+            var (status, reply) = Fixed.TryGetValue(ctx.Request.Path, out var answer) ? answer : (Status, Reply);
+            ctx.Response.StatusCode = status;
             ctx.Response.ContentType = "application/json";
-            await ctx.Response.WriteAsync(Reply);
+            await ctx.Response.WriteAsync(reply);
         });
     }
 
@@ -92,6 +95,11 @@ public sealed class I9Fixture : IAsyncLifetime
             b.UseSetting("Setting:AutomationBaseUrl", Api.Url);
             b.UseSetting("Setting:AutomationAppId", "app-1");
             b.UseSetting("Setting:AutomationSecretId", "secret-1");
+            b.UseSetting("EvraFen:EsbBaseUrl", Api.Url);
+            b.UseSetting("EvraFen:EsbUsername", "esb-user");
+            b.UseSetting("EvraFen:EsbPassword", "esb-pass");
+            b.UseSetting("EvraFen:SmsUsername", "sms-user");
+            b.UseSetting("EvraFen:SmsPassword", "sms-pass");
         });
     }
 
