@@ -83,11 +83,14 @@ public sealed class Loopback : IAsyncDisposable
 public sealed class I9Fixture : IAsyncLifetime
 {
     public Loopback Api { get; } = new();
+    /// <summary>The second address of the e-prescription service, tried when the first fails.</summary>
+    public Loopback Backup { get; } = new();
     public WebApplicationFactory<Program> Factory { get; private set; }
 
     public async Task InitializeAsync()
     {
         await Api.StartAsync();
+        await Backup.StartAsync();
         Factory = Start(b =>
         {
             b.UseSetting("Setting:FileStoreBaseUrl", Api.Url);
@@ -95,6 +98,8 @@ public sealed class I9Fixture : IAsyncLifetime
             b.UseSetting("Setting:AutomationBaseUrl", Api.Url);
             b.UseSetting("Setting:AutomationAppId", "app-1");
             b.UseSetting("Setting:AutomationSecretId", "secret-1");
+            b.UseSetting("Setting:PrescribeUrl", Api.Url);
+            b.UseSetting("Setting:PrescribeUrl2", Backup.Url);
             b.UseSetting("EvraFen:EsbBaseUrl", Api.Url);
             b.UseSetting("EvraFen:EsbUsername", "esb-user");
             b.UseSetting("EvraFen:EsbPassword", "esb-pass");
@@ -129,6 +134,7 @@ public sealed class I9Fixture : IAsyncLifetime
     {
         await Factory.DisposeAsync();
         await Api.DisposeAsync();
+        await Backup.DisposeAsync();
     }
 }
 
