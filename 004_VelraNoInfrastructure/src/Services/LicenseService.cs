@@ -48,7 +48,7 @@ namespace VelraNo.Infrastructure.Services
         {
             Ensure.ArgumentNotNull(updateCenterNumberOfUsers, nameof(updateCenterNumberOfUsers));
             var userId = _httpContextAccessor.HttpContext.User.Identity.GetUserId();
-            if (!await _context.UserType.AnyAsync(x => x.UserId == userId && x.UserTypeId == UserTypeEnum.Accountant))
+            if (!await _context.UserType.AnyAsync(x => x.UserId == userId && x.UserTypeId == AppUserType.Accountant))
             {
                 throw new BadRequestException("دسترسی به این بخش برای شما مقدور نمی باشد");
             }
