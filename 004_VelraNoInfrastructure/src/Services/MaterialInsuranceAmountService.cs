@@ -13,7 +13,6 @@ using VelraNo.Application.Extensions;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Common;
 using VelraNo.Domain.Entities.AccountingObjects;
-using VelraNo.Domain.Entities.CenterServices;
 using VelraNo.Domain.Entities.CustomId;
 using VelraNo.Domain.Entities.MaterialSale;
 using VelraNo.Persistence.DataContext;

@@ -7,7 +7,6 @@ using VelraNo.Application.DTOs.Requests.Factor;
 using VelraNo.Application.DTOs.Requests.Material;
 using VelraNo.Application.DTOs.Requests.MaterialInsuranceAmount;
 using VelraNo.Application.DTOs.Requests.Pharmacy;
-using VelraNo.Application.DTOs.Responses.Pharmacy;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Extensions;

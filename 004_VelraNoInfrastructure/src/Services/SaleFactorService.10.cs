@@ -20,7 +20,7 @@ namespace VelraNo.Infrastructure.Services
     {
         public async Task<SalesOverviewByCustomerResponse> GetSalesOverviewByCustomerAsync(SalesOverviewRequest request)
         {
-            var centerInfo = _currentClinic.GetCenterId();
+            var centerInfo = _centerService.GetCenterId();
             var result = await _context.UsedMaterials.AsNoTracking()
                 .Where(x => x.Reception.ClinicId == centerInfo.ClinicId && x.Reception.OfficeId == centerInfo.OfficeId
                                                                         && x.Reception.ReceptionDate.Date >=

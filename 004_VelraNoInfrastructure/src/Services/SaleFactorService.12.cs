@@ -27,7 +27,7 @@ namespace VelraNo.Infrastructure.Services
                 await ValidateAsync(editSaleFactorDto);
             }
 
-            var warehouse = await context.Warehouse.AsNoTracking()
+            var warehouse = await _context.Warehouse.AsNoTracking()
                 .Include(x => x.Department)
                 .FirstOrDefaultAsync(x => x.Id == editSaleFactorDto.WareHouseId);
 
@@ -43,7 +43,7 @@ namespace VelraNo.Infrastructure.Services
                 throw new BadRequestException("مجموع مبلغ پرداختی نمی تواند بیشتر از مبلغ فاکتور باشد");
 
 
-            var saleFactor = await context.SaleFactors
+            var saleFactor = await _context.SaleFactors
                 .Include(x => x.SaleFactorDetails).ThenInclude(x => x.MaterialInsuranceAmount)
                 .Include(x => x.Payments)
                 .FirstOrDefaultAsync(x => x.Id == editSaleFactorDto.Id);
@@ -58,13 +58,13 @@ namespace VelraNo.Infrastructure.Services
 
             // Stock rollback, new deductions, detail replacement and the invoice update share one
             // transaction, so a failure before commit leaves stock and invoice unchanged.
-            await using var transaction = await context.Database.BeginTransactionAsync();
+            await using var transaction = await _context.Database.BeginTransactionAsync();
 
             // Earlier movements are reversed per material before the new quantities are deducted,
             // so stock is not counted twice for lines kept in the edit.
             foreach (var item in saleFactor.SaleFactorDetails)
             {
-                await wareHouseService.RollBackWareHouseOperationAsync(new RollbackWarehouseOperationDto
+                await _warehouseService.RollBackWareHouseOperationAsync(new RollbackWarehouseOperationDto
                 {
                     MaterialId = item.MaterialInsuranceAmount.MaterialId,
                     SaleFactorId = saleFactor.Id
@@ -79,7 +79,7 @@ namespace VelraNo.Infrastructure.Services
             {
                 foreach (var item in editSaleFactorDto.SaleFactorDetails)
                 {
-                    var materialInsuranceAmount = await context.MaterialInsuranceAmount
+                    var materialInsuranceAmount = await _context.MaterialInsuranceAmount
                   .Where(x => x.Id == item.MaterialInsuranceAmountId)
                   .Select(x => new
                   {
@@ -90,7 +90,7 @@ namespace VelraNo.Infrastructure.Services
                     if (materialInsuranceAmount == null)
                         throw new BadRequestException("اطلاعات مواد مصرفی یافت نشد");
 
-                    await wareHouseService.DecreaseMaterialInventoryCountAsync(new UpdateMaterialInventoryCountDto
+                    await _warehouseService.DecreaseMaterialInventoryCountAsync(new UpdateMaterialInventoryCountDto
                     {
                         MaterialId = materialInsuranceAmount.MaterialId,
                         WareHouseId = editSaleFactorDto.WareHouseId,
@@ -104,35 +104,35 @@ namespace VelraNo.Infrastructure.Services
 
             // Old detail rows are removed and replaced by those mapped from the request, not
             // matched and updated.
-            context.SaleFactorDetails.RemoveRange(saleFactor.SaleFactorDetails);
+            _context.SaleFactorDetails.RemoveRange(saleFactor.SaleFactorDetails);
 
             // A missing sale date keeps the stored one; it is written back to the request so the
             // mapping and the accounting document use the same date.
             var saleDate = editSaleFactorDto.SaleDate ?? saleFactor.SaleDate;
             editSaleFactorDto.SaleDate = saleDate;
 
-            mapper.Map(editSaleFactorDto, saleFactor);
+            _mapper.Map(editSaleFactorDto, saleFactor);
             saleFactor.ClinicId = warehouse.Department?.ClinicId;
             saleFactor.OfficeId = warehouse.Department?.OfficeId;
             int? accountDocumentId = null;
-            if (await wareHouseAccountDocumentService.AutoAddSaleFactorAccountDocumentAsync())
+            if (await _warHouseAccService.AutoAddSaleFactorAccountDocumentAsync())
             {
                 // A missing CustomId is passed as 0.
-                accountDocumentId = await wareHouseAccountDocumentService.AddSaleFactorAccountDocumentAsync(editSaleFactorDto, saleFactor.CustomId ?? 0);
+                accountDocumentId = await _warHouseAccService.AddSaleFactorAccountDocumentAsync(editSaleFactorDto, saleFactor.CustomId ?? 0);
                 saleFactor.AccountDocumentId = accountDocumentId;
             }
 
-            context.SaleFactors.Update(saleFactor);
+            _context.SaleFactors.Update(saleFactor);
             try
             {
 
-                await context.SaveChangesAsync();
+                await _context.SaveChangesAsync();
                 await transaction.CommitAsync();
             }
             catch (Exception)
             {
                 if (accountDocumentId != null)
-                    await accountingService.DeleteAccountDocumentAsync(new Request
+                    await _albenorAccountingService.DeleteAccountDocumentAsync(new Request
                     {
                         AccountDocumentId = accountDocumentId.Value
                     });

@@ -32,8 +32,8 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
     /// </summary>
     public async Task DeleteAsync(int factorId)
     {
-        var centerInfo = grz.GetCenterId();
-        var data = await grt.SaleFactors
+        var centerInfo = _centerService.GetCenterId();
+        var data = await _context.SaleFactors
             .Include(x => x.SaleFactorDetails).ThenInclude(x => x.MaterialInsuranceAmount)
             .Include(x => x.WareHouseTransactions).Include(x => x.Payments)
             .FilterCenter(centerInfo)
@@ -48,7 +48,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
         // for that material.
         foreach (var model in data.SaleFactorDetails)
         {
-            await grw.RollBackWareHouseOperationAsync(new RollbackWarehouseOperationDto
+            await _warehouseService.RollBackWareHouseOperationAsync(new RollbackWarehouseOperationDto
             {
                 SaleFactorId = data.Id, MaterialId = model.MaterialInsuranceAmount.MaterialId
             });
@@ -56,19 +56,19 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
 
         // Children are removed explicitly along with the parent, before the single
         // SaveChangesAsync.
-        grt.SaleFactorPayments.RemoveRange(data.Payments);
-        grt.SaleFactorDetails.RemoveRange(data.SaleFactorDetails);
-        grt.SaleFactors.Remove(data);
+        _context.SaleFactorPayments.RemoveRange(data.Payments);
+        _context.SaleFactorDetails.RemoveRange(data.SaleFactorDetails);
+        _context.SaleFactors.Remove(data);
 
         // The accounting document is removed only after the invoice deletion is saved. If that
         // external call fails, the invoice is already gone.
-        await grt.SaveChangesAsync();
+        await _context.SaveChangesAsync();
 
         // AccountDocumentId is read from the entity already loaded in memory, so it remains
         // available after the row is deleted.
         if (data.AccountDocumentId != null)
         {
-            await gry.DeleteAccountDocumentAsync(new()
+            await _albenorAccountingService.DeleteAccountDocumentAsync(new()
             {
                 AccountDocumentId = data.AccountDocumentId.Value,
             });
@@ -81,14 +81,14 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
     /// </summary>
     public async Task<IEnumerable<SaleFactorDetailResponse>> GetDetailByCustomIdAsync(int customId)
     {
-        var centerInfo = grz.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
 
-        var query = grt.SaleFactorDetails
+        var query = _context.SaleFactorDetails
             .Where(x => x.Factor.ClinicId == centerInfo.ClinicId && x.Factor.OfficeId == centerInfo.OfficeId &&
                         x.Factor.CustomId == customId)
             .Include(x => x.MaterialInsuranceAmount.Material);
 
-        return gru.Map<IEnumerable<SaleFactorDetailResponse>>(await query.AsNoTracking().ToListAsync())!;
+        return _mapper.Map<IEnumerable<SaleFactorDetailResponse>>(await query.AsNoTracking().ToListAsync())!;
     }
 
 
@@ -96,9 +96,9 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
     {
         Ensure.ArgumentNotNull(searchFactorParams, nameof(searchFactorParams));
 
-        var centerInfo = grz.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
 
-        var query = grt.SaleFactorDetails.AsNoTracking().Where(x =>
+        var query = _context.SaleFactorDetails.AsNoTracking().Where(x =>
             x.Factor.ClinicId == centerInfo.ClinicId && x.Factor.OfficeId == centerInfo.OfficeId)
             .Include(x => x.Factor.Insurance)
             .Include(x => x.Factor.SupplementInsurance)
@@ -151,7 +151,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
             SheetName = "sheet1"
         };
 
-        return gsa.ExportReportToExcel(model);
+        return _documentService.ExportReportToExcel(model);
     }
 
     /// <summary>
@@ -168,7 +168,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
         // For each MaterialInsuranceAmountId, keeps one earlier sold line with a positive
         // UnitPrice. Its CreateDate is later matched against the tariff's effective-date range.
         var insuranceDetails =
-            await grt.SaleFactorDetails
+            await _context.SaleFactorDetails
                 .Include(x => x.MaterialInsuranceAmount.Material)
                 .Include(x => x.MaterialInsuranceAmount.Insurance)
                 .Where(x => request.SaleFactorDetails.Select(y => y.MaterialInsuranceAmountId)
@@ -196,7 +196,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
 
         // This query is not run here. It is built once and only materialised below, so the date
         // window from minCreateDate and maxCreateDate applies when ToListAsync runs.
-        var supplementDetails = grt.SupplementInsuranceShareAmounts
+        var supplementDetails = _context.SupplementInsuranceShareAmounts
             .Include(x => x.Material)
             .Where(x => x.SupplementInsuranceId == request.SupplementInsuranceId)
             .Where(x => x.EffectiveDate >= minCreateDate || x.EffectiveDate == maxCreateDate)
@@ -293,7 +293,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
         var maxCreateDateInsurance = insuranceDetails.Max(x => x.Data.CreateDate);
         // The same date window as the supplementary query is used, so both tariffs are filtered
         // against the same earlier sales.
-        var insuranceData = grt.InsuranceShareAmounts.Include(x => x.Material)
+        var insuranceData = _context.InsuranceShareAmounts.Include(x => x.Material)
             .Where(x => x.InsuranceId == request.InsuranceId)
             .Where(x => x.EffectiveDate >= minCreateDateInsurance || x.EffectiveDate == maxCreateDateInsurance)
             .Where(x => request.SaleFactorDetails.Select(y => y.MaterialInsuranceAmountId)
@@ -369,7 +369,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
         {
             // A second supplementary lookup, limited to the lines still unpriced. Matching here
             // uses UnitPrice only, not InsuranceShareAmount.
-            notFindedSupplements = grt.SupplementInsuranceShareAmounts
+            notFindedSupplements = _context.SupplementInsuranceShareAmounts
                 .Include(x => x.Material)
                 .Where(x => x.SupplementInsuranceId == request.SupplementInsuranceId)
                 .Where(x => x.EffectiveDate >= minCreateDate || x.EffectiveDate == maxCreateDate)
@@ -455,7 +455,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
         {
             // Builds a readable code and name list of the unpriced materials for the error
             // message.
-            var materialNames = await grt.MaterialInsuranceAmounts
+            var materialNames = await _context.MaterialInsuranceAmounts
                 .Include(x => x.Material)
                 .Where(x =>
                     notFindedInsuranceShareAmounts.Select(c => c.MaterialInsuranceAmountId).Contains(x.Id))
@@ -480,8 +480,8 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
     /// </summary>
     public async Task CreateAccountDocumentAsync(int factorId)
     {
-        var centerInfo = grz.GetCenterId();
-        var data = await grt.SaleFactors.Include(x => x.Payments)
+        var centerInfo = _centerService.GetCenterId();
+        var data = await _context.SaleFactors.Include(x => x.Payments)
             .Include(x => x.SaleFactorDetails).ThenInclude(x => x.MaterialInsuranceAmount).FilterCenter(centerInfo)
             .FirstOrDefaultAsync(x => x.Id == factorId);
 
@@ -497,7 +497,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
         }
 
         // An invoice with no CustomId is sent as number 0.
-        var accoundDocumentId = await gsb.AddSaleFactorAccountDocumentAsync(new()
+        var accoundDocumentId = await _warHouseAccService.AddSaleFactorAccountDocumentAsync(new()
         {
             SaleDate = data.SaleDate,
             TechnicalAmount = data.TechnicalAmount,
@@ -525,7 +525,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
 
         // The returned id is saved back, so the duplicate check above works on the next call.
         data.AccountDocumentId = accoundDocumentId;
-        await grt.SaveChangesAsync();
+        await _context.SaveChangesAsync();
     }
 
     /// <summary>
@@ -534,8 +534,8 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
     /// </summary>
     public async Task DeleteAccountDocumentAsync(int factorId)
     {
-        var centerInfo = grz.GetCenterId();
-        var data = await grt.SaleFactors
+        var centerInfo = _centerService.GetCenterId();
+        var data = await _context.SaleFactors
             .FilterCenter(centerInfo).FirstOrDefaultAsync(x => x.Id == factorId);
 
         if (data == null)
@@ -548,13 +548,13 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
             throw new BadRequestException("برای این مورد سندی ثبت نشده است");
         }
 
-        await gry.DeleteAccountDocumentAsync(new()
+        await _albenorAccountingService.DeleteAccountDocumentAsync(new()
         {
             AccountDocumentId = data.AccountDocumentId.Value
         });
 
         data.AccountDocumentId = null;
-        await grt.SaveChangesAsync();
+        await _context.SaveChangesAsync();
     }
 
     /// <summary>
@@ -564,9 +564,9 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
     {
         Ensure.ArgumentNotNull(request, nameof(request));
 
-        var centerInfo = grz.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
 
-        var query = grt.SaleFactors.Where(x =>
+        var query = _context.SaleFactors.Where(x =>
             x.ClinicId == centerInfo.ClinicId && x.OfficeId == centerInfo.OfficeId).FilterCorrections(x => x.SaleDate, request.Year, request.Month);
 
         var result = await query.GroupBy(x => new { x.CustomerType, x.CustomerId })
@@ -581,14 +581,14 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
         // on Id.
         var allPatientCutomerIds = result.Where(x => x.CustomerType == SaleCustomerType.Patient)
             .Select(x => x.CustomerId).ToList();
-        var allPatientsName = await grt.Patients.Include(x => x.User).Where(x =>
+        var allPatientsName = await _context.Patients.Include(x => x.User).Where(x =>
                 x.ClinicId == centerInfo.ClinicId && x.OfficeId == centerInfo.OfficeId &&
                 allPatientCutomerIds.Contains(x.CusId))
             .Select(x => new { x.CusId, x.User!.Name, x.User.Surname }).ToListAsync();
 
         var allDoctorsCutomerIds = result.Where(x => x.CustomerType == SaleCustomerType.Doctor)
             .Select(x => x.CustomerId).ToList();
-        var allDoctorsName = await grt.Doctors.Include(x => x.User).Where(x =>
+        var allDoctorsName = await _context.Doctors.Include(x => x.User).Where(x =>
                 x.ClinicId == centerInfo.ClinicId && x.OfficeId == centerInfo.OfficeId &&
                 allDoctorsCutomerIds.Contains(x.Id))
             .Select(x => new { x.Id, x.User!.Name, x.User.Surname }).ToListAsync();
@@ -642,9 +642,9 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
     /// </summary>
     public async Task<SaleOverviewByMaterialResponse> SalesOverviewByMaterialAsync(SalesOverviewRequest request)
     {
-        var centerInfo = grz.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
 
-       var result = await grt.SaleFactorDetails.AsNoTracking()
+       var result = await _context.SaleFactorDetails.AsNoTracking()
             .Where(x => x.Factor.ClinicId == centerInfo.ClinicId && x.Factor.OfficeId == centerInfo.OfficeId)
             .Include(x => x.MaterialInsuranceAmount).FilterCorrections(x => x.Factor.SaleDate, request.Year, request.Month)
             .GroupBy(x => x.MaterialInsuranceAmount.MaterialId)
@@ -659,7 +659,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
 
         var materialIds = result.Select(x => x.merterialId).ToList();
         
-        var materials = await grt.Materials.Where(x => materialIds.Contains(x.Id))
+        var materials = await _context.Materials.Where(x => materialIds.Contains(x.Id))
             .Select(x => new
             {
                 x.Id, x.Name

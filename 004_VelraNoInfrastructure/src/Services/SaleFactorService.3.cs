@@ -491,7 +491,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
             var materialInsuranceAmount = await _context.MaterialInsuranceAmount.AsNoTracking()
                 .FirstOrDefaultAsync(x => x.Id == item.MaterialInsuranceAmountId);
             var calculate =
-                await _materialInsuranceAmountService.CalculatePriceAsync(new CalculateMaterialInsuranceAmountDto
+                await _materialInsuranceService.CalculatePriceAsync(new CalculateMaterialInsuranceAmountDto
                 {
                     Count = item.Count,
                     MaterialId = materialInsuranceAmount.MaterialId,

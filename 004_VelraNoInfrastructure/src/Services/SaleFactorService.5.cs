@@ -38,7 +38,7 @@ namespace VelraNo.Infrastructure.Services
         {
             Ensure.ArgumentNotNull(materials, nameof(materials));
 
-            var reception = await _dbContext.Receptions.AsNoTracking().FirstOrDefaultAsync(x => x.Id == receptionId);
+            var reception = await _context.Receptions.AsNoTracking().FirstOrDefaultAsync(x => x.Id == receptionId);
             if (reception is null)
             {
                 throw new BadRequestException($"اطلاعات  پذیرش  یافت نشد");
@@ -49,14 +49,14 @@ namespace VelraNo.Infrastructure.Services
             {
                 // Only usage rows not tied to a done service are cleared, so materials recorded
                 // against a service survive an edit and are not priced twice.
-                _dbContext.UsedMaterials.RemoveRange(await _dbContext.UsedMaterials.Where(x =>
+                _context.UsedMaterials.RemoveRange(await _context.UsedMaterials.Where(x =>
                     x.ReceptionId == receptionId && x.DoneServiceId == null).ToListAsync());
             }
 
 
             foreach (var material in materials)
             {
-                var materialInsuranceAmount = await _dbContext.MaterialInsuranceAmount.AsNoTracking()
+                var materialInsuranceAmount = await _context.MaterialInsuranceAmount.AsNoTracking()
                     .FirstOrDefaultAsync(x => x.Id == material.MaterialInsuranceAmountId);
 
                 if (materialInsuranceAmount is null)
@@ -91,7 +91,7 @@ namespace VelraNo.Infrastructure.Services
 
                 // Pricing takes the insurance and supplement rules from the tariff row, not from
                 // the request, so the client cannot change shares.
-                var response = await _materialInsuranceAmountService.CalculatePriceAsync(new CalculateMaterialInsuranceAmountDto()
+                var response = await _materialInsuranceService.CalculatePriceAsync(new CalculateMaterialInsuranceAmountDto()
                 {
                     Count = material.Count,
                     MaterialId = materialInsuranceAmount.MaterialId,
@@ -107,7 +107,7 @@ namespace VelraNo.Infrastructure.Services
 
                 // The price split is stored as computed now, so later tariff changes do not alter
                 // this visit's amounts.
-                _dbContext.UsedMaterials.Add(new UsedMaterial
+                _context.UsedMaterials.Add(new UsedMaterial
                 {
                     Count = material.Count,
                     MaterialInsuranceAmountId = material.MaterialInsuranceAmountId,

@@ -89,9 +89,9 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
         // The accounting document is posted after SaveChanges so it can carry the amendment
         // number; it lives outside the database transaction, so rollback alone would not remove
         // it.
-        if (await _saleFactorAccountingService.AutoAddSaleFactorAccountDocumentAsync())
+        if (await _warHouseAccService.AutoAddSaleFactorAccountDocumentAsync())
         {
-            accountDocumentId = await _saleFactorAccountingService.AddSaleFactorAccountDocumentAsync(addSaleFactorDto, amendmentNumber);
+            accountDocumentId = await _warHouseAccService.AddSaleFactorAccountDocumentAsync(addSaleFactorDto, amendmentNumber);
             saleFactor.AccountDocumentId = accountDocumentId;
         }
 
@@ -114,7 +114,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
                     {
                         throw new BadRequestException("اطلاعات مواد مصرفی یافت نشد");
                     }
-                    await _materialInventoryService.DecreaseMaterialInventoryCountAsync(new UpdateMaterialInventoryCountDto
+                    await _warehouseService.DecreaseMaterialInventoryCountAsync(new UpdateMaterialInventoryCountDto
                     {
                         MaterialId = materialId.MaterialId,
                         WareHouseId = addSaleFactorDto.WareHouseId,
@@ -132,7 +132,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
             // back on dispose when the exception leaves the using scope.
             if (accountDocumentId != null)
             {
-                await _accountingService.DeleteAccountDocumentAsync(new AccountingDeleteAccountDocumentModel.Request
+                await _albenorAccountingService.DeleteAccountDocumentAsync(new AccountingDeleteAccountDocumentModel.Request
                 {
                     AccountDocumentId = accountDocumentId.Value
                 });
@@ -158,7 +158,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
             {
                 // One accounting lookup per row; a person that is not found leaves the title null
                 // rather than failing the overview.
-                var accountingPerson = await _accountingService.GetAccountingPersonByIdAsync(new ()
+                var accountingPerson = await _albenorAccountingService.GetAccountingPersonByIdAsync(new ()
                 {
                     AccountingPersonId = item.AccountingPersonId
                 });

@@ -26,7 +26,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
         SalesOverviewRequest request)
     {
         // centerId is read here but is not used in the filter below.
-        var centerId = _userContextService.GetCenterId();
+        var centerId = _centerService.GetCenterId();
 
         // Only rows whose purchase factor has a positive partner id are kept. Both ends of the
         // date range are inclusive. Type 1 fills only the input columns and type 2 only the output
@@ -63,7 +63,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
                 // One remote call is made per transaction, not per partner, so a partner with many
                 // rows in the range is looked up many times.
                 var accountingPerson =
-                    await _accountingService.GetAccountingPersonByIdAsync(new() { Id = item.AccountingPersonId!.Value });
+                    await _albenorAccountingService.GetAccountingPersonByIdAsync(new() { Id = item.AccountingPersonId!.Value });
                 // When Name is empty the first and last names are joined with a space, so a
                 // partner with no names at all still shows " ".
                 item.AccountingPersonName = string.IsNullOrEmpty(accountingPerson.Name)
