@@ -125,7 +125,7 @@ public class MaterialInsuranceAmountService(ApplicationDbContext context, IMappe
 
     public async Task<CalculateMaterialInsuranceAmountResponse> CalculatePriceAsync(CalculateMaterialInsuranceAmountDto calculateDto)
     {
-        Ensure.ArgumentNotNull(calculateDto);
+        Ensure.ArgumentNotNull(calculateDto, nameof(calculateDto));
 
         decimal price = await _materialService.GetMaterialPriceAsync(new GetMaterialPriceDto { MaterialId = calculateDto.MaterialId });
 
@@ -137,10 +137,10 @@ public class MaterialInsuranceAmountService(ApplicationDbContext context, IMappe
         long insuranceShareAmount
                = calculateDto.PaymentMethod switch
                {
-                   ComputingDoctorServiceAmountType.ByPercentage => CalculateByPercentage(originalCalculateAmount, calculateDto.InsurancePercent),
-                   ComputingDoctorServiceAmountType.InPlaceOfPay => calculateDto.InsuranceFixedAmount,
-                   ComputingDoctorServiceAmountType.InPlaceOfPayWithCeiling => CalculateByPercentageWithCeiling(originalCalculateAmount, calculateDto.InsurancePercent, calculateDto.InsurancePaymentCeiling),
-                   ComputingDoctorServiceAmountType.NoPayments => 0,
+                   ComputingDoctorServiceAmountType.PercentOfAmount => CalculateByPercentage(originalCalculateAmount, (decimal)calculateDto.InsurancePercent),
+                   ComputingDoctorServiceAmountType.FixedAmount => calculateDto.InsuranceFixedAmount,
+                   ComputingDoctorServiceAmountType.PercentWithCeiling => CalculateByPercentageWithCeiling(originalCalculateAmount, (decimal)calculateDto.InsurancePercent, calculateDto.InsurancePaymentCeiling),
+                   ComputingDoctorServiceAmountType.NotDefined => 0,
                    _ => 0
                };
 
@@ -163,10 +163,10 @@ public class MaterialInsuranceAmountService(ApplicationDbContext context, IMappe
         long supplementInsuranceShareAmount =
              calculateDto.SupplementInsurancePaymentMethod switch
              {
-                 ComputingDoctorServiceAmountType.ByPercentage => CalculateByPercentage(specializedCalculateAmount, calculateDto.SupplementInsurancePercent),
-                 ComputingDoctorServiceAmountType.InPlaceOfPay => calculateDto.SupplementInsuranceFixedAmount,
-                 ComputingDoctorServiceAmountType.InPlaceOfPayWithCeiling => CalculateByPercentageWithCeiling(specializedCalculateAmount, calculateDto.SupplementInsurancePercent, calculateDto.SupplementInsurancePaymentCeiling),
-                 ComputingDoctorServiceAmountType.NoPayments => 0,
+                 ComputingDoctorServiceAmountType.PercentOfAmount => CalculateByPercentage(specializedCalculateAmount, (decimal)calculateDto.SupplementInsurancePercent),
+                 ComputingDoctorServiceAmountType.FixedAmount => calculateDto.SupplementInsuranceFixedAmount,
+                 ComputingDoctorServiceAmountType.PercentWithCeiling => CalculateByPercentageWithCeiling(specializedCalculateAmount, (decimal)calculateDto.SupplementInsurancePercent, calculateDto.SupplementInsurancePaymentCeiling),
+                 ComputingDoctorServiceAmountType.NotDefined => 0,
                  _ => 0
              };
         // Capping at the remainder keeps the patient share from going negative, so the three

@@ -28,7 +28,7 @@ public class MaterialService(
     IDocumentService documentService,
     ICenterService centerService,
     IWarehouseService warehouseService,
-    IAlbenorAccountingService albenorAccountingService) : IMaterialService
+    IAlbenorAccountingService albenorAccountingService) : IMaterialService, IScopedDependency
 {
     private ApplicationDbContext _context = context;
     private IMapper _mapper = mapper;
@@ -318,14 +318,14 @@ public class MaterialService(
 
                 CreateDate = x.SaleFactor.SaleDate,
                 SaleFactorCustomId = x.SaleFactor.CustomId,
-                KardexType = MaterialKardexType.SaleFactor,
+                KardexType = MaterialKardexType.Sale,
                 OutgoingCount = x.Count,
                 OutgoingAmount = (x.Count *
                                   x.SaleFactor.SaleFactorDetails
                                       .FirstOrDefault(m =>
                                           m.MaterialInsuranceAmount.MaterialId == x.MaterialId)!
                                       .UnitPrice).ToRoundMoney(),
-                KardexTypeName = MaterialKardexType.SaleFactor.GetDisplayName(),
+                KardexTypeName = MaterialKardexType.Sale.GetDisplayName(),
                 CurrentInventory = x.CurrentInventory,
                 AccountingPersonId = x.SaleFactor.AccountingPersonId
             }).ToListAsync();
@@ -361,11 +361,11 @@ public class MaterialService(
             {
                 Amount = x.First().Reception.UsedMaterials.First().UnitCost,
                 CreateDate = x.First().Reception.ReceptionDate,
-                KardexType = MaterialKardexType.Reception,
+                KardexType = MaterialKardexType.SaleInReception,
                 OutgoingCount = x.Sum(s => s.Count),
                 OutgoingAmount = (x.Sum(s => s.Count) * x.First().Reception.UsedMaterials.First().UnitCost)
                     .ToRoundMoney(),
-                KardexTypeName = MaterialKardexType.Reception.GetDisplayName(),
+                KardexTypeName = MaterialKardexType.SaleInReception.GetDisplayName(),
                 CurrentInventory = x.OrderByDescending(d => d.CreateDate).First().CurrentInventory,
                 ReceiverName = $"{x.First().Reception.Patient.User.FirstName} {x.First().Reception.Patient.User.LastName}"
             })
@@ -387,7 +387,7 @@ public class MaterialService(
                     .FirstOrDefault(m => m.MaterialId == x.MaterialId)!.SubUnitPurchasePrice,
                 CreateDate = x.PurchaseFactor.PurchaseDate,
                 PurchaseFactorCustomId = x.PurchaseFactor.CustomId,
-                KardexType = MaterialKardexType.PurchaseFactor,
+                KardexType = MaterialKardexType.Buy,
                 IncomingCount = x.Count -
                                 x.PurchaseFactor.PurchaseFactorDetails.First(m => m.MaterialId == x.MaterialId)
                                     .SampleSubUnitCount,
@@ -396,7 +396,7 @@ public class MaterialService(
                 IncomingAmount = (x.Count *
                                   x.PurchaseFactor.PurchaseFactorDetails.FirstOrDefault(m => m.MaterialId == x.MaterialId)!
                                       .SubUnitPurchasePrice).ToRoundMoney(),
-                KardexTypeName = MaterialKardexType.PurchaseFactor.GetDisplayName(),
+                KardexTypeName = MaterialKardexType.Buy.GetDisplayName(),
                 CurrentInventory = x.CurrentInventory,
                 ReceiverName = string.Empty
             }).ToListAsync();
@@ -415,9 +415,9 @@ public class MaterialService(
             {
                 CreateDate = x.WarehouseTransfer.CreateDate,
                 WareHouseTransferId = x.WareHouseTransferId,
-                KardexType = MaterialKardexType.WarehouseTransfer,
+                KardexType = MaterialKardexType.Incoming,
                 IncomingCount = x.Count,
-                KardexTypeName = MaterialKardexType.WarehouseTransfer.GetDisplayName(),
+                KardexTypeName = MaterialKardexType.Incoming.GetDisplayName(),
                 CurrentInventory = x.CurrentInventory,
                 ReceiverName = x.WarehouseTransfer.TransfereeUser.FirstName + " " +
                                x.WarehouseTransfer.TransfereeUser.LastName
@@ -437,9 +437,9 @@ public class MaterialService(
             {
                 CreateDate = x.WarehouseTransfer.CreateDate,
                 WareHouseTransferId = x.WareHouseTransferId,
-                KardexType = MaterialKardexType.WareHouseRelease,
+                KardexType = MaterialKardexType.Outgoing,
                 OutgoingCount = x.Count,
-                KardexTypeName = MaterialKardexType.WareHouseRelease.GetDisplayName(),
+                KardexTypeName = MaterialKardexType.Outgoing.GetDisplayName(),
                 CurrentInventory = x.CurrentInventory,
                 ReceiverName = x.WarehouseTransfer.TransfereeUser.FirstName + " " +
                                x.WarehouseTransfer.TransfereeUser.LastName
@@ -458,9 +458,9 @@ public class MaterialService(
             {
                 CreateDate = x.WareHouseRelease.CreateDate,
                 WareHouseReleaseId = x.WareHouseReleaseId,
-                KardexType = MaterialKardexType.WareHouseRelease,
+                KardexType = MaterialKardexType.Outgoing,
                 OutgoingCount = x.Count,
-                KardexTypeName = MaterialKardexType.WareHouseRelease.GetDisplayName(),
+                KardexTypeName = MaterialKardexType.Outgoing.GetDisplayName(),
                 CurrentInventory = x.CurrentInventory,
                 ReceiverName = x.WareHouseRelease.Receiver.FirstName + " " + x.WareHouseRelease.Receiver.LastName,
             }).ToListAsync();
@@ -532,8 +532,8 @@ public class MaterialService(
         };
 
         static bool IsInputMaterialKardex(MaterialKardexType type)
-            => type is MaterialKardexType.WarehouseAdjust or MaterialKardexType.PurchaseFactor
-                or MaterialKardexType.WarehouseTransfer;
+            => type is MaterialKardexType.InitialValue or MaterialKardexType.Buy
+                or MaterialKardexType.Incoming;
     }
 
     public async Task<decimal> GetMaterialPriceAsync(GetMaterialPriceDto getMaterialPriceDto)

@@ -347,15 +347,15 @@ public class PharmacyFactorService : IPharmacyFactorService, IScopedDependency
             {
                 Order_By.AccountDocument => request.OrderType switch
                 {
-                    Order_Type.Asc => query.OrderBy(_ => _.AccountDocumentId),
-                    Order_Type.Desc => query.OrderByDescending(_ => _.AccountDocumentId),
+                    Order_Type.Ascending => query.OrderBy(_ => _.AccountDocumentId),
+                    Order_Type.Descending => query.OrderByDescending(_ => _.AccountDocumentId),
                     _ => query
                 },
 
-                Order_By.Date => request.OrderType switch
+                Order_By.CreateDate => request.OrderType switch
                 {
-                    Order_Type.Asc => query.OrderBy(_ => _.CreateDate),
-                    Order_Type.Desc => query.OrderByDescending(_ => _.CreateDate),
+                    Order_Type.Ascending => query.OrderBy(_ => _.CreateDate),
+                    Order_Type.Descending => query.OrderByDescending(_ => _.CreateDate),
                     _ => query
                 },
 

@@ -116,8 +116,8 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
             // to it. A pair not listed falls through and keeps the CustomId order.
             itx = (searchFactorParams.OrderBy, searchFactorParams.OrderType) switch
             {
-                (Order_By.DocumentNumber, Order_Type.Ascending) => itx.OrderBy(@_ => @_.AccountDocumentId),
-                (Order_By.DocumentNumber, Order_Type.Descending) => itx.OrderByDescending(@_ => @_.AccountDocumentId),
+                (Order_By.AccountDocument, Order_Type.Ascending) => itx.OrderBy(@_ => @_.AccountDocumentId),
+                (Order_By.AccountDocument, Order_Type.Descending) => itx.OrderByDescending(@_ => @_.AccountDocumentId),
                 (Order_By.CreateDate, Order_Type.Ascending) => itx.OrderBy(@_ => @_.CreateDate),
                 (Order_By.CreateDate, Order_Type.Descending) => itx.OrderByDescending(@_ => @_.CreateDate),
                 _ => itx

@@ -169,16 +169,16 @@ public class WareHouseTransferService : IWareHouseTransferService, IScopedDepend
         {
             switch ((request.OrderBy, request.OrderType))
             {
-                case (Order_By.Code, Order_Type.Asc):
+                case (Order_By.AccountDocument, Order_Type.Ascending):
                     query = query.OrderBy(_ => _.AccountDocumentId);
                     break;
-                case (Order_By.Code, Order_Type.Desc):
+                case (Order_By.AccountDocument, Order_Type.Descending):
                     query = query.OrderByDescending(_ => _.AccountDocumentId);
                     break;
-                case (Order_By.Date, Order_Type.Asc):
+                case (Order_By.CreateDate, Order_Type.Ascending):
                     query = query.OrderBy(_ => _.CreateDate);
                     break;
-                case (Order_By.Date, Order_Type.Desc):
+                case (Order_By.CreateDate, Order_Type.Descending):
                     query = query.OrderByDescending(_ => _.CreateDate);
                     break;
             }

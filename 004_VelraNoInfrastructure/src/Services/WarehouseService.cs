@@ -196,7 +196,7 @@ public class WarehouseService : IWarehouseService, IScopedDependency
         {
             await AddWareHouseTransactionAsync(new AddWareHouseTransactionDto()
             {
-                TransactionType = WareHouseTransactionType.صادر,
+                TransactionType = WareHouseTransactionType.Outgoing,
                 Count = updateInventory.SubUnitCount,
                 MaterialId = updateInventory.MaterialId,
                 PurchaseFactorId = updateInventory.PurchaseFactorId,
@@ -253,7 +253,7 @@ public class WarehouseService : IWarehouseService, IScopedDependency
         {
             await AddWareHouseTransactionAsync(new AddWareHouseTransactionDto()
             {
-                TransactionType = WareHouseTransactionType.وارد,
+                TransactionType = WareHouseTransactionType.Incoming,
                 Count = inventory,
                 MaterialId = updateInventory.MaterialId,
                 PurchaseFactorId = updateInventory.PurchaseFactorId,
@@ -321,7 +321,7 @@ public class WarehouseService : IWarehouseService, IScopedDependency
                 {
                     await AddWareHouseTransactionAsync(new AddWareHouseTransactionDto()
                     {
-                        TransactionType = WareHouseTransactionType.صادر,
+                        TransactionType = WareHouseTransactionType.Outgoing,
                         Count = inventory,
                         MaterialId = updateInventory.MaterialId,
                         ReceptionId = updateInventory.ReceptionId,
@@ -344,7 +344,7 @@ public class WarehouseService : IWarehouseService, IScopedDependency
                 {
                     await AddWareHouseTransactionAsync(new AddWareHouseTransactionDto()
                     {
-                        TransactionType = WareHouseTransactionType.صادر,
+                        TransactionType = WareHouseTransactionType.Outgoing,
                         Count = needToDecrease,
                         MaterialId = updateInventory.MaterialId,
                         ReceptionId = updateInventory.ReceptionId,
@@ -509,7 +509,7 @@ public class WarehouseService : IWarehouseService, IScopedDependency
         {
             // An outgoing movement (صادر) is undone by adding stock back; every other type is
             // undone by taking stock away.
-            if (transaction.TransactionType == WareHouseTransactionType.صادر)
+            if (transaction.TransactionType == WareHouseTransactionType.Outgoing)
             {
                 // Any reversal saves the shared context, so the removals and earlier reversals are
                 // written as the loop goes, not all at once at the end.
