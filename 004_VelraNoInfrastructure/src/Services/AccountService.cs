@@ -5,10 +5,8 @@ using System.Threading.Tasks;
 using AutoMapper;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Constants;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Application.Contracts.Services.Notification;
 using VelraNo.Application.DTOs.Requests.AlbenorLog;
 using VelraNo.Application.DTOs.Requests.User;
 using VelraNo.Application.DTOs.Responses.User;
@@ -19,8 +17,6 @@ using VelraNo.Domain.Common;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.Common;
-using VelraNo.Shared.Consts;
-using VelraNo.Shared.Utilities;
 using VelraNo.Shared.AppEnums;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Application.ExternalServices.EvraFen;
@@ -131,7 +127,7 @@ public partial class AccountService : IAccountService, IScopedDependency
         {
             await _log.AddLogsAsync(new AddLogDto
             {
-                LogType = PrilalorLogType.None,
+                LogType = PrilalorLogType.LoginFailed,
                 Description = "Username :" + request.Username + " - Password : " + new string(request.Password.Select(_ => '*').ToArray())
             });
 
