@@ -9,7 +9,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using VelraNo.Domain.Entities;
-using VelraNo.Application.ExternalServices.Salamat.SalamatAPIs;
 using VelraNo.Persistence;
 using VelraNo.Shared.AppEnums;
 
@@ -138,7 +137,7 @@ public partial class AccountService : IAccountService, IScopedDependency
                         ? "0" + session?.Info?.CellPhone
                         : session?.Info?.CellPhone,
                     Gender = session?.Info?.Gender.StartsWith("F", StringComparison.OrdinalIgnoreCase) == true
-                        ? Gender.Famale
+                        ? Gender.Female
                         : Gender.Male,
                     MedicalSystemCode = medicalSystemCode,
                     CreateDate = DateTime.Now
@@ -172,7 +171,7 @@ public partial class AccountService : IAccountService, IScopedDependency
                         ? "0" + session?.Info?.CellPhone
                         : session?.Info?.CellPhone,
                     Gender = session?.Info?.Gender.StartsWith("F", StringComparison.OrdinalIgnoreCase) == true
-                        ? Gender.Famale
+                        ? Gender.Female
                         : Gender.Male,
                     MedicalSystemCode = medicalSystemCode,
                     CreateDate = DateTime.Now

@@ -5,7 +5,6 @@ using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.DTOs.Requests.IxlaLix;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.FileStore;
-using VelraNo.Application.ExternalServices.FileStore.DTOs.FileStoreGetMedicalFilesModel;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.Extensions;
@@ -17,7 +16,6 @@ using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Services.Responses.PagedList;
 using System.Data;
-using VelraNo.Application.Services.Gallery.Queries.GalleryFile;
 
 
 
@@ -84,7 +82,7 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
             };
             result.Add(res);
         }
-        return result.ToPagedList<IxlaLixGetPatientAppointmentResponse, IxlaLixGetPatientAppointmentResponse>(mapper,  request.PageNumber, request.PageSize);
+        return result.ToPagedList<IxlaLixGetPatientAppointmentResponse, IxlaLixGetPatientAppointmentResponse>(_mapper,  request.PageNumber, request.PageSize);
     }
 
     public async Task<PagedList<IxlaLixGetCenterAppointmentResponse>> GetCenterAppointmentsAsync(IxlaLixGetCenterAppointmentParams request)
@@ -121,7 +119,7 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
             query = query.Where(x=>x.Date<=toDate);
         }
 
-        return await query.OrderBy(x=>x.Date).ToPagedList<DoctorReserveTime, IxlaLixGetCenterAppointmentResponse>(mapper,request.PageNumber,request.PageSize);
+        return await query.OrderBy(x=>x.Date).ToPagedList<DoctorReserveTime, IxlaLixGetCenterAppointmentResponse>(_mapper,request.PageNumber,request.PageSize);
     }
 
     public async Task<IxlaLixGetPatientByIdResponse> GetPatientByIdAsync(int patientId)
@@ -143,7 +141,7 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
         var patientQuery = _context.Galleries.Where(x => x.Patient.User.NationalCode == request.PatientNationalCode);
         
         var centerInfo = await GetCenterInfo(request.CenterId);
-        var result = await patientQuery.FilterCenter(centerInfo).ToPagedList<Gallery, GetPatientMedicalFileResponse>(mapper, request.PageNumber, request.PageSize);
+        var result = await patientQuery.FilterCenter(centerInfo).ToPagedList<Gallery, GetPatientMedicalFileResponse>(_mapper,  request.PageNumber, request.PageSize);
 
         var centerToken = _jwtService.CreateCenterToken(centerInfo);
         
