@@ -25,7 +25,7 @@ namespace VelraNo.Infrastructure.Services;
 /// its Display name. Enums are written by their display names and dates as Jalali dates (an unset
 /// date as an empty cell).
 /// </summary>
-public class DocumentService(
+public partial class DocumentService(
     ApplicationDbContext context,
     ICenterService centerService,
     IMapper mapper,
