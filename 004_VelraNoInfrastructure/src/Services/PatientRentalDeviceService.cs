@@ -45,7 +45,7 @@ public class PatientRentalDeviceService(ApplicationDbContext context, IMapper ma
         // Blank or whitespace-only text counts as not set. When set, the match is exact.
         if (!string.IsNullOrWhiteSpace(parameters.RecipientMobile)) { query = query.Where(x => x.RecipientMobile == parameters.RecipientMobile); }
 
-        if (!string.IsNullOrWhiteSpace(parameters.RecipientNationalCode)) { query = query.Where(x => x.RecipientMobile == parameters.RecipientNationalCode); }
+        if (!string.IsNullOrWhiteSpace(parameters.RecipientNationalCode)) { query = query.Where(x => x.RecipientNationalCode == parameters.RecipientNationalCode); }
 
         if (parameters.IsVisited.HasValue) { query = query.Where(x => x.Reception.IsVisited == parameters.IsVisited); }
 
