@@ -1,40 +1,19 @@
 using System.Linq.Expressions;
-using VelraNo.Application.BaseServices;
-using VelraNo.Application.Contracts.Localization;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.DoctorCenterService;
-using VelraNo.Application.DTOs.Responses.CenterServiceDetail;
 using VelraNo.Application.DTOs.Responses.DoctorCenterService;
 using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Shared.AppEnums;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Helpers;
-using VelraNo.Application.WorkContext;
 using VelraNo.Domain.Entities;
-using VelraNo.Persistence.ViewModels.CenterService.ServiceDetail;
-using VelraNo.Persistence.ViewModels.Doctor.Service;
-using VelraNo.Persistence.ViewModels.DoctorCenterService;
 using VelraNo.Services.Dto.Requests;
-using VelraNo.Services.Dto.Responses;
-using VelraNo.Services.Dto.Responses.DoctorCenterService;
-using VelraNo.Services.Dto.Responses.DoctorServices;
-using VelraNo.Services.Dto.Responses.Patient;
-using VelraNo.Services.Dto.Responses.Query;
-using VelraNo.Shared.AppUiEnums;
 using Microsoft.EntityFrameworkCore;
 using System.Data.SqlTypes;
 using VelraNo.Application.DTOs.Requests.Doctor;
 using VelraNo.Application.DTOs.Responses.CenterService;
-using VelraNo.Persistence.ViewModels.Common;
-using VelraNo.Services.Dto.Responses.CenterService;
 using VelraNo.Application.DTOs.Responses.Doctor;
-using VelraNo.Persistence.ViewModels.ChangeCenterFundLog;
-using VelraNo.Persistence.ViewModels.DoctorCenterServiceDoctorEventLog;
-using VelraNo.Services.Dto.Responses.CenterServiceDetail;
-using VelraNo.Services.Dto.Responses.ChangeCenterFundLog;
-using VelraNo.Services.Dto.Responses.DoctorCenterServiceDoctorEventLog;
-using VelraNo.Translation.Doctor;
 
 namespace VelraNo.Infrastructure.Services;
 
@@ -44,12 +23,12 @@ public partial class DoctorCenterService : IDoctorCenterService, IScopedDependen
     /// Every item is validated before any row is added, so one bad item throws and nothing from the
     /// batch is saved.
     /// </summary>
-    public async Task AddDoctorCenterServices(AddDoctorCenterServiceDto addDoctorCenterServiceDto)
+    public async Task AddDoctorCenterServiceAsync(AddDoctorCenterServiceDto addDoctorCenterServiceDto)
     {
         Ensure.ArgumentNotNull(addDoctorCenterServiceDto, nameof(addDoctorCenterServiceDto));
 
         // AllAsync is true when no doctor has this id, which also covers an empty Doctors table.
-        if (await _dbContext.Doctors.AllAsync(x =>
+        if (await ctx.Doctors.AllAsync(x =>
                 x.Id != addDoctorCenterServiceDto.DoctorId))
         {
             throw new BadRequestException("کد پزشک صحیح نمی باشد");
@@ -59,7 +38,7 @@ public partial class DoctorCenterService : IDoctorCenterService, IScopedDependen
         {
             // The service detail must belong to the same clinic and office as the request. Only
             // its id and cost are read, without tracking.
-            var serviceDetail = await _dbContext.CenterServiceDetails.AsNoTracking().Where(x =>
+            var serviceDetail = await ctx.CenterServiceDetails.AsNoTracking().Where(x =>
                     x.ServiceDetailId == item.ServiceDetailId && x.ClinicId == addDoctorCenterServiceDto.ClinicId &&
                     x.OfficeId == addDoctorCenterServiceDto.OfficeId)
                 .Select(x =>
@@ -70,7 +49,7 @@ public partial class DoctorCenterService : IDoctorCenterService, IScopedDependen
                 throw new BadRequestException($"کد خدمت مرکز {item.ServiceDetailId} صحیح نمی باشد");
             }
 
-            if (item.PaymentMethod == CenterServicePaymentMethodForProvider.Percent)
+            if (item.PaymentMethod == CenterServicePaymentMethodForProvider.Percentage)
             {
                 if (item.DoctorFinancialPercent == null)
                 {
@@ -102,7 +81,7 @@ public partial class DoctorCenterService : IDoctorCenterService, IScopedDependen
 
             // This checks only rows already in the database for the same doctor, service, clinic
             // and office.
-            if (await _dbContext.DoctorCenterServices.AnyAsync(x =>
+            if (await ctx.DoctorCenterServices.AnyAsync(x =>
                     x.DoctorId == addDoctorCenterServiceDto.DoctorId && x.ServiceDetailId == item.ServiceDetailId &&
                     x.ClinicId == addDoctorCenterServiceDto.ClinicId &&
                     x.OfficeId == addDoctorCenterServiceDto.OfficeId))
@@ -114,7 +93,7 @@ public partial class DoctorCenterService : IDoctorCenterService, IScopedDependen
 
         // These entities are built from the items changed in the loop above, so each cleared share
         // field is stored as null.
-        await _dbContext.DoctorCenterServices.AddRangeAsync(addDoctorCenterServiceDto.CenterServices!.Select(
+        await ctx.DoctorCenterServices.AddRangeAsync(addDoctorCenterServiceDto.CenterServices!.Select(
             addDoctorCenterService => new Domain.Entities.DoctorCenterService
             {
                 ClinicId = addDoctorCenterServiceDto.ClinicId,
@@ -127,6 +106,6 @@ public partial class DoctorCenterService : IDoctorCenterService, IScopedDependen
                 PaymentMethod = addDoctorCenterService.PaymentMethod
             }));
         // A single save writes the whole batch at once.
-        await _dbContext.SaveChangesAsync();
+        await ctx.SaveChangesAsync();
     }
 }

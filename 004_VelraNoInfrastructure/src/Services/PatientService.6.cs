@@ -8,46 +8,23 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 using OfficeOpenXml;
-using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
-using VelraNo.Application.Contracts.Services.Base;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Accounting;
-using VelraNo.Application.DTOs.Requests.AppointedDrug;
-using VelraNo.Application.DTOs.Requests.Calculate;
-using VelraNo.Application.DTOs.Requests.CardRecognition;
-using VelraNo.Application.DTOs.Requests.CompanionInfo;
-using VelraNo.Application.DTOs.Requests.NerkhNameh;
 using VelraNo.Application.DTOs.Requests.Patient;
-using VelraNo.Application.DTOs.Requests.PatientDocuments;
 using VelraNo.Application.DTOs.Requests.Reception;
-using VelraNo.Application.DTOs.Requests.Tooth;
 using VelraNo.Application.DTOs.Requests.User;
-using VelraNo.Application.DTOs.Responses.Base;
-using VelraNo.Application.DTOs.Responses.DashboardReport;
-using VelraNo.Application.DTOs.Responses.Files;
-using VelraNo.Application.DTOs.Responses.NerkhNameh;
 using VelraNo.Application.DTOs.Responses.Patient;
 using VelraNo.Application.DTOs.Responses.Report;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Extensions;
-using VelraNo.Application.Features.Patients.PublicQueries;
 using VelraNo.Application.Helpers;
-using VelraNo.Application.Services.Wallets;
-using VelraNo.Application.Utilities;
 using VelraNo.Domain.Common;
 using VelraNo.Domain.Entities;
-using VelraNo.Domain.Entities.DentalLaboratory;
 using VelraNo.Domain.Entities.RecentlyAdded;
-using VelraNo.Domain.Entities.Rooms;
-using VelraNo.Domain.Entities.Teeth;
-using VelraNo.Domain.Entities.Users;
-using VelraNo.Domain.Repositories;
-using VelraNo.License.License.Helpers.Package;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
-using VelraNo.Services.Extensions;
 using VelraNo.Services.Responses;
 using VelraNo.Services.Responses.PagedList;
 using VelraNo.Shared.AppEnums;
@@ -121,7 +98,7 @@ public partial class PatientService : IPatientService, IScopedDependency
                 var secretary = worksheet.Cells[row, 11].Text?.Trim();
                 var shortMobile = worksheet.Cells[row, 12].Text?.Trim();
 
-                if (GetByNationalCodeAsync(nationalCode) is null)
+                if (await GetByNationalCodeAsync(nationalCode) is null)
                 {
                     var patient = new CreatePatientDto
                     {
@@ -148,7 +125,7 @@ public partial class PatientService : IPatientService, IScopedDependency
                         }
 
                     };
-                    AddAsync(patient);
+                    await AddAsync(patient);
                     cnt++;
                 }
             }
@@ -168,7 +145,7 @@ public partial class PatientService : IPatientService, IScopedDependency
             .FirstOrDefaultAsync();
     }
 
-    public async Task PayPatientDebtAsync(PatientDebtSettlementDto debtSettlementDto)
+    public async Task DebtSettlementAsync(PatientDebtSettlementDto debtSettlementDto)
     {
         Ensure.ArgumentNotNull(debtSettlementDto, nameof(debtSettlementDto));
 
@@ -218,7 +195,7 @@ public partial class PatientService : IPatientService, IScopedDependency
                 {
                     AccountingObjectId = accountingObject.AccountingObjectId,
                     Amount = Convert.ToDecimal(item.Amount),
-                    TransactionType = AccountTransactionType.Bedehkar,
+                    TransactionType = AccountTransactionType.Debtor,
                     SubsidiaryAccountId = subId,
                     Description = $"تراکنش واریز به حساب {bankName} بابت تسویه بدهی"
                 });
@@ -235,7 +212,7 @@ public partial class PatientService : IPatientService, IScopedDependency
         {
             AccountingObjectId = accountingObjects.PatientAcc.First().AccountingObjectId,
             Amount = Convert.ToDecimal(debtSettlementDto.TotalPaidAmount),
-            TransactionType = AccountTransactionType.Bestankar,
+            TransactionType = AccountTransactionType.Creditor,
             SubsidiaryAccountId = patientSubId,
             Description = $"تراکنش تسویه بدهی بیمار {patientName}"
         });
@@ -245,7 +222,7 @@ public partial class PatientService : IPatientService, IScopedDependency
         {
             Transactions = [.. transactions],
             Type = AccountingDocumentType.PatientPayment,
-            Status = AccountDocumentStatus.Verified,
+            Status = AccountDocumentStatus.Confirmed,
             RegisterDate = DateTime.Now,
             Description = "سند تسویه بدهی",
             CreatorId = httpContextAccessor.HttpContext.User.Identity!.GetUserId().ToString(),
@@ -255,7 +232,7 @@ public partial class PatientService : IPatientService, IScopedDependency
         await albenorAccountingService.AddAccountDocumentAsync(acc);
     }
 
-    public async Task<IEnumerable<GetAllSmsPatientResponseDto>> GetAllSmsPhoneByCenterIdAsync(BaseCenterDto baseCenterDto)
+    public async Task<IEnumerable<GetAllSmsPatientResponseDto>> GetAllSmsPatients(BaseCenterDto baseCenterDto, int? doctorId)
     {
         var patients = await context.Receptions
             .FilterCenter(baseCenterDto)

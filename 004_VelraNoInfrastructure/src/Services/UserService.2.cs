@@ -7,23 +7,18 @@ using Microsoft.EntityFrameworkCore.Storage.Json;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using VelraNo.Application.Contracts.Services;
-using VelraNo.Application.Contracts.Services.AccessToken;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Application.DTOs.Requests.Auth;
 using VelraNo.Application.DTOs.Requests.User;
 using VelraNo.Application.DTOs.Responses.Clinic;
 using VelraNo.Application.DTOs.Responses.User;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Extensions;
 using VelraNo.Domain.Entities;
-using VelraNo.Domain.Entities.ApiLogs;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
-using VelraNo.Persistence.Wrapper.IKnowledgeWrapper;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Shared.Configuration;
 using System;
 using System.Collections.Generic;
 using System.IdentityModel.Tokens.Jwt;
@@ -45,7 +40,7 @@ namespace VelraNo.Infrastructure.Services
             // Assumes a current HttpContext with an identity; GetUserId supplies the numeric id.
             int userId = _httpContextAccessor.HttpContext.User.Identity.GetUserId();
             // Any matching UserType row grants access; the user may hold other types as well.
-            bool HasAccess = await _context.UserType.AnyAsync(x => x.UserId == userId && x.UserTypeId == AppUserType.Superadmin);
+            bool HasAccess = await _context.UserType.AnyAsync(x => x.UserId == userId && x.UserTypeId == AppUserType.SuperAdmin);
             if (!HasAccess)
                 throw new BadRequestException("دسترسی به این بخش برای شما مقدور نمی باشد");
         }
@@ -53,14 +48,14 @@ namespace VelraNo.Infrastructure.Services
         {
             int userId = _httpContextAccessor.HttpContext.User.Identity.GetUserId();
             // Either Superadmin or Doctor is enough to pass.
-            bool HasAccess = await _context.UserType.AnyAsync(x => x.UserId == userId && (x.UserTypeId == AppUserType.Superadmin || x.UserTypeId == AppUserType.Doctor));
+            bool HasAccess = await _context.UserType.AnyAsync(x => x.UserId == userId && (x.UserTypeId == AppUserType.SuperAdmin || x.UserTypeId == AppUserType.Doctor));
             if (!HasAccess)
                 throw new BadRequestException("دسترسی به این بخش برای شما مقدور نمی باشد");
         }
         public async Task ValidateUserIsDoctor()
         {
             int userId = _httpContextAccessor.HttpContext.User.Identity.GetUserId();
-            bool hasAccess = await _context.UserType.AnyAsync(x => x.UserId == userId && x.UserTypeId == AppUserType.Superadmin);
+            bool hasAccess = await _context.UserType.AnyAsync(x => x.UserId == userId && x.UserTypeId == AppUserType.SuperAdmin);
             if (!hasAccess)
             {
                 throw new BadRequestException("دسترسی به این بخش برای شما مقدور نمی باشد");
@@ -77,7 +72,7 @@ namespace VelraNo.Infrastructure.Services
             return _context.EmployeeCenters
             .FilterCenter(centerInfo)
             .AnyAsync(x => x.EmployeeId == userId &&
-                         x.Employee.UserTypes.Any(t => t.UserTypeId == AppUserType.Superadmin));
+                         x.Employee.UserTypes.Any(t => t.UserTypeId == AppUserType.SuperAdmin));
         }
 
         public bool IsAuthenticated()
