@@ -12,6 +12,7 @@ using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Responses.PagedList;
 using VelraNo.Shared.AppEnums;
+using VelraNo.Shared.Exceptions;
 
 namespace VelraNo.Infrastructure.Services;
 
@@ -126,7 +127,7 @@ public partial class LaboratoryReportService : ILaboratoryReportService, IScoped
         // The center filter makes a reception from another center look the same as a missing one.
         var reception = await _context.Receptions.AsNoTracking()
           .FilterCenter(_centerService.GetCenterId())
-          .Where(c => c.ReceptionId == receptionId)
+          .Where(c => c.Id == receptionId)
           .ProjectTo<ReceptionResultForLabDto>(_mapper.ConfigurationProvider)
           .FirstOrDefaultAsync() ?? throw new ExceptionResult("اطلاعات پیدا نشد");
 
