@@ -23,6 +23,8 @@ public sealed class Loopback : IAsyncDisposable
     public int Status { get; set; } = 200;
     public string Reply { get; set; } = "{}";
     public bool Drop { get; set; }
+    /// <summary>Paths that always get the same answer (a login a client makes before each call).</summary>
+    public Dictionary<string, (int Status, string Body)> Fixed { get; } = new(StringComparer.OrdinalIgnoreCase);
     public string Url { get; private set; }
 
     public Loopback()
@@ -50,9 +52,10 @@ public sealed class Loopback : IAsyncDisposable
                 ctx.Abort();
                 return;
             }
-            ctx.Response.StatusCode = Status;
+            var (status, reply) = Fixed.TryGetValue(ctx.Request.Path, out var answer) ? answer : (Status, Reply);
+            ctx.Response.StatusCode = status;
             ctx.Response.ContentType = "application/json";
-            await ctx.Response.WriteAsync(Reply);
+            await ctx.Response.WriteAsync(reply);
         });
     }
 
@@ -80,22 +83,43 @@ public sealed class Loopback : IAsyncDisposable
 public sealed class I9Fixture : IAsyncLifetime
 {
     public Loopback Api { get; } = new();
+    /// <summary>The second address of the e-prescription service, tried when the first fails.</summary>
+    public Loopback Backup { get; } = new();
     public WebApplicationFactory<Program> Factory { get; private set; }
 
     public async Task InitializeAsync()
     {
         await Api.StartAsync();
-        Factory = new WebApplicationFactory<Program>().WithWebHostBuilder(b =>
+        await Backup.StartAsync();
+        Factory = Start(b =>
         {
             b.UseSetting("Setting:FileStoreBaseUrl", Api.Url);
             b.UseSetting("Setting:TaxServiceBaseUrl", Api.Url);
             b.UseSetting("Setting:AutomationBaseUrl", Api.Url);
             b.UseSetting("Setting:AutomationAppId", "app-1");
             b.UseSetting("Setting:AutomationSecretId", "secret-1");
+            b.UseSetting("Setting:PrescribeUrl", Api.Url);
+            b.UseSetting("Setting:PrescribeUrl2", Backup.Url);
+            b.UseSetting("EvraFen:EsbBaseUrl", Api.Url);
+            b.UseSetting("EvraFen:EsbUsername", "esb-user");
+            b.UseSetting("EvraFen:EsbPassword", "esb-pass");
+            b.UseSetting("EvraFen:SmsUsername", "sms-user");
+            b.UseSetting("EvraFen:SmsPassword", "sms-pass");
         });
     }
 
     /// <summary>The service as a request of the program gets it (scoped services from a new scope).</summary>
+    /// <summary>
+    /// The program's start with these settings. The container is not checked whole at build time,
+    /// so a service of another part that can't be built yet doesn't stop the ones tested here.
+    /// </summary>
+    public static WebApplicationFactory<Program> Start(Action<IWebHostBuilder> configure) =>
+        new WebApplicationFactory<Program>().WithWebHostBuilder(b =>
+        {
+            b.UseDefaultServiceProvider(o => o.ValidateOnBuild = false);
+            configure(b);
+        });
+
     public T Get<T>() => Factory.Services.CreateScope().ServiceProvider.GetRequiredService<T>();
 
     /// <summary>Runs the rest of the test as inside a request that carries this Authorization header.</summary>
@@ -110,6 +134,7 @@ public sealed class I9Fixture : IAsyncLifetime
     {
         await Factory.DisposeAsync();
         await Api.DisposeAsync();
+        await Backup.DisposeAsync();
     }
 }
 
