@@ -22,4 +22,12 @@ public static class QueryableExtensions
     {
         return value is not null ? query.Where(predicate) : query;
     }
+
+    /// <summary>
+    /// Applies the predicate to an in-memory sequence only when condition is true.
+    /// </summary>
+    public static IEnumerable<T> WhereIf<T>(this IEnumerable<T> source, bool condition, Func<T, bool> predicate)
+    {
+        return condition ? source.Where(predicate) : source;
+    }
 }

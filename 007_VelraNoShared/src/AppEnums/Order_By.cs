@@ -15,5 +15,7 @@ public enum Order_By
 
     FileName = 5,
 
-    Status = 6
+    Status = 6,
+
+    AccountDocument = 7
 }

@@ -1,12 +1,12 @@
-using VelraNo.Application.DTOs.Requests.DoctorFee;
+using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Application.DTOs.Requests.Factor;
 
 public class AddPurchaseFactorDto
 {
     public string Description { get; set; }
-    public string FactorType { get; set; }
-    public ICollection<DoctorFeePaymentDto> Payments { get; set; }
+    public PurchaseFactorType FactorType { get; set; }
+    public List<FactorPayments> Payments { get; set; }
     public DateTime PurchaseDate { get; set; }
     public int WareHouseId { get; set; }
     public int? WarehouseRotationId { get; set; }

@@ -1,6 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.Material;
 
-public class EditMaterialDto
+public class EditMaterialDto : CreateMaterialDto
 {
     public int Id { get; set; }
 }

@@ -4,4 +4,5 @@ public class AddMaterialCustomCodeDto
 {
     public int InsuranceId { get; set; }
     public int MaterialId { get; set; }
+    public string Code { get; set; }
 }

@@ -1,6 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.MaterialInsuranceAmount;
 
-public class UpdateMaterialInsuranceAmountDto
+public class UpdateMaterialInsuranceAmountDto : AddMaterialInsuranceAmountDto
 {
     public int Id { get; set; }
 }

@@ -2,5 +2,6 @@ namespace VelraNo.Application.DTOs.Requests.MaterialPacks;
 
 public class CreateMaterialPackRequest
 {
-    public ICollection<global::VelraNo.Domain.Entities.Material> Materials { get; set; }
+    public string Name { get; set; }
+    public List<MaterialPackMaterialDto> Materials { get; set; }
 }

@@ -1,6 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.MaterialPacks;
 
-public class UpdateMaterialPackRequest
+public class UpdateMaterialPackRequest : CreateMaterialPackRequest
 {
     public int Id { get; set; }
 }

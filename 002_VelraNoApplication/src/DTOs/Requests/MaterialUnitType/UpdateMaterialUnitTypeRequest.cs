@@ -1,6 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.MaterialUnitType;
 
-public class UpdateMaterialUnitTypeRequest
+public class UpdateMaterialUnitTypeRequest : CreateMaterialUnitTypeRequest
 {
     public int Id { get; set; }
 }

@@ -1,13 +1,6 @@
-using VelraNo.Domain.Entities.MaterialSale;
-
 namespace VelraNo.Application.DTOs.Requests.Pharmacy;
 
-public class UpdatePharmacyFactorDto
+public class UpdatePharmacyFactorDto : CreatePharmacyFactorDto
 {
-    public int WareHouseId { get; set; }
-    public long Paid { get; set; }
-    public long Payable { get; set; }
     public int Id { get; set; }
-    public ICollection<SaleFactorDetail> SaleFactorDetails { get; set; }
-    public DateTime SaleDate { get; set; }
 }

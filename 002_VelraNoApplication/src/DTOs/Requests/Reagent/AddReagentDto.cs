@@ -5,7 +5,7 @@ public class AddReagentDto
     public int? ClinicId { get; set; }
     public int? OfficeId { get; set; }
     public string? NationalCode { get; set; }
-    public int PhoneNumber { get; set; }
+    public string PhoneNumber { get; set; }
     public string FirstName { get; set; }
     public string? LastName { get; set; }
     public string? Email { get; set; }

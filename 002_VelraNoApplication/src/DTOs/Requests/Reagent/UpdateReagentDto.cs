@@ -6,7 +6,7 @@ public class UpdateReagentDto
     public string? NationalCode { get; set; }
     public string FirstName { get; set; }
     public string? LastName { get; set; }
-    public int PhoneNumber { get; set; }
+    public string PhoneNumber { get; set; }
     public string? Email { get; set; }
     public string? Phone { get; set; }
 }

@@ -8,7 +8,7 @@ public class UserForCreateDto
     public string FirstName { get; set; }
     public string? LastName { get; set; }
     public string UserName { get; set; }
-    public int PhoneNumber { get; set; }
+    public string PhoneNumber { get; set; }
     public DateTime? BirthDate { get; set; }
     public bool UserType { get; set; }
     public string? Password { get; set; }

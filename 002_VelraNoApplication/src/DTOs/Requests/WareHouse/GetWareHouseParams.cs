@@ -4,7 +4,7 @@ public class GetWareHouseParams
 {
     public int? ClinicId { get; set; }
     public int? OfficeId { get; set; }
-    public int DepartmentId { get; set; }
+    public int? DepartmentId { get; set; }
     public string Name { get; set; }
     public string Title { get; set; }
     public string? Comment { get; set; }

@@ -6,7 +6,7 @@ public class AddWareHouseReleaseDto
     public int ReleaserId { get; set; }
     public int WareHouseId { get; set; }
     public int? AccountingObjectReceiverId { get; set; }
-    public ICollection<global::VelraNo.Domain.Entities.Material> Materials { get; set; }
+    public List<WareHouseReleaseItemDto> Materials { get; set; } = new();
     public int? WarehouseRotationId { get; set; }
     public DateTime CreateDate { get; set; }
 }

@@ -6,6 +6,6 @@ public class AddWarehouseTransferDto
     public int DestinationWareHouseId { get; set; }
     public int SourceWareHouseId { get; set; }
     public int TransfereeUserId { get; set; }
-    public ICollection<global::VelraNo.Domain.Entities.Material> Materials { get; set; }
-    public DateTime TransferDate { get; set; }
+    public List<WarehouseTransferMaterialDto> Materials { get; set; }
+    public DateTime? TransferDate { get; set; }
 }

@@ -1,12 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.WareHouseTransfer;
 
-public class UpdateWarehouseTransferDto
+public class UpdateWarehouseTransferDto : AddWarehouseTransferDto
 {
     public int Id { get; set; }
-    public DateTime TransferDate { get; set; }
-    public ICollection<global::VelraNo.Domain.Entities.Material> Materials { get; set; }
-    public int SourceWareHouseId { get; set; }
-    public int DestinationWareHouseId { get; set; }
-    public int TransfereeUserId { get; set; }
-    public int DeliveryUserId { get; set; }
 }

@@ -7,4 +7,6 @@ public class GetCenterServiceMaterialResponse
     public int Count { get; set; }
     public long TotalCost { get; set; }
     public long TotalShareAmount { get; set; }
+    public int MaterialId { get; set; }
+    public decimal Price { get; set; }
 }
