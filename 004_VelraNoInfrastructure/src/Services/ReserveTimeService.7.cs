@@ -80,6 +80,6 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
             OfficeId = centerInfo.OfficeId,
             Mobiles = new[] { reserveTimeInfo.PatientMobile },
             Text = text
-        }, storeMessage: true);
+        }, true);
     }
 }

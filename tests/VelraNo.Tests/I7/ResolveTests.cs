@@ -1,0 +1,20 @@
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Application.Contracts.Services;
+
+namespace VelraNo.Tests.I7;
+
+public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixture<WebApplicationFactory<Program>>
+{
+    [Theory]
+    [InlineData(typeof(ICalenderEventService))]
+    [InlineData(typeof(ICenterAssistantShiftService))]
+    [InlineData(typeof(IServiceDeviceShiftService))]
+    [InlineData(typeof(ITreatmentPeriodLogService))]
+    [InlineData(typeof(ITreatmentPeriodTimeServicesService))]
+    public void The_service_resolves_from_the_start(Type contract)
+    {
+        using var scope = factory.Services.CreateScope();
+        Assert.NotNull(scope.ServiceProvider.GetRequiredService(contract));
+    }
+}
