@@ -10,7 +10,6 @@ using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Domain.Entities.CenterService;
-using VelraNo.Persistence.Contexts;
 using VelraNo.Persistence.Extensions;
 
 namespace VelraNo.Infrastructure.Services;
@@ -23,7 +22,7 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
         
         // A center that uses tariffs must send a contract id, so the checks below always see one
         // in that case.
-        var isCenterUseTariff = await _contractService.IsCenterUseTariffAsync();
+        var isCenterUseTariff = await _centerSettingService.IsCenterUseTariffAsync();
         if (isCenterUseTariff)
         {
             if (request.InsuranceContractId == null)
@@ -124,7 +123,7 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
         
         foreach (var row in list)
         {
-            row.ServiceCost = await _billingService.GetCenterServiceCostAsync(row);
+            row.ServiceCost = await _centerServiceDetailService.GetCenterServiceCostAsync(row);
         }
         
         var result = _mapper.Map<List<GetAssistantCenterServiceForReceptionResponse>>(list);
