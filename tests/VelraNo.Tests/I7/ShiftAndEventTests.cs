@@ -1,6 +1,8 @@
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.CenterAssistantShift;
+using VelraNo.Application.DTOs.Requests.CenterDoctorShift;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities;
@@ -106,5 +108,59 @@ public class ShiftAndEventTests(I7Fixture fx)
         var reader = scope.ServiceProvider.GetRequiredService<ITreatmentPeriodTimeServicesService>();
         Assert.Equal(250_000, await reader.GetServiceCostById(service.Id));
         Assert.Null(await reader.GetServiceCostById(int.MaxValue));
+    }
+
+    private async Task<CenterAssistantShift> SavedAssistantShiftAsync(DateTime day, params User[] assistants) =>
+        await fx.SaveAsync(new CenterAssistantShift
+        {
+            Department = new Department { Title = "physio" }, StartDate = day, EndDate = day,
+            Ranges = [new CenterAssistantShiftRange { Date = day, StartTime = new TimeSpan(8, 0, 0), EndTime = new TimeSpan(12, 0, 0), Persons = assistants.Select(a => new CenterAssistantShiftRangePerson { Assistant = a }).ToList() }]
+        });
+
+    [Fact]
+    public async Task DeleteShiftRanges_takes_the_named_assistants_off_and_the_range_with_its_last_person()
+    {
+        var (first, second) = (NewUser("Neda"), NewUser("Lida"));
+        var range = (await SavedAssistantShiftAsync(new DateTime(2031, 1, 5), first, second)).Ranges[0];
+        using (var scope = fx.Scope())
+            await scope.ServiceProvider.GetRequiredService<ICenterAssistantShiftService>().DeleteShiftRangesAsync([new DeleteAssistantRangePersonShiftDto { RangeId = range.Id, AssistantIds = [first.Id] }]);
+        using (var scope = fx.Scope())
+            Assert.Equal([second.Id], await fx.Context(scope).CenterAssistantShiftRangePersons.Where(x => x.CenterAssistantShiftRangeId == range.Id).Select(x => x.AssistantId).ToListAsync());
+
+        using (var scope = fx.Scope())
+            await scope.ServiceProvider.GetRequiredService<ICenterAssistantShiftService>().DeleteShiftRangesAsync([new DeleteAssistantRangePersonShiftDto { RangeId = range.Id, AssistantIds = [second.Id] }]);
+        using (var scope = fx.Scope())
+            Assert.False(await fx.Context(scope).CenterAssistantShiftRanges.AnyAsync(x => x.Id == range.Id));
+    }
+
+    [Fact]
+    public async Task A_range_with_bookings_keeps_its_assistants()
+    {
+        var assistant = NewUser("Nazi");
+        var range = (await SavedAssistantShiftAsync(new DateTime(2031, 1, 6), assistant)).Ranges[0];
+        await fx.SaveAsync(new DoctorReserveTime { Date = range.Date, Time = range.StartTime, AssistantId = assistant.Id, CenterAssistantShiftRangeId = range.Id });
+
+        using var scope = fx.Scope();
+        await Assert.ThrowsAsync<BadRequestException>(() => scope.ServiceProvider.GetRequiredService<ICenterAssistantShiftService>()
+            .DeleteShiftRangesAsync([new DeleteAssistantRangePersonShiftDto { RangeId = range.Id, AssistantIds = [assistant.Id] }]));
+        Assert.True(await fx.Context(scope).CenterAssistantShiftRangePersons.AnyAsync(x => x.CenterAssistantShiftRangeId == range.Id));
+    }
+
+    [Fact]
+    public async Task CopyDaily_copies_a_days_ranges_with_their_assistants_to_each_destination_day()
+    {
+        var assistant = NewUser("Hoda");
+        await SavedAssistantShiftAsync(new DateTime(2031, 2, 1), assistant);
+
+        using var scope = fx.Scope();
+        await scope.ServiceProvider.GetRequiredService<ICenterAssistantShiftService>().CopyDailyAsync(new CopyDailyCenterAssistantShiftRequestDto
+        {
+            SourceDate = new DateOnly(2031, 2, 1), DestinationDate = [new DateOnly(2031, 2, 2), new DateOnly(2031, 2, 3)]
+        });
+
+        var copies = await fx.Context(scope).CenterAssistantShiftRanges.Include(x => x.Persons)
+            .Where(x => x.Date == new DateTime(2031, 2, 2) || x.Date == new DateTime(2031, 2, 3)).ToListAsync();
+        Assert.Equal(2, copies.Count);
+        Assert.All(copies, x => Assert.Equal((new TimeSpan(8, 0, 0), new TimeSpan(12, 0, 0), assistant.Id), (x.StartTime, x.EndTime, x.Persons.Single().AssistantId)));
     }
 }
