@@ -11,14 +11,10 @@ using System.IO.Compression;
 using DNTPersianUtils.Core;
 using VelraNo.Domain.Common;
 using System.Linq.Expressions;
-using VelraNo.Application.DTOs.Responses.Doctor.DoctorStatDtos;
-using VelraNo.Infrastructure.Services.Jobs.Recurring;
-using VelraNo.Application.DTOs.Responses.ReceptionDashboardResponse;
 using Microsoft.AspNetCore.Http;
 using VelraNo.Application.DTOs.Requests.Assistant;
 using VelraNo.Application.DTOs.Responses.Assitant;
 using VelraNo.Domain.Entities.AccountingObjects;
-using VelraNo.Domain.Entities.Enums;
 
 namespace VelraNo.Infrastructure.Services;
 
@@ -51,7 +47,7 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
                 // Only users who have the Assistant user type count as found. The name is loaded
                 // only for the duplicate message.
                 var assistant = await _context.Users
-                    .Where(x => x.Id == asId && x.UserTypes.Any(c => c.UserTypeId == UserType.UserTypeEnum.Assistant))
+                    .Where(x => x.Id == asId && x.UserTypes.Any(c => c.UserTypeId == AppUserType.Assistant))
                     .Select(x => new { x.FirstName, x.LastName }).FirstOrDefaultAsync();
 
                 if (assistant == null)
