@@ -5,7 +5,7 @@ using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Material;
 using VelraNo.Application.DTOs.Requests.WareHouseTransfer;
 using VelraNo.Application.DTOs.Responses;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingDeleteAccountDocumentModel;
+using static VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingDeleteAccountDocumentModel;
 using VelraNo.Application.Extensions;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
@@ -169,16 +169,16 @@ public class WareHouseTransferService : IWareHouseTransferService, IScopedDepend
         {
             switch ((request.OrderBy, request.OrderType))
             {
-                case (Order_By.Code, Order_Type.Asc):
+                case (Order_By.AccountDocument, Order_Type.Ascending):
                     query = query.OrderBy(_ => _.AccountDocumentId);
                     break;
-                case (Order_By.Code, Order_Type.Desc):
+                case (Order_By.AccountDocument, Order_Type.Descending):
                     query = query.OrderByDescending(_ => _.AccountDocumentId);
                     break;
-                case (Order_By.Date, Order_Type.Asc):
+                case (Order_By.CreateDate, Order_Type.Ascending):
                     query = query.OrderBy(_ => _.CreateDate);
                     break;
-                case (Order_By.Date, Order_Type.Desc):
+                case (Order_By.CreateDate, Order_Type.Descending):
                     query = query.OrderByDescending(_ => _.CreateDate);
                     break;
             }
