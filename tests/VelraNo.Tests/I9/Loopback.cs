@@ -86,6 +86,8 @@ public sealed class I9Fixture : IAsyncLifetime
     /// <summary>The second address of the e-prescription service, tried when the first fails.</summary>
     public Loopback Backup { get; } = new();
     public WebApplicationFactory<Program> Factory { get; private set; }
+    /// <summary>I9's own database on this machine's PostgreSQL; the start creates its schema when it is empty.</summary>
+    public const string Database = "Host=127.0.0.1;Port=5432;Database=velrano_i9;Username=velrano;Password=velrano";
 
     public async Task InitializeAsync()
     {
@@ -93,6 +95,7 @@ public sealed class I9Fixture : IAsyncLifetime
         await Backup.StartAsync();
         Factory = Start(b =>
         {
+            b.UseSetting("ConnectionStrings:VelraNoConnection", Database);
             b.UseSetting("Setting:FileStoreBaseUrl", Api.Url);
             b.UseSetting("Setting:TaxServiceBaseUrl", Api.Url);
             b.UseSetting("Setting:AutomationBaseUrl", Api.Url);
