@@ -1,4 +1,6 @@
 using VelraNo.Application.Contracts.Services.Common;
+using AutoMapper.QueryableExtensions;
+using VelraNo.Application.DTOs.Requests.ReceptionGroup;
 
 namespace VelraNo.Infrastructure.Services;
 
