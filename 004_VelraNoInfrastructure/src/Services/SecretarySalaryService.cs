@@ -3,8 +3,6 @@ using DNTPersianUtils.Core;
 using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Application.DTOs.Requests.Admin.Doctor;
-using VelraNo.Application.DTOs.Requests.Common;
 using VelraNo.Application.DTOs.Requests.SecretarySalary;
 using VelraNo.Application.DTOs.Requests.Salary;
 using VelraNo.Application.DTOs.Responses.Doctor;
