@@ -40,7 +40,7 @@ public class SalaryCalculatorService : ISalaryCalculatorService, IScopedDependen
         if (request.AssistantCenterService != null)
         {
             var assistantPreferences = await _context.ShiftTimes.AsNoTracking().FilterCenter(getCenterInfo)
-                .FirstOrDefaultAsync(x => x.Type == ShiftCategoryType.Assistant && providingTime >= x.From && providingTime <= x.UpTo);
+                .FirstOrDefaultAsync(x => x.Type == ShiftTimeType.Assistant && providingTime >= x.From && providingTime <= x.UpTo);
 
             // DoNotUseShift forces the general rate for assistants only; the doctor branch does
             // not read it.
@@ -81,7 +81,7 @@ public class SalaryCalculatorService : ISalaryCalculatorService, IScopedDependen
             // used, bounds inclusive; with overlapping shifts which one wins depends on the query
             // order.
             var doctorPreferences = await _context.ShiftTimes.AsNoTracking().FilterCenter(getCenterInfo)
-                .FirstOrDefaultAsync(x => x.Type == ShiftCategoryType.Doctor && providingTime >= x.From && providingTime <= x.UpTo);
+                .FirstOrDefaultAsync(x => x.Type == ShiftTimeType.Doctor && providingTime >= x.From && providingTime <= x.UpTo);
 
             if (doctorPreferences == null)
             {

@@ -4,5 +4,5 @@ public class CalculateUserAndCenterSalaryResponse
 {
     public long CenterShareAmount { get; set; }
     public long? UserShareAmount { get; set; }
-    public bool UserPrecent { get; set; }
+    public decimal UserPrecent { get; set; }
 }
