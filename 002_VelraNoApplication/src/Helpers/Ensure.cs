@@ -8,7 +8,7 @@ public static class Ensure
     /// <summary>
     /// Throws ArgumentNullException naming the argument when it is null.
     /// </summary>
-    public static void ArgumentNotNull(object argument, string argumentName)
+    public static void ArgumentNotNull(object argument, [System.Runtime.CompilerServices.CallerArgumentExpression(nameof(argument))] string argumentName = null)
     {
         if (argument is null)
             throw new ArgumentNullException(argumentName);

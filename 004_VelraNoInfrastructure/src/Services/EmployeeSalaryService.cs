@@ -195,8 +195,8 @@ public class EmployeeSalaryService : IEmployeeSalaryService, IScopedDependency
                 {
                     Title = $"بابت {workedShift.NightShiftCount} شیفت شب".ToPersianNumbers(),
                     Amount =
-                        workedShift.NightShiftCount * workedShift.NightAmount +
-                        workedShift.NightShiftHour * workedShift.NightAmountPerHour,
+                        (workedShift.NightShiftCount * workedShift.NightAmount +
+                        workedShift.NightShiftHour * workedShift.NightAmountPerHour).ToRoundMoney(),
                     IsMonthlyWork = true
                 });
         }
@@ -237,7 +237,7 @@ public class EmployeeSalaryService : IEmployeeSalaryService, IScopedDependency
             var amount =
                 deduction.DeductionAmount > 0 ?
                 deduction.DeductionAmount :
-                (baseAmountForPercent * deduction.DeductionPercent / 100).ToRoundMoney();
+                (baseAmountForPercent * (decimal)deduction.DeductionPercent / 100).ToRoundMoney();
 
             // Zero or negative deductions are left off the slip, just as zero earnings are, so
             // empty settings add no lines.

@@ -5,9 +5,18 @@ namespace VelraNo.Application.DTOs.Responses.Doctor;
 
 public class GetSalaryReceiptResponse
 {
-    public string Header { get; set; }
-    public ICollection<GetMedicalTestPatientItemRequestDto> Items { get; set; }
-    public string TotalSummary { get; set; }
+    public HeaderModel Header { get; set; }
+    public List<DetailModel> Items { get; set; }
+
+    /// <summary>
+    /// Totals of the items: benefits, monthly work, and deductions (items with neither flag).
+    /// </summary>
+    public TotalSummaryModel TotalSummary => new()
+    {
+        Benefits = Items?.Where(x => x.IsBenefit).Sum(x => x.Amount) ?? 0,
+        MonthlyWork = Items?.Where(x => x.IsMonthlyWork).Sum(x => x.Amount) ?? 0,
+        Deduction = Items?.Where(x => !x.IsBenefit && !x.IsMonthlyWork).Sum(x => x.Amount) ?? 0
+    };
     public string CurrentCreditCard { get; set; }
     public long CurrentDebt { get; set; }
     public string CurrentReceipt { get; set; }
@@ -33,11 +42,18 @@ public class GetSalaryReceiptResponse
         public bool IsMonthlyWork { get; set; }
     }
 
+    public class TotalSummaryModel
+    {
+        public long Benefits { get; set; }
+        public long MonthlyWork { get; set; }
+        public long Deduction { get; set; }
+    }
+
     public class HeaderModel
     {
         public string Title { get; set; }
-        public int PersianYear { get; set; }
-        public int PersianMonth { get; set; }
+        public string PersianYear { get; set; }
+        public string PersianMonth { get; set; }
         public string FullName { get; set; }
         public string? NationalCode { get; set; }
         public string CenterName { get; set; }
