@@ -1,3 +1,5 @@
+using DNTPersianUtils.Core;
+
 namespace VelraNo.Infrastructure.Services;
 
 public partial class DoctorSalarySettingService(

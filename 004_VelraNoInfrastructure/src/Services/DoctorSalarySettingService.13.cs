@@ -17,7 +17,7 @@ using AutoMapper;
 
 namespace VelraNo.Infrastructure.Services;
 
-public class DoctorSalarySettingService(ApplicationDbContext context, IMapper mapper, ICenterService centerService)
+public partial class DoctorSalarySettingService(ApplicationDbContext context, IMapper mapper, ICenterService centerService)
     : IDoctorSalaryService, IScopedDependency
 {
     private async Task<DoctorSalarySettings> GetValidSalaryRecord(int doctorSalaryId, BaseCenterDto userCenter)

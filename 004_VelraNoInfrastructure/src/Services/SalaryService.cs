@@ -16,7 +16,7 @@ using System.Linq.Expressions;
 
 namespace VelraNo.Infrastructure.Services
 {
-    public class SalaryService : ISalaryService, IScopedDependency
+    public partial class SalaryService : ISalaryService, IScopedDependency
     {
         #region ctor
 
