@@ -11,7 +11,6 @@ using VelraNo.Domain.Entities;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Services.Extensions;
 using VelraNo.Services.Responses.PagedList;
 
 namespace VelraNo.Infrastructure.Services;
@@ -130,7 +129,7 @@ public class AlbenorLogService : IAlbenorLogService, IScopedDependency
 
         GetLogTypes();
         // Paging runs after all filters and the sort, so page numbers count only matching records.
-        return await query.ToPagedList(_mapper, searchLogParams.PageNumber, searchLogParams.PageSize);
+        return await query.ToPagedList<History, GetLogResponse>(_mapper, searchLogParams.PageNumber, searchLogParams.PageSize);
     }
 
     /// <summary>
