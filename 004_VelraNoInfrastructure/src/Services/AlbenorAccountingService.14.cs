@@ -15,7 +15,7 @@ namespace VelraNo.Infrastructure.Services;
 /// <summary>
 /// Lists accounting entry IDs for the clinic and office given by the center info.
 /// </summary>
-public class AlbenorAccountingService(
+public partial class AlbenorAccountingService(
     IUnitOfWork unitOfWork,
     ICenterInfo centerInfo) : IAlbenorAccountingService, IScopedDependency
 {

@@ -255,8 +255,8 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         // center.
         List<AccountingGetSaleFactorsModel.Response> list = await GetSaleFactorsAsync(model);
 
-        var result = await ghl.ExportReportToExcelAsync(list: list.AsQueryable(),
-            exportToExcelModel: new ExportToExcelBaseModel()
+        var result = await ghl.ExportReportToExcelAsync<AccountingGetSaleFactorsModel.Response, AccountingGetSaleFactorsModel.Response>(query: list.AsQueryable(),
+            model: new ExportToExcelBaseModel()
             {
                 SheetName = "SaleFactors",
                 Title = "  فاکتور فروش  "

@@ -6,7 +6,7 @@ using VelraNo.Application.Helpers;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.Exceptions;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingCreateTaxInvoiceModel;
+using static VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingCreateTaxInvoiceModel;
 using VelraNo.Domain.Entities;
 using VelraNo.Shared;
 using VelraNo.Shared.AppEnums;

@@ -8,7 +8,7 @@ using VelraNo.Application.DTOs.Responses.WareHouse;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.AlbenorAccounting;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingCreateTaxInvoiceModel;
+using static VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingCreateTaxInvoiceModel;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.WareHouseRotations;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.WareHouseTransactins;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.WareHouseTransfers;
