@@ -10,6 +10,9 @@ builder.Services.Configure<AppConfiguration>(builder.Configuration);
 builder.Services.AddHttpContextAccessor();
 builder.Services.AddMemoryCache();
 builder.Services.AddAutoMapper(typeof(Program).Assembly);
+// The Sep card devices' cloud, at the addresses the settings give.
+builder.Services.AddHttpClient("SepAuth", c => c.BaseAddress = new Uri(builder.Configuration["Setting:SepAuthBaseUrl"]!));
+builder.Services.AddHttpClient("SepPayment", c => c.BaseAddress = new Uri(builder.Configuration["Setting:SepPaymentBaseUrl"]!));
 builder.Services.AddPersistence(builder.Configuration);
 
 // Every class marked IScopedDependency, ISingletonDependency or ITransientDependency is registered
