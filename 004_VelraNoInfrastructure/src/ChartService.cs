@@ -135,11 +135,6 @@ public class ChartService(ApplicationDbContext context, ICenterService centerSer
                     Label = label, Value = serviceAmount
                 });
 
-                response.DoneServicesAmount.Add(new ChartItemResponse<long>
-                {
-                    Label = label, Value = serviceAmount
-                });
-
                 response.SalesMaterialsAmount.Add(new ChartItemResponse<long>
                 {
                     Label = label, Value = dayReceptions.Sum(ds => ds.UsedMaterialCost)
@@ -204,12 +199,6 @@ public class ChartService(ApplicationDbContext context, ICenterService centerSer
                 response.DoneServicesCount.Add(new ChartItemResponse<int>
                 {
                     Label = label, Value = serviceCount
-                });
-
-            if (serviceAmount > 0)
-                response.DoneServicesAmount.Add(new ChartItemResponse<long>
-                {
-                    Label = label, Value = serviceAmount
                 });
 
             if (serviceAmount > 0)

@@ -122,7 +122,7 @@ public partial class ReportService(
 
         // The first result is ignored; only the licensed user count is read, and resultLicense is
         // assumed non-null.
-        var (result, resultLicense) = await licenseService.CheckLicenseAsync(centerInfo, true);
+        var (result, resultLicense) = await _velraNoLicenseService.CheckLicenseAsync(centerInfo, true);
 
 
         var getLoginUsersInfo = new GetDashboardAdminUserDto()
