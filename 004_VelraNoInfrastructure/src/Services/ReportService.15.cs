@@ -22,7 +22,7 @@ using System.Text.Json;
 
 namespace VelraNo.Infrastructure.Services
 {
-    public class ReportService(IApplicationDbContext context) : IReportService, IScopedDependency
+    public partial class ReportService(IApplicationDbContext context) : IReportService, IScopedDependency
     {
         public async Task<List<GetSecretaryWorkTimeResponse>> GetSecretaryWorkTimeReport(GetSecretaryWorkTimeParams request)
         {
