@@ -49,7 +49,7 @@ public class CenterServiceMaterialService : ICenterServiceMaterialService, IScop
         var serviceDetailId = await _context.CenterServiceDetails
                                             .FilterCenter(centerInfo)
                                             .Where(x => x.Id == request.CenterServiceDetailId)
-                                            .Select(x => x.ServiceDetailId)
+                                            .Select(x => (int?)x.ServiceDetailId)
                                             .FirstOrDefaultAsync();
         // A null here means the entry is missing, outside this center, or has no service detail.
         // Without this check, the fan-out would match on a null service detail.
@@ -107,7 +107,7 @@ public class CenterServiceMaterialService : ICenterServiceMaterialService, IScop
         // The id only picks the service detail. Deletion then spans the whole center.
         var serviceDetailId = await _context.CenterServiceMaterials
                                                      .Where(x => x.Id == id)
-                                                     .Select(x => x.CenterServiceDetail.ServiceDetailId)
+                                                     .Select(x => (int?)x.CenterServiceDetail.ServiceDetailId)
                                                      .FirstOrDefaultAsync();
         // A null result means either no row has this id or its entry has no service detail. This
         // lookup is not limited to the caller's center.

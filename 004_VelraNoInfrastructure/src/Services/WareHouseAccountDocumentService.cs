@@ -419,7 +419,7 @@ namespace VelraNo.Infrastructure.Services
 					transactions.Add(new TransactionDto
 					{
 						SubsidiaryAccountId =
-                    AccountingHelper.GetDefaultActionSubId(AccountingAction.BankDeposite),
+                    AccountingHelper.GetDefaultActionSubId(AccountingAction.BankDeposit),
 						Description = $"تراکنش واریز به حساب {bankname} بابت فروش کالا",
 						Amount = item.Amount,
 						AccountingObjectId = bankAccObj.AccountingObjectId,
@@ -650,7 +650,7 @@ namespace VelraNo.Infrastructure.Services
                     transactions.Add(new TransactionDto
                     {
                         SubsidiaryAccountId =
-                            AccountingHelper.GetDefaultActionSubId(AccountingAction.BankDeposite),
+                            AccountingHelper.GetDefaultActionSubId(AccountingAction.BankDeposit),
                         Description = $"تراکنش واریز به حساب {bankname} بابت فروش کالا",
                         Amount = item.Amount,
                         AccountingObjectId = bankAccObj.AccountingObjectId,
