@@ -1,0 +1,17 @@
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Infrastructure.Services;
+
+namespace VelraNo.Tests.I6;
+
+public class I6StartTests(WebApplicationFactory<Program> factory) : IClassFixture<WebApplicationFactory<Program>>
+{
+    [Fact]
+    public void The_start_resolves_the_groups_services_in_the_build_under_their_contracts()
+    {
+        using var scope = factory.Services.CreateScope();
+
+        Assert.IsType<MaterialGroupService>(scope.ServiceProvider.GetRequiredService<IMaterialGroupService>());
+    }
+}
