@@ -1,0 +1,30 @@
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Application.Contracts.Services;
+
+namespace VelraNo.Tests.I8;
+
+public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixture<WebApplicationFactory<Program>>
+{
+    [Theory]
+    [InlineData(typeof(IDoctorNotAllowedCenterService))]
+    [InlineData(typeof(IPatientDiseaseService))]
+    [InlineData(typeof(IPatientInterestsService))]
+    [InlineData(typeof(IRoleGroupService))]
+    [InlineData(typeof(IRoleService))]
+    [InlineData(typeof(ISecretaryDepartmentService))]
+    [InlineData(typeof(IDoctorAssistantService))]
+    [InlineData(typeof(IDoctorDepartmentService))]
+    [InlineData(typeof(IDoctorMedicalTestPatientService))]
+    [InlineData(typeof(IDoctorMedicalTestService))]
+    [InlineData(typeof(IDoctorSecretaryService))]
+    [InlineData(typeof(IPatientGroupService))]
+    [InlineData(typeof(IPanelAuthService))]
+    [InlineData(typeof(IPatientRecordService))]
+    public void The_service_resolves_from_the_start_container(Type contract)
+    {
+        using var scope = factory.Services.CreateScope();
+
+        Assert.NotNull(scope.ServiceProvider.GetRequiredService(contract));
+    }
+}
