@@ -107,7 +107,7 @@ public class SmsService : ISmsService, IScopedDependency
                 ClinicId = simpleSmsDto.ClinicId,
                 OfficeId = simpleSmsDto.OfficeId,
                 SendDate = simpleSmsDto.SendDate ?? DateTime.Now,
-                Type = SmsPatternType.SimpleSms,
+                Type = SmsPatternType.WithoutPattern,
                 Text = simpleSmsDto.Text,
                 Receiver = mobile,
                 IsSuccess = success,
@@ -307,7 +307,7 @@ public class SmsService : ISmsService, IScopedDependency
             var requestData = new SendSmsWithPatternDto
             {
                 PatternValues = new[] { code.ToString() },
-                PatternType = SmsPatternType.OtpSms,
+                PatternType = SmsPatternType.ConfirmCode,
                 Mobile = user.Mobile,
             };
             request.AddJsonBody(requestData);
@@ -351,7 +351,7 @@ public class SmsService : ISmsService, IScopedDependency
             var requestData = new SendSmsWithPatternDto
             {
                 PatternValues = new[] { code.ToString() },
-                PatternType = SmsPatternType.OtpSms,
+                PatternType = SmsPatternType.ConfirmCode,
                 Mobile = mobile,
             };
             request.AddJsonBody(requestData);
@@ -395,7 +395,7 @@ public class SmsService : ISmsService, IScopedDependency
             var requestData = new SendSmsWithPatternDto
             {
                 PatternValues = new[] { code.ToString() },
-                PatternType = SmsPatternType.OtpSms,
+                PatternType = SmsPatternType.ConfirmCode,
                 Mobile = mobile,
             };
             request.AddJsonBody(requestData);

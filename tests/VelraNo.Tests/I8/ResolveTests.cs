@@ -19,6 +19,7 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
     [InlineData(typeof(IDoctorMedicalTestService))]
     [InlineData(typeof(IDoctorSecretaryService))]
     [InlineData(typeof(IPatientGroupService))]
+    [InlineData(typeof(IPanelAuthService))]
     [InlineData(typeof(IPatientRecordService))]
     public void The_service_resolves_from_the_start_container(Type contract)
     {
