@@ -355,7 +355,7 @@ public class AssistantSalarySettingService : IAssistantSalaryService, IScopedDep
 
             // Percent and fixed amount exclude each other. The unused one is cleared to null so
             // that later calculations read only the chosen method.
-            if (item.PaymentMethod == CenterServicePaymentMethodForProvider.Percent)
+            if (item.PaymentMethod == CenterServicePaymentMethodForProvider.Percentage)
             {
                 // A null or negative percent is rejected. Zero is accepted.
                 if (item.AssistantFinancialPercent is null or < 0)
@@ -703,7 +703,7 @@ public class AssistantSalarySettingService : IAssistantSalaryService, IScopedDep
                 response.Items.Add(new()
                 {
                     Title = ($"بابت {workedShift.NightShiftCount} شیفت شب").ToPersianNumbers(),
-                    Amount = (workedShift.NightShiftCount * workedShift.NightAmount) + (workedShift.NightShiftHour * workedShift.NightAmountPerHour),
+                    Amount = ((workedShift.NightShiftCount * workedShift.NightAmount) + (workedShift.NightShiftHour * workedShift.NightAmountPerHour)).ToRoundMoney(),
                     IsMonthlyWork = true,
                 });
             }
@@ -903,7 +903,7 @@ public class AssistantSalarySettingService : IAssistantSalaryService, IScopedDep
                     DoNotUseShift = false
                 });
 
-                result.AssistantShareAmount += percent.UserShareAmount;
+                result.AssistantShareAmount += percent.UserShareAmount ?? 0;
                 result.CenterShareAmount += percent.CenterShareAmount;
             }
             else

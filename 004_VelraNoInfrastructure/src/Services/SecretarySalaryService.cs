@@ -62,10 +62,10 @@ public class SecretarySalaryService : ISecretarySalaryService, IScopedDependency
         var query = _context.SecretaryDepartments
             .Where(x => x.Department.ClinicId == centerInfo.ClinicId &&
                         x.Department.OfficeId == centerInfo.OfficeId &&
-                        x.Secretary.UserTypes.Any(c => c.UserTypeId == UserTypeEnum.Secretary));
+                        x.Secretary.UserTypes.Any(c => c.UserTypeId == AppUserType.Secretary));
 
         // With no ids, or an empty array, every secretary of the center is included.
-        if (request.SecretaryIds is { Length: > 0 })
+        if (request.SecretaryIds is { Count: > 0 })
         {
             query = query.Where(x => request.SecretaryIds.Contains(x.SecretaryId));
         }
@@ -258,7 +258,7 @@ public class SecretarySalaryService : ISecretarySalaryService, IScopedDependency
                 {
                     Title = $"بابت {workedShift.NightShiftCount} شیفت شب".ToPersianNumbers(),
                     Amount = ((workedShift.NightShiftCount * workedShift.NightAmount) +
-                             (workedShift.NightShiftHour * workedShift.NightAmountPerHour)),
+                             (workedShift.NightShiftHour * workedShift.NightAmountPerHour)).ToRoundMoney(),
                     IsMonthlyWork = true,
                 });
             }
