@@ -21,18 +21,21 @@ using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Domain.Entities.SalarySetting;
 using VelraNo.Domain.Repository;
-using VelraNo.Infrastructure.Extensions;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
-using VelraNo.Services.Extensions;
 using VelraNo.Services.Responses.PagedList;
 using VelraNo.Shared.AppEnums;
-using Center = VelraNo.Domain.Entities.Center;
 
 namespace VelraNo.Infrastructure.Services;
 
 public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedDependency
 {
+    private ApplicationDbContext gab => _context;
+    private ICenterService gac => _centerService;
+    private IUnitOfWork gae => _unitOfWork;
+    private IDocumentService gaf => _documentService;
+    private JalaliCalender gag => _jalaliCalender;
+
     public async Task<GetDoctorSalaryResponse> GetDoctorSalaryV2Async(GetDoctorSalaryParams parameters)
     {
         Ensure.ArgumentNotNull(parameters, nameof(parameters));

@@ -1,6 +1,4 @@
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Attributes;
-using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.DoctorCenterService;
@@ -9,16 +7,13 @@ using VelraNo.Application.DTOs.Requests.Report;
 using VelraNo.Application.DTOs.Requests.Salary;
 using VelraNo.Application.DTOs.Requests.SalaryService;
 using VelraNo.Application.DTOs.Responses;
-using VelraNo.Application.DTOs.Responses.DoctorDeductions;
 using VelraNo.Application.DTOs.Responses.DoctorSalary;
-using VelraNo.Application.DTOs.Responses.DoctorSurplusage;
 using VelraNo.Application.DTOs.Responses.Report;
 using VelraNo.Application.DTOs.Responses.Salary;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.SalarySetting;
-using VelraNo.License.Attribute;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
@@ -29,6 +24,8 @@ namespace VelraNo.Infrastructure.Services;
 
 public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedDependency
 {
+    private ApplicationDbContext _dbContext => _context;
+
     /// <summary>
     /// Builds one month's earnings for a doctor at the given clinic and office. Services with a
     /// payment setting are split through the salary calculator, and the rest use the shares already

@@ -1,25 +1,24 @@
 using System.Linq.Expressions;
-using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.DoctorSalary;
 using VelraNo.Application.DTOs.Responses.DoctorSalary;
 using VelraNo.Application.DTOs.Responses.Report;
 using VelraNo.Application.Helpers;
-using VelraNo.Application.IServices;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
-using VelraNo.Domain.Entities.EmployeeWage;
 using VelraNo.License;
 using VelraNo.Persistence;
 using VelraNo.Services.Dto.Requests;
-using VelraNo.Services.ServiceUtils;
 using Microsoft.EntityFrameworkCore;
 
 namespace VelraNo.Infrastructure.Services;
 public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedDependency
 {
-    public async Task<GetDoctorShareAmountOfAssistantServiceGroupReportResponse> GetDoctorShareAmountOfAssistantServiceGroupReportAsync(
+    private ICenterService _membershipManager => _centerService;
+    private ApplicationDbContext _work => _context;
+
+    public async Task<GetDoctorShareAmountOfAssistantServiceGroupReportResponse> GetDoctorShareOfAssistantServicesGroupAsync(
         GetDoctorShareAmountOfAssistantsServicesGroupReportParams request)
     {
         Ensure.ArgumentNotNull(request, nameof(request));
