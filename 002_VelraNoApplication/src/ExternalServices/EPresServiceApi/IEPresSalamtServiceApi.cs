@@ -9,6 +9,7 @@ namespace VelraNo.Application.ExternalServices.EPresServiceApi;
 /// </summary>
 public interface IEPresSalamtServiceApi
 {
+    string GetBaseUrl();
     Task<SalamatApiResponse<SalamatCreateCPartySessionResponse>> CreateCPartySession(SalamatCreateCPartySessionDto request);
     Task<SalamatApiResponse<SalamatCpartyOtpResponse>> SendCPartyOtp(SalamatSendOtpDto request);
     Task<SalamatApiResponse<SalamatCreateCitizenSessionResponse>> CreateCitizenSession(SalamatCreateCitizenTokenDto request);

@@ -758,5 +758,6 @@ public class SalamatConstants
         reference = 6,
         bulk = 7,
         dentist = 8,
+        MedicalServices,
     }
 }

@@ -3,5 +3,5 @@ namespace VelraNo.Application.DTOs.Responses.SalamatUi;
 public class SaveSalamatOrderResponse
 {
     public string TrackingCode { get; set; }
-    public string Messages { get; set; }
+    public List<string> Messages { get; set; }
 }

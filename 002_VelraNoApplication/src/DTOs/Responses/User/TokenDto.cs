@@ -3,5 +3,5 @@ namespace VelraNo.Application.DTOs.Responses.User;
 public class TokenDto
 {
     public string Token { get; set; }
-    public DateTime ExpiredDate { get; set; }
+    public DateTime? ExpiredDate { get; set; }
 }

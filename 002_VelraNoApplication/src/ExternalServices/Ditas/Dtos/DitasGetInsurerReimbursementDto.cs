@@ -1,5 +1,10 @@
+using Newtonsoft.Json;
+using VelraNo.Application.Contracts.Services;
+
 namespace VelraNo.Application.ExternalServices.Ditas.Dtos;
 
-public class DitasGetInsurerReimbursementDto
+public class DitasGetInsurerReimbursementDto : IDitasServiceIdentifier
 {
+    [JsonIgnore]
+    public string DitasServiceId { get; private set; }
 }

@@ -2,6 +2,6 @@ namespace VelraNo.Application.ExternalServices.Salamat.SalamatModels.dto;
 
 public class SalamatCreateCitizenTokenDto
 {
-    public int nationalNumber { get; set; }
-    public int cpartySessionId { get; set; }
+    public string nationalNumber { get; set; }
+    public string cpartySessionId { get; set; }
 }

@@ -2,6 +2,6 @@ namespace VelraNo.Application.ExternalServices.Salamat.SalamatModels.dto;
 
 public class SalamatCreateSamadCodeDto
 {
-    public int citizenSessionId { get; set; }
-    public int cpartySessionId { get; set; }
+    public string citizenSessionId { get; set; }
+    public string cpartySessionId { get; set; }
 }

@@ -2,7 +2,7 @@ namespace VelraNo.Application.ExternalServices.Salamat.SalamatModels.dto;
 
 public class SalamatGetPrescriptionByPrintCodeDto
 {
-    public int citizenSessionId { get; set; }
-    public int cpartySessionId { get; set; }
+    public string citizenSessionId { get; set; }
+    public string cpartySessionId { get; set; }
     public string printCode { get; set; }
 }

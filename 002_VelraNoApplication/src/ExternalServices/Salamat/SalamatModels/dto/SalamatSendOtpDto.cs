@@ -2,6 +2,6 @@ namespace VelraNo.Application.ExternalServices.Salamat.SalamatModels.dto;
 
 public class SalamatSendOtpDto
 {
-    public int cpartySessionId { get; set; }
-    public string otp { get; set; }
+    public string cpartySessionId { get; set; }
+    public int otp { get; set; }
 }

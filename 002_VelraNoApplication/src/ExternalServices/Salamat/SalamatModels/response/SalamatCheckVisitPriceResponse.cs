@@ -2,5 +2,5 @@ namespace VelraNo.Application.ExternalServices.Salamat.SalamatModels.response;
 
 public class SalamatCheckVisitPriceResponse
 {
-    public string Info { get; set; }
+    public long price { get; set; }
 }

@@ -2,5 +2,5 @@ namespace VelraNo.Application.ExternalServices.Salamat.SalamatModels.response;
 
 public class SalamatCpartyOtpResponse
 {
-    public string Info { get; set; }
+    public string SessionId { get; set; }
 }

@@ -2,5 +2,6 @@ namespace VelraNo.Application.ExternalServices.Salamat.SalamatModels.response;
 
 public class SalamatCreateCPartySessionResponse
 {
-    public string Info { get; set; }
+    public bool IsTwoStep { get; set; }
+    public string SessionId { get; set; }
 }

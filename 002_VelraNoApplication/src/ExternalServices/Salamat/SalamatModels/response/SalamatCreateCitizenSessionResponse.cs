@@ -2,5 +2,6 @@ namespace VelraNo.Application.ExternalServices.Salamat.SalamatModels.response;
 
 public class SalamatCreateCitizenSessionResponse
 {
-    public string Info { get; set; }
+    public string citizenSessionId { get; set; }
+    public bool isCovered { get; set; }
 }

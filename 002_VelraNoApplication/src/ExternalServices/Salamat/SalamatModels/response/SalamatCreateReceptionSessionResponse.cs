@@ -2,5 +2,5 @@ namespace VelraNo.Application.ExternalServices.Salamat.SalamatModels.response;
 
 public class SalamatCreateReceptionSessionResponse
 {
-    public string Info { get; set; }
+    public string citizenSessionId { get; set; }
 }

@@ -2,5 +2,5 @@ namespace VelraNo.Application.ExternalServices.Salamat.SalamatModels.response;
 
 public class SalamatCreateSamadCodeResponse
 {
-    public string Info { get; set; }
+    public string samadCode { get; set; }
 }

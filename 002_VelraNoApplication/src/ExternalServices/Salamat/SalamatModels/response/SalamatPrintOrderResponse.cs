@@ -2,4 +2,5 @@ namespace VelraNo.Application.ExternalServices.Salamat.SalamatModels.response;
 
 public class SalamatPrintOrderResponse
 {
+    public string print { get; set; }
 }

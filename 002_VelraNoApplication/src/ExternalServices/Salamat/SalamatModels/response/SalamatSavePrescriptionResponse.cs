@@ -2,5 +2,6 @@ namespace VelraNo.Application.ExternalServices.Salamat.SalamatModels.response;
 
 public class SalamatSavePrescriptionResponse
 {
-    public string Info { get; set; }
+    public string trackingCode { get; set; }
+    public Message message { get; set; }
 }
