@@ -18,7 +18,7 @@ namespace VelraNo.Application.DTOs.Requests.BankTransaction
         /// or 2.
         /// </summary>
         [Range(1, 2)]
-        public BankTransactionType? Type { get; set; }
+        public int? Type { get; set; }
         public DateTimeFilterType? DateTimeFilterType { get; set; }
     }
 }

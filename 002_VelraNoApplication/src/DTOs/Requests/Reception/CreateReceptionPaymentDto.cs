@@ -1,5 +1,9 @@
 namespace VelraNo.Application.DTOs.Requests.Reception;
 
-public class CreateReceptionPaymentDto
+/// <summary>
+/// A payment added to a saved reception.
+/// </summary>
+public class CreateReceptionPaymentDto : ReceptionPaymentDto
 {
+    public int ReceptionId { get; set; }
 }

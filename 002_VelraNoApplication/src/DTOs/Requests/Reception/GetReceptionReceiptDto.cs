@@ -2,8 +2,8 @@ namespace VelraNo.Application.DTOs.Requests.Reception;
 
 public class GetReceptionReceiptDto
 {
-    public string Info { get; set; }
-    public string List { get; set; }
+    public InfoDto Info { get; set; }
+    public IEnumerable<ListDto> List { get; set; }
 
     public class InfoDto
     {
@@ -22,10 +22,10 @@ public class GetReceptionReceiptDto
         public long Paid { get; set; }
         public long CenterDiscount { get; set; }
         public long ServiceDiscount { get; set; }
-        public int CustomId { get; set; }
+        public int? CustomId { get; set; }
         public string DepartmentName { get; set; }
         public int DepartmentId { get; set; }
-        public string DepartmentType { get; set; }
+        public AppEnums.DepartmentType DepartmentType { get; set; }
         public long DoctorDiscount { get; set; }
         public long InsuranceContractDiscount { get; set; }
         public long InsuranceShare { get; set; }
@@ -37,9 +37,9 @@ public class GetReceptionReceiptDto
         public long UsedMaterialCost { get; set; }
         public string CreatorFullName { get; set; }
         public string TrackingCode { get; set; }
-        public string QueueNumbers { get; set; }
+        public IEnumerable<int> QueueNumbers { get; set; }
         public int PrintCount { get; set; }
-        public global::VelraNo.Domain.Entities.Patient Patient { get; set; }
+        public InfoPatient Patient { get; set; }
     }
 
     public class ListDto
@@ -50,7 +50,16 @@ public class GetReceptionReceiptDto
         public ToothLocation? ToothLocation { get; set; }
         public char? ToothNumber { get; set; }
         public int? ParentServiceDetailId { get; set; }
-        public string ServiceId { get; set; }
-        public ICollection<global::VelraNo.Domain.Entities.UsedMaterial> UsedMaterials { get; set; }
+        public int? ServiceId { get; set; }
+        public IEnumerable<Responses.Reception.ReceptionMaterialForResponse> UsedMaterials { get; set; }
+    }
+
+    public class InfoPatient
+    {
+        public double? Weight { get; set; }
+        public string BirthDate { get; set; }
+        public string SmsPhone { get; set; }
+        public string FullName { get; set; }
+        public string NationalCode { get; set; }
     }
 }

@@ -1,10 +1,11 @@
 namespace VelraNo.Application.DTOs.Requests.Reception;
 
 /// <summary>
-/// The request of IReceptionService.UpdateDitasInfoAsync: a reception's Ditas references
-/// (DitasCompositionId, DitasPatientId on Reception). Nothing implements or calls it yet, so it
-/// carries no members.
+/// The request of IReceptionService.UpdateDitasInfoAsync: a reception's Ditas references.
 /// </summary>
 public class UpdateDitasInfo
 {
+    public int ReceptionId { get; set; }
+    public string DitasCompositionId { get; set; }
+    public string DitasPatientId { get; set; }
 }

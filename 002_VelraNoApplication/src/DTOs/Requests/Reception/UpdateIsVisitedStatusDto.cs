@@ -2,5 +2,5 @@ namespace VelraNo.Application.DTOs.Requests.Reception;
 
 public class UpdateIsVisitedStatusDto
 {
-    public List<BankTransactionReceptionId> ReceptionIds { get; set; }
+    public List<int> ReceptionIds { get; set; }
 }

@@ -1,5 +1,9 @@
 namespace VelraNo.Application.DTOs.Requests.Reception;
 
-public class UpdateReceptionDto
+/// <summary>
+/// A submitted reception sent again with its changes.
+/// </summary>
+public class UpdateReceptionDto : AddReceptionDto
 {
+    public int ReceptionId { get; set; }
 }

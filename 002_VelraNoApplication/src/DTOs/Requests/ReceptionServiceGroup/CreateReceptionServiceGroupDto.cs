@@ -2,5 +2,5 @@ namespace VelraNo.Application.DTOs.Requests.ReceptionServiceGroup;
 
 public class CreateReceptionServiceGroupDto
 {
-    public int DepartmentId { get; set; }
+    public int? DepartmentId { get; set; }
 }

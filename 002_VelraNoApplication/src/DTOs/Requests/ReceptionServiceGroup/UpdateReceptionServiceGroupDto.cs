@@ -1,6 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.ReceptionServiceGroup;
 
-public class UpdateReceptionServiceGroupDto
+public class UpdateReceptionServiceGroupDto : CreateReceptionServiceGroupDto
 {
     public int Id { get; set; }
 }

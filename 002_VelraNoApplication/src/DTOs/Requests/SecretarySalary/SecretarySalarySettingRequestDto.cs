@@ -2,5 +2,5 @@ namespace VelraNo.Application.DTOs.Requests.SecretarySalary;
 
 public class SecretarySalarySettingRequestDto
 {
-    public byte[] Data { get; set; }
+    public List<UpdateSecretarySalarySettingRequest> Data { get; set; }
 }

@@ -2,5 +2,5 @@ namespace VelraNo.Application.DTOs.Responses.AssistantSalary;
 
 public class AssistantSalarySettingRequestDto
 {
-    public byte[] Data { get; set; }
+    public List<UpdateAssistantSalarySettingDto> Data { get; set; }
 }

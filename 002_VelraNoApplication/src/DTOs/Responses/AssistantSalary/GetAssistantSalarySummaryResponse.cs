@@ -2,7 +2,7 @@ namespace VelraNo.Application.DTOs.Responses.AssistantSalary;
 
 public class GetAssistantSalarySummaryResponse
 {
-    public string List { get; set; }
+    public List<Detail> List { get; set; } = [];
     public int AssistantId { get; set; }
     public string? NationalCode { get; set; }
     public string AssistantName { get; set; }
@@ -19,9 +19,9 @@ public class GetAssistantSalarySummaryResponse
         public long ServiceCost { get; set; }
         public long AssistantDiscount { get; set; }
         public long AssistantShareAmount { get; set; }
-        public string Benefits { get; set; }
-        public string MonthlyWork { get; set; }
-        public IEnumerable<GetAssistantDeductionResponse> Deductions { get; set; }
+        public long Benefits { get; set; }
+        public long MonthlyWork { get; set; }
+        public long Deductions { get; set; }
         public long CenterShareAmount { get; set; }
         public int ReceptionCount { get; set; }
         public int PatientCount { get; set; }

@@ -1,3 +1,4 @@
+using VelraNo.Application.DTOs.Requests.Assistant;
 using VelraNo.Application.DTOs.Requests.Salary;
 using VelraNo.Domain.Entities.SalarySetting;
 
@@ -13,10 +14,10 @@ public class UpdateAssistantSalarySettingDto
     public long FixedDailyAmount { get; set; }
     public long OvertimeAmountPerHour { get; set; }
     public long AmountPerHour { get; set; }
-    public bool CenterServices { get; set; }
+    public IEnumerable<AssistantCenterServiceDto> CenterServices { get; set; }
     public IEnumerable<GetAssistantDeductionResponse> Deductions { get; set; }
     public IEnumerable<GetAssistantSurplusageResponse> Surplusages { get; set; }
     public List<MonthlySalaryItemResponseDto> MonthlySalary { get; set; }
     public WorkedShiftModel? WorkedShift { get; set; }
-    public SalaryShareParticipation? ShareParticipation { get; set; }
+    public AssistantSalaryShareParticipation? ShareParticipation { get; set; }
 }

@@ -9,4 +9,5 @@ public class GetCenterServiceMaterialResponse
     public long TotalShareAmount { get; set; }
     public int MaterialId { get; set; }
     public decimal Price { get; set; }
+    public string InsuranceName { get; set; }
 }

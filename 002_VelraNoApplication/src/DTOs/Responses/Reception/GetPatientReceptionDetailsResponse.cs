@@ -1,5 +1,9 @@
 namespace VelraNo.Application.DTOs.Responses.Reception;
 
-public class GetPatientReceptionDetailsResponse
+/// <summary>
+/// A reception of a patient with its services.
+/// </summary>
+public class GetPatientReceptionDetailsResponse : GetPatientReceptionResponse
 {
+    public List<ReceptionServiceForResponse> Services { get; set; }
 }

@@ -10,7 +10,7 @@ public record AccountingGetOverdoueInstallmentModel
 
     public record Response
     {
-        public List<AccountingReportBalancePartsResponse> Parts { get; set; }
+        public List<AccountingGetFeatureInstallmentModel.InstallmentPart> Parts { get; set; }
         public int AccountingObjectId { get; set; }
     }
 }

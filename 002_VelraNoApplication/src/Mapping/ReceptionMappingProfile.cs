@@ -1,0 +1,43 @@
+using AutoMapper;
+using VelraNo.Application.DTOs.Requests.Reception;
+using VelraNo.Application.DTOs.Requests.ReceptionServiceGroupService;
+using VelraNo.Application.DTOs.Responses.BankTransaction;
+using VelraNo.Application.DTOs.Responses.Doctor;
+using VelraNo.Application.DTOs.Responses.Reception;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.AccountingObjects;
+using VelraNo.Domain.Entities.CenterService;
+using VelraNo.Domain.Entities.RecentlyAdded;
+
+namespace VelraNo.Application.Mapping;
+
+/// <summary>
+/// The maps of the reception, bank transaction and reception service group services; members are
+/// matched by name unless a ForMember says otherwise.
+/// </summary>
+public class ReceptionMappingProfile : Profile
+{
+    public ReceptionMappingProfile()
+    {
+        CreateMap<ReceptionDto, Reception>();
+
+        CreateMap<Clinic, GetReceptionReceiptMetaDataResponse.ReceiptMetaDataDto>()
+            .ForMember(d => d.CenterInfo, o => o.MapFrom(c => c));
+        // A null logo stays null; otherwise the bytes become Base64 text.
+        CreateMap<Clinic, GetReceptionReceiptMetaDataResponse.CenterInfoDto>()
+            .ForMember(d => d.Logo, o => o.MapFrom(c => c.Logo == null ? null : Convert.ToBase64String(c.Logo)));
+
+        CreateMap<BankTransaction, GetBankTransactionListResponse>()
+            .ForMember(d => d.BankName, o => o.MapFrom(s => s.Bank.Name));
+        CreateMap<GetBankTransactionListResponse, GetBankTransactionListExportToExcelResponse>();
+
+        CreateMap<CenterServiceDetail, GetReceptionServiceGroupServiceSelectListDto>()
+            .ForMember(d => d.Title, o => o.MapFrom(s => s.ServiceDetail.Title));
+        CreateMap<CenterServiceMaterial, GetCenterServiceMaterialResponse>()
+            .ForMember(d => d.MaterialId, o => o.MapFrom(s => s.MaterialInsuranceAmount.MaterialId))
+            .ForMember(d => d.Name, o => o.MapFrom(s => s.MaterialInsuranceAmount.Material.Name))
+            .ForMember(d => d.InsuranceName, o => o.MapFrom(s => s.MaterialInsuranceAmount.Insurance.Name));
+        CreateMap<MaterialInsuranceAmount, GetCenterServiceMaterialResponse>()
+            .ForMember(d => d.Name, o => o.MapFrom(s => s.Material.Name));
+    }
+}

@@ -1,0 +1,46 @@
+using AutoMapper;
+using VelraNo.Application.DTOs.Requests.DoctorFee;
+using VelraNo.Application.DTOs.Requests.DoctorSalary;
+using VelraNo.Application.DTOs.Requests.Salary;
+using VelraNo.Application.DTOs.Requests.SecretarySalary;
+using VelraNo.Application.DTOs.Responses.AssistantSalary;
+using VelraNo.Application.DTOs.Responses.Attendance;
+using VelraNo.Application.DTOs.Responses.DoctorFee;
+using VelraNo.Application.DTOs.Responses.InsuranceContract;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.SalarySetting;
+
+namespace VelraNo.Application.Mapping;
+
+/// <summary>
+/// The maps of the attendance, doctor fee and assistant/secretary salary services; members are
+/// matched by name unless a ForMember says otherwise.
+/// </summary>
+public class SalaryMappingProfile : Profile
+{
+    public SalaryMappingProfile()
+    {
+        CreateMap<AssistantSurplusage, GetAssistantSurplusageResponse>().ReverseMap();
+        CreateMap<AssistantDeduction, GetAssistantDeductionResponse>().ReverseMap();
+        CreateMap<AssistantSalaryShareParticipation, AssistantSalaryShareParticipationDto>();
+
+        CreateMap<Attendance, GetUserAttendanceResponse>();
+        CreateMap<Attendance, GetCenterAttendanceReportResponse>()
+            .ForMember(d => d.FullName, o => o.MapFrom(s => s.User.FirstName + " " + s.User.LastName));
+
+        CreateMap<DoctorFeePaymentDto, DoctorFeePayment>();
+        CreateMap<CreateDoctorFeeDto, DoctorFee>();
+        CreateMap<DoctorFee, GetDoctorFeeResponse>();
+        CreateMap<DoctorFee, GetDoctorFeeByIdResponse>();
+
+        // The request's MonthlySalary fills the setting's MonthSalary.
+        CreateMap<UpdateSecretarySalarySettingRequest, SecretarySalarySetting>()
+            .ForMember(d => d.MonthSalary, o => o.MapFrom(s => s.MonthlySalary));
+        CreateMap<MonthlySalaryItemResponseDto, MonthSalarySetting>();
+        CreateMap<GetAssistantDeductionResponse, SecretaryDeduction>();
+        CreateMap<GetAssistantSurplusageResponse, SecretarySurplusage>();
+        CreateMap<InsuranceContractServiceResponse, SecretaryCenterService>();
+        CreateMap<SecretarySalarySetting, GetSecretarySalarySettingResponse>()
+            .ForMember(d => d.MonthlySalary, o => o.Ignore());
+    }
+}
