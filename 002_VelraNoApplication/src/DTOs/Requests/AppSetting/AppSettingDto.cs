@@ -8,5 +8,5 @@ public class AppSettingDto
     public bool UseBriritiaExternalLogin { get; set; }
     public bool ShowCertDownloader { get; set; }
     public string? AppVersion { get; set; }
-    public string FileUploadSetting { get; set; }
+    public List<FileUploadSetting> FileUploadSetting { get; set; }
 }

@@ -7,10 +7,10 @@ public class GetCenterServiceCostUserTariffDto
     public CenterServiceDetail CenterServiceDetail { get; set; }
     public int Count { get; set; }
     public long Discount { get; set; }
-    public int SupplementInsuranceContractId { get; set; }
-    public long LimitOfSupplementInsuranceAmount { get; set; }
-    public long CustomServiceCost { get; set; }
+    public int? SupplementInsuranceContractId { get; set; }
+    public long? LimitOfSupplementInsuranceAmount { get; set; }
+    public long? CustomServiceCost { get; set; }
     public string CouponCode { get; set; }
     public int PatientId { get; set; }
-    public string IgnoreSupplementInsuranceContractDiscount { get; set; }
+    public bool IgnoreSupplementInsuranceContractDiscount { get; set; }
 }

@@ -3,5 +3,5 @@ namespace VelraNo.Application.DTOs.Requests.City;
 public class CreateCityDto
 {
     public string Name { get; set; }
-    public int? StateId { get; set; }
+    public int StateId { get; set; }
 }

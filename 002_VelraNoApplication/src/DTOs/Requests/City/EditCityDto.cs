@@ -4,5 +4,5 @@ public class EditCityDto
 {
     public int Id { get; set; }
     public string Name { get; set; }
-    public int? StateId { get; set; }
+    public int StateId { get; set; }
 }

@@ -1,5 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.Clinic;
 
-public class ClinicUniqueIdDto
-{
-}
+/// <summary>
+/// The unique id of a clinic, as text.
+/// </summary>
+public record ClinicUniqueIdDto(string UniqueId);

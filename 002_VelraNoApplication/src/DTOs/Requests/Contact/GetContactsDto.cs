@@ -5,5 +5,5 @@ public class GetContactsDto
     public int? OfficeId { get; set; }
     public int? ClinicId { get; set; }
     public string Name { get; set; }
-    public int CustomId { get; set; }
+    public int? CustomId { get; set; }
 }

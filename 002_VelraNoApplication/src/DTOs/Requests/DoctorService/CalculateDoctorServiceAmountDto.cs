@@ -10,12 +10,12 @@ public class CalculateDoctorServiceAmountDto
     public int? OfficeId { get; set; }
     public int CenterServiceDetailId { get; set; }
     public int Count { get; set; }
-    public int SupplementInsuranceContractId { get; set; }
-    public long LimitOfSupplementInsuranceAmount { get; set; }
-    public long CustomServiceCost { get; set; }
+    public int? SupplementInsuranceContractId { get; set; }
+    public long? LimitOfSupplementInsuranceAmount { get; set; }
+    public long? CustomServiceCost { get; set; }
     public string CouponCode { get; set; }
-    public int PatientId { get; set; }
-    public string IgnoreSupplementInsuranceContractDiscount { get; set; }
+    public int? PatientId { get; set; }
+    public bool IgnoreSupplementInsuranceContractDiscount { get; set; }
     public long Discount { get; set; }
     public long ServiceDiscount { get; set; }
     public long CenterDiscount { get; set; }

@@ -1,7 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.ExpertiseCustomCode;
 
-public class UpdateExpertiseCustomCodeDto
+public class UpdateExpertiseCustomCodeDto : AddExpertiseCustomCodeDto
 {
     public int Id { get; set; }
-    public string Code { get; set; }
 }

@@ -4,7 +4,7 @@ public class GetGetMedicalConsentParams
 {
     public int? OfficeId { get; set; }
     public int? ClinicId { get; set; }
-    public int PatientId { get; set; }
+    public int? PatientId { get; set; }
     public int PageNumber { get; set; }
     public int PageSize { get; set; }
 }

@@ -2,7 +2,7 @@ namespace VelraNo.Application.DTOs.Requests.MedicalTests;
 
 public class GetMedicalTestsParams
 {
-    public string FilterCenter { get; set; }
+    public bool? FilterCenter { get; set; }
     public string Name { get; set; }
     public int PageNumber { get; set; }
     public int PageSize { get; set; }

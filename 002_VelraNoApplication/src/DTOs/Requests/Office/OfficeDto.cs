@@ -3,7 +3,7 @@ namespace VelraNo.Application.DTOs.Requests.Office;
 public class OfficeDto
 {
     public int? CityId { get; set; }
-    public byte[] Logo { get; set; }
+    public string Logo { get; set; }
     public int Id { get; set; }
     public string Title { get; set; }
     public string PrimaryPhoneNumber { get; set; }

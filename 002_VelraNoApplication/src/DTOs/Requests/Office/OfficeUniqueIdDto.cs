@@ -1,5 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.Office;
 
-public class OfficeUniqueIdDto
-{
-}
+/// <summary>
+/// The unique id of an office, as text.
+/// </summary>
+public record OfficeUniqueIdDto(string UniqueId);

@@ -2,6 +2,6 @@ namespace VelraNo.Application.DTOs.Requests.RelatedImage;
 
 public class AddRelatedImageDto
 {
-    public int GalleryId { get; set; }
-    public int? GroupId { get; set; }
+    public List<int> GalleryId { get; set; }
+    public int GroupId { get; set; }
 }

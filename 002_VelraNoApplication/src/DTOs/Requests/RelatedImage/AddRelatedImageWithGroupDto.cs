@@ -1,6 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.RelatedImage;
 
-public class AddRelatedImageWithGroupDto
+public class AddRelatedImageWithGroupDto : BaseCenterDto
 {
     public int DoctorId { get; set; }
     public int PatientId { get; set; }

@@ -1,6 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.ServiceDetailCustomNationalCode;
 
-public class UpdateServiceDetailCustomCodeDto
+public class UpdateServiceDetailCustomCodeDto : AddServiceDetailCustomCodeDto
 {
     public int Id { get; set; }
 }

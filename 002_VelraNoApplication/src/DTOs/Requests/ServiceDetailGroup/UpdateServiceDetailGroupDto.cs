@@ -1,6 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.ServiceDetailGroup;
 
-public class UpdateServiceDetailGroupDto
+public class UpdateServiceDetailGroupDto : CreateServiceDetailGroupDto
 {
     public int Id { get; set; }
 }

@@ -1,6 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.ServiceDetailSteps;
 
-public class UpdateServiceDetailStepDto
+public class UpdateServiceDetailStepDto : CreateServiceDetailStepDto
 {
     public int Id { get; set; }
 }

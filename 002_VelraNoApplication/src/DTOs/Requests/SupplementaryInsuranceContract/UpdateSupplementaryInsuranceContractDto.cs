@@ -1,6 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.SupplementaryInsuranceContract;
 
-public class UpdateSupplementaryInsuranceContractDto
+public class UpdateSupplementaryInsuranceContractDto : AddSupplementaryInsuranceContractDto
 {
     public int Id { get; set; }
 }

@@ -2,6 +2,6 @@ namespace VelraNo.Application.DTOs.Requests.TextLaboratory;
 
 public class AddTextLaboratoryGroupDto
 {
-    public string Labels { get; set; }
-    public string NormalRanges { get; set; }
+    public TextLaboratoryGroupLabelDto Labels { get; set; }
+    public TextLaboratoryGroupNormalValueDto NormalRanges { get; set; }
 }

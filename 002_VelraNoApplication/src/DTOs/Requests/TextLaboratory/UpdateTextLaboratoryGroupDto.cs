@@ -3,6 +3,6 @@ namespace VelraNo.Application.DTOs.Requests.TextLaboratory;
 public class UpdateTextLaboratoryGroupDto
 {
     public int Id { get; set; }
-    public string Labels { get; set; }
-    public string NormalRanges { get; set; }
+    public TextLaboratoryGroupLabelDto Labels { get; set; }
+    public TextLaboratoryGroupNormalValueDto NormalRanges { get; set; }
 }

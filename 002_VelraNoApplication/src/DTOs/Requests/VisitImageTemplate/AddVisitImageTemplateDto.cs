@@ -2,5 +2,5 @@ namespace VelraNo.Application.DTOs.Requests.VisitImageTemplate;
 
 public class AddVisitImageTemplateDto
 {
-    public byte[]? Image { get; set; }
+    public string? Image { get; set; }
 }

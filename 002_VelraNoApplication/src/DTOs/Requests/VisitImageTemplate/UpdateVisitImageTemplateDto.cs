@@ -2,6 +2,6 @@ namespace VelraNo.Application.DTOs.Requests.VisitImageTemplate;
 
 public class UpdateVisitImageTemplateDto
 {
-    public byte[]? Image { get; set; }
+    public string? Image { get; set; }
     public int Id { get; set; }
 }

@@ -25,6 +25,13 @@ public class InsuranceContractServiceResponse
     public long? DiffPrice { get; set; }
     public bool IsDelete { get; set; }
     public long FeedBackAmount { get; set; }
+    public bool IsDiscountable { get; set; }
+    public decimal Score { get; set; }
+    public long? Price { get; set; }
+    public decimal TechnicalKPrice { get; set; }
+    public decimal ProfessionalKPrice { get; set; }
+    public decimal AnesthesiologistKPrice { get; set; }
+    public decimal DentalKPrice { get; set; }
 
     public string ServiceName { get; set; }
     public string? ServiceDetailNationalCode { get; set; }

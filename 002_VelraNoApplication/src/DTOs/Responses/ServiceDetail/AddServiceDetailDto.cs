@@ -7,6 +7,6 @@ public class AddServiceDetailDto
     public int? ServiceDetailLabelId { get; set; }
     public int? DefaultResultId { get; set; }
     public int? LabKitId { get; set; }
-    public int CustomId { get; set; }
+    public int? CustomId { get; set; }
     public string? CustomName { get; set; }
 }

@@ -8,10 +8,10 @@ public class GetServiceDetailParams
     public int? GroupId { get; set; }
     public int Id { get; set; }
     public string? NationalCode { get; set; }
-    public string SkipCenterTariff { get; set; }
+    public int? SkipCenterTariff { get; set; }
     public string TaminSrvCode { get; set; }
-    public bool IsDefault { get; set; }
-    public int CustomId { get; set; }
-    public string SkipChild { get; set; }
+    public bool? IsDefault { get; set; }
+    public int? CustomId { get; set; }
+    public bool? SkipChild { get; set; }
     public bool? ShowInLabReception { get; set; }
 }
