@@ -42,5 +42,8 @@ public class SalaryMappingProfile : Profile
         CreateMap<InsuranceContractServiceResponse, SecretaryCenterService>();
         CreateMap<SecretarySalarySetting, GetSecretarySalarySettingResponse>()
             .ForMember(d => d.MonthlySalary, o => o.Ignore());
+
+        CreateMap<GetAssistantSalarySummaryResponse.Detail, GetAssistantSalarySummaryExportResponse>();
+        CreateMap<GetSecretarySalarySummaryResponse.Detail, GetSecretarySalarySummaryExportResponse>();
     }
 }

@@ -9,7 +9,8 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
     // The I4 services in the build, by class name.
     private static readonly string[] Group =
     [
-        "DeductionService", "EmployeeSalaryService", "SalaryCalculatorService", "ShiftTimeService", "SurplusageService"
+        "AssistantSalarySettingService", "DeductionService", "EmployeeSalaryService",
+        "SalaryCalculatorService", "SecretarySalaryService", "ShiftTimeService", "SurplusageService"
     ];
 
     [Fact]

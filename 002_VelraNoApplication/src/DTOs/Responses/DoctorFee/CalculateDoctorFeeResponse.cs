@@ -4,7 +4,7 @@ namespace VelraNo.Application.DTOs.Responses.DoctorFee;
 
 public class CalculateDoctorFeeResponse
 {
-    public IEnumerable<GetAssistantDeductionResponse> Deductions { get; set; }
-    public IEnumerable<GetAssistantSurplusageResponse> Surplusages { get; set; }
+    public IEnumerable<CalculateDoctorFeeDeduction> Deductions { get; set; }
+    public IEnumerable<CalculateDoctorFeeSurplusage> Surplusages { get; set; }
     public long PayableAmount { get; set; }
 }
