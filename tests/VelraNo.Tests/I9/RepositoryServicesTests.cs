@@ -77,3 +77,29 @@ public class RepositoryServicesTests(I9Fixture fx)
         await Assert.ThrowsAsync<BadRequestException>(() => fx.Get<IParaClinicRepoService>().RemoveSalamatParaClinicAsync(salamatId));
     }
 }
+
+/// <summary>The partner applications' sign-in by secret key.</summary>
+[Collection("I9")]
+public class IntegrateApplicationsServiceTests(I9Fixture fx)
+{
+    [Fact]
+    public async Task A_partner_signs_in_by_its_key_unless_the_key_is_unknown_or_the_app_deleted()
+    {
+        var context = fx.Get<ApplicationDbContext>();
+        var key = Guid.NewGuid().ToString("N");
+        var app = new IntegrateApplication { Name = "partner", SecretKey = key };
+        context.Add(app);
+        await context.SaveChangesAsync();
+        var service = fx.Get<IIntegrateApplicationsService>();
+
+        var token = await service.Login(new() { SecretKey = key });
+        Assert.Equal(app.Id, fx.Get<IJwtService>().GetIntegrateAppIdByToken(token.Token));
+
+        var unknown = await Assert.ThrowsAsync<BadRequestException>(() => service.Login(new() { SecretKey = key + "x" }));
+        Assert.Equal("اطلاعات ورود به سامانه شما صحیح نمی باشد", unknown.Message);
+        app.IsDelete = true;
+        await context.SaveChangesAsync();
+        var deleted = await Assert.ThrowsAsync<BadRequestException>(() => service.Login(new() { SecretKey = key }));
+        Assert.Equal("اکانت شما غیر فعال است", deleted.Message);
+    }
+}
