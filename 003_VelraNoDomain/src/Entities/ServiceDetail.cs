@@ -57,6 +57,8 @@ public class ServiceDetail : BaseCenterEntity
     
     public string? SalamatNationalCode { get; set; }
 
+    public bool? IsIntrinsicMiscellaneous { get; set; }
+
     public string? TaminNationalCode { get; set; }
     [MaxLength(50)]
     public string? TaminSrvCode { get; set; }

@@ -14,6 +14,8 @@ public class ServiceDetailFormula : BaseCenterEntity
     public ServiceDetail? ServiceDetail { get; set; }
     
     public List<FormulaNode> Nodes { get; set; } = new();
+
+    public DateTime? UpdateDateTime { get; set; }
 }
 
 /// <summary>

@@ -134,6 +134,14 @@ public class User : BaseEntity
     }
 
     /// <summary>
+    /// Female gives the female honorific. Every other Gender value, or none, gets the male one.
+    /// </summary>
+    public string GetFullNameWithGenderPrefix()
+    {
+        return $"{(Gender == Shared.AppEnums.Gender.Female ? "سرکار خانم" : "جناب آقای")} {GetFullName()}";
+    }
+
+    /// <summary>
     /// The role checks below read UserTypes, so it must be loaded (filtered to a center when the
     /// answer should hold for that center only); with UserTypes not loaded they all give false.
     /// </summary>

@@ -9,5 +9,6 @@ public enum PosDeviceType
 {
     [Display(Name = "پارسیان")] Parsian = 1,
     [Display(Name = "به پرداخت")] BehPardakht = 2,
-    [Display(Name = "سامان کیش (سِپ)")] Sep = 3
+    [Display(Name = "سامان کیش (سِپ)")] Sep = 3,
+    [Display(Name = "ایندکس")] Index = 4
 }

@@ -131,5 +131,13 @@ public enum PrilalorLogType
     [Display(Name = "ویرایش قرارداد ")]
     UpdateInsuranceContract = 43,
     [Display(Name = "حذف قرارداد ")]
-    DeleteInsuranceContract = 44
+    DeleteInsuranceContract = 44,
+    [Display(Name = "ثبت آزمایش تجویزی ")]
+    AddPrescribedLaboratory = 45,
+    [Display(Name = "حذف آزمایش تجویزی ")]
+    DeletePrescribedLaboratory = 46,
+    [Display(Name = "حذف از لیست انتظار ویزیت ")]
+    WaitingVisit = 47,
+    [Display(Name = "ویرایش تعرفه پیش فرض ")]
+    CenterTariffDefaultUpdate = 48
 }

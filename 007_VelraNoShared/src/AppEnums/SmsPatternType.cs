@@ -47,5 +47,10 @@ public enum SmsPatternType
 
     [Display(Name = "4707_033")] SendPatientBirthDayNotification = 17,
 
-    [Display(Name = "4707_048")] SendPatientAfterReception = 18
+    [Display(Name = "4707_048")] SendPatientAfterReception = 18,
+
+    /// <summary>
+    /// Link to a patient's gallery images; its template code is not given here.
+    /// </summary>
+    SendGalleryImagesLink = 19
 }

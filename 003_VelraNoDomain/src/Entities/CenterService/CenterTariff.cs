@@ -1,6 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using VelraNo.Domain.Common;
 using VelraNo.Domain.Entities.SupplementaryInsurances;
+using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Domain.Entities.CenterService;
 
@@ -11,6 +12,8 @@ namespace VelraNo.Domain.Entities.CenterService;
 public class CenterTariff : BaseCenterEntity
 {
     [MaxLength(120), Required] public string Title { get; set; }
+    public CenterTariffType CenterTariffType { get; set; }
+    public string Description { get; set; }
     public DateTime StartDate { get; set; }
     public DateTime EndDate { get; set; }
     public ICollection<CenterTariffService> Services { get; set; }

@@ -15,4 +15,13 @@ public class CouponSetting : BaseCenterEntity
     public decimal ScoresNeeded { get; set; }
 
     public decimal DiscountPercent { get; set; }
+
+    /// <summary>
+    /// A coupon is issued when a patient's unspent score lies between MinScore and MaxScore;
+    /// CouponCount coupons each time.
+    /// </summary>
+    public bool Enabled { get; set; }
+    public decimal MinScore { get; set; }
+    public decimal MaxScore { get; set; }
+    public int CouponCount { get; set; }
 }
