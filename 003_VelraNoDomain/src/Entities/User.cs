@@ -124,6 +124,10 @@ public class User : BaseEntity
     [InverseProperty(nameof(DoneService.Grabber))]
     public ICollection<DoneService> GrabbedServices { get; set; }
     public ICollection<TreatmentPeriodLog> TreatmentPeriodLogs { get; set; }
+    /// <summary>
+    /// Shares the user's id as its own key; null when no detail row was stored.
+    /// </summary>
+    public UserDetail UserDetail { get; set; }
 
     /// <summary>
     /// First and last name with one space between; a missing part leaves only the space.
@@ -140,6 +144,12 @@ public class User : BaseEntity
     {
         return $"{(Gender == Shared.AppEnums.Gender.Female ? "سرکار خانم" : "جناب آقای")} {GetFullName()}";
     }
+
+    /// <summary>
+    /// The name the panel shows: a doctor's after the doctor title, anyone else's after the gender
+    /// honorific. Reads UserTypes, so load them first.
+    /// </summary>
+    public string GetShowName() => IsDoctor() ? $"دکتر {GetFullName()}" : GetFullNameWithGenderPrefix();
 
     /// <summary>
     /// The role checks below read UserTypes, so it must be loaded (filtered to a center when the

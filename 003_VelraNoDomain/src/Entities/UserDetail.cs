@@ -8,7 +8,7 @@ namespace VelraNo.Domain.Entities
     /// </summary>
     public class UserDetail : BaseEntity
     {
-        public User User { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(Id))] public User User { get; set; }
 
         /// <summary>
         /// Starts as an empty object, so code reading it finds an instance on a newly built entity.

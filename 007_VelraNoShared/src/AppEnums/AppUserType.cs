@@ -16,5 +16,6 @@ public enum AppUserType
     [Display(Name = "مدیر")] Manager = 6,
     [Display(Name = "حسابدار")] Accountant = 7,
     [Display(Name = "ادمین")] Admin = 8,
-    [Display(Name = "پرستار")] Nurse = 9
+    [Display(Name = "پرستار")] Nurse = 9,
+    [Display(Name = "مدیر نرم افزار")] SuperAdminSoftware = 10
 }

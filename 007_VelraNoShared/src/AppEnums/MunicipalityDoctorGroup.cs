@@ -10,5 +10,6 @@ public enum MunicipalityDoctorGroup
     [Display(Name = "پزشک")] Doctor = 1,
     [Display(Name = "دندانپزشک")] Dentist = 2,
     [Display(Name = "ماما")] Midwife = 3,
-    [Display(Name = "پيراپزشک")] Paramedic = 4
+    [Display(Name = "پيراپزشک")] Paramedic = 4,
+    [Display(Name = "درمانگاه عمومی")] PublicClinics = 5
 }
