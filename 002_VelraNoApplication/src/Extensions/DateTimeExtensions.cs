@@ -74,4 +74,44 @@ public static class DateTimeExtensions
     {
         return time == FixTime;
     }
+
+    /// <summary>
+    /// Empty for no date.
+    /// </summary>
+    public static string ToJalaliDate(this DateTime? date)
+    {
+        return date?.ToJalaliDate() ?? string.Empty;
+    }
+
+    /// <summary>
+    /// The start (00:00) of the date's day.
+    /// </summary>
+    public static DateTime ToMiladiStartOfDay(this DateTime date)
+    {
+        return date.Date;
+    }
+
+    /// <summary>
+    /// Whole years from the birth date to today; a birthday not yet reached this year does not
+    /// count, e.g. born 2000-06-01 gives 23 on 2024-05-31 and 24 on 2024-06-01.
+    /// </summary>
+    public static int CalculateAge(this DateTime birthDate)
+    {
+        var today = DateTime.Today;
+        var age = today.Year - birthDate.Year;
+        return birthDate.Date > today.AddYears(-age) ? age - 1 : age;
+    }
+
+    /// <summary>
+    /// Null for no birth date.
+    /// </summary>
+    public static int? CalculateAge(this DateTime? birthDate)
+    {
+        return birthDate?.CalculateAge();
+    }
+
+    public static int GetAge(this DateTime birthDate)
+    {
+        return birthDate.CalculateAge();
+    }
 }

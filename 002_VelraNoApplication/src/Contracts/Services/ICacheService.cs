@@ -10,6 +10,10 @@ namespace VelraNo.Application.Contracts.Services
         /// </summary>
         void Set<TValue>(string key, TValue value, MemoryCacheEntryOptions options);
         void Set<TValue>(string key, TValue value, int expireAfterMinutes);
+        /// <summary>
+        /// With no expiry: the entry stays until it is cleared or the cache evicts it.
+        /// </summary>
+        void Set<TValue>(string key, TValue value) => Set(key, value, new MemoryCacheEntryOptions());
         void Clear(string key);
     }
 }

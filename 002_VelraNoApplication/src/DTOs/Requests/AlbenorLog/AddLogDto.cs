@@ -7,9 +7,9 @@ public class AddLogDto
     public int? OfficeId { get; set; }
     public PrilalorLogType LogType { get; set; }
     public int PatientId { get; set; }
-    public int DoctorId { get; set; }
+    public int? DoctorId { get; set; }
     public string Description { get; set; }
-    public int ReceptionId { get; set; }
+    public int? ReceptionId { get; set; }
     public int SecretaryId { get; set; }
     public int AssistantId { get; set; }
     public int ServiceDeviceId { get; set; }

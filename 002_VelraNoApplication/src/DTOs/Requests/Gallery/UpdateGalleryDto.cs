@@ -6,5 +6,5 @@ public class UpdateGalleryDto
     public int PatientId { get; set; }
     public int DoctorId { get; set; }
     public int Id { get; set; }
-    public byte[]? Image { get; set; }
+    public Microsoft.AspNetCore.Http.IFormFile Image { get; set; }
 }

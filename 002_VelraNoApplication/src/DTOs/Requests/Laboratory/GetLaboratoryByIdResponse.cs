@@ -12,7 +12,7 @@ public class GetLaboratoryByIdResponse
         public string DoctorFullName { get; set; }
         public string PatientGender { get; set; }
         public int? ReceptionCustomId { get; set; }
-        public bool PatientAge { get; set; }
+        public int? PatientAge { get; set; }
         public DateTime ReceptionDate { get; set; }
         public string PatientPicture { get; set; }
         public string PatientNationalCode { get; set; }

@@ -1,4 +1,3 @@
-using VelraNo.Application.DTOs.Responses.AssistantSalary;
 
 namespace VelraNo.Application.DTOs.Requests.MedicalRecords;
 
@@ -6,7 +5,7 @@ public class ApprovedReceptionByMedicalReportDto
 {
     public int ReceptionId { get; set; }
     public bool IsApproved { get; set; }
-    public List<AssistantFinancialAmountService> DoneServices { get; set; }
+    public DoneServiceDetailDto[] DoneServices { get; set; }
 
     public class DoneServiceDetailDto
     {

@@ -4,7 +4,7 @@ namespace VelraNo.Application.DTOs.Requests.PrescribeDrug;
 
 public class AddPrescribeDrugDto
 {
-    public ICollection<PrescribeGroupDrug> Drugs { get; set; }
+    public ICollection<PrescribedDrugDto> Drugs { get; set; }
     public int ReceptionId { get; set; }
     public int? ReasonForReferenceId { get; set; }
     public int DoctorId { get; set; }
