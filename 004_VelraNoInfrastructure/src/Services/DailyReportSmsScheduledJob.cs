@@ -1,9 +1,10 @@
 using DNTCommon.Web.Core;
 using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.Contracts.Services.Common;
 
 namespace VelraNo.Infrastructure.Services;
 
-public class DailyReportSmsScheduledJob : IScheduledTask
+public class DailyReportSmsScheduledJob : IScheduledTask, IScopedDependency
 {
     private readonly IScheduledTaskService _scheduledTaskService;
 

@@ -53,8 +53,8 @@ public class MunicipalityReportService : IMunicipalityReportService, IScopedDepe
         // or Desc is rejected before the query runs.
         receptionQuery = request.OrderBy switch
         {
-            OrderListType.Desc => receptionQuery.OrderByDescending(x => x.ReceptionDate),
-            OrderListType.Asc => receptionQuery.OrderBy(x => x.ReceptionDate),
+            OrderListType.DescendingDate => receptionQuery.OrderByDescending(x => x.ReceptionDate),
+            OrderListType.AscendingDate => receptionQuery.OrderBy(x => x.ReceptionDate),
             _ => throw new BadRequestException("کد نوع مرتب سازی معتبر نمی باشد"),
         };
 
@@ -217,7 +217,7 @@ public class MunicipalityReportService : IMunicipalityReportService, IScopedDepe
             receptionQuery = receptionQuery.Where(x => request.BodyOrgans.Any(b => x.DoneServices.Any(d => d.BodyOrgans.Any(o => o.BodyOrganId == b))));
         if (request.StatusId != null)
             receptionQuery = receptionQuery.Where(x =>
-                x.DoneServices.Any(d => d.StatusId == (int)request.StatusId));
+                x.DoneServices.Any(d => d.StatusId == request.StatusId));
         if (request.AnswerDate != null)
             receptionQuery = receptionQuery.Where(x => x.AnswerDate != null &&
                                                     x.AnswerDate.Value.Date == request.AnswerDate.Value.Date);

@@ -1,7 +1,7 @@
+using VelraNo.Application.DTOs.Requests.Report;
 namespace VelraNo.Infrastructure.Services;
 
-public partial class ReportService(IClinicUnitOfWork unitOfWork,
-        IIdentityFacadeService identityFacadeService) : IReportService, IScopedDependency
+public partial class ReportService : IReportService, IScopedDependency
 {
 
     /// <summary>

@@ -7,6 +7,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Query;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
+using VelraNo.Application.DTOs.Responses.Report;
 
 namespace VelraNo.Infrastructure.Services;
 

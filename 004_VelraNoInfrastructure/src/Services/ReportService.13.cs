@@ -11,6 +11,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Shared.AppEnums;
 using System.Linq;
+using VelraNo.Application.DTOs.Responses.Report;
 
 namespace VelraNo.Infrastructure.Services;
 

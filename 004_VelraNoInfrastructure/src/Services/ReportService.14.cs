@@ -7,15 +7,9 @@ using VelraNo.Application.DTOs;
 using VelraNo.Application.DTOs.Requests;
 using VelraNo.Application.DTOs.Requests.Report;
 using VelraNo.Application.Exceptions;
-using VelraNo.Application.Utilities.NumberUtility;
 using VelraNo.Domain.Entities;
-using VelraNo.Domain.ValueObjects;
-using VelraNo.license;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
-using VelraNo.Shared.Extensions.Query;
-using VelraNo.Shared.Extensions.StringUtility;
-using VelraNo.Shared.Utilities.Html;
 using System.Dynamic;
 
 namespace VelraNo.Infrastructure.Services;

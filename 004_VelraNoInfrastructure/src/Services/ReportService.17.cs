@@ -1,6 +1,5 @@
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Application.DTOs.Requests.Common;
 using VelraNo.Application.DTOs.Responses.Report;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;

@@ -3,7 +3,6 @@ using System.Linq.Expressions;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json;
-using VelraNo.Application.Contracts.Repositories;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs;
@@ -11,13 +10,10 @@ using VelraNo.Application.DTOs.Requests.Report;
 using VelraNo.Application.DTOs.Requests.SmsApi;
 using VelraNo.Application.DTOs.Responses.Report;
 using VelraNo.Application.Helpers;
-using VelraNo.Application.Services;
 using VelraNo.Domain.Common;
 using VelraNo.Domain.Entities;
 using VelraNo.License.DTOs;
 using VelraNo.Persistence.Extensions;
-using VelraNo.Shared.CustomExtentions;
-using VelraNo.Shared.Helpers;
 
 namespace VelraNo.Infrastructure.Services;
 

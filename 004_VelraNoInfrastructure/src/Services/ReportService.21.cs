@@ -5,25 +5,14 @@ using HtmlAgilityPack;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
 
-using VelraNo.Application.Contracts.Persistence.Repositories.ReceptionLists;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Domain.Entities.QuickAccess;
-using VelraNo.License.Contracts;
-using VelraNo.Persistence.Contracts;
-using VelraNo.Shared.Services.Httpivity;
 using VelraNo.Application.DTOs.Requests.Report;
 using VelraNo.Application.DTOs.Requests.SmsApi;
 using VelraNo.Application.Extensions;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
-using VelraNo.Domain.Entities.Report;
-using VelraNo.Domain.Entities.ReceptionLists;
-using VelraNo.Domain.Entities.Settlement;
-using VelraNo.Domain.Entities.WebSite;
-using VelraNo.Domain.Enums;
 using VelraNo.Services.Dto.Requests;
-using VelraNo.Shared.Services;
 
 namespace VelraNo.Infrastructure.Services;
 

@@ -4,15 +4,12 @@ using AutoMapper;
 using AutoMapper.QueryableExtensions;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Repositories;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Report;
 using VelraNo.Application.DTOs.Responses.Report;
 using VelraNo.Application.Helpers;
 using VelraNo.Persistence.Extensions;
-using VelraNo.Services.Services;
-using VelraNo.Shared.Helpers;
 
 namespace VelraNo.Infrastructure.Services;
 

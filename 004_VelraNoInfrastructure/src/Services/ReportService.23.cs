@@ -5,26 +5,16 @@ using DocumentFormat.OpenXml.Office2010.ExcelAc;
 using HtmlAgilityPack;
 using HtmlToOpenXml;
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.HttpServices;
-using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
-using VelraNo.Application.DTOs.OrionWeb;
-using VelraNo.Application.DTOs.Requests.Employee;
 using VelraNo.Application.DTOs.Requests.Report;
-using VelraNo.Application.DTOs.Requests.Reservation;
-using VelraNo.Application.DTOs.Requests.Setting;
-using VelraNo.Application.DTOs.Requests.Stimulsoft;
-using VelraNo.Application.DTOs.Requests.TimeCalculator;
 using VelraNo.Application.DTOs.Requests.User;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
-using VelraNo.Domain.Enums;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
 using System.Data;
 using System.Numerics;
-using static VelraNo.Application.DTOs.Requests.Report.GetUserCalenderReportResponseDto;
 
 namespace VelraNo.Infrastructure.Services;
 

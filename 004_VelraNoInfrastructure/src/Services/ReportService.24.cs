@@ -9,7 +9,6 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
 using VelraNo.Persistence.Extensions;
-using VelraNo.Persistence.Repositories;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -1,11 +1,9 @@
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Report;
 using VelraNo.Application.DTOs.Responses.Report;
 using VelraNo.Domain.Entities;
-using VelraNo.Persistence.DatabaseContext;
 
 namespace VelraNo.Infrastructure.Services;
 

@@ -1,15 +1,12 @@
 using DocumentFormat.OpenXml;
 using HtmlToOpenXml;
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Attributes;
-using VelraNo.Application.Contracts.Classess;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Report;
 using VelraNo.Application.DTOs.Responses.Patient;
 using VelraNo.Application.DTOs.Responses.Report;
 using VelraNo.Application.DTOs.Responses.Salary;
-using VelraNo.Application.Extentions;
 using VelraNo.Application.Helpers;
 using VelraNo.Application.Models;
 using VelraNo.Persistence.DataContext;

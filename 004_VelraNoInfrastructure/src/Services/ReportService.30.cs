@@ -10,7 +10,7 @@ namespace VelraNo.Infrastructure.Services;
 
 public partial class ReportService
 {
-    public async Task<SaleFactorReportResponse> GetSaleFactorReport(GetSaleFactorReportParameters request)
+    public async Task<SaleFactorReportResponse> GetSaleFactorReportAsync(GetSaleFactorReportParameters request)
     {
         Ensure.ArgumentNotNull(request, nameof(request));
 

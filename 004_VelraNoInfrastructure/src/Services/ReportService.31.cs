@@ -8,7 +8,6 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Common;
 using VelraNo.Domain.Entities;
-using VelraNo.Infrastructure.Token.Extentions;
 using VelraNo.Persistence;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;

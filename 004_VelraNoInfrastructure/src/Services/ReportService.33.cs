@@ -2,34 +2,17 @@ using System.Linq.Expressions;
 using AutoMapper;
 using AutoMapper.QueryableExtensions;
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Application.DTOs.Common;
-using VelraNo.Application.DTOs.Common.Respone;
 using VelraNo.Application.DTOs.Requests.Report;
 using VelraNo.Application.DTOs.Responses;
-using VelraNo.Application.DTOs.Responses.Account;
 using VelraNo.Application.DTOs.Responses.Report;
-using VelraNo.Application.Features.Doctors.Queries.GetDoctorWorkTimeSchedule;
-using VelraNo.Application.Features.Receptions.Queries.GetReceptionByDoneServiceStateFilter;
-using VelraNo.Application.Features.Receptions.Queries.Specs;
-using VelraNo.Application.Features.Receptions.Requests;
-using VelraNo.Application.Features.Receptions.Requests.QueryParams;
 using VelraNo.Application.Helpers;
-using VelraNo.Application.Interface;
-using VelraNo.Application.Services.Identity;
-using VelraNo.Application.Specs;
-using VelraNo.Common;
-using VelraNo.Date;
 using VelraNo.Domain.Entities;
 using VelraNo.License;
 using VelraNo.Persistence;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Shared.Auth;
-using VelraNo.Utilities;
-using Repository.Application.Common;
 
 namespace VelraNo.Infrastructure.Services
 {

@@ -9,11 +9,9 @@ using VelraNo.Application.DTOs.Responses.User;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
-using VelraNo.Domain.Enums;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
-using VelraNo.Shared.Persian;
 
 namespace VelraNo.Infrastructure.Services;
 

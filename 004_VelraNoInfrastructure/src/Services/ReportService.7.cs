@@ -4,11 +4,11 @@ using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Report;
 using VelraNo.Application.DTOs.Responses.Report;
 using VelraNo.Application.Models;
-using VelraNo.Domain.Entities.Clinic;
 using VelraNo.Domain.Entities.Departments;
-using VelraNo.Domain.Entities.Hr;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
+using VelraNo.Application.DTOs.Requests.AsssistantSalary;
+using VelraNo.Application.DTOs.Responses.AssistantSalary;
 
 namespace VelraNo.Infrastructure.Services
 {

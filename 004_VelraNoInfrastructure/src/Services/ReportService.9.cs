@@ -5,7 +5,6 @@ using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Report;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Helpers;
-using VelraNo.Application.Helpers.CenterSetting;
 using VelraNo.Domain.Entities;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Shared.AppEnums;

@@ -3,6 +3,9 @@ using DNTPersianUtils.Core;
 using LicenseManager.Services.Services;
 using Microsoft.AspNetCore.Http;
 using System.Web;
+using VelraNo.Application.DTOs.Requests.Report;
+using VelraNo.Application.DTOs.Responses.Report;
+using VelraNo.License;
 
 namespace VelraNo.Infrastructure.Services;
 
