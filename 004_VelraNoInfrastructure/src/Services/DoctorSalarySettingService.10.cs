@@ -2,12 +2,13 @@ using DNTPersianUtils.Core;
 
 namespace VelraNo.Infrastructure.Services;
 
-public partial class DoctorSalarySettingService(
-    IApplicationDbContext applicationDbContext,
-    IDateTimeConvertorService dateTimeConvertorService,
-    ICachesService cachesService)
+public partial class DoctorSalarySettingService
     : IDoctorSalaryService, IScopedDependency
 {
+    private ApplicationDbContext applicationDbContext => _context;
+    private JalaliCalender dateTimeConvertorService => _jalaliCalender;
+    private ICenterService cachesService => _centerService;
+
     public async Task<GetSalaryReceiptResponse> GetSalaryReceiptAsync(long doctorId, int year, int month)
     {
         var centerInfo = cachesService.GetCenterId();

@@ -21,9 +21,12 @@ using WorkedShiftModel = VelraNo.Domain.Entities.SalarySetting.WorkedShiftModel;
 
 namespace VelraNo.Infrastructure.Services;
 
-public partial class DoctorSalarySettingService(IMyDbContext myContext, IMapper mapper, ICurrentUser currentUser)
+public partial class DoctorSalarySettingService
     : IDoctorSalaryService, IScopedDependency
 {
+    private ApplicationDbContext myContext => _context;
+    private ICenterService currentUser => _centerService;
+
 
     public async Task AddOrUpdate(UpdateDoctorSalarySettingDto request)
     {

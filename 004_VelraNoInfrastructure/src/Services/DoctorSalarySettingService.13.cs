@@ -17,9 +17,13 @@ using AutoMapper;
 
 namespace VelraNo.Infrastructure.Services;
 
-public partial class DoctorSalarySettingService(ApplicationDbContext context, IMapper mapper, ICenterService centerService)
+public partial class DoctorSalarySettingService
     : IDoctorSalaryService, IScopedDependency
 {
+    private ApplicationDbContext context => _context;
+    private IMapper mapper => _mapper;
+    private ICenterService centerService => _centerService;
+
     private async Task<DoctorSalarySettings> GetValidSalaryRecord(int doctorSalaryId, BaseCenterDto userCenter)
     {
         var doctorSalarySetting = await context.DoctorSalarySettings.Include(x => x.Doctor)
