@@ -23,6 +23,11 @@ using VelraNo.Shared.AppEnums;
 namespace VelraNo.Infrastructure.Services;
 public partial class SalaryService : ISalaryService, IScopedDependency
 {
+    private ApplicationDbContext grn => _context;
+    private ICenterService gro => _centerService;
+    private ISecretarySalaryService grr => _secretarySalaryService;
+    private IMapper grs => _mapper;
+
     #region Calculate Secretary TaxInsurance
 
     /// <summary>

@@ -9,6 +9,9 @@ namespace VelraNo.Infrastructure.Services;
 
 public partial class SalaryService : ISalaryService, IScopedDependency
 {
+    private ApplicationDbContext context => _context;
+    private ICenterService centerDtoProvider => _centerService;
+
     /// <summary>
     /// Returns one row per assistant of the current clinic and office; Amount stays 0 for anyone
     /// with no positive deduction row in the requested year and month.

@@ -22,6 +22,8 @@ namespace VelraNo.Infrastructure.Services;
 
 public partial class SalaryService : ISalaryService, IScopedDependency
 {
+    private ICenterService _currentUserService => _centerService;
+
     /// <summary>
     /// Lists every doctor assigned to a department in the current user's clinic and office. Counts
     /// start at zero and stay zero for doctors with no salary setting for the requested month.

@@ -9,6 +9,9 @@ namespace VelraNo.Infrastructure.Services;
 
 public partial class SalaryService : ISalaryService, IScopedDependency
 {
+    private ApplicationDbContext _dbContext => _context;
+    private ICenterService _callerInfo => _centerService;
+
     /// <summary>
     /// Lists the center's secretaries with the insurance or tax deduction for the requested year
     /// and month.

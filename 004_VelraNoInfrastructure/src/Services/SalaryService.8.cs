@@ -25,6 +25,8 @@ namespace VelraNo.Infrastructure.Services
 {
     public partial class SalaryService : ISalaryService, IScopedDependency
     {
+        private ICenterService centerService => _centerService;
+
         /// <summary>
         /// Assistants with no record for the requested year and month keep the zero totals and
         /// empty shift counts set in the projection.
