@@ -1,40 +1,43 @@
 using System.Linq.Expressions;
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Persistence;
+using VelraNo.Domain.Repository;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Application.DTOs.Common;
 using VelraNo.Application.DTOs.Requests.Dental;
-using VelraNo.Application.DTOs.Requests.Dental.ReceptionDental;
-using VelraNo.Application.DTOs.Requests.Examinations;
 using VelraNo.Application.DTOs.Requests.Reception;
-using VelraNo.Application.DTOs.Responses.Dental.Treatment;
 using VelraNo.Application.DTOs.Responses.Reception;
-using VelraNo.Application.DTOs.SearchModels;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Extensions;
-using VelraNo.Application.Models.Services.Tamin;
-using VelraNo.Application.Services;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Accounting;
 using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.Departments;
-using VelraNo.Domain.Entities.Examinations;
-using VelraNo.Domain.Entities.Medicines;
-using VelraNo.Domain.Entities.OnlineSubmissionOfInformation.IranElderlyCare;
-using VelraNo.Domain.Entities.OnlineSubmissionOfInformation.Salamat.Sabt.SabtLog;
 using VelraNo.Domain.Entities.SupplementaryInsurances;
-using VelraNo.Infrastructure.Persistence;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Shared.AppEnums.OnlineSubmissionOfInformation.Salamat.IranElderlyCare;
 
 namespace VelraNo.Infrastructure.Services;
 
 public partial class ReceptionService(
-    IGenericRepository<Reception> geneReceptionRepository,
-    IGenericRepository<WaitingVisit> genWaitingVisitRepository,
-    ICenterService centerService) : IReceptionService, IScopedDependency
+    IReceptionRepository geneReceptionRepository,
+    IWaitingVisitRepository genWaitingVisitRepository,
+    ICenterService centerService,
+    VelraNo.Persistence.DataContext.ApplicationDbContext context,
+    ICenterSettingService centerSettingService,
+    IUnitOfWork unitOfWork,
+    AutoMapper.IMapper mapper,
+    Microsoft.AspNetCore.Http.IHttpContextAccessor httpContextAccessor,
+    ICustomIdService customIdService,
+    IAlbenorLogService logService,
+    IAssistantDepartmentService assistantDepartmentService,
+    IDoctorDepartmentService doctorDepartmentService,
+    IReceptionAccountDocumentService accountDocumentService,
+    IPatientRepository patientRepository,
+    LicenseManager.Services.Services.ISmsService smsService,
+    Microsoft.Extensions.Options.IOptions<VelraNo.Shared.Common.AppConfiguration> siteSettings,
+    ICenterServiceDetailService centerServiceDetailService,
+    IAutoAddDoctorCenterServiceRepository autoAddDoctorCenterServiceRepository,
+    IDocumentService documentService) : IReceptionService, IScopedDependency
 {
     /// <summary>
     /// Builds the printable receipt for one reception of the current center. GetService only

@@ -1,39 +1,24 @@
 using AutoMapper;
 using DNTCommon.Web.Core;
-using VelraNo.Application.Contracts.Infrastructure;
-using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs;
 using VelraNo.Application.DTOs.Requests.CenterSetting;
 using VelraNo.Application.DTOs.Requests.CustomId;
-using VelraNo.Application.DTOs.Requests.Common;
 using VelraNo.Application.DTOs.Requests.AlbenorLog;
-using VelraNo.Application.DTOs.Requests.QueueReception;
 using VelraNo.Application.DTOs.Requests.Reception;
 using VelraNo.Application.DTOs.Requests.Sms;
 using VelraNo.Application.DTOs.Responses.Reception;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Extensions;
 using VelraNo.Application.Helpers;
-using VelraNo.Domain.Builders;
 using VelraNo.Domain.Common;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Accounting;
-using VelraNo.Domain.Entities.Printing;
 using VelraNo.Shared.AppEnums;
-using AccountingEnums = VelraNo.Shared.AppEnums.Accounting;
-using RentalSystemEnums = VelraNo.Shared.AppEnums.RentalSystem;
 using DNTPersianUtils.Core;
-using VelraNo.Application.DTOs.Requests.Payments;
-using VelraNo.Application.DTOs.Requests.Restrictions;
-using VelraNo.Application.DTOs.Responses.Wallet;
-using VelraNo.Domain.Entities.RentalSystem;
-using VelraNo.Shared.AppEnums.Accounting;
-using VelraNo.Services.Dto.Responses;
 using Dapper;
 using Microsoft.Data.SqlClient;
 using System.Runtime.ExceptionServices;
-using ReceptionSettings = VelraNo.Services.Dto.Responses.ReceptionSettingsDto;
 
 namespace VelraNo.Infrastructure.Services;
 
@@ -44,7 +29,7 @@ namespace VelraNo.Infrastructure.Services;
         /// rental devices and assistants inside one transaction. Validation and pricing run before
         /// the transaction opens, so a rejected request leaves no rows behind.
         /// </summary>
-        public async Task<SubmitReceptionResponse> SubmitAsync(SubmitReceptionRequestDto request)
+        public async Task<SubmitReceptionResponse> CreateReceptionAsync(AddReceptionDto request)
         {
             Ensure.ArgumentNotNull(request, nameof(request));
 
@@ -92,7 +77,7 @@ namespace VelraNo.Infrastructure.Services;
                 receptionModel.NeedApproval = mustBeApproval;
                 receptionModel.SupplementInsuranceContractDiscount = request.CalcSupplementInsuranceContractDiscount;
                 receptionModel.HaveStep = request.HaveStep;
-                receptionModel.StatusId = ReceptionStatus.NotAnswered;
+                receptionModel.StatusId = ReceptionStatus.NotStarted;
                 receptionModel.Score = request.CalcScore;
                 receptionModel.CouponDiscount = request.CalcCouponDiscount;
                 // A supplied answer date is kept. Either way every done service gets the same
@@ -148,7 +133,7 @@ namespace VelraNo.Infrastructure.Services;
                     ReceptionId = receptionModel.Id,
                     DoctorId = request.ReceptionInfo.DoctorId,
                     PatientId = request.ReceptionInfo.PatientId,
-                    LogType = PrilalorLogType.CreateReception,
+                    LogType = PrilalorLogType.AddReception,
                     CreatorId = request.CreatorId
                 });
 
@@ -200,7 +185,7 @@ namespace VelraNo.Infrastructure.Services;
                         ClinicId = centerId.ClinicId,
                         IsCenterSms = true,
                         Mobile = mobile,
-                        PatternType = SmsPatternType.ReceptionResult,
+                        PatternType = SmsPatternType.SendPatientAfterReception,
                         PatternValues = new[]
                         { 
                             receptionModel.Id.ToString(),
