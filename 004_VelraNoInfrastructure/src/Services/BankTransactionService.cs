@@ -354,7 +354,7 @@ namespace VelraNo.Infrastructure.Services
             var filter = GetBankTransactionFilter(request).Include(x => x.Bank);
 
             var result = await filter
-                .ToPagedList(_mapper.ConfigurationProvider, request.PageNumber, request.PageSize)
+                .ToPagedList<BankTransaction, GetBankTransactionListResponse>(_mapper.ConfigurationProvider, request.PageNumber, request.PageSize)
                 .ConfigureAwait(false);
 
             // Only the first linked reception of each row is looked up. A debt settlement can link
@@ -610,7 +610,7 @@ namespace VelraNo.Infrastructure.Services
             var centerInfo = _centerService.GetCenterId();
 
             var result = await GetBankTransactionFilter(request)
-                .ToPagedList(_mapper.ConfigurationProvider, request.PageNumber, request.PageSize)
+                .ToPagedList<BankTransaction, GetBankTransactionListResponse>(_mapper.ConfigurationProvider, request.PageNumber, request.PageSize)
                 .ConfigureAwait(false);
 
             var sumOfIncome = result

@@ -10,7 +10,6 @@ using VelraNo.Application.DTOs.Responses.PcPos;
 using VelraNo.Domain.Entities;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.Common;
-using VelraNo.Shared.Extensions;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Options;
 using Microsoft.Extensions.Caching.Memory;

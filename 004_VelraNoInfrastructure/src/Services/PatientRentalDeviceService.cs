@@ -53,7 +53,7 @@ public class PatientRentalDeviceService(ApplicationDbContext context, IMapper ma
 
         if (!string.IsNullOrWhiteSpace(parameters.PatientFirstName)) { query = query.Where(x => x.Reception.Patient.User.FirstName.Contains(parameters.PatientFirstName)); }
 
-        if (!string.IsNullOrWhiteSpace(parameters.PatientLastName)) { query = query.Where(x => x.Reception.Patient.User.FirstName.Contains(parameters.PatientLastName)); }
+        if (!string.IsNullOrWhiteSpace(parameters.PatientLastName)) { query = query.Where(x => x.Reception.Patient.User.LastName.Contains(parameters.PatientLastName)); }
 
         // Paging runs after all filters, so page counts reflect the filtered set. Newest-first
         // order holds because Where keeps it.

@@ -1,5 +1,5 @@
 using VelraNo.Application.DTOs.Requests.Wallet;
-using VelraNo.Application.DTOs.Responses.Wallet;
+using VelraNo.Application.DTOs.Requests.BankTransaction;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.Helpers;
@@ -407,7 +407,7 @@ namespace VelraNo.Infrastructure.Services
                 transactions = transactions.Where(x => x.ReceptionId == request.ReceptionId);
             }
 
-            return await transactions.ToPagedList(_mapper, request.PageNumber, request.PageSize);
+            return await transactions.ToPagedList<WalletTransaction, GetWalletTransactionDto>(_mapper, request.PageNumber, request.PageSize);
         }
 
         /// <summary>
