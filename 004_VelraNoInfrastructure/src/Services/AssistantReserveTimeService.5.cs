@@ -1,5 +1,7 @@
 using AutoMapper;
 using Microsoft.EntityFrameworkCore;
+using VelraNo.Application.Contracts.Infrastructure;
+using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
@@ -7,11 +9,15 @@ using VelraNo.Application.DTOs.Responses.AssitantReserveTime;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Helpers;
 using VelraNo.Persistence;
+using VelraNo.Persistence.DbContexts;
 using VelraNo.Persistence.Extensions;
 
 namespace VelraNo.Infrastructure.Services;
 
-public partial class AssistantReserveTimeService : IAssistantReserveTimeService, IScopedDependency
+public partial class AssistantReserveTimeService(
+    IAppDbContext appDbContext,
+    IMapper mapper,
+    IActiveUserService activeUserService) : IAssistantReserveTimeService, IScopedDependency
 {
     /// <summary>
     /// دریافت نوبت های دستیار
@@ -19,14 +25,14 @@ public partial class AssistantReserveTimeService : IAssistantReserveTimeService,
     /// <param name="request"></param>
     /// <returns></returns>
     /// <exception cref="BadRequestException"></exception>
-    public async Task<GetAssistantReserveTimeResponse> GetReserveTimesAsync(
+    public async Task<GetAssistantReserveTimeResponse> GetAssistantReserveTime(
         GetAssistantReserveTimeParams request)
     {
         Ensure.ArgumentNotNull(request, nameof(request));
-        var centerInfo = centerService.GetCenterId();
+        var centerInfo = activeUserService.GetCenterId();
         var assistantId = request.AssistantId;
 
-        var assistant = await context.AssistantDepartments
+        var assistant = await appDbContext.AssistantDepartments
             .Where(x =>
                 x.AssistantId == assistantId &&
                 x.DepartmentId == request.DepartmentId)
@@ -46,7 +52,7 @@ public partial class AssistantReserveTimeService : IAssistantReserveTimeService,
 
         // The requested day must have a shift for this assistant in this department; it anchors
         // the range of later days.
-        var shiftDayRange = await context.CenterAssistantShiftRanges
+        var shiftDayRange = await appDbContext.CenterAssistantShiftRanges
             .Include(x => x.Persons)
             .AsTracking()
             .OrderBy(x => x.Date)
@@ -65,7 +71,7 @@ public partial class AssistantReserveTimeService : IAssistantReserveTimeService,
         var nextDays = request.NextDays <= 0 ? 1 : request.NextDays;
         // At most 21 further ranges from the anchor date onwards are loaded; several ranges on one
         // date use up that budget, so fewer distinct days than requested may come back.
-        var assistantShiftRanges = await context.CenterAssistantShiftRanges
+        var assistantShiftRanges = await appDbContext.CenterAssistantShiftRanges
             .Include(x => x.Persons)
             .AsTracking()
             .OrderBy(x => x.Date)
@@ -87,7 +93,7 @@ public partial class AssistantReserveTimeService : IAssistantReserveTimeService,
         foreach (var day in group.Take(nextDays))
         {
             var reserveTimes = new List<GetAssistantReserveTimeDetailResponse>();
-            var doctorReserveTimes = await context.DoctorReserveTimes
+            var doctorReserveTimes = await appDbContext.DoctorReserveTimes
                 .FilterCenter(centerInfo)
                 .Include(x => x.Receptions)
                 .Include(x => x.Patient).ThenInclude(x => x.User)
@@ -164,7 +170,7 @@ public partial class AssistantReserveTimeService : IAssistantReserveTimeService,
                             // ID in another clinic.
                             if (queue.PatientId != null)
                             {
-                                data.PatientCustomId = (await context.CustomPatientIds
+                                data.PatientCustomId = (await appDbContext.CustomPatientIds
                                     .FirstOrDefaultAsync(x => x.PatientId == queue.PatientId &&
                                                               x.OfficeId == centerInfo.OfficeId &&
                                                               x.ClinicId ==

@@ -27,6 +27,163 @@ public partial class AssistantReserveTimeService(ApplicationDbContext context, I
     ISmsService smsService, ICenterService centerService, IUserService userService)
     : IAssistantReserveTimeService, IScopedDependency
 {
+    public async Task<GetAssistantReserveTimeResponse> GetReserveTimesAsync(GetAssistantReserveTimeParams request)
+    {
+        var response = new GetAssistantReserveTimeResponse();
+        var serviceDeliveryDuration = await GetAssistantVisitTime(request.AssistantId);
+        var times = await GetShiftTimesAsync(new()
+        {
+            CenterAssistantShiftRangeId = request.CenterAssistantShiftRangeId,
+            InputDate = request.InputDate
+        });
+        if (!times.Any())
+            throw new BadRequestException("تاریخ درخواستی تعطیل می باشد");
+        
+        var firstDay = request.InputDate;
+        var lastDay = request.InputDate;
+        response.Days.Add(new AssistantReserveTimeDay()
+        {
+            Month = PersianCalendarPrimitivesUtility.GetMonthGregorian(request.InputDate.ToLongDateString()),
+            DayOfWeek = PersianCalendarPrimitivesUtility.GetDayOfWeekNameGregorian(request.InputDate.ToLongDateString()),
+            Day = PersianCalendarPrimitivesUtility.GetDayOfMonthGregorian(request.InputDate.ToLongDateString()),
+            Date = request.InputDate.Date,
+            ReserveTimes = times.Select(x => new GetAssistantReserveTimeDetailResponse
+            {
+                Time = new TimeOnly(x.Time.Hours, x.Time.Minutes),
+                IsReserved = x.IsReserved,
+                IsPassedDate = x.IsPassedDate,
+                Date = request.InputDate.ToString(CultureInfo.GetCultureInfo("fa-IR").DateTimeFormat.ShortDatePattern),
+                VisitTime = new TimeSpan(0, serviceDeliveryDuration, 0),
+            }).ToList(),
+            IsHoliday = false
+        });
+        response.Day = request.InputDate.GetDayOfMonthGregorian();
+        response.Month = request.InputDate.GetMonthGregorian();
+        response.Year = request.InputDate.Year;
+
+        return response;
+    }
+
+    public async Task<List<GetFreeTimesForReserveTimeDto>> GetShiftTimesAsync(GetCenterFreeTimesParams request,
+        BaseCenterDto? centerInfo = null, bool throwIfNotFound = true)
+    {
+        var serviceDeliveryDuration = await GetAssistantVisitTime(request.AssistantId);
+        var workTimes = new List<GetFreeTimesForReserveTimeDto>();
+        var shiftRange = await context.CenterAssistantShiftRanges.FirstOrDefaultAsync(x =>
+                                            x.Id == request.CenterAssistantShiftRangeId) ??
+                                        throw new NotFoundException("محدوده شیفت یافت نشد");
+
+        var reservedTime = await context.DoctorReserveTimes
+            .Where(x => x.Date == request.InputDate.Date && x.AssistantId == request.AssistantId &&
+                        x.CenterAssistantShiftRangeId == shiftRange.Id)
+            .ToArrayAsync();
+
+        // اگر بازه مورد نظر  تمام وقت بود
+        if (shiftRange.IsAllDay)
+        {
+            if (!shiftRange.IsHoliday)
+            {
+                var workTime = new GetFreeTimesForReserveTimeDto
+                {
+                    CenterAssistantShiftRangeId = shiftRange.Id,
+                    Time = shiftRange.WorkFromTo,
+                    IsHoliday = shiftRange.IsHoliday,
+                    Title = shiftRange.Title,
+                    IsReserved = reservedTime.Any(t => t.Time == shiftRange.WorkFromTo)
+                };
+                workTimes.Add(workTime);
+                var time = shiftRange.WorkFromTo;
+                while (time.Add(serviceDeliveryDuration.Minutes().Period) <= shiftRange.WorkToTo)
+                {
+                    workTime = new GetFreeTimesForReserveTimeDto
+                    {
+                        CenterAssistantShiftRangeId = shiftRange.Id,
+                        Time = time.Add(serviceDeliveryDuration.Minutes().Period),
+                        IsHoliday = shiftRange.IsHoliday,
+                        Title = shiftRange.Title,
+                        IsReserved = reservedTime.Any(x => x.Time == time.Add(serviceDeliveryDuration.Minutes().Period))
+                    };
+                    workTimes.Add(workTime);
+                    time = time.Add(serviceDeliveryDuration.Minutes().Period);
+                }
+            }
+        }
+        else if (shiftRange.FromStartIsFrom != null && shiftRange.WorkToStartIsTo != null)
+        {
+            if (shiftRange.FromStartIsFrom == null)
+                throw new BadRequestException("ازساعت باید مشخص باشد");
+
+            if (shiftRange.WorkToStartIsTo == null)
+                throw new BadRequestException("تا ساعت باید مشخص باشد");
+
+            // اگر بازه مورد نظر  غیرتعطیل بود
+            if (!shiftRange.IsHoliday)
+            {
+                var workTime = new GetFreeTimesForReserveTimeDto
+                {
+                    CenterAssistantShiftRangeId = shiftRange.Id,
+                    Time = shiftRange.WorkFromTo,
+                    IsHoliday = shiftRange.IsHoliday,
+                    Title = shiftRange.Title,
+                    IsReserved = reservedTime.Any(x => x.Time == shiftRange.WorkFromTo)
+                };
+                workTimes.Add(workTime);
+                var time = shiftRange.WorkFromTo;
+                while (time.Add(serviceDeliveryDuration.Minutes().Period) <= shiftRange.WorkToTo)
+                {
+                    workTime = new GetFreeTimesForReserveTimeDto
+                    {
+                        CenterAssistantShiftRangeId = shiftRange.Id,
+                        Time = time.Add(serviceDeliveryDuration.Minutes().Period),
+                        IsHoliday = false,
+                        Title = shiftRange.Title,
+                        IsReserved = reservedTime.Any(x => x.Time == time.Add(serviceDeliveryDuration.Minutes().Period))
+                    };
+                    workTimes.Add(workTime);
+                    time = time.Add(serviceDeliveryDuration.Minutes().Period);
+                }
+
+                // اگر کاربر مورد نظر در آن ساعت اصلی شیفت حضور داشت
+                {
+                    var starFrom = shiftRange.FromStartIsFrom ??
+                                   throw new BadRequestException("ازساعت باید مشخص باشد");
+                    var startTo = shiftRange.WorkToStartIsTo ?? throw new BadRequestException("تاساعت باید مشخص باشد");
+                    time = starFrom;
+                    while (time.Add(serviceDeliveryDuration.Minutes().Period) <= startTo)
+                    {
+                        workTime = new GetFreeTimesForReserveTimeDto
+                        {
+                            CenterAssistantShiftRangeId = shiftRange.Id,
+                            Time = time.Add(serviceDeliveryDuration.Minutes().Period),
+                            IsHoliday = shiftRange.IsHoliday,
+                            Title = shiftRange.Title,
+                            IsReserved = reservedTime.Any(x =>
+                                x.Time == time.Add(serviceDeliveryDuration.Minutes().Period))
+                        };
+                        workTimes.Add(workTime);
+                        time = time.Add(serviceDeliveryDuration.Minutes().Period);
+                    }
+                }
+            }
+        }
+        else
+        {
+            if (throwIfNotFound)
+            {
+                if (!shiftRange.IsAllDay && shiftRange.FromStartIsFrom == null && shiftRange.WorkToStartIsTo == null)
+                {
+                    throw new BadRequestException("برای این بازه ساعت کامل نیست");
+                }
+                else
+                {
+                    throw new BadRequestException("جهت ثبت نوبت ابتدا مدت زمان ارائه خدمات پرستار/دستیار را مشخص نمائید");
+                }
+            }
+        }
+
+        return workTimes;
+    }
+
     public async Task<List<int>> ReserveTimeAsync(AssistantReserveTimeDto request)
     {
         var lstReserve = new List<DoctorReserveTime>();

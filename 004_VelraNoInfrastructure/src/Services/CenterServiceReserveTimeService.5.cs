@@ -14,15 +14,15 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
     /// Builds the slot list for one service: starts from the first shift range on the requested
     /// date, then covers up to NextDays distinct dates, at most 22 shift ranges in all.
     /// </summary>
-    public async Task<GetCenterServiceReserveTimeResponse> GetReserveTimesAsync(GetCenterServiceReserveTimeParams request)
+    public async Task<GetCenterServiceReserveTimeResponse> GetCenterServiceReserveTime(GetCenterServiceReserveTimeParams request)
     {
 
         Ensure.ArgumentNotNull(request, nameof(request));
 
-        var centerInfo =centerService.GetCenterId();
+        var centerInfo =fxh.GetCenterId();
         var serviceDetailId = request.ServiceDetailId;
 
-        var service = await context.CenterServiceDetails
+        var service = await fxd.CenterServiceDetails
             .FilterCenter(centerInfo)
             .Where(x => x.ServiceDetailId == serviceDetailId)
             .Select(x => new
@@ -39,7 +39,7 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
             ServiceName = service.Name
         };
 
-        var shiftDayRange = await context.CenterServiceShiftRanges
+        var shiftDayRange = await fxd.CenterServiceShiftRanges
             .Include(x => x.Services)
             .AsTracking()
             .OrderBy(x => x.Date)
@@ -56,7 +56,7 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
 
         // The first range is excluded by Id so it is not listed twice once it is inserted at the
         // front; Take(21) caps the further ranges, so fewer than NextDays dates may come back.
-        var shifts = await context.CenterServiceShiftRanges
+        var shifts = await fxd.CenterServiceShiftRanges
             .Include(x => x.Services)
             .AsTracking()
             .OrderBy(x => x.Date)
@@ -83,7 +83,7 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
 
             // Reservations are loaded once per day and matched to generated slots in memory by
             // exact Time.
-            var queues2 = await context.DoctorReserveTimes
+            var queues2 = await fxd.DoctorReserveTimes
                 .Include(x => x.Receptions)
                 .Include(x => x.Patient.User)
                 .Include(x => x.Creator)
@@ -166,7 +166,7 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
                             {
                                 // This runs one query per reserved slot that has a patient, scoped
                                 // to the current clinic and office.
-                                var customId = await context.CustomPatientIds
+                                var customId = await fxd.CustomPatientIds
                                     .FirstOrDefaultAsync(x => x.PatientId == queue.PatientId && x.OfficeId == centerInfo.OfficeId && x.ClinicId == centerInfo.ClinicId);
 
                                 item.PatientCustomId = customId?.CustomId;

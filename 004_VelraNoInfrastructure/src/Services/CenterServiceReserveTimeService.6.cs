@@ -1,23 +1,25 @@
 using AutoMapper;
+using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
+using VelraNo.Services.Interface;
 using Microsoft.EntityFrameworkCore;
 
 namespace VelraNo.Infrastructure.Services;
 
 public partial class CenterServiceReserveTimeService : ICenterServiceReserveTimeService, IScopedDependency
 {
-    public async Task<List<GetFreeTimesForReserveTimeDto>> GetServiceShiftTimesAsync(GetCenterServiceReserveTimesParams request)
+    public async Task<List<GetFreeTimesForReserveTimeDto>> GetCenterServiceReserveTimes(GetCenterServiceReserveTimesParams request)
     {
-        var centerInfo = centerService.GetCenterId();
+        var centerInfo = _centerInfoService.GetCenterId();
         var toDay = DateTime.Now.Date;
         // The window starts today and ends on the date ShowMonthCount months ahead. Both ends are
         // compared by date only, so the whole last day is included.
         var upTo = DateTime.Now.AddMonths(request.ShowMonthCount).Date;
-        var query = context.CenterServiceShiftRanges
+        var query = _db.CenterServiceShiftRanges
             .Where(x =>
                 x.CenterServiceShift.Department.ClinicId == centerInfo.ClinicId &&
                 x.CenterServiceShift.Department.OfficeId == centerInfo.OfficeId &&
@@ -39,7 +41,7 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
 
         // Booked times are loaded once for the whole window, then matched in memory for every
         // generated slot.
-        var reservedDoctorTimes = await context.DoctorReserveTimes
+        var reservedDoctorTimes = await _db.DoctorReserveTimes
             .Where(x =>
                 x.ServiceDetailId == request.ServiceDetailId &&
                 x.ClinicId == centerInfo.ClinicId &&

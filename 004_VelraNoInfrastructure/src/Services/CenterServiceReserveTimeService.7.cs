@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 
 namespace VelraNo.Infrastructure.Services;
 
-public partial class CenterServiceReserveTimeService(IReserveTimeEmployeesRepository repository) : ICenterServiceReserveTimeService, IScopedDependency
+public class CenterServiceReserveTimeService(IReserveTimeEmployeesRepository repository) : ICenterServiceReserveTimeService, IScopedDependency
 {
     private readonly IReserveTimeEmployeesRepository _repository = repository;
 

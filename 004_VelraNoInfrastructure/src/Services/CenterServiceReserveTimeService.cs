@@ -21,6 +21,122 @@ namespace VelraNo.Infrastructure.Services;
 public partial class CenterServiceReserveTimeService(ApplicationDbContext context, IAlbenorLogService log,
     ISmsService smsService, ICenterSettingService centerSettingService, ICenterService centerService, IUserService userService) : ICenterServiceReserveTimeService, IScopedDependency
 {
+    public async Task<GetCenterServiceReserveTimeResponse> GetReserveTimesAsync(GetCenterServiceReserveTimeParams request)
+    {
+        var center = centerService.GetCenterId();
+        var centerSetting = await GetCenterSettingAsync();
+
+        var currentDay = request.InputDate.ToDayOfWeek();
+
+        var doctorShiftRange = await context.CenterServiceShiftRanges.AsNoTracking()
+            .Where(x => x.DayOfWeek == currentDay && x.Services.Any(p => p.ServiceDetailId == request.ServiceDetailId))
+            .Include(x => x.Services)
+            .ThenInclude(x => x.ServiceDetail)
+            .FilterCenter(center)
+            .ToListAsync();
+
+        var reservedTimes = await context.DoctorReserveTimes.AsNoTracking()
+            .Include(x => x.ServiceDetail)
+            .Include(x => x.Patient)
+            .Where(x => x.Date == request.InputDate.Date)
+            .FilterCenter(center)
+            .ToListAsync();
+
+        var visitTime = await GetDurationOfDeliveryInMinutes(request.ServiceDetailId);
+
+        var result = new List<CenterServiceReserveTimeDay>();
+
+        var date = request.InputDate.Date;
+        var day = date.ToDayOfWeek();
+        var times = new List<CenterServiceReserveTimeDetailResponse>();
+        var shiftRanges = doctorShiftRange.Where(x => x.DayOfWeek == day);
+
+        if (!shiftRanges.Any())
+        {
+            result.Add(new CenterServiceReserveTimeDay
+            {
+                Date = date.ToShamsi().Date,
+                Day = day.GetDisplay(),
+                ReserveTimes = times
+            });
+            return new GetCenterServiceReserveTimeResponse
+            {
+                Days = result
+            };
+        }
+
+        foreach (var shift in shiftRanges)
+        {
+            var generateTimesResult = GenerateReserveTimes(shift.FromTime, shift.ToTime, visitTime,
+                shift.Services.FirstOrDefault(x => x.ServiceDetailId == request.ServiceDetailId)?.Capacity ?? 1,
+                date.Date == DateTime.Today);
+            var shifTimes = new List<CenterServiceReserveTimeDetailResponse>();
+
+            foreach (var item in generateTimesResult)
+            {
+                var reservedTime = reservedTimes.FirstOrDefault(x => x.CenterServiceShiftRangeId == shift.Id && x.Date == date && x.Time == item);
+                shifTimes.Add(new CenterServiceReserveTimeDetailResponse
+                {
+                    Id = reservedTime?.Id,
+                    Time = item,
+                    Comment = reservedTime?.Comment,
+                    PatientName = reservedTime?.Patient?.GetFullName(),
+                    PatientMobile = reservedTime?.Patient?.SmsPhone,
+                    PatientId = reservedTime?.PatientId,
+                    IsReserved = reservedTime != null,
+                    ShiftRangeId = shift.Id,
+                    GroupId = reservedTime?.GroupId,
+                    ReceiveTime = reservedTime?.ReceiveTime,
+                    IsSentRequestReceiveMessage = reservedTime?.IsSentRequestReceiveMessage,
+                    IsConfirmSelfReferral = reservedTime?.IsConfirmSelfReferral,
+                    IsRequestToPrintSelfReferral = reservedTime?.IsRequestToPrintSelfReferral,
+                    GuestFirstName = reservedTime?.GuestFirstName,
+                    GuestLastName = reservedTime?.GuestLastName,
+                    GuestMobile = reservedTime?.GuestMobile,
+                    GuestNationalCode = reservedTime?.GuestNationalCode,
+                    IsImagingDelayed = reservedTime?.WhenImagingReserveDelayCancel <= DateTime.Now,
+                    IsArrived = reservedTime?.ArrivalTime != null,
+                    IsConfirmed = reservedTime?.IsConfirmed,
+                });
+            }
+
+            if (shifTimes.Any())
+            {
+                times.AddRange(shifTimes);
+            }
+        }
+
+        if (centerSetting.EnableReserveSameTimeMultiple is true)
+        {
+            var groupTimes = times.Where(x => x.GroupId != null).GroupBy(x => x.GroupId).AsEnumerable();
+
+            foreach (var groupReserveTime in groupTimes)
+            {
+                var commentItem = groupReserveTime.First();
+                commentItem.Time = groupReserveTime.First().Time;
+                commentItem.IsGroupReserveTime = true;
+                var groupTime = times.Where(x => x.GroupId == groupReserveTime.Key).ToList();
+                foreach (var item in groupTime)
+                {
+                    times.Remove(item);
+                }
+
+                times.Add(commentItem);
+            }
+        }
+
+        result.Add(new CenterServiceReserveTimeDay
+        {
+            Date = date.ToShamsi().Date,
+            Day = day.GetDisplay(),
+            ReserveTimes = times
+        });
+        return new GetCenterServiceReserveTimeResponse
+        {
+            Days = result
+        };
+    }
+
     public async Task ReserveTimeAsync(CenterServiceReserveTimeDto reserveTimeDto)
     {
         var serviceTimes = await GetReserveTimesAsync(new GetCenterServiceReserveTimeParams
@@ -300,6 +416,36 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
         await context.SaveChangesAsync();
     }
 
+    private async Task<int> GetDurationOfDeliveryInMinutes(int serviceDetailId)
+    {
+        var centerInfo = centerService.GetCenterId();
+
+        var serviceDelivery = await context.ServiceDeliveryTimes
+            .Include(x => x.CenterTimeSetting)
+            .Where(x => x.ServiceDetailId == serviceDetailId)
+            .FilterCenter(centerInfo)
+            .FirstOrDefaultAsync();
+
+        if (serviceDelivery?.CenterTimeSetting != null)
+        {
+            return serviceDelivery.CenterTimeSetting.HowManyMinutesToVisit;
+        }
+
+        var serviceDetail = await context.ServiceDetails
+            .Include(x => x.Service)
+            .ThenInclude(x => x!.Category)
+            .Where(x => x.Id == serviceDetailId)
+            .FilterCenter(centerInfo)
+            .FirstOrDefaultAsync();
+
+        if (serviceDetail?.Service?.Category != null && serviceDetail.Service.Category.ServiceCategoryType != ServiceCategoryType.ForPatient)
+        {
+            return centerSettingService.GetCenterSetting(centerInfo)?.HowManyMinutesToVisitFortNonPatientService ?? 10;
+        }
+
+        return centerSettingService.GetCenterSetting(centerInfo)?.HowManyMinutesToVisitForPatientService ?? 5;
+    }
+
     public async Task<List<GetServicesForReserveTimeDto>> GetServicesForReserveTimeAsync(GetServicesForReserveTimeParams request)
     {
         var centerInfo = centerService.GetCenterId();
@@ -318,6 +464,103 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
             .ToListAsync();
 
         return services;
+    }
+
+    public async Task<List<GetFreeTimesForReserveTimeDto>> GetServiceShiftTimesAsync(GetCenterServiceReserveTimesParams request)
+    {
+        var center = centerService.GetCenterId();
+        var centerSetting = await GetCenterSettingAsync();
+
+        var currentDay = request.InputDate.ToDayOfWeek();
+
+        var doctorShiftRange = await context.CenterServiceShiftRanges.AsNoTracking()
+            .Where(x => x.DayOfWeek == currentDay && x.Services.Any(p => p.ServiceDetailId == request.ServiceDetailId))
+            .Include(x => x.Services)
+            .ThenInclude(x => x.ServiceDetail)
+            .FilterCenter(center)
+            .ToListAsync();
+
+        var reservedTimes = await context.DoctorReserveTimes.AsNoTracking()
+            .Include(x => x.ServiceDetail)
+            .Include(x => x.Patient)
+            .Where(x => x.Date == request.InputDate.Date)
+            .FilterCenter(center)
+            .ToListAsync();
+
+        var visitTime = await GetDurationOfDeliveryInMinutes(request.ServiceDetailId);
+
+        var date = request.InputDate.Date;
+        var day = date.ToDayOfWeek();
+        var shiftRanges = doctorShiftRange.Where(x => x.DayOfWeek == day);
+        var result = new List<GetFreeTimesForReserveTimeDto>();
+        var generateTimesFinalResult = new List<GetFreeTimesForReserveTimeDto>();
+
+        if (!shiftRanges.Any())
+        {
+            return result;
+        }
+        
+        foreach (var shift in shiftRanges)
+        {
+            var generateTimesResult = GenerateReserveTimes(shift.FromTime, shift.ToTime, visitTime,
+                shift.Services.FirstOrDefault(x => x.ServiceDetailId == request.ServiceDetailId)?.Capacity ?? 1,
+                date.Date == DateTime.Today);
+           
+
+            foreach (var item in generateTimesResult)
+            {
+                var reservedTime = reservedTimes.FirstOrDefault(x => x.CenterServiceShiftRangeId == shift.Id && x.Date == date && x.Time == item.Time);
+                generateTimesFinalResult.Add(new GetFreeTimesForReserveTimeDto
+                {
+                    Id = reservedTime?.Id ?? 0,
+                    CenterServiceShiftRangeId = reservedTime?.CenterServiceShiftRangeId ?? 0,
+                    Time = item.Time,
+                    Comment = reservedTime?.Comment,
+                    PatientName = reservedTime?.Patient?.GetFullName() ?? "",
+                    PatientMobile = reservedTime?.Patient?.SmsPhone,
+                    PatientId = reservedTime?.PatientId,
+                    IsReserved = reservedTime != null,
+                    GroupId = reservedTime?.GroupId,
+                    ReceiveTime = reservedTime?.ReceiveTime,
+                    IsSentRequestReceiveMessage = reservedTime?.IsSentRequestReceiveMessage,
+                    IsConfirmSelfReferral = reservedTime?.IsConfirmSelfReferral,
+                    IsRequestToPrintSelfReferral = reservedTime?.IsRequestToPrintSelfReferral,
+                    GuestFirstName = reservedTime?.GuestFirstName,
+                    GuestLastName = reservedTime?.GuestLastName,
+                    GuestMobile = reservedTime?.GuestMobile,
+                    GuestNationalCode = reservedTime?.GuestNationalCode,
+                    IsImagingDelayed = reservedTime?.WhenImagingReserveDelayCancel <= DateTime.Now,
+                    IsArrived = reservedTime?.ArrivalTime != null,
+                    IsConfirmed = reservedTime?.IsConfirmed
+                });
+            }
+
+            if (generateTimesFinalResult.Any())
+            {
+                result.AddRange(generateTimesFinalResult);
+            }
+        }
+
+        if (centerSetting.EnableReserveSameTimeMultiple is true)
+        {
+            var groupTimes = result.Where(x => x.GroupId != null).GroupBy(x => x.GroupId).AsEnumerable();
+
+            foreach (var groupReserveTime in groupTimes)
+            {
+                var commentItem = groupReserveTime.First();
+                commentItem.Time = groupReserveTime.First().Time;
+                commentItem.IsGroupReserveTime = true;
+                var groupTime = result.Where(x => x.GroupId == groupReserveTime.Key).ToList();
+                foreach (var item in groupTime)
+                {
+                    result.Remove(item);
+                }
+
+                result.Add(commentItem);
+            }
+        }
+
+        return result;
     }
 
     public async Task<List<GetFreeTimesForReserveTimeDto>> GetCenterServiceFreeTimesAsync(GetCenterServiceReserveTimesParams request)

@@ -1,18 +1,43 @@
 using DNTCommon.Web.Core;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
+using VelraNo.Application.Contracts.Infrastructure;
+using VelraNo.Application.Contracts.Infrastructure.GidxService;
+using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.Contracts.Services.SmsServices;
+using VelraNo.Application.DTOs.Authentication;
+using VelraNo.Application.DTOs.Authentication.Requests;
+using VelraNo.Application.DTOs.Authentication.Responses;
+using VelraNo.Application.DTOs.Configuration;
+using VelraNo.Application.DTOs.Email;
+using VelraNo.Application.DTOs.Emailing;
+using VelraNo.Application.DTOs.Enumes;
 using VelraNo.Application.DTOs.Requests;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
 using VelraNo.Application.DTOs.Responses;
+using VelraNo.Application.DTOs.Responses.DashboardDoctor;
 using VelraNo.Application.DTOs.Responses.DoctorQueue;
+using VelraNo.Application.DTOs.Responses.FileResponses;
 using VelraNo.Application.DTOs.Responses.Reception;
+using VelraNo.Application.DTOs.Responses.Receptionist;
+using VelraNo.Application.DTOs.Responses.Reports;
+using VelraNo.Application.DTOs.Responses.ReserveTime;
+using VelraNo.Application.DTOs.Responses.ReserveTime.MabnaCart;
+using VelraNo.Application.DTOs.Responses.ReserveTime.SepidarTafsili;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Extensions;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Common;
 using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.Ads;
 using VelraNo.Domain.Entities.CustomId;
+using VelraNo.Domain.Entities.Inventory;
+using VelraNo.Domain.Entities.SepidarTafsiliHmis;
+using VelraNo.Domain.Entities.Tariffs;
+using VelraNo.Persistence.Contexts;
+using VelraNo.Persistence.MultiTenantSyncExtension;
+using VelraNo.Persistence.Repositories;
 using VelraNo.Services.Dto.Requests;
 using System.Linq.Expressions;
 using VelraNo.Application.Contracts.Services.Common;
@@ -25,15 +50,15 @@ namespace VelraNo.Infrastructure.Services
 {
     public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
     {
-        public async Task<GetDoctorReserveTimeResponse> GetDoctorReserveTimeV2Async(GetDoctorReserveTimeParamsV2 request, BaseCenterDto centerInfo = null)
+        public async Task<GetDoctorReserveTimeResponse> GetDoctorReserveTime(GetDoctorReserveTimeParamsV2 request, CenterResultInfo centerInfo = null)
         {
             Ensure.ArgumentNotNull(request, nameof(request));
 
             // With no center given, the current tenant's center is used. Its ClinicId and OfficeId
             // scope both the bookings and the custom patient ids.
-            if (centerInfo == null) centerInfo = _centerService.GetCenterId();
+            if (centerInfo == null) centerInfo = this.tenantService.GetCenterId();
             var doctorId = request.DoctorId;
-            var doctorInfo = await _context.Doctors
+            var doctorInfo = await this.context.Doctors
                 .Where(x => x.Id == doctorId)
                 .Select(x => new { FullName = x.User.FirstName + " " + x.User.LastName })
                 .FirstOrDefaultAsync();
@@ -46,7 +71,7 @@ namespace VelraNo.Infrastructure.Services
             };
 
             // بازه کاری پزشک
-            var shiftDayRange = await _context
+            var shiftDayRange = await this.context
                 .CenterDoctorShiftRanges
                 .Include(x => x.Persons)
                 .AsTracking()
@@ -55,7 +80,7 @@ namespace VelraNo.Infrastructure.Services
                 .Where(x => x.Persons.Any(p => p.DoctorId == doctorId && !x.IsDelete))
                 .FirstOrDefaultAsync();
             // بازه کاری پزشک
-            var beforeChairDate = await _context
+            var beforeChairDate = await this.context
                 .CenterDoctorShiftRangePersons
                 .Include(x => x.CenterDoctorShiftRange)
                     .ThenInclude(x => x.CenterDoctorShift)
@@ -75,7 +100,7 @@ namespace VelraNo.Infrastructure.Services
             int nextDays = request.NextDays <= 0 ? 1 : request.NextDays;
 
             // بازه های کاری پزشک
-            var day_shiftRanges = await _context.CenterDoctorShiftRanges
+            var day_shiftRanges = await this.context.CenterDoctorShiftRanges
                 .Include(x => x.Persons)
                 .AsTracking()
                 .OrderBy(x => x.Date)
@@ -96,7 +121,7 @@ namespace VelraNo.Infrastructure.Services
                 var dayReserveTimes = new List<CreateDoctorQueueResponse>();
 
                 //تمام نوبت های پزشک در این تاریخ
-                var queues = await _context.DoctorReserveTimes
+                var queues = await this.context.DoctorReserveTimes
                 .Include(x => x.Notes)
                 .ThenInclude(r => r.Creator)
                 .Include(x => x.Receptions)
@@ -199,7 +224,7 @@ namespace VelraNo.Infrastructure.Services
                                 // query per booked patient and is skipped for guests.
                                 if (queue.PatientId != null)
                                 {
-                                    var customId = await _context.CustomPatientIds.FirstOrDefaultAsync(x =>
+                                    var customId = await this.context.CustomPatientIds.FirstOrDefaultAsync(x =>
                                        x.PatientId == queue.PatientId && x.OfficeId == centerInfo.OfficeId &&
                                         x.ClinicId == centerInfo.ClinicId);
                                     query.PatientCustomId = customId?.CustomId;

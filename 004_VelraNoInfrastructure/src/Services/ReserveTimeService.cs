@@ -59,6 +59,532 @@ namespace VelraNo.Infrastructure.Services
 
         #region new version
 
+        /// <summary>
+        /// تایم نوبت های یک مرکز و پزشک خاص ( پشرفته  )
+        /// </summary>
+        /// <param name="request">پارامتر های درخواست</param>
+        /// <returns>فهرست تایم های نوبت ها</returns>
+        public async Task<GetDoctorReserveTimeResponse> GetDoctorReserveTimeV2Async(GetDoctorReserveTimeParamsV2 request, BaseCenterDto centerInfo = null)
+        {
+            if (centerInfo == null) centerInfo = _centerService.GetCenterId();
+            var centerSetting = await GetCenterSettingAsync(centerInfo);
+            if (centerSetting == null) throw new BadRequestException();
+
+            var doctor = await _context.Doctors.Include(x => x.User).AsNoTracking().FirstOrDefaultAsync(x => x.Id == request.DoctorId);
+            if (doctor == null) throw new BadRequestException();
+
+            if (request.CenterDoctorShiftRangeId != null)
+            {
+                var centerDoctorShiftRange = await _context.CenterDoctorShiftRanges.AsNoTracking().FirstOrDefaultAsync(x => x.Id == request.CenterDoctorShiftRangeId);
+                if (centerDoctorShiftRange == null) throw new BadRequestException();
+                request.InputDate = centerDoctorShiftRange.Date;
+            }
+            // By default the window covers the requested date plus the two days before it. With no
+            // input date it is pushed one day further when the notice period reaches past the next
+            // hour.
+            var diffDay = 2;
+            DateTime dtMin;
+            if (request.InputDate == null)
+            {
+                // With no input date, the earliest bookable moment is now plus HoursLimitRequest
+                // hours plus one second. For example, at 10:00 with a limit of 4 hours, dtMin is
+                // 14:00:01 today and InputDate becomes two or three days after that.
+                dtMin = DateTime.Now.AddHours(centerSetting.HoursLimitRequest).AddMilliseconds(1000);
+                if (dtMin > DateTime.Now.AddHours(1))
+                {
+                    diffDay = 3;
+                }
+                request.InputDate = dtMin.AddDays(diffDay);
+            }
+            else
+            {
+                if (centerSetting.HoursLimitRequest > 1)
+                {
+                    // When a date is given, the window starts two days earlier. If that start is
+                    // today and today's midnight plus the notice hours has not passed yet, the
+                    // request is refused.
+                    var date = request.InputDate.Value.AddDays(diffDay * -1);
+                    if (date.Date == DateTime.Now.Date && date.Date.AddHours(centerSetting.HoursLimitRequest) > DateTime.Now)
+                    {
+                        throw new BadRequestException("دسترسی به این بازه زمانی برای رزرو نوبت مقدور نمی باشد");
+                    }
+                }
+
+                // Truncating to the date makes the loop below step through whole calendar days
+                // from the window start to InputDate.
+                dtMin = request.InputDate.Value.AddDays(diffDay * -1).Date;
+            }
+
+            var response = new GetDoctorReserveTimeResponse()
+            {
+                SpecialDates = new List<DateTime>(),
+                Days = new List<DoctorReserveTimeDay>()
+            };
+
+            #region ثبت فهرست تاریخ های ویژه پزشک
+
+            var lstCenterSpecialDate = await _context.CenterSpecialDates.Where(x => x.IsActive == true && x.DoctorId == request.DoctorId)
+                .Select(x => new { x.DateFrom, x.DateTo }).ToListAsync();
+
+            foreach (var item in lstCenterSpecialDate)
+            {
+                for (var date = item.DateFrom; date <= item.DateTo; date = date.AddDays(1))
+                {
+                    response.SpecialDates.Add(date);
+                }
+            }
+
+            #endregion
+
+            // The minimum start time is set only when a notice period exists and the requested
+            // date has already passed according to DateHasPass. Otherwise no slot is filtered by
+            // time of day.
+            TimeSpan? minTimeStart = centerSetting.HoursLimitRequest > 0 && DateTime.Now.DateHasPass(request.InputDate)
+                ? DateTime.Now.AddHours(centerSetting.HoursLimitRequest).TimeOfDay
+                : null;
+
+            #region بروز رسانی و آماده سازی مدل های ورودی
+
+            if (minTimeStart != null)
+            {
+                // Adding hours can roll over midnight, so the resulting TimeOfDay is clamped into
+                // 00:00–23:59 before it is compared with slot start times.
+                if (minTimeStart < new TimeSpan(0))
+                {
+                    minTimeStart = new TimeSpan(0);
+                }
+                else if (minTimeStart > new TimeSpan(23, 59, 0))
+                {
+                    minTimeStart = new TimeSpan(23, 59, 0);
+                }
+            }
+
+
+            // The centre's interval between visits is the default slot length. A shift range's own
+            // interval overrides it only when that value is set.
+            var visitTime = centerSetting.TimeBetweenTwoVisit;
+            if (request.CenterDoctorShiftRangeId != null)
+            {
+                var centerDoctorShiftRange = await _context.CenterDoctorShiftRanges.AsNoTracking().FirstOrDefaultAsync(x => x.Id == request.CenterDoctorShiftRangeId);
+                if (centerDoctorShiftRange?.TimeBetweenTwoAppointments != null)
+                {
+                    visitTime = centerDoctorShiftRange.TimeBetweenTwoAppointments.Value;
+                }
+            }
+
+            #endregion
+
+            // Walks each day from dtMin up to and including InputDate; every day adds exactly one
+            // DoctorReserveTimeDay, either with slots or with a single disabled placeholder entry.
+            for (; dtMin <= request.InputDate; dtMin = dtMin.AddDays(1))
+            {
+                #region بررسی وضعیت امکان ثبت نوبت و فراگیر بودن
+
+                var center = centerInfo;
+
+                CenterDayOfWeekForQueueDto centerDayOfWeek = new CenterDayOfWeekForQueueDto() { ClinicId = (int)center.ClinicId, OfficeId = (int)center.OfficeId, Date = dtMin };
+                if (request.CenterDoctorShiftRangeId == null)
+                {
+                    centerDayOfWeek.DoctorId = request.DoctorId;
+                }
+                else
+                {
+                    centerDayOfWeek.CenterDoctorShiftRangeId = request.CenterDoctorShiftRangeId;
+                }
+
+                // Blocked days are checked through a raw SQL query on CenterDayOfWeeks, and any
+                // matching row disables the whole day.
+                var isBlockDayQuery = GetIsBlockedQueueByDay(centerDayOfWeek);
+                var isBlockDay = _context.CenterDayOfWeeks.FromSqlRaw(isBlockDayQuery).Any();
+                if (isBlockDay)
+                {
+                    response.Days.Add(new DoctorReserveTimeDay()
+                    {
+                        Date = dtMin,
+                        ReserveTimes = new List<CreateDoctorQueueResponse>() { new CreateDoctorQueueResponse() { EnableReserve = false } }
+                    });
+                    continue;
+                }
+
+                #endregion
+
+                #region be dalil inke doctor dar an  tarikh shift naodarad
+
+                PersianDateTime startPerDt = new PersianDateTime();
+                // The end is set one day before the start, so if no shift range fills these values
+                // the range below is not usable and the day yields no slots from this branch.
+                PersianDateTime endPerDt = new PersianDateTime().AddDays(-1);
+
+                bool isAvall = false;
+                bool exsitDtq = false;
+                double eachVisitTime = 0;
+                ShiftRange shiftRange = null;
+                if (request.CenterDoctorShiftRangeId == null)
+                {
+                    #region بر اساس زمانهای عادی
+
+                    if (centerDayOfWeek.ShiftRanges.Count > 0)
+                    {
+                        // Start comes from the lowest ordered shift range and end from the
+                        // highest, so the span covers the first shift's start through the last
+                        // shift's end, including any gaps between shifts.
+                        var firstShiftRange = centerDayOfWeek.ShiftRanges.OrderBy(c => c.ShiftRange).First();
+                        var lastShiftRange = centerDayOfWeek.ShiftRanges.OrderBy(c => c.ShiftRange).Last();
+                        startPerDt = new PersianDateTime(dtMin.Date + firstShiftRange.StartTime);
+                        endPerDt = new PersianDateTime(dtMin.Date + lastShiftRange.EndTime);
+                    }
+
+                    var doctorQueue =
+                        _context.DoctorQueues.AsNoTracking().FilterCenterDoctor(centerInfo, request.DoctorId).FirstOrDefault(x => x.Date.Date == dtMin.Date);
+                    exsitDtq = doctorQueue != null;
+                    //پزشک در آن تاریخ تمایل به نوبت دهی داشته باشد 
+                    if (doctorQueue != null && (doctorQueue.RemainingDayCapacity == null || doctorQueue.FreeCapacityCountFilled < doctorQueue.RemainingDayCapacity))
+                    {
+                        // With FullBookAfterCapacityFinished set, the day opens only while the
+                        // number of already-listed enabled days for this date stays under the
+                        // fillable queue count.
+                        if (doctorQueue != null && doctorQueue.FullBookAfterCapacityFinished)
+                        {
+                            //محاسبه ظرفیت پزشک هنوز تکمیل نشده باشد
+                            if (response.Days.Count(x =>
+                                    x.Date.Date == dtMin.Date &&
+                                    x.ReserveTimes.Count > 0 &&
+                                    x.ReserveTimes.First().EnableReserve == true) <
+                                (doctorQueue != null ? doctorQueue.CalculatedCountFillableQueue() : 0))
+                            {
+                                isAvall = true;
+                            }
+                        }
+                        else
+                            isAvall = true;
+                        eachVisitTime = (doctorQueue != null) ? doctorQueue.EachVisitTime.TotalMinutes : centerDayOfWeek.Day.TimeBetweenTwoVisit.TotalMinutes;
+                    }
+                    else
+                    {
+                        response.Days.Add(new DoctorReserveTimeDay()
+                        {
+                            Date = dtMin,
+                            ReserveTimes = new List<CreateDoctorQueueResponse>()
+                            {
+                                new CreateDoctorQueueResponse()
+                                    { EnableReserve = false }
+                            }
+                        });
+                        continue;
+                    }
+
+                    #endregion
+                }
+                else
+                {
+                    #region center doctor shift range
+
+                    if (centerInfo == null)
+                    {
+                        return null;
+                    }
+
+                    shiftRange = centerDayOfWeek.ShiftRanges.FirstOrDefault(x => x.CenterDoctorShiftRangeId == request.CenterDoctorShiftRangeId);
+                    if (request.CenterDoctorShiftRangeId != null)
+                    {
+                        var doctorQueue =
+                            _context.DoctorQueues.AsNoTracking().FilterCenterDoctor(centerInfo, request.DoctorId).FirstOrDefault(x => x.Date.Date == dtMin.Date);
+
+                        exsitDtq = doctorQueue != null;
+                        //پزشک در آن تاریخ تمایل به نوبت دهی داشته باشد 
+                        if (doctorQueue != null && (doctorQueue.RemainingDayCapacity == null || doctorQueue.FreeCapacityCountFilled < doctorQueue.RemainingDayCapacity))
+                        {
+                            // In shift-range mode, active and not-deleted bookings for this date
+                            // and shift range are counted against the queue's fillable count. The
+                            // day is open only while that count is below the limit.
+                            if (_context.DoctorReserveTimes.Refine().Where(x =>
+                                    x.Date == dtMin.Date && x.CenterDoctorShiftRangeId == request.CenterDoctorShiftRangeId &&
+                                    x.IsActive == true && (x.IsDeleted == null || x.IsDeleted == false)).Count() <
+                                (doctorQueue != null ? doctorQueue.CalculatedCountFillableQueue() : shiftRange.CapacityPerShift))
+                            {
+                                isAvall = true;
+                            }
+                        }
+                        else
+                        {
+                            response.Days.Add(new DoctorReserveTimeDay()
+                            {
+                                Date = dtMin,
+                                ReserveTimes = new List<CreateDoctorQueueResponse>()
+                                {
+                                    new CreateDoctorQueueResponse()
+                                        { EnableReserve = false }
+                                }
+                            });
+                            continue;
+                        }
+                        // shiftRange is used here without a null check, so the shift range must
+                        // appear among the day's ShiftRanges for this date.
+                        startPerDt = new PersianDateTime(dtMin.Date + shiftRange.StartTime);
+                        endPerDt = new PersianDateTime(dtMin.Date + shiftRange.EndTime);
+
+                        eachVisitTime = shiftRange.TimeBetweenTwoAppointments.TotalMinutes;
+                    }
+                    #endregion
+                }
+
+                #endregion
+
+                // The comparison range is built on a fixed dummy date, so only the hour and minute
+                // are used to test overlap with each slot.
+                DateTimeRange dayRange = null;
+                if (request.CenterDoctorShiftRangeId == null)
+                {
+                    //امکان ارسال برای تمام بازه های زمانی وجود دارد زیرا زمان ابتدا و انتها دارد .. /* Day */
+                    dayRange = new DateTimeRange(new DateTime(2000, 1, 1, centerDayOfWeek.Day.StartTime.Hours,
+                        centerDayOfWeek.Day.StartTime.Minutes, 0),
+                    new DateTime(2000, 1, 1, centerDayOfWeek.Day.EndTime.Hours, centerDayOfWeek.Day.EndTime.Minutes,
+                        0));
+                }
+                else
+                {
+                    //امکان ارسال برای تمام بازه های زمانی وجود دارد زیرا زمان ابتدا و انتها دارد .. /* center doctor shift range */
+                    dayRange = new DateTimeRange(new DateTime(2000, 1, 1, shiftRange.StartTime.Hours,
+                        shiftRange.StartTime.Minutes, 0),
+                    new DateTime(2000, 1, 1, shiftRange.EndTime.Hours, shiftRange.EndTime.Minutes,
+                        0));
+                }
+
+                var day = new DoctorReserveTimeDay()
+                {
+                    Date = dtMin,
+                    ReserveTimes = new List<CreateDoctorQueueResponse>()
+                };
+                day.MaxReserveForDay = centerDayOfWeek.Day.MaxReserveForDay;
+
+                var timeRange = new TimeRange(startPerDt, endPerDt);
+
+                if (timeRange.IsEventuallyRange)
+                {
+                    IEnumerable<TimeVisit> times = timeRange.MakeChunksWithEach(visitTime).Select(c => new TimeVisit(c.StartTime, c.EndTime)).ToList();
+
+                    //اضافه کردن یک روز بعد از آخرین ساعت که 30 دقیقه بین ساعت آخر و ایمن است
+                    IEnumerable<TimeVisit> timesPlus = timeRange.MakeChunksWithEach(TimeSpan.FromMinutes(visitTime.TotalMinutes + 30)).Select(c => new TimeVisit(c.StartTime, c.EndTime)).ToList(); ;
+                    List<TimeVisit> times02 = new List<TimeVisit>();
+                    if (minTimeStart != null)
+                    {
+                        times02 = timesPlus.Where(r => r.StartTime >= minTimeStart)
+                            .ToList();
+                    }
+                    else
+                    {
+                        times02 = times.ToList();
+                    }
+
+                    // isGGay marks slots that start before the minimum start time. Because times02
+                    // is already filtered to starts at or after that time, it stays false here.
+                    bool isGGay = false;
+                    foreach (TimeVisit itx in times02)
+                    {
+                        if (minTimeStart != null)
+                        {
+                            if (itx.StartTime < minTimeStart)
+                            {
+                                isGGay = true;
+                            }
+                            else if (itx.StartTime >= minTimeStart)
+                            {
+                                isGGay = false;
+                            }
+                        }
+
+                        day.ReserveTimes.Add(new CreateDoctorQueueResponse()
+                        {
+                            ClinicId = centerInfo.ClinicId,
+                            OfficeId = centerInfo.OfficeId,
+                            DateTime = new DateTime(dtMin.Year, dtMin.Month, dtMin.Day,
+                                itx.StartTime.TimeOfDay.Hours, itx.StartTime.TimeOfDay.Minutes, 0),
+
+                            ReserveDate = new DateTime(),
+                            ReservePatientFullName = "",
+                            EnableReserve = isAvall && itx.Visit.IsOverlappedWith(dayRange) && !isGGay
+                        });
+
+                    }
+                    response.Days.Add(day);
+                }
+                else if (centerDayOfWeek.Days != null)
+                {
+                    foreach (var item in centerDayOfWeek.Days)
+                    {
+                        var dayRange02 = new DateTimeRange(new DateTime(2000, 1, 1, item.StartTime.Hours,
+                            item.StartTime.Minutes, 0),
+                        new DateTime(2000, 1, 1, item.EndTime.Hours, item.EndTime.Minutes,
+                            0));
+
+                        //امکان ارسال برای تمام بازه های زمانی وجود دارد زیرا زمان ابتدا و انتها دارد ..
+                        if (dayRange02.IsEventuallyRange)
+                        {
+                            PersianDateTime DayStartPerDt = new PersianDateTime(dtMin.Date + item.StartTime);
+                            PersianDateTime DayEndPerDt = new PersianDateTime(dtMin.Date + item.EndTime);
+                            TimeRange DayTimeRange = new TimeRange(DayStartPerDt, DayEndPerDt);
+
+                            if (DayTimeRange.IsEventuallyRange)
+                            {
+                                // Comparing against a null minTimeStart gives false in C#, so this
+                                // branch yields no slots when no minimum start time is set.
+                                foreach (TimeVisit itx in DayTimeRange.MakeChunks(visitTime)
+                                             .Select(c => new TimeVisit(c.StartTime, c.EndTime)).ToList().Where(r => r.StartTime >= minTimeStart))
+                                {
+                                    day.ReserveTimes.Add(new CreateDoctorQueueResponse()
+                                    {
+                                        ClinicId = centerInfo.ClinicId,
+                                        OfficeId = centerInfo.OfficeId,
+                                        DateTime = new DateTime(dtMin.Year, dtMin.Month, dtMin.Day,
+                                            itx.StartTime.TimeOfDay.Hours, itx.StartTime.TimeOfDay.Minutes, 0),
+
+                                        ReserveDate = new DateTime(),
+                                        ReservePatientFullName = "",
+                                        EnableReserve = isAvall && dayRange02.IsOverlappedWith(dayRange)
+                                    });
+
+                                }
+                            }
+                        }
+                    }
+                    response.Days.Add(day);
+                }
+                else if (centerDayOfWeek.ShiftRanges != null)
+                {
+
+                    foreach (var item in centerDayOfWeek.ShiftRanges)
+                    {
+                        var sDt = new DateTime(2000, 1, 1, item.StartTime.Hours,
+                            item.StartTime.Minutes, 0);
+                        var eDt = new DateTime(2000, 1, 1, item.EndTime.Hours, item.EndTime.Minutes,
+                            0);
+                        // A negative span, where the end is before the start, counts as zero
+                        // minutes, so that shift opens no bookable slots.
+                        var diffMin = (eDt - sDt).TotalMinutes < 0 ? 0 : (eDt - sDt).TotalMinutes;
+
+                        // The && operator binds tighter than ||, so this reads: (no turn-out flag
+                        // and no per-day maximum) or (a positive span and the day is open and a
+                        // queue exists).
+                        if ((request.IsTurnOutRange == null && item.MaxReserveForDay == null) || diffMin > 0 && isAvall && exsitDtq)
+                        {
+
+                            var dayRange02 = new DateTimeRange(sDt, eDt);
+
+                            //امکان ارسال برای تمام بازه های زمانی وجود دارد زیرا زمان ابتدا و انتها دارد ..
+                            if (dayRange02.IsEventuallyRange)
+                            {
+                                //امکان دهی به درصد پیشفرض
+                                int maxDiffPercent = 0;
+                                //اگر نوبت خروقت داریم و تعداد نوبت مشخص شده باشد
+                                if (request.IsTurnOutRange != null)
+                                {
+                                    if (request.IsTurnOutRange == true && item.MaxReserveForDay != null)
+                                    {
+                                        maxDiffPercent = item.MaxReserveForDay.Value;
+                                    }
+                                    //در زمان مراجعه بدون نوبت همیشه وقت برای پزشک می  گذاریم
+                                    else if (request.IsTurnOutRange == false && item.MaxNonReserveForDay != null)
+                                    {
+                                        maxDiffPercent = item.MaxNonReserveForDay.Value;
+                                    }
+                                }
+                                else
+                                {
+                                    //امکان دهی به تعداد پیشفرض
+                                    maxDiffPercent = Convert.ToInt32(Convert.ToInt32(diffMin) / eachVisitTime);
+                                    maxDiffPercent = item.MaxReserveForDay == null || item.MaxReserveForDay > maxDiffPercent
+                                        ? maxDiffPercent
+                                        : item.MaxReserveForDay.Value;
+                                }
+
+                                DateTime sDt02 = sDt;
+                                // The loop runs until one visit length past the shift end, so one
+                                // extra slot starting at the end time is listed.
+                                while (sDt02.TimeOfDay < eDt.TimeOfDay.Add(new TimeSpan(0, Convert.ToInt32(eachVisitTime), 0)))
+                                {
+                                    day.ReserveTimes.Add(new CreateDoctorQueueResponse()
+                                    {
+                                        ClinicId = centerInfo.ClinicId,
+                                        OfficeId = centerInfo.OfficeId,
+                                        DateTime = new DateTime(dtMin.Year, dtMin.Month, dtMin.Day,
+                                            sDt02.TimeOfDay.Hours, sDt02.TimeOfDay.Minutes, 0),
+
+                                        ReserveDate = new DateTime(),
+                                        ReservePatientFullName = "",
+                                        EnableReserve = maxDiffPercent > 0 ? true : false
+                                    });
+                                    // Slots are enabled in order until the counter reaches zero,
+                                    // so the earliest slots in each shift are the bookable ones.
+                                    maxDiffPercent -= 1;
+
+                                    sDt02 = sDt02.AddMinutes(Convert.ToInt32(eachVisitTime));
+                                }
+                            }
+                        }
+                        else
+                        {
+                            var sDt02 = sDt;
+                            while (sDt02.TimeOfDay < eDt.TimeOfDay.Add(new TimeSpan(0, Convert.ToInt32(eachVisitTime), 0)))
+                            {
+                                day.ReserveTimes.Add(new CreateDoctorQueueResponse()
+                                {
+                                    ClinicId = centerInfo.ClinicId,
+                                    OfficeId = centerInfo.OfficeId,
+                                    DateTime = new DateTime(dtMin.Year, dtMin.Month, dtMin.Day,
+                                        sDt02.TimeOfDay.Hours, sDt02.TimeOfDay.Minutes, 0),
+
+                                    ReserveDate = new DateTime(),
+                                    ReservePatientFullName = "",
+                                    EnableReserve = false
+                                });
+
+                                sDt02 = sDt02.AddMinutes(Convert.ToInt32(eachVisitTime));
+                            }
+
+                        }
+                    }
+
+                    //کنترل ظرفیت روزانه پزشک
+                    if (day.ReserveTimes.Count(x => x.EnableReserve == true) >= centerDayOfWeek.CenterDoctorShiftRange.DailyCapacity)
+                    {
+                        var i = 0;
+                        while (day.ReserveTimes.Count(x => x.EnableReserve == true) > centerDayOfWeek.CenterDoctorShiftRange.DailyCapacity)
+                        {
+                            day.ReserveTimes[i].EnableReserve = false;
+                            i++;
+                        }
+                    }
+                    response.Days.Add(day);
+                }
+            }
+
+            // If no day produced a timed slot, a single placeholder day for today is returned with
+            // one disabled entry, so callers always get at least one day.
+            if (response.Days.Count(e => e.ReserveTimes.Any(ee => ee.DateTime != null)) == 0)
+            {
+                response = new GetDoctorReserveTimeResponse()
+                {
+                    SpecialDates = new List<DateTime>(),
+                    Days = new List<DoctorReserveTimeDay>()
+                    {
+                        new DoctorReserveTimeDay()
+                        {
+                            Date = DateTime.Now,
+                            MaxReserveForDay = 0,
+                            ReserveTimes = new List<CreateDoctorQueueResponse>()
+                            {
+                                new CreateDoctorQueueResponse()
+                                {
+                                    EnableReserve = false
+                                }
+                            }
+                        }
+                    }
+                };
+            }
+
+            return response;
+        }
         #endregion
 
         #region عدم استفاده

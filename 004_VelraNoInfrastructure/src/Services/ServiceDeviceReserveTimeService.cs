@@ -41,6 +41,135 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
         _userService = userService;
     }
 
+    public async Task<GetServiceDeviceReserveTimeResponse> GetReserveTimesAsync(GetServiceDeviceReserveTimeParams request)
+    {
+        var serviceTime = await _context.ServiceDevices
+            .Where(x => x.Id == request.ServiceDeviceId)
+            .AsNoTracking()
+            .Select(x => new
+            {
+                x.HasPreSchedule,
+                x.FromPreScheduleDate,
+                x.ToPreScheduleDate,
+                x.SpaceTimeBetweenVisits,
+                x.MaxConcurrentCapacity,
+                x.VisitCountPerInterval,
+                x.VisitIntervalType,
+                x.PreScheduleDays,
+                x.MaxFutureSchedulingType,
+                x.ShowTimeOnline
+            }).FirstOrDefaultAsync();
+
+        if (serviceTime == null)
+        {
+            throw new BadRequestException("اطلاعات دستگاه مورد نظر یافت نشد ");
+        }
+        
+
+        var inputDate = request.InputDate ?? DateTime.Now;
+            
+        var (fromAllowedPreReserveDate, toAllowedPreReserveDate) = GetAllowedPreReserveDateRange(serviceTime.FromPreScheduleDate, serviceTime.ToPreScheduleDate);
+        
+        var visitTime = await GetDurationOfDeliveryInMinutes(request.ServiceDeviceId);
+
+        #region Get Center Reserved Times By Date
+
+        var isAllDayReserved = true;
+        
+        List<int> totalSpacesInDay;
+
+        List<ServiceDeviceReserveTimeDetailResponse> reservedTimes = [];
+
+        if (serviceTime.HasPreSchedule)
+        {
+            totalSpacesInDay = serviceTime.ToPreScheduleDate.ToTimeOfDay().GetTotalSpacesInDay(serviceTime.FromPreScheduleDate.ToTimeOfDay(), visitTime);
+        }
+        else
+        {
+            totalSpacesInDay = TimeConfiguration.GetDayTimeInterval().GetTotalSpacesInDay(visitTime);
+        }
+
+
+        var systemTime = serviceTime.HasPreSchedule
+            ? totalSpacesInDay.Count(time => time != totalSpacesInDay.FirstOrDefault()) + 1
+            : totalSpacesInDay.Count - 1;
+
+        var centerSetting = await _centerSettingService.GetCenterSettingAsync();
+        
+        if (centerSetting != null)
+        {
+            if (request.Date == fromAllowedPreReserveDate && DateTime.Now.ToLocalTime().TimeOfDay.ToMinutes() >= serviceTime.FromPreScheduleDate.ToMinutes() )
+            {
+                if ( Convert.ToInt32(DateTime.Now.ToLocalTime().TimeOfDay.ToMinutes()) > 
+                     (serviceTime.ToPreScheduleDate.ToTimeOfDay().ToMinutes() - TimeConfiguration.ConvertMinuteToTime(centerSetting.DisableOperationBeforeEndOperationInMinute ?? 30).ToMinutes())
+                     || !systemTime.IsDigit() )
+                {
+                    isAllDayReserved = false;
+                    reservedTimes = new List<ServiceDeviceReserveTimeDetailResponse>();
+                }
+            }
+            else if (request.Date > fromAllowedPreReserveDate && request.Date < toAllowedPreReserveDate )
+            {
+                isAllDayReserved = false;
+                reservedTimes = new List<ServiceDeviceReserveTimeDetailResponse>();
+            }
+            else if (request.Date == toAllowedPreReserveDate)
+            {
+                if (request.Date.TimeOfDay.GetSpacesInDay(visitTime)
+                        .Count > systemTime)
+                {
+                    isAllDayReserved = false;
+                    reservedTimes = new List<ServiceDeviceReserveTimeDetailResponse>();
+                }
+            }
+            
+            if (isAllDayReserved && !systemTime.IsDigit())
+            {
+                isAllDayReserved = false;
+                reservedTimes = new List<ServiceDeviceReserveTimeDetailResponse>();
+            }
+        }
+        
+
+        if (isAllDayReserved)
+        {
+            var reserveTimes = await _context.DoctorReserveTimes
+                .Where(x => x.Date.Date == request.Date.Date && x.IsDeleted == false && x.ServiceDeviceId == request.ServiceDeviceId && (!request.ServiceDeviceShiftRangeId.HasValue || x.ServiceDeviceShiftRangeId == request.ServiceDeviceShiftRangeId))
+                .Select(x => new
+                {
+                    x.Id,
+                    x.PatientId,
+                    x.Time,
+                    x.GuestFirstName,
+                    x.GuestLastName,
+                    x.GuestNationalCode,
+                    x.GuestMobile,
+                })
+                .AsNoTracking()
+                .ToListAsync();
+            
+            reservedTimes = reserveTimes.Select(x => new ServiceDeviceReserveTimeDetailResponse()
+            {
+                Id = x.Id,
+                PatientId = x.PatientId,
+                Time = x.Time.ToTimeSpan(),        
+                GuestFirstName = x.GuestFirstName,
+                GuestLastName = x.GuestLastName,
+                GuestNationalCode = x.GuestNationalCode,
+                GuestMobile = x.GuestMobile,
+            }).ToList();
+        }
+
+        #endregion
+
+        return new GetServiceDeviceReserveTimeResponse()
+        {
+            Days = await GetDays( fromAllowedPreReserveDate, toAllowedPreReserveDate,inputDate , serviceTime.VisitIntervalType, serviceTime.VisitCountPerInterval,
+                serviceTime.MaxConcurrentCapacity, serviceTime.FromPreScheduleDate, serviceTime.ToPreScheduleDate, serviceTime.SpaceTimeBetweenVisits,
+                request.Date, isAllDayReserved, reservedTimes,serviceTime.HasPreSchedule,request.ServiceDeviceShiftRangeId)
+        };
+    }
+
     public async Task<List<int>> ReserveTimeAsync(ServiceDeviceReserveTimeDto reserveTimeDto)
     {
 
@@ -255,6 +384,40 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
         reservedIds.AddRange(await ReserveTimeAsync(reserveTimeDto));
 
         return reservedIds;
+    }
+
+    public async Task DeleteReservedTimeAsync(int id)
+    {
+        var reservedTime = await _context.DoctorReserveTimes.Where(x => x.Id == id).FirstOrDefaultAsync();
+        
+        if (reservedTime == null)
+        {
+            throw new BadRequestException("اطلاعات نوبت یافت نشد");
+        }
+        
+        reservedTime.IsDeleted = true;
+        reservedTime.DeleterId = _userService.CurrentUserId();
+        
+        await _context.SaveChangesAsync();
+        
+        if ( reservedTime.ReminderSmsId != null ){
+            try{
+                await _smsService.DeleteScheduledSmsAsync(reservedTime.ReminderSmsId.Value);
+            }
+            catch(Exception){
+                // ignored
+            }
+        }
+        
+        await _log.AddLogsAsync(new AddLogDto()
+        {
+            ObjectCreationDate = reservedTime.Date,
+            LogType = PrilalorLogType.NobatDeleted,
+            PatientId = reservedTime.PatientId,
+            ServiceDeviceId = reservedTime.ServiceDeviceId,
+            Description = $"{reservedTime.GuestFirstName} {reservedTime.GuestLastName} - {reservedTime.Date.ToJalaliDate()} - {reservedTime.Time.To24Time()}",
+        });
+
     }
 
     public async Task DeleteAllReservedTimeAsync(DateTime requestDate)

@@ -6,21 +6,35 @@ using System.Threading.Tasks;
 using AutoMapper;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
+using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
+using VelraNo.Application.Contracts.Services.ServiceProvider;
+using VelraNo.Application.DTOs.Requests.SendSms;
+using VelraNo.Application.DTOs.Requests.UserReserveTime;
 using VelraNo.Application.DTOs.Responses;
+using VelraNo.Application.DTOs.Responses.Reserve;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.Center;
 using VelraNo.Domain.Entities.CenterService;
+using VelraNo.Domain.Entities.ConsultingService;
+using VelraNo.Domain.Entities.LorraVo;
+using VelraNo.Domain.Entities.UserEntities;
+using VelraNo.Domain.Entities.UserEntities.TreatmentCenter;
+using VelraNo.Domain.Enums;
 using VelraNo.Persistence.Extensions;
+using VelraNo.Infrastructure.Common;
 using Microsoft.EntityFrameworkCore.Storage;
 using Microsoft.Extensions.Configuration;
+using VelraNo.Domain.Consts;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Domain.Entities.Physiotherapy;
 using TreatmentPeriodTimeService = VelraNo.Domain.Entities.TreatmentPeriodTimeService;
 using VelraNo.Application.DTOs.Requests.TreatmentPeriod;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
+using VelraNo.Application.Common;
 
 
 namespace VelraNo.Infrastructure.Services;
@@ -78,7 +92,7 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
             }
         }
         Ensure.ArgumentNotNull(request, nameof(request));
-        var centerId = _centerService.GetCenterId();
+        var centerId = _httpContextAccessor.GetCenterId();
 
         await ValidateTreatmentPeriod(request);
         var entity = await _context.TreatmentPeriods
@@ -182,7 +196,7 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
                                 if (service.TreatmentPeriodTimeId == 0 && service.ServiceCost == 0)
                                 {
                                     var centrServiceDetatil = await _context.CenterServiceDetails.AsNoTracking().FirstOrDefaultAsync(x => x.Id == service.CenterServiceDetailId);
-                                    newService.ServiceCost = await _centerServiceDetailService.GetCenterServiceCostAsync(centrServiceDetatil);
+                                    newService.ServiceCost = await _serviceCostService.GetCenterServiceCostAsync(centrServiceDetatil);
                                 }
 
                                 dbReserveTime.TreatmentPeriodTimeServices.Add(newService);
@@ -205,7 +219,7 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
                         if (service.TreatmentPeriodTimeId == 0 && service.ServiceCost == 0)
                         {
                             var centrServiceDetatil = await _context.CenterServiceDetails.AsNoTracking().FirstOrDefaultAsync(x => x.Id == service.CenterServiceDetailId);
-                            newService.ServiceCost = await _centerServiceDetailService.GetCenterServiceCostAsync(centrServiceDetatil);
+                            newService.ServiceCost = await _serviceCostService.GetCenterServiceCostAsync(centrServiceDetatil);
                         }
                         reserveTime.TreatmentPeriodTimeServices.Add(newService);
                     }

@@ -144,4 +144,64 @@ public partial class TreatmentPeriodService(
         
         return data;
     }
+
+    /// <summary>
+    /// Update is scoped to the current center; a period of another center is reported as not found.
+    /// </summary>
+    public async Task UpdateAsync(UpdateTreatmentPeriodDto request)
+    {
+        var centerInfo = _centerService.GetCenterId();
+
+        await ValidateTempTimeAndServices(request.TreatmentPeriodTempTimes , true);
+        await ValidateTreatmentPeriod(request , true);
+
+        var data = await _context.TreatmentPeriods
+            .FirstOrDefaultAsync(x => x.Id == request.Id && x.CenterId == centerInfo.CenterId);
+
+        if (data == null)
+            throw new BadRequestException("اطلاعاتی برای ویرایش یافت نشد");
+
+        // This reads the tracked entity before mapping, and is not used further in this method.
+        var oldTreatmentPeriodTimeId = data.TreatmentPeriodTimes?.FirstOrDefault()?.Id;
+        // An untracked copy with sessions and services is loaded before mapping, so the reminder
+        // step can compare the old schedule with the new one.
+        var oldData = await _context.TreatmentPeriods
+            .Include(x => x.TreatmentPeriodTimes)
+            .ThenInclude(x => x.TreatmentPeriodTimeServices)
+            .AsNoTracking()
+            .FirstOrDefaultAsync(x => x.Id == request.Id && x.CenterId == centerInfo.CenterId);
+
+        _mapper.Map(request, data);
+
+        if (request.TreatmentPeriodTimes?.Any() == true)
+        {
+            await ValidateTreatmentPeriodTime(request.TreatmentPeriodTimes , true);
+
+            foreach (var treatment in data.TreatmentPeriodTimes)
+            {
+                // Unlike add, clinic and office are not reassigned here; only the patient is
+                // refreshed.
+                treatment.PatientId = request.PatientId;
+
+                if (treatment.TreatmentPeriodTimeServices?.Any() == true)
+                {
+                    foreach (var service in treatment.TreatmentPeriodTimeServices.ToList())
+                    {
+                        var centerServiceDetail =
+                            await _context.CenterServiceDetails.AsNoTracking().FirstOrDefaultAsync(x => x.Id == service.CenterServiceDetailId);
+
+                        service.ServiceCost = await _centerServiceDetailService.GetCenterServiceCostAsync(centerServiceDetail);
+                    }
+                }
+            }
+        }
+
+        // Save
+        _context.TreatmentPeriods.Update(data);
+        await _context.SaveChangesAsync();
+        
+        // Passing the previous state lets reminder creation react to what changed.
+        await CreateReminderSmsAsync(data , oldData);
+
+    }
 }
