@@ -30,7 +30,7 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
     {
         // Only visits with a ServiceDetailId are found here; any other id is reported as not
         // found, the same as a missing one.
-        var queue = await context.DoctorReserveTimes
+        var queue = await _dbContext.DoctorReserveTimes
             .Include(x => x.Receptions)
             .Include(x => x.Patient.User)
             .Include(x => x.Clinic)
@@ -52,18 +52,18 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
         // sequence is never left half cancelled.
         if (queue.GroupId != null)
         {
-            var sequentialQueues = await context.DoctorReserveTimes
+            var sequentialQueues = await _dbContext.DoctorReserveTimes
                 .Where(x => x.GroupId == queue.GroupId)
                 .ToListAsync();
-            context.DoctorReserveTimes.RemoveRange(sequentialQueues);
+            _dbContext.DoctorReserveTimes.RemoveRange(sequentialQueues);
         }
-        else context.DoctorReserveTimes.Remove(queue);
+        else _dbContext.DoctorReserveTimes.Remove(queue);
         // Saving comes before logging and texting, so a failed save leaves no log entry and sends
         // no text.
-        await context.SaveChangesAsync();
-        await log.AddLogsAsync(new()
+        await _dbContext.SaveChangesAsync();
+        await _albenorLogService.AddLogsAsync(new()
         {
-            LogType = PrilalorLogType.DeleteReserveTime,
+            LogType = PrilalorLogType.DoctorCanceledReceptionViaSoftware,
             PatientId = queue.PatientId,
             DoctorId = queue.DoctorId
         });
@@ -76,12 +76,12 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
             // cancellation.
             if (!string.IsNullOrEmpty(queue?.Patient?.SmsPhone))
             {
-                await smsService.SendWithPatternAsync(new SendSmsWithPatternDto()
+                await _smsService.SendWithPatternAsync(new SendSmsWithPatternDto()
                 {
                     ClinicId = center.ClinicId,
                     OfficeId = center.OfficeId,
                     Mobile = queue.Patient.SmsPhone,
-                    PatternType = SmsPatternType.CancelReserveTime,
+                    PatternType = SmsPatternType.PatientReservationCancelledByDoctor,
                     PatternValues = [queue.Date.ToJalaliDate(), centerName]
                 });
             }
@@ -94,7 +94,7 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
         {
             try
             {
-                await smsService.DeleteScheduledSmsAsync(queue.ReminderSmsId.Value);
+                await _smsService.DeleteScheduledSmsAsync(queue.ReminderSmsId.Value);
             }
             catch { }
 

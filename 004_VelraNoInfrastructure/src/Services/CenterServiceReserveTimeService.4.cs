@@ -3,15 +3,21 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
+using VelraNo.Application.Common;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
+using VelraNo.Application.DTOs.Common;
+using VelraNo.Application.DTOs.Common.Enum;
 using VelraNo.Application.DTOs.Requests.CenterServiceReserveTime;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
 using VelraNo.Application.DTOs.Responses.CenterServiceReserveTime;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Extensions;
+using VelraNo.Application.Resources;
 using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.CustomId;
+using VelraNo.Domain.Entities.ReserveTime;
+using VelraNo.Persistence.Context;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
 
@@ -142,8 +148,8 @@ namespace VelraNo.Infrastructure.Services
 		private async Task<int> GetServiceDetailDeliveryDurationInMinutes(int serviceDetailId)
 		{
 
-			var centerServiceDetail = await context.CenterServiceDetails
-				.FilterCenter(centerService.GetCenterId())
+			var centerServiceDetail = await _context.CenterServiceDetails
+				.FilterCenter(_currentCenter.GetCenterId())
 				.Where(x => x.ServiceDetailId == serviceDetailId)
 				.Select(x => new
 				{

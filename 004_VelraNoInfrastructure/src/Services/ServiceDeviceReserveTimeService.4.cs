@@ -13,6 +13,7 @@ using VelraNo.Domain.Entities.Physiotherapy;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
+using VelraNo.Application.DTOs.Requests.ServiceDeviceReseveTime;
 using VelraNo.Application.Extensions;
 
 namespace VelraNo.Infrastructure.Services;
@@ -23,11 +24,11 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
     /// Only reservations tied to a service device in the current center can be found, and ones
     /// already admitted are never deleted.
     /// </summary>
-    public async Task DeleteReservedTimeAsync(int id)
+    public async Task DeleteAsync(int id)
     {
         //check exist 
-        var queue = await _context.DoctorReserveTimes
-            .FilterCenter(_centerService.GetCenterId())
+        var queue = await gtx.DoctorReserveTimes
+            .FilterCenter(gub.GetCenterId())
             .Include(x => x.Receptions)
             .Include(x => x.Patient.User)
             .Include(x =>x.Clinic)
@@ -47,31 +48,31 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
         // this center is removed, not just the requested one.
         if (queue.GroupId != null)
         {
-            var entities = await _context.DoctorReserveTimes
-                .FilterCenter(_centerService.GetCenterId())
+            var entities = await gtx.DoctorReserveTimes
+                .FilterCenter(gub.GetCenterId())
                 .Where(x =>
                 x.GroupId == queue.GroupId).ToListAsync();
-            _context.DoctorReserveTimes.RemoveRange(entities);
+            gtx.DoctorReserveTimes.RemoveRange(entities);
         }
         else
         {
-            _context.DoctorReserveTimes.Remove(queue);
+            gtx.DoctorReserveTimes.Remove(queue);
         }
-        await _context.SaveChangesAsync();
+        await gtx.SaveChangesAsync();
         // The device name is read after SaveChanges; the queue entity stays in memory, so its
         // ServiceDeviceId, patient and date are still usable for the log and SMS.
-        var serviceDevice = await _context.ServiceDevices.Where(x => x.Id == queue.ServiceDeviceId)
+        var serviceDevice = await gtx.ServiceDevices.Where(x => x.Id == queue.ServiceDeviceId)
             .Select(x => x.Name).FirstOrDefaultAsync();
-        await _log.AddLogsAsync(new AddLogDto
+        await gty.AddLogsAsync(new AddLogDto
         {
-            LogType = PrilalorLogType.DeleteReserveTime,
+            LogType = PrilalorLogType.DeleteDoctorReserveTime,
             PatientId = queue.PatientId,
             DoctorId = queue.DoctorId,
         });
-        await _log.AddLogsAsync(new AddLogDto
+        await gty.AddLogsAsync(new AddLogDto
         {
             ObjectCreationDate = queue.Date,
-            LogType = PrilalorLogType.ServiceDeviceDeleteReserveTime,
+            LogType = PrilalorLogType.DeleteServiceDeviceReserveTime,
             PatientId = queue.PatientId,
             ServiceDeviceId = queue.ServiceDeviceId,
             Description =
@@ -85,12 +86,12 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
             var centerName = center.GetCenterName();
             if (!string.IsNullOrEmpty(queue?.Patient?.SmsPhone))
             {
-                await _smsService.SendWithPatternAsync(new SendSmsWithPatternDto
+                await gtz.SendWithPatternAsync(new SendSmsWithPatternDto
                 {
                     ClinicId = center.ClinicId,
                     OfficeId = center.OfficeId,
                     Mobile = queue.Patient.SmsPhone,
-                    PatternType = SmsPatternType.CancelReserveTime,
+                    PatternType = SmsPatternType.SendSmsDeleteQueue,
                     PatternValues = new string[] { queue.Date.ToJalaliDate(), centerName }
                 });
             }
@@ -102,7 +103,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
         {
             try
             {
-                await _smsService.DeleteScheduledSmsAsync(queue.ReminderSmsId.Value);
+                await gtz.DeleteScheduledSmsAsync(queue.ReminderSmsId.Value);
             }
             catch (Exception)
             {
@@ -113,8 +114,8 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
 
     public async Task<int> GetServiceDeviceDeliveryDurationInMinutesAsync(int deviceId)
     {
-        var deliveryDurationInMinutes = await _context.ServiceDevices
-            .FilterCenter(_centerService.GetCenterId())
+        var deliveryDurationInMinutes = await gtx.ServiceDevices
+            .FilterCenter(gub.GetCenterId())
             .Where(x => x.Id == deviceId)
             .Select(x => new
             {
