@@ -152,11 +152,11 @@ public partial class TreatmentPeriodService(
     {
         var centerInfo = _centerService.GetCenterId();
 
-        await ValidateTempTimeAndServices(request.TreatmentPeriodTempTimes , true);
-        await ValidateTreatmentPeriod(request , true);
+        await ValidateTempTimeAndServices(request.TreatmentPeriodTempTimes);
+        await ValidateTreatmentPeriod(request);
 
         var data = await _context.TreatmentPeriods
-            .FirstOrDefaultAsync(x => x.Id == request.Id && x.CenterId == centerInfo.CenterId);
+            .FirstOrDefaultAsync(x => x.Id == request.Id && x.ClinicId == centerInfo.ClinicId && x.OfficeId == centerInfo.OfficeId);
 
         if (data == null)
             throw new BadRequestException("اطلاعاتی برای ویرایش یافت نشد");
@@ -169,13 +169,13 @@ public partial class TreatmentPeriodService(
             .Include(x => x.TreatmentPeriodTimes)
             .ThenInclude(x => x.TreatmentPeriodTimeServices)
             .AsNoTracking()
-            .FirstOrDefaultAsync(x => x.Id == request.Id && x.CenterId == centerInfo.CenterId);
+            .FirstOrDefaultAsync(x => x.Id == request.Id && x.ClinicId == centerInfo.ClinicId && x.OfficeId == centerInfo.OfficeId);
 
         _mapper.Map(request, data);
 
         if (request.TreatmentPeriodTimes?.Any() == true)
         {
-            await ValidateTreatmentPeriodTime(request.TreatmentPeriodTimes , true);
+            await ValidateTreatmentPeriodTime(request.TreatmentPeriodTimes);
 
             foreach (var treatment in data.TreatmentPeriodTimes)
             {
