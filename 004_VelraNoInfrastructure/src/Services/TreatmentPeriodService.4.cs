@@ -227,6 +227,6 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
                 Id = l.Id,
                 Text = l.Text
             })
-        }).AsQueryable().ToPagedList(parameters.PageNumber, parameters.PageSize);
+        }).AsQueryable().ToPagedListAsync(parameters.PageNumber, parameters.PageSize);
     }
 }

@@ -201,7 +201,7 @@ public partial class TreatmentPeriodService(
         await _context.SaveChangesAsync();
         
         // Passing the previous state lets reminder creation react to what changed.
-        await CreateReminderSmsAsync(data , oldData);
+        await CreateReminderSmsAsync(data , oldData?.TreatmentPeriodTimes?.Where(x => x.ReminderSmsId != null).Select(x => x.ReminderSmsId!.Value).ToArray());
 
     }
 }
