@@ -30,6 +30,12 @@ public class CenterAssistantShiftRange : BaseEntity
     /// <example>13:22:00</example> 
     public TimeSpan EndTime { get; set; }
     public AppEnums.ShiftType ShiftType { get; set; }
+    /// <summary>
+    /// A holiday range offers no times; an all-day range offers StartTime to EndTime whole.
+    /// </summary>
+    public string Title { get; set; }
+    public bool IsHoliday { get; set; }
+    public bool IsAllDay { get; set; }
     public CenterAssistantShift CenterAssistantShift { get; set; }
     /// <summary>
     /// Persons and the reserve list start empty, never null, on a new object.

@@ -35,6 +35,10 @@ public class User : BaseEntity
     [MaxLength(200)]
     public string Email { get; set; }
     public Gender? Gender { get; set; }
+    /// <summary>
+    /// A user is active until someone turns it off.
+    /// </summary>
+    public bool IsActive { get; set; } = true;
     public DateTime? BirthDate { get; set; }
     public byte[] Picture { get; set; }
     /// <summary>
