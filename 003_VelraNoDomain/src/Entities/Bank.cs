@@ -42,6 +42,12 @@ public class Bank : BaseCenterEntity
 
     public bool ShowInReception { get; set; }
 
+    /// <summary>
+    /// The first account of an owner in a center becomes its default.
+    /// </summary>
+    public bool IsActive { get; set; }
+    public bool IsDefault { get; set; }
+
     public BankOwnerType OwnerType { get; set; }
     
     public BankAccountClassification? AccountClassification { get; set; }

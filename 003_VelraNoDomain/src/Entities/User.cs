@@ -73,6 +73,8 @@ public class User : BaseEntity
     public ICollection<AssistantDetail> AssistantDetails { get; set; }
     public ICollection<DoctorsSecretary> SecretaryDoctors { get; set; }
     public ICollection<CustomAssistantId> CustomAssistantIds { get; set; }
+    public ICollection<CustomSecretaryId> CustomSecretaryIds { get; set; }
+    public ICollection<UserRoleGroup> RoleGroups { get; set; }
     public ICollection<Wallet> Wallets { get; set; }
     [InverseProperty(nameof(Message.Receiver))]
     /// <summary>

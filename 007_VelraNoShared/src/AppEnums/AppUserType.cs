@@ -17,5 +17,8 @@ public enum AppUserType
     [Display(Name = "حسابدار")] Accountant = 7,
     [Display(Name = "ادمین")] Admin = 8,
     [Display(Name = "پرستار")] Nurse = 9,
-    [Display(Name = "مدیر نرم افزار")] SuperAdminSoftware = 10
+    [Display(Name = "مدیر نرم افزار")] SuperAdminSoftware = 10,
+    [Display(Name = "پیش پذیرش")] PreReceptionist = 11,
+    [Display(Name = "کارمند")] Employee = 12,
+    [Display(Name = "مالک")] Owner = 13
 }
