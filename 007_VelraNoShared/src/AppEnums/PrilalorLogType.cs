@@ -139,5 +139,9 @@ public enum PrilalorLogType
     [Display(Name = "حذف از لیست انتظار ویزیت ")]
     WaitingVisit = 47,
     [Display(Name = "ویرایش تعرفه پیش فرض ")]
-    CenterTariffDefaultUpdate = 48
+    CenterTariffDefaultUpdate = 48,
+    [Display(Name = "ثبت پذیرش ")]
+    CreateReception = 49,
+    [Display(Name = "ویرایش کلی برنامه زمانی پزشک ")]
+    UpdateDoctorTimeTableFullLog = 50
 }
