@@ -49,11 +49,11 @@ public partial class AssistantReserveTimeService(ApplicationDbContext context, I
             Date = request.InputDate.Date,
             ReserveTimes = times.Select(x => new GetAssistantReserveTimeDetailResponse
             {
-                Time = new TimeOnly(x.Time.Hours, x.Time.Minutes),
+                Time = new TimeSpan(x.Time.Hours, x.Time.Minutes, 0),
                 IsReserved = x.IsReserved,
                 IsPassedDate = x.IsPassedDate,
                 Date = request.InputDate.ToString(CultureInfo.GetCultureInfo("fa-IR").DateTimeFormat.ShortDatePattern),
-                VisitTime = new TimeSpan(0, serviceDeliveryDuration, 0),
+                VisitTime = serviceDeliveryDuration,
             }).ToList(),
             IsHoliday = false
         });
@@ -86,14 +86,14 @@ public partial class AssistantReserveTimeService(ApplicationDbContext context, I
                 var workTime = new GetFreeTimesForReserveTimeDto
                 {
                     CenterAssistantShiftRangeId = shiftRange.Id,
-                    Time = shiftRange.WorkFromTo,
+                    Time = shiftRange.StartTime,
                     IsHoliday = shiftRange.IsHoliday,
                     Title = shiftRange.Title,
-                    IsReserved = reservedTime.Any(t => t.Time == shiftRange.WorkFromTo)
+                    IsReserved = reservedTime.Any(t => t.Time == shiftRange.StartTime)
                 };
                 workTimes.Add(workTime);
-                var time = shiftRange.WorkFromTo;
-                while (time.Add(serviceDeliveryDuration.Minutes().Period) <= shiftRange.WorkToTo)
+                var time = shiftRange.StartTime;
+                while (time.Add(serviceDeliveryDuration.Minutes().Period) <= shiftRange.EndTime)
                 {
                     workTime = new GetFreeTimesForReserveTimeDto
                     {
@@ -108,12 +108,12 @@ public partial class AssistantReserveTimeService(ApplicationDbContext context, I
                 }
             }
         }
-        else if (shiftRange.FromStartIsFrom != null && shiftRange.WorkToStartIsTo != null)
+        else if (shiftRange.StartTime != null && shiftRange.EndTime != null)
         {
-            if (shiftRange.FromStartIsFrom == null)
+            if (shiftRange.StartTime == null)
                 throw new BadRequestException("ازساعت باید مشخص باشد");
 
-            if (shiftRange.WorkToStartIsTo == null)
+            if (shiftRange.EndTime == null)
                 throw new BadRequestException("تا ساعت باید مشخص باشد");
 
             // اگر بازه مورد نظر  غیرتعطیل بود
@@ -122,14 +122,14 @@ public partial class AssistantReserveTimeService(ApplicationDbContext context, I
                 var workTime = new GetFreeTimesForReserveTimeDto
                 {
                     CenterAssistantShiftRangeId = shiftRange.Id,
-                    Time = shiftRange.WorkFromTo,
+                    Time = shiftRange.StartTime,
                     IsHoliday = shiftRange.IsHoliday,
                     Title = shiftRange.Title,
-                    IsReserved = reservedTime.Any(x => x.Time == shiftRange.WorkFromTo)
+                    IsReserved = reservedTime.Any(x => x.Time == shiftRange.StartTime)
                 };
                 workTimes.Add(workTime);
-                var time = shiftRange.WorkFromTo;
-                while (time.Add(serviceDeliveryDuration.Minutes().Period) <= shiftRange.WorkToTo)
+                var time = shiftRange.StartTime;
+                while (time.Add(serviceDeliveryDuration.Minutes().Period) <= shiftRange.EndTime)
                 {
                     workTime = new GetFreeTimesForReserveTimeDto
                     {
@@ -145,9 +145,9 @@ public partial class AssistantReserveTimeService(ApplicationDbContext context, I
 
                 // اگر کاربر مورد نظر در آن ساعت اصلی شیفت حضور داشت
                 {
-                    var starFrom = shiftRange.FromStartIsFrom ??
+                    var starFrom = (TimeSpan?)shiftRange.StartTime ??
                                    throw new BadRequestException("ازساعت باید مشخص باشد");
-                    var startTo = shiftRange.WorkToStartIsTo ?? throw new BadRequestException("تاساعت باید مشخص باشد");
+                    var startTo = (TimeSpan?)shiftRange.EndTime ?? throw new BadRequestException("تاساعت باید مشخص باشد");
                     time = starFrom;
                     while (time.Add(serviceDeliveryDuration.Minutes().Period) <= startTo)
                     {
@@ -170,7 +170,7 @@ public partial class AssistantReserveTimeService(ApplicationDbContext context, I
         {
             if (throwIfNotFound)
             {
-                if (!shiftRange.IsAllDay && shiftRange.FromStartIsFrom == null && shiftRange.WorkToStartIsTo == null)
+                if (!shiftRange.IsAllDay && shiftRange.StartTime == null && shiftRange.EndTime == null)
                 {
                     throw new BadRequestException("برای این بازه ساعت کامل نیست");
                 }
@@ -556,7 +556,7 @@ public partial class AssistantReserveTimeService(ApplicationDbContext context, I
     {
         var centerInfo = centerService.GetCenterId();
         var result = await context.AssistantDetails.FilterCenter(centerInfo).Where(x => x.AssistantId == assistantId)
-            .Select(x => x.ServiceDeliveryDurationInMinutes)
+            .Select(x => x.ServiceDeliveryDurationInMinutes ?? 0)
             .FirstOrDefaultAsync();
         if (result == 0)
             throw new BadRequestException("جهت ثبت نوبت ابتدا مدت زمان ارائه خدمات پرستار/دستیار را مشخص نمائید ");
