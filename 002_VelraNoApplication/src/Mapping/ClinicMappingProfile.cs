@@ -4,6 +4,7 @@ using VelraNo.Application.DTOs.Requests.Clinic;
 using VelraNo.Application.DTOs.Requests.Office;
 using VelraNo.Application.DTOs.Requests.PrescribeDrug;
 using VelraNo.Application.DTOs.Responses.CenterService;
+using VelraNo.Application.DTOs.Responses.CenterTariff;
 using VelraNo.Application.DTOs.Responses.Drugs;
 using VelraNo.Application.DTOs.Responses.PrescribeDrugs;
 using VelraNo.Application.DTOs.Responses.ReasonForReference;
@@ -39,6 +40,9 @@ public class ClinicMappingProfile : Profile
 
         CreateMap<CenterServiceDetail, GetCenterServicesResponse>();
         CreateMap<CenterServiceDetail, GetCenterServiceExportToExcelResponse>();
+
+        CreateMap<VelraNo.Domain.Entities.CenterService.CenterTariffService, CenterTariffServiceResponse>();
+        CreateMap<CenterTariffServiceResponse, CenterTariffServiceResponseExportToExcel>();
 
         CreateMap<Drugs, GetDrugsResponse>();
         CreateMap<ReasonForReference, ReasonForReferenceForResponse>();

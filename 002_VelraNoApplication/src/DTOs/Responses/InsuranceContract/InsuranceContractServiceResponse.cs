@@ -28,10 +28,10 @@ public class InsuranceContractServiceResponse
     public bool IsDiscountable { get; set; }
     public decimal Score { get; set; }
     public long? Price { get; set; }
-    public decimal TechnicalKPrice { get; set; }
-    public decimal ProfessionalKPrice { get; set; }
-    public decimal AnesthesiologistKPrice { get; set; }
-    public decimal DentalKPrice { get; set; }
+    public long TechnicalKPrice { get; set; }
+    public long ProfessionalKPrice { get; set; }
+    public long AnesthesiologistKPrice { get; set; }
+    public long DentalKPrice { get; set; }
 
     public string ServiceName { get; set; }
     public string? ServiceDetailNationalCode { get; set; }
