@@ -114,4 +114,20 @@ public static class DateTimeExtensions
     {
         return birthDate.CalculateAge();
     }
+
+    /// <summary>
+    /// A date of the municipality report: the Jalali yyyy/MM/dd date.
+    /// </summary>
+    public static string ToMunicipalityDate(this DateTime date)
+    {
+        return date.ToJalaliDate();
+    }
+
+    /// <summary>
+    /// Empty for no date.
+    /// </summary>
+    public static string ToMunicipalityDate(this DateTime? date)
+    {
+        return date?.ToMunicipalityDate() ?? string.Empty;
+    }
 }

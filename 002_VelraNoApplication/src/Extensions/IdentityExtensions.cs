@@ -1,5 +1,6 @@
 using System.Security.Claims;
 using System.Security.Principal;
+using Microsoft.AspNetCore.Http;
 
 namespace VelraNo.Application.Extensions;
 
@@ -16,5 +17,13 @@ public static class IdentityExtensions
     {
         var value = (identity as ClaimsIdentity)?.FindFirst(ClaimTypes.NameIdentifier)?.Value;
         return int.TryParse(value, out var userId) ? userId : 0;
+    }
+
+    /// <summary>
+    /// The id of the user of the current request; 0 outside a request.
+    /// </summary>
+    public static int CurrentUserId(this IHttpContextAccessor accessor)
+    {
+        return accessor.HttpContext?.User.Identity?.GetUserId() ?? 0;
     }
 }

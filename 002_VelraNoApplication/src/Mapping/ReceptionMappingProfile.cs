@@ -4,6 +4,7 @@ using VelraNo.Application.DTOs.Requests.ReceptionServiceGroupService;
 using VelraNo.Application.DTOs.Responses.BankTransaction;
 using VelraNo.Application.DTOs.Responses.Doctor;
 using VelraNo.Application.DTOs.Responses.Reception;
+using VelraNo.Application.DTOs.Requests.Wallet;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Domain.Entities.CenterService;
@@ -39,5 +40,9 @@ public class ReceptionMappingProfile : Profile
             .ForMember(d => d.InsuranceName, o => o.MapFrom(s => s.MaterialInsuranceAmount.Insurance.Name));
         CreateMap<MaterialInsuranceAmount, GetCenterServiceMaterialResponse>()
             .ForMember(d => d.Name, o => o.MapFrom(s => s.Material.Name));
+
+        CreateMap<WalletTransaction, GetWalletTransactionDto>()
+            .ForMember(d => d.BankName, o => o.MapFrom(s => s.Bank.Name))
+            .ForMember(d => d.UserFullName, o => o.MapFrom(s => s.Wallet.User.FirstName + " " + s.Wallet.User.LastName));
     }
 }

@@ -2,10 +2,10 @@ namespace VelraNo.Application.DTOs.Requests.Charts;
 
 public class GetSystemSummaryChartResponse
 {
-    public int ReceptionsCount { get; set; }
-    public int DoneServicesCount { get; set; }
-    public long DoneServicesAmount { get; set; }
-    public long SalesMaterialsAmount { get; set; }
-    public int PatientsCount { get; set; }
-    public string EPrescribes { get; set; }
+    public List<ChartItemResponse<int>> ReceptionsCount { get; set; } = new();
+    public List<ChartItemResponse<int>> DoneServicesCount { get; set; } = new();
+    public List<ChartItemResponse<long>> DoneServicesAmount { get; set; } = new();
+    public List<ChartItemResponse<long>> SalesMaterialsAmount { get; set; } = new();
+    public List<ChartItemResponse<PatientChartItemResponse>> PatientsCount { get; set; } = new();
+    public List<ChartItemResponse<int>> EPrescribes { get; set; } = new();
 }

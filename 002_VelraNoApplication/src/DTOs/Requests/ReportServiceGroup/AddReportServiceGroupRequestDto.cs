@@ -1,9 +1,8 @@
-using VelraNo.Application.DTOs.Responses.InsuranceContract;
-
 namespace VelraNo.Application.DTOs.Requests.ReportServiceGroup;
 
 public class AddReportServiceGroupRequestDto
 {
-    public ICollection<InsuranceContractServiceResponse>? Services { get; set; }
-    public int DoctorId { get; set; }
+    public string Title { get; set; }
+    public ICollection<ReportServiceGroupServiceDto>? Services { get; set; }
+    public int? DoctorId { get; set; }
 }

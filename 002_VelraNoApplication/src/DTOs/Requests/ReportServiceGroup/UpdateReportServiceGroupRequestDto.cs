@@ -1,6 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.ReportServiceGroup;
 
-public class UpdateReportServiceGroupRequestDto
+public class UpdateReportServiceGroupRequestDto : AddReportServiceGroupRequestDto
 {
     public int Id { get; set; }
 }
