@@ -6,12 +6,12 @@ public class AddLogDto
     public int? ClinicId { get; set; }
     public int? OfficeId { get; set; }
     public PrilalorLogType LogType { get; set; }
-    public int PatientId { get; set; }
+    public int? PatientId { get; set; }
     public int? DoctorId { get; set; }
     public string Description { get; set; }
     public int? ReceptionId { get; set; }
-    public int SecretaryId { get; set; }
-    public int AssistantId { get; set; }
+    public int? SecretaryId { get; set; }
+    public int? AssistantId { get; set; }
     public int ServiceDeviceId { get; set; }
     public int? InsuranceContractId { get; set; }
     public int? CenterTariffId { get; set; }

@@ -6,7 +6,7 @@ public class AddAssistantCenterServiceDto
     public int? ClinicId { get; set; }
     public int? OfficeId { get; set; }
     public int AssistantId { get; set; }
-    public bool CenterServices { get; set; }
+    public IEnumerable<AssistantCenterServiceDto> CenterServices { get; set; }
     public ICollection<AssistantCenterService>? AssistantCenterServices { get; set; }
     public int DoctorId { get; set; }
 }

@@ -2,5 +2,5 @@ namespace VelraNo.Application.DTOs.Requests.Assistant;
 
 public class GetAssistantDto
 {
-    public bool IsDelete { get; set; }
+    public bool? IsDelete { get; set; }
 }

@@ -1,9 +1,7 @@
 namespace VelraNo.Application.DTOs.Requests.CenterPatient;
 
-public class AddCenterPatientDto
+public class AddCenterPatientDto : BaseCenterDto
 {
     public int PatientId { get; set; }
-    public int? ClinicId { get; set; }
-    public int? OfficeId { get; set; }
     public int? GroupId { get; set; }
 }

@@ -3,5 +3,5 @@ namespace VelraNo.Application.DTOs.Requests.Doctor;
 public class AddDoctorSecretaryDto
 {
     public int DoctorId { get; set; }
-    public List<int> SecretaryIds { get; set; }
+    public IEnumerable<int> SecretaryIds { get; set; }
 }

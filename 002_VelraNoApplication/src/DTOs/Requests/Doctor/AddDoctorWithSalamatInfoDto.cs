@@ -4,6 +4,6 @@ public class AddDoctorWithSalamatInfoDto
 {
     public string SalamatDoctor { get; set; }
     public string DoctorForCreateDto { get; set; }
-    public string DoctorInfo { get; set; }
+    public CreateDoctorDto DoctorInfo { get; set; }
     public int? CityId { get; set; }
 }

@@ -6,6 +6,6 @@ public class CreateDoctorDto
 {
     public int? ClinicId { get; set; }
     public UserForCreateDto User { get; set; }
-    public global::VelraNo.Domain.Entities.Doctor Doctor { get; set; }
+    public DoctorForCreateDto Doctor { get; set; }
     public int DepartmentId { get; set; }
 }

@@ -4,5 +4,5 @@ public class UpdateDoctorSettingDto
 {
     public int DoctorId { get; set; }
     public bool ElectronicPrescribe { get; set; }
-    public DoctorVitalSignSetting DoctorVitalSign { get; set; }
+    public VelraNo.Application.DTOs.Responses.DoctorSetting.DoctorVitalSignSettingForResponse DoctorVitalSign { get; set; }
 }

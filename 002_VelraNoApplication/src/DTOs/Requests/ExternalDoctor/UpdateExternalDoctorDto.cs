@@ -1,7 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.ExternalDoctor;
 
-public class UpdateExternalDoctorDto
+public class UpdateExternalDoctorDto : CreateExternalDoctorDto
 {
     public int Id { get; set; }
-    public byte[]? Signature { get; set; }
 }

@@ -4,6 +4,6 @@ namespace VelraNo.Application.DTOs.Requests.Family;
 
 public class UpdateFamilyMemberDto
 {
-    public int? ParentId { get; set; }
+    public int ParentId { get; set; }
     public IEnumerable<FamilyMemberResponse> Members { get; set; }
 }

@@ -2,8 +2,8 @@ namespace VelraNo.Application.DTOs.Requests.User;
 
 public class GetCenterUsersDetailPagedParamsRequestDto
 {
-    public int PageNumber { get; set; }
-    public int PageSize { get; set; }
+    public int? PageNumber { get; set; }
+    public int? PageSize { get; set; }
     public object IsDeleted { get; set; }
     public string Parameter { get; set; }
     public int UserTypeId { get; set; }

@@ -5,5 +5,5 @@ public class LogOutDto
     public int UserId { get; set; }
     public int? ClinicId { get; set; }
     public int? OfficeId { get; set; }
-    public bool UserType { get; set; }
+    public AppUserType UserType { get; set; }
 }

@@ -4,6 +4,6 @@ public class LoginDto
 {
     public string? Password { get; set; }
     public string Username { get; set; }
-    public string LoginWithSalamatInfo { get; set; }
-    public string OTP { get; set; }
+    public bool? LoginWithSalamatInfo { get; set; }
+    public int? OTP { get; set; }
 }

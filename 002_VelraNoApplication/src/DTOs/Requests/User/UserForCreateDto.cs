@@ -10,11 +10,11 @@ public class UserForCreateDto
     public string UserName { get; set; }
     public string PhoneNumber { get; set; }
     public DateTime? BirthDate { get; set; }
-    public bool UserType { get; set; }
+    public AppUserType? UserType { get; set; }
     public string? Password { get; set; }
     public string? FatherName { get; set; }
-    public int Gender { get; set; }
+    public Gender? Gender { get; set; }
     public string? Picture { get; set; }
-    public string FingerPrintDataBytes { get; set; }
-    public string FingerPrintImageBytes { get; set; }
+    public byte[] FingerPrintDataBytes { get; set; }
+    public byte[] FingerPrintImageBytes { get; set; }
 }

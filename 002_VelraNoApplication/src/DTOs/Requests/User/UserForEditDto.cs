@@ -7,7 +7,7 @@ public class UserForEditDto
     public int PatientId { get; set; }
     public string UserName { get; set; }
     public string? NationalCode { get; set; }
-    public string FingerPrintDataBytes { get; set; }
-    public string FingerPrintImageBytes { get; set; }
-    public bool UserType { get; set; }
+    public byte[] FingerPrintDataBytes { get; set; }
+    public byte[] FingerPrintImageBytes { get; set; }
+    public AppUserType? UserType { get; set; }
 }

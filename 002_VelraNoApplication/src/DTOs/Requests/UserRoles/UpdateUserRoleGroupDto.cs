@@ -2,7 +2,7 @@ namespace VelraNo.Application.DTOs.Requests.UserRoles;
 
 public class UpdateUserRoleGroupDto
 {
-    public bool UserType { get; set; }
+    public AppUserType UserType { get; set; }
     public int UserId { get; set; }
     public int RoleGroupId { get; set; }
 }

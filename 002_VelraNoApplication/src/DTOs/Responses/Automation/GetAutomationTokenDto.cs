@@ -2,5 +2,5 @@ namespace VelraNo.Application.DTOs.Responses.Automation;
 
 public class GetAutomationTokenDto
 {
-    public int DoctorId { get; set; }
+    public int? DoctorId { get; set; }
 }

@@ -4,5 +4,5 @@ public class CenterUsersResponse
 {
     public int Id { get; set; }
     public string FullName { get; set; }
-    public bool UserTypes { get; set; }
+    public List<int> UserTypes { get; set; }
 }

@@ -2,8 +2,8 @@ namespace VelraNo.Application.DTOs.Responses.User;
 
 public class LoginResponse
 {
-    public bool UserInfo { get; set; }
+    public UserInfoForLoginResponse UserInfo { get; set; }
     public TokenDto Token { get; set; }
-    public string AvailableDoctors { get; set; }
+    public List<VelraNo.Application.DTOs.Responses.Doctor.DoctorDto> AvailableDoctors { get; set; }
     public bool IsTwoStep { get; set; }
 }

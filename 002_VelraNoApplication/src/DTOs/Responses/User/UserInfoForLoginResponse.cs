@@ -9,7 +9,8 @@ public class UserInfoForLoginResponse
     public string SmsPanelUserName { get; set; }
     public string SmsPanelPassWord { get; set; }
     public bool IsFirstLogin { get; set; }
-    public bool UserTypes { get; set; }
+    public bool HasAutomation { get; set; }
+    public List<UserTypeForLoginResponse> UserTypes { get; set; }
     public List<AssistantCenterResponse> Clinics { get; set; }
     public List<AssistantCenterResponse> Offices { get; set; }
 }

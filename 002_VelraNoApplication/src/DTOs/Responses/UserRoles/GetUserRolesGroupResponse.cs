@@ -4,5 +4,5 @@ public class GetUserRolesGroupResponse
 {
     public int RoleGroupId { get; set; }
     public string Name { get; set; }
-    public bool UserType { get; set; }
+    public AppUserType UserType { get; set; }
 }

@@ -1,0 +1,48 @@
+using AutoMapper;
+using VelraNo.Application.DTOs.Requests.Departmetns;
+using VelraNo.Application.DTOs.Requests.User;
+using VelraNo.Application.DTOs.Responses.Clinic;
+using VelraNo.Application.DTOs.Responses.Doctor;
+using VelraNo.Application.DTOs.Responses.DoctorSetting;
+using VelraNo.Application.DTOs.Responses.Secretary;
+using VelraNo.Application.DTOs.Responses.User;
+using VelraNo.Application.Extensions;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.Departments;
+using VelraNo.Domain.Entities.RecentlyAdded;
+
+namespace VelraNo.Application.Mapping;
+
+/// <summary>
+/// The maps of the user, account, doctor and secretary services; members are matched by name
+/// unless a ForMember says otherwise. The picture, password and fingerprints of a user are set by
+/// hand after mapping, so the maps leave them alone.
+/// </summary>
+public class UserMappingProfile : Profile
+{
+    public UserMappingProfile()
+    {
+        CreateMap<UserForCreateDto, User>()
+            .ForMember(d => d.Picture, o => o.Ignore())
+            .ForMember(d => d.Password, o => o.Ignore());
+        CreateMap<UserForEditDto, User>()
+            .ForMember(d => d.Picture, o => o.Ignore())
+            .ForMember(d => d.Password, o => o.Ignore());
+        CreateMap<User, SecretaryListResponse>();
+
+        // One item per distinct user type, each with an empty center list that the login fills.
+        CreateMap<User, UserInfoForLoginResponse>()
+            .ForMember(d => d.UserTypes, o => o.MapFrom(s => s.UserTypes.Select(t => t.UserTypeId).Distinct()
+                .Select(t => new UserTypeForLoginResponse { Id = t, Name = t.GetDisplayName() }).ToList()));
+
+        CreateMap<Department, GetDepartmentResponse>();
+        CreateMap<Clinic, CenterResponse>()
+            .ForMember(d => d.IsClinic, o => o.MapFrom(s => true));
+        CreateMap<Office, CenterResponse>()
+            .ForMember(d => d.Name, o => o.MapFrom(s => s.Title))
+            .ForMember(d => d.IsClinic, o => o.MapFrom(s => false));
+
+        CreateMap<Doctor, DoctorDto>();
+        CreateMap<DoctorVitalSignSetting, DoctorVitalSignSettingForResponse>().ReverseMap();
+    }
+}
