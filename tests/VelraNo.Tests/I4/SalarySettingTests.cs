@@ -145,4 +145,24 @@ public class SalarySettingTests(I4Fixture fx)
         var receipt = await service.GetSalaryReceiptAsync(assistant.Id, 1403, 7);
         Assert.Equal(300_000, Assert.Single(receipt.Items, x => x.IsBenefit).Amount);
     }
+
+    [Fact]
+    public async Task Assistant_service_share_keeps_only_the_chosen_method_and_a_fixed_amount_cannot_pass_the_cost()
+    {
+        var assistant = await fx.SaveAsync(I4Fixture.NewUser("Parisa"));
+        var detail = await fx.SaveAsync(new CenterServiceDetail { ServiceDetail = new ServiceDetail { Title = "suture" }, ServiceCost = 500_000 });
+        UpdateAssistantSalarySettingDto Month(CenterServicePaymentMethodForProvider method, long amount) => new()
+        {
+            AssistantId = assistant.Id, Year = 1403, Month = 7, MonthlySalary = [], WorkedShift = new(),
+            CenterServices = [new() { ServiceDetailId = detail.ServiceDetailId, PaymentMethod = method, AssistantFinancialPercent = 30, AssistantFinancialAmount = amount }]
+        };
+
+        using var scope = fx.Scope();
+        var service = scope.ServiceProvider.GetRequiredService<IAssistantSalaryService>();
+        await Assert.ThrowsAsync<BadRequestException>(() => service.UpdateAssistantSalarySettingAsync(Month(CenterServicePaymentMethodForProvider.Amount, 600_000)));
+        await service.UpdateAssistantSalarySettingAsync(Month(CenterServicePaymentMethodForProvider.Percentage, 99));
+
+        var rule = await scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().AssistantCenterServices.SingleAsync(x => x.AssistantId == assistant.Id);
+        Assert.Equal((30m, (long?)null, 100m), (rule.AssistantFinancialPercent, rule.AssistantFinancialAmount, rule.CalculationBasisPercent));
+    }
 }
