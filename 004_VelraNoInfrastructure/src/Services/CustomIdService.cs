@@ -447,10 +447,10 @@ namespace VelraNo.Infrastructure.Services
             Ensure.ArgumentNotNull(getCustomIdObj, nameof(getCustomIdObj));
 
             var centerInfo = getCustomIdObj.CenterInfo ?? _centerService.GetCenterId();
-            // Finding an existing room number goes through FilterCenter on the room itself, while
-            // the next number is taken from the Department-based sequence.
+            // A room has no center of its own; it is found in the center through its Department,
+            // as the next number is.
             var lastIdCustomId = await _context.Rooms
-                .FilterCenter(centerInfo).FirstOrDefaultAsync(x => x.Id == getCustomIdObj.Id);
+                .Where(x => x.Department.ClinicId == centerInfo.ClinicId && x.Department.OfficeId == centerInfo.OfficeId).FirstOrDefaultAsync(x => x.Id == getCustomIdObj.Id);
             if (lastIdCustomId?.CustomId is not null and not 0)
             {
                 return (int)lastIdCustomId.CustomId;

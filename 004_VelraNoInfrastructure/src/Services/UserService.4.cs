@@ -22,7 +22,7 @@ public partial class UserService : IUserService, IScopedDependency
     /// under the first role added: doctors, then assistants, then secretaries. The counts in
     /// ExtraData are taken over the full merged list, not just the current page.
     /// </summary>
-    public async Task<PagedList<GetCenterUserDetailsResponse>> GetCenterUsersDetailPagedAsync(
+    public async Task<PagedList<GetCenterUserDetailsResponse>> GetCenterUsersDetailAsync(
         GetCenterUsersDetailPagedParamsRequestDto request)
     {
         Ensure.ArgumentNotNull(request, nameof(request));

@@ -3,7 +3,6 @@ using System.IdentityModel.Tokens.Jwt;
 using System.Security.Claims;
 using AutoMapper;
 using AutoMapper.QueryableExtensions;
-using VelraNo.Application.Contracts.Persistence;
 using DNTCommon.Web.Core;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
@@ -11,61 +10,30 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using Microsoft.IdentityModel.Tokens;
 using VelraNo.Application.Contracts.Services;
-using VelraNo.Application.DTOs.Identity;
-using VelraNo.Application.DTOs.Responses.Identity;
 using VelraNo.Application.DTOs.Responses.User;
-using VelraNo.Application.Features.Auth.Commands.Login;
-using VelraNo.Application.Features.Auth.Commands.Logout;
 using VelraNo.Domain.Common;
 using VelraNo.Domain.Entities;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Domain.Entities.RecentlyAdded;
-using VelraNo.Application.Services.Global;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Domain.Entities.JalaliCalender;
-using VelraNo.Domain.Entities.RelationTables;
 using VelraNo.Application.Helpers;
 using VelraNo.Application.DTOs.Requests.User;
-using VelraNo.Domain.Entities.Accountants;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Application.DTOs.Requests.Departmetns;
 using VelraNo.Application.DTOs.Responses.Clinic;
-using VelraNo.Shared.Helpers;
 using AutoMapper.Internal;
-using VelraNo.Domain.Common.Interfaces;
-using VelraNo.Application.EventBus.Events;
-using VelraNo.Application.Contracts.EventBus;
 
 namespace VelraNo.Infrastructure.Services
 {
     public partial class UserService : IUserService, IScopedDependency
     {
-        private readonly IApplicationDbContext _context;
-        private readonly IHttpContextAccessor _httpContextAccessor;
-        private readonly IMapper _mapper;
-        private readonly IConfiguration _config;
-        private readonly IGlobalService _globalService;
-
-        public UserService(IApplicationDbContext context,
-                           IHttpContextAccessor httpContextAccessor,
-                           IMapper mapper,
-                           IConfiguration config,
-                           IGlobalService globalService)
-        {
-            _context = context;
-            _httpContextAccessor = httpContextAccessor;
-            _mapper = mapper;
-            _config = config;
-            _globalService = globalService;
-        }
-
         /// <summary>
         /// Returns null for a null user. Each role block looks up its entry in the mapped UserTypes
         /// with First, which throws if that entry is missing, so the mapping must emit an entry for
         /// every role the user holds. Blocks only append to Centers, so a user with several roles
         /// gets a separate center list per role.
         /// </summary>
-        public async Task<UserInfoForLoginResponse?> UserInfoForLogin(User? user)
+        public async Task<UserInfoForLoginResponse?> GetUserInfoForLoginAsync(User? user)
         {
             if (user == null)
             {
@@ -90,7 +58,7 @@ namespace VelraNo.Infrastructure.Services
 
             if (user.IsDoctor())
             {
-                var doctor = result.UserTypes.First(x => x.Id == AppUserType.Doctors);
+                var doctor = result.UserTypes.First(x => x.Id == AppUserType.Doctor);
                 
                 // Rows are pulled first and grouped in memory after ToListAsync. Each group
                 // becomes one clinic holding all of this doctor's non-deleted departments there.
@@ -163,7 +131,7 @@ namespace VelraNo.Infrastructure.Services
 
             if (user.IsSecretary())
             {
-                var assistant = result.UserTypes.First(x => x.Id == AppUserType.Secretaries);
+                var assistant = result.UserTypes.First(x => x.Id == AppUserType.Secretary);
 
                 // Secretary departments are matched on SecretaryId against the user id, with
                 // soft-deleted links and clinics excluded.
@@ -228,7 +196,7 @@ namespace VelraNo.Infrastructure.Services
 
             if (user.IsAssistant())
             {
-                var secretary = result.UserTypes.First(x => x.Id == AppUserType.Assistants);
+                var secretary = result.UserTypes.First(x => x.Id == AppUserType.Assistant);
 
                 // A department counts only if the assistant has no AssistantDetails row for that
                 // exact ClinicId and OfficeId pair, or has one with WithoutLogin false. For
@@ -303,7 +271,7 @@ namespace VelraNo.Infrastructure.Services
                 // Accountant centers come from EmployeeCenters, so they list only the clinics and
                 // offices the user is assigned to. Departments come from the AutoMapper projection
                 // of each clinic.
-                var secretary = result.UserTypes.First(x => x.Id == AppUserType.Accountants);
+                var secretary = result.UserTypes.First(x => x.Id == AppUserType.Accountant);
 
                 // برای کار کردن include که بصورت ومت استفاده می شود باید در نهایت چیزی که فراخوانی می شود به یک تسک باشد یعنی مثلا باید از تولیست اسینک
                 
@@ -364,7 +332,7 @@ namespace VelraNo.Infrastructure.Services
                 // added above, so the same center can appear twice in that list.
                 if (user.IsAccountant())
                 {
-                    var accountant = result.UserTypes.First(x => x.Id == AppUserType.Accountants);
+                    var accountant = result.UserTypes.First(x => x.Id == AppUserType.Accountant);
 
                     accountant.Centers.AddRange(await _context.Clinics
                     .Include(x => x.Departments)
@@ -387,7 +355,7 @@ namespace VelraNo.Infrastructure.Services
             }
             else if (user.IsAdmin())
             {
-                var admin = result.UserTypes.First(x => x.Id == AppUserType.Admins);
+                var admin = result.UserTypes.First(x => x.Id == AppUserType.Admin);
                 
                 // Admin centers come from the user's EmployeeCenters rows, with soft-deleted links
                 // and centers excluded. City and State are included for the projection's location

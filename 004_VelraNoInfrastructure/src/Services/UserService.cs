@@ -228,10 +228,9 @@ public partial class UserService : IUserService, IScopedDependency
                     ProviderId = x.UserTypeId == AppUserType.Doctor
                         ? _context.Doctors.Where(x => x.UserId == user.Id).Select(x => x.Id).FirstOrDefault()
                         : x.UserTypeId == AppUserType.Secretary
-                            ? _context.Secretaries.Where(x => x.UserId == user.Id).Select(x => x.Id).FirstOrDefault()
+                            ? user.Id
                             : x.UserTypeId == AppUserType.Assistant
-                                ? _context.Assistants.Where(x => x.UserId == user.Id).Select(x => x.Id)
-                                    .FirstOrDefault()
+                                ? user.Id
                                 : null
                 }).ToList();
 
@@ -239,112 +238,6 @@ public partial class UserService : IUserService, IScopedDependency
         }
 
         return userInfo;
-    }
-
-    public async Task<PagedList<GetCenterUserDetailsResponse>> GetCenterUsersDetailAsync(
-        GetCenterUsersDetailPagedParamsRequestDto request)
-    {
-        var center = _centerService.GetCenterId();
-
-        var usersQuery = _context.Users
-            .Include(x => x.UserTypes)
-            .Include(x => x.Departments)
-            .Include(x => x.Doctors)
-            .ThenInclude(x => x.DoctorDepartments)
-            .Include(x => x.Secretaries)
-            .Include(x => x.SecretaryDepartments)
-            .Include(x => x.Assistants)
-            .Include(x => x.AssistantDepartments)
-            .FilterCenter(center)
-            .AsQueryable();
-
-        if (request.IsDeleted)
-            usersQuery = usersQuery.IgnoreQueryFilters();
-
-        if (!string.IsNullOrWhiteSpace(request.Parameter))
-        {
-            request.Parameter = request.Parameter.Trim();
-            usersQuery = usersQuery.Where(x =>
-                x.FirstName.Contains(request.Parameter) ||
-                x.LastName.Contains(request.Parameter) ||
-                x.NationalCode.Contains(request.Parameter) ||
-                x.UserName.Contains(request.Parameter) ||
-                x.Mobile.Contains(request.Parameter) ||
-                (request.Parameter.Contains(" ") && x.FirstName.Contains(request.Parameter.Split()[0]) &&
-                 x.LastName.Contains(request.Parameter.Split()[1]))
-            );
-        }
-
-        if (request.UserTypeId is > 0) usersQuery = usersQuery.Where(x => x.UserTypes.Any(u => u.UserTypeId == request.UserTypeId));
-
-        var userData = await usersQuery.Select(x => new
-            {
-                x.Id,
-                x.FirstName,
-                x.LastName,
-                x.UserName,
-                x.NationalCode,
-                x.Gender,
-                UserTypes = x.UserTypes.Select(x => x.UserTypeId).ToList(),
-                x.Departments,
-                x.Mobile,
-                x.Picture,
-                IsDeleted = x.IsDelete || x.UserTypes.All(x => x.IsDelete) || x.Doctors.All(x => x.IsDelete) ||
-                            x.Assistants.All(x => x.IsDelete) || x.Secretaries.All(x => x.IsDelete),
-                x.UniqueId,
-                x.Password,
-                x.IsDelete,
-                x.FingerPrintData,
-                x.FingerPrintImage,
-                DoctorId = x.Doctors.FirstOrDefault().Id,
-                AssistantId = x.Assistants.FirstOrDefault().Id,
-                SecretaryId = x.Secretaries.FirstOrDefault().Id,
-            })
-            .Select(u => new
-            {
-                User = new User
-                {
-                    Id = u.Id,
-                    FirstName = u.FirstName,
-                    LastName = u.LastName,
-                    UserName = u.UserName,
-                    NationalCode = u.NationalCode,
-                    Gender = u.Gender,
-                    Departments = u.Departments,
-                    Mobile = u.Mobile,
-                    Picture = u.Picture,
-                    IsDelete = u.IsDeleted,
-                    Password = u.Password,
-                    FingerPrintData = u.FingerPrintData,
-                    FingerPrintImage = u.FingerPrintImage,
-                },
-                UserType = ((AppUserType)(u.UserTypes.Any(x => x == AppUserType.Patient)
-                    ? AppUserType.Patient
-                    : u.UserTypes.First())),
-                IsDeleted = u.IsDeleted,
-                WithoutLogin = u.UniqueId == default || u.Password == default || u.IsDelete,
-                DoctorId = u.DoctorId,
-                AssistantId = u.AssistantId,
-                SecretaryId = u.SecretaryId
-            })
-            .ToPagedListAsync(request.PageNumber, request.PageSize);
-
-        if (request.DepartmentId.HasValue)
-        {
-            userData.Items = userData.Items
-                .Where(x => x.User.Departments.Any(u => u.DepartmentId == request.DepartmentId))
-                .ToList();
-        }
-
-        var userDetails = userData.Items
-            .Select(user => MapToCenterUserDetails(
-                user.User, user.UserType, user.IsDeleted, user.WithoutLogin))
-            .ToList();
-        return new PagedList<GetCenterUserDetailsResponse>(
-            userDetails,
-            userData.CurrentPage,
-            userData.ItemsPerPage,
-            userData.TotalItems);
     }
 
     private static GetCenterUserDetailsResponse MapToCenterUserDetails(User user, AppUserType userType,
