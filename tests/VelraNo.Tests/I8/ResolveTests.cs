@@ -21,6 +21,7 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
     [InlineData(typeof(IPatientGroupService))]
     [InlineData(typeof(IPanelAuthService))]
     [InlineData(typeof(IPatientRecordService))]
+    [InlineData(typeof(ICustomIdService))]
     public void The_service_resolves_from_the_start_container(Type contract)
     {
         using var scope = factory.Services.CreateScope();
