@@ -35,7 +35,7 @@ public partial class AccountService : IAccountService, IScopedDependency
         var roleGroups = await _userService.GetUserInfoForLoginAsync(userId);
 
         var userType =
-            roleGroups.UserTypes.FirstOrDefault(x => x.UserType == request.UserType);
+            roleGroups.UserTypes.FirstOrDefault(x => x.Id == request.UserType);
         if (userType == null)
         {
             throw new BadRequestException(
@@ -43,16 +43,16 @@ public partial class AccountService : IAccountService, IScopedDependency
         }
 
         // The clinic takes precedence. The office is only checked when no ClinicId is given.
-        // Centre ids are compared as strings against the user's login info.
+        // Centre ids are compared with the ids of the centers in the user's login info.
         if (request.ClinicId.HasValue)
         {
-            if (userType.Centers.Any(x => x.Id == request.ClinicId.ToString()) == false)
+            if (userType.Centers.Any(x => x.Id == request.ClinicId) == false)
             {
                 throw new BadRequestException(
                     $"کاربر مجوز ورود با نقش '{request.UserType.GetDisplayName()}' در این مرکز را ندارد");
             }
         }
-        else if (userType.Centers.Any(x => x.Id == request.OfficeId.ToString()) == false)
+        else if (userType.Centers.Any(x => x.Id == request.OfficeId) == false)
         {
             throw new BadRequestException(
                 $"کاربر مجوز ورود با نقش '{request.UserType.GetDisplayName()}' در این مرکز را ندارد");

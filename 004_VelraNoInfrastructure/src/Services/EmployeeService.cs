@@ -171,7 +171,7 @@ public class EmployeeService : IEmployeeService, IScopedDependency
         var employeeId = await _context.EmployeeCenters
             .FilterCenter(centerInfo)
             .Where(x => x.Id == request.Id)
-            .Select(x => x.EmployeeId)
+            .Select(x => (int?)x.EmployeeId)
             .FirstOrDefaultAsync();
         if (!employeeId.HasValue)
         {

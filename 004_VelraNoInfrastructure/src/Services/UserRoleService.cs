@@ -54,7 +54,7 @@ namespace VelraNo.Infrastructure.Services
             if (! await _context.Users.AnyAsync(x => x.Id == request.UserId))
                 throw new BadRequestException("اطلاعات کاربر یافت نشد" );
 
-            if (!await _context.UserType.AnyAsync(x => x.UserId == request.UserId && x.UserTypeId == (int)request.UserType))
+            if (!await _context.UserType.AnyAsync(x => x.UserId == request.UserId && x.UserTypeId == request.UserType))
                 throw new BadRequestException($"کاربر  نقشی با عنوان  '{request.UserType.GetDisplayName()}' ندارد" );
 
             var centerInfo = _centerService.GetCenterId();
@@ -103,7 +103,7 @@ namespace VelraNo.Infrastructure.Services
             if (! await _context.Users.AnyAsync(x => x.Id == request.UserId))
                 throw new BadRequestException("اطلاعات کاربر یافت نشد" );
 
-            if (!await _context.UserType.AnyAsync(x => x.UserId == request.UserId && x.UserTypeId == (int)request.UserType))
+            if (!await _context.UserType.AnyAsync(x => x.UserId == request.UserId && x.UserTypeId == request.UserType))
                 throw new BadRequestException($"کاربر  نقشی با عنوان  '{request.UserType.GetDisplayName()}' ندارد" );
 
             // The group id is checked without a center filter, so any existing group is accepted.
@@ -147,13 +147,13 @@ namespace VelraNo.Infrastructure.Services
             // The account's licence status is checked before any role data is read.
             await _licenseService.CheckAccountStatusAsync(centerInfo.ClinicId, centerInfo.OfficeId);
 
-            if (!await _context.UserType.AnyAsync(x => x.UserId == request.UserId && x.UserTypeId == (int)request.UserType))
+            if (!await _context.UserType.AnyAsync(x => x.UserId == request.UserId && x.UserTypeId == request.UserType))
                 throw new BadRequestException($"کاربر  نقشی با عنوان  '{request.UserType.GetDisplayName()}' ندارد");
 
             // An admin gets every role in the Roles table regardless of center, not the rows
             // stored for the user.
             if (request.UserType == AppUserType.Admin
-                && await _context.UserType.AnyAsync(x => x.UserId == request.UserId && x.UserTypeId == (int)AppUserType.Admin))
+                && await _context.UserType.AnyAsync(x => x.UserId == request.UserId && x.UserTypeId == AppUserType.Admin))
                 return await _context.Roles.Select(x => new GetUserRolesResponse
                 {
                     Name = x.Name,

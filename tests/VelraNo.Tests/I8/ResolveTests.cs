@@ -22,6 +22,7 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
     [InlineData(typeof(IPanelAuthService))]
     [InlineData(typeof(IPatientRecordService))]
     [InlineData(typeof(ICustomIdService))]
+    [InlineData(typeof(IAssistantDepartmentService))]
     public void The_service_resolves_from_the_start_container(Type contract)
     {
         using var scope = factory.Services.CreateScope();

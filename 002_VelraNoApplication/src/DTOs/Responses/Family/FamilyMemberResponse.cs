@@ -5,6 +5,10 @@ namespace VelraNo.Application.DTOs.Responses.Family;
 public class FamilyMemberResponse
 {
 	public int Id { get; set; }
+	/// <summary>
+	/// The member's user id, read when a family is saved.
+	/// </summary>
+	public int MemberId { get; set; }
 	public int? PatientId { get; set; }
 	public string FirstName { get; set; }
 	public string LastName { get; set; }
