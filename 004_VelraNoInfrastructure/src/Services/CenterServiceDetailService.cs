@@ -955,7 +955,7 @@ public class CenterServiceDetailService : ICenterServiceDetailService, IScopedDe
         }
 
         var contractService = contract?.Services?.FirstOrDefault(x => x.ServiceDetailId == serviceDetailId);
-        if (contractService?.Price > 0 && contract.CalculationOrderType == SupplementInsuranceCalculationOrderType.UseContractFixedPrice)
+        if (contractService?.Price > 0 && contract.CalculationOrderType == SupplementInsuranceCalculationOrderType.WithSupplementTariff)
         {
             serviceCost = contractService.Price * requestCount;
         }
@@ -979,14 +979,14 @@ public class CenterServiceDetailService : ICenterServiceDetailService, IScopedDe
         long discountAmountForSupplementaryInsurance = serviceCost * contract.DiscountPercentForSupplementInsurance / 100;
         switch (contract.CalculationOrderType)
         {
-            case SupplementInsuranceCalculationOrderType.Second:
+            case SupplementInsuranceCalculationOrderType.WithBaseInsurance:
                 mostImportantShare = pShare;
                 break;
-            case SupplementInsuranceCalculationOrderType.First:
-            case SupplementInsuranceCalculationOrderType.UseContractFixedPrice:
+            case SupplementInsuranceCalculationOrderType.SupplementWithBaseInsurance:
+            case SupplementInsuranceCalculationOrderType.WithSupplementTariff:
                 mostImportantShare = serviceCost;
                 break;
-            case SupplementInsuranceCalculationOrderType.LastStep:
+            case SupplementInsuranceCalculationOrderType.WithBaseInsuranceUnlimited:
                 return (0, pShare, contractDiscountAmount, false, discountAmountForSupplementaryInsurance);
             default:
                 mostImportantShare = serviceCost - discountAmountForSupplementaryInsurance;
@@ -999,13 +999,13 @@ public class CenterServiceDetailService : ICenterServiceDetailService, IScopedDe
         {
             switch (contract.CalculationType)
             {
-                case SupplementaryInsuranceContractType.Percent:
+                case SupplementaryInsuranceContractType.Percentage:
                     share = (mostImportantShare * (long?)contractService.SupplementInsurancePercent ?? 0) / 100;
                     break;
-                case SupplementaryInsuranceContractType.Fixed:
+                case SupplementaryInsuranceContractType.FixAmount:
                     share = (contractService.SupplementInsuranceFixedAmount * (long)requestCount) ?? 0;
                     break;
-                case SupplementaryInsuranceContractType.PercentByPercent:
+                case SupplementaryInsuranceContractType.PercentageWithFixAmount:
                     share = (((mostImportantShare * (long?)contractService.SupplementInsurancePercent ?? 0) / 100)
                            >= contractService.SupplementInsurancePaymentCeiling)
                            ? contractService.SupplementInsurancePaymentCeiling ?? 0
@@ -1018,7 +1018,7 @@ public class CenterServiceDetailService : ICenterServiceDetailService, IScopedDe
                 share = limitOfSupplementaryinsuranceAmount;
             }
 
-            if (contract.CalculationOrderType == SupplementInsuranceCalculationOrderType.LastStepBeforeAfterTariff)
+            if (contract.CalculationOrderType == SupplementInsuranceCalculationOrderType.WithOutBaseInsurance)
             {
                 return (0, share - contractDiscountAmount, contractDiscountAmount, true, discountAmountForSupplementaryInsurance);
             }
@@ -1184,7 +1184,7 @@ public class CenterServiceDetailService : ICenterServiceDetailService, IScopedDe
             .Where(x => x.Id == centerServiceDetailId).ExecuteUpdateAsync(s => s.SetProperty(x => x.HasQuestionnaire, x => !x.HasQuestionnaire));
     }
 
-    public async Task<(int Id, string Title)> GetById(BaseCenterDto centerInfo, int centerServiceDetailId)
+    public async Task<(int, string)> GetById(BaseCenterDto centerInfo, int centerServiceDetailId)
     {
         var service = await _context.CenterServiceDetails.FilterCenter(centerInfo)
                                          .Where(x => x.Id == centerServiceDetailId)
@@ -1198,7 +1198,7 @@ public class CenterServiceDetailService : ICenterServiceDetailService, IScopedDe
         return (service.ServiceDetailId, service.Title);
     }
 
-    public async Task<(string Title, bool ChangeablePrice)?> GetById(int centerServiceDetailId)
+    public async Task<(string, bool)?> GetById(int centerServiceDetailId)
     {
         var service = await _context.CenterServiceDetails.Where(x => x.Id == centerServiceDetailId)
                                                  .Select(x => new

@@ -218,7 +218,7 @@ public class InsuranceContractService : IInsuranceContractService, IScopedDepend
                     InsurancePercent = item.InsurancePercent,
                     InsurancePaymentCeiling = item.InsurancePaymentCeiling,
                     PatientPercent = 100 - item.InsurancePercent,
-                    PaymentMethod = ComputingDoctorServiceAmountType.Percent,
+                    PaymentMethod = ComputingDoctorServiceAmountType.PercentOfAmount,
                     ServiceDetailId = item.ServiceDetailId,
                     FeedBackAmount = item.FeedBackAmount,
                     Teeth = serviceTeeth,
@@ -496,7 +496,7 @@ public class InsuranceContractService : IInsuranceContractService, IScopedDepend
             };
         }
 
-        CenterTariffService? diffCenterTariffPrice = null;
+        Domain.Entities.CenterService.CenterTariffService? diffCenterTariffPrice = null;
         if (request.DiffCenterTariffId != null)
         {
             diffCenterTariffPrice = await _context.CenterTariffServices

@@ -12,7 +12,7 @@ using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Responses.PagedList;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Shared.Exceptions;
+using ExceptionResult = VelraNo.Application.Exceptions.BadRequestException;
 
 namespace VelraNo.Infrastructure.Services;
 

@@ -35,7 +35,7 @@ public class ServiceDetailService : IServiceDetailService, IScopedDependency
         var servicesQueryable = GetQuery(request);
         var result = await servicesQueryable
             .OrderByDescending(x => x.CreateDate)
-            .ToPagedList(_mapper.ConfigurationProvider, request.PageNumber, request.PageSize);
+            .ToPagedList<ServiceDetail, ServiceDetailsListResponse>(_mapper.ConfigurationProvider, request.PageNumber, request.PageSize);
         return result;
     }
 

@@ -108,7 +108,7 @@ public class SupplementInsuranceContractService : ISupplementInsuranceContractSe
         var response = _mapper.Map<GetSupplementaryInsuranceContractsByIdResponse>(supplementaryInsuranceContract);
 
         //set the insurance discount for FE
-        response.Services.ForEach(x => x.DiscountPercentForSupplementInsurance = response.DiscountPercentForSupplementInsurance);
+        response.Services.ToList().ForEach(x => x.DiscountPercentForSupplementInsurance = response.DiscountPercentForSupplementInsurance);
 
         return response;
     }
@@ -165,7 +165,7 @@ public class SupplementInsuranceContractService : ISupplementInsuranceContractSe
                 EndDate = today,
                 MainCenterTariffId = 0,
                 Comment = string.Empty,
-                CalculationType = SupplementaryInsuranceContractType.Percent,
+                CalculationType = SupplementaryInsuranceContractType.Percentage,
                 UnlimitedPayment = false,
                 SupplementaryInsuranceName = string.Empty,
                 MainCenterTariffName = string.Empty,
