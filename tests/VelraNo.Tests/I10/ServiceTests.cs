@@ -1,0 +1,99 @@
+using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.ServiceDetailUnit;
+using VelraNo.Application.DTOs.Requests.UiSetting;
+using VelraNo.Application.DTOs.Requests.WiseText;
+using VelraNo.Application.Exceptions;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Domain.Repository;
+using VelraNo.Shared.AppEnums;
+
+namespace VelraNo.Tests.I10;
+
+[Collection("I10")]
+public class ServiceTests(I10Fixture fx)
+{
+    private static User NewUser(AppUserType type) => new()
+    {
+        FirstName = "Test", LastName = "User", NationalCode = Guid.NewGuid().ToString("N")[..10], UniqueId = Guid.NewGuid(),
+        UserTypes = [new UserType { UserTypeId = type }]
+    };
+
+    [Fact]
+    public async Task An_admin_adds_and_toggles_a_wise_text_and_the_cached_list_follows()
+    {
+        var admin = await fx.SaveAsync(NewUser(AppUserType.Admin));
+        using var scope = fx.Scope(admin.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IWiseTextService>();
+        await service.GetAsync();
+
+        var text = await service.AddAsync(new AddWiseTextDto { Text = "patience" });
+        Assert.Contains(await service.GetAsync(), x => x.Id == text.Id && !x.IsDelete);
+
+        await service.ToggleAsync(text.Id);
+        Assert.True((await service.GetById(text.Id)).IsDelete);
+    }
+
+    [Fact]
+    public async Task A_user_who_is_not_an_admin_cannot_add_a_wise_text()
+    {
+        var doctor = await fx.SaveAsync(NewUser(AppUserType.Doctor));
+        using var scope = fx.Scope(doctor.Id);
+
+        await Assert.ThrowsAsync<BadRequestException>(() =>
+            scope.ServiceProvider.GetRequiredService<IWiseTextService>().AddAsync(new AddWiseTextDto { Text = "x" }));
+    }
+
+    [Fact]
+    public async Task A_user_interface_setting_is_kept_per_user_and_a_blank_update_changes_nothing()
+    {
+        var user = await fx.SaveAsync(NewUser(AppUserType.Secretary));
+        using var scope = fx.Scope(user.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IUiSettingService>();
+
+        await service.UpdateAsync(new UpdateUiSettingDto { UserId = user.Id, BrowserAppearanceSetting = "{\"theme\":\"dark\"}" });
+        await service.UpdateAsync(new UpdateUiSettingDto { UserId = user.Id, BrowserAppearanceSetting = " ", QuickAccessLinks = "" });
+
+        Assert.Equal("{\"theme\":\"dark\"}", (await service.GetAsync(user.Id)).BrowserAppearanceSetting);
+        Assert.Null((await service.GetAsync(user.Id + 100000)).BrowserAppearanceSetting);
+    }
+
+    [Fact]
+    public async Task A_service_unit_belongs_to_the_office_that_made_it_and_toggles_its_state()
+    {
+        var city = new City { Name = "Shiraz", State = new State { Name = "Fars", Organization = new Organization { Name = "Health" } } };
+        var office = await fx.SaveAsync(new Office { Title = "North", City = city });
+        var other = await fx.SaveAsync(new Office { Title = "South", CityId = office.CityId });
+        using var scope = fx.Scope(officeId: office.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IServiceDetailUnitService>();
+
+        var unit = await service.CreateAsync(new CreateServiceDetailUnitDto { Name = "mg/dL" });
+        await service.ToggleAsync(unit.Id);
+        Assert.True((await service.GetByIdAsync(unit.Id)).IsDelete);
+
+        using var otherScope = fx.Scope(officeId: other.Id);
+        await Assert.ThrowsAsync<BadRequestException>(() =>
+            otherScope.ServiceProvider.GetRequiredService<IServiceDetailUnitService>().GetByIdAsync(unit.Id));
+    }
+
+    [Fact]
+    public async Task Dapper_runs_sql_with_its_values_as_parameters_on_the_database()
+    {
+        using var scope = fx.Scope();
+        var dapper = scope.ServiceProvider.GetRequiredService<IDapperRepository>();
+
+        Assert.Equal(42, await dapper.QueryFirstOrDefaultAsync<int>("select @x + 1", new { x = 41 }));
+    }
+
+    [Fact]
+    public void The_cache_keeps_a_value_until_it_is_cleared()
+    {
+        var cache = fx.Factory.Services.GetRequiredService<ICacheService>();
+        cache.Set("i10-key", 7, 5);
+        Assert.True(cache.TryGetValue("i10-key", out int value) && value == 7);
+
+        cache.Clear("i10-key");
+        Assert.False(cache.TryGetValue("i10-key", out int _));
+    }
+}
