@@ -136,7 +136,7 @@ public class CenterTariffService(
         await context.SaveChangesAsync();
         await albenorLogService.AddLogsAsync(new AddLogDto()
         {
-            LogType = PrilalorLogType.CenterTariffInsert,
+            LogType = PrilalorLogType.CreateCenterTariff,
             Description = addCenterTriffDto.Title,
             CenterTariffId = dto.Id
         });
@@ -196,10 +196,10 @@ public class CenterTariffService(
                     currentService.Price = itemDto.Price ??
                                            throw new BadRequestException("قیمت خدمت تعرفه وارد نشده است");
                     currentService.ServiceDetailId = itemDto.ServiceDetailId;
-                    currentService.TechnicalKCost = null;
-                    currentService.ProfessionalKCost = null;
-                    currentService.AnesthesiologistKCost = null;
-                    currentService.DentalKCost = null;
+                    currentService.TechnicalKCost = 0;
+                    currentService.ProfessionalKCost = 0;
+                    currentService.AnesthesiologistKCost = 0;
+                    currentService.DentalKCost = 0;
                 }
                 else
                 {
@@ -330,7 +330,7 @@ public class CenterTariffService(
 
         await albenorLogService.AddLogsAsync(new AddLogDto()
         {
-            LogType = PrilalorLogType.CenterTariffUpdate,
+            LogType = PrilalorLogType.UpdateCenterTariff,
             Description = updateCenterTraiffDto.Title,
             CenterTariffId = updateCenterTraiffDto.Id
         });
@@ -408,7 +408,7 @@ public class CenterTariffService(
         await context.SaveChangesAsync();
         await albenorLogService.AddLogsAsync(new AddLogDto()
         {
-            LogType = PrilalorLogType.CenterTariffDelete,
+            LogType = PrilalorLogType.DeleteCenterTariff,
             Description = data.Title,
             CenterTariffId = data.Id
         });

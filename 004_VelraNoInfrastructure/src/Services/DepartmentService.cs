@@ -108,7 +108,7 @@
             var data = new Department()
             {
                 Title = name,
-                Type = DepartmentType.Plus
+                Type = DepartmentType.General
             };
             data.SetCenter(centerInfo);
             _context.Departments.Add(data);

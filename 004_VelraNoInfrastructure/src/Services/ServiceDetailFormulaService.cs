@@ -73,7 +73,7 @@ namespace VelraNo.Infrastructure.Services
                 await ValidateNodesAsync(request.Nodes);
 
                 // حذف نودهای قدیمی
-                _context.FormulaNodes.RemoveRange(formula.Nodes);
+                _context.Set<FormulaNode>().RemoveRange(formula.Nodes);
 
                 await CreateFormulaNodesAsync(formula, request.Nodes);
 

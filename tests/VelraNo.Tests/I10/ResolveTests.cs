@@ -11,12 +11,12 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
     [
         "AllergiesService", "AppSettingJsonService", "AutomationService", "AwarenessMethodService", "BankService",
         "BodyOrganService", "BookletService", "CacheKeyService", "CacheService", "CenterParaClinicReportSettingService",
-        "CustomLabWorkListService", "DentalService", "DepartmentServiceDetailGroupService", "DiseaseService",
+        "CustomLabWorkListService", "DentalService", "DepartmentService", "DepartmentServiceDetailGroupService", "DiseaseService",
         "EducationService", "FavoriteDrugService", "FavoritePraClinicService", "GeneralHealthInfoAttributeService",
         "GeneralHealthInfoCategoryService", "GeneralHealthInfoGroupService", "GeneralHealthInfoService",
         "InsuranceFundsService", "InsuranceFundsSubsidyService", "InsuranceService", "InterestsService", "IranCities",
         "LaboratoryNormLabelService", "MaritalStatusService", "MedicalConsentTemplateService", "OrganizationService",
-        "ParaClinicReportTemplateService", "ParaClinicReportTypeService", "ParaClinicsService",
+        "ParaClinicReportTemplateService", "ParaClinicReportTypeService", "ParaClinicsService", "PrescribeLaboratoryService",
         "RelatedImageGroupService", "ServiceDetailLabelService",
         "ServiceDetailUnitService", "ServiceResultService", "SharedArchiveService", "SharedFolderService",
         "SupplementaryInsuranceService", "UiSettingService", "WiseTextService"
