@@ -38,7 +38,7 @@ public class ScheduledTaskService : IScheduledTaskService, IScopedDependency
 
     public async Task SendDailyReportSmsAsync(DateTime date)
     {
-        var list = await _context.CenterSettings.Where(x => x.DailyReport.SendSummaryReportSms)
+        var list = await _context.CenterSettings.AsNoTracking().Where(x => x.DailyReport.SendSummaryReportSms)
             .Select(x => new
             {
                 DailyReport = x.DailyReport,
