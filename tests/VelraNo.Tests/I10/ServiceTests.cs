@@ -1,5 +1,7 @@
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.Departmetns;
+using VelraNo.Application.DTOs.Requests.PrescribedLaboratory;
 using VelraNo.Application.DTOs.Requests.ServiceDetailUnit;
 using VelraNo.Application.DTOs.Requests.UiSetting;
 using VelraNo.Application.DTOs.Requests.WiseText;
@@ -7,6 +9,7 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Domain.Repository;
+using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.I10;
@@ -84,6 +87,31 @@ public class ServiceTests(I10Fixture fx)
         var dapper = scope.ServiceProvider.GetRequiredService<IDapperRepository>();
 
         Assert.Equal(42, await dapper.QueryFirstOrDefaultAsync<int>("select @x + 1", new { x = 41 }));
+    }
+
+    [Fact(Skip = "Department -> GetDepartmentResponse map not written yet (REQ I10-to-002)")]
+    public async Task A_department_made_for_the_app_is_general_and_is_found_only_in_its_center()
+    {
+        var city = new City { Name = "Tabriz", State = new State { Name = "Azarbaijan", Organization = new Organization { Name = "Health" } } };
+        var office = await fx.SaveAsync(new Office { Title = "East", City = city });
+        using var scope = fx.Scope(officeId: office.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IDepartmentService>();
+
+        var department = await service.CreateForAppAsync("Reception", new BaseCenterDto(null, office.Id));
+        Assert.Equal(DepartmentType.General, (await service.GetByIdAsync(department.Id)).Type);
+
+        using var noCenter = fx.Scope();
+        await Assert.ThrowsAsync<BadRequestException>(() =>
+            noCenter.ServiceProvider.GetRequiredService<IDepartmentService>().GetByIdAsync(department.Id));
+    }
+
+    [Fact]
+    public async Task A_laboratory_prescription_without_tests_is_refused()
+    {
+        using var scope = fx.Scope();
+        var service = scope.ServiceProvider.GetRequiredService<IPrescribeLaboratoryService>();
+
+        await Assert.ThrowsAsync<BadRequestException>(() => service.AddAsync(new AddPrescribedLaboratoryDto { ReceptionId = 1 }));
     }
 
     [Fact]
