@@ -25,6 +25,13 @@ public class InsuranceContractServiceResponse
     public long? DiffPrice { get; set; }
     public bool IsDelete { get; set; }
     public long FeedBackAmount { get; set; }
+    public bool IsDiscountable { get; set; }
+    public decimal Score { get; set; }
+    public long? Price { get; set; }
+    public long TechnicalKPrice { get; set; }
+    public long ProfessionalKPrice { get; set; }
+    public long AnesthesiologistKPrice { get; set; }
+    public long DentalKPrice { get; set; }
 
     public string ServiceName { get; set; }
     public string? ServiceDetailNationalCode { get; set; }
