@@ -9,17 +9,25 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
     // The I10 services in the build, by class name.
     private static readonly string[] Group =
     [
-        "AllergiesService", "AppSettingJsonService", "AutomationService", "AwarenessMethodService", "BankService",
-        "BodyOrganService", "BookletService", "CacheKeyService", "CacheService", "CenterParaClinicReportSettingService",
-        "CustomLabWorkListService", "DentalService", "DepartmentService", "DepartmentServiceDetailGroupService", "DiseaseService",
-        "EducationService", "FavoriteDrugService", "FavoritePraClinicService", "GeneralHealthInfoAttributeService",
-        "GeneralHealthInfoCategoryService", "GeneralHealthInfoGroupService", "GeneralHealthInfoService",
-        "InsuranceFundsService", "InsuranceFundsSubsidyService", "InsuranceService", "InterestsService", "IranCities",
-        "LaboratoryNormLabelService", "MaritalStatusService", "MedicalConsentTemplateService", "OrganizationService",
-        "ParaClinicReportTemplateService", "ParaClinicReportTypeService", "ParaClinicsService", "PrescribeLaboratoryService",
-        "RelatedImageGroupService", "ServiceDetailLabelService",
-        "ServiceDetailUnitService", "ServiceResultService", "SharedArchiveService", "SharedFolderService",
-        "SupplementaryInsuranceService", "UiSettingService", "WiseTextService"
+        "AllergiesService", "AppSettingJsonService", "AppSettingService", "AutomationService",
+        "AwarenessMethodService", "BankService", "BodyOrganService", "BookletService", "CacheKeyService",
+        "CacheService", "CenterParaClinicReportSettingService", "CityService",
+        "CustomLabWorkListService", "DentalService", "DentalStatusService", "DepartmentService",
+        "DepartmentServiceDetailGroupService", "DiseaseService", "DrugInterferenceService", "DrugsService",
+        "EducationService", "ExpertiseCustomCodeService", "FavoriteDrugService", "FavoritePraClinicService",
+        "GeneralHealthInfoAttributeService", "GeneralHealthInfoCategoryService",
+        "GeneralHealthInfoGroupService", "GeneralHealthInfoService", "InsuranceFundsService",
+        "InsuranceFundsSubsidyService", "InsuranceService", "InterestsService", "IranCities", "LabNormValueService",
+        "LaboratoryNormLabelService", "MaritalStatusService", "MedicalCertificateService",
+        "MedicalConsentTemplateService", "MedicalConsentsService", "MedicalTestService",
+        "OrganizationService", "ParaClinicReportTemplateService",
+        "ParaClinicReportTypeService", "ParaClinicsService", "PrescribeGroupParaClinicService",
+        "PrescribeLaboratoryService", "RelatedImageGroupService", "RelatedImageService",
+        "ServiceDetailCustomCodeService", "ServiceDetailGroupService", "ServiceDetailLabelService",
+        "ServiceDetailService", "ServiceDetailSettingService", "ServiceDetailStepService", "ServiceDetailUnitService",
+        "ServiceResultService", "SharedArchiveService", "SharedFolderService",
+        "StateService", "StaticDataService", "SupplementaryInsuranceService", "TextLaboratoryService",
+        "UiSettingService", "VisitImageTemplateService", "VisitNoteService", "VitalSignService", "WiseTextService"
     ];
 
     [Fact]
