@@ -130,4 +130,45 @@ public static class DateTimeExtensions
     {
         return date?.ToMunicipalityDate() ?? string.Empty;
     }
+
+    /// <summary>
+    /// The Persian (Jalali) date as text, yyyy/MM/dd.
+    /// </summary>
+    public static string ToPersianDateString(this DateTime date)
+    {
+        return date.ToJalaliDate();
+    }
+
+    /// <summary>
+    /// The day of the week of the date.
+    /// </summary>
+    public static DayOfWeek ToDayOfWeek(this DateTime date)
+    {
+        return date.DayOfWeek;
+    }
+
+    /// <summary>
+    /// The Jalali year, month and day of the date, and its yyyy/MM/dd text as Date.
+    /// </summary>
+    public static (int Year, int Month, int Day, string Date) ToShamsi(this DateTime date)
+    {
+        return (Calendar.GetYear(date), Calendar.GetMonth(date), Calendar.GetDayOfMonth(date), date.ToJalaliDate());
+    }
+
+    /// <summary>
+    /// A number of minutes as a duration, e.g. 15.Minutes() is a quarter of an hour; it is used
+    /// as a TimeSpan or through its Period.
+    /// </summary>
+    public static MinuteDuration Minutes(this int minutes)
+    {
+        return new MinuteDuration(TimeSpan.FromMinutes(minutes));
+    }
+}
+
+/// <summary>
+/// A duration given in minutes; Period is the TimeSpan it stands for.
+/// </summary>
+public readonly record struct MinuteDuration(TimeSpan Period)
+{
+    public static implicit operator TimeSpan(MinuteDuration duration) => duration.Period;
 }

@@ -1,6 +1,7 @@
 using AutoMapper;
 using VelraNo.Application.DTOs.Requests.CenterSetting;
 using VelraNo.Application.DTOs.Requests.Clinic;
+using VelraNo.Application.DTOs.Requests.Departmetns;
 using VelraNo.Application.DTOs.Requests.Office;
 using VelraNo.Application.DTOs.Requests.PrescribeDrug;
 using VelraNo.Application.DTOs.Responses.CenterService;
@@ -10,6 +11,7 @@ using VelraNo.Application.DTOs.Responses.PrescribeDrugs;
 using VelraNo.Application.DTOs.Responses.ReasonForReference;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
+using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
 
 namespace VelraNo.Application.Mapping;
@@ -43,6 +45,9 @@ public class ClinicMappingProfile : Profile
 
         CreateMap<VelraNo.Domain.Entities.CenterService.CenterTariffService, CenterTariffServiceResponse>();
         CreateMap<CenterTariffServiceResponse, CenterTariffServiceResponseExportToExcel>();
+
+        CreateMap<AddDepartmentDto, Department>();
+        CreateMap<UpdateDepartmentDto, Department>();
 
         CreateMap<Drugs, GetDrugsResponse>();
         CreateMap<ReasonForReference, ReasonForReferenceForResponse>();

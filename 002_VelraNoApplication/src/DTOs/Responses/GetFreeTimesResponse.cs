@@ -3,5 +3,5 @@ namespace VelraNo.Application.DTOs.Responses;
 public class GetFreeTimesResponse
 {
     public DateOnly Date { get; set; }
-    public string Times { get; set; }
+    public List<TimeSpan> Times { get; set; }
 }

@@ -8,8 +8,8 @@ public class GetTreatmentReportResponse
     public string? PatientName { get; set; }
     public DateTime CreateDate { get; set; }
     public int NumberOfTreatmentTimes { get; set; }
-    public string NumberOfDeliveredTimes { get; set; }
-    public string NumberOfOverdueTimes { get; set; }
+    public int NumberOfDeliveredTimes { get; set; }
+    public int NumberOfOverdueTimes { get; set; }
     public string TreatmentPeriodTitle { get; set; }
-    public ICollection<TreatmentPeriodLog> Logs { get; set; }
+    public IEnumerable<TreatmentReportLogResponse> Logs { get; set; }
 }

@@ -18,6 +18,8 @@ public class CenterSettingDto
     public bool SendSmsAfterReception { get; set; }
     public int DisableOperationBeforeEndOperationInMinute { get; set; }
     public bool? SendSurveySms { get; set; }
+    public int? HowManyMinutesToVisitFortNonPatientService { get; set; }
+    public int? HowManyMinutesToVisitForPatientService { get; set; }
     public bool? CreateDefaultInsuranceContracts { get; set; }
     public AppEnums.VisitPageVersion? VisitPageVersion { get; set; }
     public ElectronicPrescribe ElectronicPrescribe { get; set; }

@@ -3,6 +3,6 @@ namespace VelraNo.Application.DTOs.Requests.OnlineReserveTime;
 public class OnlineReserveTimeSendConfirmationSmsDto
 {
     public string Mobile { get; set; }
-    public string CenterType { get; set; }
+    public CenterType CenterType { get; set; }
     public int CenterId { get; set; }
 }

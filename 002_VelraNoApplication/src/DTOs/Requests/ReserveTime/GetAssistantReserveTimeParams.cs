@@ -11,6 +11,7 @@ public class GetAssistantReserveTimeParams
     /// کد دستیار
     /// </summary>
     public int AssistantId { get; set; }
+    public int? CenterAssistantShiftRangeId { get; set; }
 
     /// <summary>
     /// تاریخ درخواستی

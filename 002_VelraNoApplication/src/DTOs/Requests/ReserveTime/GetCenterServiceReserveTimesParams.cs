@@ -4,6 +4,7 @@ public class GetCenterServiceReserveTimesParams
 {
     public int ServiceDetailId { get; set; }
     public int? DepartmentId { get; set; }
+    public DateTime InputDate { get; set; }
     /// <summary>
     /// Defaults to 1 when omitted. No range check applies.
     /// </summary>

@@ -14,6 +14,9 @@ namespace VelraNo.Application.DTOs.Requests.ReserveTime
         /// Has no initializer, so it is null unless set.
         /// </summary>
         public DeviceDto Device { get; set; }
+        public string Title { get; set; }
+        public decimal Price { get; set; }
+        public bool IsActive { get; set; }
     }
 
     public class DeviceDto

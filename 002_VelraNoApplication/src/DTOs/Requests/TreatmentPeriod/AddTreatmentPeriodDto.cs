@@ -8,6 +8,6 @@ public class AddTreatmentPeriodDto
     public int? ReasonForReferenceId { get; set; }
     public int? DiseaseId { get; set; }
     public int PatientId { get; set; }
-    public List<DoctorReserveTime> TreatmentPeriodTimes { get; set; }
-    public ICollection<TreatmentPeriodTempTime> TreatmentPeriodTempTimes { get; set; }
+    public List<TreatmentPeriodTimesDto> TreatmentPeriodTimes { get; set; }
+    public List<TreatmentPeriodTempTimeDto> TreatmentPeriodTempTimes { get; set; }
 }

@@ -3,5 +3,5 @@ namespace VelraNo.Application.DTOs.Requests.TreatmentPeriod;
 public class AddTreatmentPeriodTimesDto
 {
     public int? TreatmentPeriodId { get; set; }
-    public List<DoctorReserveTime> TreatmentPeriodTimes { get; set; }
+    public List<TreatmentPeriodTimesDto> TreatmentPeriodTimes { get; set; }
 }

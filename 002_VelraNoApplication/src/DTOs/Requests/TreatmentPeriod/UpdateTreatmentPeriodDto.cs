@@ -2,10 +2,7 @@ using VelraNo.Domain.Entities.Physiotherapy;
 
 namespace VelraNo.Application.DTOs.Requests.TreatmentPeriod;
 
-public class UpdateTreatmentPeriodDto
+public class UpdateTreatmentPeriodDto : AddTreatmentPeriodDto
 {
-    public List<DoctorReserveTime> TreatmentPeriodTimes { get; set; }
     public int Id { get; set; }
-    public ICollection<TreatmentPeriodTempTime> TreatmentPeriodTempTimes { get; set; }
-    public int PatientId { get; set; }
 }

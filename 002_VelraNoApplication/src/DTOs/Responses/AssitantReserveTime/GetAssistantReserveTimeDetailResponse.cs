@@ -36,5 +36,8 @@ namespace VelraNo.Application.DTOs.Responses.AssitantReserveTime
         public bool? IsConfirmed { get; set; }
         public string Comment { get; set; }
         public string CreatorFullName { get; set; }
+        public bool IsReserved { get; set; }
+        public bool IsPassedDate { get; set; }
+        public string Date { get; set; }
     }
 }

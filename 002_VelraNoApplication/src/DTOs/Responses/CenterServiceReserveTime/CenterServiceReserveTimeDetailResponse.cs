@@ -2,24 +2,24 @@ namespace VelraNo.Application.DTOs.Responses.CenterServiceReserveTime;
 
 public class CenterServiceReserveTimeDetailResponse
 {
-    public int Id { get; set; }
+    public int? Id { get; set; }
     public TimeSpan Time { get; set; }
     public string? Comment { get; set; }
     public string? PatientName { get; set; }
     public string PatientMobile { get; set; }
-    public int PatientId { get; set; }
+    public int? PatientId { get; set; }
     public bool IsReserved { get; set; }
     public int ShiftRangeId { get; set; }
-    public int? GroupId { get; set; }
-    public DateTime ReceiveTime { get; set; }
-    public bool IsSentRequestReceiveMessage { get; set; }
-    public bool IsConfirmSelfReferral { get; set; }
-    public bool IsRequestToPrintSelfReferral { get; set; }
+    public Guid? GroupId { get; set; }
+    public DateTime? ReceiveTime { get; set; }
+    public bool? IsSentRequestReceiveMessage { get; set; }
+    public bool? IsConfirmSelfReferral { get; set; }
+    public bool? IsRequestToPrintSelfReferral { get; set; }
     public string GuestFirstName { get; set; }
     public string GuestLastName { get; set; }
     public string GuestMobile { get; set; }
     public string GuestNationalCode { get; set; }
-    public bool IsImagingDelayed { get; set; }
+    public bool? IsImagingDelayed { get; set; }
     public bool IsArrived { get; set; }
     public bool? IsConfirmed { get; set; }
     public bool IsActive { get; set; }
@@ -39,4 +39,5 @@ public class CenterServiceReserveTimeDetailResponse
     public bool IsVisited { get; set; }
     public string PatientNationalCode { get; set; }
     public int? PatientCustomId { get; set; }
+    public bool IsGroupReserveTime { get; set; }
 }

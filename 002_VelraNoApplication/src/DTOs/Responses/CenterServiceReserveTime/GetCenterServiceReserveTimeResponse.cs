@@ -1,11 +1,10 @@
-using VelraNo.Application.DTOs.Responses.AssitantReserveTime;
 using VelraNo.Application.DTOs.Responses.SharedFolder;
 
 namespace VelraNo.Application.DTOs.Responses.CenterServiceReserveTime;
 
 public class GetCenterServiceReserveTimeResponse
 {
-    public List<AssistantReserveTimeDay> Days { get; set; }
+    public List<CenterServiceReserveTimeDay> Days { get; set; }
     public int ServiceDetailId { get; set; }
     public List<SharedFolderUserResponse> Users { get; set; }
     public int ItemCount { get; set; }

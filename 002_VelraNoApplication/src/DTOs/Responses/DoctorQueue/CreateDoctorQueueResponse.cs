@@ -21,5 +21,5 @@ public class CreateDoctorQueueResponse
     public string GuestFirstName { get; set; }
     public string GuestLastName { get; set; }
     public string GuestMobile { get; set; }
-    public int ShiftId { get; set; }
+    public int? ShiftId { get; set; }
 }
