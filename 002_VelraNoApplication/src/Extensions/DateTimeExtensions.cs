@@ -156,6 +156,22 @@ public static class DateTimeExtensions
     }
 
     /// <summary>
+    /// The Gregorian day of month of the date.
+    /// </summary>
+    public static int GetDayOfMonthGregorian(this DateTime date)
+    {
+        return date.Day;
+    }
+
+    /// <summary>
+    /// The Gregorian month of the date.
+    /// </summary>
+    public static int GetMonthGregorian(this DateTime date)
+    {
+        return date.Month;
+    }
+
+    /// <summary>
     /// A number of minutes as a duration, e.g. 15.Minutes() is a quarter of an hour; it is used
     /// as a TimeSpan or through its Period.
     /// </summary>
