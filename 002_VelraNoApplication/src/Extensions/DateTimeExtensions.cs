@@ -140,6 +140,14 @@ public static class DateTimeExtensions
     }
 
     /// <summary>
+    /// The Persian (Shamsi) year of the date, e.g. 2024-03-20 gives 1403.
+    /// </summary>
+    public static int ToShamsiYear(this DateTime date)
+    {
+        return Calendar.GetYear(date);
+    }
+
+    /// <summary>
     /// The day of the week of the date.
     /// </summary>
     public static DayOfWeek ToDayOfWeek(this DateTime date)

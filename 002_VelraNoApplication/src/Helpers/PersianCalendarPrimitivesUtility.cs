@@ -36,10 +36,10 @@ public static class PersianCalendarPrimitivesUtility
     }
 
     /// <summary>
-    /// E.g. the text of 2024-03-20 gives 1 (1 Farvardin).
+    /// E.g. the text of 2024-03-20 gives "1" (1 Farvardin).
     /// </summary>
-    public static int GetDayOfMonthGregorian(string gregorianDate)
+    public static string GetDayOfMonthGregorian(string gregorianDate)
     {
-        return Calendar.GetDayOfMonth(DateTime.Parse(gregorianDate));
+        return Calendar.GetDayOfMonth(DateTime.Parse(gregorianDate)).ToString();
     }
 }

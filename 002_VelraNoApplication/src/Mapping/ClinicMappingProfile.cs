@@ -4,6 +4,8 @@ using VelraNo.Application.DTOs.Requests.Clinic;
 using VelraNo.Application.DTOs.Requests.Departmetns;
 using VelraNo.Application.DTOs.Requests.Office;
 using VelraNo.Application.DTOs.Requests.PrescribeDrug;
+using VelraNo.Application.DTOs.Requests.PrescribedLaboratory;
+using VelraNo.Application.DTOs.Requests.SupplementaryInsuranceContract;
 using VelraNo.Application.DTOs.Responses.CenterService;
 using VelraNo.Application.DTOs.Responses.CenterTariff;
 using VelraNo.Application.DTOs.Responses.Drugs;
@@ -53,5 +55,7 @@ public class ClinicMappingProfile : Profile
         CreateMap<ReasonForReference, ReasonForReferenceForResponse>();
         CreateMap<PrescribedDrugDto, PrescribedDrug>();
         CreateMap<PrescribedDrug, PrescribeDrugForResponse>();
+        CreateMap<PrescribedLaboratoryItemDto, PrescribedLaboratory>();
+        CreateMap<VelraNo.Domain.Entities.SupplementaryInsurances.SupplementaryInsuranceContractService, SupplementaryInsuranceContractServiceDto>();
     }
 }

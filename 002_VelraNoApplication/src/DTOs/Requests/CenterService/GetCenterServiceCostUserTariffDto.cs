@@ -11,6 +11,6 @@ public class GetCenterServiceCostUserTariffDto
     public long? LimitOfSupplementInsuranceAmount { get; set; }
     public long? CustomServiceCost { get; set; }
     public string CouponCode { get; set; }
-    public int PatientId { get; set; }
+    public int? PatientId { get; set; }
     public bool IgnoreSupplementInsuranceContractDiscount { get; set; }
 }

@@ -4,7 +4,7 @@ namespace VelraNo.Application.DTOs.Requests.CenterTariff;
 
 public class UpdateCenterTraiffDto
 {
-    public string CenterTariffType { get; set; }
+    public CenterTariffType CenterTariffType { get; set; }
     public DateTime EndDate { get; set; }
     public int Id { get; set; }
     public string Title { get; set; }

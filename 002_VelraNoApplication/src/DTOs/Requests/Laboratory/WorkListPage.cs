@@ -2,6 +2,6 @@ namespace VelraNo.Application.DTOs.Requests.Laboratory;
 
 public class WorkListPage
 {
-    public string Headers { get; set; }
-    public string Rows { get; set; }
+    public List<PatientInfo> Headers { get; set; } = [];
+    public List<ServiceRow> Rows { get; set; } = [];
 }

@@ -15,6 +15,6 @@ public class CreateParaClinicReportModel
     public string Content { get; set; }
     public string ReportDateTime { get; set; }
     public string ReportLink { get; set; }
-    public int ExternalDoctorFullNameWithPrefix { get; set; }
+    public string ExternalDoctorFullNameWithPrefix { get; set; }
     public int? PatientCustomId { get; set; }
 }

@@ -9,10 +9,8 @@ public class GetPatientRemindersParams : IDateTimeFilter
     public string PatientMobile { get; set; }
     public int? PatientCustomId { get; set; }
     public bool? AlwaysShow { get; set; }
-    public bool ShowDeleted { get; set; }
-    public bool ShowFinals { get; set; }
-    public DateTime? FromRegisterDate { get; set; }
-    public DateTime? UpToRegisterDate { get; set; }
+    public bool? ShowDeleted { get; set; }
+    public bool? ShowFinals { get; set; }
     public DateTime? From { get; set; }
     public DateTime? UpTo { get; set; }
     public TimeSpan? FromTime { get; set; }

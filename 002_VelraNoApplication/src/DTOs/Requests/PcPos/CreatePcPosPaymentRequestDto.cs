@@ -4,5 +4,5 @@ public class CreatePcPosPaymentRequestDto
 {
     public int PosDeviceId { get; set; }
     public long Amount { get; set; }
-    public string WaitForResponse { get; set; }
+    public bool WaitForResponse { get; set; }
 }

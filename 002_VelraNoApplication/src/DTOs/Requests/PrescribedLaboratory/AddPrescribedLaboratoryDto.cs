@@ -2,7 +2,7 @@ namespace VelraNo.Application.DTOs.Requests.PrescribedLaboratory;
 
 public class AddPrescribedLaboratoryDto
 {
-    public string Paraclinics { get; set; }
+    public List<PrescribedLaboratoryItemDto> Paraclinics { get; set; }
     public int ReceptionId { get; set; }
     public int DoctorId { get; set; }
     public int? ClinicId { get; set; }

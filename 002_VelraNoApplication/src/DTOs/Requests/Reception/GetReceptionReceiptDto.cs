@@ -24,7 +24,7 @@ public class GetReceptionReceiptDto
         public long ServiceDiscount { get; set; }
         public int? CustomId { get; set; }
         public string DepartmentName { get; set; }
-        public int DepartmentId { get; set; }
+        public int? DepartmentId { get; set; }
         public AppEnums.DepartmentType DepartmentType { get; set; }
         public long DoctorDiscount { get; set; }
         public long InsuranceContractDiscount { get; set; }

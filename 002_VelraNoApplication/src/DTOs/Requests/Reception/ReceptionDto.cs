@@ -25,6 +25,8 @@ public class ReceptionDto
     public long PayAble { get; set; }
     public long Paid { get; set; }
     public long PatientShare { get; set; }
+    public long InsuranceShare { get; set; }
+    public long? SupplemetInuranceShareAmount { get; set; }
     public string Comment { get; set; }
     public List<int> AssistantSelected { get; set; }
     public byte[] FingerPrintDataBytes { get; set; }

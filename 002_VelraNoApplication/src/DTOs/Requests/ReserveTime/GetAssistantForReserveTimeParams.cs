@@ -3,5 +3,5 @@ namespace VelraNo.Application.DTOs.Requests.ReserveTime;
 public class GetAssistantForReserveTimeParams
 {
     public string Name { get; set; }
-    public int DepartmentId { get; set; }
+    public int? DepartmentId { get; set; }
 }

@@ -14,7 +14,10 @@ public class CreateDoctorQueueResponse
     public DateTime ReserveDate { get; set; }
     public string ReservePatientFullName { get; set; }
     public int Id { get; set; }
-    public int PatientId { get; set; }
+    public int? PatientId { get; set; }
+    public string PatientFullName { get; set; }
+    public string PatientMobile { get; set; }
+    public string PatientNationalCode { get; set; }
     public string ReceptionStatus { get; set; }
     public string GroupName { get; set; }
     public string PatientFile { get; set; }

@@ -9,7 +9,7 @@ public class CalculateDoctorServiceAmountResponse
     public long DiffTariffPrice { get; set; }
     public long Discount { get; set; }
     public long ServiceDiscount { get; set; }
-    public long CustomServiceCost { get; set; }
+    public long? CustomServiceCost { get; set; }
     public long CenterDiscount { get; set; }
     public long SupplemetntInsuranceShareAmount { get; set; }
     public long InsuranceContractDiscount { get; set; }
