@@ -35,6 +35,10 @@ public class User : BaseEntity
     [MaxLength(200)]
     public string Email { get; set; }
     public Gender? Gender { get; set; }
+    /// <summary>
+    /// A user is active until someone turns it off.
+    /// </summary>
+    public bool IsActive { get; set; } = true;
     public DateTime? BirthDate { get; set; }
     public byte[] Picture { get; set; }
     /// <summary>
@@ -69,6 +73,8 @@ public class User : BaseEntity
     public ICollection<AssistantDetail> AssistantDetails { get; set; }
     public ICollection<DoctorsSecretary> SecretaryDoctors { get; set; }
     public ICollection<CustomAssistantId> CustomAssistantIds { get; set; }
+    public ICollection<CustomSecretaryId> CustomSecretaryIds { get; set; }
+    public ICollection<UserRoleGroup> RoleGroups { get; set; }
     public ICollection<Wallet> Wallets { get; set; }
     [InverseProperty(nameof(Message.Receiver))]
     /// <summary>
