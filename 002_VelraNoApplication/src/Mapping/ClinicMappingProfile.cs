@@ -1,8 +1,11 @@
 using AutoMapper;
 using VelraNo.Application.DTOs.Requests.CenterSetting;
 using VelraNo.Application.DTOs.Requests.Clinic;
+using VelraNo.Application.DTOs.Requests.Departmetns;
 using VelraNo.Application.DTOs.Requests.Office;
 using VelraNo.Application.DTOs.Requests.PrescribeDrug;
+using VelraNo.Application.DTOs.Requests.PrescribedLaboratory;
+using VelraNo.Application.DTOs.Requests.SupplementaryInsuranceContract;
 using VelraNo.Application.DTOs.Responses.CenterService;
 using VelraNo.Application.DTOs.Responses.CenterTariff;
 using VelraNo.Application.DTOs.Responses.Drugs;
@@ -10,6 +13,7 @@ using VelraNo.Application.DTOs.Responses.PrescribeDrugs;
 using VelraNo.Application.DTOs.Responses.ReasonForReference;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
+using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
 
 namespace VelraNo.Application.Mapping;
@@ -44,9 +48,14 @@ public class ClinicMappingProfile : Profile
         CreateMap<VelraNo.Domain.Entities.CenterService.CenterTariffService, CenterTariffServiceResponse>();
         CreateMap<CenterTariffServiceResponse, CenterTariffServiceResponseExportToExcel>();
 
+        CreateMap<AddDepartmentDto, Department>();
+        CreateMap<UpdateDepartmentDto, Department>();
+
         CreateMap<Drugs, GetDrugsResponse>();
         CreateMap<ReasonForReference, ReasonForReferenceForResponse>();
         CreateMap<PrescribedDrugDto, PrescribedDrug>();
         CreateMap<PrescribedDrug, PrescribeDrugForResponse>();
+        CreateMap<PrescribedLaboratoryItemDto, PrescribedLaboratory>();
+        CreateMap<VelraNo.Domain.Entities.SupplementaryInsurances.SupplementaryInsuranceContractService, SupplementaryInsuranceContractServiceDto>();
     }
 }
