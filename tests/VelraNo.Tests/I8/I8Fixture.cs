@@ -3,7 +3,10 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
+using VelraNo.Shared.Common;
 using VelraNo.Stubs.PostgreSql;
 
 namespace VelraNo.Tests.I8;
@@ -29,14 +32,17 @@ public sealed class I8Fixture : IAsyncLifetime
     public async Task DisposeAsync() => await Factory.DisposeAsync();
 
     /// <summary>
-    /// A scope whose request is made by the given user (no clinic or office).
+    /// A scope whose request is made by the given user, in the given clinic or in no center.
     /// </summary>
-    public IServiceScope Scope(int userId = 0)
+    public IServiceScope Scope(int userId = 0, int? clinicId = null)
     {
         var scope = Factory.Services.CreateScope();
+        List<Claim> claims = [new Claim(ClaimTypes.NameIdentifier, userId.ToString())];
+        if (clinicId != null)
+            claims.Add(new Claim(CustomClaimTypes.ClinicId, clinicId.ToString()));
         scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = new DefaultHttpContext
         {
-            User = new ClaimsPrincipal(new ClaimsIdentity([new Claim(ClaimTypes.NameIdentifier, userId.ToString())], "Bearer"))
+            User = new ClaimsPrincipal(new ClaimsIdentity(claims, "Bearer"))
         };
         return scope;
     }
@@ -52,6 +58,15 @@ public sealed class I8Fixture : IAsyncLifetime
         await context.SaveChangesAsync();
         return entity;
     }
+
+    /// <summary>
+    /// A clinic of its own, with the city, state and organization it needs.
+    /// </summary>
+    public Task<Clinic> ClinicAsync(string name) => SaveAsync(new Clinic
+    {
+        Name = name, UniqeId = Guid.NewGuid(),
+        City = new City { Name = "c", State = new State { Name = "s", Organization = new Organization { Name = "o" } } }
+    });
 }
 
 [CollectionDefinition("I8")]

@@ -23,6 +23,7 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
     [InlineData(typeof(IPatientRecordService))]
     [InlineData(typeof(ICustomIdService))]
     [InlineData(typeof(IAssistantDepartmentService))]
+    [InlineData(typeof(IUserService))]
     public void The_service_resolves_from_the_start_container(Type contract)
     {
         using var scope = factory.Services.CreateScope();
