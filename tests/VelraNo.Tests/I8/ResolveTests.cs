@@ -23,7 +23,13 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
     [InlineData(typeof(IPatientRecordService))]
     [InlineData(typeof(ICustomIdService))]
     [InlineData(typeof(IAssistantDepartmentService))]
-    [InlineData(typeof(IUserService))]
+    [InlineData(typeof(ICenterPatientService))]
+    [InlineData(typeof(IDoctorBankService))]
+    [InlineData(typeof(IDoctorSettingService))]
+    [InlineData(typeof(IExternalDoctorService))]
+    [InlineData(typeof(IFamilyService))]
+    [InlineData(typeof(IPatientRecordSettingService))]
+    [InlineData(typeof(IUserRoleService))]
     public void The_service_resolves_from_the_start_container(Type contract)
     {
         using var scope = factory.Services.CreateScope();
