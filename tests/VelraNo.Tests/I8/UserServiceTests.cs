@@ -1,0 +1,130 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.User;
+using VelraNo.Application.Exceptions;
+using VelraNo.Application.Helpers;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.Departments;
+using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Persistence.DataContext;
+using VelraNo.Shared.AppEnums;
+
+namespace VelraNo.Tests.I8;
+
+[Collection("I8")]
+public class UserServiceTests(I8Fixture fixture)
+{
+    private static UserForCreateDto NewUser(string name) => new()
+    {
+        UserName = " " + name.ToUpper(), NationalCode = "۱۲" + name.Length, FirstName = name, Mobile = "0912",
+        Password = "secret", UserType = AppUserType.Secretary
+    };
+
+    [Fact]
+    public async Task A_new_user_is_saved_with_a_hashed_password_and_its_type_in_the_center_and_names_stay_unique()
+    {
+        var clinic = await fixture.ClinicAsync("users");
+        using var scope = fixture.Scope(clinicId: clinic.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IUserService>();
+
+        var user = await service.AddAsync(NewUser("adduser"));
+
+        var saved = await scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().Users.AsNoTracking()
+            .Include(x => x.UserTypes).SingleAsync(x => x.Id == user.Id);
+        Assert.Equal("adduser", saved.UserName);
+        Assert.Equal("127", saved.NationalCode);
+        Assert.Equal("secret".CreateSha256Hash(), saved.Password);
+        Assert.NotEqual(Guid.Empty, saved.UniqueId);
+        var type = Assert.Single(saved.UserTypes);
+        Assert.Equal((AppUserType.Secretary, clinic.Id), (type.UserTypeId, type.ClinicId));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.AddAsync(NewUser("adduser")));
+    }
+
+    [Fact]
+    public async Task An_edit_may_not_take_another_users_national_code()
+    {
+        var other = await fixture.SaveAsync(new User { UserName = "taken", NationalCode = "5550001111" });
+        var user = await fixture.SaveAsync(new User { UserName = "editme", NationalCode = "5550002222" });
+        using var scope = fixture.Scope();
+        var service = scope.ServiceProvider.GetRequiredService<IUserService>();
+
+        await Assert.ThrowsAsync<BadRequestException>(() =>
+            service.UpdateAsync(new UserForEditDto { Id = user.Id, UserName = "editme", NationalCode = other.NationalCode }));
+        await service.UpdateAsync(new UserForEditDto { Id = user.Id, UserName = "Edited", NationalCode = "۵۵۵۰۰۰۳۳۳۳" });
+
+        var saved = await scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().Users.AsNoTracking().SingleAsync(x => x.Id == user.Id);
+        Assert.Equal(("edited", "5550003333"), (saved.UserName, saved.NationalCode));
+    }
+
+    [Fact]
+    public async Task The_login_info_of_a_doctor_holds_the_clinics_of_its_departments()
+    {
+        var clinic = await fixture.ClinicAsync("login");
+        var department = await fixture.SaveAsync(new Department { Title = "heart", ClinicId = clinic.Id });
+        var user = await fixture.SaveAsync(new User { UserName = "logindoctor", FirstName = "dr" });
+        await fixture.SaveAsync(new UserType { UserId = user.Id, UserTypeId = AppUserType.Doctor, ClinicId = clinic.Id });
+        var doctor = await fixture.SaveAsync(new Doctor { UserId = user.Id, MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" }, AutomationUsername = "a", AutomationPassword = "p" });
+        await fixture.SaveAsync(new DoctorDepartment { DoctorId = doctor.Id, DepartmentId = department.Id });
+        using var scope = fixture.Scope(user.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IUserService>();
+
+        var info = await service.GetUserInfoForLoginAsync(user.Id);
+
+        Assert.True(info.HasAutomation);
+        var type = Assert.Single(info.UserTypes);
+        Assert.Equal((AppUserType.Doctor, doctor.Id), (type.Id, type.DoctorId));
+        var center = Assert.Single(type.Centers);
+        Assert.Equal((clinic.Id, "login", true), (center.Id, center.Name, center.IsClinic));
+        Assert.Equal("heart", Assert.Single(center.Departments).Title);
+        await Assert.ThrowsAsync<BadRequestException>(() => service.GetUserInfoForLoginAsync(int.MaxValue));
+    }
+
+    [Fact]
+    public async Task Only_a_super_admin_passes_the_super_admin_check()
+    {
+        var admin = await fixture.SaveAsync(new User { UserName = "superadmin" });
+        await fixture.SaveAsync(new UserType { UserId = admin.Id, UserTypeId = AppUserType.SuperAdmin });
+        var doctor = await fixture.SaveAsync(new User { UserName = "notadmin" });
+        await fixture.SaveAsync(new UserType { UserId = doctor.Id, UserTypeId = AppUserType.Doctor });
+
+        using (var scope = fixture.Scope(admin.Id))
+            await scope.ServiceProvider.GetRequiredService<IUserService>().ValidateUserIsSuperAdmin();
+        using (var scope = fixture.Scope(doctor.Id))
+        {
+            var error = await Assert.ThrowsAsync<BadRequestException>(() =>
+                scope.ServiceProvider.GetRequiredService<IUserService>().ValidateUserIsSuperAdmin("no"));
+            Assert.Equal("no", error.Message);
+        }
+    }
+
+    [Fact]
+    public async Task The_center_users_list_counts_the_doctors_of_the_centers_departments()
+    {
+        var clinic = await fixture.ClinicAsync("list");
+        var department = await fixture.SaveAsync(new Department { Title = "list", ClinicId = clinic.Id });
+        var user = await fixture.SaveAsync(new User { UserName = "listdoctor", FirstName = "a", LastName = "b", Gender = Gender.Female });
+        var doctor = await fixture.SaveAsync(new Doctor { UserId = user.Id, MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });
+        await fixture.SaveAsync(new DoctorDepartment { DoctorId = doctor.Id, DepartmentId = department.Id });
+        using var scope = fixture.Scope(clinicId: clinic.Id);
+
+        var page = await scope.ServiceProvider.GetRequiredService<IUserService>()
+            .GetCenterUsersDetailAsync(new GetCenterUsersDetailPagedParamsRequestDto());
+
+        var row = Assert.Single(page.List);
+        Assert.Equal((user.Id, "a b", (int)AppUserType.Doctor, "زن"), (row.UserId, row.FullName, row.UserTypeId, row.Gender));
+        Assert.Equal(1, page.Pagination.TotalCount);
+    }
+
+    [Fact]
+    public async Task A_posted_default_avatar_leaves_the_user_without_a_picture()
+    {
+        using var scope = fixture.Scope();
+        var dto = NewUser("avataruser");
+        dto.Picture = ((byte[])null).RenderAvatar(Gender.Male);
+
+        var user = await scope.ServiceProvider.GetRequiredService<IUserService>().AddAsync(dto);
+
+        Assert.Null(user.Picture);
+    }
+}
