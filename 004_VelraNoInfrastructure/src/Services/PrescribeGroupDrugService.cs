@@ -49,7 +49,7 @@ namespace VelraNo.Infrastructure.Services
 
             foreach (var item in request.GetListSalamatDrugDto())
             {
-                var newSalamatDrugId = await drugRepoService.AddSalamatDrug(item);
+                var newSalamatDrugId = await drugRepoService.AddSalamatDrugAsync(item);
                 await context.PrescribeGroupDrugs.AddAsync(new PrescribeGroupDrug
                 {
                     SalamatDrugRepoId = newSalamatDrugId,

@@ -21,7 +21,7 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
         "LaboratoryNormLabelService", "MaritalStatusService", "MedicalCertificateService",
         "MedicalConsentTemplateService", "MedicalConsentsService", "MedicalTestService",
         "OrganizationService", "ParaClinicReportTemplateService",
-        "ParaClinicReportTypeService", "ParaClinicsService", "PrescribeGroupParaClinicService",
+        "ParaClinicReportTypeService", "ParaClinicsService", "PrescribeGroupDrugService", "PrescribeGroupParaClinicService",
         "PrescribeLaboratoryService", "RelatedImageGroupService", "RelatedImageService",
         "ServiceDetailCustomCodeService", "ServiceDetailGroupService", "ServiceDetailLabelService",
         "ServiceDetailService", "ServiceDetailSettingService", "ServiceDetailStepService", "ServiceDetailUnitService",
