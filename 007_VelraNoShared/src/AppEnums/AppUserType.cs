@@ -16,5 +16,9 @@ public enum AppUserType
     [Display(Name = "مدیر")] Manager = 6,
     [Display(Name = "حسابدار")] Accountant = 7,
     [Display(Name = "ادمین")] Admin = 8,
-    [Display(Name = "پرستار")] Nurse = 9
+    [Display(Name = "پرستار")] Nurse = 9,
+    [Display(Name = "مدیر نرم افزار")] SuperAdminSoftware = 10,
+    [Display(Name = "پیش پذیرش")] PreReceptionist = 11,
+    [Display(Name = "کارمند")] Employee = 12,
+    [Display(Name = "مالک")] Owner = 13
 }
