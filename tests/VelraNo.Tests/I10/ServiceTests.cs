@@ -1,8 +1,12 @@
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.AppSetting;
+using VelraNo.Application.DTOs.Requests.City;
 using VelraNo.Application.DTOs.Requests.Departmetns;
 using VelraNo.Application.DTOs.Requests.PrescribedLaboratory;
 using VelraNo.Application.DTOs.Requests.ServiceDetailUnit;
+using VelraNo.Application.DTOs.Requests.State;
 using VelraNo.Application.DTOs.Requests.UiSetting;
 using VelraNo.Application.DTOs.Requests.WiseText;
 using VelraNo.Application.Exceptions;
@@ -46,6 +50,39 @@ public class ServiceTests(I10Fixture fx)
 
         await Assert.ThrowsAsync<BadRequestException>(() =>
             scope.ServiceProvider.GetRequiredService<IWiseTextService>().AddAsync(new AddWiseTextDto { Text = "x" }));
+    }
+
+    [Fact]
+    public async Task The_app_setting_keeps_one_version_row_and_its_cached_read_follows_each_update()
+    {
+        using var scope = fx.Scope();
+        var service = scope.ServiceProvider.GetRequiredService<IAppSettingService>();
+
+        await service.UpdateASync(new AppSettingDto { AppVersion = "1.0" });
+        Assert.Equal("1.0", (await service.GetAsync()).AppVersion);
+        await service.UpdateASync(new AppSettingDto { AppVersion = "1.1" });
+
+        var setting = await service.GetAsync();
+        Assert.Equal("1.1", setting.AppVersion);
+        Assert.Equal(["Profile", "Patient", "Signature"], setting.FileUploadSetting.Select(x => x.Type));
+        Assert.Equal(1, await fx.Context(scope).AppSetting.CountAsync());
+    }
+
+    [Fact]
+    public async Task A_state_needs_an_existing_organization_and_a_city_is_read_with_its_state()
+    {
+        var organization = await fx.SaveAsync(new Organization { Name = "Ministry" });
+        using var scope = fx.Scope();
+        var states = scope.ServiceProvider.GetRequiredService<IStateService>();
+        await Assert.ThrowsAsync<BadRequestException>(() => states.AddAsync(new CreateStateDto { Name = "Gilan", OrganizationId = int.MaxValue }));
+
+        var state = await states.AddAsync(new CreateStateDto { Name = "Gilan", OrganizationId = organization.Id });
+        var cities = scope.ServiceProvider.GetRequiredService<ICityService>();
+        var city = await cities.AddAsync(new CreateCityDto { Name = "Rasht", StateId = state.Id });
+        await cities.UpdateAsync(new EditCityDto { Id = city.Id, Name = "Rasht-e", StateId = state.Id });
+
+        var read = await cities.GetCityAsync(city.Id);
+        Assert.Equal(("Rasht-e", "Gilan"), (read.Name, read.StateName));
     }
 
     [Fact]
