@@ -126,7 +126,7 @@ public class ServiceTests(I10Fixture fx)
         Assert.Equal(42, await dapper.QueryFirstOrDefaultAsync<int>("select @x + 1", new { x = 41 }));
     }
 
-    [Fact(Skip = "Department -> GetDepartmentResponse map not written yet (REQ I10-to-002)")]
+    [Fact]
     public async Task A_department_made_for_the_app_is_general_and_is_found_only_in_its_center()
     {
         var city = new City { Name = "Tabriz", State = new State { Name = "Azarbaijan", Organization = new Organization { Name = "Health" } } };
