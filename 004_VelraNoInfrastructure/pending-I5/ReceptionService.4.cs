@@ -102,7 +102,7 @@ public partial class ReceptionService
             OfficeId = centerInfo.OfficeId,
             ReceptionId = reception.Id,
             PatientId = reception.PatientId,
-            DoctorId = reception.DoctorId ?? 0,
+            DoctorId = reception.DoctorId,
             LogType = PrilalorLogType.RevokeReception,
             Description = revokeReceptionDto.Description,
             CreatorId = _httpContextAccessor.CurrentUserId()
@@ -783,7 +783,8 @@ public partial class ReceptionService
     /// </summary>
     private async Task<List<ReceptionServiceDto>> HandleFastReceptionAsync(AddReceptionDto request)
     {
-        var doctorId = request.ReceptionInfo.DoctorId;
+        var doctorId = request.ReceptionInfo.DoctorId
+                       ?? throw new BadRequestException("برای پذیرش سریع پزشک انتخاب نشده است");
         var serviceDetailIds = await autoAddDoctorCenterServiceRepository.GetServiceDetailsIdByDoctorId([doctorId]);
         var centerServiceIds = await FindCenterServicesAsync(serviceDetailIds, request.ReceptionInfo.InsuranceContractId);
 

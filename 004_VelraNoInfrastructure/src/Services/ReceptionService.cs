@@ -133,7 +133,7 @@ namespace VelraNo.Infrastructure.Services;
                     ReceptionId = receptionModel.Id,
                     DoctorId = request.ReceptionInfo.DoctorId,
                     PatientId = request.ReceptionInfo.PatientId,
-                    LogType = PrilalorLogType.AddReception,
+                    LogType = PrilalorLogType.CreateReception,
                     CreatorId = request.CreatorId
                 });
 

@@ -869,8 +869,7 @@ namespace VelraNo.Infrastructure.Services
                                     Amount = walletBalance,
                                     Description="مقدار اولیه",
                                     CreatorId=0,
-                                    Type=WalletTransactionType.Initialize,
-                                    CenterId = item.Key.ClinicId
+                                    Type=WalletTransactionType.Initialize
                                 }
                             };
                         }

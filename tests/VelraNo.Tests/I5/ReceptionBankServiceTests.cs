@@ -10,16 +10,13 @@ using VelraNo.Services.Dto.Requests;
 namespace VelraNo.Tests.I5;
 
 /// <summary>The reception's bank accounts, through the start's container on I5's own database.</summary>
-public class ReceptionBankServiceTests
+[Collection("I5")]
+public class ReceptionBankServiceTests(I5Fixture fixture)
 {
-    private const string Database = "Host=127.0.0.1;Port=5432;Database=velrano_i5;Username=velrano;Password=velrano";
-
     [Fact]
     public async Task A_bank_is_toggled_for_reception_and_a_missing_bank_is_refused()
     {
-        await using var factory = new WebApplicationFactory<Program>()
-            .WithWebHostBuilder(b => b.UseSetting("ConnectionStrings:VelraNoConnection", Database));
-        using var scope = factory.Services.CreateScope();
+        using var scope = fixture.Factory.Services.CreateScope();
         var context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
         var bank = new Bank { Name = "Melli", AccountNumber = "1", Sheba = "IR1", Branch = "b" };
         context.Banks.Add(bank);

@@ -1,4 +1,3 @@
-using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
@@ -14,17 +13,13 @@ namespace VelraNo.Tests.I5;
 /// The reception's settings services of I5 (result approvers, reception groups, payment types and
 /// the done-service statuses), through the start's container on I5's own database.
 /// </summary>
-public class ReceptionSettingsServicesTests
+[Collection("I5")]
+public class ReceptionSettingsServicesTests(I5Fixture fixture)
 {
-    private const string Database = "Host=127.0.0.1;Port=5432;Database=velrano_i5;Username=velrano;Password=velrano";
-
-    private static WebApplicationFactory<Program> Start() => new WebApplicationFactory<Program>()
-        .WithWebHostBuilder(b => b.UseSetting("ConnectionStrings:VelraNoConnection", Database));
-
     [Fact]
     public async Task A_doctor_becomes_a_result_approver_once_is_listed_by_name_and_is_removed()
     {
-        await using var factory = Start();
+        var factory = fixture.Factory;
         using var scope = factory.Services.CreateScope();
         var context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
         var doctor = new Doctor { MedicalSystemCode = "12345", Expertise = new Expertise { Title = "General", SpecializedModules = [] }, User = new User { FirstName = "Reza", LastName = "Amini", UniqueId = Guid.NewGuid() } };
@@ -45,7 +40,7 @@ public class ReceptionSettingsServicesTests
     [Fact]
     public async Task A_reception_group_is_toggled_and_one_in_use_is_not_deleted()
     {
-        await using var factory = Start();
+        var factory = fixture.Factory;
         using var scope = factory.Services.CreateScope();
         var context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
         var group = new ReceptionGroup { Name = "VIP", Color = "#fff", Icon = "star" };
@@ -66,7 +61,7 @@ public class ReceptionSettingsServicesTests
     [Fact]
     public async Task A_payment_type_is_deleted_and_a_missing_one_is_refused()
     {
-        await using var factory = Start();
+        var factory = fixture.Factory;
         using var scope = factory.Services.CreateScope();
         var context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
         var paymentType = new PaymentType { Name = "Card" };
@@ -83,7 +78,7 @@ public class ReceptionSettingsServicesTests
     [Fact]
     public void The_done_service_statuses_are_offered_with_their_colors()
     {
-        using var factory = Start();
+        var factory = fixture.Factory;
         using var scope = factory.Services.CreateScope();
 
         var list = scope.ServiceProvider.GetRequiredService<IDoneServiceStatusService>().GetSelectListAsync().ToList();

@@ -1,0 +1,29 @@
+using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Application.Contracts.Services;
+
+namespace VelraNo.Tests.I5;
+
+/// <summary>Every I5 service in the build resolves from the start's container under its contract.</summary>
+[Collection("I5")]
+public class ResolveTests(I5Fixture fixture)
+{
+    [Theory]
+    [InlineData(typeof(IBankTransactionService))]
+    [InlineData(typeof(ICouponSettingService))]
+    [InlineData(typeof(IDoneServiceStatusService))]
+    [InlineData(typeof(IPatientRentalDeviceService))]
+    [InlineData(typeof(IPaymentTypeService))]
+    [InlineData(typeof(IPosDeviceService))]
+    [InlineData(typeof(IReceptionBankService))]
+    [InlineData(typeof(IReceptionGroupService))]
+    [InlineData(typeof(IReceptionResultApproverService))]
+    [InlineData(typeof(IReceptionResultService))]
+    [InlineData(typeof(IReceptionServiceGroupService))]
+    [InlineData(typeof(IWaitingVisitService))]
+    public void The_service_resolves_from_the_start_container(Type contract)
+    {
+        using var scope = fixture.Factory.Services.CreateScope();
+
+        Assert.NotNull(scope.ServiceProvider.GetRequiredService(contract));
+    }
+}
