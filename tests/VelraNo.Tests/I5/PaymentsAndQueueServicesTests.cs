@@ -1,0 +1,113 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.BankTransaction;
+using VelraNo.Application.DTOs.Requests.ReceptionServiceGroup;
+using VelraNo.Application.DTOs.Requests.WaitingVisit;
+using VelraNo.Application.Exceptions;
+using VelraNo.Domain.Entities;
+using VelraNo.Persistence.DataContext;
+using VelraNo.Shared.AppEnums;
+
+namespace VelraNo.Tests.I5;
+
+/// <summary>
+/// The bank transactions of a reception, the waiting queue, the card devices, the coupon settings
+/// and the reception service groups, through the start's container on I5's own database.
+/// </summary>
+[Collection("I5")]
+public class PaymentsAndQueueServicesTests(I5Fixture fixture)
+{
+    private async Task<Reception> SaveReceptionAsync(ApplicationDbContext context)
+    {
+        var user = new User { FirstName = "Sara", LastName = "Karimi", UniqueId = Guid.NewGuid() };
+        var reception = new Reception { Patient = new Patient { User = user }, Creator = user };
+        context.Receptions.Add(reception);
+        await context.SaveChangesAsync();
+        return reception;
+    }
+
+    [Fact]
+    public async Task A_receptions_deposit_and_revoke_withdrawal_are_listed_for_it_and_the_rollback_removes_them()
+    {
+        using var scope = fixture.Factory.Services.CreateScope();
+        var context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
+        var bank = new Bank { Name = "Melli", AccountNumber = "1", Sheba = "IR1", Branch = "b" };
+        context.Banks.Add(bank);
+        var reception = await SaveReceptionAsync(context);
+        var service = scope.ServiceProvider.GetRequiredService<IBankTransactionService>();
+
+        await service.DepositForReceptionAsync(new CreateBankTransactionForCreateReception { BankId = bank.Id, ReceptionId = reception.Id, Amount = 1000, TransactionDate = DateTime.Now }, true);
+        await service.WithdrawForRevokeReceptionAsync(new CreateBankTransactionForRevokeReception { BankId = bank.Id, ReceptionId = reception.Id, Amount = 300, TransactionDate = DateTime.Now }, true);
+
+        var page = await service.GetAsync(new GetBankTransactionListParams { ReceptionId = reception.Id, PageNumber = 1, PageSize = 10 });
+        Assert.Equal([300L, 1000L], page.List.Select(x => x.Amount).Order());
+        Assert.All(page.List, x => Assert.Equal("Sara Karimi", x.PersonFullName));
+
+        await service.RollBackReceptionTransactionAsync(reception.Id, saveNow: true);
+        Assert.Empty((await service.GetAsync(new GetBankTransactionListParams { ReceptionId = reception.Id, PageNumber = 1, PageSize = 10 })).List);
+    }
+
+    [Fact]
+    public async Task A_patient_waits_for_the_doctor_and_is_cleared_once_visited()
+    {
+        using var scope = fixture.Factory.Services.CreateScope();
+        var context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
+        var reception = await SaveReceptionAsync(context);
+        var doctor = new Doctor { MedicalSystemCode = "1", Expertise = new Expertise { Title = "General", SpecializedModules = [] }, User = new User { FirstName = "Reza", LastName = "Amini", UniqueId = Guid.NewGuid() } };
+        context.Doctors.Add(doctor);
+        await context.SaveChangesAsync();
+        var service = scope.ServiceProvider.GetRequiredService<IWaitingVisitService>();
+
+        var waiting = new WaitingVisit { ReceptionId = reception.Id, PatientId = reception.PatientId, DoctorId = doctor.Id, QueueNumber = 1 };
+        await service.Add(waiting);
+        var queue = await service.GetWaitingVisitAsync(new WaitingVisitParams { DoctorId = doctor.Id });
+        Assert.Contains(queue, x => x.Id == waiting.Id && x.PatientName == "Sara Karimi" && x.Color == "#F5DEB3");
+
+        // Clearing takes only the visited rows of the doctor's queue.
+        await service.ClearWaitingVisitAsync(new WaitingVisitParams { DoctorId = doctor.Id });
+        Assert.Single(await service.GetWaitingVisitAsync(new WaitingVisitParams { DoctorId = doctor.Id }));
+        waiting.VisitState = true;
+        await context.SaveChangesAsync();
+        await service.ClearWaitingVisitAsync(new WaitingVisitParams { DoctorId = doctor.Id });
+        Assert.Empty(await service.GetWaitingVisitAsync(new WaitingVisitParams { DoctorId = doctor.Id }));
+
+        await Assert.ThrowsAsync<BadRequestException>(() => service.ClearWaitingVisitAsync(new WaitingVisitParams()));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.RemoveFromWaitingVisitAsync(waiting.Id));
+    }
+
+    [Fact]
+    public async Task Only_the_index_device_type_is_offered_and_a_missing_device_is_refused()
+    {
+        using var scope = fixture.Factory.Services.CreateScope();
+        var service = scope.ServiceProvider.GetRequiredService<IPosDeviceService>();
+
+        Assert.Equal([(int)PosDeviceType.Index], service.GetDeviceTypes().Select(x => x.Id));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.DeleteAsync(int.MaxValue));
+    }
+
+    [Fact]
+    public async Task A_coupon_setting_is_toggled_off_and_on()
+    {
+        using var scope = fixture.Factory.Services.CreateScope();
+        var context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
+        var setting = new VelraNo.Domain.Entities.CustomerClub.CouponSetting { Title = "Gold", MinScore = 10, MaxScore = 20, CouponCount = 1, Enabled = true };
+        context.CouponSettings.Add(setting);
+        await context.SaveChangesAsync();
+        var service = scope.ServiceProvider.GetRequiredService<ICouponSettingService>();
+
+        await service.ToggleAsync(setting.Id);
+        Assert.False(await context.CouponSettings.Where(x => x.Id == setting.Id).Select(x => x.Enabled).SingleAsync());
+        await service.ToggleAsync(setting.Id);
+        Assert.True(await context.CouponSettings.Where(x => x.Id == setting.Id).Select(x => x.Enabled).SingleAsync());
+    }
+
+    [Fact]
+    public async Task A_reception_service_group_of_an_unknown_department_is_refused()
+    {
+        using var scope = fixture.Factory.Services.CreateScope();
+        var service = scope.ServiceProvider.GetRequiredService<IReceptionServiceGroupService>();
+
+        await Assert.ThrowsAsync<BadRequestException>(() => service.CreateAsync(new CreateReceptionServiceGroupDto { DepartmentId = int.MaxValue }));
+    }
+}
