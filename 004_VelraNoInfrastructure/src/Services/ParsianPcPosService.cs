@@ -6,7 +6,7 @@ using VelraNo.Application.DTOs.Responses.PcPos;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Helpers;
 using VelraNo.Shared.Common;
-using VelraNo.Shared.Common.PcPosHelper;
+using static VelraNo.Shared.Common.PcPosHelper;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Options;
 using System.Net.Sockets;
