@@ -1,13 +1,17 @@
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Options;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.BankTransaction;
+using VelraNo.Application.DTOs.Requests.PcPos;
 using VelraNo.Application.DTOs.Requests.ReceptionServiceGroup;
 using VelraNo.Application.DTOs.Requests.WaitingVisit;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
+using VelraNo.Infrastructure.Services;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.AppEnums;
+using VelraNo.Shared.Common;
 
 namespace VelraNo.Tests.I5;
 
@@ -109,5 +113,41 @@ public class PaymentsAndQueueServicesTests(I5Fixture fixture)
         var service = scope.ServiceProvider.GetRequiredService<IReceptionServiceGroupService>();
 
         await Assert.ThrowsAsync<BadRequestException>(() => service.CreateAsync(new CreateReceptionServiceGroupDto { DepartmentId = int.MaxValue }));
+    }
+
+    [Fact]
+    public async Task A_parsian_payment_is_written_for_the_bridge_and_its_answer_read_back()
+    {
+        using var scope = fixture.Factory.Services.CreateScope();
+        var context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
+        var device = new PosDevice { Ip = "127.0.0.1", Port = 30015, TerminalId = "T1", DeviceType = PosDeviceType.Parsian, Bank = new Bank { Name = "Melli", AccountNumber = "1", Sheba = "IR1", Branch = "b" } };
+        context.PosDevices.Add(device);
+        await context.SaveChangesAsync();
+        var setting = scope.ServiceProvider.GetRequiredService<IOptions<AppConfiguration>>().Value.Setting;
+        Directory.CreateDirectory(setting.ParsianPosRequestPath);
+        Directory.CreateDirectory(setting.ParsianPosResponsePath);
+        var service = scope.ServiceProvider.GetServices<IPcPosService>().OfType<ParsianPcPosService>().Single();
+
+        // The bridge's part: answer the request file with a reply file of the same name.
+        var bridge = Task.Run(async () =>
+        {
+            while (true)
+            {
+                var file = Directory.GetFiles(setting.ParsianPosRequestPath).FirstOrDefault(f => File.ReadAllText(f).Contains("Amount=25000"));
+                if (file is not null)
+                {
+                    await File.WriteAllTextAsync(Path.Combine(setting.ParsianPosResponsePath, Path.GetFileName(file)), "ResponseCode=00");
+                    return File.ReadAllLines(file);
+                }
+                await Task.Delay(100);
+            }
+        });
+
+        var result = await service.CreatePaymentAsync(new CreatePcPosPaymentRequestDto { PosDeviceId = device.Id, Amount = 25000, WaitForResponse = true });
+
+        Assert.True(result.IsSuccessful);
+        Assert.Equal("تراکنش موفق", result.Message);
+        Assert.Contains("IP=127.0.0.1", await bridge);
+        await Assert.ThrowsAsync<BadRequestException>(() => service.CreatePaymentAsync(new CreatePcPosPaymentRequestDto { PosDeviceId = device.Id, Amount = 0 }));
     }
 }
