@@ -1,8 +1,12 @@
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.AppSetting;
+using VelraNo.Application.DTOs.Requests.City;
 using VelraNo.Application.DTOs.Requests.Departmetns;
 using VelraNo.Application.DTOs.Requests.PrescribedLaboratory;
 using VelraNo.Application.DTOs.Requests.ServiceDetailUnit;
+using VelraNo.Application.DTOs.Requests.State;
 using VelraNo.Application.DTOs.Requests.UiSetting;
 using VelraNo.Application.DTOs.Requests.WiseText;
 using VelraNo.Application.Exceptions;
@@ -49,6 +53,39 @@ public class ServiceTests(I10Fixture fx)
     }
 
     [Fact]
+    public async Task The_app_setting_keeps_one_version_row_and_its_cached_read_follows_each_update()
+    {
+        using var scope = fx.Scope();
+        var service = scope.ServiceProvider.GetRequiredService<IAppSettingService>();
+
+        await service.UpdateASync(new AppSettingDto { AppVersion = "1.0" });
+        Assert.Equal("1.0", (await service.GetAsync()).AppVersion);
+        await service.UpdateASync(new AppSettingDto { AppVersion = "1.1" });
+
+        var setting = await service.GetAsync();
+        Assert.Equal("1.1", setting.AppVersion);
+        Assert.Equal(["Profile", "Patient", "Signature"], setting.FileUploadSetting.Select(x => x.Type));
+        Assert.Equal(1, await fx.Context(scope).AppSetting.CountAsync());
+    }
+
+    [Fact]
+    public async Task A_state_needs_an_existing_organization_and_a_city_is_read_with_its_state()
+    {
+        var organization = await fx.SaveAsync(new Organization { Name = "Ministry" });
+        using var scope = fx.Scope();
+        var states = scope.ServiceProvider.GetRequiredService<IStateService>();
+        await Assert.ThrowsAsync<BadRequestException>(() => states.AddAsync(new CreateStateDto { Name = "Gilan", OrganizationId = int.MaxValue }));
+
+        var state = await states.AddAsync(new CreateStateDto { Name = "Gilan", OrganizationId = organization.Id });
+        var cities = scope.ServiceProvider.GetRequiredService<ICityService>();
+        var city = await cities.AddAsync(new CreateCityDto { Name = "Rasht", StateId = state.Id });
+        await cities.UpdateAsync(new EditCityDto { Id = city.Id, Name = "Rasht-e", StateId = state.Id });
+
+        var read = await cities.GetCityAsync(city.Id);
+        Assert.Equal(("Rasht-e", "Gilan"), (read.Name, read.StateName));
+    }
+
+    [Fact]
     public async Task A_user_interface_setting_is_kept_per_user_and_a_blank_update_changes_nothing()
     {
         var user = await fx.SaveAsync(NewUser(AppUserType.Secretary));
@@ -89,7 +126,7 @@ public class ServiceTests(I10Fixture fx)
         Assert.Equal(42, await dapper.QueryFirstOrDefaultAsync<int>("select @x + 1", new { x = 41 }));
     }
 
-    [Fact(Skip = "Department -> GetDepartmentResponse map not written yet (REQ I10-to-002)")]
+    [Fact]
     public async Task A_department_made_for_the_app_is_general_and_is_found_only_in_its_center()
     {
         var city = new City { Name = "Tabriz", State = new State { Name = "Azarbaijan", Organization = new Organization { Name = "Health" } } };
