@@ -1,6 +1,3 @@
-using VelraNo.Application.DTOs.Requests.Gallery;
-using VelraNo.Application.DTOs.Requests.LaboratoryReport;
-
 namespace VelraNo.Application.DTOs.Requests.Factor;
 
 public class SearchFactorParams
@@ -26,6 +23,6 @@ public class SearchFactorParams
     public bool HasCartexRequest { get; set; }
     public int MaterialId { get; set; }
     public string DebtMoreThan { get; set; }
-    public OrderBy? OrderBy { get; set; }
-    public global::VelraNo.Application.DTOs.Requests.Gallery.OrderType? OrderType { get; set; }
+    public Order_By? OrderBy { get; set; }
+    public Order_Type? OrderType { get; set; }
 }
