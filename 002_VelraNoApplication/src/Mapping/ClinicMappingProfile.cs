@@ -1,14 +1,17 @@
 using AutoMapper;
 using VelraNo.Application.DTOs.Requests.CenterSetting;
 using VelraNo.Application.DTOs.Requests.Clinic;
+using VelraNo.Application.DTOs.Requests.Departmetns;
 using VelraNo.Application.DTOs.Requests.Office;
 using VelraNo.Application.DTOs.Requests.PrescribeDrug;
 using VelraNo.Application.DTOs.Responses.CenterService;
+using VelraNo.Application.DTOs.Responses.CenterTariff;
 using VelraNo.Application.DTOs.Responses.Drugs;
 using VelraNo.Application.DTOs.Responses.PrescribeDrugs;
 using VelraNo.Application.DTOs.Responses.ReasonForReference;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
+using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
 
 namespace VelraNo.Application.Mapping;
@@ -39,6 +42,12 @@ public class ClinicMappingProfile : Profile
 
         CreateMap<CenterServiceDetail, GetCenterServicesResponse>();
         CreateMap<CenterServiceDetail, GetCenterServiceExportToExcelResponse>();
+
+        CreateMap<VelraNo.Domain.Entities.CenterService.CenterTariffService, CenterTariffServiceResponse>();
+        CreateMap<CenterTariffServiceResponse, CenterTariffServiceResponseExportToExcel>();
+
+        CreateMap<AddDepartmentDto, Department>();
+        CreateMap<UpdateDepartmentDto, Department>();
 
         CreateMap<Drugs, GetDrugsResponse>();
         CreateMap<ReasonForReference, ReasonForReferenceForResponse>();
