@@ -9,6 +9,8 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
     [Theory]
     [InlineData(typeof(ICalenderEventService))]
     [InlineData(typeof(ICenterAssistantShiftService))]
+    [InlineData(typeof(ICenterSecretaryShiftService))]
+    [InlineData(typeof(IServiceDeviceService))]
     [InlineData(typeof(IServiceDeviceShiftService))]
     [InlineData(typeof(ITreatmentPeriodLogService))]
     [InlineData(typeof(ITreatmentPeriodTimeServicesService))]
