@@ -10,10 +10,10 @@ public partial class ReportService : IReportService, IScopedDependency
     /// </summary>
     public IQueryable<DoneService> GetDoneServicesQuery(GetReceptionDoneServicesReportParams request)
     {
-        request.ThrowIfNull(nameof(request));
+        Ensure.ArgumentNotNull(request, nameof(request));
         var centerInfo = identityFacadeService.GetCenterId();
 
-        var query = unitOfWork.Repository<DoneService>()
+        var query = _context.Set<DoneService>()
             .AsNoTracking()
             .Where(x => x.Reception.ClinicId == centerInfo.ClinicId && x.Reception.OfficeId == centerInfo.OfficeId)
             .Include(x => x.CenterServiceDetail.ServiceDetail)
@@ -57,8 +57,8 @@ public partial class ReportService : IReportService, IScopedDependency
         // unrecognised order type fails the whole request.
         query = request.OrderBy switch
         {
-            OrderListType.NewestFirst => query.OrderByDescending(x => x.Reception.ReceptionDate),
-            OrderListType.OldestFirst => query.OrderBy(x => x.Reception.ReceptionDate),
+            OrderListType.DescendingDate => query.OrderByDescending(x => x.Reception.ReceptionDate),
+            OrderListType.AscendingDate => query.OrderBy(x => x.Reception.ReceptionDate),
             _ => throw new BadRequestException("کد نوع مرتب سازی معتبر نمی باشد")
         };
 

@@ -38,8 +38,8 @@ public partial class ReportService : IReportService, IScopedDependency
         // Descending is rejected with a bad-request error before the query runs.
         query = request.OrderBy switch
         {
-            AppEnums.OrderListType.Descending => query.OrderByDescending(x => x.Reception.ReceptionDate),
-            AppEnums.OrderListType.Ascending => query.OrderBy(x => x.Reception.ReceptionDate),
+            AppEnums.OrderListType.DescendingDate => query.OrderByDescending(x => x.Reception.ReceptionDate),
+            AppEnums.OrderListType.AscendingDate => query.OrderBy(x => x.Reception.ReceptionDate),
             _ => throw new BadRequestException("کد نوع مرتب سازی معتبر نمی باشد")
         };
 

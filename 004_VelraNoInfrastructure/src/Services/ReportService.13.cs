@@ -34,7 +34,7 @@ public partial class ReportService : IReportService, IScopedDependency
         // setting is off.
         await EnsureToggleActiveAsync(userCenter, SettingKeys.Settings_PaymentToColleagues_Activation_Calculations_IsActive);
 
-        return await _gpu.GetDoctorMonthlyWorkReportAsync(parameters, userCenter);
+        return await GetDoctorMonthlyWorkReportAsync(parameters, userCenter);
     }
 
     public async Task<GetAssistantMonthlyWorkReportResponse> GetAssistantMonthlyReportAsync(GetAssistantSalaryParams parameters)
@@ -51,7 +51,7 @@ public partial class ReportService : IReportService, IScopedDependency
         // The assistant report is gated by its own setting, separate from the doctor report.
         await EnsureToggleActiveAsync(currentUserCenter, SettingKeys.ActiveAssistantPerformanceReport);
 
-        return await _gpw.GetAssistantMonthlyWorkReportAsync(parameters, currentUserCenter);
+        return await GetAssistantMonthlyWorkReportAsync(parameters, currentUserCenter);
     }
 
     private IQueryable<ReceptionPayment> GetBanksReportQuery(GetBankReportParams request)
@@ -143,7 +143,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
         var queryReceptionToday = gpw.Receptions
             .AsNoTracking()
-            .CoreFilterByClinicAndOffice(userProvider)
+            .FilterCenter(_centerService.GetCenterId())
             .Where(x => x.ClinicId == currentCenter.ClinicId && x.OfficeId == currentCenter.OfficeId)
             .Where(x => x.ReceptionDate.Date == DateTime.Today.Date)
             .Select(x => new
@@ -156,7 +156,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
         var queryDoneServiceUsersToday = gpw.DoneServiceUsers
             .AsNoTracking()
-            .CoreFilterByClinicAndOffice(userProvider)
+            .FilterCenter(_centerService.GetCenterId())
             .Include(x => x.DoneService).ThenInclude(x => x.Reception)
             .Where(x => x.ClinicId == currentCenter.ClinicId && x.OfficeId == currentCenter.OfficeId)
             .Where(x => x.DoneService.Reception.ReceptionDate.Date == DateTime.Today.Date)
@@ -187,7 +187,7 @@ public partial class ReportService : IReportService, IScopedDependency
         // today.
         var queryPatientsAggregation = gpw.Patients
             .AsNoTracking()
-            .CoreFilterByClinicAndOffice(userProvider)
+            .FilterCenter(_centerService.GetCenterId())
             .Where(x => x.ClinicId == currentCenter.ClinicId && x.OfficeId == currentCenter.OfficeId)
             .GroupBy(x => 1)
             .Select(x => new

@@ -54,7 +54,7 @@ public partial class ReportService
             return new SelectListItemDto { Id = x.MaterialId, Title = x.Name };
         });
         
-        result.Data = await query.ToPagedList<SaleFactorDetail, SaleFactorDetailReportResponse>(centerPageService, request.PageNumber, request.PageSize);
+        result.Data = await query.ToPagedList<SaleFactorDetail, SaleFactorDetailReportResponse>(_mapper, request.PageNumber, request.PageSize);
         return result;
     }
 }

@@ -54,8 +54,8 @@ public partial class ReportService : IReportService, IScopedDependency
         // value other than ASC or DESC fails the request with BadRequestException.
         query = request.OrderBy switch
         {
-            OrderListType.DESC => query.OrderByDescending(x => x.ReceptionDate),
-            OrderListType.ASC => query.OrderBy(x => x.ReceptionDate),
+            OrderListType.DescendingDate => query.OrderByDescending(x => x.ReceptionDate),
+            OrderListType.AscendingDate => query.OrderBy(x => x.ReceptionDate),
             _ => throw new BadRequestException("کد نوع مرتب سازی معتبر نمی باشد")
         };
         // A lookup by admission or patient custom id ignores the date range, so an old admission

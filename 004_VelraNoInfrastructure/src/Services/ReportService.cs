@@ -39,6 +39,22 @@ public partial class ReportService : IReportService, IScopedDependency
         _jalaliCalender = jalaliCalender;
     }
 
+    // The other names under which the pieces of this class read the same dependencies.
+    private ApplicationDbContext gpw => _context;
+    private ApplicationDbContext _dbContext => _context;
+    private ApplicationDbContext _applicationDbContext => _context;
+    private ApplicationDbContext applicationDbContext => _context;
+    private ApplicationDbContext readDbContext => _context;
+    private ApplicationDbContext context => _context;
+    private ICenterService gqc => _centerService;
+    private ICenterService centerService => _centerService;
+    private IDocumentService gqb => _documentService;
+    private IMapper gpx => _mapper;
+    private JalaliCalender dateTimeHelpers => _jalaliCalender;
+    private IDocumentService documentService => _documentService;
+    private IMapper mapper => _mapper;
+    private ICenterService identityFacadeService => _centerService;
+
 
     #region Reception
 
