@@ -34,7 +34,7 @@ public partial class ReportService : IReportService, IScopedDependency
         // setting is off.
         await EnsureToggleActiveAsync(userCenter, SettingKeys.Settings_PaymentToColleagues_Activation_Calculations_IsActive);
 
-        return await GetDoctorMonthlyWorkReportAsync(parameters, userCenter);
+        return await GetDoctorMonthlyWorkReportAsync(parameters);
     }
 
     public async Task<GetAssistantMonthlyWorkReportResponse> GetAssistantMonthlyReportAsync(GetAssistantSalaryParams parameters)
@@ -51,7 +51,7 @@ public partial class ReportService : IReportService, IScopedDependency
         // The assistant report is gated by its own setting, separate from the doctor report.
         await EnsureToggleActiveAsync(currentUserCenter, SettingKeys.ActiveAssistantPerformanceReport);
 
-        return await GetAssistantMonthlyWorkReportAsync(parameters, currentUserCenter);
+        return await GetAssistantMonthlyWorkReportAsync(parameters);
     }
 
     private IQueryable<ReceptionPayment> GetBanksReportQuery(GetBankReportParams request)

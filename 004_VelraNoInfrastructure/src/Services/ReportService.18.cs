@@ -37,7 +37,7 @@ using Directory = System.IO.Directory;
 using Task = System.Threading.Tasks.Task;
 using VelraNo.Application.DTOs.Requests.Report;
 using VelraNo.Application.DTOs.Responses.Report;
-using ListDto = VelraNo.Application.DTOs.Requests.Report.GetAssistantMonthlyWorkReportResponse.ListDto;
+using ListDto = VelraNo.Application.DTOs.Responses.Report.GetAssistantMonthlyWorkReportResponse.ListDto;
 
 namespace VelraNo.Infrastructure.Services;
 

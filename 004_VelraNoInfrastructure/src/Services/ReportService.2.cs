@@ -74,27 +74,6 @@ public partial class ReportService : IReportService, IScopedDependency
         );
     }
 
-    public async Task<CustomSystemSummaryResponse> GetResponseSystemSummary(
-        GetMonthlySystemSummaryParams request,
-        DateTime end,
-        DateTime start
-    )
-    {
-        var responseQueries = GetQuerySystemSummary(request, end, start);
-
-        return new CustomSystemSummaryResponse
-        {
-            TotalReceptions = await responseQueries.ReceptionsTotal(),
-            DoneServicesCount = await responseQueries.DoneServicesCount(),
-            TotalPatients = responseQueries.GetTotalPatients(start, end),
-            NewPatients = await responseQueries.NewPatients(),
-            UnRegisterPatients = responseQueries.UnRegisterPatients(),
-            ReceiptCounts = await responseQueries.ReceiptCounts(),
-            DiscountDutyAmount = await responseQueries.DiscountDutyAmount(),
-            TotalServicesBasedOnType = await responseQueries.TotalServicesBasedOnType(),
-        };
-    }
-
     public async Task<Dictionary<DateTime, CustomSystemSummaryResponse>>
         GetMonthlySystemSummaryAsync(GetMonthlySystemSummaryParams request)
     {
@@ -118,7 +97,7 @@ public partial class ReportService : IReportService, IScopedDependency
             // end filters never count a record in two months. Example: start 2024-03-01 gives end
             // 2024-03-31 23:59:59.9999999.
             var monthEnd = monthStart.AddMonths(1).AddTicks(-1);
-            CustomSystemSummaryResponse monthlyData = await GetResponseSystemSummary(request, monthEnd, monthStart);
+            CustomSystemSummaryResponse monthlyData = await GetMonthlySystemSummary(request, monthEnd, monthStart);
             result[monthStart] = monthlyData;
         }
 
@@ -153,7 +132,7 @@ public partial class ReportService : IReportService, IScopedDependency
             // Same one-tick trick per day: a day from 00:00 to 23:59:59.9999999, so adjacent day
             // buckets never overlap under the inclusive bounds.
             var dayEnd = dayStart.AddDays(1).AddTicks(-1);
-            CustomSystemSummaryResponse monthlyData = await GetResponseSystemSummary(request, dayEnd, dayStart);
+            CustomSystemSummaryResponse monthlyData = await GetMonthlySystemSummary(request, dayEnd, dayStart);
             result[dayStart] = monthlyData;
         }
 

@@ -7,6 +7,7 @@ using HtmlToOpenXml;
 using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.Report;
+using VelraNo.Application.DTOs.Requests.DoctorSalary;
 using VelraNo.Application.DTOs.Requests.User;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Helpers;
@@ -25,7 +26,7 @@ public partial class ReportService : IReportService
     /// clinic and office. Days without any done service are left out, even if attendance exists.
     /// </summary>
     public async Task<GetDoctorMonthlyWorkReportResponse> GetDoctorMonthlyWorkReportAsync(
-        GetDoctorMonthlyReportParams parameters)
+        GetDoctorSalaryParams parameters)
     {
         Ensure.ArgumentNotNull(parameters, nameof(parameters));
 

@@ -6,6 +6,8 @@ using System.Web;
 using VelraNo.Application.DTOs.Requests.Report;
 using VelraNo.Application.DTOs.Responses.Report;
 using VelraNo.License;
+using AutoMapper.QueryableExtensions;
+using VelraNo.Application.Models;
 
 namespace VelraNo.Infrastructure.Services;
 
@@ -51,6 +53,8 @@ public partial class ReportService : IReportService, IScopedDependency
     private IDocumentService gqb => _documentService;
     private IMapper gpx => _mapper;
     private JalaliCalender dateTimeHelpers => _jalaliCalender;
+    private JalaliCalender _jalaliDateTimeService => _jalaliCalender;
+    private ICenterService _currentLoggedInUserService => _centerService;
     private IDocumentService documentService => _documentService;
     private IMapper mapper => _mapper;
     private ICenterService identityFacadeService => _centerService;
