@@ -21,7 +21,7 @@ public partial class ReportService : IReportService, IScopedDependency
     /// Returns one row per insurer over the visits that GetReceptionReportsQuery selects for the
     /// request. If no visit matches, the list is empty.
     /// </summary>
-    public async Task<SupplementaryInsuranceReportsListResponseDto> GetSupplementaryInsurancesReportAsync(GetReceptionReportParams request)
+    public async Task<SupplementaryInsuranceReportsListResponseDto> GetSupplementaryInsuranceReports(GetReceptionReportParams request)
     {
         var query = GetReceptionReportsQuery(request);
 

@@ -277,54 +277,6 @@ public partial class ReportService : IReportService, IScopedDependency
         };
     }
 
-    public async Task<SupplementaryInsuranceReportsListResponseDto> GetSupplementaryInsuranceReports(GetReceptionReportParams request)
-    {
-        var query = _context.Receptions
-            .Where(r => r.CreationDate >= request.From && r.CreationDate <= request.To && r.IsFinal && r.InsuranceReceptionDoneServices.Any(r => !r.IsDeleted && r.SupplementaryInsuranceId.HasValue))
-            .WhereIf(request.PatientId > 0, r => r.PatientId == request.PatientId)
-            .WhereIf(request.DoctorId > 0, r => r.ReceptionDoctors.Select(q => q.DoctorId).Any(q => q == request.DoctorId))
-            .WhereIf(!string.IsNullOrWhiteSpace(request.DoctorUserName), r => r.ReceptionDoctors.Select(q => q.DoctorUser.UserName).Any(q => q == request.DoctorUserName))
-            .WhereIf(!string.IsNullOrWhiteSpace(request.DoctorType), r => r.ReceptionDoctors.Select(q => q.DoctorType).Any(q => q == request.DoctorType))
-            .WhereIf(request.PaymentType == "0", r => r.IsPaid == false)
-            .WhereIf(request.PaymentType == "1", r => r.IsPaid == true)
-            .WhereIf(request.DoctorId == 0, r => !r.ReceptionDoctors.Any(rd => rd.DoctorType == DoctorType.Referrer));
-
-        if (request.InsuranceId > 0)
-        {
-            // Here InsuranceId is matched against SupplementaryInsuranceId and not against the
-            // main insurance.
-            query = query.Where(r => r.InsuranceReceptionDoneServices.Any(r => r.SupplementaryInsuranceId == request.InsuranceId));
-        }
-
-        if (request.CompanyId > 0)
-        {
-            query = query.Where(r => r.InsuranceReceptionDoneServices.Any(r => r.SupplementaryInsurance.CompanyId == request.CompanyId));
-        }
-
-
-        var result = await query
-                .Select(r => new SupplementaryInsuranceReportsListResponseDto.SupplementaryInsuranceReportResponseDto
-                {
-                    Id = r.Id,
-                    ReceptionNo = r.ReceptionNo,
-                    CreationDate = r.CreationDate,
-                    PatientName = r.Patient.Person.FirstName + " " + r.Patient.Person.LastName,
-                    NationalNo = r.Patient.Person.NationalNo ?? r.Patient.Person.PassportNo,
-                    SupplementaryCenterRate = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.ServiceCount * (a.SupplementaryInsuranceTariff ?? 0)),
-                    SupplementaryInsuranceContractRate = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.ServiceCount * ((a.ServiceCost * ((a.CenterServiceDetail.SupplementaryInsuranceRate - a.CenterServiceDetail.InsuranceRate) / 100)) ?? 0)),
-                    SupplementaryShare = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.SupplementaryInsuranceShareAmount),
-                    SupplementaryInsurancePatientShare = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.PatientShare),
-                    SupplementaryInsuranceVatAmount = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.VatAmount),
-                })
-            .ToListAsync();
-
-        return new SupplementaryInsuranceReportsListResponseDto
-        {
-            Items = result,
-            TotalCount = result.Count
-        };
-    }
-
     public async Task<MemoryStream> ReceptionReportExportToExcelAsync(GetReceptionReportParams request)
     {
         var items = await GetReceptionReportsQuery(request).ProjectTo<ReceptionReportExportResponse>(_mapper.ConfigurationProvider).ToListAsync();
