@@ -10,9 +10,7 @@ namespace VelraNo.Tests.I1;
 [Collection("I1")]
 public class DailyReportSmsJobStartTests(I1Fixture fx)
 {
-    // ScheduledTaskService (I10) reads the owned DailyReport in a tracking query, which EF Core refuses;
-    // with .AsNoTracking() on that query (done on branch hI10) this test passes.
-    [Fact(Skip = "ScheduledTaskService.SendDailyReportSmsAsync needs AsNoTracking (group I10)")]
+    [Fact]
     public async Task The_started_job_texts_the_day_s_reception_count_to_the_center_s_receivers()
     {
         var clinic = I1Fixture.NewClinic("Day Clinic");
