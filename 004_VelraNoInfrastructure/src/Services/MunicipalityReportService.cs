@@ -21,9 +21,7 @@ public class MunicipalityReportService : IMunicipalityReportService, IScopedDepe
     private readonly ICenterService _centerService;
 
     public MunicipalityReportService(ApplicationDbContext context,
-        IReportService reportService,
-        IMapper mapper
-        , ICenterService centerService)
+        ICenterService centerService)
     {
         _context = context;
         _centerService = centerService;
