@@ -14,6 +14,8 @@ builder.Services.AddAutoMapper(typeof(Program).Assembly);
 builder.Services.AddHttpClient("SepAuth", c => c.BaseAddress = new Uri(builder.Configuration["Setting:SepAuthBaseUrl"]!));
 builder.Services.AddHttpClient("SepPayment", c => c.BaseAddress = new Uri(builder.Configuration["Setting:SepPaymentBaseUrl"]!));
 builder.Services.AddPersistence(builder.Configuration);
+// The scheduled jobs run once a day (ScheduledTasksRunner).
+builder.Services.AddHostedService<ScheduledTasksRunner>();
 
 // Every class marked IScopedDependency, ISingletonDependency or ITransientDependency is registered
 // as itself and against its own interfaces with that lifetime.
