@@ -9,5 +9,9 @@ namespace VelraNo.Shared.AppEnums;
 public enum AccountDocumentStatus
 {
     [Display(Name = "تایید شده")] Confirmed = 1,
-    [Display(Name = "تکمیل شده")] Complete = 2
+    [Display(Name = "تکمیل شده")] Complete = 2,
+    [Display(Name = "موقت")] Temperory = 3,
+    [Display(Name = "گواهی شده")] Certificated = 4,
+    [Display(Name = "دائم")] Permanent = 5,
+    [Display(Name = "قطعی")] IsFinal = 6
 }

@@ -8,5 +8,6 @@ namespace VelraNo.Shared.AppEnums;
 public enum AccountTransactionType
 {
     [Display(Name = "بدهکار")] Debtor = 1,
-    [Display(Name = "بستانکار")] Creditor = 2
+    [Display(Name = "بستانکار")] Creditor = 2,
+    [Display(Name = "خرید")] Buy = 3
 }

@@ -46,5 +46,9 @@ public enum AccountingAction
     Sale = 38,
     SaleDiscount = 39,
     SaveIncomeBankDocument = 40,
-    SaveCrediorDebtorDocument = 41
+    SaveCrediorDebtorDocument = 41,
+    Wage_Purchase = 42,
+    Sale_Insurance_Share = 43,
+    Sale_Acceptance = 44,
+    Sale_Pay = 45
 }

@@ -10,5 +10,10 @@ public enum AccountingDocumentType
 {
     [Display(Name = "روزانه")] Daily = 1,
     [Display(Name = "سند پذیرش")] ReceptionAccountDocument = 2,
-    [Display(Name = "سند تجمیعی پذیرش")] ConsolidatedReceptionAccountDocument = 3
+    [Display(Name = "سند تجمیعی پذیرش")] ConsolidatedReceptionAccountDocument = 3,
+    [Display(Name = "دریافت و پرداخت")] ReceiptAndPayment = 4,
+    [Display(Name = "گردش حساب")] AccountTurnover = 5,
+    [Display(Name = "ثبت آرتیکل")] ArticlesRecord = 6,
+    [Display(Name = "حسابداری")] Accountant = 7,
+    [Display(Name = "سند دائم")] PermanentDocument = 8
 }

@@ -19,5 +19,7 @@ public enum AccountingObjectType
     [Display(Name = "هزینه اداری")] AdministrativeCost = 8,
     [Display(Name = "کارمند")] Employee = 9,
     [Display(Name = "سایر")] Other = 10,
-    [Display(Name = "نامشخص")] Unspecific = 11
+    [Display(Name = "نامشخص")] Unspecific = 11,
+    [Display(Name = "پرداخت ها")] Payments = 12,
+    [Display(Name = "دریافت ها")] Receipts = 13
 }

@@ -2,6 +2,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 using VelraNo.Domain.Common;
 using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Domain.Entities.SupplementaryInsurances;
+using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Domain.Entities.RecentlyAdded;
 
@@ -78,6 +79,7 @@ public class AccountingObject : BaseCenterEntity
         set;
     }
     public int AccountingObjectId { get; set; }
+    public AccountingObjectType Type { get; set; }
     public int? AccountingPersonId { get; set; }
     /// <summary>
     /// Not mapped and starts as an empty array, never null on a new instance.
