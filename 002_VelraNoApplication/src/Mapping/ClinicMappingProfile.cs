@@ -21,7 +21,7 @@ namespace VelraNo.Application.Mapping;
 /// <summary>
 /// The maps of the clinic, office, center setting, center service, drug and reason-for-reference
 /// services; members are matched by name unless a ForMember says otherwise. Images travel as
-/// Base64 text: a null or empty text gives no bytes, and no bytes give null.
+/// Base64 text: a null or empty text gives no image (null, not an empty array), and no image gives null.
 /// </summary>
 public class ClinicMappingProfile : Profile
 {
@@ -34,13 +34,13 @@ public class ClinicMappingProfile : Profile
             .ForMember(d => d.HeaderFile, o => o.MapFrom(s => s.HeaderFile != null ? Convert.ToBase64String(s.HeaderFile) : null))
             .ForMember(d => d.FooterFile, o => o.MapFrom(s => s.FooterFile != null ? Convert.ToBase64String(s.FooterFile) : null));
         CreateMap<ParaClinicReportSettingDto, ParaClinicReportSetting>()
-            .ForMember(d => d.HeaderFile, o => o.MapFrom(s => string.IsNullOrEmpty(s.HeaderFile) ? null : Convert.FromBase64String(s.HeaderFile)))
-            .ForMember(d => d.FooterFile, o => o.MapFrom(s => string.IsNullOrEmpty(s.FooterFile) ? null : Convert.FromBase64String(s.FooterFile)));
+            .ForMember(d => d.HeaderFile, o => { o.AllowNull(); o.MapFrom(s => string.IsNullOrEmpty(s.HeaderFile) ? null : Convert.FromBase64String(s.HeaderFile)); })
+            .ForMember(d => d.FooterFile, o => { o.AllowNull(); o.MapFrom(s => string.IsNullOrEmpty(s.FooterFile) ? null : Convert.FromBase64String(s.FooterFile)); });
 
         CreateMap<ClinicDto, Clinic>()
-            .ForMember(d => d.Logo, o => o.MapFrom(s => string.IsNullOrEmpty(s.Logo) ? null : Convert.FromBase64String(s.Logo)));
+            .ForMember(d => d.Logo, o => { o.AllowNull(); o.MapFrom(s => string.IsNullOrEmpty(s.Logo) ? null : Convert.FromBase64String(s.Logo)); });
         CreateMap<OfficeDto, Office>()
-            .ForMember(d => d.Logo, o => o.MapFrom(s => string.IsNullOrEmpty(s.Logo) ? null : Convert.FromBase64String(s.Logo)));
+            .ForMember(d => d.Logo, o => { o.AllowNull(); o.MapFrom(s => string.IsNullOrEmpty(s.Logo) ? null : Convert.FromBase64String(s.Logo)); });
 
         CreateMap<CenterServiceDetail, GetCenterServicesResponse>();
         CreateMap<CenterServiceDetail, GetCenterServiceExportToExcelResponse>();

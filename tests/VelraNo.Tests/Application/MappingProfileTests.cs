@@ -1,0 +1,54 @@
+using AutoMapper;
+using VelraNo.Application.DTOs.Requests.CenterSetting;
+using VelraNo.Application.DTOs.Responses.User;
+using VelraNo.Application.Helpers;
+using VelraNo.Application.Mapping;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Shared.AppEnums;
+
+namespace VelraNo.Tests.Application;
+
+public class MappingProfileTests
+{
+    private static readonly IMapper Mapper =
+        new MapperConfiguration(cfg => cfg.AddMaps(typeof(ClinicMappingProfile).Assembly)).CreateMapper();
+
+    [Fact]
+    public void Center_setting_images_travel_as_Base64_and_no_text_gives_no_image()
+    {
+        var dto = new CenterSettingDto { ParaClinicReport = new ParaClinicReportSettingDto { HeaderFile = "AQID", FooterFile = "" } };
+
+        var setting = Mapper.Map<CenterSetting>(dto);
+
+        Assert.Equal(new byte[] { 1, 2, 3 }, setting.ParaClinicReport.HeaderFile);
+        Assert.Null(setting.ParaClinicReport.FooterFile);
+        Assert.Equal("AQID", Mapper.Map<CenterSettingDto>(setting).ParaClinicReport.HeaderFile);
+    }
+
+    [Fact]
+    public void Login_info_has_one_user_type_per_distinct_type()
+    {
+        var user = new User
+        {
+            UserTypes =
+            [
+                new UserType { UserTypeId = AppUserType.Doctor },
+                new UserType { UserTypeId = AppUserType.Doctor },
+                new UserType { UserTypeId = AppUserType.Secretary }
+            ]
+        };
+
+        var info = Mapper.Map<UserInfoForLoginResponse>(user);
+
+        Assert.Equal([AppUserType.Doctor, AppUserType.Secretary], info.UserTypes.Select(x => x.Id));
+        Assert.All(info.UserTypes, x => Assert.Empty(x.Centers));
+    }
+
+    [Fact]
+    public void A_term_typed_in_the_other_keyboard_layout_is_read_key_by_key()
+    {
+        Assert.Equal("salam", LanguageHelper.GetEnglishWord("سشمشپ"));
+        Assert.Equal("سشمشپ", LanguageHelper.GetPersianWord("Salam"));
+    }
+}
