@@ -12,9 +12,9 @@ public class AddLogDto
     public int? ReceptionId { get; set; }
     public int? SecretaryId { get; set; }
     public int? AssistantId { get; set; }
-    public int ServiceDeviceId { get; set; }
+    public int? ServiceDeviceId { get; set; }
     public int? InsuranceContractId { get; set; }
     public int? CenterTariffId { get; set; }
-    public int GalleryId { get; set; }
-    public int CreatorId { get; set; }
+    public int? GalleryId { get; set; }
+    public int? CreatorId { get; set; }
 }
