@@ -43,6 +43,12 @@ public class UserMappingProfile : Profile
             .ForMember(d => d.IsClinic, o => o.MapFrom(s => false));
 
         CreateMap<Doctor, DoctorDto>();
+        CreateMap<Doctor, SingleDoctorResponse>();
+        CreateMap<DoctorDbSelect, DoctorListResponse>()
+            .ForMember(d => d.Id, o => o.MapFrom(s => s.Doctor.Id))
+            .ForMember(d => d.CustomId, o => o.MapFrom(s => s.CustomDoctorId == null ? (int?)null : s.CustomDoctorId.CustomId))
+            .ForMember(d => d.FullName, o => o.MapFrom(s => s.Doctor.User.FirstName + " " + s.Doctor.User.LastName))
+            .ForMember(d => d.ExpertiseId, o => o.MapFrom(s => s.Doctor.ExpertiseId));
         CreateMap<DoctorVitalSignSetting, DoctorVitalSignSettingForResponse>().ReverseMap();
     }
 }

@@ -7,7 +7,7 @@ public class AddCenterServiceDto
     public int? OfficeId { get; set; }
     public int InsuranceFundsId { get; set; }
     public long ServiceCost { get; set; }
-    public string PaymentMethod { get; set; }
+    public ComputingDoctorServiceAmountType PaymentMethod { get; set; }
     public long InsurancePaymentCeiling { get; set; }
     public float PatientPercent { get; set; }
     public int? DiscountPercent { get; set; }

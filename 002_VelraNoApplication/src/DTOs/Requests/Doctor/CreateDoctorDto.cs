@@ -7,5 +7,5 @@ public class CreateDoctorDto
     public int? ClinicId { get; set; }
     public UserForCreateDto User { get; set; }
     public DoctorForCreateDto Doctor { get; set; }
-    public int DepartmentId { get; set; }
+    public int? DepartmentId { get; set; }
 }

@@ -2,6 +2,6 @@ namespace VelraNo.Application.DTOs.Requests.Doctor;
 
 public class UpdateDoctorDto
 {
-    public global::VelraNo.Domain.Entities.Doctor Doctor { get; set; }
-    public string? User { get; set; }
+    public DoctorForEditDto Doctor { get; set; }
+    public VelraNo.Application.DTOs.Requests.User.UserForEditDto User { get; set; }
 }

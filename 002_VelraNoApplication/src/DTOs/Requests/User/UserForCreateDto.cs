@@ -9,6 +9,7 @@ public class UserForCreateDto
     public string? LastName { get; set; }
     public string UserName { get; set; }
     public string PhoneNumber { get; set; }
+    public string WebSite { get; set; }
     public DateTime? BirthDate { get; set; }
     public AppUserType? UserType { get; set; }
     public string? Password { get; set; }
