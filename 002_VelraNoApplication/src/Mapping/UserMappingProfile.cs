@@ -1,5 +1,9 @@
 using AutoMapper;
 using VelraNo.Application.DTOs.Requests.Departmetns;
+using VelraNo.Application.DTOs.Requests.DoctorBank;
+using VelraNo.Application.DTOs.Requests.DoctorSetting;
+using VelraNo.Application.DTOs.Requests.ExternalDoctor;
+using VelraNo.Application.DTOs.Responses.ExternalDoctor;
 using VelraNo.Application.DTOs.Requests.User;
 using VelraNo.Application.DTOs.Responses.Clinic;
 using VelraNo.Application.DTOs.Responses.Doctor;
@@ -50,5 +54,19 @@ public class UserMappingProfile : Profile
             .ForMember(d => d.FullName, o => o.MapFrom(s => s.Doctor.User.FirstName + " " + s.Doctor.User.LastName))
             .ForMember(d => d.ExpertiseId, o => o.MapFrom(s => s.Doctor.ExpertiseId));
         CreateMap<DoctorVitalSignSetting, DoctorVitalSignSettingForResponse>().ReverseMap();
+        CreateMap<UpdateDoctorSettingDto, DoctorSetting>();
+        CreateMap<DoctorSetting, DoctorSettingForResponse>();
+
+        CreateMap<CreateDoctorBankDto, Bank>();
+        CreateMap<UpdateDoctorBankDto, Bank>();
+        CreateMap<Bank, GetDoctorBanksDto>();
+
+        // The signature travels as Base64 text; none gives no image.
+        CreateMap<CreateExternalDoctorDto, ExternalDoctor>()
+            .ForMember(d => d.Signature, o => { o.AllowNull(); o.MapFrom(s => s.Signature.GetBytesFromBase64()); });
+        CreateMap<UpdateExternalDoctorDto, ExternalDoctor>()
+            .ForMember(d => d.Signature, o => { o.AllowNull(); o.MapFrom(s => s.Signature.GetBytesFromBase64()); });
+        CreateMap<ExternalDoctor, GetExternalDoctorByIdResponse>();
+        CreateMap<ExternalDoctor, GetExternalDoctorListResponse>();
     }
 }
