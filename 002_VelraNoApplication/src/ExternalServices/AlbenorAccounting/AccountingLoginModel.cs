@@ -3,9 +3,7 @@ namespace VelraNo.Application.ExternalServices.AlbenorAccounting;
 
 public record AccountingLoginModel
 {
-    public record Request : BaseAlbenorAccountingRequest
-    {
-    }
+    public record Request(string SecretKey) : BaseAlbenorAccountingRequest;
 
     public record Response
     {

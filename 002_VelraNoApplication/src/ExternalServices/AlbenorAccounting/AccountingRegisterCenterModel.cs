@@ -5,15 +5,15 @@ public record AccountingRegisterCenterModel
 {
     public record AccountingJwtTokenModel
     {
+        public string Token { get; set; }
+        public DateTime ExpiredDate { get; set; }
     }
 
-    public record Request : BaseAlbenorAccountingRequest
-    {
-    }
+    public record Request(string CenterName, string Description, string BaseUrl) : BaseAlbenorAccountingRequest;
 
     public record Response
     {
         public string AccessKey { get; set; }
-        public string AccessToken { get; set; }
+        public AccountingJwtTokenModel AccessToken { get; set; }
     }
 }
