@@ -118,14 +118,17 @@ public class PaymentsAndQueueServicesTests(I5Fixture fixture)
     [Fact]
     public async Task A_parsian_payment_is_written_for_the_bridge_and_its_answer_read_back()
     {
-        using var scope = fixture.Factory.Services.CreateScope();
+        // Folders of this test's own, so no other run's files are read as this payment's.
+        var folder = Directory.CreateTempSubdirectory("velrano-parsian-").FullName;
+        await using var factory = fixture.Factory.WithWebHostBuilder(b => b
+            .UseSetting("Setting:ParsianPosRequestPath", Directory.CreateDirectory(Path.Combine(folder, "request")).FullName)
+            .UseSetting("Setting:ParsianPosResponsePath", Directory.CreateDirectory(Path.Combine(folder, "response")).FullName));
+        using var scope = factory.Services.CreateScope();
         var context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
         var device = new PosDevice { Ip = "127.0.0.1", Port = 30015, TerminalId = "T1", DeviceType = PosDeviceType.Parsian, Bank = new Bank { Name = "Melli", AccountNumber = "1", Sheba = "IR1", Branch = "b" } };
         context.PosDevices.Add(device);
         await context.SaveChangesAsync();
         var setting = scope.ServiceProvider.GetRequiredService<IOptions<AppConfiguration>>().Value.Setting;
-        Directory.CreateDirectory(setting.ParsianPosRequestPath);
-        Directory.CreateDirectory(setting.ParsianPosResponsePath);
         var service = scope.ServiceProvider.GetServices<IPcPosService>().OfType<ParsianPcPosService>().Single();
 
         // The bridge's part: answer the request file with a reply file of the same name.
@@ -133,7 +136,7 @@ public class PaymentsAndQueueServicesTests(I5Fixture fixture)
         {
             while (true)
             {
-                var file = Directory.GetFiles(setting.ParsianPosRequestPath).FirstOrDefault(f => File.ReadAllText(f).Contains("Amount=25000"));
+                var file = Directory.GetFiles(setting.ParsianPosRequestPath).FirstOrDefault();
                 if (file is not null)
                 {
                     await File.WriteAllTextAsync(Path.Combine(setting.ParsianPosResponsePath, Path.GetFileName(file)), "ResponseCode=00");
@@ -148,6 +151,8 @@ public class PaymentsAndQueueServicesTests(I5Fixture fixture)
         Assert.True(result.IsSuccessful);
         Assert.Equal("تراکنش موفق", result.Message);
         Assert.Contains("IP=127.0.0.1", await bridge);
+        Assert.Contains("Amount=25000", await bridge);
         await Assert.ThrowsAsync<BadRequestException>(() => service.CreatePaymentAsync(new CreatePcPosPaymentRequestDto { PosDeviceId = device.Id, Amount = 0 }));
+        Directory.Delete(folder, true);
     }
 }
