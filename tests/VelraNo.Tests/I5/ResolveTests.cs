@@ -15,6 +15,7 @@ public class ResolveTests(I5Fixture fixture)
     [InlineData(typeof(IPaymentTypeService))]
     [InlineData(typeof(IPosDeviceService))]
     [InlineData(typeof(IReceptionBankService))]
+    [InlineData(typeof(IReceptionFinancialConfirmationService))]
     [InlineData(typeof(IReceptionGroupService))]
     [InlineData(typeof(IReceptionResultApproverService))]
     [InlineData(typeof(IReceptionResultService))]
