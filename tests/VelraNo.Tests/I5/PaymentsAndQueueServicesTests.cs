@@ -1,9 +1,12 @@
+using System.Security.Claims;
+using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Options;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.BankTransaction;
 using VelraNo.Application.DTOs.Requests.PcPos;
+using VelraNo.Application.DTOs.Requests.ReceptionFinancialConfirmations;
 using VelraNo.Application.DTOs.Requests.ReceptionServiceGroup;
 using VelraNo.Application.DTOs.Requests.WaitingVisit;
 using VelraNo.Application.Exceptions;
@@ -154,5 +157,33 @@ public class PaymentsAndQueueServicesTests(I5Fixture fixture)
         Assert.Contains("Amount=25000", await bridge);
         await Assert.ThrowsAsync<BadRequestException>(() => service.CreatePaymentAsync(new CreatePcPosPaymentRequestDto { PosDeviceId = device.Id, Amount = 0 }));
         Directory.Delete(folder, true);
+    }
+
+    [Fact]
+    public async Task A_creator_confirms_the_days_receptions_once_and_not_those_of_another_creator()
+    {
+        using var scope = fixture.Factory.Services.CreateScope();
+        var context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
+        var bank = new Bank { Name = "Melli", AccountNumber = "1", Sheba = "IR1", Branch = "b" };
+        context.Banks.Add(bank);
+        var own = await SaveReceptionAsync(context);
+        var other = await SaveReceptionAsync(context);
+        scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = new DefaultHttpContext
+        {
+            User = new ClaimsPrincipal(new ClaimsIdentity([new Claim(ClaimTypes.NameIdentifier, own.CreatorId.ToString())], "Bearer"))
+        };
+        var service = scope.ServiceProvider.GetRequiredService<IReceptionFinancialConfirmationService>();
+        ReceptionFinancialConfirmationByCreatorRequest Request(Reception reception) => new()
+        {
+            ForDate = DateOnly.FromDateTime(reception.ReceptionDate),
+            Banks = [new CreatorReceptionConfirmationBank { BankId = bank.Id }],
+            Receptions = [new CreatorReceptionConfirmationDetail { ReceptionId = reception.Id }]
+        };
+
+        await Assert.ThrowsAsync<BadRequestException>(() => service.CreatorConfirmationAsync(Request(other)));
+        await service.CreatorConfirmationAsync(Request(own));
+
+        Assert.True(await context.ReceptionFinancialConfirmations.AnyAsync(x => x.CreatorConfirmerId == own.CreatorId && x.Receptions.Any(r => r.ReceptionId == own.Id)));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.CreatorConfirmationAsync(Request(own)));
     }
 }
