@@ -1,3 +1,16 @@
+using Microsoft.EntityFrameworkCore.Storage;
+using OfficeOpenXml;
+using VelraNo.Application.DTOs.Requests.AlbenorLog;
+using VelraNo.Application.DTOs.Requests.Bank;
+using VelraNo.Application.DTOs.Requests.CenterService;
+using VelraNo.Application.DTOs.Requests.CenterSetting;
+using VelraNo.Application.DTOs.Requests.DoctorDepartment;
+using VelraNo.Application.DTOs.Requests.InsuranceFunds;
+using VelraNo.Application.DTOs.Requests.Integration;
+using VelraNo.Application.DTOs.Requests.Office;
+using VelraNo.Application.DTOs.Requests.Sms;
+using VelraNo.Application.DTOs.Requests.User;
+using VelraNo.Domain.Entities.RecentlyAdded;
 using Microsoft.AspNetCore.Http;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
@@ -102,7 +115,7 @@ public class DoctorService : IDoctorService, IScopedDependency
             doctor.Signature = Convert.FromBase64String(doctorDto.Doctor.Signature);
         }
 
-        await _walletService.CreateAsync(userId: doctor.UserId, discountCredit: 0);
+        await _walletService.CreateAsync(userId: doctor.UserId, balance: 0);
 
         if (existingDoctor == null)
         {
@@ -137,7 +150,7 @@ public class DoctorService : IDoctorService, IScopedDependency
         {
 
 
-            await _licenseService.CenterCanAddUserAsync(centerInfo, user: true);
+            await _licenseService.CenterCanAddUserAsync(centerInfo, isDoctorPage: true);
             //همه چیز درست بود پس ذخیره می کنیم
             await transaction.CommitAsync();
             await transaction.DisposeAsync();
@@ -162,7 +175,7 @@ public class DoctorService : IDoctorService, IScopedDependency
                     FatherName = doctorDto.User.FatherName,
                     EmailTitle = doctorDto.User.Email,
                     IsActive = true,
-                    EducationCode = Degree.Degree5,
+                    EducationCode = Degree.Doctoral,
                     UserName = doctorDto.User.NationalCode,
                     Password = doctorDto.User.Mobile,
                     DisplayJob = "پزشک"
@@ -283,7 +296,7 @@ public class DoctorService : IDoctorService, IScopedDependency
 
         await _context.SaveChangesAsync();
 
-        await _licenseService.CenterCanAddUserAsync(centerInfo, user: true);
+        await _licenseService.CenterCanAddUserAsync(centerInfo, isDoctorPage: true);
         await _unitOfWork.CommitTransactionAsync();
 
 
@@ -486,7 +499,7 @@ public class DoctorService : IDoctorService, IScopedDependency
                 DoctorId = doctor.Id
             });
 
-            await _licenseService.CenterCanAddUserAsync(centerInfo, user: true);
+            await _licenseService.CenterCanAddUserAsync(centerInfo, isDoctorPage: true);
             await transaction.CommitAsync();
         }
         finally
