@@ -5,6 +5,7 @@ using VelraNo.Application.DTOs.Requests.DoctorSetting;
 using VelraNo.Application.DTOs.Requests.ExternalDoctor;
 using VelraNo.Application.DTOs.Requests.Family;
 using VelraNo.Application.DTOs.Requests.PatientRecordSetting;
+using VelraNo.Application.DTOs.Requests.User;
 using VelraNo.Application.DTOs.Requests.UserRoles;
 using VelraNo.Application.DTOs.Responses.Family;
 using VelraNo.Application.Exceptions;
@@ -91,5 +92,21 @@ public class StaffServicesTests(I8Fixture fixture)
             Get<IExternalDoctorService>(scope).CreateAsync(new CreateExternalDoctorDto { ExpertiseId = int.MaxValue }));
         await Assert.ThrowsAsync<BadRequestException>(() =>
             Get<IDoctorSettingService>(scope).UpdateDoctorSettingAsync(new UpdateDoctorSettingDto { DoctorId = int.MaxValue }));
+    }
+
+    [Fact]
+    public async Task An_employee_is_a_new_secretary_user_of_the_center_and_no_other_type_is_taken()
+    {
+        var clinic = await fixture.ClinicAsync("employees");
+        using var scope = fixture.Scope(clinicId: clinic.Id);
+        var service = Get<IEmployeeService>(scope);
+
+        var user = await service.AddAsync(new UserForCreateDto { UserName = "employee", NationalCode = "4440001111", Password = "p", UserType = AppUserType.Secretary });
+
+        var context = Get<ApplicationDbContext>(scope);
+        Assert.True(await context.EmployeeCenters.AnyAsync(x => x.EmployeeId == user.Id && x.ClinicId == clinic.Id));
+        Assert.True(await context.UserType.AnyAsync(x => x.UserId == user.Id && x.UserTypeId == AppUserType.Secretary && x.ClinicId == clinic.Id));
+        await Assert.ThrowsAsync<BadRequestException>(() =>
+            service.AddAsync(new UserForCreateDto { UserName = "employee2", NationalCode = "4440002222", UserType = AppUserType.Doctor }));
     }
 }
