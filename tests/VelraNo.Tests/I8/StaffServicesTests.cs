@@ -1,6 +1,7 @@
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.CenterPatient;
 using VelraNo.Application.DTOs.Requests.DoctorSetting;
 using VelraNo.Application.DTOs.Requests.ExternalDoctor;
 using VelraNo.Application.DTOs.Requests.Family;
@@ -61,6 +62,22 @@ public class StaffServicesTests(I8Fixture fixture)
         Assert.Null(setting.TextLaboratoryFields);
         await Assert.ThrowsAsync<BadRequestException>(() =>
             service.UpdateAsync(new UpdatePatientRecordSettingDto { DoctorId = doctor.Id, LaboratoryGroupId = int.MaxValue }));
+    }
+
+    [Fact]
+    public async Task A_patient_joins_a_clinic_once()
+    {
+        var clinic = await fixture.ClinicAsync("patients");
+        var patient = await fixture.SaveAsync(new Patient { User = new User { FirstName = "p" } });
+        using var scope = fixture.Scope(patient.UserId, clinic.Id);
+        var service = Get<ICenterPatientService>(scope);
+        var request = new AddCenterPatientDto { PatientId = patient.Id, ClinicId = clinic.Id };
+
+        await service.AddPatientToCenterAsync(request);
+        await service.AddPatientToCenterAsync(request);
+
+        Assert.Equal(1, await Get<ApplicationDbContext>(scope).CenterPatients.CountAsync(x => x.PatientId == patient.Id));
+        Assert.Equal(clinic.Id, (await service.GetAsync(patient.Id)).ClinicId);
     }
 
     [Fact]
