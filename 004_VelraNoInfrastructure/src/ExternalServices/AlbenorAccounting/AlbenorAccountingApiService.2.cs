@@ -24,7 +24,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         var headers = GetHeaders(request);
         // The request object is sent as the body. The new record's data comes back in the response
         // and is deserialized after the status check.
-        var response = await gyt.PostAsync<AccountingFinancialYearCreateModel.Request>(uri, request, headers);
+        var response = await _httpService.PostAsync<AccountingFinancialYearCreateModel.Request>(uri, request, headers);
         CheckResponseStatusCode(response);
         return Deserialize<AccountingFinancialYearCreateModel.Response>(response.Content);
     }
@@ -35,7 +35,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         var uri = UriBuilder($"FinancialYear/{request.Id}");
         var headers = GetHeaders(request);
         // The Id goes in the path, and the full request is also sent as the body.
-        var response = await gyt.PutAsync(uri, request, headers);
+        var response = await _httpService.PutAsync(uri, request, headers);
         CheckResponseStatusCode(response);
     }
 
@@ -46,7 +46,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         var headers = GetHeaders(request);
         // Delete sends no body; the record is identified only by the Id in the path. Success is
         // signalled by returning without an exception.
-        var response = await gyt.DeleteAsync(uri, headers);
+        var response = await _httpService.DeleteAsync(uri, headers);
         CheckResponseStatusCode(response);
     }
 
@@ -57,7 +57,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         // service.
         var uri = UriBuilder($"FinancialYear?Search={request.Search}&Page={request.Page}&Size={request.Size}");
         var headers = GetHeaders(request);
-        var response = await gyt.GetAsync(uri, headers);
+        var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
         return Deserialize<List<AccountingFinancialYearGetModel.Response>>(response.Content);
     }
@@ -68,7 +68,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
         var uri = UriBuilder($"FinancialYear/Close");
         var headers = GetHeaders(request);
-        var response = await gyt.PostAsync<AccountingCloseFinancialYearModel.Request>(uri, request, headers);
+        var response = await _httpService.PostAsync<AccountingCloseFinancialYearModel.Request>(uri, request, headers);
         CheckResponseStatusCode(response);
         // Only the Message field of the service's base response is returned to the caller; the
         // rest of the reply is dropped.
@@ -81,7 +81,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
         var uri = UriBuilder("Installment");
         var headers = GetHeadersBase(request);
-        var response = await gyt.PostAsync<AccountingCreateInstallmentModel.Request>(uri, request, headers);
+        var response = await _httpService.PostAsync<AccountingCreateInstallmentModel.Request>(uri, request, headers);
         CheckResponseStatusCode(response);
         return Deserialize<AccountingCreateInstallmentModel.Response>(response.Content);
     }
@@ -91,7 +91,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
         var uri = UriBuilder($"Installment/{request.Id}");
         var headers = GetHeaders(request);
-        var response = await gyt.PutAsync(uri, request, headers);
+        var response = await _httpService.PutAsync(uri, request, headers);
         CheckResponseStatusCode(response);
     }
 
@@ -100,7 +100,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
         var uri = UriBuilder($"Installment/{request.Id}");
         var headers = GetHeaders(request);
-        var response = await gyt.DeleteAsync(uri, headers);
+        var response = await _httpService.DeleteAsync(uri, headers);
         CheckResponseStatusCode(response);
     }
 
@@ -111,7 +111,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         // forwarded. Only the headers come from the request.
         var uri = UriBuilder($"Installment");
         var headers = GetHeaders(request);
-        var response = await gyt.GetAsync(uri, headers);
+        var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
         return Deserialize<PagedList<AccountingGetInstallmentModel.Response>>(response.Content);
     }
@@ -124,7 +124,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         // of the Installment record.
         var uri = UriBuilder("PayedInstallment");
         var headers = GetHeaders(request);
-        var response = await gyt.PostAsync<AccountingPayInstallmentModel.Request>(uri, request, headers);
+        var response = await _httpService.PostAsync<AccountingPayInstallmentModel.Request>(uri, request, headers);
         CheckResponseStatusCode(response);
         return Deserialize<AccountingPayInstallmentModel.Response>(response.Content);
     }
@@ -134,7 +134,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     {
         var uri = UriBuilder($"Installment/FeaturedInstallments");
         var headers = GetHeaders(request);
-        var response = await gyt.GetAsync(uri, headers);
+        var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
         return Deserialize<List<AccountingGetFeatureInstallmentModel.Response>>(response.Content);
     }
@@ -144,7 +144,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     {
         var uri = UriBuilder($"Installment/OverdueInstallments");
         var headers = GetHeaders(request);
-        var response = await gyt.GetAsync(uri, headers);
+        var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
         return Deserialize<List<AccountingGetOverdoueInstallmentModel.Response>>(response.Content);
     }
@@ -155,7 +155,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
         var uri = UriBuilder("Check");
         var headers = GetHeadersBase(request);
-        var response = await gyt.PostAsync<AccountingCreateCheckModel.Request>(uri, request, headers);
+        var response = await _httpService.PostAsync<AccountingCreateCheckModel.Request>(uri, request, headers);
         CheckResponseStatusCode(response);
         return Deserialize<AccountingCreateCheckModel.Response>(response.Content);
     }
@@ -166,7 +166,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
         var uri = UriBuilder($"Check/{request.Id}");
         var headers = GetHeaders(request);
-        var response = await gyt.PutAsync(uri, request, headers);
+        var response = await _httpService.PutAsync(uri, request, headers);
         CheckResponseStatusCode(response);
     }
 
@@ -176,7 +176,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
         var uri = UriBuilder($"Check/{request.Id}");
         var headers = GetHeaders(request);
-        var response = await gyt.DeleteAsync(uri, headers);
+        var response = await _httpService.DeleteAsync(uri, headers);
         CheckResponseStatusCode(response);
     }
 
@@ -188,7 +188,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         var uri = UriBuilder(
             $"Check?Search={request.Search}&Page={request.Page}&Size={request.Size}&CenterId={request.CenterId}&From={request.From}&To={request.To}&PersonId={request.PersonId}");
         var headers = GetHeaders(request);
-        var response = await gyt.GetAsync(uri, headers);
+        var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
         return Deserialize<PagedList<AccountingGetCheckModel.Response>>(response.Content);
     }
@@ -198,7 +198,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     {
         var uri = UriBuilder($"CheckStatus");
         var headers = GetHeaders(request);
-        var response = await gyt.GetAsync(uri, headers);
+        var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
         return Deserialize<List<AccountingGetCheckStatusModel.Response>>(response.Content);
     }
@@ -209,7 +209,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
         var uri = UriBuilder("AccountingPerson");
         var headers = GetHeadersBase(request);
-        var response = await gyt.PostAsync<AccountingCreateAccountingPerson.Request>(uri, request, headers);
+        var response = await _httpService.PostAsync<AccountingCreateAccountingPerson.Request>(uri, request, headers);
         CheckResponseStatusCode(response);
         return Deserialize<AccountingCreateAccountingPerson.Response>(response.Content);
     }
@@ -220,7 +220,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
         var uri = UriBuilder($"AccountingPerson/{request.Id}");
         var headers = GetHeaders(request);
-        var response = await gyt.PutAsync(uri, request, headers);
+        var response = await _httpService.PutAsync(uri, request, headers);
         CheckResponseStatusCode(response);
     }
 
@@ -230,7 +230,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
         var uri = UriBuilder($"AccountingPerson/{request.Id}");
         var headers = GetHeaders(request);
-        var response = await gyt.DeleteAsync(uri, headers);
+        var response = await _httpService.DeleteAsync(uri, headers);
         CheckResponseStatusCode(response);
     }
 
@@ -241,7 +241,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         // Listing persons builds its headers through the by-center overload, unlike the other read
         // calls.
         var headers = GetHeadersBase(request);
-        var response = await gyt.GetAsync(uri, headers);
+        var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
         return Deserialize<PagedList<AccountingGetAccountingPersons.Response>>(response.Content);
     }
@@ -251,7 +251,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     {
         var uri = UriBuilder($"AccountingPerson/{request.Id}");
         var headers = GetHeaders(request);
-        var response = await gyt.GetAsync(uri, headers);
+        var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
         return Deserialize<AccountingGetAccountingPersonById.Response>(response.Content);
     }
@@ -261,7 +261,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     {
         var uri = UriBuilder($"AccountingPersonBaseType");
         var headers = GetHeaders(request);
-        var response = await gyt.GetAsync(uri, headers);
+        var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
         return Deserialize<List<AccountingGetAccountingPersonBaseType.Response>>(response.Content);
     }
@@ -271,7 +271,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     {
         var uri = UriBuilder($"AccountingPersonSubType");
         var headers = GetHeaders(request);
-        var response = await gyt.GetAsync(uri, headers);
+        var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
         return Deserialize<List<AccountingGetAccountingPersonSubType.Response>>(response.Content);
     }
@@ -406,7 +406,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     {
         string uri = UriBuilder($"AccountType");
         var headers = GetHeaders(request);
-        var response = await gyt.GetAsync(uri, headers);
+        var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
         return Deserialize<List<AccountingGetAccountTypes.Response>>(response.Content);
     }
@@ -418,7 +418,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         // when the request's members are read, instead of with an argument error.
         string uri = UriBuilder("generalAccountGroup");
         var headers = GetHeaders(request);
-        var response = await gyt.PostAsync<AccountingCreateGeneralAccountGroupModel.Request>(uri, request, headers);
+        var response = await _httpService.PostAsync<AccountingCreateGeneralAccountGroupModel.Request>(uri, request, headers);
         CheckResponseStatusCode(response);
         return Deserialize<AccountingCreateGeneralAccountGroupModel.Response>(response.Content);
     }
@@ -427,7 +427,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     {
         string uri = UriBuilder($"generalAccountGroup/{request.Id}");
         var headers = GetHeaders(request);
-        var response = await gyt.PutAsync(uri, request, headers);
+        var response = await _httpService.PutAsync(uri, request, headers);
         CheckResponseStatusCode(response);
     }
 
@@ -435,7 +435,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     {
         string uri = UriBuilder($"generalAccountGroup/{request.Id}");
         var headers = GetHeaders(request);
-        var response = await gyt.DeleteAsync(uri, headers);
+        var response = await _httpService.DeleteAsync(uri, headers);
         CheckResponseStatusCode(response);
     }
     
@@ -444,7 +444,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     {
         string uri = UriBuilder($"generalAccountGroup");
         var headers = GetHeaders(request);
-        var response = await gyt.GetAsync(uri, headers);
+        var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
         return Deserialize<List<AccountingGetGeneralAccountGroupType.Response>>(response.Content);
     }
@@ -455,7 +455,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         var uri = UriBuilder($"tax/UpdateTaxInfo");
         var headers = GetHeaders(request);
         // Tax-info updates use POST to "tax/UpdateTaxInfo" rather than PUT with an Id.
-        var response = await gyt.PostAsync(uri, request, headers);
+        var response = await _httpService.PostAsync(uri, request, headers);
         CheckResponseStatusCode(response);
     }
     
@@ -465,7 +465,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         var uri =
             UriBuilder($"tax/TaxInfo?orderNumber={request.OrderNumber}&&taxCompanyType={request.TaxCompanyType}");
         var headers = GetHeaders(request);
-        var response = await gyt.GetAsync(uri, headers);
+        var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
         return Deserialize<AccountingGetTaxInfoModel.Response>(response.Content);
     }
@@ -477,7 +477,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         var uri = UriBuilder($"tax");
         var headers = GetHeaders(request);
         // A single request produces a list of responses from the service.
-        var response = await gyt.PostAsync<AccountingCreateTaxInvoiceModel.Request>(uri, request, headers);
+        var response = await _httpService.PostAsync<AccountingCreateTaxInvoiceModel.Request>(uri, request, headers);
         this.CheckResponseStatusCode(response);
         return Deserialize<List<AccountingCreateTaxInvoiceModel.Response>>(response.Content);
     }
@@ -488,7 +488,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         var uri = UriBuilder($"SubsidiaryAccountLedger");
         var headers = GetHeaders(request);
         // Despite the Update name, this is a POST to the collection path with no Id in the URL.
-        var response = await gyt.PostAsync(uri, request, headers);
+        var response = await _httpService.PostAsync(uri, request, headers);
         CheckResponseStatusCode(response);
     }
     
@@ -498,7 +498,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         // Only Search and OrderNumber are forwarded as query parameters.
         var uri = UriBuilder($"SubsidiaryAccountLedger?Search={request.Search}&OrderNumber={request.OrderNumber}");
         var headers = GetHeaders(request);
-        var response = await gyt.GetAsync(uri, headers);
+        var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
         return Deserialize<List<AccountingGetSubsidiaryAccountLedgerModel.Response>>(response.Content);
     }
@@ -507,7 +507,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
         var uri = UriBuilder($"SubsidiaryAccountLedger/{request.Id}");
         var headers = GetHeaders(request);
-        var response = await gyt.DeleteAsync(uri, headers);
+        var response = await _httpService.DeleteAsync(uri, headers);
         CheckResponseStatusCode(response);
     }
     #endregion

@@ -30,8 +30,8 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
 
         // The request object is the body and also goes to GetHeaders. The headers are built for
         // each call from the request, not once for the whole service.
-        var restResponse = await _httpService.PostAsync(uri: UriBuilder("WareHouse"),
-            data: request, headers: GetHeaders(request));
+        var restResponse = await _httpService.PostAsync(url: UriBuilder("WareHouse"),
+            model: request, headers: GetHeaders(request));
 
         // The status is checked before the content is read. The deserialization below then only
         // runs on a reply that passed the check, so a failed call is not unwrapped as if it held
@@ -55,7 +55,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         // The id in the path and the id in the body come from the same object, so the two cannot
         // differ.
         var restResponse = await _httpService.PutAsync(UriBuilder($"WareHouse/{request.Id}"),
-            data: request, headers: GetHeaders(request));
+            model: request, headers: GetHeaders(request));
 
         CheckResponseStatusCode(restResponse);
     }
@@ -104,7 +104,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         // The generic argument is given explicitly here. The body is passed by position after the
         // named uri argument, which C# allows because it stays in its own position.
         var restResponse = await _httpService.PostAsync<AccountingGetWareHousesModel.Request>(
-            uri: UriBuilder("WareHouse/list"),
+            url: UriBuilder("WareHouse/list"),
             request,
             headers: GetHeaders(request));
 
@@ -131,7 +131,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         };
         // The path has no placeholder, so the interpolation adds nothing. The warehouse and
         // material are picked only by the query parameters built above.
-        var restResponse = await _httpService.GetAsync(UriBuilder($"WareHouse/InventoryInquiryByWareHouse"), headers: GetHeaders(request), parameters: queryParams);
+        var restResponse = await _httpService.GetAsync(UriBuilder($"WareHouse/InventoryInquiryByWareHouse"), headers: GetHeaders(request), query: queryParams);
         CheckResponseStatusCode(restResponse);
         // The envelope is typed to decimal, so the stock figure is read from the Data field of the
         // reply.
@@ -150,7 +150,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
             { "DepartmentId", request.DepartmentId.ToString() },
             { "MaterialId", request.MaterialId.ToString() }
         };
-        var restResponse = await _httpService.GetAsync(UriBuilder($"WareHouse/InventoryInquiryByDepartment"), headers: GetHeaders(request), parameters: queryParams);
+        var restResponse = await _httpService.GetAsync(UriBuilder($"WareHouse/InventoryInquiryByDepartment"), headers: GetHeaders(request), query: queryParams);
         CheckResponseStatusCode(restResponse);
         var response = Deserialize<BaseAlbenorAccountingResponseDto<decimal>>(restResponse.Content!);
         return response.Data;
@@ -165,7 +165,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     {
         // This is a POST because the request object is sent as the body; the service still answers
         // with a single decimal in Data.
-        var restResponse = await _httpService.PostAsync(UriBuilder($"WareHouse/InventoryInquiryByCenter"), data: request, headers: GetHeaders(request));
+        var restResponse = await _httpService.PostAsync(UriBuilder($"WareHouse/InventoryInquiryByCenter"), model: request, headers: GetHeaders(request));
         CheckResponseStatusCode(restResponse);
         var response = Deserialize<BaseAlbenorAccountingResponseDto<decimal>>(restResponse.Content!);
         return response.Data;
@@ -183,7 +183,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
 
         var restResponse = await _httpService.PostAsync<AccountingGetMaterialsModel.Request>(
-            uri: UriBuilder("WarehouseMaterial/list"), data: request, headers: GetHeaders(request));
+            url: UriBuilder("WarehouseMaterial/list"), model: request, headers: GetHeaders(request));
 
         CheckResponseStatusCode(restResponse);
 
@@ -201,8 +201,8 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     {
         Ensure.ArgumentNotNull(request, nameof(request));
 
-        var restResponse = await _httpService.PostAsync(uri: UriBuilder("WareHouseTransfer"),
-            data: request, headers: GetHeaders(request));
+        var restResponse = await _httpService.PostAsync(url: UriBuilder("WareHouseTransfer"),
+            model: request, headers: GetHeaders(request));
 
         CheckResponseStatusCode(restResponse);
 
@@ -216,7 +216,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
 
         var restResponse = await _httpService.PutAsync(UriBuilder($"WareHouseTransfer/{request.Id}"),
-            data: request, headers: GetHeaders(request));
+            model: request, headers: GetHeaders(request));
 
         CheckResponseStatusCode(restResponse);
     }
@@ -256,7 +256,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
 
         var restResponse = await _httpService.PostAsync<AccountingGetWareHouseTransfersModel.Request>(
-            uri: UriBuilder("WareHouseTransfer/list"),
+            url: UriBuilder("WareHouseTransfer/list"),
             request,
             headers: GetHeaders(request));
 
@@ -275,8 +275,8 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     {
         Ensure.ArgumentNotNull(request, nameof(request));
 
-        var restResponse = await _httpService.PostAsync(uri: UriBuilder("WareHouseRotation"),
-            data: request, headers: GetHeaders(request));
+        var restResponse = await _httpService.PostAsync(url: UriBuilder("WareHouseRotation"),
+            model: request, headers: GetHeaders(request));
 
         CheckResponseStatusCode(restResponse);
 
@@ -289,7 +289,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
 
         var restResponse = await _httpService.PutAsync(UriBuilder($"WareHouseRotation/{request.Id}"),
-            data: request, headers: GetHeaders(request));
+            model: request, headers: GetHeaders(request));
 
         CheckResponseStatusCode(restResponse);
     }
@@ -325,7 +325,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
 
         var restResponse = await _httpService.PostAsync<AccountingGetWareHouseRotationsModel.Request>(
-            uri: UriBuilder("WareHouseRotation/list"),
+            url: UriBuilder("WareHouseRotation/list"),
             request,
             headers: GetHeaders(request));
 
@@ -340,8 +340,8 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     {
         Ensure.ArgumentNotNull(request, nameof(request));
 
-        var restResponse = await _httpService.PostAsync(uri: UriBuilder("WareHouseRelease"),
-            data: request, headers: GetHeaders(request));
+        var restResponse = await _httpService.PostAsync(url: UriBuilder("WareHouseRelease"),
+            model: request, headers: GetHeaders(request));
 
         CheckResponseStatusCode(restResponse);
 
@@ -353,7 +353,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
 
         var restResponse = await _httpService.PutAsync(UriBuilder($"WareHouseRelease/{request.Id}"),
-            data: request, headers: GetHeaders(request));
+            model: request, headers: GetHeaders(request));
 
         CheckResponseStatusCode(restResponse);
     }
@@ -377,7 +377,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
 
         var restResponse = await _httpService.PostAsync<AccountingGetWareHouseReleasesModel.Request>(
-            uri: UriBuilder("WareHouseRelease/list"),
+            url: UriBuilder("WareHouseRelease/list"),
             request,
             headers: GetHeaders(request));
 
@@ -409,8 +409,8 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     {
         Ensure.ArgumentNotNull(request, nameof(request));
 
-        var restResponse = await _httpService.PostAsync(uri: UriBuilder("Material"),
-            data: request, headers: GetHeaders(request));
+        var restResponse = await _httpService.PostAsync(url: UriBuilder("Material"),
+            model: request, headers: GetHeaders(request));
 
         CheckResponseStatusCode(restResponse);
 
@@ -422,7 +422,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
 
         var restResponse = await _httpService.PutAsync(UriBuilder($"Material/{request.Id}"),
-            data: request, headers: GetHeaders(request));
+            model: request, headers: GetHeaders(request));
 
         CheckResponseStatusCode(restResponse);
     }
@@ -442,7 +442,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
 
         var restResponse = await _httpService.PostAsync<AccountingGetMaterialsModel.Request>(
-            uri: UriBuilder("Material/list"),
+            url: UriBuilder("Material/list"),
             request,
             headers: GetHeaders(request));
 
@@ -462,7 +462,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     {
         Ensure.ArgumentNotNull(request, nameof(request));
         var restResponse = await _httpService.PostAsync<AccountingGetMaterialsModel.Request>(
-            uri: UriBuilder("WarehouseMaterial/list"),
+            url: UriBuilder("WarehouseMaterial/list"),
             request,
             headers: GetHeaders(request));
 
@@ -525,7 +525,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         // The route segment comes from request.MaterialId, so that field must hold the target
         // material when this is called.
         var restResponse = await _httpService.PutAsync(UriBuilder($"MaterialSetting/OrderLimit/{request.MaterialId}"),
-            data: request, headers: GetHeaders(request));
+            model: request, headers: GetHeaders(request));
 
         CheckResponseStatusCode(restResponse);
 
@@ -545,8 +545,8 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     {
         Ensure.ArgumentNotNull(request, nameof(request));
 
-        var restResponse = await _httpService.PostAsync(uri: UriBuilder("MaterialUnitType"),
-            data: request, headers: GetHeaders(request));
+        var restResponse = await _httpService.PostAsync(url: UriBuilder("MaterialUnitType"),
+            model: request, headers: GetHeaders(request));
 
         CheckResponseStatusCode(restResponse);
 
@@ -558,7 +558,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
 
         var restResponse = await _httpService.PutAsync(UriBuilder($"MaterialUnitType/{request.Id}"),
-            data: request, headers: GetHeaders(request));
+            model: request, headers: GetHeaders(request));
 
         CheckResponseStatusCode(restResponse);
     }
@@ -569,7 +569,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     /// </summary>
     public async Task ToggleMaterialUnitTypeAsync(AccountingToggleMaterialUnitTypeModel.Request request)
     {
-        var restResponse = await _httpService.PutAsync(UriBuilder($"MaterialUnitType/Toggle/{request.Id}"), data: request, headers: GetHeaders(request));
+        var restResponse = await _httpService.PutAsync(UriBuilder($"MaterialUnitType/Toggle/{request.Id}"), model: request, headers: GetHeaders(request));
         CheckResponseStatusCode(restResponse);
     }
 
@@ -591,7 +591,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
 
         var restResponse = await _httpService.PostAsync<AccountingGetMaterialUnitTypesModel.Request>(
-            uri: UriBuilder("MaterialUnitType/list"),
+            url: UriBuilder("MaterialUnitType/list"),
             request,
             headers: GetHeaders(request));
 

@@ -19,30 +19,14 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
 {
     #region Material
 
-    public async Task<AccountingAddMaterialModel.Response> AddMaterialAsync(AccountingAddMaterialModel.Request request)
-    {
-        // Guarded before any header building or network call, so a null request fails fast instead
-        // of inside GetHeaders.
-        Ensure.ArgumentNotNull(request, nameof(request));
-        // Headers are built from this request, so every call carries per-request header values
-        // rather than a shared set.
-        var result = await gyt.PostAsync<AccountingAddMaterialModel.Request>(UriBuilder("Material"), request, GetHeaders(request));
-        // The status is checked before Content is read, so the body is only deserialized after
-        // CheckResponseStatusCode has run.
-        CheckResponseStatusCode(result);
-        // The service wraps every payload in BaseAlbenorAccountingResponseDto; only Data is
-        // handed back and the rest of the envelope is dropped here.
-        return Deserialize<BaseAlbenorAccountingResponseDto<AccountingAddMaterialModel.Response>>(result.Content).Data;
-    }
-
     /// <summary>
     /// No null guard: a null request fails when request.Id is read for the URL.
     /// </summary>
     public async Task<AccountingGetMaterialUnitTypeModel.Response> GetMaterialUnitTypeByIdAsync(AccountingGetMaterialUnitTypeModel.Request request) 
     {
-        // This path is built from ConfigurationsForApi.BaseUrl directly instead of through
+        // This path is built from _baseUrl directly instead of through
         // UriBuilder, so a change to UriBuilder does not reach this endpoint.
-        var result = await gyt.GetAsync($"{ConfigurationsForApi.BaseUrl}MaterialUnitType/{request.Id}", headers: GetHeaders(request));
+        var result = await _httpService.GetAsync($"{_baseUrl}/api/MaterialUnitType/{request.Id}", headers: GetHeaders(request));
         CheckResponseStatusCode(result);
         return Deserialize<BaseAlbenorAccountingResponseDto<AccountingGetMaterialUnitTypeModel.Response>>(result.Content).Data;
 
@@ -54,7 +38,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
 
     public async Task<AccountingAddMaterialGroupModel.Response> AddMaterialGroupAsync(AccountingAddMaterialGroupModel.Request request)
     {
-        var result = await gyt.PostAsync<AccountingAddMaterialGroupModel.Request>(UriBuilder("MaterialGroup"), request, GetHeaders(request));
+        var result = await _httpService.PostAsync<AccountingAddMaterialGroupModel.Request>(UriBuilder("MaterialGroup"), request, GetHeaders(request));
         CheckResponseStatusCode(result);
         return Deserialize<BaseAlbenorAccountingResponseDto<AccountingAddMaterialGroupModel.Response>>(result.Content).Data;
     }
@@ -68,7 +52,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Application.Helpers.Ensure.ArgumentNotNull(request, nameof(request));
         // The id travels in the path and is interpolated as is; whatever characters request.Id
         // holds end up in the URL unchanged.
-        var result = await gyt.PutAsync(UriBuilder($"MaterialGroup/{request.Id}"), (object)GetHeaders(request), null);
+        var result = await _httpService.PutAsync(UriBuilder($"MaterialGroup/{request.Id}"), (object)GetHeaders(request), null);
         CheckResponseStatusCode(result);
     }
 
@@ -79,7 +63,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     public async Task DeleteMaterialGroupAsync(AccountingDeleteMaterialGroupModel.Request request)
     {
         Application.Helpers.Ensure.ArgumentNotNull(request, nameof(request));
-        var result = await gyt.DeleteAsync(UriBuilder($"MaterialGroup/{request.Id}"), GetHeaders(request));
+        var result = await _httpService.DeleteAsync(UriBuilder($"MaterialGroup/{request.Id}"), GetHeaders(request));
         CheckResponseStatusCode(result);
     }
 
@@ -89,7 +73,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     /// </summary>
     public async Task<List<AccountingGetMaterialGroupsModel.Response>> GetMaterialGroupsAsync(AccountingGetMaterialGroupsModel.Request request)
     {
-        var result = await gyt.PostAsync<AccountingGetMaterialGroupsModel.Request>(UriBuilder("MaterialGroup/table"), request, GetHeaders(request));
+        var result = await _httpService.PostAsync<AccountingGetMaterialGroupsModel.Request>(UriBuilder("MaterialGroup/table"), request, GetHeaders(request));
         CheckResponseStatusCode(result);
         // The envelope's Data is a list here; what comes back on an empty table depends on how the
         // service fills Data.
@@ -101,7 +85,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     /// </summary>
     public async Task<AccountingGetMaterialGroupByIdModel.Response> GetMaterialGroupByIdAsync(AccountingGetMaterialGroupByIdModel.Request request)
     {
-        var result = await gyt.GetAsync(UriBuilder($"MaterialGroup/{request.Id}"), headers: GetHeaders(request));
+        var result = await _httpService.GetAsync(UriBuilder($"MaterialGroup/{request.Id}"), headers: GetHeaders(request));
         CheckResponseStatusCode(result);
         return Deserialize<BaseAlbenorAccountingResponseDto<AccountingGetMaterialGroupByIdModel.Response>>(result.Content).Data;
     }
@@ -115,7 +99,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     /// </summary>
     public async Task<AccountingAddMaterialCustomCodeModel.Response> AddMaterialCustomCodeAsync(AccountingAddMaterialCustomCodeModel.Request request)
     {
-        var result = await gyt.PostAsync<AccountingAddMaterialCustomCodeModel.Request>(UriBuilder("MaterialCustomCode"), request, GetHeaders(request));
+        var result = await _httpService.PostAsync<AccountingAddMaterialCustomCodeModel.Request>(UriBuilder("MaterialCustomCode"), request, GetHeaders(request));
         CheckResponseStatusCode(result);
         return Deserialize<BaseAlbenorAccountingResponseDto<AccountingAddMaterialCustomCodeModel.Response>>(result.Content).Data;
     }
@@ -123,19 +107,19 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     public async Task UpdateMaterialCustomCodeAsync(AccountingUpdateMaterialCustomCodeModel.Request request)
     {
         Application.Helpers.Ensure.ArgumentNotNull(request, nameof(request));
-        var result = await gyt.PutAsync(UriBuilder($"MaterialCustomCode/{request.Id}"), (object)GetHeaders(request), null);
+        var result = await _httpService.PutAsync(UriBuilder($"MaterialCustomCode/{request.Id}"), (object)GetHeaders(request), null);
         CheckResponseStatusCode(result);
     }
 
     public async Task DeleteMaterialCustomCodeAsync(AccountingDeleteMaterialCustomCodeModel.Request request)
     {
         Application.Helpers.Ensure.ArgumentNotNull(request, nameof(request));
-        var result = await gyt.DeleteAsync(UriBuilder($"MaterialCustomCode/{request.Id}"), GetHeaders(request));
+        var result = await _httpService.DeleteAsync(UriBuilder($"MaterialCustomCode/{request.Id}"), GetHeaders(request));
         CheckResponseStatusCode(result);
     }
     public async Task<AccountingGetMaterialCustomCodeModel.Response> GetMaterialCustomCodesByIdAsync(AccountingGetMaterialCustomCodeModel.Request request)
     {
-        var result = await gyt.GetAsync(UriBuilder($"MaterialCustomCode/{request.Id}"), headers: GetHeaders(request));
+        var result = await _httpService.GetAsync(UriBuilder($"MaterialCustomCode/{request.Id}"), headers: GetHeaders(request));
         CheckResponseStatusCode(result);
         return Deserialize<BaseAlbenorAccountingResponseDto<AccountingGetMaterialCustomCodeModel.Response>>(result.Content).Data;
     }
@@ -145,7 +129,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     /// </summary>
     public async Task<List<AccountingGetMaterialCustomCodesModel.Response>> GetMaterialCustomCodesAsync(AccountingGetMaterialCustomCodesModel.Request request)
     {
-        var result = await gyt.PostAsync<AccountingGetMaterialCustomCodesModel.Request>(UriBuilder("MaterialCustomCode/table"), request, GetHeaders(request));
+        var result = await _httpService.PostAsync<AccountingGetMaterialCustomCodesModel.Request>(UriBuilder("MaterialCustomCode/table"), request, GetHeaders(request));
         CheckResponseStatusCode(result);
         return Deserialize<BaseAlbenorAccountingResponseDto<List<AccountingGetMaterialCustomCodesModel.Response>>>(result.Content).Data;
     }
@@ -156,7 +140,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
 
     public async Task<AccountingAddMaterialInsuranceAmountModel.Response> AddMaterialInsuranceAmountAsync(AccountingAddMaterialInsuranceAmountModel.Request request)
     {
-        var result = await gyt.PostAsync<AccountingAddMaterialInsuranceAmountModel.Request>(UriBuilder("MaterialInsuranceAmount"), request, GetHeaders(request));
+        var result = await _httpService.PostAsync<AccountingAddMaterialInsuranceAmountModel.Request>(UriBuilder("MaterialInsuranceAmount"), request, GetHeaders(request));
         CheckResponseStatusCode(result);
         return Deserialize<BaseAlbenorAccountingResponseDto<AccountingAddMaterialInsuranceAmountModel.Response>>(result.Content).Data;
     }
@@ -164,14 +148,14 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     public async Task UpdateMaterialInsuranceAmountAsync(AccountingUpdateMaterialInsuranceAmountModel.Request request)
     {
         Application.Helpers.Ensure.ArgumentNotNull(request, nameof(request));
-        var result = await gyt.PutAsync(UriBuilder($"MaterialInsuranceAmount/{request.Id}"), (object)GetHeaders(request), null);
+        var result = await _httpService.PutAsync(UriBuilder($"MaterialInsuranceAmount/{request.Id}"), (object)GetHeaders(request), null);
         CheckResponseStatusCode(result);
     }
 
     public async Task DeleteMaterialInsuranceAmountAsync(AccountingDeleteMaterialInsuranceAmountModel.Request request)
     {
         Application.Helpers.Ensure.ArgumentNotNull(request, nameof(request));
-        var result = await gyt.DeleteAsync(UriBuilder($"MaterialInsuranceAmount/{request.Id}"), GetHeaders(request));
+        var result = await _httpService.DeleteAsync(UriBuilder($"MaterialInsuranceAmount/{request.Id}"), GetHeaders(request));
         CheckResponseStatusCode(result);
     }
 
@@ -180,13 +164,13 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     /// </summary>
     public async Task<List<AccountingGetMaterialInsuranceAmountsModel.Response>> GetMaterialInsuranceAmountsAsync(AccountingGetMaterialInsuranceAmountsModel.Request request)
     {
-        var result = await gyt.PostAsync<AccountingGetMaterialInsuranceAmountsModel.Request>(UriBuilder("MaterialInsuranceAmount/table"), request, GetHeaders(request));
+        var result = await _httpService.PostAsync<AccountingGetMaterialInsuranceAmountsModel.Request>(UriBuilder("MaterialInsuranceAmount/table"), request, GetHeaders(request));
         CheckResponseStatusCode(result);
         return Deserialize<BaseAlbenorAccountingResponseDto<List<AccountingGetMaterialInsuranceAmountsModel.Response>>>(result.Content).Data;
     }
     public async Task<AccountingGetMaterialInsuranceAmountByIdModel.Response> GetMaterialInsuranceAmountByIdAsync(AccountingGetMaterialInsuranceAmountByIdModel.Request request)
     {
-        var result = await gyt.GetAsync(UriBuilder($"MaterialInsuranceAmount/{request.Id}"), headers: GetHeaders(request));
+        var result = await _httpService.GetAsync(UriBuilder($"MaterialInsuranceAmount/{request.Id}"), headers: GetHeaders(request));
         CheckResponseStatusCode(result);
         return Deserialize<BaseAlbenorAccountingResponseDto<AccountingGetMaterialInsuranceAmountByIdModel.Response>>(result.Content).Data;
     }
@@ -200,7 +184,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     /// </summary>
     public async Task<AccountingAddSaleFactorModel.Response> AddSaleFactorAsync(AccountingAddSaleFactorModel.Request request)
     {
-        var result = await gyt.PostAsync<AccountingAddSaleFactorModel.Request>(UriBuilder("SaleFactor"), request, GetHeaders(request));
+        var result = await _httpService.PostAsync<AccountingAddSaleFactorModel.Request>(UriBuilder("SaleFactor"), request, GetHeaders(request));
         CheckResponseStatusCode(result);
         return Deserialize<BaseAlbenorAccountingResponseDto<AccountingAddSaleFactorModel.Response>>(result.Content)
             .Data;
@@ -209,7 +193,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     public async Task UpdateSaleFactorAsync(AccountingUpdateSaleFactorModel.Request request)
     {
         Ensure.ArgumentNotNull(request, nameof(request));
-        var result = await gyt.PutAsync(UriBuilder($"SaleFactor/{request.Id}"), (object)GetHeaders(request), null);
+        var result = await _httpService.PutAsync(UriBuilder($"SaleFactor/{request.Id}"), (object)GetHeaders(request), null);
         CheckResponseStatusCode(result);
     }
 
@@ -220,7 +204,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     public async Task SetAccountDocumentForSaleFactorAsync(AccountingSetAccountDocumentForSaleFactor.Request request)
     {
         Ensure.ArgumentNotNull(request, nameof(request));
-        var result = await gyt.PostAsync<Dictionary<string, string>>(UriBuilder($"SaleFactor/SetAccId/{request.Id}"), GetHeaders(request), null);
+        var result = await _httpService.PostAsync<Dictionary<string, string>>(UriBuilder($"SaleFactor/SetAccId/{request.Id}"), GetHeaders(request), null);
         CheckResponseStatusCode(result);
     }
     /// <summary>
@@ -229,7 +213,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     /// </summary>
     public async Task<AccountingSalesOverviewByCustomerModel.Response> SalesOverviewByCustomerAsync(AccountingSalesOverviewByCustomerModel.Request request)
     {
-        var result = await gyt.GetAsync(UriBuilder("SaleFactor/GetCustomerSalesOverview"), headers: GetHeaders(request));
+        var result = await _httpService.GetAsync(UriBuilder("SaleFactor/GetCustomerSalesOverview"), headers: GetHeaders(request));
         CheckResponseStatusCode(result);
         return Deserialize<BaseAlbenorAccountingResponseDto<AccountingSalesOverviewByCustomerModel.Response>>(result.Content).Data;
     }
@@ -239,7 +223,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     /// </summary>
     public async Task<AccountingSalesOverviewByMaterialModel.Response> SalesOverviewByMaterialAsync(AccountingSalesOverviewByMaterialModel.Request request)
     {
-        var result = await gyt.GetAsync(UriBuilder("SaleFactor/GetCustomerMaterialOverview"), headers: GetHeaders(request));
+        var result = await _httpService.GetAsync(UriBuilder("SaleFactor/GetCustomerMaterialOverview"), headers: GetHeaders(request));
         CheckResponseStatusCode(result);
         return Deserialize<BaseAlbenorAccountingResponseDto<AccountingSalesOverviewByMaterialModel.Response>>(result.Content).Data;
     }
@@ -250,7 +234,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     public async Task<AccountingSalesOverviewByProfitAndLossModel.Response> SalesOverviewByProfitAndLossAsync(
         AccountingSalesOverviewByProfitAndLossModel.Request request)
     {
-        var result = await gyt.GetAsync(UriBuilder("SaleFactor/GetCustomerProfitAndLossOverview"),
+        var result = await _httpService.GetAsync(UriBuilder("SaleFactor/GetCustomerProfitAndLossOverview"),
             headers: GetHeaders(request));
         CheckResponseStatusCode(result);
         return Deserialize<BaseAlbenorAccountingResponseDto<AccountingSalesOverviewByProfitAndLossModel.Response>>(
@@ -263,7 +247,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     /// </summary>
     public async Task<AccountingGetSaleFactorByIdModel.Response> GetSaleFactorByIdAsync(AccountingGetSaleFactorByIdModel.Request request)
     {
-        var result = await gyt.GetAsync(UriBuilder($"SaleFactor/{request.Id}"), headers: GetHeaders(request));
+        var result = await _httpService.GetAsync(UriBuilder($"SaleFactor/{request.Id}"), headers: GetHeaders(request));
         CheckResponseStatusCode(result);
         return Deserialize<BaseAlbenorAccountingResponseDto<AccountingGetSaleFactorByIdModel.Response>>(result.Content)
             .Data;
@@ -274,7 +258,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     public async Task<List<AccountingGetSaleFactorsModel.Response>> GetSaleFactorsAsync(
         AccountingGetSaleFactorsModel.Request request)
     {
-        var result = await gyt.PostAsync<AccountingGetSaleFactorsModel.Request>(
+        var result = await _httpService.PostAsync<AccountingGetSaleFactorsModel.Request>(
             UriBuilder("SaleFactor/table"), request, GetHeaders(request));
         CheckResponseStatusCode(result);
         return Deserialize<BaseAlbenorAccountingResponseDto<List<AccountingGetSaleFactorsModel.Response>>>(
@@ -288,50 +272,9 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     public async Task DeleteSaleFactorAsync(AccountingDeleteSaleFactorModel.Request request)
     {
         Ensure.ArgumentNotNull(request, nameof(request));
-        var result = await gyt.DeleteAsync(UriBuilder($"SaleFactor/{request.Id}"),
+        var result = await _httpService.DeleteAsync(UriBuilder($"SaleFactor/{request.Id}"),
             GetHeaders(request));
         CheckResponseStatusCode(result);
-    }
-
-
-    #endregion
-    #region AccountDocument
-
-    /// <summary>
-    /// Guarded first, so a null request never reaches GetHeaders or the serializer.
-    /// </summary>
-    public async Task<AccountingAddAccountDocumentModel.Response>
-        AddAccountDocumentAsync(AccountingAddAccountDocumentModel.Request request)
-    {
-        Ensure.ArgumentNotNull(request, nameof(request));
-        var result = await gyt.PostAsync<AccountingAddAccountDocumentModel.Request>(
-            UriBuilder("AccountDocument"),
-            request,
-            GetHeaders(request));
-        CheckResponseStatusCode(result);
-        return Deserialize<BaseAlbenorAccountingResponseDto<AccountingAddAccountDocumentModel.Response>>(result.Content)
-            .Data;
-    }
-
-    #endregion
-
-    #region AccountingObject
-
-    /// <summary>
-    /// Guarded first, so a null request never reaches GetHeaders or the serializer.
-    /// </summary>
-    public async Task<AccountingAddAccountingObjectModel.Response>
-        AddAccountingObjectAsync(AccountingAddAccountingObjectModel.Request request)
-    {
-        Ensure.ArgumentNotNull(request, nameof(request));
-        var result = await gyt.PostAsync<AccountingAddAccountingObjectModel.Request>(
-            UriBuilder("AccountingObject"),
-            request,
-            GetHeaders(request));
-        CheckResponseStatusCode(result);
-        return
-            Deserialize<BaseAlbenorAccountingResponseDto<AccountingAddAccountingObjectModel.Response>>(result.Content)
-                .Data;
     }
 
     #endregion

@@ -46,7 +46,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
 
         var response =
-            await _httpService.PostAsync<AccountingRegisterCenterModel.Request, AccountingRegisterCenterModel.Response>(
+            await _httpService.PostAsync(
                 UriBuilder("Accounting/RegisterCenter"), request);
         // The status is checked before the body, so a failed call surfaces as a status error
         // rather than a null-content error.
@@ -55,19 +55,19 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         // response.
         Ensure.ArgumentNotNull(response.Content, nameof(response.Content));
 
-        return response.Content;
+        return Deserialize<BaseAlbenorAccountingResponseDto<AccountingRegisterCenterModel.Response>>(response.Content).Data;
     }
 
     public async Task<AccountingLoginModel.Response> LoginAsync(AccountingLoginModel.Request request)
     {
         Ensure.ArgumentNotNull(request, nameof(request));
 
-        var response = await _httpService.PostAsync<AccountingLoginModel.Request, AccountingLoginModel.Response>(
+        var response = await _httpService.PostAsync(
             UriBuilder("Accounting/Login"), request);
         CheckResponseStatusCode(response);
         Ensure.ArgumentNotNull(response.Content, nameof(response.Content));
 
-        return response.Content;
+        return Deserialize<BaseAlbenorAccountingResponseDto<AccountingLoginModel.Response>>(response.Content).Data;
     }
 
     public async Task<AccountingAddAccountingObjectModel.Response> AddAccountingObjectAsync(
@@ -77,12 +77,12 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
 
         var response =
             await _httpService
-                .PostAsync<AccountingAddAccountingObjectModel.Request, AccountingAddAccountingObjectModel.Response>(
+                .PostAsync(
                     UriBuilder("AccountingObject"), request, GetHeaders(request));
         CheckResponseStatusCode(response);
         Ensure.ArgumentNotNull(response.Content, nameof(response.Content));
 
-        return response.Content;
+        return Deserialize<BaseAlbenorAccountingResponseDto<AccountingAddAccountingObjectModel.Response>>(response.Content).Data;
     }
 
     public async Task UpdateAccountingObjectAsync(AccountingUpdateAccountingObject.Request request)
@@ -140,13 +140,12 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
 
         var response =
             await _httpService
-                .PostAsync<AccountingGetAccountingObjectBalanceModel.Request,
-                    AccountingGetAccountingObjectBalanceModel.Response>(
+                .PostAsync(
                     UriBuilder("AccountingObject/GetAccountingObjectBalance"), request, GetHeaders(request));
         CheckResponseStatusCode(response);
         Ensure.ArgumentNotNull(response.Content, nameof(response.Content));
 
-        return response.Content;
+        return Deserialize<BaseAlbenorAccountingResponseDto<AccountingGetAccountingObjectBalanceModel.Response>>(response.Content).Data;
     }
 
     public async Task<List<AccountingGetWidelyUsedAccountingObjectsModel.Response>>
@@ -168,13 +167,13 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
 
         var response =
             await _httpService
-                .PostAsync<AccountingAddAccountDocumentModel.Request, AccountingAddAccountDocumentModel.Response>(
+                .PostAsync(
                     UriBuilder("AccountDocument"), request, GetHeaders(request));
 
         CheckResponseStatusCode(response);
         Ensure.ArgumentNotNull(response.Content, nameof(response.Content));
 
-        return response.Content;
+        return Deserialize<BaseAlbenorAccountingResponseDto<AccountingAddAccountDocumentModel.Response>>(response.Content).Data;
     }
 
     public async Task<AccountingUpdateAccountDocumentModel.Response> UpdateAccountDocumentAsync(
@@ -186,13 +185,13 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         // body.
         var response =
             await _httpService
-                .PutAsync<AccountingUpdateAccountDocumentModel.Request, AccountingUpdateAccountDocumentModel.Response>(
+                .PutAsync(
                     UriBuilder("AccountDocument"), request, GetHeaders(request));
 
         CheckResponseStatusCode(response);
         Ensure.ArgumentNotNull(response.Content, nameof(response.Content));
 
-        return response.Content;
+        return Deserialize<BaseAlbenorAccountingResponseDto<AccountingUpdateAccountDocumentModel.Response>>(response.Content).Data;
     }
 
     public async Task RevokeAccountDocumentAsync(AccountingRevokeAccountDocumentModel.Request request)
@@ -248,16 +247,16 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         // through its headers.
         var response =
             await _httpService
-                .GetAsync<AccountingGetAccountDocumentByIdModel.Response>(
+                .GetAsync(
                     UriBuilder($"AccountDocument/GetDocumentById/id/{request.AccountDocumentId}"),
-                    GetHeaders(request));
+                    headers: GetHeaders(request));
 
         // A non-success status such as not found is raised here, before the content check.
         CheckResponseStatusCode(response);
 
         Ensure.ArgumentNotNull(response.Content, nameof(response.Content));
 
-        return response.Content;
+        return Deserialize<BaseAlbenorAccountingResponseDto<AccountingGetAccountDocumentByIdModel.Response>>(response.Content).Data;
     }
 
     public async Task DeleteAccountDocumentAsync(AccountingDeleteAccountDocumentModel.Request request)
@@ -287,15 +286,15 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         // headers.
         var response =
             await _httpService
-                .GetAsync<AccountingGetLatestAccountDocumentInfoModel.Response>(
+                .GetAsync(
                     UriBuilder($"AccountDocument/GetAccountDocumentLastInfo/financialYear/{request.FinancialYearId}"),
-                    GetHeaders(request));
+                    headers: GetHeaders(request));
 
         CheckResponseStatusCode(response);
 
         Ensure.ArgumentNotNull(response.Content, nameof(response.Content));
 
-        return response.Content;
+        return Deserialize<BaseAlbenorAccountingResponseDto<AccountingGetLatestAccountDocumentInfoModel.Response>>(response.Content).Data;
     }
 
     public async Task ReOrderAccountDocumentsAsync(AccountingReOrderAccountDocumentModel.Request request)
@@ -318,15 +317,14 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
 
         var response =
             await _httpService
-                .PostAsync<AccountingCreateGeneralAccount.Request,
-                    AccountingCreateGeneralAccount.Response>(
+                .PostAsync(
                     UriBuilder("generalAccount"), request, GetHeaders(request));
 
         CheckResponseStatusCode(response);
 
         // Unlike most create calls here, Content is not checked after the status check, so a
         // successful status with an empty body returns null to the caller.
-        return response.Content;
+        return Deserialize<BaseAlbenorAccountingResponseDto<AccountingCreateGeneralAccount.Response>>(response.Content).Data;
     }
 
     /// <summary>
@@ -359,14 +357,13 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         // touches it, not with the usual argument error.
         var response =
             await _httpService
-                .PostAsync<AccountingCreateSubsidiaryAccount.Request,
-                    AccountingCreateSubsidiaryAccount.Response>(
+                .PostAsync(
                     UriBuilder("subsidiaryAccount"), request, GetHeaders(request));
 
         CheckResponseStatusCode(response);
 
         // Content may be null on success, since only the status code is checked.
-        return response.Content;
+        return Deserialize<BaseAlbenorAccountingResponseDto<AccountingCreateSubsidiaryAccount.Response>>(response.Content).Data;
     }
 
     public async Task<AccountingUpdateSubsidiaryAccount.Response> UpdateSubsidiaryAccountAsync(
@@ -378,13 +375,12 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         // the verbs for the two account kinds differ.
         var response =
             await _httpService
-                .PostAsync<AccountingUpdateSubsidiaryAccount.Request,
-                    AccountingUpdateSubsidiaryAccount.Response>(
+                .PostAsync(
                     UriBuilder($"subsidiaryAccount/{request.Id}"), request, GetHeaders(request));
         CheckResponseStatusCode(response);
 
         // The returned Content is not null-checked.
-        return response.Content;
+        return Deserialize<BaseAlbenorAccountingResponseDto<AccountingUpdateSubsidiaryAccount.Response>>(response.Content).Data;
     }
 
     public async Task DeleteSubsidiaryAccountAsync(AccountingDeleteSubsidiaryAccount.Request request)
@@ -437,14 +433,13 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
 
         var response =
             await _httpService
-                .PostAsync<AccountingBrowseAccountReportModel.Request,
-                    AccountingBrowseAccountReportModel.Response>(
+                .PostAsync(
                     UriBuilder("Report/GetBrowseAccountReport"), request, GetHeaders(request));
 
         CheckResponseStatusCode(response);
         Ensure.ArgumentNotNull(response.Content, nameof(response.Content));
 
-        return response.Content;
+        return Deserialize<BaseAlbenorAccountingResponseDto<AccountingBrowseAccountReportModel.Response>>(response.Content).Data;
     }
 
     public async Task<PagedList<AccountingGetNewsPaperReportModel.Response>>
@@ -464,13 +459,13 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
 
         var response =
             await _httpService
-                .PostAsync<AccountingGetBalanceDetailsSheetReportModel.Request, AccountingGetBalanceDetailsSheetReportModel.Response>(
+                .PostAsync(
                     UriBuilder("Report/GetBalanceDetailSheetReport"), request, GetHeaders(request));
 
         CheckResponseStatusCode(response);
         Ensure.ArgumentNotNull(response.Content, nameof(response.Content));
 
-        return response.Content;
+        return Deserialize<BaseAlbenorAccountingResponseDto<AccountingGetBalanceDetailsSheetReportModel.Response>>(response.Content).Data;
     }
 
     public async Task<PagedList<AccountingGeneralLedger.Response>>
@@ -490,14 +485,13 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
 
         var response =
             await _httpService
-                .PostAsync<AccountingGetFourColumnsBalanceDetailsSheet.Request,
-                    AccountingGetFourColumnsBalanceDetailsSheet.Response>(
+                .PostAsync(
                     UriBuilder("Report/GetFourColumnsBalanceDetailSheetReport"), request, GetHeaders(request));
 
         CheckResponseStatusCode(response);
         Ensure.ArgumentNotNull(response.Content, nameof(response.Content));
 
-        return response.Content;
+        return Deserialize<BaseAlbenorAccountingResponseDto<AccountingGetFourColumnsBalanceDetailsSheet.Response>>(response.Content).Data;
     }
 
     public async Task<AccountingGetTwoColumnsBalanceDetailsSheet.Response>
@@ -508,14 +502,13 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
 
         var response =
             await _httpService
-                .PostAsync<AccountingGetTwoColumnsBalanceDetailsSheet.Request,
-                    AccountingGetTwoColumnsBalanceDetailsSheet.Response>(
+                .PostAsync(
                     UriBuilder("Report/GetTwoColumnsBalanceDetailsSheet"), request, GetHeaders(request));
 
         CheckResponseStatusCode(response);
         Ensure.ArgumentNotNull(response.Content, nameof(response.Content));
 
-        return response.Content;
+        return Deserialize<BaseAlbenorAccountingResponseDto<AccountingGetTwoColumnsBalanceDetailsSheet.Response>>(response.Content).Data;
     }
 
     public async Task<AccountingGetProfitAndLossStatement.Response>
@@ -525,13 +518,13 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
 
         var response =
             await _httpService
-                .PostAsync<AccountingGetProfitAndLossStatement.Request, AccountingGetProfitAndLossStatement.Response>(
+                .PostAsync(
                     UriBuilder("Report/GetProfitAndLossStatement"), request, GetHeaders(request));
 
         CheckResponseStatusCode(response);
         Ensure.ArgumentNotNull(response.Content, nameof(response.Content));
 
-        return response.Content;
+        return Deserialize<BaseAlbenorAccountingResponseDto<AccountingGetProfitAndLossStatement.Response>>(response.Content).Data;
     }
 
     public async Task<PagedList<AccountingGetAccountBookReport.Response>>

@@ -2,7 +2,7 @@ namespace VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 
 public record AccountingCreateAccountingPerson
 {
-    public record Request : BaseAlbenorAccountingRequest
+    public record Request : BaseAlbenorAccountingByCenterRequest
     {
         public string CreatorId { get; set; }
         public string Mobile { get; set; }

@@ -2,7 +2,7 @@ namespace VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 
 public record AccountingCreateCheckModel
 {
-    public record Request : BaseAlbenorAccountingRequest
+    public record Request : BaseAlbenorAccountingByCenterRequest
     {
     }
 

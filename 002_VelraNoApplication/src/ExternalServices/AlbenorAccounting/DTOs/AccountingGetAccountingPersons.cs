@@ -2,7 +2,7 @@ namespace VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 
 public record AccountingGetAccountingPersons
 {
-    public record Request : BaseAlbenorAccountingRequest
+    public record Request : BaseAlbenorAccountingByCenterRequest
     {
         public int Id { get; set; }
         public int CustomId { get; set; }

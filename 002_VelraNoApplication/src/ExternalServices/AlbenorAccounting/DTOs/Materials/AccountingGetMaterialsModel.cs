@@ -4,6 +4,7 @@ public record AccountingGetMaterialsModel
 {
     public record MainResponse
     {
+        public List<Response> Data { get; set; }
     }
 
     public record Request : BaseAlbenorAccountingRequest
