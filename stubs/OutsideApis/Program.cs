@@ -1,7 +1,8 @@
 // Stands in for the outside servers that VelraNo's clients call and that can't be had here: the
 // e-prescription proxy (drugs, para-clinics, Tamin, Salamat, Ditas, armed forces, Tamin OAuth;
 // Setting:PrescribeUrl and PrescribeUrl2), the tax products API (Setting:TaxServiceBaseUrl), the
-// SMS API (Setting:BaseSmsApiUrl) and EvraFen's sign-in and ESB (EvraFen:AuthBaseUrl, EsbBaseUrl).
+// SMS API (Setting:BaseSmsApiUrl), EvraFen's sign-in and ESB (EvraFen:AuthBaseUrl, EsbBaseUrl) and
+// the accounting server (Setting:AccountingBaseUrl, port 5097).
 // It listens on the addresses of its appsettings.json, the ones VelraNo's settings point at, and
 // answers each path in the envelope its client reads, built from what the request carries: a
 // search returns one hit made of the searched values, a session or code is derived from the
@@ -31,6 +32,39 @@ static JsonObject Page(JsonObject fields) => new()
     ["list"] = new JsonArray(fields.DeepClone()),
     ["pagination"] = new JsonObject { ["totalCount"] = 1, ["pageNumber"] = 1, ["pageSize"] = 1 },
 };
+
+// Accounting server (port 5097): every answer is {"data", "message", "errors"}. A list route gets a
+// list of one item made of the request's fields, a paged route a page of it (also at the top, for
+// the calls that read the page itself), an inventory inquiry a zero stock, a login a token made of
+// the ApiSecret it carries, and any other call its own fields back.
+string[] pagedRoutes = ["GetAll", "GetDocuments", "GetNewsPaperReport", "GeneralLedger", "AccountBookReport", "WareHouse/list", "Installment", "AccountingPerson"];
+string[] listRoutes = ["list", "List", "table", "Types", "Status", "Tree", "Transactions/Get", "OrderLimit", "WidelyUsed", "GetAccountingObjects"];
+app.Use(async (context, next) =>
+{
+    if (context.Connection.LocalPort != 5097)
+    {
+        await next();
+        return;
+    }
+    var fields = await Fields(context.Request);
+    var path = context.Request.Path.Value ?? "";
+    var paged = pagedRoutes.Any(path.EndsWith) || (path.EndsWith("GetAccountingObjects") && Text(fields, "pageSize") is not ("" or "0"));
+    var answer = new JsonObject { ["message"] = "", ["errors"] = new JsonArray() };
+    if (path.EndsWith("/Login"))
+        answer["data"] = new JsonObject { ["token"] = "accounting-" + context.Request.Headers["ApiSecret"], ["expireDate"] = DateTime.Now.AddHours(1) };
+    else if (paged)
+    {
+        answer["data"] = Page(fields);
+        foreach (var (key, value) in Page(fields)) answer[key] = value?.DeepClone();
+    }
+    else if (path.Contains("InventoryInquiry"))
+        answer["data"] = 0;
+    else if (listRoutes.Any(path.Contains))
+        answer["data"] = new JsonArray(fields);
+    else
+        answer["data"] = fields;
+    await context.Response.WriteAsJsonAsync(answer);
+});
 
 // E-prescription proxy: every answer is {"data": ...}.
 app.MapGet("/api/drugs", async (HttpRequest r) => new JsonObject { ["data"] = Page(await Fields(r)) });
