@@ -1,4 +1,4 @@
-using VelraNo.Domain.Entities.DynamicReport;
+using VelraNo.Shared;
 
 namespace VelraNo.Application.DTOs.Requests.DynamicReportSetting;
 
@@ -7,7 +7,7 @@ public class UpdateDynamicReportSettingDto
     public int Id { get; set; }
     public string ReportTitle { get; set; }
     public string Title { get; set; }
-    public int ReportType { get; set; }
+    public AppEnums.DynamicReportType ReportType { get; set; }
     public int[] DoctorIds { get; set; }
-    public List<DynamicReportHeadColumn> Columns { get; set; }
+    public List<CreateDynamicReportSettingDto.DynamicReportSettingDataHeadType> Columns { get; set; }
 }
