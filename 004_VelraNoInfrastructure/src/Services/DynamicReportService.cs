@@ -3,19 +3,14 @@ using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.DynamicReport;
-using VelraNo.Application.Services.General;
-using VelraNo.Domain.Constants;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.DynamicReport;
-using VelraNo.Domain.Entities.Report;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
-using VelraNo.Services.Utilities;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Shared.AppEnums.LanguageType;
 using CalculationType = VelraNo.Domain.Entities.DynamicReport.CalculationType;
-using DynamicReportType = VelraNo.Domain.Entities.DynamicReport.DynamicReportType;
+using DynamicReportType = VelraNo.Shared.AppEnums.DynamicReportType;
 
 namespace VelraNo.Infrastructure.Services;
 
