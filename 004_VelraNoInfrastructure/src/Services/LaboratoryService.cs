@@ -415,7 +415,7 @@ public class LaboratoryService : ILaboratoryService, IScopedDependency
         // Keeps a reception if any one of its done services has the requested status, not only if
         // all of them do.
         if (request.Status != null)
-            receptions = receptions.Where(x => x.DoneServices.Any(d => d.StatusId == (int)request.Status));
+            receptions = receptions.Where(x => x.DoneServices.Any(d => d.StatusId == request.Status));
         if (request.AnswerDate != null)
             receptions = receptions.Where(x =>
                 x.AnswerDate != null && x.AnswerDate.Value.Date == request.AnswerDate.Value.Date);

@@ -11,22 +11,22 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
     [
         "AllergiesService", "AppSettingJsonService", "AppSettingService", "AutomationService",
         "AwarenessMethodService", "BankService", "BodyOrganService", "BookletService", "CacheKeyService",
-        "CacheService", "CenterParaClinicReportSettingService", "CityService",
+        "CacheService", "CenterServiceDetailService", "CenterParaClinicReportSettingService", "CityService",
         "CustomLabWorkListService", "DentalService", "DentalStatusService", "DepartmentService",
         "DepartmentServiceDetailGroupService", "DiseaseService", "DrugInterferenceService", "DrugsService",
         "EducationService", "ExpertiseCustomCodeService", "FavoriteDrugService", "FavoritePraClinicService",
         "GeneralHealthInfoAttributeService", "GeneralHealthInfoCategoryService",
         "GeneralHealthInfoGroupService", "GeneralHealthInfoService", "InsuranceFundsService",
-        "InsuranceFundsSubsidyService", "InsuranceService", "InterestsService", "IranCities", "LabNormValueService",
+        "InsuranceFundsSubsidyService", "InsuranceService", "InterestsService", "IranCities", "LabNormValueService", "LaboratoryService",
         "LaboratoryNormLabelService", "MaritalStatusService", "MedicalCertificateService",
         "MedicalConsentTemplateService", "MedicalConsentsService", "MedicalTestService",
         "OrganizationService", "ParaClinicReportTemplateService",
         "ParaClinicReportTypeService", "ParaClinicsService", "PrescribeGroupDrugService", "PrescribeGroupParaClinicService",
         "PrescribeLaboratoryService", "RelatedImageGroupService", "RelatedImageService",
-        "ServiceDetailCustomCodeService", "ServiceDetailGroupService", "ServiceDetailLabelService",
+        "ServiceDetailCustomCodeService", "ServiceDetailFormulaService", "ServiceDetailGroupService", "ServiceDetailLabelService",
         "ServiceDetailService", "ServiceDetailSettingService", "ServiceDetailStepService", "ServiceDetailUnitService",
         "ServiceResultService", "SharedArchiveService", "SharedFolderService",
-        "StateService", "StaticDataService", "SupplementaryInsuranceService", "TextLaboratoryService",
+        "StateService", "StaticDataService", "SupplementInsuranceContractService", "SupplementaryInsuranceService", "TextLaboratoryService",
         "UiSettingService", "VisitImageTemplateService", "VisitNoteService", "VitalSignService", "WiseTextService"
     ];
 
