@@ -5,6 +5,7 @@ using VelraNo.Application.DTOs.Requests.AppSetting;
 using VelraNo.Application.DTOs.Requests.City;
 using VelraNo.Application.DTOs.Requests.Departmetns;
 using VelraNo.Application.DTOs.Requests.PrescribedLaboratory;
+using VelraNo.Application.DTOs.Requests.ServiceDetailFormula;
 using VelraNo.Application.DTOs.Requests.ServiceDetailUnit;
 using VelraNo.Application.DTOs.Requests.State;
 using VelraNo.Application.DTOs.Requests.UiSetting;
@@ -83,6 +84,27 @@ public class ServiceTests(I10Fixture fx)
 
         var read = await cities.GetCityAsync(city.Id);
         Assert.Equal(("Rasht-e", "Gilan"), (read.Name, read.StateName));
+    }
+
+    [Fact]
+    public async Task A_formula_keeps_its_nodes_in_order_and_a_replacement_must_alternate_values_and_operators()
+    {
+        var operand = await fx.SaveAsync(new ServiceDetail { Title = "Cholesterol" });
+        var target = await fx.SaveAsync(new ServiceDetail { Title = "LDL" });
+        using var scope = fx.Scope();
+        var service = scope.ServiceProvider.GetRequiredService<IServiceDetailFormulaService>();
+        FormulaNodeDto Value(int order) => new() { Order = order, NodeType = FormulaNodeType.Operand, ServiceDetailId = operand.Id };
+
+        await service.CreateAsync(new CreateServiceDetailFormulaDto { ServiceDetailId = target.Id, Nodes =
+            [new() { Order = 3, NodeType = FormulaNodeType.Constant, ConstantValue = 5 }, new() { Order = 2, NodeType = FormulaNodeType.Operator, Operator = "/" }, Value(1)] });
+        var read = await service.GetAsync(target.Id);
+        Assert.Equal([FormulaNodeType.Operand, FormulaNodeType.Operator, FormulaNodeType.Constant], read.Nodes.Select(x => x.NodeType));
+        Assert.Equal((operand.Id, "/", 5d), (read.Nodes[0].ServiceDetailId.Value, read.Nodes[1].Operator, read.Nodes[2].ConstantValue.Value));
+
+        await Assert.ThrowsAsync<BadRequestException>(() => service.CreateAsync(new CreateServiceDetailFormulaDto { ServiceDetailId = target.Id, Nodes = [Value(1), Value(2)] }));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.CreateAsync(new CreateServiceDetailFormulaDto { ServiceDetailId = target.Id,
+            Nodes = [Value(1), new() { Order = 2, NodeType = FormulaNodeType.Operator, Operator = "^" }, Value(3)] }));
+        Assert.Equal(3, (await service.GetAsync(target.Id)).Nodes.Count);
     }
 
     [Fact]
