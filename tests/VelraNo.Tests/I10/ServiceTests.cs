@@ -4,6 +4,7 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.AppSetting;
 using VelraNo.Application.DTOs.Requests.City;
 using VelraNo.Application.DTOs.Requests.Departmetns;
+using VelraNo.Application.DTOs.Requests.MedicalTests;
 using VelraNo.Application.DTOs.Requests.PrescribedLaboratory;
 using VelraNo.Application.DTOs.Requests.ServiceDetailFormula;
 using VelraNo.Application.DTOs.Requests.ServiceDetailUnit;
@@ -105,6 +106,23 @@ public class ServiceTests(I10Fixture fx)
         await Assert.ThrowsAsync<BadRequestException>(() => service.CreateAsync(new CreateServiceDetailFormulaDto { ServiceDetailId = target.Id,
             Nodes = [Value(1), new() { Order = 2, NodeType = FormulaNodeType.Operator, Operator = "^" }, Value(3)] }));
         Assert.Equal(3, (await service.GetAsync(target.Id)).Nodes.Count);
+    }
+
+    [Fact]
+    public async Task A_medical_test_of_an_office_is_listed_there_with_the_shared_ones_and_its_title_is_unique()
+    {
+        var city = new City { Name = "Yazd", State = new State { Name = "Yazd", Organization = new Organization { Name = "Health" } } };
+        var office = await fx.SaveAsync(new Office { Title = "West", City = city });
+        var shared = await fx.SaveAsync(new MedicalTest { Title = "Shared " + Guid.NewGuid() });
+        using var scope = fx.Scope(officeId: office.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IMedicalTestService>();
+
+        var own = await service.CreateAsync(new AddMedicalTestDto { Title = "Own " + Guid.NewGuid() });
+        await Assert.ThrowsAsync<BadRequestException>(() => service.CreateAsync(new AddMedicalTestDto { Title = own.Title }));
+
+        Assert.NotNull(await service.GetByIdAsync(own.Id));
+        Assert.Single((await service.GetAsync(new GetMedicalTestsParams { FilterCenter = true, PageNumber = 1, PageSize = 50 })).List);
+        Assert.Equal(2, (await service.GetAsync(new GetMedicalTestsParams { PageNumber = 1, PageSize = 50 })).List.Count());
     }
 
     [Fact]
