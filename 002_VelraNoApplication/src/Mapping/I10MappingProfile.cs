@@ -147,5 +147,11 @@ public class I10MappingProfile : Profile
         CreateMap<global::VelraNo.Domain.Entities.DoctorReasonForReference.PrescribeGroupDrug, global::VelraNo.Application.DTOs.Requests.ReasonForReference.PrescribeGroupDrugResponse>();
         CreateMap<global::VelraNo.Domain.Entities.DoctorReasonForReference.PrescribeGroupParaClinic, global::VelraNo.Application.DTOs.Responses.ReasonForReference.PrescribeGroupTaminParaclinicResponse>();
         CreateMap<global::VelraNo.Domain.Entities.DoctorReasonForReference.PrescribeGroupParaClinic, global::VelraNo.Application.DTOs.Responses.ReasonForReference.PrescribeGroupSalamatParaclinicResponse>();
+        CreateMap<global::VelraNo.Domain.Entities.CenterService.CenterTariff, global::VelraNo.Application.DTOs.Responses.CenterTariff.CenterTariffResponse>();
+        CreateMap<global::VelraNo.Domain.Entities.CenterService.CenterTariff, global::VelraNo.Application.DTOs.Responses.CenterTariff.CenterTariffListResponse>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.ParaClinicReport.AddParaClinicReportDto, global::VelraNo.Domain.Entities.ParaClinicReport>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.ParaClinicReport.UpdateParaClinicReportDto, global::VelraNo.Domain.Entities.ParaClinicReport>();
+        CreateMap<global::VelraNo.Domain.Entities.ParaClinicReport, global::VelraNo.Application.DTOs.Responses.ParaClinicReport.GetParaClinicReportResponse>();
+        CreateMap<global::VelraNo.Domain.Entities.DoneService, global::VelraNo.Application.DTOs.Responses.CenterParaClinicReportSetting.GetWaitingForReportPatientsResponse>();
     }
 }
