@@ -10,8 +10,6 @@ using VelraNo.Application.ExternalServices.AlbenorAccounting;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 using VelraNo.Application.Extensions;
 using VelraNo.Application.Helpers;
-using VelraNo.Application.Services.Common;
-using VelraNo.Domain.Entities.Users;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Shared.AppEnums;

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Accounting;
-using VelraNo.Application.DTOs.Requests.DoctorVisit;
 using VelraNo.Application.DTOs.Requests.Patient;
 using VelraNo.Application.DTOs.Responses.Patient;
 using VelraNo.Application.Exceptions;

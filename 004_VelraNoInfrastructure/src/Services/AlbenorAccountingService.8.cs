@@ -1,5 +1,4 @@
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Factor;
@@ -9,16 +8,13 @@ using VelraNo.Application.DTOs.Requests.WareHouseRelease;
 using VelraNo.Application.DTOs.Requests.WareHouseTransfer;
 using VelraNo.Application.DTOs.Responses.MaterialInsuranceAmount;
 using VelraNo.Application.Exceptions;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingDeleteAccountDocumentModel;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialInsuranceAmounts.AccountingGetMaterialInsuranceAmountsModel;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.SaleFactor.AccountingGetSaleFactorByIdModel;
+using static VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingDeleteAccountDocumentModel;
+using static VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialInsuranceAmounts.AccountingGetMaterialInsuranceAmountsModel;
+using static VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.SaleFactor.AccountingGetSaleFactorByIdModel;
 using VelraNo.Application.Extensions;
-using VelraNo.Application.Extensions.MappingExtensions;
 using VelraNo.Application.Helpers;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Shared.Extensions;
-using VelraNo.Shared.Helper;
 
 namespace VelraNo.Infrastructure.Services;
 

@@ -13,37 +13,17 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Accounting;
 using VelraNo.Application.DTOs.Requests.BankTransaction;
-using VelraNo.Application.DTOs.Requests.CardReader;
-using VelraNo.Application.DTOs.Requests.FirmServiceActivitySpecialTransaction;
-using VelraNo.Application.DTOs.Requests.PrintBatch;
-using VelraNo.Application.DTOs.Requests.TransactionTime;
 using VelraNo.Application.DTOs.Responses;
 using VelraNo.Application.DTOs.Responses.AccountDocument;
-using VelraNo.Application.DTOs.Responses.AccountingDetailCodes;
-using VelraNo.Application.DTOs.Responses.Car;
-using VelraNo.Application.DTOs.Responses.CarReaders;
-using VelraNo.Application.DTOs.Responses.CenterFirms;
-using VelraNo.Application.DTOs.Responses.CenterSeasonPrintBatches;
-using VelraNo.Application.DTOs.Responses.PrintBatch;
-using VelraNo.Application.DTOs.Responses.WebApi;
 using VelraNo.Application.ExternalServices.AlbenorAccounting;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities.RecentlyAdded;
-using VelraNo.Domain.Entities.Statistics;
 using VelraNo.License;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Responses.PagedList;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Shared.Helpers;
-using VelraNo.Shared.Sms.Constants;
-using VelraNo.Shared.Sms.Models;
-using VelraNo.Shared.SSO.DTOs;
-using PrintBatchStatisticServiceStatusJsonModel =
-VelraNo.Application.DTOs.Responses.PrintBatchstaticService.PrintBatchStatisticServiceStatusJsonModel;
-using PrintBatchStatisticServiceListResponse =
-VelraNo.Application.DTOs.Responses.PrintBatchstaticService.PrintBatchStatisticServiceListResponse;
 
 #endregion
 
@@ -63,6 +43,13 @@ private readonly IBankTransactionService _bankTransactionService;
 private readonly IDocumentService _documentService;
 private readonly IHttpContextAccessor _contextAccessor;
 private readonly ICenterSettingService _centerSettingService;
+// The other pieces name the same dependencies differently; they all point at the fields above.
+private ApplicationDbContext ghc => _context; private ApplicationDbContext _dbContext => _context;
+private IAlbenorAccountingApiService ghd => _accountingApi; private IAlbenorAccountingApiService AlbenorApi => _accountingApi;
+private IAlbenorAccountingApiService _accountingApiService => _accountingApi; private IAlbenorAccountingApiService _albenorAccountingApiService => _accountingApi;
+private IMapper ghf => _mapper; private IAccountingObjectFactory ghg => _accountingObjectFactory; private IUserService ghh => _userService;
+private ICenterService ghi => _centerService; private IDocumentService ghl => _documentService; private IDocumentService _exportToExcelService => _documentService;
+private IHttpContextAccessor ghm => _contextAccessor; private IHttpContextAccessor _httpContextAccessor => _contextAccessor;
 
 public AlbenorAccountingService(ApplicationDbContext context, IAlbenorAccountingApiService accountingApi,
                                ICenterAccountingTokenService accountingTokenService, IMapper mapper,

@@ -36,7 +36,7 @@ public class AccountingObjectFactory : IAccountingObjectFactory, IScopedDependen
     private Dictionary<AccountingObjectType, IDetailCodeGeneratorFactory> GetTypes(ApplicationDbContext dbContext) => new()
     {
         {AccountingObjectType.Doctor, new DoctorDetailCodeFactory(dbContext)},
-        {AccountingObjectType.Patients, new PatientsDetailCodeFactory(dbContext)},
+        {AccountingObjectType.Patient, new PatientsDetailCodeFactory(dbContext)},
         {AccountingObjectType.Secretary, new SecretaryDetailCodeFactory(dbContext)},
         {AccountingObjectType.Assistant, new AssistantDetailCodeFactory(dbContext)},
         {AccountingObjectType.Insurance, new InsuranceDetailCodeFactory(dbContext)},

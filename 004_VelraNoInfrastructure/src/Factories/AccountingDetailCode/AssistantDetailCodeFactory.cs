@@ -36,7 +36,7 @@ namespace VelraNo.Infrastructure.Factories.AccountingDetailCode
 
             // Only users holding the assistant user type match; a user id that exists without that
             // type is treated as missing and throws.
-            var user = await _context.Users.Where(x => x.Id == id && x.UserTypes.Any(t => (int)t.UserTypeId == (int)UserTypeId.Assistant))
+            var user = await _context.Users.Where(x => x.Id == id && x.UserTypes.Any(t => (int)t.UserTypeId == (int)AppUserType.Assistant))
                 .Select(x => new { x.FirstName, x.LastName }).FirstOrDefaultAsync();
             if (user == null)
             {

@@ -49,7 +49,7 @@ internal class PatientsDetailCodeFactory : IDetailCodeGeneratorFactory
                           OfficeId = baseCenterDto.OfficeId,
                           AutoAdded = true,
                           Name = $"{patient.FirstName} {patient.LastName}",
-                          SubsidiaryAccounts = [AccountingHelper.GetAccountingObjectDefaultSubsidiaryId(AccountingObjectType.Personal)]
+                          SubsidiaryAccounts = [AccountingHelper.GetAccountingObjectDefaultSubsidiaryId(AccountingObjectType.Patient)]
                       }
            ];
         }

@@ -26,7 +26,7 @@ internal class SecretaryDetailCodeFactory : IDetailCodeGeneratorFactory
         // The user must carry the secretary type; a user with this id but no secretary type is
         // treated as not found.
         var info = await _context.Users
-            .Where(x => x.Id == id && x.UserTypes.Any(t => t.UserTypeId == Domain.Entities.RecentlyAdded.UserType.UserTypes.Secretary))
+            .Where(x => x.Id == id && x.UserTypes.Any(t => t.UserTypeId == VelraNo.Shared.AppEnums.AppUserType.Secretary))
             .Select(x => new { x.FirstName, x.LastName })
             .FirstOrDefaultAsync();
 
@@ -52,7 +52,7 @@ internal class SecretaryDetailCodeFactory : IDetailCodeGeneratorFactory
                 OfficeId = baseCenterDto.OfficeId,
                 AutoAdded = true,
                 Name = info.FirstName + " " + info.LastName,
-                SubsidiaryAccounts = [AccountingHelper.GetAccountingObjectDefaultSubsidiaryId(VelraNo.Shared.AppEnums.AccountingObjectType.صندوقدار)]
+                SubsidiaryAccounts = [AccountingHelper.GetAccountingObjectDefaultSubsidiaryId(VelraNo.Shared.AppEnums.AccountingObjectType.Secretary)]
             }
         ];
     }
