@@ -340,9 +340,9 @@ namespace VelraNo.Infrastructure.Services
                                                                          x.OfficeId == centerInfo.OfficeId && x.Insurance != null)
                         .Select(x => x.AccountingObjectId).ToListAsync();
                     break;
-                case AccountingObjectType.SupplementaryInsurance:
+                case AccountingObjectType.SupplementInsurance:
                     result = await ghc.AccountingObjects.Where(x => x.ClinicId == centerInfo.ClinicId &&
-                                                                         x.OfficeId == centerInfo.OfficeId && x.SupplementaryInsurance != null)
+                                                                         x.OfficeId == centerInfo.OfficeId && x.SupplementInsurance != null)
                         .Select(x => x.AccountingObjectId).ToListAsync();
                     break;
                 case AccountingObjectType.Doctor:
@@ -354,7 +354,7 @@ namespace VelraNo.Infrastructure.Services
                                                                          && ghc.StaffRelation.Count(y=>y.UserId==x.UserId)>0)
                         .Select(x => x.AccountingObjectId).ToListAsync();
                     break;
-                case AccountingObjectType.Staff:
+                case AccountingObjectType.Employee:
                     result = await ghc.AccountingObjects.Where(x => x.ClinicId == centerInfo.ClinicId &&
                                                                          x.OfficeId == centerInfo.OfficeId
                                                                          && x.User != null).Where(x=>ghc.StaffRelation.Count(y=>y.UserId==x.UserId)>0)

@@ -113,17 +113,17 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     /// </summary>
     private async Task<bool> CheckAccObjectCreation(AccountingObjectType? accType)
     {
-        if (accType != AccountingObjectType.Banking
-            && accType != AccountingObjectType.AdministrationCost
+        if (accType != AccountingObjectType.Bank
+            && accType != AccountingObjectType.AdministrativeCost
             && accType != AccountingObjectType.Secretary
             && accType != AccountingObjectType.Doctor
-            && accType != AccountingObjectType.Assistance)
+            && accType != AccountingObjectType.Assistant)
             return false;
         // At most one of the id lists below is filled, chosen by accType. The others stay at their
         // defaults.
         var requestModel = new AddReceptionAccountingObjectDto();
         var centerInfo = _centerService.GetCenterId();
-        if (accType == AccountingObjectType.Banking)
+        if (accType == AccountingObjectType.Bank)
         {
             var banksList = await _dbContext.Banks.AsNoTracking()
                 .FilterCenter(centerInfo)
@@ -132,7 +132,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             requestModel.Banks = [.. banksList];
         }
 
-        if (accType == AccountingObjectType.AdministrationCost)
+        if (accType == AccountingObjectType.AdministrativeCost)
         {
             var AdministrativeCostsList = await _dbContext.AdministrativeCosts
                 .AsNoTracking()
@@ -153,7 +153,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             .ToListAsync();
             requestModel.SecretaryIds = [.. secretaryIds];
         }
-        if (accType == AccountingObjectType.Assistance)
+        if (accType == AccountingObjectType.Assistant)
         {
             var assistantIds = await _dbContext.AssistantDepartments
                .Where(x => x.Department.ClinicId == centerInfo.ClinicId && x.Department.OfficeId == centerInfo.OfficeId)
@@ -242,9 +242,9 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
                 .FilterCenter(centerInfo)
                 .ToListAsync();
             var validResult = new List<NoneGeneratedAccObjectResponseDto>();
-            if (accType == AccountingObjectType.Banking)
+            if (accType == AccountingObjectType.Bank)
             {
-                await CreateAccountingObject(AccObjects, validResult, GetAccObjectsBanks, AccountingObjectType.Banking);
+                await CreateAccountingObject(AccObjects, validResult, GetAccObjectsBanks, AccountingObjectType.Bank);
             }
             var GetAccObjectsAdministrationCost = await
                      _dbContext.AdministrativeCosts
@@ -258,9 +258,9 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
                       })
                       .Take(20)
                       .ToListAsync();
-            if (accType == AccountingObjectType.AdministrationCost)
+            if (accType == AccountingObjectType.AdministrativeCost)
             {
-                await CreateAccountingObject(AccObjects, validResult, GetAccObjectsAdministrationCost, AccountingObjectType.AdministrationCost);
+                await CreateAccountingObject(AccObjects, validResult, GetAccObjectsAdministrationCost, AccountingObjectType.AdministrativeCost);
 
             }
             // The name is built by joining Name and Family with no separator, for example "Sara"
@@ -346,9 +346,9 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
                 }).Take(20)
                 .ToListAsync();
 
-            if (accType == AccountingObjectType.Assistance)
+            if (accType == AccountingObjectType.Assistant)
             {
-                await CreateAccountingObject(AccObjects, validResult, GetAccObjectsAssistances, AccountingObjectType.Assistance);
+                await CreateAccountingObject(AccObjects, validResult, GetAccObjectsAssistances, AccountingObjectType.Assistant);
             }
             var GetAccObjectsSupplementInsurance = await
                 _dbContext.SupplementaryInsurances
@@ -404,7 +404,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             case AccountingObjectType.Insurance:
                 request2.InsuranceIds = request.Ids;
                 break;
-            case AccountingObjectType.Banking:
+            case AccountingObjectType.Bank:
                 request2.Banks = request.Ids;
                 break;
             case AccountingObjectType.Doctor:
@@ -417,13 +417,13 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
                 // projection.
                 request2.PatientIds = [.. notCreated.Select(x => x.PatientId!.Value)];
                 break;
-            case AccountingObjectType.Assistance:
+            case AccountingObjectType.Assistant:
                 request2.AssistantIds = request.Ids;
                 break;
             case AccountingObjectType.Secretary:
                 request2.SecretaryIds = request.Ids;
                 break;
-            case AccountingObjectType.AdministrationCost:
+            case AccountingObjectType.AdministrativeCost:
                 request2.AdministrativeCosts = request.Ids;
                 break;
             case AccountingObjectType.SupplementInsurance:
@@ -489,7 +489,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             if (await _dbContext.Users.AnyAsync(x => x.Id == accObject.UserId && x.UserTypes.Any(t => (int)t.UserTypeId == 3)))
                 return AccountingObjectType.Secretary;
             if (await _dbContext.Users.AnyAsync(x => x.Id == accObject.UserId && x.UserTypes.Any(t => (int)t.UserTypeId == 4)))
-                return AccountingObjectType.Assistance;
+                return AccountingObjectType.Assistant;
         }
         // These are reached when UserId is null or the user matched none of the checks above.
         if (accObject.InsuranceId.HasValue)
@@ -497,11 +497,11 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         if (accObject.SupplementInsuranceId.HasValue)
             return AccountingObjectType.SupplementInsurance;
         if (accObject.AdministrativeCost is not null)
-            return AccountingObjectType.AdministrationCost;
+            return AccountingObjectType.AdministrativeCost;
         if (accObject.AccountingPersonId.HasValue)
             return AccountingObjectType.Other;
         if (accObject.BankId.HasValue)
-            return AccountingObjectType.Banking;
+            return AccountingObjectType.Bank;
         return AccountingObjectType.None;
     }
 

@@ -83,7 +83,7 @@ namespace VelraNo.Infrastructure.Services
             if (addSaleFactorDto.Discount > 0)
             {
                 var subsidiaryAccountId3 =
-                    AccountingHelper.GetDefaultActionSubId(action: AccountingAction.Sale_Discount);
+                    AccountingHelper.GetDefaultActionSubId(action: AccountingAction.SaleDiscount);
 
 
                 transactions.Add(new AddAccountDocumentDto.TransactionDto
