@@ -6,6 +6,8 @@ using System.Web;
 using VelraNo.Application.DTOs.Requests.Report;
 using VelraNo.Application.DTOs.Responses.Report;
 using VelraNo.License;
+using AutoMapper.QueryableExtensions;
+using VelraNo.Application.Models;
 
 namespace VelraNo.Infrastructure.Services;
 
@@ -38,6 +40,24 @@ public partial class ReportService : IReportService, IScopedDependency
         _salaryCalculatorService = salaryCalculatorService;
         _jalaliCalender = jalaliCalender;
     }
+
+    // The other names under which the pieces of this class read the same dependencies.
+    private ApplicationDbContext gpw => _context;
+    private ApplicationDbContext _dbContext => _context;
+    private ApplicationDbContext _applicationDbContext => _context;
+    private ApplicationDbContext applicationDbContext => _context;
+    private ApplicationDbContext readDbContext => _context;
+    private ApplicationDbContext context => _context;
+    private ICenterService gqc => _centerService;
+    private ICenterService centerService => _centerService;
+    private IDocumentService gqb => _documentService;
+    private IMapper gpx => _mapper;
+    private JalaliCalender dateTimeHelpers => _jalaliCalender;
+    private JalaliCalender _jalaliDateTimeService => _jalaliCalender;
+    private ICenterService _currentLoggedInUserService => _centerService;
+    private IDocumentService documentService => _documentService;
+    private IMapper mapper => _mapper;
+    private ICenterService identityFacadeService => _centerService;
 
 
     #region Reception
@@ -251,54 +271,6 @@ public partial class ReportService : IReportService, IScopedDependency
             .ToListAsync();
 
         return new InsuranceReportsListResponseDto
-        {
-            Items = result,
-            TotalCount = result.Count
-        };
-    }
-
-    public async Task<SupplementaryInsuranceReportsListResponseDto> GetSupplementaryInsuranceReports(GetReceptionReportParams request)
-    {
-        var query = _context.Receptions
-            .Where(r => r.CreationDate >= request.From && r.CreationDate <= request.To && r.IsFinal && r.InsuranceReceptionDoneServices.Any(r => !r.IsDeleted && r.SupplementaryInsuranceId.HasValue))
-            .WhereIf(request.PatientId > 0, r => r.PatientId == request.PatientId)
-            .WhereIf(request.DoctorId > 0, r => r.ReceptionDoctors.Select(q => q.DoctorId).Any(q => q == request.DoctorId))
-            .WhereIf(!string.IsNullOrWhiteSpace(request.DoctorUserName), r => r.ReceptionDoctors.Select(q => q.DoctorUser.UserName).Any(q => q == request.DoctorUserName))
-            .WhereIf(!string.IsNullOrWhiteSpace(request.DoctorType), r => r.ReceptionDoctors.Select(q => q.DoctorType).Any(q => q == request.DoctorType))
-            .WhereIf(request.PaymentType == "0", r => r.IsPaid == false)
-            .WhereIf(request.PaymentType == "1", r => r.IsPaid == true)
-            .WhereIf(request.DoctorId == 0, r => !r.ReceptionDoctors.Any(rd => rd.DoctorType == DoctorType.Referrer));
-
-        if (request.InsuranceId > 0)
-        {
-            // Here InsuranceId is matched against SupplementaryInsuranceId and not against the
-            // main insurance.
-            query = query.Where(r => r.InsuranceReceptionDoneServices.Any(r => r.SupplementaryInsuranceId == request.InsuranceId));
-        }
-
-        if (request.CompanyId > 0)
-        {
-            query = query.Where(r => r.InsuranceReceptionDoneServices.Any(r => r.SupplementaryInsurance.CompanyId == request.CompanyId));
-        }
-
-
-        var result = await query
-                .Select(r => new SupplementaryInsuranceReportsListResponseDto.SupplementaryInsuranceReportResponseDto
-                {
-                    Id = r.Id,
-                    ReceptionNo = r.ReceptionNo,
-                    CreationDate = r.CreationDate,
-                    PatientName = r.Patient.Person.FirstName + " " + r.Patient.Person.LastName,
-                    NationalNo = r.Patient.Person.NationalNo ?? r.Patient.Person.PassportNo,
-                    SupplementaryCenterRate = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.ServiceCount * (a.SupplementaryInsuranceTariff ?? 0)),
-                    SupplementaryInsuranceContractRate = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.ServiceCount * ((a.ServiceCost * ((a.CenterServiceDetail.SupplementaryInsuranceRate - a.CenterServiceDetail.InsuranceRate) / 100)) ?? 0)),
-                    SupplementaryShare = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.SupplementaryInsuranceShareAmount),
-                    SupplementaryInsurancePatientShare = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.PatientShare),
-                    SupplementaryInsuranceVatAmount = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.VatAmount),
-                })
-            .ToListAsync();
-
-        return new SupplementaryInsuranceReportsListResponseDto
         {
             Items = result,
             TotalCount = result.Count
