@@ -129,7 +129,7 @@ public class CenterAccountingTokenService(ApplicationDbContext context, IAlbenor
         // until near its new expiry.
         var result = await albenorAccountingApiService.LoginAsync(new AccountingLoginModel.Request(secretKey));
         centerToken.AccessToken = result.Token;
-        centerToken.ExpireDate = result.ExpireDate;
+        centerToken.ExpireDate = result.ExpireDate ?? DateTime.MinValue;
         await context.SaveChangesAsync();
         return new JwtToken { ExpireDate = result.ExpireDate, Token = result.Token };
     }
