@@ -1,10 +1,12 @@
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.CenterPatient;
 using VelraNo.Application.DTOs.Requests.DoctorSetting;
 using VelraNo.Application.DTOs.Requests.ExternalDoctor;
 using VelraNo.Application.DTOs.Requests.Family;
 using VelraNo.Application.DTOs.Requests.PatientRecordSetting;
+using VelraNo.Application.DTOs.Requests.User;
 using VelraNo.Application.DTOs.Requests.UserRoles;
 using VelraNo.Application.DTOs.Responses.Family;
 using VelraNo.Application.Exceptions;
@@ -63,6 +65,22 @@ public class StaffServicesTests(I8Fixture fixture)
     }
 
     [Fact]
+    public async Task A_patient_joins_a_clinic_once()
+    {
+        var clinic = await fixture.ClinicAsync("patients");
+        var patient = await fixture.SaveAsync(new Patient { User = new User { FirstName = "p" } });
+        using var scope = fixture.Scope(patient.UserId, clinic.Id);
+        var service = Get<ICenterPatientService>(scope);
+        var request = new AddCenterPatientDto { PatientId = patient.Id, ClinicId = clinic.Id };
+
+        await service.AddPatientToCenterAsync(request);
+        await service.AddPatientToCenterAsync(request);
+
+        Assert.Equal(1, await Get<ApplicationDbContext>(scope).CenterPatients.CountAsync(x => x.PatientId == patient.Id));
+        Assert.Equal(clinic.Id, (await service.GetAsync(patient.Id)).ClinicId);
+    }
+
+    [Fact]
     public async Task A_users_roles_of_one_type_are_replaced_by_the_distinct_roles_given()
     {
         var user = await fixture.SaveAsync(new User { FirstName = "roles" });
@@ -91,5 +109,21 @@ public class StaffServicesTests(I8Fixture fixture)
             Get<IExternalDoctorService>(scope).CreateAsync(new CreateExternalDoctorDto { ExpertiseId = int.MaxValue }));
         await Assert.ThrowsAsync<BadRequestException>(() =>
             Get<IDoctorSettingService>(scope).UpdateDoctorSettingAsync(new UpdateDoctorSettingDto { DoctorId = int.MaxValue }));
+    }
+
+    [Fact]
+    public async Task An_employee_is_a_new_secretary_user_of_the_center_and_no_other_type_is_taken()
+    {
+        var clinic = await fixture.ClinicAsync("employees");
+        using var scope = fixture.Scope(clinicId: clinic.Id);
+        var service = Get<IEmployeeService>(scope);
+
+        var user = await service.AddAsync(new UserForCreateDto { UserName = "employee", NationalCode = "4440001111", Password = "p", UserType = AppUserType.Secretary });
+
+        var context = Get<ApplicationDbContext>(scope);
+        Assert.True(await context.EmployeeCenters.AnyAsync(x => x.EmployeeId == user.Id && x.ClinicId == clinic.Id));
+        Assert.True(await context.UserType.AnyAsync(x => x.UserId == user.Id && x.UserTypeId == AppUserType.Secretary && x.ClinicId == clinic.Id));
+        await Assert.ThrowsAsync<BadRequestException>(() =>
+            service.AddAsync(new UserForCreateDto { UserName = "employee2", NationalCode = "4440002222", UserType = AppUserType.Doctor }));
     }
 }
