@@ -11,6 +11,7 @@ public class AccountingTests(WebApplicationFactory<Program> factory) : IClassFix
     [Theory]
     [InlineData(typeof(IAdministrativeCostService))]
     [InlineData(typeof(IAlbenorLogService))]
+    [InlineData(typeof(ICenterAccountingTokenService))]
     public void The_service_resolves_from_the_start(Type contract)
     {
         using var scope = factory.Services.CreateScope();
