@@ -3,6 +3,7 @@ using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.AdministrativeCost;
 using VelraNo.Application.Exceptions;
+using VelraNo.Services.Dto.Requests;
 
 namespace VelraNo.Tests.I3;
 
@@ -25,5 +26,13 @@ public class AccountingTests(WebApplicationFactory<Program> factory) : IClassFix
         var service = scope.ServiceProvider.GetRequiredService<IAdministrativeCostService>();
         await Assert.ThrowsAsync<BadRequestException>(() =>
             service.UpdateAdministrativeCostAsync(new EditAdministrativeCostDto { Id = int.MaxValue }));
+    }
+
+    [Fact]
+    public async Task A_token_for_a_center_that_is_not_stored_is_refused()
+    {
+        using var scope = factory.Services.CreateScope();
+        var service = scope.ServiceProvider.GetRequiredService<ICenterAccountingTokenService>();
+        await Assert.ThrowsAsync<BadRequestException>(() => service.GetTokenAsync(new BaseCenterDto(int.MaxValue, null)));
     }
 }
