@@ -4,11 +4,8 @@ using DNTCommon.Web.Core;
 using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Application.Contracts.Services.RecentlyAdded;
 using VelraNo.Application.DTOs.Requests.Accounting;
-using VelraNo.Application.DTOs.Requests.Accounting.DocumentTemplate;
 using VelraNo.Application.DTOs.Requests.AccountingFinancialYear;
-using VelraNo.Application.DTOs.Requests.Setting;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.AlbenorAccounting;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
@@ -17,7 +14,6 @@ using VelraNo.Application.Helpers;
 using VelraNo.Application.Models;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.AccountingObjects;
-using VelraNo.Domain.Entities.Patients;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Domain.Entities.SupplementaryInsurances;
 using VelraNo.Persistence.DataContext;
@@ -344,9 +340,9 @@ namespace VelraNo.Infrastructure.Services
                                                                          x.OfficeId == centerInfo.OfficeId && x.Insurance != null)
                         .Select(x => x.AccountingObjectId).ToListAsync();
                     break;
-                case AccountingObjectType.SupplementaryInsurance:
+                case AccountingObjectType.SupplementInsurance:
                     result = await ghc.AccountingObjects.Where(x => x.ClinicId == centerInfo.ClinicId &&
-                                                                         x.OfficeId == centerInfo.OfficeId && x.SupplementaryInsurance != null)
+                                                                         x.OfficeId == centerInfo.OfficeId && x.SupplementInsurance != null)
                         .Select(x => x.AccountingObjectId).ToListAsync();
                     break;
                 case AccountingObjectType.Doctor:
@@ -358,7 +354,7 @@ namespace VelraNo.Infrastructure.Services
                                                                          && ghc.StaffRelation.Count(y=>y.UserId==x.UserId)>0)
                         .Select(x => x.AccountingObjectId).ToListAsync();
                     break;
-                case AccountingObjectType.Staff:
+                case AccountingObjectType.Employee:
                     result = await ghc.AccountingObjects.Where(x => x.ClinicId == centerInfo.ClinicId &&
                                                                          x.OfficeId == centerInfo.OfficeId
                                                                          && x.User != null).Where(x=>ghc.StaffRelation.Count(y=>y.UserId==x.UserId)>0)
