@@ -6,6 +6,7 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.Ditas.Dtos;
 using VelraNo.Application.ExternalServices.EPresServiceApi;
 using VelraNo.Application.ExternalServices.Salamat.SalamatModels.dto;
+using VelraNo.Application.ExternalServices.Tamin.TaminModels.dto;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Domain.Entities.Sepas;
 using VelraNo.Persistence.DataContext;
@@ -28,6 +29,18 @@ public class SepasClientsTests(I9Fixture fx)
         Assert.Equal((true, "s-7"), (result.Info.IsTwoStep, result.Info.SessionId));
         Assert.Equal("/api/Salamat/CreateCPartySession", fx.Api.Calls.Single().Path);
         Assert.Contains("\"cpartyUsername\":\"dr\"", fx.Api.Calls.Single().Body);
+    }
+
+    [Fact]
+    public async Task RegisterPrescription_posts_to_the_tamin_path_and_returns_the_inner_answer()
+    {
+        fx.AsRequest("Bearer " + fx.Get<IJwtService>().CreateCenterToken(new BaseCenterDto { CenterId = "c-3", ClinicId = 1 }).Token);
+        fx.Api.Answer(200, """{"data":{"status":200,"reason":"ok"}}""");
+
+        var result = await fx.Get<IEPresTaminServiceApi>().RegisterPrescription(new TaminIssuingElectronicPrescriptionDto());
+
+        Assert.Equal((200, "ok"), (result.status, result.reason));
+        Assert.Equal("/api/Tamin/RegisterPrescription", fx.Api.Calls.Single().Path);
     }
 
     [Fact]
