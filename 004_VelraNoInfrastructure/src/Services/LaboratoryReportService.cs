@@ -145,5 +145,19 @@ public partial class LaboratoryReportService : ILaboratoryReportService, IScoped
         return response;
 
     }
+
+    /// <summary>
+    /// Counts one more print of the reception's lab report.
+    /// </summary>
+    public async Task PrintReportAsync(int receptionId)
+    {
+        var reception = await _context.Receptions
+            .FilterCenter(_centerService.GetCenterId())
+            .FirstOrDefaultAsync(c => c.Id == receptionId) ?? throw new ExceptionResult("اطلاعات پیدا نشد");
+
+        reception.LabReportPrintCount++;
+
+        await _context.SaveChangesAsync();
+    }
     #endregion
 }

@@ -21,7 +21,7 @@ namespace VelraNo.Persistence.DataContext;
 /// thread-safe, so a single instance must not serve concurrent operations; each request or unit of
 /// work needs its own.
 /// </summary>
-public class ApplicationDbContext : DbContext
+public partial class ApplicationDbContext : DbContext
 {
     /// <summary>
     /// The options passed here must carry the database provider and connection, since OnConfiguring
