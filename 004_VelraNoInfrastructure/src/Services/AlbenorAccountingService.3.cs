@@ -176,9 +176,9 @@ namespace VelraNo.Infrastructure.Services
             // default asset sub-account.
             if (request.Type==AccountingReceiptAndPaymentType.DocumentIssuance)
             {
-                var bankSubId = AccountingHelper.GetDefaultActionSubId(code: AccountingAction.Asset);
+                var bankSubId = AccountingHelper.GetDefaultActionSubId(action: AccountingAction.Asset);
                 
-                accountingRequest.Descriptions = new List<AccountingAddReceiptAndPaymentModel.Request.Description>
+                accountingRequest.Descriptions = new List<AccountingAddReceiptAndPaymentModel.Request.DescriptionItem>
                 {
                     AccountingHelper.CreateDescription(requestEntityType: 1, 
                         subType: (int?)AccountingAction.Asset ,transactionType: 2),
@@ -219,7 +219,7 @@ namespace VelraNo.Infrastructure.Services
                 CreatorId = ghh.CurrentUserId().ToString(),
                 CustomType = (int?)AccountingDocumentCustomType.IncomeDeclaration,
             };
-            var bankSubId = AccountingHelper.GetDefaultActionSubId(code: AccountingAction.TransferCashToBank);
+            var bankSubId = AccountingHelper.GetDefaultActionSubId(action: AccountingAction.TransferCashToBank);
             // The bank object must belong to the current center and have a bank set. Otherwise the
             // request is rejected before anything is sent.
             var bankAccObject= await ghc.AccountingObjects.FilterCenter(centerInfo)
@@ -351,13 +351,13 @@ namespace VelraNo.Infrastructure.Services
                     result = await ghc.AccountingObjects.Where(x => x.ClinicId == centerInfo.ClinicId &&
                                                                          x.OfficeId == centerInfo.OfficeId 
                                                                          && x.User != null
-                                                                         && ghc.StaffRelation.Count(y=>y.UserId==x.UserId)>0)
+                                                                         && ghc.EmployeeCenters.Count(y=>y.EmployeeId==x.UserId)>0)
                         .Select(x => x.AccountingObjectId).ToListAsync();
                     break;
                 case AccountingObjectType.Employee:
                     result = await ghc.AccountingObjects.Where(x => x.ClinicId == centerInfo.ClinicId &&
                                                                          x.OfficeId == centerInfo.OfficeId
-                                                                         && x.User != null).Where(x=>ghc.StaffRelation.Count(y=>y.UserId==x.UserId)>0)
+                                                                         && x.User != null).Where(x=>ghc.EmployeeCenters.Count(y=>y.EmployeeId==x.UserId)>0)
                         .Select(x => x.AccountingObjectId).ToListAsync();
                     break;
             }

@@ -5,6 +5,7 @@ using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Accounting;
+using VelraNo.Application.DTOs.Requests.BankTransaction;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.AlbenorAccounting;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
@@ -32,7 +33,7 @@ namespace VelraNo.Infrastructure.Services
                 RegisterDate = request.RegisterDate,
                 Description = request.AccountDocumentDescription,
                 CreatorId = _userService.CurrentUserId().ToString(),
-                CustomType = (int)CustomAccountDocumentType.AdministrativeCost,
+                CustomType = (int)AccountingDocumentCustomType.AdministrativeCost,
                 Checks = request.Checks.Select(x =>
                     new AccountingAddAccountDocumentModel.Request.CheckDto(x.CheckId)).ToList()
             };
@@ -102,7 +103,7 @@ namespace VelraNo.Infrastructure.Services
                 RegisterDate = request.RegisterDate,
                 Description = request.AccountDocumentDescription,
                 CreatorId = _userService.CurrentUserId().ToString(),
-                CustomType = (int)CustomAccountDocumentType.MoneyTransfer,
+                CustomType = (int)AccountingDocumentCustomType.MoneyTransfer,
             };
 
             // These two ids are not used below; the lines take their subsidiary accounts from
@@ -327,6 +328,7 @@ namespace VelraNo.Infrastructure.Services
                 {
                     PhoneNumber = request.Mobile,
                     PhoneType = PhoneType.Mobile,
+                    AccessToken = request.AccessToken,
                 };
                 await _accountingApiService.CreateAccountingPersonPhoneAsync(accountingPersonId.Id, phone);
             }
@@ -344,6 +346,7 @@ namespace VelraNo.Infrastructure.Services
                     Neighborhood = null,
                     PostalCode = null,
                     Street = request.Address,
+                    AccessToken = request.AccessToken,
                 };
                 await _accountingApiService.CreateAccountingPersonAddressAsync(accountingPersonId.Id, addressRequest);
             }
@@ -398,7 +401,7 @@ namespace VelraNo.Infrastructure.Services
             // Same pattern: an empty request exists only to carry the token.
             var request = new AccountingGetAccountingPersonBaseType.Request();
             await SetAccessToken(request);
-            return await _accountingApiService.GetAccountingPersonBaseTypesAsync(request);
+            return await _accountingApiService.GetGetAccountingPersonBaseTypesAsync(request);
         }
 
         public async Task<List<AccountingGetAccountingPersonSubType.Response>> GetGetAccountingPersonSubTypesAsync()
@@ -406,7 +409,7 @@ namespace VelraNo.Infrastructure.Services
             // Same pattern: an empty request exists only to carry the token.
             var request = new AccountingGetAccountingPersonSubType.Request();
             await SetAccessToken(request);
-            return await _accountingApiService.GetAccountingPersonSubTypesAsync(request);
+            return await _accountingApiService.GetGetAccountingPersonSubTypesAsync(request);
         }
     }
 }

@@ -50,13 +50,13 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     public async Task<List<AccountingGetAccountTypes.Response>> GetAccountTypes()
     {
 
-        return await _accountingApiService.GetAccountTypesAsync();
+        return await _accountingApiService.GetAccountTypes(new AccountingGetAccountTypes.Request());
     }
 
     public async Task<List<AccountingGetGeneralAccountGroupType.Response>> GetGeneralAccountGroupTypes()
     {
 
-        return await _accountingApiService.GetGeneralAccountGroupTypesAsync();
+        return await _accountingApiService.GetGeneralAccountGroupTypes(new AccountingGetGeneralAccountGroupType.Request());
     }
 
     public async Task<AccountingCreateGeneralAccountGroupModel.Response> CreateGeneralAccountGroupAsync(AccountingCreateGeneralAccountGroupModel.Request request)
@@ -192,7 +192,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         // Only one of InsuranceId, PatientId and SupplementInsuranceId is set, the one that
         // matches AccType. For the other types all three stay null and only Type filters the
         // query.
-        return await _accountingApiService.GetAccountingObjectsAsync(
+        return await _accountingApiService.GetAccountingObjectsListAsync(
             new AccountingGetAccountingObjectsModel.Request
             {
                 AccessToken = await GetAccessTokenAsync(),
@@ -230,7 +230,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
                      .Select(x => new NoneGeneratedAccObjectResponseDto
                      {
                          Id = x.Id,
-                         InitCode = x.InitCode,
+                         InitCode = null,
                          Name = x.Name,
                      })
                      .Take(20)
@@ -253,8 +253,8 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
                       .Select(x => new NoneGeneratedAccObjectResponseDto
                       {
                           Id = x.Id,
-                          InitCode = x.InitCode,
-                          Name = x.Name,
+                          InitCode = null,
+                          Name = x.Title,
                       })
                       .Take(20)
                       .ToListAsync();
@@ -269,13 +269,13 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             var GetAccObjectsDoctors = await
                      _dbContext.Doctors
                      .AsNoTracking()
-                     .FilterCenter(centerInfo)
+                     .Where(x => _dbContext.DoctorDepartments.Any(d => d.DoctorId == x.Id && d.Department.ClinicId == centerInfo.ClinicId && d.Department.OfficeId == centerInfo.OfficeId))
                       .Select(x => new NoneGeneratedAccObjectResponseDto
                       {
                           Id = x.Id,
                           DoctorId = x.Id,
-                          InitCode = x.InitCode,
-                          Name = $"{x.Name}{x.Family}",
+                          InitCode = null,
+                          Name = $"{x.User.FirstName}{x.User.LastName}",
                       })
                       .Take(20)
                       .ToListAsync();
@@ -292,8 +292,8 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             {
                 Id = x.Id,
                 PatientId = x.Id,
-                InitCode = x.InitCode,
-                Name = $"{x.Name}{x.Family}",
+                InitCode = null,
+                Name = $"{x.User.FirstName}{x.User.LastName}",
             }).Take(20).ToListAsync();
             if (accType == AccountingObjectType.Patient)
             {
@@ -304,11 +304,10 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             var GetAccObjectsInsurance = await
                 _dbContext.Insurances
                 .AsNoTracking()
-                .FilterCenter(centerInfo)
                  .Select(x => new NoneGeneratedAccObjectResponseDto
                  {
                      Id = x.Id,
-                     InitCode = x.TamPatCode,
+                     InitCode = null,
                      Name = x.Name,
                  })
                  .Take(20)
@@ -319,14 +318,14 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
                 await CreateAccountingObject(AccObjects, validResult, GetAccObjectsInsurance, AccountingObjectType.Insurance);
             }
             var GetAccObjectsSecretaries = await
-                _dbContext.Secretaries
+                _dbContext.SecretaryDepartments
                 .AsNoTracking()
-                .FilterCenter(centerInfo)
+                .Where(x => x.Department.ClinicId == centerInfo.ClinicId && x.Department.OfficeId == centerInfo.OfficeId)
                 .Select(x => new NoneGeneratedAccObjectResponseDto
                 {
-                    Id = x.Id,
-                    InitCode = x.TamPatCode,
-                    Name = $"{x.Name}{x.Family}",
+                    Id = x.SecretaryId,
+                    InitCode = null,
+                    Name = $"{x.Secretary.FirstName}{x.Secretary.LastName}",
                 }).Take(20)
                 .AsNoTracking()
                 .ToListAsync();
@@ -335,14 +334,14 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
                 await CreateAccountingObject(AccObjects, validResult, GetAccObjectsSecretaries, AccountingObjectType.Secretary);
             }
             var GetAccObjectsAssistances = await
-                _dbContext.Assistants
+                _dbContext.AssistantDepartments
                 .AsNoTracking()
-                .FilterCenter(centerInfo)
+                .Where(x => x.Department.ClinicId == centerInfo.ClinicId && x.Department.OfficeId == centerInfo.OfficeId)
                 .Select(x => new NoneGeneratedAccObjectResponseDto
                 {
-                    Id = x.Id,
-                    InitCode = x.TamPatCode,
-                    Name = $"{x.Name}{x.Family}",
+                    Id = x.AssistantId,
+                    InitCode = null,
+                    Name = $"{x.Assistant.FirstName}{x.Assistant.LastName}",
                 }).Take(20)
                 .ToListAsync();
 
@@ -353,12 +352,11 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             var GetAccObjectsSupplementInsurance = await
                 _dbContext.SupplementaryInsurances
                 .AsNoTracking()
-                .FilterCenter(centerInfo)
                  .Select(x => new NoneGeneratedAccObjectResponseDto
                  {
                      Id = x.Id,
-                     InitCode = x.TamPatCode,
-                     Name = x.Name,
+                     InitCode = null,
+                     Name = x.Title,
                  })
                  .Take(20)
                  .ToListAsync();
@@ -549,7 +547,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     /// </summary>
     public async Task<AccountingGetTaxInfoModel.Response?> GetTaxInfoAsync()
     {
-        return await _accountingApiService.GetTaxInfoAsync();
+        return await _accountingApiService.GetTaxInfoAsync(new AccountingGetTaxInfoModel.Request());
     }
 
 

@@ -446,8 +446,9 @@ namespace VelraNo.Infrastructure.Services
         /// </summary>
         public async Task<List<AccountingGetMaterialUnitTypesModel.Response>> GetMaterialUnitTypesAsync()
         {
-            await SetAccessToken();
-            var response = await AlbenorApi.GetMaterialUnitTypesAsync();
+            var request = new AccountingGetMaterialUnitTypesModel.Request();
+            await SetAccessToken(request);
+            var response = await AlbenorApi.GetMaterialUnitTypesAsync(request);
             return response;
         }
         public async Task<List<AccountingGetMaterialUnitTypesModel.Response>> GetMaterialUnitTypesAsync(AccountingGetMaterialUnitTypesModel.Request request)

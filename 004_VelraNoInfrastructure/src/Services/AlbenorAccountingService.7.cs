@@ -31,7 +31,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     /// </summary>
     public async Task<AccountingGetMaterialUnitTypeModel.Response> GetMaterialUnitTypeByIdAsync(AccountingGetMaterialUnitTypeModel.Request request)
     {
-        return await ghd.GetMaterialUnitTypeAsync(request);
+        return await ghd.GetMaterialUnitTypeByIdAsync(request);
     }
 
     public async Task DeleteMaterialUnitTypeAsync(AccountingDeleteMaterialUnitTypeModel.Request request)
@@ -78,7 +78,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
     public async Task<AccountingGetMaterialGroupByIdModel.Response> GetMaterialGroupByIdAsync(int id)
     {
-        return await ghd.GetMaterialGroupByIdAsync(id);
+        return await ghd.GetMaterialGroupByIdAsync(new() { Id = id });
     }
 
     public async Task DeleteMaterialGroupAsync(AccountingDeleteMaterialGroupModel.Request request)
@@ -134,7 +134,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
     public async Task<AccountingGetMaterialCustomCodeModel.Response> GetMaterialCustomCodesByIdAsync(AccountingGetMaterialCustomCodeModel.Request request)
     {
-        return await ghd.GetMaterialCustomCodeByIdAsync(request);
+        return await ghd.GetMaterialCustomCodesByIdAsync(request);
     }
 
     #endregion
@@ -179,7 +179,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
     public async Task<AccountingGetMaterialInsuranceAmountByIdModel.Response> GetMaterialInsuranceAmountByIdAsync(int id)
     {
-        return await ghd.GetMaterialInsuranceAmountByIdAsync(id);
+        return await ghd.GetMaterialInsuranceAmountByIdAsync(new() { Id = id });
     }
 
     public async Task DeleteMaterialInsuranceAmountAsync(AccountingDeleteMaterialInsuranceAmountModel.Request request)
@@ -218,7 +218,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         return await ghd.GetSaleFactorsAsync(new AccountingGetSaleFactorsModel.Request
         {
             BearerToken = model.BearerToken,
-            CenterId = ghi.GetCenterId(),
+            ClinicId = ghi.GetCenterId().ClinicId, OfficeId = ghi.GetCenterId().OfficeId,
             From = model.From.ToString(),
             UpTo = model.UpTo.ToString(),
             CustomerId = model.CustomerId,
@@ -267,7 +267,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
     public async Task<AccountingGetSaleFactorByIdModel.Response> GetSaleFactorByIdAsync(int id)
     {
-        return await ghd.GetSaleFactorByIdAsync(id);
+        return await ghd.GetSaleFactorByIdAsync(new() { Id = id });
     }
 
     public async Task SetAccountDocumentForSaleFactorAsync(AccountingSetAccountDocumentForSaleFactor.Request request)

@@ -8,6 +8,7 @@ using VelraNo.Application.DTOs.Requests.WareHouseRelease;
 using VelraNo.Application.DTOs.Requests.WareHouseTransfer;
 using VelraNo.Application.DTOs.Responses.MaterialInsuranceAmount;
 using VelraNo.Application.Exceptions;
+using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 using static VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingDeleteAccountDocumentModel;
 using static VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialInsuranceAmounts.AccountingGetMaterialInsuranceAmountsModel;
 using static VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.SaleFactor.AccountingGetSaleFactorByIdModel;
@@ -332,10 +333,10 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
         long insuranceShare = calculateDto.PaymentMethod switch
         {
-            ComputingDoctorServiceAmountType.PercentOfAmount => CalcPercentOfAmount(price,
+            ComputingDoctorServiceAmountType.PercentOfAmount => CalculateValueFromPercent(price,
                 (decimal)calculateDto.InsurancePercent),
             ComputingDoctorServiceAmountType.FixedAmount => calculateDto.InsuranceFixedAmount,
-            ComputingDoctorServiceAmountType.PercentWithCeiling => CalcPercentWithCeilingPrice(price,
+            ComputingDoctorServiceAmountType.PercentWithCeiling => CalculateValueFromPercent(price,
                 (decimal)calculateDto.InsurancePercent, calculateDto.InsurancePaymentCeiling),
             ComputingDoctorServiceAmountType.NotDefined => 0,
             _ => 0
@@ -356,10 +357,10 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         long supInsuranceShare = calculateDto.SupplementInsurancePaymentMethod != null
             ? (ComputingDoctorServiceAmountType)calculateDto.SupplementInsurancePaymentMethod switch
             {
-                ComputingDoctorServiceAmountType.PercentOfAmount => CalcPercentOfAmount(patientShare,
+                ComputingDoctorServiceAmountType.PercentOfAmount => CalculateValueFromPercent(patientShare,
                     (decimal)calculateDto.SupplementInsurancePercent),
                 ComputingDoctorServiceAmountType.FixedAmount => calculateDto.SupplementInsuranceFixedAmount,
-                ComputingDoctorServiceAmountType.PercentWithCeiling => CalcPercentWithCeilingPrice(
+                ComputingDoctorServiceAmountType.PercentWithCeiling => CalculateValueFromPercent(
                     patientShare,
                     (decimal)calculateDto.SupplementInsurancePercent,
                     calculateDto.SupplementInsurancePaymentCeiling),

@@ -6,6 +6,7 @@ using VelraNo.Application.Helpers;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.Exceptions;
+using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 using static VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingCreateTaxInvoiceModel;
 using VelraNo.Domain.Entities;
 using VelraNo.Shared;
@@ -284,7 +285,7 @@ namespace VelraNo.Infrastructure.Services
                 Transactions = transactions,
                 Type = AccountingDocumentType.PermanentDocument,
                 CreatorId = _httpContextAccessor.HttpContext.User.Identity.GetUserId().ToString(),
-                CustomType = (int)CustomopType.Sale,
+                CustomType = (int)AccountingDocumentCustomType.Sale,
                 RegisterDate = DateTime.Now,
                 Status = AccountDocumentStatus.IsFinal,
                 Description = $"سند فاکتور فروش  به شماره {customFactorId}",

@@ -19,6 +19,7 @@ using VelraNo.Application.ExternalServices.AlbenorAccounting;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Infrastructure.Extensions;
 using VelraNo.License;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
@@ -179,7 +180,7 @@ GetLatestAccountDocumentInfoAsync(AccountingGetLatestAccountDocumentInfoModel.Re
 {
     // Both branches pick the row with the lowest TrackingNumber when several match, so a duplicate
     // row for the same key changes which counter advances.
-    if (request.DocumentType == (int)AccountDocumentType.CarearOrder)
+    if (request.DocumentType == (int)AccountingDocumentCustomType.CarearOrder)
     {
         var completeCode = await _centerSettingService.GetCarearDocumentCompleteCodeAsync(request);
 
@@ -280,9 +281,10 @@ GetAccountsTreeAsync(AccountingGetAccountTreeModel.Request request)
 public async Task<PagedList<AccountingGetAccountingObjectsModel.Response>>
 GetAccountingObjectsAsync(GetAccountingObjectsDto request)
 {
-    await SetAccessToken(request);
+    var apiRequest = ToApiRequest(request);
+    await SetAccessToken(apiRequest);
 
-    var result = await _accountingApi.GetAccountingObjectsAsync(request);
+    var result = await _accountingApi.GetAccountingObjectsAsync(apiRequest);
 
     return result;
 }
@@ -290,9 +292,10 @@ GetAccountingObjectsAsync(GetAccountingObjectsDto request)
 public async Task<List<AccountingGetAccountingObjectsModel.Response>>
 GetAccountingObjectsListAsync(GetAccountingObjectsDto request)
 {
-    await SetAccessToken(request);
+    var apiRequest = ToApiRequest(request);
+    await SetAccessToken(apiRequest);
 
-    var result = await _accountingApi.GetAccountingObjectsListAsync(request);
+    var result = await _accountingApi.GetAccountingObjectsListAsync(apiRequest);
 
     return result;
 }
@@ -320,7 +323,7 @@ GetWidelyUsedAccountingObjectsAsync(AccountingGetWidelyUsedAccountingObjectsMode
 
         // Only ids saved locally for this center are asked for, and only those of Bank type. An
         // empty id list is still sent as is.
-        recentlyAddedData = await _accountingApi.GetAccountingObjectsListAsync(new GetAccountingObjectsDto
+        recentlyAddedData = await GetAccountingObjectsListAsync(new GetAccountingObjectsDto
         {
             Ids = recentlyAddedIds,
             AccountingObjectType = (int)AccountingObjectType.Bank

@@ -122,7 +122,7 @@ namespace VelraNo.Infrastructure.Services
                 Id = id
             };
             await SetAccessToken(request);
-            return await _albenorAccountingApiService.GetWareHouseByIdAsync(request);
+            return await _albenorAccountingApiService.GetWareHousesByIdAsync(request);
         }
 
         public async Task<PagedList<AccountingGetWareHousesModel.Response>> GetWareHousesAsync(
@@ -263,7 +263,7 @@ namespace VelraNo.Infrastructure.Services
             AccountingGetWareHouseTransferByIdModel.Request request)
         {
             await SetAccessToken(request);
-            return await _albenorAccountingApiService.GetWareHouseTransferByIdAsync(request);
+            return await _albenorAccountingApiService.GetWareHouseTransfersByIdAsync(request);
         }
 
         public async Task<AccountingGetWareHouseTransferByIdModel.Response?> GetWareHouseTransferByIdAsync(int id)
@@ -275,7 +275,7 @@ namespace VelraNo.Infrastructure.Services
 
             await SetAccessToken(request);
 
-            return await _albenorAccountingApiService.GetWareHouseTransferByIdAsync(request);
+            return await _albenorAccountingApiService.GetWareHouseTransfersByIdAsync(request);
         }
 
         public async Task<List<AccountingGetWareHouseTransfersModel.Response>> GetWareHouseTransfersAsync(

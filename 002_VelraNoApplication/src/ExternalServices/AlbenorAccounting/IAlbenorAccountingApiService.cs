@@ -352,4 +352,13 @@ public interface IAlbenorAccountingApiService
     Task<AccountingSalesOverviewByProfitAndLossModel.Response> SalesOverviewByProfitAndLossAsync(AccountingSalesOverviewByProfitAndLossModel.Request request);
     #endregion
 
+
+    #region ReceiptAndPayment, person phones and addresses
+
+    Task<AccountingAddReceiptAndPaymentModel.Response> AddReceiptAndPaymentDocumentAsync(AccountingAddReceiptAndPaymentModel.Request request);
+    Task CreateAccountingPersonPhoneAsync(int accountingPersonId, BaseAccountingPersonPhoneRequest request);
+    Task CreateAccountingPersonAddressAsync(int accountingPersonId, CreateAccountingPersonAddress.Request request);
+    /// <summary>The page number and size travel beside the filter, in the query.</summary>
+    Task<PagedList<AccountingGetWareHousesModel.Response>> GetWareHousesAsync(AccountingGetWareHousesModel.Request request, int pageNumber, int pageSize);
+    #endregion
 }

@@ -365,6 +365,7 @@ public partial class ApplicationDbContext : DbContext
     public DbSet<ReceptionFinancialConfirmation> ReceptionFinancialConfirmations { get; set; }
     public DbSet<RoleGroup> RoleGroups { get; set; }
     public DbSet<UserRoleGroup> UserRoleGroups { get; set; }
+    public DbSet<Domain.Entities.Accounting.AccountDocumentTrackingNumber> AccountDocumentTrackingNumbers { get; set; }
 
     /// <summary>
     /// Conventions apply before OnModelCreating. Explicit configuration in ModelConfiguration

@@ -1,3 +1,4 @@
+using VelraNo.Shared.AppEnums;
 using VelraNo.Application.DTOs.Responses.AccountingReport;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 
@@ -5,19 +6,20 @@ namespace VelraNo.Application.DTOs.Requests.Accounting;
 
 public class AddAccountDocumentDto
 {
-    public List<TransactionDto> Transactions { get; set; }
-    public string? Type { get; set; }
+    public List<TransactionDto> Transactions { get; set; } = [];
+    public AccountingDocumentType Type { get; set; }
     public string CreatorId { get; set; }
-    public int CustomType { get; set; }
+    public int? CustomType { get; set; }
+    public int? FinancialYearId { get; set; }
     public DateTime RegisterDate { get; set; }
-    public int Status { get; set; }
+    public AccountDocumentStatus Status { get; set; }
     public string Description { get; set; }
 
     public class TransactionDto
     {
-        public int AccountingObjectId { get; set; }
-        public long Amount { get; set; }
-        public WareHouseTransactionType TransactionType { get; set; }
+        public int? AccountingObjectId { get; set; }
+        public decimal Amount { get; set; }
+        public AccountTransactionType TransactionType { get; set; }
         public int SubsidiaryAccountId { get; set; }
         public string Description { get; set; }
         public int AccountId { get; set; }

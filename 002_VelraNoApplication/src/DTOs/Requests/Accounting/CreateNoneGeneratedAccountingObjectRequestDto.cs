@@ -1,7 +1,9 @@
+using VelraNo.Shared.AppEnums;
+
 namespace VelraNo.Application.DTOs.Requests.Accounting;
 
 public class CreateNoneGeneratedAccountingObjectRequestDto
 {
-    public string? Type { get; set; }
-    public List<int>? Ids { get; set; }
+    public AccountingObjectType Type { get; set; }
+    public List<int> Ids { get; set; } = [];
 }

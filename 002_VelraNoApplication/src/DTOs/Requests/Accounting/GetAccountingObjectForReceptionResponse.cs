@@ -1,12 +1,17 @@
+using VelraNo.Domain.Entities.RecentlyAdded;
+
 namespace VelraNo.Application.DTOs.Requests.Accounting;
 
+/// <summary>
+/// The stored accounting objects of each party of a document, in the order the request named them.
+/// </summary>
 public class GetAccountingObjectForReceptionResponse
 {
-    public string PatientAcc { get; set; }
-    public string InsuranceAcc { get; set; }
-    public string SupplementInsuranceAcc { get; set; }
-    public string BanksAcc { get; set; }
-    public string DoctorAcc { get; set; }
-    public string AssistantAcc { get; set; }
-    public string SecretaryAcc { get; set; }
+    public List<AccountingObject> PatientAcc { get; set; } = [];
+    public List<AccountingObject> InsuranceAcc { get; set; } = [];
+    public List<AccountingObject> SupplementInsuranceAcc { get; set; } = [];
+    public List<AccountingObject> BanksAcc { get; set; } = [];
+    public List<AccountingObject> DoctorAcc { get; set; } = [];
+    public List<AccountingObject> AssistantAcc { get; set; } = [];
+    public List<AccountingObject> SecretaryAcc { get; set; } = [];
 }

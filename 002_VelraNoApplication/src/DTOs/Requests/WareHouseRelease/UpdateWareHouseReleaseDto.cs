@@ -6,5 +6,5 @@ public class UpdateWareHouseReleaseDto
     public int? ReceiverId { get; set; }
     public int? AccountingObjectReceiverId { get; set; }
     public int WareHouseId { get; set; }
-    public ICollection<global::VelraNo.Domain.Entities.Material> Materials { get; set; }
+    public List<WareHouseReleaseItemDto> Materials { get; set; } = [];
 }

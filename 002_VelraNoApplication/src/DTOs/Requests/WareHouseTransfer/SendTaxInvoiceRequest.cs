@@ -2,5 +2,5 @@ namespace VelraNo.Application.DTOs.Requests.WareHouseTransfer;
 
 public class SendTaxInvoiceRequest
 {
-    public List<BankTransactionReceptionId> ReceptionIds { get; set; }
+    public List<int> ReceptionIds { get; set; } = [];
 }

@@ -13,5 +13,7 @@ public record AccountingCreateAccountingPerson
 
     public record Response
     {
+        /// <summary>The id of the new accounting person.</summary>
+        public int Id { get; set; }
     }
 }

@@ -60,6 +60,14 @@ public record AccountingGetAccountingObjectsModel
         /// شناسه حساب تفصیلی
         /// </summary>
         public int? SubsidiaryAccountId { get; set; }
+
+        /// <summary>The kind of party the objects stand for.</summary>
+        public VelraNo.Shared.AppEnums.AccountingObjectType? Type { get; set; }
+
+        /// <summary>Only the object of this insurance, patient or supplementary insurance.</summary>
+        public int? InsuranceId { get; set; }
+        public int? PatientId { get; set; }
+        public int? SupplementInsuranceId { get; set; }
     }
 
     /// <summary>
@@ -149,6 +157,13 @@ public record AccountingGetAccountingObjectsModel
         /// حساب های تفصیلی
         /// </summary>
         public List<SubsidiaryAccountResponse> SubsidiaryAccounts { get; set; }
+
+        /// <summary>Short code and title of the object as lists show it.</summary>
+        public string? Code { get; set; }
+        public string? Title { get; set; }
+
+        /// <summary>The AccountingObjectType value of the object.</summary>
+        public int? Type { get; set; }
     }
 
     /// <summary>

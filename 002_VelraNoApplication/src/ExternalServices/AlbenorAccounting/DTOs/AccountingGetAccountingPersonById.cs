@@ -15,6 +15,6 @@ public record AccountingGetAccountingPersonById
         public string FirstName { get; set; }
         public string? LastName { get; set; }
         public string PhoneNumbers { get; set; }
-        public ICollection<global::VelraNo.Domain.Entities.RecentlyAdded.AccountingObject>? AccountingObjects { get; set; }
+        public List<global::VelraNo.Domain.Entities.RecentlyAdded.AccountingObject>? AccountingObjects { get; set; }
     }
 }

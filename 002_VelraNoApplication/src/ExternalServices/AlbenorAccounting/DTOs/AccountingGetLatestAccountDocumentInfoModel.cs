@@ -5,7 +5,7 @@ public record AccountingGetLatestAccountDocumentInfoModel
     public record Request : BaseAlbenorAccountingRequest
     {
         public int? FinancialYearId { get; set; }
-        public string DocumentType { get; set; }
+        public int DocumentType { get; set; }
         public int CenterId { get; set; }
         public int ApartmentId { get; set; }
     }

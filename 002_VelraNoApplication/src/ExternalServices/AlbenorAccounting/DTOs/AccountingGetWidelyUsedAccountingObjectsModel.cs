@@ -4,7 +4,8 @@ public record AccountingGetWidelyUsedAccountingObjectsModel
 {
     public record Request : BaseAlbenorAccountingRequest
     {
-        public string AccountingObjectType { get; set; }
+        /// <summary>The AccountingObjectType value asked for; null is taken as bank.</summary>
+        public int? AccountingObjectType { get; set; }
     }
 
     public record Response
@@ -13,6 +14,6 @@ public record AccountingGetWidelyUsedAccountingObjectsModel
         public int? AccountingObjectId { get; set; }
         public string AccountingObjectCode { get; set; }
         public string AccountingObjectTitle { get; set; }
-        public string AccountingObjectType { get; set; }
+        public int? AccountingObjectType { get; set; }
     }
 }

@@ -5,7 +5,7 @@ public class CreateAdministrativeCostAccountDocumentRequestDto
     public int? FinancialYearId { get; set; }
     public DateTime RegisterDate { get; set; }
     public string AccountDocumentDescription { get; set; }
-    public string Checks { get; set; }
+    public List<AccountingAddAccountDocumentModel.Request.CheckDto> Checks { get; set; } = [];
     public int BankAccountingObjectId { get; set; }
     public int? ClinicId { get; set; }
     public int? OfficeId { get; set; }

@@ -1,3 +1,5 @@
+using VelraNo.Shared.AppEnums;
+
 namespace VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 
 public class CreateMoneyTransferAccountDocumentRequestDto
@@ -10,5 +12,5 @@ public class CreateMoneyTransferAccountDocumentRequestDto
     public int? OfficeId { get; set; }
     public int DestinationAccountingObjectId { get; set; }
     public long Amount { get; set; }
-    public string TransferType { get; set; }
+    public MoneyTransferType TransferType { get; set; }
 }

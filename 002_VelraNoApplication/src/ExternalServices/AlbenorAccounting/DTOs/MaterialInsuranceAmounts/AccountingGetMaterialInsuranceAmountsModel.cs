@@ -1,3 +1,4 @@
+using VelraNo.Shared.AppEnums;
 namespace VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialInsuranceAmounts;
 
 public record AccountingGetMaterialInsuranceAmountsModel
@@ -15,5 +16,20 @@ public record AccountingGetMaterialInsuranceAmountsModel
 
     public record Response
     {
+        public int Id { get; set; }
+        public int MaterialId { get; set; }
+        public string? MaterialName { get; set; }
+        public int InsuranceId { get; set; }
+        public string? InsuranceName { get; set; }
+        public int? SupplementInsuranceId { get; set; }
+        public string? SupplementInsuranceName { get; set; }
+        public ComputingDoctorServiceAmountType PaymentMethod { get; set; }
+        public float InsurancePercent { get; set; }
+        public long InsurancePaymentCeiling { get; set; }
+        public long InsuranceFixedAmount { get; set; }
+        public ComputingDoctorServiceAmountType? SupplementInsurancePaymentMethod { get; set; }
+        public float SupplementInsurancePercent { get; set; }
+        public long SupplementInsurancePaymentCeiling { get; set; }
+        public long SupplementInsuranceFixedAmount { get; set; }
     }
 }

@@ -22,7 +22,7 @@ public record AccountingGetMaterialsModel
         public DateTime From { get; set; }
         public DateTime UpTo { get; set; }
         public string PageNum { get; set; }
-        public int PageSize { get; set; }
+        public int? PageSize { get; set; }
         public string Sorts { get; set; }
         public DateTime StartDate { get; set; }
         public DateTime EndDate { get; set; }
@@ -30,5 +30,20 @@ public record AccountingGetMaterialsModel
 
     public record Response
     {
+        public int Id { get; set; }
+        public string? MaterialName { get; set; }
+        public string? Title { get; set; }
+        public string? Code { get; set; }
+        public string? Barcode { get; set; }
+        public decimal? SalePrice { get; set; }
+        public int? ClinicId { get; set; }
+        public int? OfficeId { get; set; }
+        public int WarehouseId { get; set; }
+        public string? WareHouseName { get; set; }
+        public int DepartmentId { get; set; }
+        public string? DepartmentName { get; set; }
+        /// <summary>The stock on hand, and the level at or below which the material is reordered.</summary>
+        public decimal InventoryCount { get; set; }
+        public int? OrderLimit { get; set; }
     }
 }

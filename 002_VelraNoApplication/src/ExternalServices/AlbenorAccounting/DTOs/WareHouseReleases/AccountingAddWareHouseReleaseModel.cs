@@ -8,17 +8,19 @@ public record AccountingAddWareHouseReleaseModel
         public int? ReceiverId { get; set; }
         public int? AccountingObjectReceiverId { get; set; }
         public int WareHouseId { get; set; }
-        public ICollection<Material> Materials { get; set; }
+        public List<WareHouseReleaseItemDto> Materials { get; set; } = [];
         public DateTime CreateDate { get; set; }
     }
 
     public record Response
     {
+        /// <summary>The id of the new release.</summary>
+        public int Id { get; set; }
     }
 
     public record WareHouseReleaseItemDto
     {
         public int MaterialId { get; set; }
-        public int Count { get; set; }
+        public decimal Count { get; set; }
     }
 }

@@ -9,6 +9,6 @@ public record AccountingUpdateWareHouseReleaseModel
         public int? ReceiverId { get; set; }
         public int? AccountingObjectReceiverId { get; set; }
         public int WareHouseId { get; set; }
-        public ICollection<Material> Materials { get; set; }
+        public List<AccountingAddWareHouseReleaseModel.WareHouseReleaseItemDto> Materials { get; set; } = [];
     }
 }

@@ -16,7 +16,7 @@ public record AccountingGetWareHouseRotationsModel
         public DateTime UpTo { get; set; }
         public DateTime From { get; set; }
         public string PageNum { get; set; }
-        public int PageSize { get; set; }
+        public int? PageSize { get; set; }
         public string Sorts { get; set; }
         public DateTime StartDate { get; set; }
         public DateTime EndDate { get; set; }

@@ -11,5 +11,6 @@ public record AccountingUpdateWareHouseRotationModel
         public string Description { get; set; }
         public int? OfficeId { get; set; }
         public int? ClinicId { get; set; }
+        public List<AccountingAddWareHouseRotationModel.CreateWareHouseRotationMaterialDto> Materials { get; set; } = [];
     }
 }

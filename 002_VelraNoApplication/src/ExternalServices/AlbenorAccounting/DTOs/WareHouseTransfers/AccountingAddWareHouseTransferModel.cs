@@ -8,17 +8,19 @@ public record AccountingAddWareHouseTransferModel
         public int DestinationWareHouseId { get; set; }
         public string TransfereeUserId { get; set; }
         public string DeliveryUserId { get; set; }
-        public DateTime TransferDate { get; set; }
-        public ICollection<Material> Materials { get; set; }
+        public DateTime? TransferDate { get; set; }
+        public List<WarehouseTransferMaterialDto> Materials { get; set; } = [];
     }
 
     public record Response
     {
+        /// <summary>The id of the new transfer.</summary>
+        public int Id { get; set; }
     }
 
     public record WarehouseTransferMaterialDto
     {
         public int MaterialId { get; set; }
-        public int Count { get; set; }
+        public decimal Count { get; set; }
     }
 }

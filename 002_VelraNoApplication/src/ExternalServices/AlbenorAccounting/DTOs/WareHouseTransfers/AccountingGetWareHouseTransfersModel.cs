@@ -10,8 +10,8 @@ public record AccountingGetWareHouseTransfersModel
         public int Id { get; set; }
         public int? ClinicId { get; set; }
         public int? OfficeId { get; set; }
-        public int DepartmentId { get; set; }
-        public int SourceWareHouseId { get; set; }
+        public int? DepartmentId { get; set; }
+        public int? SourceWareHouseId { get; set; }
         public int DestinationWareHouseId { get; set; }
         public int TransfereeUserId { get; set; }
         public int DeliveryUserId { get; set; }

@@ -2,19 +2,11 @@ namespace VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.WareHouseT
 
 public record AccountingUpdateWareHouseTransferModel
 {
-    public record Request : BaseAlbenorAccountingRequest
+    /// <summary>The transfer's new data: the add request's fields and the transfer's id.</summary>
+    public record Request : AccountingAddWareHouseTransferModel.Request
     {
         public int Id { get; set; }
-        public int SourceWareHouseId { get; set; }
-        public int DestinationWareHouseId { get; set; }
-        public string TransfereeUserId { get; set; }
-        public string DeliveryUserId { get; set; }
-        public DateTime TransferDate { get; set; }
     }
 
-    public record WarehouseTransferMaterialDto
-    {
-        public int MaterialId { get; set; }
-        public int Count { get; set; }
-    }
+    public record WarehouseTransferMaterialDto : AccountingAddWareHouseTransferModel.WarehouseTransferMaterialDto;
 }
