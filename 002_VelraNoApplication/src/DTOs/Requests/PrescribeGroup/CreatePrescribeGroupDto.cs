@@ -1,10 +1,10 @@
-using VelraNo.Domain.Entities.DoctorReasonForReference;
+using VelraNo.Application.DTOs.Requests.DoctorReasonForReference;
 
 namespace VelraNo.Application.DTOs.Requests.PrescribeGroup;
 
 public class CreatePrescribeGroupDto
 {
-    public ICollection<PrescribeGroupDrug> Drugs { get; set; }
-    public string SalamatParaclinics { get; set; }
-    public string TaminParaclinics { get; set; }
+    public List<SalamatDrugRepoDto> Drugs { get; set; }
+    public List<SalamatParaClinicRepoDto> SalamatParaclinics { get; set; }
+    public List<TaminParaClinicRepoDto> TaminParaclinics { get; set; }
 }
