@@ -131,6 +131,11 @@ public partial class LaboratoryReportService : ILaboratoryReportService, IScoped
         return response;
     }
 
+    /// <summary>
+    /// The patient's picture, or the default avatar for their gender when they have none.
+    /// </summary>
+    private static string GetPatientAvatar(Patient patient) => patient.User.Picture.RenderAvatar(patient.User.Gender);
+
     #endregion
 
     #region ReceptionLaboratoryStatus

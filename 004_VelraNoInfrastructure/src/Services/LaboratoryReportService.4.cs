@@ -160,7 +160,7 @@ namespace VelraNo.Infrastructure.Services
                         PrintOrder = -999,
                     };
                     // History for the trend is read per test, one database round trip each, and
-                    // covers this patient in the same clinic and office, in physiology service
+                    // covers this patient in the same clinic and office, in laboratory
                     // departments, with numeric results only, oldest first. It includes the
                     // current reception.
                     if (test.CenterServiceDetail.ServiceDetail.HasTrendChart)
@@ -170,7 +170,7 @@ namespace VelraNo.Infrastructure.Services
                                                                        x.Reception.ClinicId == centerInfo.ClinicId &&
                                                                        x.Reception.OfficeId == centerInfo.OfficeId &&
                                                                        x.Reception.PatientId == reception.PatientId &&
-                                                                      (int)x.Reception.Department.Type == (int)DepartmentTypes.PhysiologyServices &&
+                                                                      (int)x.Reception.Department.Type == (int)DepartmentType.Laboratory &&
                                                                        x.NumericResult != null)
                                                              .OrderBy(x => x.Reception.ReceptionDate)
                                                              .Select(x => new ReceptionResultForLabDto.TestTrendData

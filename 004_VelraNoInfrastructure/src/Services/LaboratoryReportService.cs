@@ -83,7 +83,7 @@ public partial class LaboratoryReportService : ILaboratoryReportService, IScoped
         // The ordering is set here, before the remaining filters; the later Where calls keep this
         // ordering, so paging below still sees receptions newest first by AnswerDate or
         // ReceptionDate.
-        receptions = request.OrderBy == OrderType.ByPpmId ? receptions.OrderByDescending(x => x.AnswerDate) : receptions.OrderByDescending(x => x.ReceptionDate);
+        receptions = request.OrderBy == OrderType.AnswerDate ? receptions.OrderByDescending(x => x.AnswerDate) : receptions.OrderByDescending(x => x.ReceptionDate);
 
         if (request.ExternalDoctorId != null)
             receptions = receptions.Where(x => x.ExternalDoctorId == request.ExternalDoctorId.Value);
