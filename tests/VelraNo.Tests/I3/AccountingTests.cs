@@ -13,6 +13,8 @@ public class AccountingTests(WebApplicationFactory<Program> factory) : IClassFix
     [InlineData(typeof(IAdministrativeCostService))]
     [InlineData(typeof(IAlbenorLogService))]
     [InlineData(typeof(ICenterAccountingTokenService))]
+    [InlineData(typeof(IAlbenorAccountingService))]
+    [InlineData(typeof(VelraNo.Application.Contracts.Factories.AccountingDetailCode.IAccountingObjectFactory))]
     public void The_service_resolves_from_the_start(Type contract)
     {
         using var scope = factory.Services.CreateScope();

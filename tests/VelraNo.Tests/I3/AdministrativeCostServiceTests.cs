@@ -9,6 +9,7 @@ using VelraNo.Persistence.DataContext;
 namespace VelraNo.Tests.I3;
 
 /// <summary>Administrative costs, through the start's container on I3's own database.</summary>
+[Collection("I3")]
 public class AdministrativeCostServiceTests
 {
     private const string Database = "Host=127.0.0.1;Port=5432;Database=velrano_i3;Username=velrano;Password=velrano";

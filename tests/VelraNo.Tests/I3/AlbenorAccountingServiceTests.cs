@@ -1,0 +1,135 @@
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Linq;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.Accounting;
+using VelraNo.Application.DTOs.Requests.Factor;
+using VelraNo.Application.Exceptions;
+using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.Accounting;
+using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Shared.AppEnums;
+
+namespace VelraNo.Tests.I3;
+
+/// <summary>The accounting service's jobs, through the start's container, against a loopback accounting server.</summary>
+[Collection("I3")]
+public class AlbenorAccountingServiceTests(I3Fixture fx)
+{
+    private static IAlbenorAccountingService Service(IServiceScope scope) => scope.ServiceProvider.GetRequiredService<IAlbenorAccountingService>();
+
+    private async Task<Bank> SaveBankAsync(int? accountingObjectId)
+    {
+        var bank = await fx.SaveAsync(new Bank { Name = "Melli", AccountNumber = "1", Sheba = "IR1", Branch = "b", OfficeId = fx.Office.Id });
+        if (accountingObjectId != null)
+            await fx.SaveAsync(new AccountingObject { BankId = bank.Id, OfficeId = fx.Office.Id, AutoAdded = true, AccountingObjectId = accountingObjectId.Value, Type = AccountingObjectType.Bank });
+        return bank;
+    }
+
+    private static JToken Field(JToken body, string name) => ((JObject)body).GetValue(name, StringComparison.OrdinalIgnoreCase);
+
+    [Fact]
+    public async Task A_bank_with_a_stored_object_is_found_without_a_call_and_one_the_server_does_not_register_is_refused()
+    {
+        var known = await SaveBankAsync(41);
+        var unknown = await SaveBankAsync(null);
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, """{"data":{"accounts":[]}}""");
+
+        var result = await Service(scope).GetAccountingObjectForAccountDocumentAsync(new AddReceptionAccountingObjectDto { Banks = [known.Id] });
+        Assert.Equal(41, result.BanksAcc.Single().AccountingObjectId);
+        Assert.Empty(fx.Api.Calls);
+
+        await Assert.ThrowsAsync<BadRequestException>(() =>
+            Service(scope).GetAccountingObjectForAccountDocumentAsync(new AddReceptionAccountingObjectDto { Banks = [unknown.Id] }));
+        var call = fx.Api.Calls.Single();
+        Assert.Equal("/api/AccountingObject", call.Path);
+        Assert.Equal("bearer tok", call.Headers["Authorization"]);
+    }
+
+    [Fact]
+    public async Task An_income_declaration_posts_a_balanced_document_and_needs_a_bank_object()
+    {
+        await SaveBankAsync(52);
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, """{"data":{"accountDocumentId":9}}""");
+
+        Assert.Equal(9, await Service(scope).CreateIncomeAccountDocumentAsync(
+            new CreateIncomeAccountDocumentDto { BankAccountingObjectId = 52, Amount = 1000, SubsidiaryAccountId = 7, Reason = "rent" }));
+        var lines = Field(JObject.Parse(fx.Api.Calls.Single().Body), "transactions");
+        Assert.Equal([1000L, 1000L], lines.Select(x => (long)Field(x, "amount")));
+        Assert.Equal([(int)AccountTransactionType.Debtor, (int)AccountTransactionType.Creditor], lines.Select(x => (int)Field(x, "transactionType")));
+
+        await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).CreateIncomeAccountDocumentAsync(
+            new CreateIncomeAccountDocumentDto { BankAccountingObjectId = 999, Amount = 1000 }));
+    }
+
+    [Fact]
+    public async Task A_receipt_is_filed_against_an_object_of_the_payments_kind_and_a_payment_against_it_is_refused()
+    {
+        var payer = await fx.SaveAsync(new User { FirstName = "Ali", LastName = "Rad", NationalCode = Guid.NewGuid().ToString("N")[..10], UniqueId = Guid.NewGuid() });
+        await fx.SaveAsync(new AccountingObject { UserId = payer.Id, OfficeId = fx.Office.Id, AccountingObjectId = 60, Type = AccountingObjectType.Payments });
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, """{"data":{"accountDocumentId":12}}""");
+
+        Assert.Equal(12, await Service(scope).ReceiptAndPaymentAsync(
+            new ReceiptAndPaymentRequestDto { Type = AccountingReceiptAndPaymentType.Receipt, AccountingObjectId = payer.Id, Total = 5 }));
+        Assert.Equal("/api/AccountDocument/ReceiptAndPayment", fx.Api.Calls.Single().Path);
+
+        await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).ReceiptAndPaymentAsync(
+            new ReceiptAndPaymentRequestDto { Type = AccountingReceiptAndPaymentType.Payment, AccountingObjectId = payer.Id }));
+    }
+
+    [Fact]
+    public async Task The_tracking_number_of_the_day_advances_from_the_stored_one_and_a_new_key_starts_at_one()
+    {
+        var now = DateTime.Now;
+        await fx.SaveAsync(new AccountDocumentTrackingNumber
+        {
+            CreateDateDay = now.Day, CreateDateMonth = now.Month, CreateDateYear = now.Year, CenterId = 3, DocumentType = 5, ApartmentCode = 2,
+            CompleteCode = "", TrackingNumber = 4
+        });
+        using var scope = fx.Scope();
+        var request = new AccountingGetLatestAccountDocumentInfoModel.Request { CenterId = 3, DocumentType = 5, ApartmentId = 2 };
+
+        Assert.Equal(5, (await Service(scope).GetLatestAccountDocumentInfoAsync(request)).TrackingSerialNumber);
+        Assert.Equal(6, (await Service(scope).GetLatestAccountDocumentInfoAsync(request)).TrackingSerialNumber);
+        Assert.Equal(1, (await Service(scope).GetLatestAccountDocumentInfoAsync(request with { ApartmentId = 9 })).TrackingSerialNumber);
+    }
+
+    [Fact]
+    public async Task A_factor_line_splits_its_price_between_the_capped_insurer_the_supplementary_insurer_and_the_patient()
+    {
+        fx.Api.Answer(200, "{}");
+        fx.Api.Fixed["/api/MaterialInsuranceAmount/table"] = (200, """
+            {"data":[{"id":3,"materialId":5,"materialName":"gauze","paymentMethod":3,"insurancePercent":30,"insurancePaymentCeiling":200,
+            "supplementInsurancePaymentMethod":1,"supplementInsurancePercent":50}]}
+            """);
+        fx.Api.Fixed["/api/Material/list"] = (200, """{"data":[{"id":5,"salePrice":1000}]}""");
+        using var scope = fx.Scope();
+        try
+        {
+            var line = (await Service(scope).CalculateFactorDetailsAsync(new CalculateFactorDetailsDto
+            {
+                Materials = [new CalculateFactorDetailsDto.MaterialItem { MaterialInsuranceAmountId = 3, Count = 2 }]
+            })).Materials.Single();
+            Assert.Equal((2000L, 200L, 900L, 900L), (line.Price, line.InsuranceShareAmount, line.SupplementInsuranceShareAmount, line.PatientShareAmount));
+        }
+        finally
+        {
+            fx.Api.Fixed.Clear();
+        }
+    }
+
+    [Fact]
+    public async Task The_widely_used_banks_are_the_center_objects_then_the_cash_box_and_the_card_reader()
+    {
+        await SaveBankAsync(70);
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, """{"data":[{"id":70,"code":"b70","title":"Melli","type":7}]}""");
+
+        var list = await Service(scope).GetWidelyUsedAccountingObjectsAsync(new AccountingGetWidelyUsedAccountingObjectsModel.Request());
+        Assert.Equal([70, 0, -1], list.Select(x => x.AccountingObjectId ?? 0));
+        Assert.Contains(70, Field(JObject.Parse(fx.Api.Calls.Single().Body), "ids").Select(x => (int)x));
+    }
+}

@@ -1,0 +1,67 @@
+using System.Security.Claims;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Persistence.DataContext;
+using VelraNo.Shared.Common;
+using VelraNo.Stubs.PostgreSql;
+using VelraNo.Tests.I9;
+
+namespace VelraNo.Tests.I3;
+
+/// <summary>
+/// The start on I3's own database (created empty once), its accounting server address pointed at a
+/// loopback server whose answers the tests set, and an office with a valid accounting token.
+/// </summary>
+public sealed class I3Fixture : IAsyncLifetime
+{
+    private const string Database = "Host=127.0.0.1;Port=5432;Database=velrano_i3;Username=velrano;Password=velrano";
+    public Loopback Api { get; } = new();
+    public WebApplicationFactory<Program> Factory { get; private set; }
+    public Office Office { get; private set; }
+
+    public async Task InitializeAsync()
+    {
+        await Api.StartAsync();
+        using (var context = new ApplicationDbContext(new DbContextOptionsBuilder<ApplicationDbContext>().UsePostgreSqlStandIn(Database).Options))
+            context.Database.EnsureDeleted();
+        Factory = new WebApplicationFactory<Program>().WithWebHostBuilder(b => b
+            .UseSetting("ConnectionStrings:VelraNoConnection", Database).UseSetting("Setting:AccountingBaseUrl", Api.Url));
+        var city = new City { Name = "Yazd", State = new State { Name = "Yazd", Organization = new Organization { Name = "Health" } } };
+        Office = await SaveAsync(new Office { Title = "Accounting", AccountingSecretKey = "key", City = city });
+        await SaveAsync(new CenterAccountingToken { OfficeId = Office.Id, AccessToken = "tok", ExpireDate = DateTime.Now.AddDays(1) });
+    }
+
+    public async Task DisposeAsync()
+    {
+        await Factory.DisposeAsync();
+        await Api.DisposeAsync();
+    }
+
+    /// <summary>A scope whose request is made by user 1 of the fixture's office.</summary>
+    public IServiceScope Scope()
+    {
+        var scope = Factory.Services.CreateScope();
+        scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = new DefaultHttpContext
+        {
+            User = new ClaimsPrincipal(new ClaimsIdentity(
+                [new Claim(ClaimTypes.NameIdentifier, "1"), new Claim(CustomClaimTypes.OfficeId, Office.Id.ToString())], "Bearer"))
+        };
+        return scope;
+    }
+
+    public async Task<T> SaveAsync<T>(T entity) where T : class
+    {
+        using var scope = Factory.Services.CreateScope();
+        var context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
+        context.Add(entity);
+        await context.SaveChangesAsync();
+        return entity;
+    }
+}
+
+[CollectionDefinition("I3")]
+public class I3Collection : ICollectionFixture<I3Fixture>;
