@@ -2,6 +2,7 @@ using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.AdministrativeCost;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Persistence.DataContext;
@@ -30,5 +31,19 @@ public class AdministrativeCostServiceTests
         Assert.False(await context.AdministrativeCosts.AsNoTracking().AnyAsync(x => x.Id == cost.Id));
 
         await Assert.ThrowsAsync<BadRequestException>(() => service.DeleteAdministrativeCostAsync(cost.Id));
+    }
+
+    [Fact]
+    public async Task A_cost_is_added_read_back_and_renamed()
+    {
+        await using var factory = new WebApplicationFactory<Program>()
+            .WithWebHostBuilder(b => b.UseSetting("ConnectionStrings:VelraNoConnection", Database));
+        using var scope = factory.Services.CreateScope();
+        var service = scope.ServiceProvider.GetRequiredService<IAdministrativeCostService>();
+
+        var cost = await service.AddAdministrativeCostAsync(new AddAdministrativeCostDto { Title = "Rent", Comment = "monthly" });
+        await service.UpdateAdministrativeCostAsync(new EditAdministrativeCostDto { Id = cost.Id, Title = "Power", Comment = "bill" });
+        var read = await service.GetAdministrativeCostByIdAsync(cost.Id);
+        Assert.Equal(("Power", "bill"), (read.Title, read.Comment));
     }
 }

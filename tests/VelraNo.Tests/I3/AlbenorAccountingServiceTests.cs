@@ -132,4 +132,19 @@ public class AlbenorAccountingServiceTests(I3Fixture fx)
         Assert.Equal([70, 0, -1], list.Select(x => x.AccountingObjectId ?? 0));
         Assert.Contains(70, Field(JObject.Parse(fx.Api.Calls.Single().Body), "ids").Select(x => (int)x));
     }
+
+    [Fact]
+    public async Task An_account_document_is_sent_with_its_lines_and_its_id_returned()
+    {
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, """{"data":{"accountDocumentId":31}}""");
+
+        Assert.Equal(31, await Service(scope).AddAccountDocumentAsync(new AddAccountDocumentDto
+        {
+            Type = AccountingDocumentType.Accountant,
+            Transactions = [new AddAccountDocumentDto.TransactionDto { SubsidiaryAccountId = 4, Amount = 250, TransactionType = AccountTransactionType.Creditor }]
+        }));
+        var line = Field(JObject.Parse(fx.Api.Calls.Single().Body), "transactions").Single();
+        Assert.Equal((4, 250L), ((int)Field(line, "subsidiaryAccountId"), (long)Field(line, "amount")));
+    }
 }
