@@ -263,7 +263,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
                 await CreateAccountingObject(AccObjects, validResult, GetAccObjectsAdministrationCost, AccountingObjectType.AdministrativeCost);
 
             }
-            // The name is built by joining Name and Family with no separator, for example "Sara"
+            // The name is built by joining the user's first and last names with no separator, for example "Sara"
             // and "Karimi" give "SaraKarimi". DoctorId is copied from Id because the create step
             // reads DoctorId.
             var GetAccObjectsDoctors = await
@@ -299,8 +299,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             {
                 await CreateAccountingObject(AccObjects, validResult, GetAccObjectsPatient, AccountingObjectType.Patient);
             }
-            // Insurances, secretaries, assistants and supplementary insurances take InitCode from
-            // TamPatCode, not InitCode.
+            // No source entity holds an initial code, so InitCode stays empty for every kind.
             var GetAccObjectsInsurance = await
                 _dbContext.Insurances
                 .AsNoTracking()
