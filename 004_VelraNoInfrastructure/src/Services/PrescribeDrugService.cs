@@ -48,6 +48,7 @@ public class PrescribeDrugService : IPrescribeDrugService, IScopedDependency
             switch ((Insurances)drug.InsuranceId)
             {
                 case Insurances.Tamin:
+                case Insurances.Bazrsi:
 
                     if (!int.TryParse(drug.Consumption, out var cInt) ||
                         TaminConstants.NumberOfPeriods.All(x => x.Key != cInt))

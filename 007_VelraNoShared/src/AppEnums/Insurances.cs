@@ -7,5 +7,9 @@ public enum Insurances
 {
     Tamin = 7,
     Salamat = 11,
-    Azad = 1
+    Azad = 1,
+    /// <summary>
+    /// No seed or caller gives this insurer's row id; the value only follows Azad.
+    /// </summary>
+    Bazrsi
 }
