@@ -147,4 +147,16 @@ public class AlbenorAccountingServiceTests(I3Fixture fx)
         var line = Field(JObject.Parse(fx.Api.Calls.Single().Body), "transactions").Single();
         Assert.Equal((4, 250L), ((int)Field(line, "subsidiaryAccountId"), (long)Field(line, "amount")));
     }
+
+    [Fact]
+    public async Task A_ledger_page_of_one_object_is_asked_for_by_its_id_and_each_row_gets_the_object_name()
+    {
+        await SaveBankAsync(90);
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, """{"data":{"list":[{"accountingObjectId":90,"amount":5,"transactionType":1}],"pagination":{"totalCount":1}}}""");
+
+        var row = (await Service(scope).GetTransactionsAsync(new GetCenterTransactionRequestDto { AccountingObjectId = 90 })).List.Single();
+        Assert.Equal(("Melli", 5L, AccountTransactionType.Debtor), (row.AccountingObjectName, row.Amount, row.TransactionType));
+        Assert.Equal([90], Field(JObject.Parse(fx.Api.Calls.Single().Body), "accObjIds").Select(x => (int)x));
+    }
 }
