@@ -7,6 +7,7 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Accounting;
+using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 
@@ -158,5 +159,24 @@ public class AlbenorAccountingServiceTests(I3Fixture fx)
         var row = (await Service(scope).GetTransactionsAsync(new GetCenterTransactionRequestDto { AccountingObjectId = 90 })).List.Single();
         Assert.Equal(("Melli", 5L, AccountTransactionType.Debtor), (row.AccountingObjectName, row.Amount, row.TransactionType));
         Assert.Equal([90], Field(JObject.Parse(fx.Api.Calls.Single().Body), "accObjIds").Select(x => (int)x));
+    }
+
+    [Fact]
+    public async Task A_cost_payment_debits_the_cost_and_credits_the_bank_and_a_cost_of_another_center_is_refused()
+    {
+        await SaveBankAsync(101);
+        var cost = await fx.SaveAsync(new AdministrativeCost { Title = "Rent", Comment = "", OfficeId = fx.Office.Id });
+        await fx.SaveAsync(new AccountingObject { AdministrativeCostId = cost.Id, OfficeId = fx.Office.Id, AccountingObjectId = 102, Type = AccountingObjectType.AdministrativeCost });
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, """{"data":{"accountDocumentId":14}}""");
+        var request = new CreateAdministrativeCostAccountDocumentRequestDto { BankAccountingObjectId = 101, CostAccountingObjectId = 102, OfficeId = fx.Office.Id, Amount = 500 };
+
+        Assert.Equal(14, await Service(scope).CreateAdministrativeCostAccountDocumentAsync(request));
+        var lines = Field(JObject.Parse(fx.Api.Calls.Single().Body), "transactions");
+        Assert.Equal([(102, (int)AccountTransactionType.Debtor), (101, (int)AccountTransactionType.Creditor)],
+            lines.Select(x => ((int)Field(x, "accountingObjectId"), (int)Field(x, "transactionType"))));
+
+        request.OfficeId = fx.Office.Id + 1000;
+        await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).CreateAdministrativeCostAccountDocumentAsync(request));
     }
 }
