@@ -17,5 +17,9 @@ public class AssistantDetail : BaseCenterEntity
     /// against the licence's user limit.
     /// </summary>
     public bool WithoutLogin { get; set; }
+    /// <summary>
+    /// The assistant's personnel number in this center; salary imports find the assistant by it.
+    /// </summary>
+    [MaxLength(150)] public string? PersonnelNumber { get; set; }
     public User Assistant { get; set; }
 }
