@@ -34,6 +34,10 @@ public class CenterDoctorShiftRange : BaseEntity
     /// <example>13:22:00</example> 
     public TimeSpan EndTime { get; set; }
     public AppEnums.ShiftType ShiftType { get; set; }
+    /// <summary>
+    /// The slot length of this range; null keeps the center's interval between two visits.
+    /// </summary>
+    public TimeSpan? TimeBetweenTwoAppointments { get; set; }
     public CenterDoctorShift CenterDoctorShift { get; set; }
     public List<CenterDoctorShiftRangePeron> Persons { get; set; } = [];
     public List<CenterDoctorShiftCenterService> CenterServices { get; set; } = [];

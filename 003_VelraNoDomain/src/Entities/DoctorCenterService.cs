@@ -48,6 +48,10 @@ public class DoctorCenterService : BaseCenterEntity
     [Range(0,100)]
     public decimal CalculationBasisPercent { get; set; }
     public CenterServicePaymentMethodForProvider PaymentMethod { get; set; }
+    /// <summary>
+    /// The service's "shaff kharid" (transparent purchase) code entered for this doctor; optional.
+    /// </summary>
+    public string? ShaffKharidCode { get; set; }
     public ServiceDetail ServiceDetail { get; set; }
     public ICollection<AutoAddDoctorCenterService> AutoAddDoctorCenterServices { get; set; }
 }

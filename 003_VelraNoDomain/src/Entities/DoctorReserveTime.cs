@@ -3,6 +3,7 @@ using VelraNo.Domain.Common;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.Physiotherapy;
 using VelraNo.Shared.AppEnums;
+using VelraNo.Application.Extensions;
 
 namespace VelraNo.Domain.Entities;
 
@@ -127,4 +128,14 @@ public class DoctorReserveTime : BaseCenterEntity
     public virtual ICollection<Reception> Receptions { get; set; } = [];
     public virtual ICollection<TreatmentPeriodTimeService> TreatmentPeriodTimeServices { get; set; }
     public virtual ICollection<ReserveTimeNote> Notes { get; set; } = [];
+
+    /// <summary>
+    /// The booking as a log line, in the form the single-booking logs use: patient (or guest)
+    /// name, Jalali date and 24-hour time. Reads Patient.User, so include it to get the name.
+    /// </summary>
+    public string GetLogString()
+    {
+        var name = Patient != null ? $"{Patient.User?.FirstName} {Patient.User?.LastName}" : $"{GuestFirstName} {GuestLastName}";
+        return $"{name}-{Date.ToJalaliDate()}:{Time.To24Time()}";
+    }
 }

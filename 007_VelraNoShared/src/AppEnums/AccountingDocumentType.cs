@@ -15,5 +15,8 @@ public enum AccountingDocumentType
     [Display(Name = "گردش حساب")] AccountTurnover = 5,
     [Display(Name = "ثبت آرتیکل")] ArticlesRecord = 6,
     [Display(Name = "حسابداری")] Accountant = 7,
-    [Display(Name = "سند دائم")] PermanentDocument = 8
+    [Display(Name = "سند دائم")] PermanentDocument = 8,
+    [Display(Name = "دریافت")] Receipt = 9,
+    [Display(Name = "پرداخت بیمار")] PatientPayment = 10,
+    [Display(Name = "قطعی")] Final = 11
 }
