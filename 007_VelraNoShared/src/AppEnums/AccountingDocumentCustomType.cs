@@ -14,5 +14,10 @@ public enum AccountingDocumentCustomType
     [Display(Name = "خروج از انبار")] OutComeWareHouse = 10,
     [Display(Name = "هزینه اداری")] AdministrativeCost = 11,
     [Display(Name = "انتقال وجه")] MoneyTransfer = 12,
-    [Display(Name = "فروش")] Sale = 13
+    [Display(Name = "فروش")] Sale = 13,
+    /// <summary>
+    /// The document type whose tracking number AlbenorAccountingService numbers per day with the
+    /// center's complete code.
+    /// </summary>
+    CarearOrder = 14
 }
