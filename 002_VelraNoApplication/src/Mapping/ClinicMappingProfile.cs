@@ -48,8 +48,6 @@ public class ClinicMappingProfile : Profile
         CreateMap<VelraNo.Domain.Entities.CenterService.CenterTariffService, CenterTariffServiceResponse>();
         CreateMap<CenterTariffServiceResponse, CenterTariffServiceResponseExportToExcel>();
 
-        CreateMap<AddDepartmentDto, Department>();
-        CreateMap<UpdateDepartmentDto, Department>();
 
         CreateMap<Drugs, GetDrugsResponse>();
         CreateMap<ReasonForReference, ReasonForReferenceForResponse>();

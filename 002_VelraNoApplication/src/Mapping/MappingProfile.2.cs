@@ -15,8 +15,17 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Domain.Entities.SalarySetting;
 using VelraNo.Domain.Entities.SupplementaryInsurances;
+#if MAPS_OF_ABSENT_TYPES // maps naming types or members that no file holds (listed in the 002 report); kept out of the build
 using OutPatientDoctorVisitRequest = VelraNo.Application.DTOs.Requests.OutPatient.OutPatientDoctorVisitRequest;
+#endif
 using VelraNo.Application.DTOs.Requests.DoctorDepartment;
+using VelraNo.Application.DTOs.Requests.Departmetns;
+using VelraNo.Application.DTOs.Responses.Reception;
+using VelraNo.Domain.Entities.Departments;
+using GetClinicSettingResult = VelraNo.Application.DTOs.Responses.Clinic.ClinicForResponse;
+using CreateDepartmentRequest = VelraNo.Application.DTOs.Requests.Departmetns.AddDepartmentDto;
+using UpdateDepartmentRequest = VelraNo.Application.DTOs.Requests.Departmetns.UpdateDepartmentDto;
+using GetDoctorDepartmentResponse = VelraNo.Application.DTOs.Requests.DoctorDepartment.GetDoctorDepartmentDto;
 
 namespace VelraNo.Application.Mapping;
 
@@ -32,6 +41,7 @@ public partial class MappingProfile : Profile
 
 		// ----------------------------------------------------------
 		// Clinic (Center setting)
+#if MAPS_OF_ABSENT_TYPES // maps naming types or members that no file holds (listed in the 002 report); kept out of the build
 		CreateMap<Clinic, CenterSettingDTO>()
 			.ForMember(c => c.PharmacyPrescriptionPageConfig, opt => opt.MapFrom(u => u.PharmacyPrescriptionPageConfig!.PrescriptionConfig))
 			.ForMember(c => c.LaboratoryPrintPageConfig, opt => opt.MapFrom(u => u.LabPrintPageConfig!.LabPrintConfig))
@@ -46,15 +56,18 @@ public partial class MappingProfile : Profile
 				DepartmentId = p.DepartmentId,
 				CenterId = p.CenterId,
 			})));
+#endif
 
 		// A null logo stays null. Otherwise the bytes become Base64 text, so {1,2,3} gives "AQID".
 		CreateMap<Clinic, GetClinicSettingResult>()
 			.ForMember(u => u.Logo, opt => opt.MapFrom(u => u.Logo == null ? null : Convert.ToBase64String(u.Logo)));
 
+#if MAPS_OF_ABSENT_TYPES // maps naming types or members that no file holds (listed in the 002 report); kept out of the build
 		// A null or empty Logo gives a null byte array. Any other text must be valid Base64, or
 		// Convert.FromBase64String throws a FormatException during mapping.
 		CreateMap<CreateCenterSettingForm, Clinic>()
 			.ForMember(u => u.Logo, opt => opt.MapFrom(u => string.IsNullOrEmpty(u.Logo) ? null : Convert.FromBase64String(u.Logo)));
+#endif
 
 		// ----------------------------------------------------------
 		// Clinic (Recently added)
@@ -67,6 +80,7 @@ public partial class MappingProfile : Profile
 	
 		#endregion
 
+#if REPEATED_MAPS // repeats of the ParaClinicReportSetting maps ClinicMappingProfile holds (with AllowNull); kept out of the build
 		#region CenterSetting
 
 		// Header and footer images leave as Base64 strings. A null file maps to null rather than
@@ -82,7 +96,9 @@ public partial class MappingProfile : Profile
 			.ForMember(d => d.FooterFile, opt => opt.MapFrom(u => string.IsNullOrEmpty(u.FooterFile) ? null : Convert.FromBase64String(u.FooterFile)));
 
 		#endregion
+#endif
 
+#if MAPS_OF_ABSENT_TYPES // maps naming types or members that no file holds (listed in the 002 report); kept out of the build
 		#region Insurance
 
 		CreateMap<DiabeticsServiceCode, GetInsuranceResponse>();
@@ -125,6 +141,7 @@ public partial class MappingProfile : Profile
 
 
 		#endregion
+#endif
 
 		#region Department
 
@@ -134,6 +151,7 @@ public partial class MappingProfile : Profile
 
 		#endregion
 
+#if MAPS_OF_ABSENT_TYPES // maps naming types or members that no file holds (listed in the 002 report); kept out of the build
 		#region DoctorCategory
 
 		CreateMap<DoctorCategory, GetDoctorCategoryResponse>();
@@ -201,6 +219,7 @@ public partial class MappingProfile : Profile
 		CreateMap<PrescriptionItemLog, PrescriptionItemRequest>();
 
 		#endregion
+#endif
 
 		#region DoctorDepartment 
 
@@ -210,6 +229,7 @@ public partial class MappingProfile : Profile
 
 		#endregion
 
+#if MAPS_OF_ABSENT_TYPES // maps naming types or members that no file holds (listed in the 002 report); kept out of the build
 		#region OutPatient
 
 		// OutPatientReceptions
@@ -307,7 +327,9 @@ public partial class MappingProfile : Profile
 			.ForMember(u => u.Id, opt => opt.Ignore());
 
 		#endregion
+#endif
 
+#if MAPS_OF_ABSENT_TYPES // maps naming types or members that no file holds (listed in the 002 report); kept out of the build
 		#region CustomLabWorkList
 
 		CreateMap<CustomLabWorkList, GetCustomLabWorkListResponseDto>()
@@ -481,6 +503,7 @@ public partial class MappingProfile : Profile
 		CreateMap<StandardDrugInfoDTO, StandardDrugInfoDto>();
 
 		#endregion
+#endif
 
 		#region Report
 

@@ -22,11 +22,6 @@ public class ReceptionMappingProfile : Profile
     {
         CreateMap<ReceptionDto, Reception>();
 
-        CreateMap<Clinic, GetReceptionReceiptMetaDataResponse.ReceiptMetaDataDto>()
-            .ForMember(d => d.CenterInfo, o => o.MapFrom(c => c));
-        // A null logo stays null; otherwise the bytes become Base64 text.
-        CreateMap<Clinic, GetReceptionReceiptMetaDataResponse.CenterInfoDto>()
-            .ForMember(d => d.Logo, o => o.MapFrom(c => c.Logo == null ? null : Convert.ToBase64String(c.Logo)));
 
         CreateMap<BankTransaction, GetBankTransactionListResponse>()
             .ForMember(d => d.BankName, o => o.MapFrom(s => s.Bank.Name));

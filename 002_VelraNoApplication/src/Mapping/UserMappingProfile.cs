@@ -39,7 +39,6 @@ public class UserMappingProfile : Profile
             .ForMember(d => d.UserTypes, o => o.MapFrom(s => s.UserTypes.Select(t => t.UserTypeId).Distinct()
                 .Select(t => new UserTypeForLoginResponse { Id = t, Name = t.GetDisplayName() }).ToList()));
 
-        CreateMap<Department, GetDepartmentResponse>();
         CreateMap<Clinic, CenterResponse>()
             .ForMember(d => d.IsClinic, o => o.MapFrom(s => true));
         CreateMap<Office, CenterResponse>()

@@ -1,9 +1,12 @@
 using AutoMapper;
 using VelraNo.Application.DTOs.Requests.CenterSetting;
+using VelraNo.Application.DTOs.Requests.DoctorDepartment;
+using VelraNo.Application.DTOs.Responses.Clinic;
 using VelraNo.Application.DTOs.Responses.User;
 using VelraNo.Application.Helpers;
 using VelraNo.Application.Mapping;
 using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 
@@ -50,5 +53,20 @@ public class MappingProfileTests
     {
         Assert.Equal("salam", LanguageHelper.GetEnglishWord("سشمشپ"));
         Assert.Equal("سشمشپ", LanguageHelper.GetPersianWord("Salam"));
+    }
+
+    [Fact]
+    public void A_clinic_goes_out_with_its_logo_as_Base64()
+    {
+        Assert.Equal("AQID", Mapper.Map<ClinicForResponse>(new Clinic { Logo = [1, 2, 3] }).Logo);
+        Assert.Null(Mapper.Map<ClinicForResponse>(new Clinic()).Logo);
+    }
+
+    [Fact]
+    public void A_doctor_department_carries_its_department_title()
+    {
+        var link = new DoctorDepartment { DepartmentId = 4, Department = new Department { Title = "Lab" } };
+
+        Assert.Equal("Lab", Mapper.Map<GetDoctorDepartmentDto>(link).DepartmentName);
     }
 }
