@@ -11,5 +11,6 @@ namespace VelraNo.Application.Contracts.Services
         /// </summary>
         Task UpdateStausAsync(UpdateDoneServiceStausDto request, int? departmentId = null, bool isAutomated = false, bool useTransaction = true);
         Task UpdateCommentAsync(UpdateDoneServiceCommentDto request);
+        Task UpdateResultForPaid(int sampleId, bool result, bool isAbnormal);
     }
 }

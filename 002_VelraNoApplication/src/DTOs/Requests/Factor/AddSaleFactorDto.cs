@@ -26,15 +26,15 @@ public class AddSaleFactorDto
     public decimal? Vat { get; set; }
     public string ExactlyReceiverPersonName { get; set; }
     public string ExactlyDonatorPersonName { get; set; }
-    public int InsuranceId { get; set; }
+    public int? InsuranceId { get; set; }
     public int? SupplementInsuranceId { get; set; }
     public ICollection<DoctorFeePaymentDto> Payments { get; set; }
     public long Discount { get; set; }
     public int? AccountingPersonId { get; set; }
-    public int DoctorId { get; set; }
-    public int AssistantId { get; set; }
-    public int SecretaryId { get; set; }
-    public int PatientId { get; set; }
+    public int? DoctorId { get; set; }
+    public int? AssistantId { get; set; }
+    public int? SecretaryId { get; set; }
+    public int? PatientId { get; set; }
     public long InsuranceShareAmount { get; set; }
     public long SupplementInsuranceShareAmount { get; set; }
     public decimal FactorSum { get; set; }

@@ -8,4 +8,9 @@ public class OfficeDto
     public string Title { get; set; }
     public string PrimaryPhoneNumber { get; set; }
     public string SecondaryPhoneNumber { get; set; }
+    public string Summary { get; set; }
+    public string FaxNumber { get; set; }
+    public string Address { get; set; }
+    public string Website { get; set; }
+    public string Email { get; set; }
 }

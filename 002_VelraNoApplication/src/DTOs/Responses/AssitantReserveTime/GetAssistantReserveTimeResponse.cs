@@ -11,7 +11,7 @@ namespace VelraNo.Application.DTOs.Responses.AssitantReserveTime
         /// Starts empty, so an assistant with no days serializes as [] rather than null.
         /// </summary>
         public List<AssistantReserveTimeDay> Days { get; set; } = [];
-        public string Day { get; set; }
+        public int Day { get; set; }
         public int Month { get; set; }
         public int Year { get; set; }
     }
@@ -21,7 +21,7 @@ namespace VelraNo.Application.DTOs.Responses.AssitantReserveTime
         public DateTime DateTime { get; set; }
         public string Month { get; set; }
         public string DayOfWeek { get; set; }
-        public int Day { get; set; }
+        public string Day { get; set; }
         public DateTime Date { get; set; }
         public bool IsHoliday { get; set; }
         /// <summary>

@@ -1,9 +1,10 @@
 namespace VelraNo.Application.DTOs.Responses.Clinic;
 
-public class ClinicForResponse
+public class ClinicForResponse : ClinicListForResponse
 {
-    public int Id { get; set; }
-    public string Name { get; set; }
-    public int CityId { get; set; }
+    public string EnglishName { get; set; }
     public string Logo { get; set; }
+    public string FaxNumber { get; set; }
+    public string Website { get; set; }
+    public string Email { get; set; }
 }

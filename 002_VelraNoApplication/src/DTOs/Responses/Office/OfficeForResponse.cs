@@ -1,5 +1,10 @@
 namespace VelraNo.Application.DTOs.Responses.Office;
 
-public class OfficeForResponse
+public class OfficeForResponse : OfficeListForResponse
 {
+    public string EnglishName { get; set; }
+    public string Logo { get; set; }
+    public string FaxNumber { get; set; }
+    public string Website { get; set; }
+    public string Email { get; set; }
 }
