@@ -1,5 +1,7 @@
 using AutoMapper;
+using VelraNo.Application.DTOs.Requests.LaboratoryReport;
 using VelraNo.Application.DTOs.Requests.Reception;
+using VelraNo.Application.DTOs.Requests.ReceptionResult;
 using VelraNo.Application.DTOs.Requests.ReceptionServiceGroupService;
 using VelraNo.Application.DTOs.Responses.BankTransaction;
 using VelraNo.Application.DTOs.Responses.Doctor;
@@ -21,6 +23,18 @@ public class ReceptionMappingProfile : Profile
     public ReceptionMappingProfile()
     {
         CreateMap<ReceptionDto, Reception>();
+
+        CreateMap<Reception, GetPatientWaitingForLabReportResponse>()
+            .ForMember(d => d.PatientFullName, o => o.MapFrom(s => s.Patient.User.FirstName + " " + s.Patient.User.LastName))
+            .ForMember(d => d.PatientNationalCode, o => o.MapFrom(s => s.Patient.User.NationalCode))
+            .ForMember(d => d.DoctorFullName, o => o.MapFrom(s => s.Doctor.User.FirstName + " " + s.Doctor.User.LastName));
+        // Balance is PayAble - Paid, so a reception is paid when nothing is left owing; its results
+        // have come over from the lab once any of its services carries one.
+        CreateMap<Reception, ReceptionResultForLabDto>()
+            .ForMember(d => d.IsPaid, o => o.MapFrom(s => s.Balance <= 0))
+            .ForMember(d => d.IsLabTransfer, o => o.MapFrom(s => s.DoneServices.Any(x => x.NumericResult != null || x.ResultText != null)))
+            .ForMember(d => d.Info, o => o.Ignore())
+            .ForMember(d => d.Groups, o => o.Ignore());
 
 
         CreateMap<BankTransaction, GetBankTransactionListResponse>()

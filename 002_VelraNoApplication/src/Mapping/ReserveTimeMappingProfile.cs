@@ -1,5 +1,7 @@
 using AutoMapper;
 using VelraNo.Application.DTOs.Requests.CenterServiceShift;
+using VelraNo.Application.DTOs.Requests.ReserveTimeNote;
+using VelraNo.Application.DTOs.Responses.ReserveTimeNote;
 using VelraNo.Application.DTOs.Requests.TreatmentPeriod;
 using VelraNo.Application.DTOs.Responses.ReserveTimes;
 using VelraNo.Domain.Entities;
@@ -29,5 +31,10 @@ public class ReserveTimeMappingProfile : Profile
             .ForMember(d => d.TreatmentPeriodTempServices, o => o.MapFrom(s => s.TreatmentTempServices));
         CreateMap<TreatmentTempServiceDto, TreatmentPeriodTempService>();
         CreateMap<TreatmentServiceBodyOrganDto, TreatmentTempServiceBodyOrgan>();
+
+        CreateMap<CreateReserveTimeNoteDto, ReserveTimeNote>();
+        CreateMap<UpdateReserveTimeNoteDto, ReserveTimeNote>();
+        CreateMap<ReserveTimeNote, GetReserveTimeNoteResponse>()
+            .ForMember(d => d.CreatorFullName, o => o.MapFrom(s => s.Creator.FirstName + " " + s.Creator.LastName));
     }
 }

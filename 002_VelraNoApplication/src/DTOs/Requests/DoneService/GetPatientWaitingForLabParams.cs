@@ -4,13 +4,13 @@ namespace VelraNo.Application.DTOs.Requests.DoneService;
 
 public class GetPatientWaitingForLabParams
 {
-    public DateTime From { get; set; }
-    public DateTime UpTo { get; set; }
-    public int DoctorId { get; set; }
+    public DateTime? From { get; set; }
+    public DateTime? UpTo { get; set; }
+    public int? DoctorId { get; set; }
     public int? ReceptionCustomId { get; set; }
-    public int PatientId { get; set; }
-    public LabTestStatus? StatusId { get; set; }
-    public OrderBy? OrderBy { get; set; }
+    public int? PatientId { get; set; }
+    public ReceptionStatus? StatusId { get; set; }
+    public LaboratoryReport.OrderType? OrderBy { get; set; }
     public int? ExternalDoctorId { get; set; }
     public int? PatientCustomId { get; set; }
     public string? PatientName { get; set; }

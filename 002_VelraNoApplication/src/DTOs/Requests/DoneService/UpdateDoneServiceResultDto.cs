@@ -2,7 +2,7 @@ namespace VelraNo.Application.DTOs.Requests.DoneService;
 
 public class UpdateDoneServiceResultDto
 {
-    public string Results { get; set; }
+    public List<UpdateDoneServiceResultItemDto> Results { get; set; }
     public int SampleId { get; set; }
     public bool Result { get; set; }
     public bool IsAbnormal { get; set; }
