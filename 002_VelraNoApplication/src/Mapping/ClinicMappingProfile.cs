@@ -43,6 +43,7 @@ public class ClinicMappingProfile : Profile
             .ForMember(d => d.Logo, o => { o.AllowNull(); o.MapFrom(s => string.IsNullOrEmpty(s.Logo) ? null : Convert.FromBase64String(s.Logo)); });
 
         CreateMap<CenterServiceDetail, GetCenterServicesResponse>();
+        CreateMap<CenterServiceDetail, VelraNo.Application.DTOs.Responses.DoctorCenterService.GetDoctorCenterServiceResponseForReception>();
         CreateMap<CenterServiceDetail, GetCenterServiceExportToExcelResponse>();
 
         CreateMap<VelraNo.Domain.Entities.CenterService.CenterTariffService, CenterTariffServiceResponse>();

@@ -60,6 +60,7 @@ public class AddDoctorCenterServiceDto : BaseCenterDto, IValidatableObject
 public class DoctorCenterServiceDto : IValidatableObject
 {
     public int ServiceDetailId { get; set; }
+    public string ShaffKharidCode { get; set; }
 
     /// <summary>
     /// Percent fields are limited to 0 through 100.

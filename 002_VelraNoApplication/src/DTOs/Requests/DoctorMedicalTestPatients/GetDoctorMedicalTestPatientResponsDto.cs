@@ -24,4 +24,8 @@ public class GetMedicalTestPatientItemRequestDto
     public string MedicalTestTitle { get; set; }
     public int MedicalTestId { get; set; }
     public string Value { get; set; }
+    public int DoneServiceId { get; set; }
+    public LabTestStatus? StatusId { get; set; }
+    public int ServiceId { get; set; }
+    public int ReceptionId { get; set; }
 }

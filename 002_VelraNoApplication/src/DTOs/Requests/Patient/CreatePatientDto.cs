@@ -4,6 +4,6 @@ namespace VelraNo.Application.DTOs.Requests.Patient;
 
 public class CreatePatientDto
 {
-    public global::VelraNo.Domain.Entities.Patient Patient { get; set; }
+    public PatientForCreateDto Patient { get; set; }
     public UserForCreateDto User { get; set; }
 }

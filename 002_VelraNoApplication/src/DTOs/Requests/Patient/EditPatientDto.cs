@@ -1,7 +1,9 @@
+using VelraNo.Application.DTOs.Requests.User;
+
 namespace VelraNo.Application.DTOs.Requests.Patient;
 
 public class EditPatientDto
 {
-    public global::VelraNo.Domain.Entities.Patient Patient { get; set; }
-    public string? User { get; set; }
+    public PatientForEditDto Patient { get; set; }
+    public UserForEditDto User { get; set; }
 }

@@ -8,5 +8,5 @@ public class PatientDebtSettlementDto
     public int? ClinicId { get; set; }
     public int PatientId { get; set; }
     public long TotalPaidAmount { get; set; }
-    public ICollection<DoctorFeePaymentDto> Payments { get; set; }
+    public ICollection<PatientDebtSettlementPaymentDto> Payments { get; set; }
 }

@@ -2,10 +2,10 @@ namespace VelraNo.Application.DTOs.Requests.Patient;
 
 public class SearchPatientDto
 {
-    public bool IsDelete { get; set; }
+    public bool? IsDelete { get; set; }
     public int PageSize { get; set; }
     public int PageNumber { get; set; }
-    public int PatientId { get; set; }
+    public int? PatientId { get; set; }
     public string ArchiveCode { get; set; }
     public string FirstName { get; set; }
     public string? LastName { get; set; }
@@ -14,12 +14,12 @@ public class SearchPatientDto
     public string? SmsPhone { get; set; }
     public string? FatherName { get; set; }
     public DateTime? BirthDate { get; set; }
-    public int InsuranceId { get; set; }
+    public int? InsuranceId { get; set; }
     public string DebtAmountMoreThan { get; set; }
-    public int Gender { get; set; }
-    public Job? Job { get; set; }
-    public Education? Education { get; set; }
-    public int CustomId { get; set; }
+    public Gender? Gender { get; set; }
+    public int? Job { get; set; }
+    public int? Education { get; set; }
+    public int? CustomId { get; set; }
     public int? ReasonForReferenceId { get; set; }
     public int? AreaId { get; set; }
     public int? GroupId { get; set; }
@@ -31,12 +31,12 @@ public class SearchPatientDto
     public List<int> ReceptionAssistantIds { get; set; }
     public List<int> ReceptionCreatorIds { get; set; }
     public List<int> ReceptionDepartmentIds { get; set; }
-    public DateTime ReceptionDateFrom { get; set; }
-    public DateTime ReceptionDateUpTo { get; set; }
-    public int GeneralHealthInfoAttributeId { get; set; }
-    public string GeneralHealthInfoValues { get; set; }
+    public DateTime? ReceptionDateFrom { get; set; }
+    public DateTime? ReceptionDateUpTo { get; set; }
+    public int? GeneralHealthInfoAttributeId { get; set; }
+    public string[] GeneralHealthInfoValues { get; set; }
     public string? BirthPlace { get; set; }
-    public string BloodGroup { get; set; }
+    public BloodType? BloodGroup { get; set; }
     public int? MaritalStatusId { get; set; }
     public string? HomeAddress { get; set; }
     public string UserName { get; set; }
@@ -52,10 +52,10 @@ public class SearchPatientDto
     public string? WebSite { get; set; }
     public int? GeneralHealthInfoGroupId { get; set; }
     public int? GeneralHealthInfoCategoryId { get; set; }
-    public string LoadDeleted { get; set; }
+    public bool LoadDeleted { get; set; }
     public DateTime? DiagnosisDate { get; set; }
-    public DateTime BirthDateFrom { get; set; }
-    public DateTime BirthDateUpTo { get; set; }
-    public DateTime DebtAmountFrom { get; set; }
-    public DateTime DebtAmountUpTo { get; set; }
+    public DateTime? BirthDateFrom { get; set; }
+    public DateTime? BirthDateUpTo { get; set; }
+    public long? DebtAmountFrom { get; set; }
+    public long? DebtAmountUpTo { get; set; }
 }

@@ -23,25 +23,25 @@ public class GetDoctorCenterServiceResponse
     public string ServiceDetailShortName { get; set; }
     public string ServiceDetailCode { get; set; }
     public long ServiceDetailAmount { get; set; }
-    public string ServiceDetailVat { get; set; }
+    public decimal? ServiceDetailVat { get; set; }
     public string ServicesDetailStatusType { get; set; }
     public string ServicesDetailReleaseStatusType { get; set; }
-    public long DrCenterServiceDetailFinancialAmount { get; set; }
-    public string DrCenterServiceDetailFinancialPercent { get; set; }
-    public long DrCenterServiceDetailHolidayFinancialAmount { get; set; }
-    public string DrCenterServiceDetailHolidayFinancialPercent { get; set; }
-    public long DrCenterServiceDetailMorningFinancialAmount { get; set; }
-    public string DrCenterServiceDetailMorningFinancialPercent { get; set; }
-    public long DrCenterServiceDetailEveningFinancialAmount { get; set; }
-    public string DrCenterServiceDetailEveningFinancialPercent { get; set; }
-    public long DrCenterServiceDetailNightFinancialAmount { get; set; }
-    public string DrCenterServiceDetailNightFinancialPercent { get; set; }
+    public long? DrCenterServiceDetailFinancialAmount { get; set; }
+    public decimal? DrCenterServiceDetailFinancialPercent { get; set; }
+    public long? DrCenterServiceDetailHolidayFinancialAmount { get; set; }
+    public int? DrCenterServiceDetailHolidayFinancialPercent { get; set; }
+    public long? DrCenterServiceDetailMorningFinancialAmount { get; set; }
+    public int? DrCenterServiceDetailMorningFinancialPercent { get; set; }
+    public long? DrCenterServiceDetailEveningFinancialAmount { get; set; }
+    public int? DrCenterServiceDetailEveningFinancialPercent { get; set; }
+    public long? DrCenterServiceDetailNightFinancialAmount { get; set; }
+    public int? DrCenterServiceDetailNightFinancialPercent { get; set; }
     public bool IsDoctorAutoAddCenterService { get; set; }
     public string? OfficeName { get; set; }
     public string? ClinicName { get; set; }
     public string? InsuranceFundName { get; set; }
     public string InsuranceName { get; set; }
     public bool IsTooth { get; set; }
-    public string Favorite { get; set; }
+    public bool Favorite { get; set; }
     public string TariffPriceUnit { get; set; }
 }

@@ -17,4 +17,9 @@ public class GetDoctorCenterServiceResponseForReception
     public string GroupsOfServices { get; set; }
     public bool HasV2 { get; set; }
     public ICollection<global::VelraNo.Domain.Entities.AccountingObjects.MaterialInsuranceAmount> MaterialInsuranceAmounts { get; set; }
+    public int ServiceDetailId { get; set; }
+    public List<GetCenterServiceMaterialResponse> CenterServiceMaterials { get; set; }
+    public List<GetDoctorCenterServiceResponseForReception> Child { get; set; }
+    public bool NotAllowed { get; set; }
+    public bool AutoAdd { get; set; }
 }

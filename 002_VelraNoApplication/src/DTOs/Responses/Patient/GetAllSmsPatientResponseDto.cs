@@ -4,6 +4,17 @@ public class GetAllSmsPatientResponseDto
 {
     public string FirstName { get; set; }
     public string? LastName { get; set; }
-    public int SmsPhoneNumber { get; set; }
+    public string SmsPhoneNumber { get; set; }
     public int PatientId { get; set; }
+    public string FullName { get; set; }
+
+    public GetAllSmsPatientResponseDto()
+    {
+    }
+
+    public GetAllSmsPatientResponseDto(string smsPhone, string fullName)
+    {
+        SmsPhoneNumber = smsPhone;
+        FullName = fullName;
+    }
 }

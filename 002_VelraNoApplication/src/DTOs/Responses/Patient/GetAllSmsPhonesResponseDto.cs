@@ -1,5 +1,3 @@
 namespace VelraNo.Application.DTOs.Responses.Patient;
 
-public class GetAllSmsPhonesResponseDto
-{
-}
+public record GetAllSmsPhonesResponseDto(string SmsPhone);

@@ -10,9 +10,9 @@ public class GetVisitSummaryResponse
     public int ReceptionId { get; set; }
     public int? ReceptionCustomId { get; set; }
     public DateTime? VisitDate { get; set; }
-    public ICollection<global::VelraNo.Domain.Entities.DoctorReasonForReference.PrescribeGroupDrug> Drugs { get; set; }
-    public string Laboratories { get; set; }
-    public ICollection<global::VelraNo.Domain.Entities.VisitNote> VisitNotes { get; set; }
+    public IEnumerable<string> Drugs { get; set; }
+    public IEnumerable<string> Laboratories { get; set; }
+    public IEnumerable<VisitNoteDto> VisitNotes { get; set; }
 
     public class TextLaboratoryDto
     {
@@ -29,7 +29,7 @@ public class GetVisitSummaryResponse
     public class VisitNoteDto
     {
         public string Text { get; set; }
-        public string? Type { get; set; }
+        public VisitNoteType Type { get; set; }
     }
 
     public class VitalSignDto

@@ -1,3 +1,5 @@
+using VelraNo.Application.DTOs.Requests.GeneralHealthInfo;
+
 namespace VelraNo.Application.DTOs.Responses.Patient;
 
 public class SinglePatientResponse
@@ -6,4 +8,6 @@ public class SinglePatientResponse
     public string NationalCode { get; set; }
     public int CustomId { get; set; }
     public string ArchiveCode { get; set; }
+    public int? GroupId { get; set; }
+    public List<GeneralHealthInfoBodyFullDataResponse> GeneralHealthInfo { get; set; }
 }
