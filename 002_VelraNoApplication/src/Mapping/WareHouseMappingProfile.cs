@@ -1,0 +1,60 @@
+using AutoMapper;
+using VelraNo.Application.DTOs.Requests.CenterServiceMaterial;
+using VelraNo.Application.DTOs.Requests.Factor;
+using VelraNo.Application.DTOs.Requests.Material;
+using VelraNo.Application.DTOs.Requests.MaterialInsuranceAmount;
+using VelraNo.Application.DTOs.Requests.Pharmacy;
+using VelraNo.Application.DTOs.Requests.WareHouseTransfer;
+using VelraNo.Application.DTOs.Responses;
+using VelraNo.Application.DTOs.Responses.Material;
+using VelraNo.Application.DTOs.Responses.MaterialInsuranceAmount;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.AccountingObjects;
+using VelraNo.Domain.Entities.MaterialSale;
+
+namespace VelraNo.Application.Mapping;
+
+/// <summary>
+/// The maps of the material, warehouse, insurance amount and pharmacy factor services; members are
+/// matched by name unless a ForMember says otherwise. A material's picture travels as Base64 text.
+/// </summary>
+public class WareHouseMappingProfile : Profile
+{
+    public WareHouseMappingProfile()
+    {
+        CreateMap<CreateMaterialDto, Material>()
+            .ForMember(d => d.Picture, o => { o.AllowNull(); o.MapFrom(s => string.IsNullOrEmpty(s.Picture) ? null : Convert.FromBase64String(s.Picture)); })
+            .ForMember(d => d.CustomIds, o => o.Ignore());
+        CreateMap<EditMaterialDto, Material>()
+            .IncludeBase<CreateMaterialDto, Material>();
+        CreateMap<Material, MaterialListForResponse>()
+            .ForMember(d => d.MaterialGroupName, o => o.MapFrom(s => s.MaterialGroup.Title));
+        CreateMap<Material, MaterialForResponse>()
+            .ForMember(d => d.MaterialGroupName, o => o.MapFrom(s => s.MaterialGroup.Title))
+            .ForMember(d => d.Picture, o => o.MapFrom(s => s.Picture == null ? null : Convert.ToBase64String(s.Picture)));
+
+        CreateMap<WareHouseMaterials, GetWareHouseMaterialResponse>()
+            .ForMember(d => d.MainUnitTypeName, o => o.MapFrom(s => s.Material.MaterialUnitType.Title))
+            .ForMember(d => d.SubUnitTypeName, o => o.MapFrom(s => s.Material.SubUnitType.Title))
+            .ForMember(d => d.MaterialUnitTypeId, o => o.MapFrom(s => s.Material.MaterialUnitTypeId))
+            .ForMember(d => d.MaterialGroupId, o => o.MapFrom(s => s.Material.MaterialGroupId))
+            .ForMember(d => d.SalePrice, o => o.MapFrom(s => s.Material.SalePrice ?? 0))
+            .ForMember(d => d.ExpireDates, o => o.Ignore());
+        CreateMap<WareHouseMaterials, GetDepartmentMaterialResponse>();
+
+        CreateMap<UpdateCenterServiceMaterialDto, CenterServiceMaterial>();
+
+        CreateMap<AddMaterialInsuranceAmountDto, MaterialInsuranceAmount>();
+        CreateMap<UpdateMaterialInsuranceAmountDto, MaterialInsuranceAmount>();
+        CreateMap<MaterialInsuranceAmount, MaterialInsuranceAmountForResponse>();
+
+        CreateMap<SaleFactorDetailDto, SaleFactorDetail>();
+        CreateMap<FactorPayments, SaleFactorPayment>();
+        CreateMap<CreatePharmacyFactorDto, SaleFactor>();
+        CreateMap<UpdatePharmacyFactorDto, SaleFactor>();
+        CreateMap<SaleFactor, GetPharmacyFactorByIdDto>();
+        CreateMap<AddWarehouseTransferDto, WarehouseTransfer>();
+        CreateMap<UpdateWarehouseTransferDto, WarehouseTransfer>();
+        CreateMap<WarehouseTransfer, GetWarehouseTransferByIdResponse>();
+    }
+}
