@@ -43,13 +43,12 @@ public class ClinicMappingProfile : Profile
             .ForMember(d => d.Logo, o => { o.AllowNull(); o.MapFrom(s => string.IsNullOrEmpty(s.Logo) ? null : Convert.FromBase64String(s.Logo)); });
 
         CreateMap<CenterServiceDetail, GetCenterServicesResponse>();
+        CreateMap<CenterServiceDetail, VelraNo.Application.DTOs.Responses.DoctorCenterService.GetDoctorCenterServiceResponseForReception>();
         CreateMap<CenterServiceDetail, GetCenterServiceExportToExcelResponse>();
 
         CreateMap<VelraNo.Domain.Entities.CenterService.CenterTariffService, CenterTariffServiceResponse>();
         CreateMap<CenterTariffServiceResponse, CenterTariffServiceResponseExportToExcel>();
 
-        CreateMap<AddDepartmentDto, Department>();
-        CreateMap<UpdateDepartmentDto, Department>();
 
         CreateMap<Drugs, GetDrugsResponse>();
         CreateMap<ReasonForReference, ReasonForReferenceForResponse>();
