@@ -10,19 +10,6 @@ public enum AccountingReceiptAndPaymentType
     DocumentIssuance = 3
 }
 
-/// <summary>
-/// The custom type the accounting server files a center's account document under, so each kind of
-/// document the center sends can be listed apart.
-/// </summary>
-public enum AccountingDocumentCustomType
-{
-    AdministrativeCost = 1,
-    MoneyTransfer = 2,
-    IncomeDeclaration = 3,
-    Sale = 4,
-    CarearOrder = 5
-}
-
 public record AccountingAddReceiptAndPaymentModel
 {
     public record Request : BaseAlbenorAccountingRequest
