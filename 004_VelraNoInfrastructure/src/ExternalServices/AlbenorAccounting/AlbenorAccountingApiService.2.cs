@@ -479,7 +479,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         // A single request produces a list of responses from the service.
         var response = await _httpService.PostAsync<AccountingCreateTaxInvoiceModel.Request>(uri, request, headers);
         this.CheckResponseStatusCode(response);
-        return Deserialize<List<AccountingCreateTaxInvoiceModel.Response>>(response.Content);
+        return Deserialize<BaseAlbenorAccountingResponseDto<List<AccountingCreateTaxInvoiceModel.Response>>>(response.Content).Data;
     }
     
     public async Task UpdateSubsidiaryAccountLedgerAsync(AccountingCreateSubsidiaryAccountLedgerModel.Request request)
