@@ -33,6 +33,8 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
     [InlineData(typeof(IFamilyService))]
     [InlineData(typeof(IPatientRecordSettingService))]
     [InlineData(typeof(IUserRoleService))]
+    [InlineData(typeof(ISecretaryService))]
+    [InlineData(typeof(IAssistantService))]
     public void The_service_resolves_from_the_start_container(Type contract)
     {
         using var scope = factory.Services.CreateScope();
