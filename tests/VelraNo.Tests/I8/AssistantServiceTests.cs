@@ -1,0 +1,31 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Responses.Assitant;
+using VelraNo.Application.Exceptions;
+using VelraNo.Domain.Entities;
+using VelraNo.Persistence.DataContext;
+
+namespace VelraNo.Tests.I8;
+
+[Collection("I8")]
+public class AssistantServiceTests(I8Fixture fixture)
+{
+    [Fact]
+    public async Task An_existing_user_becomes_the_centers_assistant_once_with_the_details_of_the_request()
+    {
+        var clinic = await fixture.ClinicAsync("assistants");
+        var user = await fixture.SaveAsync(new User { UserName = "asst", NationalCode = "7770002222", FirstName = "a" });
+        using var scope = fixture.Scope(clinicId: clinic.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IAssistantService>();
+        var request = new CreateAssistantDto { NationalCode = user.NationalCode, ServiceDeliveryDurationInMinutes = 25, WithoutLogin = true };
+
+        Assert.Equal(user.Id, (await service.AddAsync(request, useTransaction: false)).Id);
+
+        var detail = await scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().AssistantDetails.AsNoTracking()
+            .SingleAsync(x => x.AssistantId == user.Id);
+        Assert.Equal((25, true, clinic.Id), (detail.ServiceDeliveryDurationInMinutes, detail.WithoutLogin, detail.ClinicId));
+        Assert.Equal(user.Id, (await service.GetAsync(user.Id)).Id);
+        await Assert.ThrowsAsync<BadRequestException>(() => service.AddAsync(request, false));
+    }
+}
