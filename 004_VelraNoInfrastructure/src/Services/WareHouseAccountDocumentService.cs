@@ -466,7 +466,7 @@ namespace VelraNo.Infrastructure.Services
                         throw new BadRequestException("حساب تفضیل " + accObjectName + " ساخته نشده است");
                     }
                     // The first accounting object of the person is taken as the debtor account.
-                    accObjectId = accountingPerson.AccountingObjects[0].Id;
+                    accObjectId = accountingPerson.AccountingObjects.First().Id;
                 }
                 else
                 {

@@ -1,0 +1,6 @@
+namespace VelraNo.Tests.I6;
+
+public sealed class I6Fixture() : GroupFixture("velrano_i6");
+
+[CollectionDefinition("I6")]
+public class I6Collection : ICollectionFixture<I6Fixture>;
