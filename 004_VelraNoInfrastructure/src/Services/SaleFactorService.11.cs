@@ -30,7 +30,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
         // Only TransactionType 1 counts as input and 2 as output. Other types still form a group,
         // but all their sums are 0. The second-unit fields are always 0 here, so they add nothing
         // to the totals.
-        var data = await _dbContext.WarehouseTransactions.AsNoTracking()
+        var data = await _context.WarehouseTransactions.AsNoTracking()
             .Where(x => x.CreateDate >= request.From && x.CreateDate <= request.UpTo)
             .Select(x => new
             {
@@ -102,7 +102,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
                 DscAmount = x.DscAmount ?? 0,
             }).ToListAsync();
 
-        var warehouseTransactionQuery = await _dbContext.WarehouseTransactions.AsNoTracking()
+        var warehouseTransactionQuery = await _context.WarehouseTransactions.AsNoTracking()
             .Where(x => x.TransactionType == AppConstants.Warehouse.ToList ||
                         x.TransactionType == AppConstants.Warehouse.Output ||
                         x.TransactionType == AppConstants.Warehouse.OutputObsolete ||
@@ -128,7 +128,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
 
         // This average is the plain mean of unit prices over input rows that still have stock
         // left. It is not weighted by count and is not limited to the date range.
-        var data = await _dbContext.WarehouseTransactions.AsNoTracking()
+        var data = await _context.WarehouseTransactions.AsNoTracking()
             .Where(x => x.RemainingThreshold > 0)
             .Where(x => x.TransactionType == AppConstants.Warehouse.Input)
             .Select(x => new

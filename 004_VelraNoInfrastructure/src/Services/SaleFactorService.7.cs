@@ -41,7 +41,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
 {
     #region Add
 
-    public async Task<SaleFactor> AddSaleFactorAsync(AddSaleFactorDto addSaleFactorDto)
+    public async Task<SaleFactor> CreateAsync(AddSaleFactorDto addSaleFactorDto)
     {
         Ensure.ArgumentNotNull(addSaleFactorDto, nameof(addSaleFactorDto));
 
