@@ -13,5 +13,9 @@ public class I6StartTests(WebApplicationFactory<Program> factory) : IClassFixtur
         using var scope = factory.Services.CreateScope();
 
         Assert.IsType<MaterialGroupService>(scope.ServiceProvider.GetRequiredService<IMaterialGroupService>());
+        Assert.IsType<ReagentService>(scope.ServiceProvider.GetRequiredService<IReagentService>());
+        Assert.IsType<MaterialService>(scope.ServiceProvider.GetRequiredService<IMaterialService>());
+        Assert.IsType<CenterServiceMaterialService>(scope.ServiceProvider.GetRequiredService<ICenterServiceMaterialService>());
+        Assert.IsType<MaterialInsuranceAmountService>(scope.ServiceProvider.GetRequiredService<IMaterialInsuranceAmountService>());
     }
 }
