@@ -42,7 +42,7 @@ public class DoctorService : IDoctorService, IScopedDependency
     private readonly ICustomIdService _customIdService;
     private readonly IStaticDataService _staticDataService;
 
-    public DoctorService(ApplicationDbContext context, IUserService userService, IMapper mapper, IAlbenorLogService log, IIntegrateService integrateService, IOfficeService officeService, IUnitOfWork unitOfWork, ICenterSettingService centerSettingService, IBankService bankService, IDepartmentService departmentService, IReceptionBankService receptionBankService, ISmsService smsService, IInsuranceFundsService insuranceFundsService, IDoctorCenterService service, ICenterServiceDetailService centerServiceDetailService, ICenterService centerService, IWalletService walletService, ILicenseService licenseService, IDoctorDepartmentService doctorDepartmentService, ICustomIdService customIdService, ISalaryService salaryService, IStaticDataService staticDataService)
+    public DoctorService(ApplicationDbContext context, IUserService userService, IMapper mapper, IAlbenorLogService log, IIntegrateService integrateService, IOfficeService officeService, IUnitOfWork unitOfWork, ICenterSettingService centerSettingService, IBankService bankService, IDepartmentService departmentService, IReceptionBankService receptionBankService, ISmsService smsService, IInsuranceFundsService insuranceFundsService, IDoctorCenterService service, ICenterServiceDetailService centerServiceDetailService, ICenterService centerService, IWalletService walletService, ILicenseService licenseService, IDoctorDepartmentService doctorDepartmentService, ICustomIdService customIdService, IStaticDataService staticDataService)
     {
         _context = context;
         _userService = userService;
