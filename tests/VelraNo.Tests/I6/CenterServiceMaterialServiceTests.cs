@@ -1,0 +1,51 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.CenterServiceMaterial;
+using VelraNo.Application.Exceptions;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.AccountingObjects;
+using VelraNo.Domain.Entities.CenterService;
+using VelraNo.Domain.Entities.RecentlyAdded;
+
+namespace VelraNo.Tests.I6;
+
+[Collection("I6")]
+public class CenterServiceMaterialServiceTests(I6Fixture fx)
+{
+    [Fact]
+    public async Task A_material_joins_the_entries_of_the_service_under_the_same_insurer_is_listed_with_its_price_and_leaves_with_all_of_them()
+    {
+        var office = await fx.SaveAsync(new Office
+        {
+            Title = "Clinic", City = new City { Name = "Rasht", State = new State { Name = "Gilan", Organization = new Organization { Name = "Health" } } }
+        });
+        var otherInsurer = await fx.SaveAsync(new Insurance { Name = "Other", CenterCode = "I-0" });
+        var insurer = await fx.SaveAsync(new Insurance { Name = "Armed forces", CenterCode = "I-2" });
+        var unit = await fx.SaveAsync(new MaterialUnitType { Title = "Piece", OfficeId = office.Id });
+        var amount = await fx.SaveAsync(new MaterialInsuranceAmount
+        {
+            Material = new Material { Name = "Suture", MaterialUnitTypeId = unit.Id, SalePrice = 700, OfficeId = office.Id }, InsuranceId = insurer.Id, OfficeId = office.Id
+        });
+        var service = await fx.SaveAsync(new ServiceDetail { Title = "Stitching" });
+        CenterServiceDetail Entry(Insurance by) => new() { ServiceDetailId = service.Id, OfficeId = office.Id, InsuranceFunds = new InsuranceFunds { Name = by.Name, InsuranceId = by.Id } };
+        var entry = await fx.SaveAsync(Entry(insurer));
+        var sibling = await fx.SaveAsync(Entry(insurer));
+        await fx.SaveAsync(Entry(otherInsurer));
+        using var scope = fx.Scope(officeId: office.Id);
+        var materials = scope.ServiceProvider.GetRequiredService<ICenterServiceMaterialService>();
+
+        await materials.AddCenterServiceMaterialAsync(new AddCenterServiceMaterialDto { CenterServiceDetailId = entry.Id, MaterialInsuranceAmountId = amount.Id, Count = 2 });
+
+        var rows = fx.Context(scope).CenterServiceMaterials.Where(x => x.MaterialInsuranceAmountId == amount.Id);
+        Assert.Equal([entry.Id, sibling.Id], (await rows.Select(x => x.CenterServiceDetailId).OrderBy(x => x).ToListAsync()));
+        var listed = Assert.Single(await materials.GetCenterServiceMaterialsAsync(entry.Id, "Sut"));
+        Assert.Equal(("Suture", 2, 700m), (listed.Name, listed.Count, listed.Price));
+        await Assert.ThrowsAsync<BadRequestException>(() =>
+            materials.AddCenterServiceMaterialAsync(new AddCenterServiceMaterialDto { CenterServiceDetailId = entry.Id, MaterialInsuranceAmountId = amount.Id, Count = 1 }));
+
+        await materials.DeleteCenterServiceMaterialAsync(listed.Id);
+        Assert.False(await rows.AnyAsync());
+        await Assert.ThrowsAsync<BadRequestException>(() => materials.GetCenterServiceMaterialsAsync(listed.Id));
+    }
+}
