@@ -5,7 +5,7 @@ public class AssistantReserveTimeDto
     public int DepartmentId { get; set; }
     public int AssistantId { get; set; }
     public DateTime RequestDate { get; set; }
-    public int PatientId { get; set; }
+    public int? PatientId { get; set; }
     public string GuestMobile { get; set; }
     public bool InternalRequest { get; set; }
     public string GuestFirstName { get; set; }
