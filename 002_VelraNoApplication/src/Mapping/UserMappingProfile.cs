@@ -47,6 +47,12 @@ public class UserMappingProfile : Profile
 
         CreateMap<Doctor, DoctorDto>();
         CreateMap<Doctor, SingleDoctorResponse>();
+        // The signature arrives as Base64 and the service sets it itself.
+        CreateMap<DoctorForCreateDto, Doctor>()
+            .ForMember(d => d.Signature, o => o.Ignore());
+        CreateMap<DoctorForEditDto, Doctor>()
+            .IncludeBase<DoctorForCreateDto, Doctor>()
+            .ForMember(d => d.Id, o => o.Ignore());
         CreateMap<DoctorDbSelect, DoctorListResponse>()
             .ForMember(d => d.Id, o => o.MapFrom(s => s.Doctor.Id))
             .ForMember(d => d.CustomId, o => o.MapFrom(s => s.CustomDoctorId == null ? (int?)null : s.CustomDoctorId.CustomId))
