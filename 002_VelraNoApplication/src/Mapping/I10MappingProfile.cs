@@ -153,5 +153,26 @@ public class I10MappingProfile : Profile
         CreateMap<global::VelraNo.Application.DTOs.Requests.ParaClinicReport.UpdateParaClinicReportDto, global::VelraNo.Domain.Entities.ParaClinicReport>();
         CreateMap<global::VelraNo.Domain.Entities.ParaClinicReport, global::VelraNo.Application.DTOs.Responses.ParaClinicReport.GetParaClinicReportResponse>();
         CreateMap<global::VelraNo.Domain.Entities.DoneService, global::VelraNo.Application.DTOs.Responses.CenterParaClinicReportSetting.GetWaitingForReportPatientsResponse>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.InsuranceContract.AddInsuranceContractDto, global::VelraNo.Domain.Entities.CenterService.InsuranceContract>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.InsuranceContract.InsuranceContractServiceDto, global::VelraNo.Domain.Entities.CenterService.CenterServiceDetail>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.CenterService.CenterServiceDetailTeethDto, global::VelraNo.Domain.Entities.CenterService.CenterServiceDetailTeeth>();
+        CreateMap<global::VelraNo.Domain.Entities.CenterService.InsuranceContract, global::VelraNo.Application.DTOs.Responses.InsuranceContract.InsuranceContractResponse>();
+        CreateMap<global::VelraNo.Domain.Entities.CenterService.CenterServiceDetail, global::VelraNo.Application.DTOs.Responses.InsuranceContract.InsuranceContractServiceResponse>();
+        CreateMap<global::VelraNo.Domain.Entities.CenterService.InsuranceContract, global::VelraNo.Application.DTOs.Responses.InsuranceContract.GetInsuranceContractsResponseDto>()
+            .ForMember(d => d.ContractTypeName, o => o.MapFrom(s => global::VelraNo.Application.Extensions.EnumExtensions.GetDisplayName(s.ContractType)));
+        CreateMap<global::VelraNo.Domain.Entities.CenterService.InsuranceContract, global::VelraNo.Application.DTOs.Responses.InsuranceContract.GetInsuranceContractForReceptionResponse>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.Gallery.AddGalleryImageDto, global::VelraNo.Domain.Entities.Gallery>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.Gallery.UpdateGalleryDto, global::VelraNo.Domain.Entities.Gallery>();
+        CreateMap<global::VelraNo.Domain.Entities.Gallery, global::VelraNo.Application.DTOs.Responses.Gallery.GalleryForResponse>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.Contact.CreateContactGroupDto, global::VelraNo.Domain.Entities.Contact.ContactGroup>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.Contact.ContactGroupDto, global::VelraNo.Domain.Entities.Contact.ContactGroup>().ReverseMap();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.Contact.CreateContactDto, global::VelraNo.Domain.Entities.Contact.Contact>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.Contact.EditContactDto, global::VelraNo.Domain.Entities.Contact.Contact>();
+        CreateMap<global::VelraNo.Domain.Entities.Contact.Contact, global::VelraNo.Application.DTOs.Requests.Contact.ContactDto>();
+        CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.Clinic, global::VelraNo.Application.DTOs.Responses.Clinic.ClinicListForResponse>();
+        CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.Clinic, global::VelraNo.Application.DTOs.Responses.Clinic.ClinicForResponse>();
+        CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.Office, global::VelraNo.Application.DTOs.Responses.Office.OfficeListForResponse>();
+        CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.Office, global::VelraNo.Application.DTOs.Responses.Office.OfficeForResponse>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.ReasonForReference.ReasonForReferenceDto, global::VelraNo.Domain.Entities.ReasonForReference>();
     }
 }

@@ -27,7 +27,9 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
         "ServiceDetailService", "ServiceDetailSettingService", "ServiceDetailStepService", "ServiceDetailUnitService",
         "ServiceResultService", "SharedArchiveService", "SharedFolderService",
         "StateService", "StaticDataService", "SupplementInsuranceContractService", "SupplementaryInsuranceService", "TextLaboratoryService",
-        "UiSettingService", "VisitImageTemplateService", "VisitNoteService", "VitalSignService", "WiseTextService"
+        "UiSettingService", "VisitImageTemplateService", "VisitNoteService", "VitalSignService", "WiseTextService",
+        "InsuranceContractService", "CenterSettingService", "ClinicService", "ContactService", "GalleryService", "OfficeService",
+        "ReasonForReferenceService", "PrescribeDrugService"
     ];
 
     [Fact]

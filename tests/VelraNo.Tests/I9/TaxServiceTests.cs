@@ -1,0 +1,40 @@
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.CenterSetting;
+using VelraNo.Application.Exceptions;
+
+namespace VelraNo.Tests.I9;
+
+[Collection("I9")]
+public class TaxServiceTests(I9Fixture fx)
+{
+    [Fact]
+    public async Task Invoices_go_to_the_accounting_tax_api_only_once_the_center_has_an_economy_code()
+    {
+        await using var factory = I9Fixture.Start(b =>
+        {
+            b.UseSetting("ConnectionStrings:VelraNoConnection", I9Fixture.Database);
+            b.UseSetting("Setting:AccountingBaseUrl", fx.Api.Url);
+        });
+        using var scope = factory.Services.CreateScope();
+        scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = new DefaultHttpContext();
+        var settings = scope.ServiceProvider.GetRequiredService<ICenterSettingService>();
+        var tax = scope.ServiceProvider.GetRequiredService<ITaxService>();
+        var setting = await settings.GetCenterSettingAsync();
+        setting.Accounting ??= new AccountingSettingDto();
+        setting.Accounting.EconomyCode = " ";
+        await settings.UpdateCenterSettingAsync(setting);
+        fx.Api.Answer(200, "[]");
+
+        await Assert.ThrowsAsync<BadRequestException>(() => tax.SendReceptionInvoicesAsync([1]));
+        Assert.Empty(fx.Api.Calls);
+
+        setting = await settings.GetCenterSettingAsync();
+        setting.Accounting.EconomyCode = "411111111111";
+        await settings.UpdateCenterSettingAsync(setting);
+        // The reply is not checked here: the accounting client reads it both as an object and as a list (REQ I10-to-I3).
+        await Record.ExceptionAsync(() => tax.SendSaleFactorInvoicesAsync([int.MaxValue]));
+        Assert.Equal(("POST", "/api/tax"), (fx.Api.Calls[0].Method, fx.Api.Calls[0].Path));
+    }
+}
