@@ -170,9 +170,9 @@ public class I10MappingProfile : Profile
         CreateMap<global::VelraNo.Application.DTOs.Requests.Contact.EditContactDto, global::VelraNo.Domain.Entities.Contact.Contact>();
         CreateMap<global::VelraNo.Domain.Entities.Contact.Contact, global::VelraNo.Application.DTOs.Requests.Contact.ContactDto>();
         CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.Clinic, global::VelraNo.Application.DTOs.Responses.Clinic.ClinicListForResponse>();
-        CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.Clinic, global::VelraNo.Application.DTOs.Responses.Clinic.ClinicForResponse>();
         CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.Office, global::VelraNo.Application.DTOs.Responses.Office.OfficeListForResponse>();
-        CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.Office, global::VelraNo.Application.DTOs.Responses.Office.OfficeForResponse>();
+        CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.Office, global::VelraNo.Application.DTOs.Responses.Office.OfficeForResponse>()
+            .ForMember(d => d.Logo, o => o.MapFrom(s => s.Logo == null ? null : Convert.ToBase64String(s.Logo)));
         CreateMap<global::VelraNo.Application.DTOs.Requests.ReasonForReference.ReasonForReferenceDto, global::VelraNo.Domain.Entities.ReasonForReference>();
     }
 }

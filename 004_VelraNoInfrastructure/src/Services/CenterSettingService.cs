@@ -40,16 +40,16 @@ namespace VelraNo.Infrastructure.Services
             _centerService.GetCenterId();
         }
 
-        public async Task UpdateCenterSettingAsync(CenterSettingDto centerSettingDto, int? clinicId = null)
+        public async Task UpdateCenterSettingAsync(CenterSettingDto centerSettingDto, int? clinicId = null, int? officeId = null)
         {
             Ensure.ArgumentNotNull(centerSettingDto, nameof(centerSettingDto));
 
             var centerInfo = _centerService.GetCenterId();
-            // An explicit clinic replaces the current center entirely, so the office becomes null
-            // and the setting is looked up by clinic alone.
-            if (clinicId != null)
+            // An explicit clinic or office replaces the current center entirely, so the setting is
+            // looked up by the given center alone.
+            if (clinicId != null || officeId != null)
             {
-                centerInfo = new BaseCenterDto(clinicId, null);
+                centerInfo = new BaseCenterDto(clinicId, officeId);
             }
 
             if (centerSettingDto.SendSurveySms == true)

@@ -69,7 +69,7 @@ public class OfficeService : IOfficeService, IScopedDependency
             InstalmentSetting = new InstalmentSetting(),
             ParaClinicReport = paraClinicReportSetting
         };
-        await _centerSettingService.UpdateCenterSettingAsync(centerSettingDto, office.Id);
+        await _centerSettingService.UpdateCenterSettingAsync(centerSettingDto, officeId: office.Id);
 
         return office;
     }

@@ -91,7 +91,7 @@ public class CenterServiceTests(I10Fixture fx)
         Assert.False((await service.GetCenterSettingAsync()).ReceptionNeedApproval);
     }
 
-    [Fact(Skip = "ClinicDto has no Name yet (Clinics.Name is NOT NULL): REQ I10-to-002")]
+    [Fact]
     public async Task A_clinic_needs_a_known_city_and_gets_its_own_center_setting()
     {
         var office = await NewOffice();
@@ -99,19 +99,22 @@ public class CenterServiceTests(I10Fixture fx)
         var service = scope.ServiceProvider.GetRequiredService<IClinicService>();
         await Assert.ThrowsAsync<BadRequestException>(() => service.AddAsync(new ClinicDto { CityId = int.MaxValue }));
 
-        var clinic = await service.AddAsync(new ClinicDto { CityId = office.CityId });
+        var clinic = await service.AddAsync(new ClinicDto { Name = "Sina", CityId = office.CityId });
         Assert.NotNull(await scope.ServiceProvider.GetRequiredService<ICenterSettingService>().GetByClinicId(clinic.Id));
+        Assert.Equal(("Sina", "Qom"), ((await service.GetClinicAsync(clinic.Id)).Name, (await service.GetClinicAsync(clinic.Id)).CityName));
         await service.DeleteAsync(clinic.Id);
     }
 
-    [Fact(Skip = "OfficeService passes the office id as the clinic id of its setting: REQ I10-to-002")]
+    [Fact]
     public async Task An_office_gets_its_own_center_setting()
     {
         var city = (await NewOffice()).CityId;
         using var scope = Scope(null);
 
-        var office = await scope.ServiceProvider.GetRequiredService<IOfficeService>().AddAsync(new OfficeDto { Title = "Dr. Office", CityId = city });
+        var service = scope.ServiceProvider.GetRequiredService<IOfficeService>();
+        var office = await service.AddAsync(new OfficeDto { Title = "Dr. Office", CityId = city });
         Assert.NotNull(await scope.ServiceProvider.GetRequiredService<ICenterSettingService>().GetByOfficeId(office.Id));
+        Assert.Equal("Dr. Office", (await service.GetOfficeAsync(office.Id)).Title);
     }
 
     [Fact]
@@ -121,9 +124,10 @@ public class CenterServiceTests(I10Fixture fx)
         var service = scope.ServiceProvider.GetRequiredService<IContactService>();
         await Assert.ThrowsAsync<BadRequestException>(() => service.AddContactAsync(new CreateContactDto { GroupId = int.MaxValue }));
 
-        var group = await service.AddContactGroupAsync(new CreateContactGroupDto());
-        var contact = await service.AddContactAsync(new CreateContactDto { GroupId = group.Id });
+        var group = await service.AddContactGroupAsync(new CreateContactGroupDto { Title = "Labs" });
+        var contact = await service.AddContactAsync(new CreateContactDto { GroupId = group.Id, Name = "Ali" });
         Assert.True(contact.CustomId > 0);
+        Assert.Equal(("Ali", "Labs"), ((await service.GetContactByIdAsync(contact.Id)).Name, (await service.GetContactByIdAsync(contact.Id)).GroupTitle));
 
         await service.DeleteContactGroupAsync(group.Id);
         await Assert.ThrowsAsync<BadRequestException>(() => service.GetContactByIdAsync(contact.Id));
@@ -154,8 +158,9 @@ public class CenterServiceTests(I10Fixture fx)
         using var scope = Scope(office.Id);
         var service = scope.ServiceProvider.GetRequiredService<IReasonForReferenceService>();
 
-        var reason = await service.AddAsync(new ReasonForReferenceDto());
+        var reason = await service.AddAsync(new ReasonForReferenceDto { Title = "Headache" });
         Assert.True(reason.CustomId > 0);
+        Assert.Equal([reason.Id], (await service.GetReasonForReferencesAsync(null, "Headache")).Select(x => x.Id));
         using var other = Scope((await NewOffice()).Id);
         await Assert.ThrowsAsync<BadRequestException>(() => other.ServiceProvider.GetRequiredService<IReasonForReferenceService>().GetReasonForReferenceAsync(reason.Id));
 

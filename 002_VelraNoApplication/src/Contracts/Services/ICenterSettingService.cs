@@ -9,9 +9,9 @@ namespace VelraNo.Application.Contracts.Services
         Task AddCenterSettingAsync(int clinicId);
 
         /// <summary>
-        /// clinicId is optional and defaults to null.
+        /// clinicId and officeId are optional and default to null; either one names the center whose setting is saved.
         /// </summary>
-        Task UpdateCenterSettingAsync(CenterSettingDto centerSettingDto, int ?clinicId = null);
+        Task UpdateCenterSettingAsync(CenterSettingDto centerSettingDto, int ?clinicId = null, int? officeId = null);
 
         /// <summary>
         /// The async and sync reads both accept null centre info, which is their default.
