@@ -138,7 +138,7 @@ public class PrescribeDrugService : IPrescribeDrugService, IScopedDependency
 
     public async Task DeleteAsync(Application.DTOs.Requests.Center.DeleteCenterObject id)
     {
-        var model = await _context.PrescribedDrugs.FindAsync(id);
+        var model = await _context.PrescribedDrugs.FindAsync(id.Id);
         if (model == null)
         {
             throw new BadRequestException("اطلاعات داروی تجویز شده یافت نشد");

@@ -5,12 +5,15 @@ using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.CenterSetting;
 using VelraNo.Application.DTOs.Requests.Clinic;
+using VelraNo.Application.DTOs.Requests.Center;
 using VelraNo.Application.DTOs.Requests.Contact;
 using VelraNo.Application.DTOs.Requests.Gallery;
 using VelraNo.Application.DTOs.Requests.InsuranceContract;
 using VelraNo.Application.DTOs.Requests.Office;
+using VelraNo.Application.DTOs.Requests.PrescribeDrug;
 using VelraNo.Application.DTOs.Requests.ReasonForReference;
 using VelraNo.Application.Exceptions;
+using VelraNo.Application.ExternalServices.Tamin;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.RecentlyAdded;
@@ -168,5 +171,28 @@ public class CenterServiceTests(I10Fixture fx)
         service = again.ServiceProvider.GetRequiredService<IReasonForReferenceService>();
         await service.DeleteAsync(reason.Id);
         Assert.False(await service.IsExistAsync(reason.Id));
+    }
+
+    [Fact]
+    public async Task Tamin_drugs_need_its_consumption_codes_and_an_update_replaces_the_reception_drugs()
+    {
+        var user = NewUser(AppUserType.Patient);
+        var reception = await fx.SaveAsync(new Reception { Patient = new Patient { User = user }, Creator = user, ReceptionDate = DateTime.Now });
+        var doctor = await fx.SaveAsync(new Doctor { MedicalSystemCode = "9", User = NewUser(AppUserType.Doctor), Expertise = new Expertise { Title = "General" } });
+        using var scope = Scope(null, user.Id);
+        if (!await fx.Context(scope).Insurances.AnyAsync(x => x.Id == (int)Insurances.Tamin))
+            await fx.SaveAsync(new Insurance { Id = (int)Insurances.Tamin, Name = "Tamin", CenterCode = "7" });
+        var service = scope.ServiceProvider.GetRequiredService<IPrescribeDrugService>();
+        PrescribedDrugDto Drug(int consumption) => new() { InsuranceId = (int)Insurances.Tamin, DrugTitle = "Aspirin",
+            Consumption = consumption.ToString(), ConsumptionInstruction = TaminConstants.Instructions.Keys.First().ToString() };
+        var period = TaminConstants.NumberOfPeriods.Keys.First();
+        await Assert.ThrowsAsync<BadRequestException>(() => service.AddAsync(new AddPrescribeDrugDto { ReceptionId = reception.Id, Drugs = [Drug(-1)] }));
+
+        await service.AddAsync(new AddPrescribeDrugDto { ReceptionId = reception.Id, DoctorId = doctor.Id, Drugs = [Drug(period), Drug(period)] });
+        await service.UpdateAsync(new AddPrescribeDrugDto { ReceptionId = reception.Id, DoctorId = doctor.Id, Drugs = [Drug(period)] });
+        var drug = Assert.Single(await service.GetAsync(reception.Id));
+
+        await service.DeleteAsync(new DeleteCenterObject { Id = drug.Id });
+        Assert.Empty(await service.GetAsync(reception.Id));
     }
 }
