@@ -69,6 +69,9 @@ public class CenterServiceTests(I10Fixture fx)
                 .OrderBy(x => x.AutoAddAsChild).Select(x => new { x.ServiceDetailId, x.AutoAddAsChild }).ToListAsync()).Select(x => (x.ServiceDetailId, x.AutoAddAsChild)).ToList();
         }
         Assert.Equal([(parent.Id, false), (child.Id, true)], await Live());
+        var read = await service.GetInsuranceContractByIdAsync(contract.Id);
+        Assert.Equal((parent.Id, (long?)1000, 700L), (read.Services.Single().ServiceDetailId, read.Services.Single().ServiceCost, read.Services.Single().InsuranceShare));
+        Assert.Contains(await service.GetInsuranceContractsForReceptionAsync(), x => x.Id == contract.Id);
 
         request.Id = contract.Id;
         request.Services = [new() { ServiceDetailId = other.Id, InsurancePercent = 70 }];
