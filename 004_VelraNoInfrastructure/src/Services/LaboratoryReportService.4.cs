@@ -85,9 +85,9 @@ namespace VelraNo.Infrastructure.Services
 
             var wallet = reception.Patient.User.Wallets.FirstOrDefault(x => x.ClinicId == centerInfo.ClinicId && x.OfficeId == centerInfo.OfficeId);
 
-            // The debt check uses the reception's own balance, not the wallet; a negative balance
+            // The debt check uses the reception's own balance, not the wallet; a positive balance
             // blocks the report unless the center's lab setting allows printing for debtors.
-            if (reception.Balance < 0 && !center.Lab.AllowReportPrintingForDebtors)
+            if (reception.Balance > 0 && !center.Lab.AllowReportPrintingForDebtors)
                 throw new BadRequestException("بیمار به مرکز بدهکار است");
 
             ReceptionResultForLabDto result = new()
