@@ -25,7 +25,7 @@ public class TaxServiceTests(I9Fixture fx)
         setting.Accounting ??= new AccountingSettingDto();
         setting.Accounting.EconomyCode = " ";
         await settings.UpdateCenterSettingAsync(setting);
-        fx.Api.Answer(200, "[]");
+        fx.Api.Answer(200, """{"data":[]}""");
 
         await Assert.ThrowsAsync<BadRequestException>(() => tax.SendReceptionInvoicesAsync([1]));
         Assert.Empty(fx.Api.Calls);
@@ -33,8 +33,7 @@ public class TaxServiceTests(I9Fixture fx)
         setting = await settings.GetCenterSettingAsync();
         setting.Accounting.EconomyCode = "411111111111";
         await settings.UpdateCenterSettingAsync(setting);
-        // The reply is not checked here: the accounting client reads it both as an object and as a list (REQ I10-to-I3).
-        await Record.ExceptionAsync(() => tax.SendSaleFactorInvoicesAsync([int.MaxValue]));
+        await tax.SendSaleFactorInvoicesAsync([int.MaxValue]);
         Assert.Equal(("POST", "/api/tax"), (fx.Api.Calls[0].Method, fx.Api.Calls[0].Path));
     }
 }
