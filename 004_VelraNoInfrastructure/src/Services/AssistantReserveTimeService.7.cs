@@ -2,12 +2,9 @@ using Microsoft.EntityFrameworkCore;
 using System.Linq.Expressions;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Application.DTOs.Requests.AssistantShift;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
-using VelraNo.Application.DTOs.Shared;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
-using VelraNo.Domain.Enums;
 using VelraNo.Services.Dto.Requests;
 
 namespace VelraNo.Infrastructure.Services;
@@ -19,7 +16,7 @@ public partial class AssistantReserveTimeService : IAssistantReserveTimeService,
             bool throwIfNotFound = false, BaseCenterDto centerInfo = null!)
     {
         // Falls back to the current user's center when the caller passes none.
-        centerInfo ??= userServices.GetCenterId();
+        centerInfo ??= centerService.GetCenterId();
 
         var toDay = DateTime.Now.Date;
         // The upper bound is a whole date, so the last day is included in full. For example,
