@@ -1,0 +1,51 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.ReserveTimeNote;
+using VelraNo.Application.Exceptions;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.RecentlyAdded;
+
+namespace VelraNo.Tests.I7;
+
+[Collection("I7")]
+public class ReserveTimeNoteTests(I7Fixture fx)
+{
+    private async Task<Office> SavedOfficeAsync(string title) =>
+        await fx.SaveAsync(new Office { Title = title, City = new City { Name = "Kerman", State = new State { Name = "Kerman", Organization = new Organization { Name = "Health" } } } });
+
+    private async Task<ReserveTimeNote> SavedNoteAsync(Office office) =>
+        await fx.SaveAsync(new ReserveTimeNote
+        {
+            Text = "call before",
+            Creator = new User { FirstName = "Nasrin", LastName = "Test", NationalCode = Guid.NewGuid().ToString("N")[..10], UniqueId = Guid.NewGuid() },
+            ReserveTime = new DoctorReserveTime { OfficeId = office.Id, Date = new DateTime(2031, 6, 1), Time = new TimeSpan(9, 0, 0) }
+        });
+
+    [Fact]
+    public async Task DeleteAsync_removes_a_note_of_the_current_center_only()
+    {
+        var (own, other) = (await SavedOfficeAsync("own"), await SavedOfficeAsync("other"));
+        var (note, foreign) = (await SavedNoteAsync(own), await SavedNoteAsync(other));
+
+        using var scope = fx.Scope(officeId: own.Id);
+        var notes = scope.ServiceProvider.GetRequiredService<IReserveTimeNoteService>();
+        await notes.DeleteAsync(note.Id);
+        await Assert.ThrowsAsync<BadRequestException>(() => notes.DeleteAsync(foreign.Id));
+
+        Assert.False(await fx.Context(scope).ReserveTimeNotes.AnyAsync(x => x.Id == note.Id));
+        Assert.True(await fx.Context(scope).ReserveTimeNotes.AnyAsync(x => x.Id == foreign.Id));
+    }
+
+    [Fact]
+    public async Task A_note_is_refused_on_a_slot_of_another_center()
+    {
+        var (own, other) = (await SavedOfficeAsync("own"), await SavedOfficeAsync("other"));
+        var foreign = await SavedNoteAsync(other);
+
+        using var scope = fx.Scope(officeId: own.Id);
+        var notes = scope.ServiceProvider.GetRequiredService<IReserveTimeNoteService>();
+        await Assert.ThrowsAsync<BadRequestException>(() => notes.CreateAsync(new CreateReserveTimeNoteDto { ReserveTimeId = foreign.ReserveTimeId, Text = "x" }));
+        await Assert.ThrowsAsync<BadRequestException>(() => notes.UpdateAsync(new UpdateReserveTimeNoteDto { Id = foreign.Id, ReserveTimeId = foreign.ReserveTimeId, Text = "x" }));
+    }
+}
