@@ -15,6 +15,7 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
     [InlineData(typeof(ITreatmentPeriodLogService))]
     [InlineData(typeof(ITreatmentPeriodTimeServicesService))]
     [InlineData(typeof(IReserveTimeNoteService))]
+    [InlineData(typeof(IAssistantReserveTimeService))]
     public void The_service_resolves_from_the_start(Type contract)
     {
         using var scope = factory.Services.CreateScope();
