@@ -91,9 +91,10 @@ public partial class AssistantReserveTimeService : IAssistantReserveTimeService,
         // rejected.
         if (centerSetting?.EnableReserveSameTimeMultiple != true)
         {
-            // A slot counts as taken when it has a patient id or a non-empty guest mobile number.
+            // A slot counts as taken when it has a patient id or a non-empty guest mobile number,
+            // or, as the shift times give it, is marked reserved.
             var serviceTimesForGuests = centerServiceTimes
-                .Where(x => x.PatientId.HasValue || !string.IsNullOrEmpty(x.GuestMobile))
+                .Where(x => x.IsReserved || x.PatientId.HasValue || !string.IsNullOrEmpty(x.GuestMobile))
                 .Select(x => x.Time);
 
             if (reserveTimeDto.RequestTimes.Intersect(serviceTimesForGuests).Any())

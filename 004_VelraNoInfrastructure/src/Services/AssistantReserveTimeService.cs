@@ -33,6 +33,7 @@ public partial class AssistantReserveTimeService(ApplicationDbContext context, I
         var serviceDeliveryDuration = await GetAssistantVisitTime(request.AssistantId);
         var times = await GetShiftTimesAsync(new()
         {
+            AssistantId = request.AssistantId,
             CenterAssistantShiftRangeId = request.CenterAssistantShiftRangeId,
             InputDate = request.InputDate
         });
@@ -191,6 +192,7 @@ public partial class AssistantReserveTimeService(ApplicationDbContext context, I
         {
             DepartmentId = request.DepartmentId,
             AssistantId = request.AssistantId,
+            CenterAssistantShiftRangeId = request.CenterAssistantShiftRangeId,
             InputDate = request.RequestDate
         });
 
@@ -357,6 +359,7 @@ public partial class AssistantReserveTimeService(ApplicationDbContext context, I
         {
             DepartmentId = request.DepartmentId,
             AssistantId = request.AssistantId,
+            CenterAssistantShiftRangeId = request.CenterAssistantShiftRangeId,
             InputDate = request.RequestDate
         });
         var patient = await context.Patients.Include(x => x.User)
@@ -505,7 +508,7 @@ public partial class AssistantReserveTimeService(ApplicationDbContext context, I
             {
                 AssistantId = request.AssistantId,
                 CenterAssistantShiftRangeId = CenterAssistantShiftRangeId.Id,
-                Date = request.Date
+                InputDate = request.Date
             });
             if (freeTimes.Any())
             {
