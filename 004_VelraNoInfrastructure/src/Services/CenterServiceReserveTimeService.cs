@@ -29,10 +29,10 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
         var currentDay = request.InputDate.ToDayOfWeek();
 
         var doctorShiftRange = await context.CenterServiceShiftRanges.AsNoTracking()
-            .Where(x => x.DayOfWeek == currentDay && x.Services.Any(p => p.ServiceDetailId == request.ServiceDetailId))
+            .Where(x => x.Date == request.InputDate.Date && x.Services.Any(p => p.ServiceDetailId == request.ServiceDetailId))
             .Include(x => x.Services)
             .ThenInclude(x => x.ServiceDetail)
-            .FilterCenter(center)
+            .Where(x => x.CenterServiceShift.Department.ClinicId == center.ClinicId && x.CenterServiceShift.Department.OfficeId == center.OfficeId)
             .ToListAsync();
 
         var reservedTimes = await context.DoctorReserveTimes.AsNoTracking()
@@ -49,14 +49,14 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
         var date = request.InputDate.Date;
         var day = date.ToDayOfWeek();
         var times = new List<CenterServiceReserveTimeDetailResponse>();
-        var shiftRanges = doctorShiftRange.Where(x => x.DayOfWeek == day);
+        var shiftRanges = doctorShiftRange.Where(x => x.Date == date);
 
         if (!shiftRanges.Any())
         {
             result.Add(new CenterServiceReserveTimeDay
             {
                 Date = date.ToShamsi().Date,
-                Day = day.GetDisplay(),
+                Day = day.GetDisplayName(),
                 ReserveTimes = times
             });
             return new GetCenterServiceReserveTimeResponse
@@ -67,18 +67,18 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
 
         foreach (var shift in shiftRanges)
         {
-            var generateTimesResult = GenerateReserveTimes(shift.FromTime, shift.ToTime, visitTime,
-                shift.Services.FirstOrDefault(x => x.ServiceDetailId == request.ServiceDetailId)?.Capacity ?? 1,
+            var generateTimesResult = GenerateReserveTimes(shift.StartTime, shift.EndTime, visitTime,
+                1, // a shift's service row holds no capacity: one reserve per time
                 date.Date == DateTime.Today);
             var shifTimes = new List<CenterServiceReserveTimeDetailResponse>();
 
             foreach (var item in generateTimesResult)
             {
-                var reservedTime = reservedTimes.FirstOrDefault(x => x.CenterServiceShiftRangeId == shift.Id && x.Date == date && x.Time == item);
+                var reservedTime = reservedTimes.FirstOrDefault(x => x.CenterServiceShiftRangeId == shift.Id && x.Date == date && x.Time == item.Time);
                 shifTimes.Add(new CenterServiceReserveTimeDetailResponse
                 {
                     Id = reservedTime?.Id,
-                    Time = item,
+                    Time = item.Time,
                     Comment = reservedTime?.Comment,
                     PatientName = reservedTime?.Patient?.GetFullName(),
                     PatientMobile = reservedTime?.Patient?.SmsPhone,
@@ -128,7 +128,7 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
         result.Add(new CenterServiceReserveTimeDay
         {
             Date = date.ToShamsi().Date,
-            Day = day.GetDisplay(),
+            Day = day.GetDisplayName(),
             ReserveTimes = times
         });
         return new GetCenterServiceReserveTimeResponse
@@ -420,27 +420,16 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
     {
         var centerInfo = centerService.GetCenterId();
 
-        var serviceDelivery = await context.ServiceDeliveryTimes
-            .Include(x => x.CenterTimeSetting)
+        // The center's own delivery time of the service; the center setting's when it has none.
+        var deliveryDuration = await context.CenterServiceDetails
             .Where(x => x.ServiceDetailId == serviceDetailId)
             .FilterCenter(centerInfo)
+            .Select(x => x.DeliveryDurationInMinutes)
             .FirstOrDefaultAsync();
 
-        if (serviceDelivery?.CenterTimeSetting != null)
+        if (deliveryDuration > 0)
         {
-            return serviceDelivery.CenterTimeSetting.HowManyMinutesToVisit;
-        }
-
-        var serviceDetail = await context.ServiceDetails
-            .Include(x => x.Service)
-            .ThenInclude(x => x!.Category)
-            .Where(x => x.Id == serviceDetailId)
-            .FilterCenter(centerInfo)
-            .FirstOrDefaultAsync();
-
-        if (serviceDetail?.Service?.Category != null && serviceDetail.Service.Category.ServiceCategoryType != ServiceCategoryType.ForPatient)
-        {
-            return centerSettingService.GetCenterSetting(centerInfo)?.HowManyMinutesToVisitFortNonPatientService ?? 10;
+            return deliveryDuration;
         }
 
         return centerSettingService.GetCenterSetting(centerInfo)?.HowManyMinutesToVisitForPatientService ?? 5;
@@ -450,16 +439,16 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
     {
         var centerInfo = centerService.GetCenterId();
 
-        var services = await context.ServiceDetails
-            .Include(x=>x.Department)
-            .Where(x => x.DepartmentId == request.DepartmentId && x.Department!.DepartmentType == DepartmentType.Show)
+        // The center's services of the department's service groups, at the center's cost.
+        var services = await context.CenterServiceDetails
+            .Where(x => context.DepartmentServiceDetailGroups.Any(g => g.DepartmentId == request.DepartmentId && g.ServiceDetailGroupId == x.ServiceDetail.GroupId))
             .FilterCenter(centerInfo)
             .Select(g => new GetServicesForReserveTimeDto
             {
-                Id = g.Id,
-                Title = g.ServiceDetailFullName,
-                Price = g.Price,
-                IsActive = g.IsActive
+                Id = g.ServiceDetailId,
+                Title = g.ServiceDetail.Title,
+                Price = g.ServiceCost,
+                IsActive = !g.IsDelete
             })
             .ToListAsync();
 
@@ -474,10 +463,10 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
         var currentDay = request.InputDate.ToDayOfWeek();
 
         var doctorShiftRange = await context.CenterServiceShiftRanges.AsNoTracking()
-            .Where(x => x.DayOfWeek == currentDay && x.Services.Any(p => p.ServiceDetailId == request.ServiceDetailId))
+            .Where(x => x.Date == request.InputDate.Date && x.Services.Any(p => p.ServiceDetailId == request.ServiceDetailId))
             .Include(x => x.Services)
             .ThenInclude(x => x.ServiceDetail)
-            .FilterCenter(center)
+            .Where(x => x.CenterServiceShift.Department.ClinicId == center.ClinicId && x.CenterServiceShift.Department.OfficeId == center.OfficeId)
             .ToListAsync();
 
         var reservedTimes = await context.DoctorReserveTimes.AsNoTracking()
@@ -491,7 +480,7 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
 
         var date = request.InputDate.Date;
         var day = date.ToDayOfWeek();
-        var shiftRanges = doctorShiftRange.Where(x => x.DayOfWeek == day);
+        var shiftRanges = doctorShiftRange.Where(x => x.Date == date);
         var result = new List<GetFreeTimesForReserveTimeDto>();
         var generateTimesFinalResult = new List<GetFreeTimesForReserveTimeDto>();
 
@@ -502,8 +491,8 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
         
         foreach (var shift in shiftRanges)
         {
-            var generateTimesResult = GenerateReserveTimes(shift.FromTime, shift.ToTime, visitTime,
-                shift.Services.FirstOrDefault(x => x.ServiceDetailId == request.ServiceDetailId)?.Capacity ?? 1,
+            var generateTimesResult = GenerateReserveTimes(shift.StartTime, shift.EndTime, visitTime,
+                1, // a shift's service row holds no capacity: one reserve per time
                 date.Date == DateTime.Today);
            
 
@@ -571,10 +560,10 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
         var currentDay = request.InputDate.ToDayOfWeek();
 
         var doctorShiftRange = await context.CenterServiceShiftRanges.AsNoTracking()
-            .Where(x => x.DayOfWeek == currentDay && x.Services.Any(p => p.ServiceDetailId == request.ServiceDetailId))
+            .Where(x => x.Date == request.InputDate.Date && x.Services.Any(p => p.ServiceDetailId == request.ServiceDetailId))
             .Include(x => x.Services)
             .ThenInclude(x => x.ServiceDetail)
-            .FilterCenter(center)
+            .Where(x => x.CenterServiceShift.Department.ClinicId == center.ClinicId && x.CenterServiceShift.Department.OfficeId == center.OfficeId)
             .ToListAsync();
 
         var reservedTimes = await context.DoctorReserveTimes.AsNoTracking()
@@ -588,7 +577,7 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
 
         var date = request.InputDate.Date;
         var day = date.ToDayOfWeek();
-        var shiftRanges = doctorShiftRange.Where(x => x.DayOfWeek == day);
+        var shiftRanges = doctorShiftRange.Where(x => x.Date == date);
         var result = new List<GetFreeTimesForReserveTimeDto>();
         var generateTimesFinalResult = new List<GetFreeTimesForReserveTimeDto>();
 
@@ -600,7 +589,7 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
         foreach (var shift in shiftRanges)
         {
             var generateTimesResult = GenerateReserveTimes(shift.StartTime, shift.EndTime, visitTime,
-                shift.Services.FirstOrDefault(x => x.ServiceDetailId == request.ServiceDetailId)?.Capacity ?? 1,
+                1, // a shift's service row holds no capacity: one reserve per time
                 date.Date == DateTime.Today);
 
 
@@ -670,5 +659,22 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
         return centerInfo.ClinicId != null
             ? await context.CenterSettings.AsNoTracking().Include(x => x.Clinic).FirstOrDefaultAsync(x => x.ClinicId == centerInfo.ClinicId) ?? new CenterSetting()
             : await context.CenterSettings.AsNoTracking().Include(x => x.Office).FirstOrDefaultAsync(x => x.OfficeId == centerInfo.OfficeId) ?? new CenterSetting();
+    }
+
+    /// <summary>
+    /// The times from start, one visit apart, whose visit ends by end, each capacity times; on today only those not passed.
+    /// </summary>
+    private static List<(TimeSpan Time, int Place)> GenerateReserveTimes(TimeSpan start, TimeSpan end, int visitTime, int capacity, bool isToday)
+    {
+        var times = new List<(TimeSpan Time, int Place)>();
+        for (var time = start; visitTime > 0 && time.Add(TimeSpan.FromMinutes(visitTime)) <= end; time = time.Add(TimeSpan.FromMinutes(visitTime)))
+        {
+            if (isToday && time < DateTime.Now.TimeOfDay)
+                continue;
+            for (var place = 1; place <= capacity; place++)
+                times.Add((time, place));
+        }
+
+        return times;
     }
 }

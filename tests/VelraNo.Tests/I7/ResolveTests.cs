@@ -16,6 +16,7 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
     [InlineData(typeof(ITreatmentPeriodTimeServicesService))]
     [InlineData(typeof(IReserveTimeNoteService))]
     [InlineData(typeof(IAssistantReserveTimeService))]
+    [InlineData(typeof(ICenterServiceReserveTimeService))]
     public void The_service_resolves_from_the_start(Type contract)
     {
         using var scope = factory.Services.CreateScope();
