@@ -48,4 +48,25 @@ public class ReserveTimeNoteTests(I7Fixture fx)
         await Assert.ThrowsAsync<BadRequestException>(() => notes.CreateAsync(new CreateReserveTimeNoteDto { ReserveTimeId = foreign.ReserveTimeId, Text = "x" }));
         await Assert.ThrowsAsync<BadRequestException>(() => notes.UpdateAsync(new UpdateReserveTimeNoteDto { Id = foreign.Id, ReserveTimeId = foreign.ReserveTimeId, Text = "x" }));
     }
+
+    [Fact]
+    public async Task A_note_is_written_by_the_current_user_edited_under_the_editor_and_listed_with_its_slot()
+    {
+        var office = await SavedOfficeAsync("own");
+        var slot = (await SavedNoteAsync(office)).ReserveTimeId;
+        var (writer, editor) = (await fx.SaveAsync(new User { FirstName = "Arash", LastName = "Writer", NationalCode = Guid.NewGuid().ToString("N")[..10], UniqueId = Guid.NewGuid() }),
+            await fx.SaveAsync(new User { FirstName = "Babak", LastName = "Editor", NationalCode = Guid.NewGuid().ToString("N")[..10], UniqueId = Guid.NewGuid() }));
+
+        int id;
+        using (var scope = fx.Scope(writer.Id, office.Id))
+            id = (await scope.ServiceProvider.GetRequiredService<IReserveTimeNoteService>().CreateAsync(new CreateReserveTimeNoteDto { ReserveTimeId = slot, Text = "bring the scan" }))!.Id;
+        using (var scope = fx.Scope(editor.Id, office.Id))
+        {
+            var notes = scope.ServiceProvider.GetRequiredService<IReserveTimeNoteService>();
+            await notes.UpdateAsync(new UpdateReserveTimeNoteDto { Id = id, ReserveTimeId = slot, Text = "bring both scans" });
+            var listed = (await notes.GetAsync(slot)).Single(x => x.Id == id);
+            Assert.Equal(("bring both scans", editor.Id, "Babak Editor"), (listed.Text, listed.CreatorId, listed.CreatorFullName));
+            Assert.Equal(2, (await notes.GetAsync(slot)).Count());
+        }
+    }
 }
