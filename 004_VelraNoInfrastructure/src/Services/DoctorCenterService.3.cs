@@ -88,8 +88,6 @@ public partial class DoctorCenterService : IDoctorCenterService, IScopedDependen
 							ServiceDetailCode = x.ServiceDetail.NationalCode,
 							ServiceDetailAmount = x.ServiceCost,
 							ServiceDetailVat = x.ServiceDetail.TaxInfo?.ValueAddedPercent,
-							ServicesDetailStatusType = x.ServicesDetailStatusType,
-							ServicesDetailReleaseStatusType = x.ServicesDetailReleaseStatusType,
 							DrCenterServiceDetailFinancialAmount = drCenterServiceDetails.FirstOrDefault(dr => dr.ServiceDetailId == x.ServiceDetailId)!.DoctorFinancialAmount,
 							DrCenterServiceDetailFinancialPercent = drCenterServiceDetails.FirstOrDefault(dr => dr.ServiceDetailId == x.ServiceDetailId)!.DoctorFinancialPercent,
 							DrCenterServiceDetailHolidayFinancialAmount = drCenterServiceDetails.FirstOrDefault(dr => dr.ServiceDetailId == x.ServiceDetailId)!.HolidayDoctorFinancialAmount,
@@ -107,8 +105,6 @@ public partial class DoctorCenterService : IDoctorCenterService, IScopedDependen
 							InsuranceFundName = x.InsuranceFunds?.Name,
 							InsuranceName = x.InsuranceFunds?.Insurance?.Name,
 							IsTooth = x.Teeth.Any(),
-							Favorite = x.Favorite,
-							TariffPriceUnit = (TariffPriceUnit)x.TariffPriceUnit,
 						})
 						.DistinctBy(x => x.ServiceDetailId)
 						.ToList();

@@ -64,7 +64,7 @@ public partial class PatientService : IPatientService, IScopedDependency
             ReceptionCustomId = p.CustomId,
             VisitDate = p.ReceptionDate,
             Drugs = p.PrescribedDrugs?.Select(x => x.DrugTitle),
-            Laboratories = p.PrescribedLaboratories?.Select(x => x.Title),
+            Laboratories = p.PrescribedLaboratories?.Select(x => x.LoincCode),
             VisitNotes = p.VisitNotes?.Select(x => new GetVisitSummaryResponse.VisitNoteDto
             {
                 Text = x.Text,

@@ -35,6 +35,8 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
     [InlineData(typeof(IUserRoleService))]
     [InlineData(typeof(ISecretaryService))]
     [InlineData(typeof(IAssistantService))]
+    [InlineData(typeof(IDoctorCenterService))]
+    [InlineData(typeof(IDoctorService))]
     public void The_service_resolves_from_the_start_container(Type contract)
     {
         using var scope = factory.Services.CreateScope();
