@@ -120,7 +120,7 @@ namespace VelraNo.Infrastructure.Services
                         OfficeId = centerInfo.OfficeId,
                         PatientId = patient.Id,
                         GroupId = request.Patient.GroupId
-                    });
+                    }, useTransaction: false);
 
                 //Add Log
                 await log.AddLogsAsync(new AddLogDto()
