@@ -29,8 +29,10 @@ public class CouponService : ICouponService, IScopedDependency
     {
         var centerDto = _centerService.GetCenterId();
 
-        var scores = await _context.ReceptionScores
-            .Where(x => x.PatientId == patientId && x.ReceptionDone&&!x.IsAllowedToSpend)
+        // The scores are the receptions' own: a kept reception (not temporary, not revoked) whose
+        // score is not spent yet still has it to spend.
+        var scores = await _context.Receptions
+            .Where(x => x.PatientId == patientId && !x.IsTemporary && !x.IsDelete && !x.IsScoreSpent)
             .Select(x => new ReceptionScoreModel
             {
                 Id = x.Id,
@@ -48,7 +50,7 @@ public class CouponService : ICouponService, IScopedDependency
             return;
 
         var spentIds = scores
-            .Where(x => x.IsScoreSpent)
+            .Where(x => !x.IsScoreSpent)
             .Select(x=>x.Id)
             .ToList();
 
@@ -64,23 +66,25 @@ public class CouponService : ICouponService, IScopedDependency
         {
             var couponCode = GenerateCouponCode();
 
-            var couponCodesList = new List<CouponCode>();
+            var couponCodesList = new List<Coupon>();
 
             for (var i = 0; i < setting.CouponCount; i++)
             {
-                var couponCodes = new CouponCode
+                var couponCodes = new Coupon
                 {
                     PatientId = patientId,
                     Code = couponCode,
-                    IsUsed = false,
-                    SettingId = setting.Id
+                    IsSpent = false,
+                    CouponSettingId = setting.Id,
+                    DiscountPercent = setting.DiscountPercent
                 };
+                couponCodes.SetCenter(centerDto);
 
                 couponCodesList.Add(couponCodes);
             }
-            await _context.CouponCodes.AddRangeAsync(couponCodesList);
+            await _context.Coupons.AddRangeAsync(couponCodesList);
 
-            await _context.ReceptionScores
+            await _context.Receptions
                 .Where(x => spentIds.Contains(x.Id))
                 .ExecuteUpdateAsync(x => x.SetProperty(p => p.IsScoreSpent, true));
 

@@ -3,7 +3,6 @@ using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests;
 using VelraNo.Application.DTOs.Requests.Accounting;
 using VelraNo.Application.DTOs.Requests.CenterSetting;
-using VelraNo.Application.Enums.Accounting;
 using VelraNo.Domain.Entities;
 using Microsoft.EntityFrameworkCore;
 

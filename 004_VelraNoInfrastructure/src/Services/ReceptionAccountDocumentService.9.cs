@@ -1,4 +1,5 @@
 using VelraNo.Application.Contracts.Services.Common;
+using VelraNo.Application.DTOs.Requests.Accounting;
 
 namespace VelraNo.Infrastructure.Services;
 

@@ -4,7 +4,6 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Accounting;
 using VelraNo.Application.DTOs.Requests.ReceptionAccountDocument;
-using VelraNo.Application.DTOs.Responses.ReceptionDebtSettlement;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 using DeleteAccountDocumentModel = VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingDeleteAccountDocumentModel;
