@@ -21,6 +21,8 @@ public class ResolveTests(I5Fixture fixture)
     [InlineData(typeof(IReceptionResultService))]
     [InlineData(typeof(IReceptionServiceGroupService))]
     [InlineData(typeof(IWaitingVisitService))]
+    [InlineData(typeof(IWalletService))]
+    [InlineData(typeof(ICouponService))]
     public void The_service_resolves_from_the_start_container(Type contract)
     {
         using var scope = fixture.Factory.Services.CreateScope();
