@@ -23,6 +23,7 @@ public class ResolveTests(I5Fixture fixture)
     [InlineData(typeof(IWaitingVisitService))]
     [InlineData(typeof(IWalletService))]
     [InlineData(typeof(ICouponService))]
+    [InlineData(typeof(IReceptionServiceGroupServiceService))]
     public void The_service_resolves_from_the_start_container(Type contract)
     {
         using var scope = fixture.Factory.Services.CreateScope();

@@ -1,0 +1,35 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.ReceptionServiceGroupService;
+using VelraNo.Application.Exceptions;
+using VelraNo.Domain.Entities;
+
+namespace VelraNo.Tests.I5;
+
+/// <summary>The services of a reception service group, through the start's container on I5's own database.</summary>
+[Collection("I5")]
+public class ReceptionServiceGroupServiceServiceTests(I5Fixture fixture)
+{
+    [Fact]
+    public async Task A_groups_services_are_replaced_toggled_and_deleted_and_an_unknown_service_is_refused()
+    {
+        var group = await fixture.SaveAsync(new ReceptionServiceGroup { Name = "Check-up" });
+        var first = await fixture.SaveAsync(new ServiceDetail { Title = "Visit" });
+        var second = await fixture.SaveAsync(new ServiceDetail { Title = "Blood test" });
+        using var scope = fixture.Scope();
+        var service = scope.ServiceProvider.GetRequiredService<IReceptionServiceGroupServiceService>();
+
+        await service.UpdateAsync(new CreateReceptionServiceGroupServiceDto { GroupId = group.Id, ServiceDetailIds = [first.Id] });
+        await service.UpdateAsync(new CreateReceptionServiceGroupServiceDto { GroupId = group.Id, ServiceDetailIds = [first.Id, second.Id] });
+        var rows = (await service.GetAsync(group.Id)).ToList();
+        Assert.Equal(["Blood test", "Visit"], rows.Select(x => x.ServiceDetailName).Order());
+
+        await service.ToggleAsync(rows[0].Id);
+        Assert.Single(await service.GetAsync(group.Id), x => x.IsDelete);
+        await service.DeleteAsync(rows[0].Id);
+        Assert.Single(await service.GetAsync(group.Id));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.UpdateAsync(new CreateReceptionServiceGroupServiceDto { GroupId = group.Id, ServiceDetailIds = [int.MaxValue] }));
+        Assert.Single(await service.GetAsync(group.Id));
+    }
+}
