@@ -4,6 +4,7 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.ReceptionServiceGroupService;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.CenterService;
 
 namespace VelraNo.Tests.I5;
 
@@ -31,5 +32,21 @@ public class ReceptionServiceGroupServiceServiceTests(I5Fixture fixture)
         Assert.Single(await service.GetAsync(group.Id));
         await Assert.ThrowsAsync<BadRequestException>(() => service.UpdateAsync(new CreateReceptionServiceGroupServiceDto { GroupId = group.Id, ServiceDetailIds = [int.MaxValue] }));
         Assert.Single(await service.GetAsync(group.Id));
+    }
+
+    [Fact]
+    public async Task The_select_list_offers_the_groups_services_of_the_contract_priced_and_refuses_an_unknown_contract()
+    {
+        var contract = await fixture.SaveAsync(new InsuranceContract { MainCenterTariff = new CenterTariff { Title = "Base" }, StartDate = DateTime.Today, EndDate = DateTime.Today.AddYears(1) });
+        var group = await fixture.SaveAsync(new ReceptionServiceGroup { Name = "Dental" });
+        var detail = await fixture.SaveAsync(new CenterServiceDetail { ServiceDetail = new ServiceDetail { Title = "Filling" }, InsuranceContractId = contract.Id, ServiceCost = 90000 });
+        using var scope = fixture.Scope();
+        var service = scope.ServiceProvider.GetRequiredService<IReceptionServiceGroupServiceService>();
+        await service.UpdateAsync(new CreateReceptionServiceGroupServiceDto { GroupId = group.Id, ServiceDetailIds = [detail.ServiceDetailId] });
+
+        var item = Assert.Single(await service.GetSelectListAsync(new GetReceptionServiceGroupServiceParams { GroupId = group.Id, InsuranceContractId = contract.Id, TaminSrvCodes = [] }));
+        Assert.Equal((await service.GetAsync(group.Id)).Single().Id, item.Id);
+        Assert.Equal(90000, item.ServiceCost);
+        await Assert.ThrowsAsync<BadRequestException>(() => service.GetSelectListAsync(new GetReceptionServiceGroupServiceParams { GroupId = group.Id, InsuranceContractId = int.MaxValue, TaminSrvCodes = [] }));
     }
 }
