@@ -18,6 +18,8 @@ public class PatientMappingProfile : Profile
         CreateMap<Patient, SinglePatientResponse>()
             .ForMember(d => d.NationalCode, o => o.MapFrom(s => s.User.NationalCode));
 
+        CreateMap<VitalSign, GetVisitSummaryResponse.VitalSignDto>();
+
         CreateMap<PatientDbSelect, PatientListResponse>()
             .ForMember(d => d.Id, o => o.MapFrom(s => s.Patient.Id))
             .ForMember(d => d.CustomId, o => o.Ignore())

@@ -2,12 +2,18 @@ using AutoMapper;
 using VelraNo.Application.DTOs.Requests.CenterServiceMaterial;
 using VelraNo.Application.DTOs.Requests.Factor;
 using VelraNo.Application.DTOs.Requests.Material;
+using VelraNo.Application.DTOs.Requests.MaterialCustomCode;
+using VelraNo.Application.DTOs.Requests.MaterialGroup;
+using VelraNo.Application.DTOs.Requests.MaterialPacks;
+using VelraNo.Application.DTOs.Requests.MaterialUnitType;
+using VelraNo.Application.DTOs.Requests.WareHouse;
 using VelraNo.Application.DTOs.Requests.MaterialInsuranceAmount;
 using VelraNo.Application.DTOs.Requests.Pharmacy;
 using VelraNo.Application.DTOs.Requests.WareHouseTransfer;
 using VelraNo.Application.DTOs.Responses;
 using VelraNo.Application.DTOs.Responses.Material;
 using VelraNo.Application.DTOs.Responses.MaterialInsuranceAmount;
+using VelraNo.Application.DTOs.Responses.WareHouse;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Domain.Entities.MaterialSale;
@@ -41,6 +47,22 @@ public class WareHouseMappingProfile : Profile
             .ForMember(d => d.SalePrice, o => o.MapFrom(s => s.Material.SalePrice ?? 0))
             .ForMember(d => d.ExpireDates, o => o.Ignore());
         CreateMap<WareHouseMaterials, GetDepartmentMaterialResponse>();
+
+        CreateMap<AddWareHouseTransactionDto, WarehouseTransaction>();
+        CreateMap<CreateWareHouseDto, Warehouse>();
+        CreateMap<EditWareHouseDto, Warehouse>();
+        CreateMap<Warehouse, WareHouseResponse>();
+        CreateMap<AddMaterialGroupDto, MaterialGroup>();
+        CreateMap<EditMaterialGroupDto, MaterialGroup>();
+        CreateMap<MaterialGroup, GetMaterialGroupResponse>();
+        CreateMap<CreateMaterialUnitTypeRequest, MaterialUnitType>();
+        CreateMap<UpdateMaterialUnitTypeRequest, MaterialUnitType>();
+        CreateMap<MaterialUnitType, GetMaterialUnitTypeResponse>();
+        CreateMap<AddMaterialCustomCodeDto, MaterialCustomCode>();
+        CreateMap<UpdateMaterialCustomCodeDto, MaterialCustomCode>();
+        CreateMap<CreateMaterialPackRequest, MaterialPack>();
+        CreateMap<UpdateMaterialPackRequest, MaterialPack>();
+        CreateMap<MaterialPack, GetMaterialPackByIdResponse>();
 
         CreateMap<UpdateCenterServiceMaterialDto, CenterServiceMaterial>();
 

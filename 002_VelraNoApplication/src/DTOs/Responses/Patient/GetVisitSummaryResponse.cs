@@ -4,20 +4,22 @@ namespace VelraNo.Application.DTOs.Responses.Patient;
 
 public class GetVisitSummaryResponse
 {
-    public int DoctorId { get; set; }
+    public int? DoctorId { get; set; }
     public string? Comment { get; set; }
     public string DoctorFullName { get; set; }
     public int ReceptionId { get; set; }
     public int? ReceptionCustomId { get; set; }
-    public DateTime? VisitDate { get; set; }
+    public DateTime VisitDate { get; set; }
     public IEnumerable<string> Drugs { get; set; }
     public IEnumerable<string> Laboratories { get; set; }
     public IEnumerable<VisitNoteDto> VisitNotes { get; set; }
+    public VitalSignDto VitalSign { get; set; }
+    public List<TextLaboratoryDto> TextLaboratories { get; set; }
 
     public class TextLaboratoryDto
     {
         public string Title { get; set; }
-        public int[] Values { get; set; }
+        public List<TextLaboratoryListDto> Values { get; set; } = [];
     }
 
     public class TextLaboratoryListDto
@@ -34,5 +36,20 @@ public class GetVisitSummaryResponse
 
     public class VitalSignDto
     {
+        public float? Height { get; set; }
+        public float? Weight { get; set; }
+        public float? BMI { get; set; }
+        public float? BloodPressure { get; set; }
+        public float? SysBP { get; set; }
+        public float? DiasBP { get; set; }
+        public int? Pulse { get; set; }
+        public float? BodyTemperature { get; set; }
+        public int? BreathingRate { get; set; }
+        public int? BloodGlucose { get; set; }
+        public int? Triglyceride { get; set; }
+        public float? AroundTheHead { get; set; }
+        public int? Waist { get; set; }
+        public DateTime VitalSignDate { get; set; }
+        public DateTime CreateDate { get; set; }
     }
 }
