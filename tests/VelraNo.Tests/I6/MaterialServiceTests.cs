@@ -26,6 +26,30 @@ public class MaterialServiceTests(I6Fixture fx)
     }
 
     [Fact]
+    public async Task A_material_is_added_to_the_center_with_its_custom_id_edited_and_listed_with_its_group_and_inventory()
+    {
+        var (office, warehouse, _) = await NewStockAsync("Unused");
+        var unit = await fx.SaveAsync(new MaterialUnitType { Title = "Pack", OfficeId = office.Id });
+        var sub = await fx.SaveAsync(new MaterialUnitType { Title = "Strip", ParentId = unit.Id, OfficeId = office.Id });
+        var group = await fx.SaveAsync(new MaterialGroup { Title = "Dressings" });
+        using var scope = fx.Scope(officeId: office.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IMaterialService>();
+
+        var added = await service.AddAsync(new CreateMaterialDto { Name = "Plaster", MaterialGroupId = group.Id, MaterialUnitTypeId = unit.Id, SubUnitTypeId = sub.Id, CustomId = 77, SalePrice = 90 });
+        await fx.SaveAsync(new WareHouseMaterials { WarehouseId = warehouse.Id, MaterialId = added.Id, InventoryCount = 5 });
+        await service.UpdateAsync(new EditMaterialDto { Id = added.Id, Name = "Plaster roll", MaterialGroupId = group.Id, MaterialUnitTypeId = unit.Id, SalePrice = 95 });
+
+        Assert.Equal((office.Id, 77), (added.OfficeId, Assert.Single(added.CustomIds).CustomId));
+        var listed = Assert.Single(await service.GetMaterialsAsync("roll"));
+        Assert.Equal(("Plaster roll", "Dressings", 5m), (listed.Name, listed.MaterialGroupName, listed.InventoryCount));
+        Assert.Equal(95, (await service.GetMaterialAsync(added.Id)).SalePrice);
+        await Assert.ThrowsAsync<BadRequestException>(() =>
+            service.AddAsync(new CreateMaterialDto { Name = "Odd", MaterialGroupId = group.Id, MaterialUnitTypeId = sub.Id, SubUnitTypeId = unit.Id }));
+        await Assert.ThrowsAsync<BadRequestException>(() =>
+            service.AddAsync(new CreateMaterialDto { Name = "Odd", MaterialGroupId = group.Id + 1000, MaterialUnitTypeId = unit.Id }));
+    }
+
+    [Fact]
     public async Task The_sale_price_is_read_and_changed_in_the_center_and_a_zero_price_is_refused()
     {
         var (office, _, material) = await NewStockAsync("Gauze");
