@@ -29,6 +29,28 @@ public class MaterialInsuranceAmountServiceTests(I6Fixture fx)
     }
 
     [Fact]
+    public async Task A_tariff_is_added_once_per_material_and_insurer_edited_and_read_with_the_material_price()
+    {
+        var (office, existing) = await NewAmountAsync(300);
+        var insurer = await fx.SaveAsync(new Insurance { Name = "Salamat", CenterCode = "I-4" });
+        using var scope = fx.Scope(officeId: office.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IMaterialInsuranceAmountService>();
+        AddMaterialInsuranceAmountDto Tariff(int insuranceId) => new()
+        {
+            MaterialId = existing.MaterialId, InsuranceId = insuranceId, PaymentMethod = ComputingDoctorServiceAmountType.PercentOfAmount, InsurancePercent = 70
+        };
+
+        var added = await service.AddAsync(Tariff(insurer.Id));
+        await service.UpdateAsync(new UpdateMaterialInsuranceAmountDto { Id = added.Id, MaterialId = existing.MaterialId, InsuranceId = insurer.Id, PaymentMethod = ComputingDoctorServiceAmountType.FixedAmount, InsuranceFixedAmount = 120 });
+
+        var read = await service.GetByIdAsync(added.Id);
+        Assert.Equal((office.Id, "Serum", "Salamat", 300m, 120L), (added.OfficeId, read.MaterialName, read.InsuranceName, read.Price, read.InsuranceFixedAmount));
+        Assert.Equal([existing.Id, added.Id], (await service.GetAsync(new GetMaterialInsuranceAmountDto { Name = "Ser" })).Select(x => x.Id).Order());
+        await Assert.ThrowsAsync<BadRequestException>(() => service.AddAsync(Tariff(insurer.Id)));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.AddAsync(Tariff(insurer.Id + 1000)));
+    }
+
+    [Fact]
     public async Task The_price_splits_between_the_insurer_the_supplementary_insurer_on_the_remainder_and_the_patient()
     {
         var (office, amount) = await NewAmountAsync(250);
