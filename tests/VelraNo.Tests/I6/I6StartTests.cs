@@ -17,5 +17,8 @@ public class I6StartTests(WebApplicationFactory<Program> factory) : IClassFixtur
         Assert.IsType<MaterialService>(scope.ServiceProvider.GetRequiredService<IMaterialService>());
         Assert.IsType<CenterServiceMaterialService>(scope.ServiceProvider.GetRequiredService<ICenterServiceMaterialService>());
         Assert.IsType<MaterialInsuranceAmountService>(scope.ServiceProvider.GetRequiredService<IMaterialInsuranceAmountService>());
+        Assert.IsType<WareHouseAccountDocumentService>(scope.ServiceProvider.GetRequiredService<IWareHouseAccountDocumentService>());
+        Assert.IsType<PharmacyFactorService>(scope.ServiceProvider.GetRequiredService<IPharmacyFactorService>());
+        Assert.IsType<WareHouseTransferService>(scope.ServiceProvider.GetRequiredService<IWareHouseTransferService>());
     }
 }
