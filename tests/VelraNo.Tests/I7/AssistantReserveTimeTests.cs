@@ -9,6 +9,7 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Infrastructure.Services;
 
 namespace VelraNo.Tests.I7;
 
@@ -67,6 +68,8 @@ public class AssistantReserveTimeTests(I7Fixture fx)
         Assert.Equal([false, true, false, false], times.Select(x => x.IsReserved));
         Assert.True((await reserves.GetServiceDeviceFreeTimesAsync(new GetAssistantFreeTimesParams { AssistantId = s.Assistant.Id, Date = Day })).Single().IsReserved);
         Assert.Equal([s.Assistant.Id], (await reserves.GetAssistantsForReserveTimeAsync(new GetAssistantForReserveTimeParams { DepartmentId = s.Department.Id })).Select(x => x.Id));
+        var day = (await ((AssistantReserveTimeService)reserves).GetCenterAssistantFreeReserveTimes(new GetCenterFreeTimesParams { AssistantId = s.Assistant.Id, Date = Day, ShowMonthCount = 120 }, centerInfo: new(null, s.Office.Id))).Single();
+        Assert.Equal([false, true, false, false], day.FreeTimes.Select(x => x.ReservedBefore));
     }
 
     [Fact]
