@@ -62,14 +62,19 @@ public class AssistantReserveTimeTests(I7Fixture fx)
         await reserves.ReserveTimeAsync(Reserve(s, 20));
         await Assert.ThrowsAsync<BadRequestException>(() => reserves.ReserveTimeAsync(Reserve(s, 20)));
         await Assert.ThrowsAsync<BadRequestException>(() => reserves.ReserveTimeAsync(Reserve(s, 10)));
+        var guest = Reserve(s, 40);
+        (guest.PatientId, guest.GuestFirstName, guest.GuestLastName, guest.GuestMobile) = (null, "Sara", "Guest", "09120000000");
+        await Assert.ThrowsAsync<BadRequestException>(() => reserves.ReserveTimeAsync(guest));
+        guest.GuestNationalCode = "0012345678";
+        await reserves.ReserveTimeAsync(guest);
 
         var times = (await reserves.GetReserveTimesAsync(new GetAssistantReserveTimeParams { AssistantId = s.Assistant.Id, CenterAssistantShiftRangeId = s.Range.Id, InputDate = Day })).Days.Single().ReserveTimes;
         Assert.Equal([8 * 60, 8 * 60 + 20, 8 * 60 + 40, 9 * 60], times.Select(x => (int)x.Time.TotalMinutes));
-        Assert.Equal([false, true, false, false], times.Select(x => x.IsReserved));
+        Assert.Equal([false, true, true, false], times.Select(x => x.IsReserved));
         Assert.True((await reserves.GetServiceDeviceFreeTimesAsync(new GetAssistantFreeTimesParams { AssistantId = s.Assistant.Id, Date = Day })).Single().IsReserved);
         Assert.Equal([s.Assistant.Id], (await reserves.GetAssistantsForReserveTimeAsync(new GetAssistantForReserveTimeParams { DepartmentId = s.Department.Id })).Select(x => x.Id));
         var day = (await ((AssistantReserveTimeService)reserves).GetCenterAssistantFreeReserveTimes(new GetCenterFreeTimesParams { AssistantId = s.Assistant.Id, Date = Day, ShowMonthCount = 120 }, centerInfo: new(null, s.Office.Id))).Single();
-        Assert.Equal([false, true, false, false], day.FreeTimes.Select(x => x.ReservedBefore));
+        Assert.Equal([false, true, true, false], day.FreeTimes.Select(x => x.ReservedBefore));
     }
 
     [Fact]
