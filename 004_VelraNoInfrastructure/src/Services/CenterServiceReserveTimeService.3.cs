@@ -1,22 +1,13 @@
 using AutoMapper;
-using VelraNo.Application.Contracts.MessageBrokers;
-using VelraNo.Application.Contracts.Persistence;
-using VelraNo.Application.Contracts.Persistence.Repositories;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
-using VelraNo.Application.DTOs.Requests.ReserveTime.Shared;
-using VelraNo.Application.DTOs.Responses.Queue.Shared;
 using VelraNo.Domain.Entities;
-using VelraNo.Shared.Helpers;
-using VelraNo.Shared.Helpers.Time;
 using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.DTOs.Requests.AlbenorLog;
-using VelraNo.Application.DTOs.Responses.Shared;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Extensions;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Shared.Helpers.Extentions;
 using LicenseManager.Services.Services;
 using VelraNo.Application.DTOs.Requests.Sms;
 
@@ -30,7 +21,7 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
     {
         // Only visits with a ServiceDetailId are found here; any other id is reported as not
         // found, the same as a missing one.
-        var queue = await _dbContext.DoctorReserveTimes
+        var queue = await context.DoctorReserveTimes
             .Include(x => x.Receptions)
             .Include(x => x.Patient.User)
             .Include(x => x.Clinic)
@@ -52,18 +43,18 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
         // sequence is never left half cancelled.
         if (queue.GroupId != null)
         {
-            var sequentialQueues = await _dbContext.DoctorReserveTimes
+            var sequentialQueues = await context.DoctorReserveTimes
                 .Where(x => x.GroupId == queue.GroupId)
                 .ToListAsync();
-            _dbContext.DoctorReserveTimes.RemoveRange(sequentialQueues);
+            context.DoctorReserveTimes.RemoveRange(sequentialQueues);
         }
-        else _dbContext.DoctorReserveTimes.Remove(queue);
+        else context.DoctorReserveTimes.Remove(queue);
         // Saving comes before logging and texting, so a failed save leaves no log entry and sends
         // no text.
-        await _dbContext.SaveChangesAsync();
-        await _albenorLogService.AddLogsAsync(new()
+        await context.SaveChangesAsync();
+        await log.AddLogsAsync(new()
         {
-            LogType = PrilalorLogType.DoctorCanceledReceptionViaSoftware,
+            LogType = PrilalorLogType.DeleteReserveTime,
             PatientId = queue.PatientId,
             DoctorId = queue.DoctorId
         });
@@ -76,12 +67,12 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
             // cancellation.
             if (!string.IsNullOrEmpty(queue?.Patient?.SmsPhone))
             {
-                await _smsService.SendWithPatternAsync(new SendSmsWithPatternDto()
+                await smsService.SendWithPatternAsync(new SendSmsWithPatternDto()
                 {
                     ClinicId = center.ClinicId,
                     OfficeId = center.OfficeId,
                     Mobile = queue.Patient.SmsPhone,
-                    PatternType = SmsPatternType.PatientReservationCancelledByDoctor,
+                    PatternType = SmsPatternType.CancelReserveTime,
                     PatternValues = [queue.Date.ToJalaliDate(), centerName]
                 });
             }
@@ -94,7 +85,7 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
         {
             try
             {
-                await _smsService.DeleteScheduledSmsAsync(queue.ReminderSmsId.Value);
+                await smsService.DeleteScheduledSmsAsync(queue.ReminderSmsId.Value);
             }
             catch { }
 

@@ -10,6 +10,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Infrastructure.Services;
 
 namespace VelraNo.Tests.I7;
 
@@ -99,5 +100,21 @@ public class CenterServiceReserveTimeTests(I7Fixture fx)
             .GetServicesForReserveTimeAsync(new GetServicesForReserveTimeParams { DepartmentId = s.Department.Id });
 
         Assert.Equal((s.Service.ServiceDetailId, "abdomen sono", 400_000m), (services.Single().Id, services.Single().Title, services.Single().Price));
+    }
+
+    [Fact]
+    public async Task Deleting_a_queued_service_reserve_takes_its_whole_group()
+    {
+        var s = await SavedServiceShiftAsync();
+        using var scope = Scope(s);
+        var reserves = (CenterServiceReserveTimeService)scope.ServiceProvider.GetRequiredService<ICenterServiceReserveTimeService>();
+        var two = Guest(s, 0);
+        two.RequestTimes = [new TimeSpan(9, 0, 0), new TimeSpan(9, 30, 0)];
+        await reserves.ReserveTimeAsync(two);
+        var ids = await fx.Context(scope).DoctorReserveTimes.Where(x => x.OfficeId == s.Office.Id).Select(x => x.Id).ToListAsync();
+
+        await reserves.DeleteQueueAsync(ids[0]);
+        Assert.False(await fx.Context(scope).DoctorReserveTimes.AnyAsync(x => ids.Contains(x.Id)));
+        await Assert.ThrowsAsync<BadRequestException>(() => reserves.DeleteQueueAsync(ids[1]));
     }
 }
