@@ -37,6 +37,7 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
     [InlineData(typeof(IAssistantService))]
     [InlineData(typeof(IDoctorCenterService))]
     [InlineData(typeof(IDoctorService))]
+    [InlineData(typeof(IPatientService))]
     public void The_service_resolves_from_the_start_container(Type contract)
     {
         using var scope = factory.Services.CreateScope();
