@@ -29,6 +29,26 @@ public class WareHouseTransferServiceTests(I6Fixture fx)
     }
 
     [Fact]
+    public async Task A_transfer_moves_stock_from_one_warehouse_of_the_center_to_another_without_a_document()
+    {
+        var (office, source, target, material, user) = await NewStoresAsync();
+        using var scope = fx.Scope(officeId: office.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IWareHouseTransferService>();
+        AddWarehouseTransferDto Move(decimal count) => new()
+        {
+            SourceWareHouseId = source.Id, DestinationWareHouseId = target.Id, TransfereeUserId = user.Id, DeliveryUserId = user.Id,
+            Materials = [new() { MaterialId = material.Id, Count = count }]
+        };
+
+        var transfer = await service.AddAsync(Move(4));
+
+        var stock = await fx.Context(scope).WareHouseMaterials.AsNoTracking().Where(x => x.MaterialId == material.Id).ToDictionaryAsync(x => x.WarehouseId, x => x.InventoryCount);
+        Assert.Equal((6m, 4m), (stock[source.Id], stock[target.Id]));
+        Assert.Null(transfer.AccountDocumentId);
+        await Assert.ThrowsAsync<BadRequestException>(() => service.AddAsync(Move(7)));
+    }
+
+    [Fact]
     public async Task A_transfer_into_its_own_warehouse_is_refused_and_a_saved_one_without_a_document_is_deleted_once()
     {
         var (office, source, target, material, user) = await NewStoresAsync();
