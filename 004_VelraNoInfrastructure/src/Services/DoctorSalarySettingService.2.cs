@@ -140,7 +140,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
 
         long doctorFinalAmount = 0;
         long holidayCalculatedAmount = 0;
-        if (paymentMethod == CenterServicePaymentMethodForProvider.Fix)
+        if (paymentMethod == CenterServicePaymentMethodForProvider.Amount)
         {
             doctorFinalAmount = fixedAmount ?? 0;
         }
@@ -200,9 +200,9 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
         foreach (var range in shiftRanges)
         {
             // Any shift type other than Mornings or Evenings is paid the night amount.
-            var amt = range.ShiftType == ShiftType.Mornings
+            var amt = range.ShiftType == ShiftType.Morning
                 ? salarySetting.WorkedShift.MorningAmount
-                : range.ShiftType == ShiftType.Evenings
+                : range.ShiftType == ShiftType.Evening
                     ? salarySetting.WorkedShift.EveningAmount
                     : salarySetting.WorkedShift.NightAmount;
 
