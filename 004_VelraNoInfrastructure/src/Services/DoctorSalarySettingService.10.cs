@@ -139,7 +139,7 @@ public partial class DoctorSalarySettingService
                 response.Items.Add(new GetSalaryReceiptResponse.DetailModel
                 {
                     Title = $"بابت {workedShift.NightShiftCount} شیفت شب".ToPersianNumbers(),
-                    Amount = (workedShift.NightShiftCount * workedShift.NightAmount) + (workedShift.NightShiftHour * workedShift.NightAmountPerHour),
+                    Amount = ((workedShift.NightShiftCount * workedShift.NightAmount) + (workedShift.NightShiftHour * workedShift.NightAmountPerHour)).ToRoundMoney(),
                     IsMonthlyWork = true,
                 });
             }

@@ -107,7 +107,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
                     await _salaryCalculatorService.CalculateUserAndCenterIncome(request);
                 // The shares add up across services, so doctor plus center covers every service in
                 // the month.
-                result.DoctorShareAmount += amount.UserShareAmount;
+                result.DoctorShareAmount += amount.UserShareAmount ?? 0;
                 result.CenterShareAmount += amount.CenterShareAmount;
             }
             else

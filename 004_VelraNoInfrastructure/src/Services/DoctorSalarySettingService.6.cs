@@ -21,10 +21,10 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
 {
 	Ensure.ArgumentNotNull(request, nameof(request));
 	PagedList<GetDoctorShareAmountOfAssistantServiceReportResponseDetails> response = new();
-	var centerInfo = _baseService.GetCenterId();
+	var centerInfo = _centerService.GetCenterId();
 	// Only services done under the employee-assistant cooperation type are counted. Unlike the
 	// summary, the date bounds here come from the request and are compared as given.
-	var query = _unitOfWork.DoneServiceUsers
+	var query = _context.DoneServiceUsers
 		.Where(x => x.DoneService.Reception.ClinicId == centerInfo.ClinicId
 		            && x.DoneService.Reception.OfficeId == centerInfo.OfficeId
 		            && x.DoneService.Reception.ReceptionDate.Date >= request.From
