@@ -1,9 +1,11 @@
 using AutoMapper;
+using VelraNo.Application.DTOs.Requests.Deductions;
 using VelraNo.Application.DTOs.Requests.DoctorFee;
 using VelraNo.Application.DTOs.Requests.DoctorSalary;
 using VelraNo.Application.DTOs.Requests.Salary;
 using VelraNo.Application.DTOs.Requests.SecretarySalary;
 using VelraNo.Application.DTOs.Responses.AssistantSalary;
+using VelraNo.Application.DTOs.Responses.Deductions;
 using VelraNo.Application.DTOs.Responses.Attendance;
 using VelraNo.Application.DTOs.Responses.DoctorFee;
 using VelraNo.Application.DTOs.Responses.InsuranceContract;
@@ -20,6 +22,14 @@ public class SalaryMappingProfile : Profile
 {
     public SalaryMappingProfile()
     {
+        CreateMap<CreateDeductionDto, Deduction>();
+        CreateMap<UpdateDeductionDto, Deduction>();
+        CreateMap<Deduction, GetDeductionResponse>();
+        CreateMap<Deduction, GetDeductionSelectListResponse>();
+        CreateMap<CreateSurplusageDto, Surplusage>();
+        CreateMap<UpdateSurplusageDto, Surplusage>();
+        CreateMap<Surplusage, GetSurplusageResponse>();
+        CreateMap<Surplusage, GetSurplusageSelectListResponse>();
         CreateMap<AssistantSurplusage, GetAssistantSurplusageResponse>().ReverseMap();
         CreateMap<AssistantDeduction, GetAssistantDeductionResponse>().ReverseMap();
         CreateMap<AssistantSalaryShareParticipation, AssistantSalaryShareParticipationDto>();

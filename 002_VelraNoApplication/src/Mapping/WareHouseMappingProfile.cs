@@ -75,6 +75,7 @@ public class WareHouseMappingProfile : Profile
         CreateMap<CreatePharmacyFactorDto, SaleFactor>();
         CreateMap<UpdatePharmacyFactorDto, SaleFactor>();
         CreateMap<SaleFactor, GetPharmacyFactorByIdDto>();
+        CreateMap<SaleFactor, GetPharmacyFactorDto>();
         CreateMap<AddWarehouseTransferDto, WarehouseTransfer>();
         CreateMap<UpdateWarehouseTransferDto, WarehouseTransfer>();
         CreateMap<WarehouseTransfer, GetWarehouseTransferByIdResponse>();
