@@ -4,8 +4,8 @@ namespace VelraNo.Application.DTOs.Requests.DoctorSalary;
 
 public class GetDoctorSalarySummary
 {
-    public string List { get; set; }
-    public string TotalRecords { get; set; }
+    public List<GetDoctorSalarySummaryItem> List { get; set; }
+    public int TotalRecords { get; set; }
     public int PageSize { get; set; }
     public int Page { get; set; }
     public string DoctorName { get; set; }

@@ -4,10 +4,11 @@ namespace VelraNo.Application.DTOs.Requests.DoctorSalary;
 
 public class GetDoctorShareAmountOfAssistantsServicesGroupReportParams
 {
-    public int DoctorId { get; set; }
-    public DateTime From { get; set; }
-    public DateTime UpTo { get; set; }
-    public int AssistantId { get; set; }
+    public int? DoctorId { get; set; }
+    public DateTime? From { get; set; }
+    public DateTime? UpTo { get; set; }
+    public int? AssistantId { get; set; }
+    public bool? IsActivated { get; set; }
     public TimeSpan? FromTime { get; set; }
     public TimeSpan? UpToTime { get; set; }
     public bool IsDelete { get; set; }
