@@ -2,5 +2,5 @@ namespace VelraNo.Application.DTOs.Requests.DoctorSalary;
 
 public class DoctorSalarySettingRequestDto
 {
-    public byte[] Data { get; set; }
+    public List<UpdateDoctorSalarySettingDto> Data { get; set; }
 }
