@@ -21,6 +21,9 @@ public class ResolveTests(I5Fixture fixture)
     [InlineData(typeof(IReceptionResultService))]
     [InlineData(typeof(IReceptionServiceGroupService))]
     [InlineData(typeof(IWaitingVisitService))]
+    [InlineData(typeof(IWalletService))]
+    [InlineData(typeof(ICouponService))]
+    [InlineData(typeof(IReceptionServiceGroupServiceService))]
     public void The_service_resolves_from_the_start_container(Type contract)
     {
         using var scope = fixture.Factory.Services.CreateScope();
