@@ -4,6 +4,8 @@ using VelraNo.Application.DTOs.Requests.DoctorFee;
 using VelraNo.Application.DTOs.Requests.DoctorSalary;
 using VelraNo.Application.DTOs.Requests.Salary;
 using VelraNo.Application.DTOs.Requests.SecretarySalary;
+using VelraNo.Application.DTOs.Requests.ShiftTime;
+using VelraNo.Application.DTOs.Responses.ShiftTime;
 using VelraNo.Application.DTOs.Responses.AssistantSalary;
 using VelraNo.Application.DTOs.Responses.Deductions;
 using VelraNo.Application.DTOs.Responses.Attendance;
@@ -22,6 +24,9 @@ public class SalaryMappingProfile : Profile
 {
     public SalaryMappingProfile()
     {
+        CreateMap<CreateShiftTimeDto, ShiftTime>();
+        CreateMap<UpdateShiftTimeDto, ShiftTime>();
+        CreateMap<ShiftTime, GetShiftTimeResponseDto>();
         CreateMap<CreateDeductionDto, Deduction>();
         CreateMap<UpdateDeductionDto, Deduction>();
         CreateMap<Deduction, GetDeductionResponse>();
