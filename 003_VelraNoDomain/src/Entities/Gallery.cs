@@ -9,7 +9,7 @@ namespace VelraNo.Domain.Entities
     /// Patient image record. Reception, done service and doctor ids are nullable, so an image can
     /// exist only against a patient.
     /// </summary>
-    public class Gallery : BaseCenterEntity
+    public partial class Gallery : BaseCenterEntity
     {
 
         public int ImageId { get; set; }

@@ -11,7 +11,7 @@ using VelraNo.Shared;
 
 namespace VelraNo.Domain.Entities;
 
-public class ServiceDetail : BaseCenterEntity
+public partial class ServiceDetail : BaseCenterEntity
 {
     [MaxLength(100)]
     public string? NationalCode { get; set; }

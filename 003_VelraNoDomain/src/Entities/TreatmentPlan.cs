@@ -1,0 +1,10 @@
+using VelraNo.Domain.Common;
+
+namespace VelraNo.Domain.Entities;
+
+/// <summary>
+/// A patient's treatment plan, which gallery images may be linked to.
+/// </summary>
+public class TreatmentPlan : BaseCenterEntity
+{
+}
