@@ -60,5 +60,6 @@ public class SalaryMappingProfile : Profile
 
         CreateMap<GetAssistantSalarySummaryResponse.Detail, GetAssistantSalarySummaryExportResponse>();
         CreateMap<GetSecretarySalarySummaryResponse.Detail, GetSecretarySalarySummaryExportResponse>();
+        CreateMap<GetDoctorSalarySummary.GetDoctorSalarySummaryItem, GetDoctorSalarySummaryExportResponse>();
     }
 }

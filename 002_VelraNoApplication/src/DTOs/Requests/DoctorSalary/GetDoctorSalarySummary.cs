@@ -26,7 +26,20 @@ public class GetDoctorSalarySummary
         public int PatientCount { get; set; }
     }
 
+    /// <summary>
+    /// One done service of the doctor in the period: the patient, the service and the doctor's share.
+    /// </summary>
     public class GetDoctorSalarySummaryItem
     {
+        public string PatientFullName { get; set; }
+        public DateTime ReceptionDate { get; set; }
+        public string Title { get; set; }
+        public long ServiceCost { get; set; }
+        public int Count { get; set; }
+        public long TotalDiscount { get; set; }
+        public long DiscountPercent { get; set; }
+        public decimal? SharePercent { get; set; }
+        public long HolidayAmount { get; set; }
+        public long? DoctorShare { get; set; }
     }
 }

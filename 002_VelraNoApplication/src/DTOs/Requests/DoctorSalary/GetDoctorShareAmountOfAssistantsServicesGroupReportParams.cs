@@ -11,9 +11,9 @@ public class GetDoctorShareAmountOfAssistantsServicesGroupReportParams
     public bool? IsActivated { get; set; }
     public TimeSpan? FromTime { get; set; }
     public TimeSpan? UpToTime { get; set; }
-    public bool IsDelete { get; set; }
+    public bool? IsDelete { get; set; }
     public int? RoomId { get; set; }
-    public int DepartmentId { get; set; }
+    public int? DepartmentId { get; set; }
     public string? FromDate { get; set; }
     public string? ToDate { get; set; }
     public ICollection<InsuranceContractServiceResponse>? Services { get; set; }

@@ -4,5 +4,5 @@ namespace VelraNo.Application.DTOs.Responses.DoctorSalary;
 
 public class GetDoctorSalaryResponse
 {
-    public List<AssistantReserveTimeDay> Days { get; set; }
+    public List<DoctorSalaryResponsePerDay> Days { get; set; } = [];
 }

@@ -2,7 +2,7 @@ namespace VelraNo.Application.DTOs.Responses.DoctorSalary;
 
 public class GetWorkTimesResponse
 {
-    public ICollection<global::VelraNo.Domain.Entities.Doctor> Doctors { get; set; }
-    public string Assistants { get; set; }
-    public string Secretaries { get; set; }
+    public List<GetDoctorWorkTimeResponse> Doctors { get; set; }
+    public List<GetAssistantWorkTimeResponse> Assistants { get; set; }
+    public List<VelraNo.Application.DTOs.Responses.Report.GetSecretaryWorkTimeResponse> Secretaries { get; set; }
 }

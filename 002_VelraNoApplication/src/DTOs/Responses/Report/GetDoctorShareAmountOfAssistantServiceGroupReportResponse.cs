@@ -4,5 +4,5 @@ public class GetDoctorShareAmountOfAssistantServiceGroupReportResponse
 {
     public long Share { get; set; }
     public string Description { get; set; }
-    public string List { get; set; }
+    public List<GetDoctorShareAmountOfAssistantServiceGroupReportDetyailResponse> List { get; set; }
 }

@@ -16,7 +16,9 @@ public class GetSecretaryWorkTimeResponse
     public DateTime WorkTime { get; set; }
     public int Id { get; set; }
     public string FullName { get; set; }
-    public string WorkTimeSetting { get; set; }
+    public VelraNo.Application.DTOs.Responses.Doctor.WorkTimeSettingDto WorkTimeSetting { get; set; }
+    public int StandardWorkDays { get; set; }
+    public decimal StandardWorkHours { get; set; }
     public string SecretaryWork { get; set; }
     public string CenterCode { get; set; }
     public string CenterTitle { get; set; }
