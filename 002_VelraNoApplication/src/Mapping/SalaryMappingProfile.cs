@@ -8,6 +8,7 @@ using VelraNo.Application.DTOs.Requests.ShiftTime;
 using VelraNo.Application.DTOs.Responses.ShiftTime;
 using VelraNo.Application.DTOs.Responses.AssistantSalary;
 using VelraNo.Application.DTOs.Responses.Deductions;
+using VelraNo.Application.DTOs.Responses.DoctorSalary;
 using VelraNo.Application.DTOs.Responses.Attendance;
 using VelraNo.Application.DTOs.Responses.DoctorFee;
 using VelraNo.Application.DTOs.Responses.InsuranceContract;
@@ -61,5 +62,12 @@ public class SalaryMappingProfile : Profile
         CreateMap<GetAssistantSalarySummaryResponse.Detail, GetAssistantSalarySummaryExportResponse>();
         CreateMap<GetSecretarySalarySummaryResponse.Detail, GetSecretarySalarySummaryExportResponse>();
         CreateMap<GetDoctorSalarySummary.GetDoctorSalarySummaryItem, GetDoctorSalarySummaryExportResponse>();
+
+        // The setting's MonthSalary fills the response's MonthlySalary, each item with its title.
+        CreateMap<DoctorSalarySetting, GetDoctorSalarySettingResponse>()
+            .ForMember(d => d.MonthlySalary, o => o.MapFrom(s => s.MonthSalary));
+        CreateMap<MonthSalarySetting, MonthlySalaryItemResponseDto>()
+            .ForMember(d => d.Title, o => o.MapFrom(s => s.MonthlySalaryItem.Title));
+        CreateMap<WorkedShiftModel, WorkedShiftAmountDto>();
     }
 }

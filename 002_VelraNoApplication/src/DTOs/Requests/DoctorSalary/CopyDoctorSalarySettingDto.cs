@@ -5,5 +5,5 @@ public class CopyDoctorSalarySettingDto
     public int DoctorId { get; set; }
     public int Year { get; set; }
     public int Month { get; set; }
-    public string TargetMonths { get; set; }
+    public List<int> TargetMonths { get; set; }
 }

@@ -16,27 +16,12 @@ public class UpdateDoctorSalarySettingDto
     public long FixedDailyAmount { get; set; }
     public long OvertimeAmountPerHour { get; set; }
     public long AmountPerHour { get; set; }
-    public DateTime? StartDate { get; set; }
-    public DateTime? EndDate { get; set; }
-    public List<CenterServiceShareDto> CenterServices { get; set; }
-    /// <summary>
-    /// The month's deduction and surplusage amounts; null or zero leaves the stored ones as they are.
-    /// </summary>
-    public decimal? Deductions { get; set; }
-    public decimal? Surplusages { get; set; }
+    public DateTime StartDate { get; set; }
+    public DateTime EndDate { get; set; }
+    public List<DoctorCenterServiceShareDto> CenterServices { get; set; }
+    public IEnumerable<GetAssistantDeductionResponse> Deductions { get; set; }
+    public IEnumerable<GetAssistantSurplusageResponse> Surplusages { get; set; }
     public List<MonthlySalaryItemResponseDto> MonthlySalary { get; set; }
     public WorkedShiftModel? WorkedShift { get; set; }
     public SalaryShareParticipation? ShareParticipation { get; set; }
-
-    /// <summary>
-    /// The doctor's share of one service (Id is the service detail id), as DoctorCenterService holds it.
-    /// </summary>
-    public class CenterServiceShareDto
-    {
-        public int Id { get; set; }
-        public long? DoctorShare { get; set; }
-        public decimal? DoctorSharePercent { get; set; }
-        public int? HolidayDoctorSharePercent { get; set; }
-        public long? HolidayDoctorShare { get; set; }
-    }
 }
