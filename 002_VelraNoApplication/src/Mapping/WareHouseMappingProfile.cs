@@ -74,8 +74,18 @@ public class WareHouseMappingProfile : Profile
         CreateMap<FactorPayments, SaleFactorPayment>();
         CreateMap<CreatePharmacyFactorDto, SaleFactor>();
         CreateMap<UpdatePharmacyFactorDto, SaleFactor>();
-        CreateMap<SaleFactor, GetPharmacyFactorByIdDto>();
-        CreateMap<SaleFactor, GetPharmacyFactorDto>();
+        // Names are the users' first and last names; InsuranceName, SupplementInsuranceTitle and
+        // BankName flatten by name.
+        CreateMap<SaleFactor, GetPharmacyFactorByIdDto>()
+            .ForMember(d => d.PatientFullName, o => o.MapFrom(s => s.Patient.User.FirstName + " " + s.Patient.User.LastName))
+            .ForMember(d => d.PharmacyDoctorFullName, o => o.MapFrom(s => s.PharmacyDoctor.User.FirstName + " " + s.PharmacyDoctor.User.LastName));
+        CreateMap<SaleFactorDetail, GetPharmacyFactorByIdDto.Detail>()
+            .ForMember(d => d.MaterialId, o => o.MapFrom(s => s.MaterialInsuranceAmount.MaterialId))
+            .ForMember(d => d.MaterialName, o => o.MapFrom(s => s.MaterialInsuranceAmount.Material.Name));
+        CreateMap<SaleFactorPayment, GetPharmacyFactorByIdDto.Payment>();
+        CreateMap<SaleFactor, GetPharmacyFactorDto>()
+            .ForMember(d => d.PatientFullName, o => o.MapFrom(s => s.Patient.User.FirstName + " " + s.Patient.User.LastName))
+            .ForMember(d => d.PharmacyDoctorFullName, o => o.MapFrom(s => s.PharmacyDoctor.User.FirstName + " " + s.PharmacyDoctor.User.LastName));
         CreateMap<AddWarehouseTransferDto, WarehouseTransfer>();
         CreateMap<UpdateWarehouseTransferDto, WarehouseTransfer>();
         CreateMap<WarehouseTransfer, GetWarehouseTransferByIdResponse>();

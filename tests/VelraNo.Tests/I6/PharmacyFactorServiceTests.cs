@@ -26,6 +26,7 @@ public class PharmacyFactorServiceTests(I6Fixture fx)
         var service = scope.ServiceProvider.GetRequiredService<IPharmacyFactorService>();
 
         Assert.NotNull(await service.GetByIdAsync(factor.Id));
+        Assert.Equal("night shift", (await service.GetByIdAsync(factor.Id)).Description);
         await Assert.ThrowsAsync<BadRequestException>(() => service.GetByIdAsync(sale.Id));
         await Assert.ThrowsAsync<BadRequestException>(() => service.DeleteAccountDocumentAsync(factor.Id));
 
