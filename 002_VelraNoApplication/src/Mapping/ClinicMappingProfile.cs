@@ -44,6 +44,8 @@ public class ClinicMappingProfile : Profile
 
         CreateMap<CenterServiceDetail, GetCenterServicesResponse>();
         CreateMap<CenterServiceDetail, VelraNo.Application.DTOs.Responses.DoctorCenterService.GetDoctorCenterServiceResponseForReception>();
+        CreateMap<CenterServiceDetail, VelraNo.Application.DTOs.Responses.Assitant.GetAssistantCenterServiceForReceptionResponse>();
+        CreateMap<CenterServiceDetailTeeth, VelraNo.Application.DTOs.Requests.CenterService.CenterServiceDetailTeethDto>();
         CreateMap<CenterServiceDetail, GetCenterServiceExportToExcelResponse>();
 
         CreateMap<VelraNo.Domain.Entities.CenterService.CenterTariffService, CenterTariffServiceResponse>();

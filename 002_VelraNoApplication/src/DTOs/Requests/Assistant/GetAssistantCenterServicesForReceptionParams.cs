@@ -7,11 +7,11 @@ public class GetAssistantCenterServicesForReceptionParams
     public int AssistantId { get; set; }
     public bool HasServiceAccess { get; set; }
     public int? InsuranceContractId { get; set; }
-    public int InsuranceId { get; set; }
-    public int ServiceDetailId { get; set; }
+    public int? InsuranceId { get; set; }
+    public int? ServiceDetailId { get; set; }
     public string Title { get; set; }
     public int? CustomCenterServiceId { get; set; }
-    public InsuranceContractType ContractType { get; set; }
+    public InsuranceContractType? ContractType { get; set; }
     public string[] TaminSrvCodes { get; set; }
     public string[] NationalCodes { get; set; }
     public int? ServiceDetailGroupId { get; set; }

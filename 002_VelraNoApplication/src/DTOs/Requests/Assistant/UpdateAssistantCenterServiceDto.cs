@@ -1,3 +1,5 @@
+using VelraNo.Shared.AppEnums;
+
 namespace VelraNo.Application.DTOs.Requests.Assistant;
 
 public class UpdateAssistantCenterServiceDto
@@ -7,6 +9,6 @@ public class UpdateAssistantCenterServiceDto
     public long? AssistantFinancialAmount { get; set; }
     public int? HolidayDoctorFinancialPercent { get; set; }
     public long? HolidayDoctorFinancialAmount { get; set; }
-    public string PaymentMethod { get; set; }
-    public decimal CalculationBasisPercent { get; set; }
+    public CenterServicePaymentMethodForProvider PaymentMethod { get; set; }
+    public decimal? CalculationBasisPercent { get; set; }
 }

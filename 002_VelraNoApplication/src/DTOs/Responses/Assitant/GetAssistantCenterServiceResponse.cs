@@ -1,3 +1,5 @@
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Shared.AppEnums;
 
 
@@ -43,5 +45,21 @@ namespace VelraNo.Application.DTOs.Responses.Assitant
         /// Non-nullable unlike the other percents, so it always serializes, as 0 when unset.
         /// </summary>
         public decimal CalculationBasisPercent { get; set; }
+        public ICollection<CenterServiceDetailTeeth> Tooth { get; set; }
+        public int? OfficeId { get; set; }
+        public string OfficeName { get; set; }
+        public int? ClinicId { get; set; }
+        public string ClinicName { get; set; }
+        public long Price { get; set; }
+        public string Code { get; set; }
+        public int? CustomCode { get; set; }
+        public string CustomTitle { get; set; }
+        public ICollection<ServiceDetailCustomId> ServiceDetailCustomIds { get; set; }
+        public string ServiceDetailTitle { get; set; }
+        public AssistantCenterServiceCostResponse AssistantFinancial { get; set; }
+        public AssistantCenterServiceCostResponse HolidayAssistantFinancial { get; set; }
+        public AssistantCenterServiceCostResponse MorningAssistantFinancial { get; set; }
+        public AssistantCenterServiceCostResponse EveningAssistantFinancial { get; set; }
+        public AssistantCenterServiceCostResponse NightAssistantFinancial { get; set; }
     }
 }

@@ -7,5 +7,5 @@ public class GetDoctorReserveTimeResponse
     public int DoctorId { get; set; }
     public string DoctorFullName { get; set; }
     public List<DateTime> SpecialDates { get; set; }
-    public List<AssistantReserveTimeDay> Days { get; set; }
+    public List<DoctorReserveTimeDay> Days { get; set; }
 }
