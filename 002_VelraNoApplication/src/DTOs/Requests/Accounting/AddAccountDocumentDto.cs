@@ -22,7 +22,7 @@ public class AddAccountDocumentDto
         public AccountTransactionType TransactionType { get; set; }
         public int SubsidiaryAccountId { get; set; }
         public string Description { get; set; }
-        public int AccountId { get; set; }
+        public int? AccountId { get; set; }
         public string Nature { get; set; }
         public long CreditAmount { get; set; }
         public long DebitAmount { get; set; }

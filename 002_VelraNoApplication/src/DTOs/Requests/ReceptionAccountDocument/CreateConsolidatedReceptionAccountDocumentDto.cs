@@ -2,11 +2,11 @@ namespace VelraNo.Application.DTOs.Requests.ReceptionAccountDocument;
 
 public class CreateConsolidatedReceptionAccountDocumentDto
 {
-    public List<BankTransactionReceptionId> ReceptionIds { get; set; }
-    public DateTime From { get; set; }
-    public DateTime UpTo { get; set; }
-    public int CreatorId { get; set; }
+    public int[] ReceptionIds { get; set; }
+    public DateTime? From { get; set; }
+    public DateTime? UpTo { get; set; }
+    public int? CreatorId { get; set; }
     public string Description { get; set; }
-    public DateTime RegisterDate { get; set; }
+    public DateTime? RegisterDate { get; set; }
     public int? FinancialYearId { get; set; }
 }
