@@ -68,6 +68,13 @@ public class DoneService : BaseEntity
     /// </summary>
     public long RoundingOffset { get; set; }
     public int? GeneralHealthInfoGroupId { get; set; }
+    /// <summary>
+    /// Kind of service and the amounts the reception voucher takes off the doctor's and the assistant's fee lines;
+    /// nothing sets them yet, so they stay 0 and take nothing off.
+    /// </summary>
+    public int ServiceTypeId { get; set; }
+    public long ServiceNetModifier { get; set; }
+    public long AssistantHospitalFeeModifier { get; set; }
 
     #region Lab
 
@@ -80,6 +87,10 @@ public class DoneService : BaseEntity
 
     [MaxLength(500)]
     public string? StatusComment { get; set; }
+    /// <summary>
+    /// The lab's abnormal flag for the sample, set with its result (a text result has no range to test).
+    /// </summary>
+    public bool IsAbnormal { get; set; }
     /// <summary>
     /// A result is held either as a number or as text; GetResult prefers the number.
     /// </summary>

@@ -21,6 +21,10 @@ public class SaleFactorDetail : BaseEntity
     public long SupplementInsuranceShareAmount { get; set; }
     public long InsuranceShareAmount { get; set; }
     public long UserShareAmount { get; set; }
+    /// <summary>
+    /// The line's payable after the coverage coefficient; 0 means it is recomputed from the price and the shares.
+    /// </summary>
+    public decimal FinalPayable { get; set; }
 
     public int FactorId { get; set; }
     public SaleFactor Factor { get; set; }
