@@ -80,6 +80,23 @@ public class CenterSetting : BaseCenterEntity
     public List<AccountDocumentCodingSetting> AccountDocumentCodingSettings { get; set; } = [];
     public CenterShareParticipation ShareParticipation { get; set; }
     /// <summary>
+    /// Hours of notice a reserve time needs: slots sooner than now plus these hours are not offered.
+    /// </summary>
+    public int HoursLimitRequest { get; set; }
+    /// <summary>
+    /// The center's default length of one visit slot.
+    /// </summary>
+    public TimeSpan TimeBetweenTwoVisit { get; set; }
+    /// <summary>
+    /// Whether the consolidated reception voucher merges each group (debt settlements, receptions, doctors'
+    /// fees, assistants' fees, money back to patients) into one line.
+    /// </summary>
+    public bool DebtSettlementMerge { get; set; }
+    public bool ReceptionMerge { get; set; }
+    public bool ReceptionDoctorMerge { get; set; }
+    public bool ReceptionAssistantMerge { get; set; }
+    public bool ReceptionMoneyBackToPatientsAccMerge { get; set; }
+    /// <summary>
     /// Uses Office when ClinicId has no value, otherwise Clinic. Returns null if that navigation is
     /// not loaded.
     /// </summary>

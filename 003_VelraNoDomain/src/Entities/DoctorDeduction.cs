@@ -10,7 +10,14 @@ public class DoctorDeduction : BaseCenterEntity
 {
     public int DoctorId { get; set; }
     public Doctor Doctor { get; set; }
-    public int DeductionId { get; set; }
+    /// <summary>
+    /// Null on a manual row (IsManualFactor), which carries its own title and description.
+    /// </summary>
+    public int? DeductionId { get; set; }
+    public string? DeductionTitle { get; set; }
+    public string? DeductionDescription { get; set; }
+    public bool Enabled { get; set; } = true;
+    public bool IsManualFactor { get; set; }
     public Deduction Deduction { get; set; }
     public float DeductionPercent { get; set; }
     public long DeductionAmount { get; set; }

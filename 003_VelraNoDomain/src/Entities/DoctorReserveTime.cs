@@ -128,6 +128,10 @@ public class DoctorReserveTime : BaseCenterEntity
     public virtual ICollection<Reception> Receptions { get; set; } = [];
     public virtual ICollection<TreatmentPeriodTimeService> TreatmentPeriodTimeServices { get; set; }
     public virtual ICollection<ReserveTimeNote> Notes { get; set; } = [];
+    /// <summary>
+    /// A booking counts against a shift's capacity while active.
+    /// </summary>
+    public bool IsActive { get; set; } = true;
 
     /// <summary>
     /// The booking as a log line, in the form the single-booking logs use: patient (or guest)

@@ -10,7 +10,14 @@ namespace VelraNo.Domain.Entities;
 public class DoctorSurplusage : BaseCenterEntity
 {
     public int DoctorId { get; set; }
-    public int SurplusageId { get; set; }
+    /// <summary>
+    /// Null on a manual row (IsManualFactor), which carries its own title and description.
+    /// </summary>
+    public int? SurplusageId { get; set; }
+    public string? SurplusageTitle { get; set; }
+    public string? SurplusageDescription { get; set; }
+    public bool Enabled { get; set; } = true;
+    public bool IsManualFactor { get; set; }
     public float SurplusagePercent { get; set; }
     public long SurplusageAmount { get; set; }
     public int Year { get; set; }

@@ -75,6 +75,16 @@ public class DoneService : BaseEntity
     public int ServiceTypeId { get; set; }
     public long ServiceNetModifier { get; set; }
     public long AssistantHospitalFeeModifier { get; set; }
+    /// <summary>
+    /// The center's commissions on the service, by kind; the reception voucher posts their sum.
+    /// </summary>
+    public long AnalyzesCommission { get; set; }
+    public long RadiologyCommission { get; set; }
+    public long SurgeryCommission { get; set; }
+    public long InjectCommission { get; set; }
+    public long OtherCommission { get; set; }
+    public long DentistryCommission { get; set; }
+    public long PhysiotherapyCommission { get; set; }
 
     #region Lab
 

@@ -57,6 +57,10 @@ namespace VelraNo.Domain.Entities
         public Coupon Coupon { get; set; }
         public long PayAble { get; set; }
         public long Paid { get; set; }
+        /// <summary>
+        /// Paid through the cash desk (fund), on top of Paid.
+        /// </summary>
+        public long SandoghPaidAmount { get; set; }
         public long MoneyBackToPatient { get; set; }
         [ForeignKey(nameof(MoneyBackBank))] public int? MoneyBackBankId { get; set; }
         public Bank MoneyBackBank { get; set; }
