@@ -1,4 +1,5 @@
 using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.RecentlyAdded;
 
 namespace VelraNo.Tests.I4;
 
@@ -6,6 +7,12 @@ public sealed class I4Fixture() : GroupFixture("velrano_i4")
 {
     public static User NewUser(string name) =>
         new() { FirstName = name, LastName = "Test", NationalCode = Guid.NewGuid().ToString("N")[..10], UniqueId = Guid.NewGuid() };
+
+    /// <summary>
+    /// An office of its own, so a test's center holds only the rows it saves.
+    /// </summary>
+    public Task<Office> NewOfficeAsync() =>
+        SaveAsync(new Office { Title = "Payroll", City = new City { Name = "Yazd", State = new State { Name = "Yazd", Organization = new Organization { Name = "Health" } } } });
 }
 
 [CollectionDefinition("I4")]
