@@ -9,7 +9,7 @@ public partial class DoctorSalarySettingService
     private JalaliCalender dateTimeConvertorService => _jalaliCalender;
     private ICenterService cachesService => _centerService;
 
-    public async Task<GetSalaryReceiptResponse> GetSalaryReceiptAsync(long doctorId, int year, int month)
+    public async Task<GetSalaryReceiptResponse> GetSalaryReceiptAsync(int doctorId, int year, int month)
     {
         var centerInfo = cachesService.GetCenterId();
         var persianMonth = dateTimeConvertorService.GetPersianMonth(year, month);

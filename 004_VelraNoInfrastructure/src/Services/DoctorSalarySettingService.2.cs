@@ -25,6 +25,7 @@ using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Responses.PagedList;
 using VelraNo.Shared.AppEnums;
+using DoctorCenterServiceEntity = VelraNo.Domain.Entities.DoctorCenterService;
 
 namespace VelraNo.Infrastructure.Services;
 
@@ -128,7 +129,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
     /// subtracted here but by the caller when it builds DoctorFinalAmount.
     /// </summary>
     private (long doneServiceAmount, long holidayCalculatedAmount) CalculateDoneServiceAmount(DoneService doneService,
-        DoctorCenterService doctorService, bool isDeliveredInHoliday)
+        DoctorCenterServiceEntity doctorService, bool isDeliveredInHoliday)
     {
         var serviceCost = doneService.ServiceCost;
         var doneServiceDiscount = doneService.Discount;

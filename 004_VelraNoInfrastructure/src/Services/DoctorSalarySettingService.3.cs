@@ -18,105 +18,6 @@ using VelraNo.Application.Contracts.Services.Common;
 namespace VelraNo.Infrastructure.Services;
 public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedDependency
 {
-    public async Task<GetSalaryReceiptResponse> GetSalaryReceiptAsync(int doctorId, int year, int month)
-    {
-        var centerInfo = _centerService.GetCenterId();
-
-        var startMonthDate = DateHelpers.GetMonthStartAndEndDates(
-            year: year,
-            month: month);
-
-        var endMonthDate = DateHelpers.GetMonthStartAndEndDates(
-            year: year,
-            month: month);
-
-        var doctor = _context.Users
-            .FilterCenter(centerInfo).FirstOrDefault(x => x.Id == doctorId);
-
-        var salarySetting = await GetSalarySettingByDateAsync(
-            doctorId: doctorId,
-            year: year,
-            month: month,
-            centerInfo: centerInfo);
-
-        var dateHelpers = new DateHelpers();
-        var calender = await dateHelpers.GetTehranDateTimeAsync();
-        var nowDate = dateHelpers.TranslateDateByCulture(dateTime: calender.LatinDate);
-
-        var doctorDoneServiceAmount = await GetDoctorSalaryFromProvidingServicesAsync(
-            doctorId: doctorId,
-            centerInfo: centerInfo,
-            month: startMonthDate);
-
-        var (surplusages, deductions) = await GetDoctorSur_DedAsync(
-            centerInfo: centerInfo,
-            doctorId: doctorId,
-            year: year,
-            month: month);
-
-        // A saved receipt is optional. When none exists for this doctor, year and month, every
-        // Receipt* field of the response stays null, while the computed fields are still filled.
-        var receipt = await _context.SalaryReceipts.FirstOrDefaultAsync(x =>
-            x.DoctorId == doctorId
-            && x.Month == month
-            && x.Year == year);
-
-        // Orthodontists get the restaurant deduction worked out from their own calculation, and
-        // every other doctor gets the salary-based one. The result supplies both the amount and
-        // the reason text on the slip.
-        var restaurantDeduction = doctor.IsOrthodontist ? await CalcOrthodontistRestaurantDeductionAsync(
-            year: year,
-            month: month,
-            centerInfo: centerInfo,
-            doctor: doctor) : await CalcSalaryBasedDeductionAsync(
-            centerInfo: centerInfo,
-            doctorId: doctorId,
-            year: year,
-            month: month);
-
-        return new()
-        {
-            DoctorName = doctor.Name,
-            DoctorFamily = doctor.Family,
-            DoctorFatherName = doctor.FatherName,
-            Month = month,
-            Year = year,
-            PatientsCount = doctorDoneServiceAmount.PatientCount,
-            ReceptionCount = doctorDoneServiceAmount.ReceptionCount,
-            WorkingDays = salarySetting.TotalWorkedDays,
-            OvertimeHours = salarySetting.TotalOvertimeWorkedHours,
-            DailyCustomerCount = salarySetting.FixedDailyAmount,
-            HourCustomerCount = salarySetting.OvertimeAmountPerHour,
-            RestaurantDiscount = restaurantDeduction.Amount,
-            Reason = restaurantDeduction.Description,
-            ReceiptTitle = receipt?.Title,
-            ReceiptMessage = receipt?.Message,
-            ReceiptWorkingDays = receipt?.WorkingDays,
-            ReceiptOvertimeHours = receipt?.OvertimeHours,
-            ReceiptDailyCustomerCount = receipt?.DailyCustomerCount,
-            ReceiptHourCustomerCount = receipt?.HourCustomerCount,
-            ReceiptRestaurantDiscount = receipt?.RestaurantDiscount,
-            Date = nowDate,
-            Session = nowDate,
-            OfficeName = centerInfo.OfficeName,
-            ClinicName = centerInfo.ClinicName,
-            DoctorDeduction = deductions.Select(x => new GetSalaryReceiptResponse.DTODoctorDeduction
-            {
-                Percentage = x.DeductionPercent,
-                Amount = x.DeductionAmount,
-                Id = x.Id,
-                Title = x.Deduction.Title ?? "",
-            }).ToList(),
-            DoctorSurplusage = surplusages.Select(x => new GetSalaryReceiptResponse.DTODoctorSurplusage
-            {
-                Percentage = x.SurplusagePercent,
-                Amount = x.SurplusageAmount,
-                Id = x.Id,
-                Title = x.Surplusage.Title ?? "",
-            }).ToList(),
-        };
-    }
-
     public async Task CopySalarySettingAsync(CopyDoctorSalarySettingDto request)
     {
         ArgumentNullException.ThrowIfNull(request);
@@ -196,14 +97,14 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
         // 300,000 on a 1,000,000 service gives 30. A zero or negative amount stores a percentage
         // of 0.
         var percent = request.NewInomAmount > 0
-            ? request.NewInomAmount / doctorService.CenterServiceDetail.ServiceCost * 100
+            ? (decimal)request.NewInomAmount / doctorService.CenterServiceDetail.ServiceCost * 100
             : 0;
 
         var commissions = await _context.DoctorManualCommissions
             .FilterCenter(centerInfo)
             .Where(x => x.DoctorId == doctorService.DoctorId).ToListAsync();
 
-        doctorService.InomPercent = percent;
+        doctorService.DoctorFinancialPercent = percent;
         _context.DoctorCenterServices.Update(doctorService);
 
         var subDescription = $"خدمت پانسمان " +
@@ -219,7 +120,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
             // are dated to the current Jalali month, not to the month of the service.
             DoctorDeduction? deduction = !request.IsSign ? null : new DoctorDeduction
             {
-                CenterId = centerInfo.ClinicId,
+                ClinicId = centerInfo.ClinicId,
                 DeductionAmount = commission.SalaryAddition,
                 DeductionDescription = commission.Title + ", " + subDescription,
                 DeductionTitle = "سایر کسورات",
@@ -233,7 +134,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
 
             DoctorSurplusage? surplusage = request.IsSign ? null : new DoctorSurplusage
             {
-                CenterId = centerInfo.ClinicId,
+                ClinicId = centerInfo.ClinicId,
                 SurplusageAmount = commission.SalaryAddition,
                 SurplusageDescription = commission.Title + ", " + subDescription,
                 SurplusageTitle = "سایر اضافات",
@@ -251,7 +152,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
             if(surplusage is not null)
                 await _context.DoctorSurplusages.AddAsync(surplusage);
         }
-        var calc = await CalcAmountsAfterDeductionsAndSurplusagesAsync(
+        var calc = await CalcDoctorSur_DeductionAsync(
                    doctorId: doctorService.DoctorId,
                    doctorShareAmount: 0,
                    centerInfo: centerInfo);
@@ -332,7 +233,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
             .AsNoTracking()
             .AsSplitQuery()
             .ToListAsync();
-        var salaries = await GetDoctorShareOfAssistantServicesSettingAsync(doctorId: doctorId);
+        var salaries = await GetDoctorShareOfAssistantServicesSettingAsync(doctorId: doctorId, assistantId: null);
         long totalSalary = 0;
         foreach (var item in doneServices)
         {

@@ -19,6 +19,7 @@ using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
 using System.Data;
+using DoctorCenterServiceEntity = VelraNo.Domain.Entities.DoctorCenterService;
 
 namespace VelraNo.Infrastructure.Services;
 
@@ -72,7 +73,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
 
             if (servicesSetting.TryGetValue(doneService.CenterServiceDetail.ServiceDetailId, out var doctorService))
             {
-                var request = new CalculateUserAndCenterAmountDto(new DoctorCenterService
+                var request = new CalculateUserAndCenterAmountDto(new DoctorCenterServiceEntity
                 {
                     PaymentMethod = doctorService.PaymentMethod,
                     DoctorFinancialPercent = doctorService.DoctorFinancialPercent,

@@ -22,7 +22,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
 	Ensure.ArgumentNotNull(request, nameof(request));
 	PagedList<GetDoctorShareAmountOfAssistantServiceReportResponseDetails> response = new();
 	var centerInfo = _centerService.GetCenterId();
-	// Only services done under the employee-assistant cooperation type are counted. Unlike the
+	// Only the assistants' share rows of done services are counted. Unlike the
 	// summary, the date bounds here come from the request and are compared as given.
 	var query = _context.DoneServiceUsers
 		.Where(x => x.DoneService.Reception.ClinicId == centerInfo.ClinicId
@@ -30,7 +30,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
 		            && x.DoneService.Reception.ReceptionDate.Date >= request.From
 		            && x.DoneService.Reception.ReceptionDate.Date <= request.UpTo
 		            && !x.DoneService.Reception.IsDelete
-		            && x.DoneService.CooperationTypeId == (int)CooperationType.EmployeeAssistant
+		            && x.AssistantId != null
 		)
 		.AsQueryable();
 
@@ -48,38 +48,36 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
 	// DoctorId.
 	if (request.DoctorId > 0)
 	{
-		query = query.Where(x => x.AssistantDoctorId == request.DoctorId);
+		query = query.Where(x => x.AssistantId == request.DoctorId);
 	}
 
-	var queryResult = await query.Select(x => new GetDoctorShareOfAssistantServiceResponse()
+	var queryResult = await query.Select(x => new GetDoctorShareAmountOfAssistantServiceReportResponseDetails()
 	{
-		AssistantDoctorId = x.AssistantDoctorId.Value,
+		AssistantDoctorId = x.AssistantId.Value,
 		ReceptionType = x.ReceptionType,
-		ReceptionId = x.DoneService.ReceptionId.GetValueOrDefault(),
+		ReceptionId = x.DoneService.ReceptionId,
 		ReceptionNumber = x.DoneService.Reception.ReceptionNumber,
 		ReceptionDate = x.DoneService.Reception.ReceptionDate.ToPersianDateTextify(),
-		ServiceId = x.DoneService.ServiceId,
-		ServiceName = x.DoneService.Service.Title,
-		ServicePrice = x.DoneService.TotalCost,
-		AssistantDoctorName = x.AssistantDoctor.User.FirstName + " " + x.AssistantDoctor.User.LastName,
-		DoctorName = x.Doctor.User.FirstName + " " + x.Doctor.User.LastName,
-		CenterFee = x.CenterFee,
-		DoctorShareAmount = x.DoctorShareAmount,
+		ServiceId = x.DoneService.CenterServiceDetail.ServiceDetailId,
+		ServiceName = x.DoneService.CenterServiceDetail.ServiceDetail.Title,
+		ServicePrice = x.DoneService.ServiceCost,
+		AssistantDoctorName = x.Assistant.FirstName + " " + x.Assistant.LastName,
+		DoctorName = x.DoneService.Reception.Doctor.User.FirstName + " " + x.DoneService.Reception.Doctor.User.LastName,
+		CenterFee = x.CenterShareAmount,
+		DoctorShareAmount = x.UserShareAmount,
 		DoctorShareAmountDescription = x.DoctorAmountDescription,
 		CreatedBy = x.CreatedBy,
 		CreatedById = x.CreatedById,
-		CreatedDateTime = x.CreatedDateTime.ToPersianDateTextify(),
+		CreatedDateTime = x.CreateDate.ToPersianDateTextify(),
 		IsActivated = x.DoneService.Reception.IsActivated,
 	}).ToListAsync();
 	
 	// Sorting happens in memory after every matching row is loaded. ReceptionDate is already a
 	// Persian text string, so the descending order is by text, not by date.
-	response.Items = queryResult.OrderBy(x => x.AssistantDoctorName).ThenByDescending(x => x.ReceptionDate).ToList();
+	response.List = queryResult.OrderBy(x => x.AssistantDoctorName).ThenByDescending(x => x.ReceptionDate).ToList();
 	// TotalCount is the full row count. Items are not cut to Page and PageSize, which are only
 	// echoed back to the caller.
-	response.TotalCount = queryResult.Count;
-	response.CurrentPage = request.Page;
-	response.PageSize = request.PageSize;
+	response.Pagination = new PaginationParams { TotalCount = queryResult.Count, PageNumber = request.Page, PageSize = request.PageSize };
 	return response;
 }
 }

@@ -25,7 +25,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
 
         BaseCenterDto centerInfo = _membershipManager.GetCenterId();
 
-        var doctorSettings = await GetDoctorShareOfAssistantServicesSettingAsync(request.DoctorId, request.AssistantId);
+        var doctorSettings = await GetDoctorShareOfAssistantServicesSettingAsync((int)request.DoctorId, request.AssistantId);
         // ToDictionary throws if the settings hold two rows for the same assistant and service
         // pair.
         var settingsDict = doctorSettings.ToDictionary(

@@ -71,17 +71,17 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
                         x.Reception.OfficeId == centerInfo.OfficeId &&
                         (parameters.StartDate.HasValue && x.Reception.ReceptionDate.Date >= parameters.StartDate.Value.Date) &&
                         (parameters.EndDate.HasValue && x.Reception.ReceptionDate.Date <= parameters.EndDate.Value.Date)
-            ).OrderBy(x => x.CreateDate).Select(x => new
+            ).OrderBy(x => x.CreateDate).Select(x => new GetDoctorSalarySummary.GetDoctorSalarySummaryItem
             {
-                x.Reception.PatientFullName,
+                PatientFullName = x.Reception.Patient.User.FirstName + " " + x.Reception.Patient.User.LastName,
                 ReceptionDate = x.Reception.ReceptionDate.Date,
-                x.CenterServiceDetail.ServiceDetail.Title,
-                x.ServiceCost,
-                x.Count,
-                x.TotalDiscount,
+                Title = x.CenterServiceDetail.ServiceDetail.Title,
+                ServiceCost = x.ServiceCost,
+                Count = x.Count,
+                TotalDiscount = x.Discount + x.CenterDiscount + x.ServiceDiscount + x.InsuranceContractDiscount,
                 DiscountPercent = x.Discount,
-                x.DoneServiceUsers.FirstOrDefault(d => d.DoctorId != null && d.DoctorId == parameters.DoctorId)!
-                    .SharePercent,
+                SharePercent = x.DoneServiceUsers.FirstOrDefault(d => d.DoctorId != null && d.DoctorId == parameters.DoctorId)!
+                    .UserPercent,
                 HolidayAmount = 0,
                 DoctorShare = x.DoneServiceUsers.FirstOrDefault(d => d.DoctorId != null && d.DoctorId == parameters.DoctorId)!
                     .UserShareAmount,
@@ -99,7 +99,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
 
         var result = new GetDoctorSalarySummary
         {
-            List = _mapper.Map<List<GetDoctorSalarySummary.GetDoctorSalarySummaryItem>>(pagedResult),
+            List = pagedResult,
             TotalRecords = totalRecords,
             PageSize = parameters.PageSize,
             Page = parameters.Page,
@@ -151,65 +151,67 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
         doctorSalarySetting.AmountPerHour = request.AmountPerHour;
         doctorSalarySetting.FixedDailyAmount = request.FixedDailyAmount;
         doctorSalarySetting.OvertimeAmountPerHour = request.OvertimeAmountPerHour;
-        doctorSalarySetting.MonthlySalary = request.MonthlySalary;
+        doctorSalarySetting.MonthSalary = _mapper.Map<List<MonthSalarySetting>>(request.MonthlySalary);
 
-        // WorkedShift is overwritten only when it is supplied and non-negative. A null or negative
-        // value keeps the stored value.
-        if (request.WorkedShift.HasValue && request.WorkedShift.Value >= 0)
-            doctorSalarySetting.WorkedShift = request.WorkedShift!.Value;
+        // WorkedShift is overwritten only when it is supplied. A null value keeps the stored value.
+        if (request.WorkedShift != null)
+            doctorSalarySetting.WorkedShift = request.WorkedShift;
 
-        // A null date leaves the stored StartDate or EndDate unchanged.
-        if (request.StartDate != null)
-            doctorSalarySetting.StartDate = Convert.ToDateTime(request.StartDate);
-        if (request.EndDate != null)
-            doctorSalarySetting.EndDate = Convert.ToDateTime(request.EndDate);
-
-        DoctorSalarySurplusage? doctorSalarySurplusage = null;
         // آپدیت کسورات حقوق و یا مزایای حقوق پزشک
-        if (request.Surplusages is > 0)
+        // One row per doctor, month and surplusage (or deduction) kind: an existing row is updated,
+        // a missing one is added in the current center.
+        foreach (var surplusage in request.Surplusages ?? [])
         {
-            doctorSalarySurplusage = await _context.DoctorSalarySurplusages.FilterCenter(centerInfo)
-                .FirstOrDefaultAsync(x => x.DoctorSalarySettingId == doctorSalarySetting.Id);
+            var doctorSalarySurplusage = await _context.DoctorSurplusages.FilterCenter(centerInfo)
+                .FirstOrDefaultAsync(x => x.DoctorId == request.DoctorId && x.Year == request.Year &&
+                                          x.Month == request.Month && x.SurplusageId == surplusage.SurplusageId);
 
             if (doctorSalarySurplusage == null)
             {
-                doctorSalarySurplusage = new DoctorSalarySurplusage
+                doctorSalarySurplusage = new DoctorSurplusage
                 {
-                    DoctorSalarySettingId = doctorSalarySetting.Id,
-                    Price = Convert.ToInt64(request.Surplusages.Value),
+                    DoctorId = request.DoctorId, Year = request.Year, Month = request.Month,
+                    SurplusageId = surplusage.SurplusageId, SurplusagePercent = surplusage.SurplusagePercent,
+                    SurplusageAmount = surplusage.SurplusageAmount,
                 };
+                doctorSalarySurplusage.SetCenter(centerInfo);
 
                 // A new row is only added to the context here and is persisted by the save at the
                 // end of the method.
-                _context.DoctorSalarySurplusages.Add(doctorSalarySurplusage);
+                _context.DoctorSurplusages.Add(doctorSalarySurplusage);
             }
             else
             {
-                doctorSalarySurplusage.Price = Convert.ToInt64(request.Surplusages);
+                doctorSalarySurplusage.SurplusagePercent = surplusage.SurplusagePercent;
+                doctorSalarySurplusage.SurplusageAmount = surplusage.SurplusageAmount;
                 // An existing row is saved right away. The final save below also covers it.
                 await _unitOfWork.SaveChangesAsync();
             }
         }
 
-        if (request.Deductions is > 0)
+        foreach (var deduction in request.Deductions ?? [])
         {
             var doctorSalaryDeductionValue =
-                await _context.DoctorSalaryDeductions.FilterCenter(centerInfo)
-                    .FirstOrDefaultAsync(x => x.DoctorSalarySettingId == doctorSalarySetting.Id);
+                await _context.DoctorDeductions.FilterCenter(centerInfo)
+                    .FirstOrDefaultAsync(x => x.DoctorId == request.DoctorId && x.Year == request.Year &&
+                                              x.Month == request.Month && x.DeductionId == deduction.DeductionId);
 
             if (doctorSalaryDeductionValue == null)
             {
-                doctorSalaryDeductionValue = new DoctorSalaryDeduction
+                doctorSalaryDeductionValue = new DoctorDeduction
                 {
-                    DoctorSalarySettingId = doctorSalarySetting.Id,
-                    Price = Convert.ToInt64(request.Deductions.Value)
+                    DoctorId = request.DoctorId, Year = request.Year, Month = request.Month,
+                    DeductionId = deduction.DeductionId, DeductionPercent = deduction.DeductionPercent,
+                    DeductionAmount = deduction.DeductionAmount
                 };
+                doctorSalaryDeductionValue.SetCenter(centerInfo);
 
-                _context.DoctorSalaryDeductions.Add(doctorSalaryDeductionValue);
+                _context.DoctorDeductions.Add(doctorSalaryDeductionValue);
             }
             else
             {
-                doctorSalaryDeductionValue.Price = Convert.ToInt64(request.Deductions);
+                doctorSalaryDeductionValue.DeductionPercent = deduction.DeductionPercent;
+                doctorSalaryDeductionValue.DeductionAmount = deduction.DeductionAmount;
                 await _unitOfWork.SaveChangesAsync();
             }
         }
@@ -273,13 +275,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
         var centerInfo = _centerService.GetCenterId();
         var doctorSalarySetting = await _context.DoctorSalarySettings
             .AsNoTracking().FilterCenter(centerInfo)
-            .Include(x => x.Doctor).ThenInclude(x => x.Center)
-            .Include(x => x.Doctor).ThenInclude(x => x.Office)
             .Include(x => x.Doctor).ThenInclude(x => x.DoctorCenterServices).ThenInclude(x => x.ServiceDetail)
-            .Include(x => x.Doctor).ThenInclude(x => x.DoctorCenterServices)
-            .ThenInclude(x => x.CenterServiceDetail).ThenInclude(x => x.ServiceDetail)
-            .Include(x => x.DoctorSalarySurplusages)
-            .Include(x => x.DoctorSalaryDeductions)
             .FirstOrDefaultAsync(x => x.DoctorId == request.DoctorId && x.Year == request.Year &&
                                       x.Month == request.Month);
 
