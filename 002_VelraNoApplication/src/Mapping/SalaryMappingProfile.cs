@@ -17,7 +17,7 @@ using VelraNo.Domain.Entities.SalarySetting;
 namespace VelraNo.Application.Mapping;
 
 /// <summary>
-/// The maps of the attendance, doctor fee and assistant/secretary/doctor salary services; members are
+/// The maps of the attendance, doctor fee and assistant/secretary salary services; members are
 /// matched by name unless a ForMember says otherwise.
 /// </summary>
 public class SalaryMappingProfile : Profile
@@ -60,6 +60,5 @@ public class SalaryMappingProfile : Profile
 
         CreateMap<GetAssistantSalarySummaryResponse.Detail, GetAssistantSalarySummaryExportResponse>();
         CreateMap<GetSecretarySalarySummaryResponse.Detail, GetSecretarySalarySummaryExportResponse>();
-        CreateMap<GetDoctorSalarySummary.GetDoctorSalarySummaryItem, GetDoctorSalarySummaryExportResponse>();
     }
 }
