@@ -18,7 +18,7 @@ public class UpdateDoctorSalarySettingDto
     public long AmountPerHour { get; set; }
     public DateTime StartDate { get; set; }
     public DateTime EndDate { get; set; }
-    public bool CenterServices { get; set; }
+    public List<DoctorCenterServiceShareDto> CenterServices { get; set; }
     public IEnumerable<GetAssistantDeductionResponse> Deductions { get; set; }
     public IEnumerable<GetAssistantSurplusageResponse> Surplusages { get; set; }
     public List<MonthlySalaryItemResponseDto> MonthlySalary { get; set; }
