@@ -93,11 +93,16 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
             throw new NullReferenceException("سرویسی یافت نشد");
         }
 
+        // The service's cost and title are the center's row for the doctor's service detail.
+        var centerServiceDetail = await _context.CenterServiceDetails.FilterCenter(centerInfo)
+            .Include(x => x.ServiceDetail)
+            .FirstAsync(x => x.ServiceDetailId == doctorService.ServiceDetailId);
+
         // The new income amount is stored as a percentage of the service cost. For example,
         // 300,000 on a 1,000,000 service gives 30. A zero or negative amount stores a percentage
         // of 0.
         var percent = request.NewInomAmount > 0
-            ? (decimal)request.NewInomAmount / doctorService.CenterServiceDetail.ServiceCost * 100
+            ? (decimal)request.NewInomAmount / centerServiceDetail.ServiceCost * 100
             : 0;
 
         var commissions = await _context.DoctorManualCommissions
@@ -108,8 +113,8 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
         _context.DoctorCenterServices.Update(doctorService);
 
         var subDescription = $"خدمت پانسمان " +
-            $"{doctorService.CenterServiceDetail.ServiceDetail.Title} به " +
-            $"میزان {doctorService.CenterServiceDetail.ServiceCost.ToMoney()} تومان";
+            $"{centerServiceDetail.ServiceDetail.Title} به " +
+            $"میزان {centerServiceDetail.ServiceCost.ToMoney()} تومان";
 
         var currentMonth = DateHelpers.GetMonthStartAndEndDates();
 
