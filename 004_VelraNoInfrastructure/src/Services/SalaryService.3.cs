@@ -2,6 +2,7 @@ using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.DoctorSalary;
+using VelraNo.Application.DTOs.Responses.DoctorSalary;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Shared.AppEnums;
 

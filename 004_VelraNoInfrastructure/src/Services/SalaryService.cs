@@ -5,6 +5,7 @@ using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.DoctorSalary;
 using VelraNo.Application.DTOs.Requests.Salary;
 using VelraNo.Application.DTOs.Responses.DoctorSalary;
+using VelraNo.Application.DTOs.Responses.Report;
 using VelraNo.Application.Extensions;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
