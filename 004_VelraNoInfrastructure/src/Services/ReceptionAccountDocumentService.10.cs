@@ -58,11 +58,11 @@ namespace VelraNo.Infrastructure.Services
             var paymentDoc = new AddAccountDocumentDto
             {
                 Type = AccountingDocumentType.Receipt,
-                Status = AccountDocumentStatus.Final,
+                Status = AccountDocumentStatus.IsFinal,
                 RegisterDate = reception.ReceptionDate,
                 Description = "سند پذیرش",
                 CreatorId = reception.CreatorId.ToString(),
-                CustomType = (int)AccountDocumentCustomType.Reception,
+                CustomType = (int)AccountingDocumentCustomType.Reception,
             };
 
             // Fetched once and reused for the patient share and the refund lines.
@@ -91,7 +91,7 @@ namespace VelraNo.Infrastructure.Services
                         // The bank ledger is matched by BankAccountId against AccountingObjectId.
                         // If no entry matches, bankAo is null and reading its AccountingObjectId
                         // throws.
-                        var bankAo = aoResult.BanksAcc.FirstOrDefault(x => x.AccountingObjectId == item.BankAccountId);
+                        var bankAo = aoResult.BanksAcc.FirstOrDefault(x => x.BankId == item.BankId);
                         var bankSubsidiary =
                         await context.Banks.Where(x => x.Id == item.BankId)
                             .Select(x => new { x.Name, x.IsCash })
@@ -162,11 +162,11 @@ namespace VelraNo.Infrastructure.Services
                 var doc = new AddAccountDocumentDto
                 {
                     Type = AccountingDocumentType.Receipt,
-                    Status = AccountDocumentStatus.Final,
+                    Status = AccountDocumentStatus.IsFinal,
                     RegisterDate = DateTime.Now,
                     Description = "سند بازگشت وجه پذیرش",
                     CreatorId = userService.CurrentUserId().ToString(),
-                    CustomType = (int)AccountDocumentCustomType.Reception,
+                    CustomType = (int)AccountingDocumentCustomType.Reception,
                 };
 
                 // Mirrors the patient share: debit the patient and credit the bank, both for
@@ -182,7 +182,7 @@ namespace VelraNo.Infrastructure.Services
 
                 // Here the bank ledger is matched by the admission's own BankAccountId, not by
                 // bankId.
-                var bankAo = aoResult.BanksAcc.FirstOrDefault(x => x.AccountingObjectId == reception.BankAccountId);
+                var bankAo = aoResult.BanksAcc.FirstOrDefault(x => x.BankId == reception.MoneyBackBankId);
                 var bankSubsidiary =
                         await context.Banks.Where(x => x.Id == bankId)
                             .Select(x => new { x.Name, x.IsCash })

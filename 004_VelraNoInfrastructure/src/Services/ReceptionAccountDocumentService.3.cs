@@ -1,3 +1,5 @@
+using VelraNo.Application.DTOs.Requests.SalaryService;
+
 namespace VelraNo.Infrastructure.Services;
 
 public partial class ReceptionAccountDocumentService : IReceptionAccountDocumentService, IScopedDependency
@@ -65,7 +67,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
             ProvidingDateTime = doneService.Reception?.ReceptionDate ?? doneService.CreateDate
         });
 
-        return salaryResult.UserShareAmount;
+        return salaryResult.UserShareAmount ?? 0;
     }
 
     /// <summary>
@@ -99,7 +101,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
             ProvidingDateTime = doctorCenterService.CreateDate
         });
 
-        return salaryResult.UserShareAmount;
+        return salaryResult.UserShareAmount ?? 0;
     }
 
     #endregion

@@ -38,14 +38,14 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
         int? docId = reception.DoctorId ?? reception.DoneServices.SelectMany(x => x.DoneServiceUsers)
             .FirstOrDefault(x => x.DoctorId > 0)?.DoctorId;
 
-        int? assistantId = reception.AssistantId ?? reception.DoneServices.SelectMany(x => x.DoneServiceUsers)
+        int? assistId = reception.AssistantId ?? reception.DoneServices.SelectMany(x => x.DoneServiceUsers)
             .FirstOrDefault(x => x.AssistantId > 0)?.AssistantId;
 
         // دریافت حساب معین طرف حساب و بیمه
         var accountingObjectResult = await accountingService.GetAccountingObjectForAccountDocumentAsync(
             new AddReceptionAccountingObjectDto()
             {
-                AssistantIds = assistantId != null ? new[] { assistantId.Value } : [],
+                AssistantIds = assistId != null ? new[] { assistId.Value } : [],
                 DoctorIds = docId != null ? new[] { docId.Value } : [],
                 InsuranceIds = reception.InsuranceId == null ? [] : [reception.InsuranceId.Value],
                 PatientIds = [reception.PatientId],
@@ -98,7 +98,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
                 var paidFromPatientWalletTransaction = await GetPaidFromPatientWalletTransaction(item.Amount,
                     accountingObjectResult.PatientAcc.FirstOrDefault()?.AccountingObjectId,
                     patient.FullName,
-                    isRefunded: false);
+                    debtSettlement: false);
                 if (paidFromPatientWalletTransaction != null)
                 {
                     transactionDtos.Add(paidFromPatientWalletTransaction);
@@ -109,7 +109,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
                 // Matches the payment's bank to the accounts fetched for the Banks list above. The
                 // null-forgiving access assumes every non-wallet payment has a bank account in
                 // that result.
-                var bankNameIsCash = accountingObjectResult.BanksAcc.FirstOrDefault(x => x.FilterTypeId == item.BankId);
+                var bankNameIsCash = accountingObjectResult.BanksAcc.FirstOrDefault(x => x.BankId == item.BankId);
                 var bankAndIsCash = await context.Banks.Where(x => x.Id == item.BankId)
                     .Select(x => new ValueTuple<string, bool>(x.Name, x.IsCash))
                     .FirstOrDefaultAsync();
@@ -117,7 +117,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
                 var bankTransaction = await GetBankTransaction(
                     item.Amount,
                     bankAndIsCash,
-                    bankNameIsCash!.AccountingObjectId, isRefunded: false);
+                    bankNameIsCash!.AccountingObjectId, debtSettlement: false);
 
                 if (bankTransaction != null)
                 {
@@ -147,7 +147,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
 
             foreach (var df in reception.DoneServices ?? new List<DoneService>())
             {
-                var docs = df.DoneServiceUsers?.Where(x => x.DoctorId is > 0).Select(x=>x.DoctorId).ToList();
+                var docs = df.DoneServiceUsers?.Where(x => x.DoctorId is > 0).Select(x=>x.DoctorId!.Value).ToList();
 
                 if (docs?.Any() == true)
                 {
@@ -179,7 +179,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
                 }
 
 
-                var assistants = df.DoneServiceUsers?.Where(x => x.AssistantId is > 0).Select(x=>x.AssistantId).ToList();
+                var assistants = df.DoneServiceUsers?.Where(x => x.AssistantId is > 0).Select(x=>x.AssistantId!.Value).ToList();
 
                 if (assistants?.Any() == true)
                 {

@@ -21,7 +21,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
 		{
 			AccountingObjectId = accountingObjectId,
 			Amount = amount,
-			TransactionType = AccountTransactionType.Credit,
+			TransactionType = AccountTransactionType.Creditor,
 			SubsidiaryAccountId = await GetDefaultActionSubIdAsync(AccountingAction.AssistantPayable),
 			Description = $"طلب دستیار {assistantName} از مرکز جهت ارائه خدمات"
 		};
@@ -41,7 +41,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
 		{
 			AccountingObjectId = accountingObjectId,
 			Amount = amount,
-			TransactionType = AccountTransactionType.Debit,
+			TransactionType = AccountTransactionType.Debtor,
 			SubsidiaryAccountId = subsidiaryAccountId,
 			Description = debtSettlement
 				? $"تراکنش واریز به حساب {bank.Item1} بابت تسویه بدهی"

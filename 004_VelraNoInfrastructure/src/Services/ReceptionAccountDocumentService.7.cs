@@ -1,23 +1,12 @@
 using System.Runtime.CompilerServices;
 using DNTCommon.Web.Core;
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Persistence;
-using VelraNo.Application.Contracts.Persistence.Accounting;
-using VelraNo.Application.Contracts.Persistence.Common;
-using VelraNo.Application.Contracts.Policies;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Application.DTOs.Identity.User;
 using VelraNo.Application.DTOs.Requests.Accounting;
-using VelraNo.Application.Features.Doctors.Queries.GetDetail;
-using VelraNo.Application.Features.Patients.Queries.GetDetail;
-using VelraNo.Application.Features.Services;
 using VelraNo.Domain.Entities;
-using VelraNo.Domain.Entities.Banks;
-using VelraNo.Domain.Entities.Patients;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Domain.Entities.SupplementaryInsurances;
-using VelraNo.Domain.Entities.Ward;
 using VelraNo.Services.Dto.Requests;
 
 namespace VelraNo.Infrastructure.Services;

@@ -42,7 +42,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
         {
             AccountingObjectId = accountingObjectId,
             Amount = amount,
-            TransactionType = AccountTransactionType.Deposit,
+            TransactionType = AccountTransactionType.Debtor,
             SubsidiaryAccountId = await GetDefaultActionSubIdAsync(AccountingAction.PatientBalance),
             Description = debtSettlement ? $"برداشت از حساب بیمار {patientName} بابت تسویه بدهی پذیرش"
                 : $"برداشت از حساب بیمار {patientName} بابت پذیرش"
@@ -62,7 +62,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
         {
             AccountingObjectId = accountingObjectId,
             Amount = amount,
-            TransactionType = AccountTransactionType.Withdrawal,
+            TransactionType = AccountTransactionType.Creditor,
             SubsidiaryAccountId = await GetDefaultActionSubIdAsync(AccountingAction.ReceptionService),
             Description = $"طلب پزشک {doctorName} از مرکز جهت ارائه خدمات"
         };
@@ -89,7 +89,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
         {
             AccountingObjectId = accountingObjectId,
             Amount = amount,
-            TransactionType = AccountTransactionType.Deposit,
+            TransactionType = AccountTransactionType.Debtor,
             SubsidiaryAccountId = await GetDefaultActionSubIdAsync(AccountingAction.PatientBalance),
             Description = $"بازگشت وجه به بیمار {patientName} بابت ابطال پذیرش"
         };
@@ -106,7 +106,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
         {
             AccountingObjectId = accountingObjectId,
             Amount = amount,
-            TransactionType = AccountTransactionType.Withdrawal,
+            TransactionType = AccountTransactionType.Creditor,
             SubsidiaryAccountId = await GetDefaultActionSubIdAsync(bank.IsPos
                 ? AccountingAction.WithdrawPosTerminalTransactionForReceptionCancellation
                 : AccountingAction.WithdrawBankTransactionForReceptionCancellation),
@@ -135,7 +135,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
         {
             AccountingObjectId = accountingObjectId,
             Amount = insuranceShare,
-            TransactionType = AccountTransactionType.Deposit,
+            TransactionType = AccountTransactionType.Debtor,
             SubsidiaryAccountId = await GetDefaultActionSubIdAsync(AccountingAction.InsuranceShareOfReception),
             Description = $"سهم بیمه {insuranceName} از پذیرش"
         };
@@ -152,7 +152,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
         var transaction = new AddAccountDocumentDto.TransactionDto
         {
             Amount = discount,
-            TransactionType = AccountTransactionType.Deposit,
+            TransactionType = AccountTransactionType.Debtor,
             SubsidiaryAccountId = await GetDefaultActionSubIdAsync(AccountingAction.DiscountedReception),
             Description = "تخفیف پذیرش"
         };
@@ -179,7 +179,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
 
         // When the centre has no entry for this action, the ledger account falls back to the
         // built-in default for the action rather than failing.
-        var defaultAccount = settings?.Find(x => x.Action == action);
+        var defaultAccount = settings?.Find(x => x.TransactionType == action);
 
         return defaultAccount != null
             ? defaultAccount.SubsidiaryAccountId

@@ -13,7 +13,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
         return new AddAccountDocumentDto.TransactionDto
         {
             Amount = saleAmount,
-            TransactionType = AccountTransactionType.Credit,
+            TransactionType = AccountTransactionType.Creditor,
             SubsidiaryAccountId = await GetDefaultActionSubIdAsync(AccountingAction.Sale),
             Description = "فروش"
         };
@@ -23,9 +23,9 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
     /// </summary>
     private async Task<AddAccountDocumentDto.TransactionDto?> Sale_Cost_RcItem(List<AddAccountDocumentDto.TransactionDto> transactions)
     {
-        var allDebt = transactions.Where(x => x.TransactionType == AccountTransactionType.Debit)
+        var allDebt = transactions.Where(x => x.TransactionType == AccountTransactionType.Debtor)
          .Sum(x => x.Amount);
-        var allCredit = transactions.Where(x => x.TransactionType == AccountTransactionType.Credit)
+        var allCredit = transactions.Where(x => x.TransactionType == AccountTransactionType.Creditor)
          .Sum(x => x.Amount);
 
 
@@ -39,7 +39,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
         {
 
             Amount = dif,
-            TransactionType = AccountTransactionType.Credit,
+            TransactionType = AccountTransactionType.Creditor,
             SubsidiaryAccountId = await GetDefaultActionSubIdAsync(AccountingAction.Sale),
             Description = "فروش"
         };
@@ -61,7 +61,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
         {
             AccountingObjectId = accountingObjectId,
             Amount = credAmount,
-            TransactionType = AccountTransactionType.Credit,
+            TransactionType = AccountTransactionType.Creditor,
             SubsidiaryAccountId = await GetDefaultActionSubIdAsync(AccountingAction.PatientCredit),
             Description = "طلب بیمار " + patientsidiaryCode + " بابت ابطال پذیرش"
         };
@@ -81,7 +81,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
         {
             AccountingObjectId = accountingObjectId,
             Amount = supplementShareAmount,
-            TransactionType = AccountTransactionType.Debit,
+            TransactionType = AccountTransactionType.Debtor,
             SubsidiaryAccountId = await GetDefaultActionSubIdAsync(AccountingAction.SupplementaryInsuranceTransactions),
             Description = "سهم بیمه تکمیلی  " + insuranceName + " از پذیرش"
         };
@@ -99,7 +99,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
         {
             AccountingObjectId = accountingObjectId,
             Amount = debtAmount,
-            TransactionType = AccountTransactionType.Debit,
+            TransactionType = AccountTransactionType.Debtor,
             SubsidiaryAccountId = await GetDefaultActionSubIdAsync(AccountingAction.PatientDebt),
             Description = "بدهی بیمار " + patientsidiaryCode + " بابت پذیرش"
         };
@@ -118,29 +118,10 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
         {
             AccountingObjectId = accountingObjectId,
             Amount = amount,
-            TransactionType = AccountTransactionType.Credit,
+            TransactionType = AccountTransactionType.Creditor,
             SubsidiaryAccountId = await GetDefaultActionSubIdAsync(AccountingAction.PatientDebt),
             Description = "تراکنش تسویه بدهی بیمار " + patientsidiaryCode
         };
         return transaction;
-    }
-    private async Task<int> GetDefaultActionSubIdAsync(AccountingAction accountingAction,
-        CancellationToken cancellationToken = default)
-    {
-        var accountingActionDto = accountingAction.ToDto();
-        // A null main code means the pair of document type and kind has no configured subtitle,
-        // and building the line cannot go on.
-        var sub2Code = await subtitleService.GetSubtitleMainCodeFromPatientDocumentTypeAndKind(accountingActionDto.DocumentType, accountingActionDto.DocumentKind);
-
-        if (sub2Code is null)
-            throwExp($"آیتم حسابداری یافت نشد DocumentType = {accountingActionDto.DocumentType} - action = {accountingActionDto.DocumentKind}");
-        // Picks the first active subtitle whose parent code is the resolved main code; the query
-        // has no ordering, so with several active children the one chosen is not fixed.
-        var sub3 =
-            await context.AccountingSubtitles.AsNoTracking()
-                .FirstOrDefaultAsync(x => x.ParentCode == sub2Code! && x.Status == Status.Active, cancellationToken) ??
-            throwExp($"آیتم شماره 3 یافت نشد  action = {accountingAction} - parentCode = {sub2Code}");
-
-        return sub3.Id;
     }
 }
