@@ -95,10 +95,10 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
             // the patient accounting object and name.
             if (item.PaidFromPatientAccount)
             {
-                var paidFromPatientWalletTransaction = await GetPaidFromPatientWalletTransaction(item.Amount,
+                var paidFromPatientWalletTransaction = await GetPatientBalanceTransactionAsync(item.Amount, reception.PatientId,
                     accountingObjectResult.PatientAcc.FirstOrDefault()?.AccountingObjectId,
                     patient.FullName,
-                    debtSettlement: false);
+                    false);
                 if (paidFromPatientWalletTransaction != null)
                 {
                     transactionDtos.Add(paidFromPatientWalletTransaction);
@@ -226,7 +226,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
                     // Every doctor's line uses the first doctor accounting object. It was
                     // requested only for docId, so with several doctors each line posts to that
                     // one account. First() throws if no doctor account was returned.
-                    var transactionDto = await GetDoctorFeeTransaction(docShare, accountingObjectResult.DoctorAcc.First().AccountingObjectId, doctorName[drItem.Key]);
+                    var transactionDto = await GetReceptionCostAsync(docShare, accountingObjectResult.DoctorAcc.First().AccountingObjectId, doctorName[drItem.Key]);
                     if (transactionDto is not null)
                     {
                         transactionDtos.Add(transactionDto);
@@ -251,7 +251,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
 
                     // Like the doctor lines, every assistant line posts to the first assistant
                     // account, which was requested only for assistantId.
-                    var transactionDto = await GetAssistantFeeTransaction(assistantShare, accountingObjectResult.AssistantAcc.First().AccountingObjectId,
+                    var transactionDto = await CreateAssistantCreditTransactionAsync(assistantShare, accountingObjectResult.AssistantAcc.First().AccountingObjectId,
                         assistantName[asItem.Key]);
                     if (transactionDto is not null)
                     {
@@ -266,7 +266,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
 
         // Must stay the final line added, since it balances against all preceding transactions.
         // Any line appended after this call would leave the entry unbalanced.
-        var saleTransaction = await GetSaleTransaction(transactionDtos);
+        var saleTransaction = await Sale_Cost_RcItem(transactionDtos);
 
         if (saleTransaction != null)
         {

@@ -376,7 +376,7 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
          {
              var patientInfo=_patientsInfo[patientId];
              var ap = dto.PatientAcc.FirstOrDefault(x => x.UserId == patientInfo.Item2);
-             var transaction = await GetPaidFromPatientWalletTransaction(amount,ap.AccountingObjectId,patientInfo.Item1);
+             var transaction = await GetPatientBalanceTransactionAsync(amount,null,ap.AccountingObjectId,patientInfo.Item1,false);
              if (transaction != null)
                  transactionRecords.Add(transaction);
          }
@@ -386,7 +386,7 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
              var ap = dto.PatientAcc.FirstOrDefault(x => x.UserId == patientInfo.Item2);
              // The same wallet builder is used as for regular wallet payments, with the
              // overpayment flag set.
-             var transaction = await GetPaidFromPatientWalletTransaction(amount,ap.AccountingObjectId,patientInfo.Item1,null,true);
+             var transaction = await GetPatientBalanceTransactionAsync(amount,null,ap.AccountingObjectId,patientInfo.Item1,true);
              if (transaction != null)
                  transactionRecords.Add(transaction);
          }
@@ -422,7 +422,7 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
             // First throws when no accounting object matches, whereas the patient and insurer
             // loops use FirstOrDefault.
             var ap = dto.DoctorAcc.First(x => x.UserId == doctorInfo.Item2);
-            var transaction = await GetDoctorFeeTransaction(doctorAmount,ap.AccountingObjectId,doctorInfo.Item1);
+            var transaction = await GetReceptionCostAsync(doctorAmount,ap.AccountingObjectId,doctorInfo.Item1);
             if (transaction != null)
                 transactionRecords.Add(transaction);
         }
@@ -431,7 +431,7 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
             var assistantInfo = _assistantsInfo[assistantId];
             // Assistants are matched by the assistant id itself, since that id is the user id.
             var ap = dto.AssistantAcc.First(x => x.UserId == assistantId);
-            var transaction = await GetAssistantFeeTransaction(assistantAmount,ap.AccountingObjectId,assistantInfo);
+            var transaction = await CreateAssistantCreditTransactionAsync(assistantAmount,ap.AccountingObjectId,assistantInfo);
             if (transaction != null)
                 transactionRecords.Add(transaction);
         }
@@ -439,12 +439,12 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
         {
             var patientInfo=_patientsInfo[patientId];
             var ap = dto.PatientAcc.First(x => x.UserId == patientInfo.Item2);
-            var transaction = await GetPatientDebtSettlementTransaction(amount,ap.AccountingObjectId,patientInfo.Item1);
+            var transaction = await PatientDebtCreditAsync(null,amount,ap.AccountingObjectId,patientInfo.Item1);
             if (transaction != null)
                 transactionRecords.Add(transaction);
         }
         // The sales line is added last, after all party lines.
-        var saleTransaction=await GetSaleTransaction(credtorAmount);
+        var saleTransaction=await Sale_Rc_RcItem(credtorAmount);
         if (saleTransaction != null) transactionRecords.Add(saleTransaction);
         return transactionRecords;
     }

@@ -255,7 +255,7 @@ public partial class ReceptionAccountDocumentService(ApplicationDbContext contex
         {
             AccountingObjectId = accountingObjectId,
             AccountId = setting.PatientAccId,
-            Nature = AccountingTransactionNature.Creditor,
+            TransactionType = AccountTransactionType.Creditor,
             CreditAmount = debtAmount,
             Sl = patientName + (patientId == null ? "" : " - بدهکار بیمار -" + patientId)
         };
@@ -273,7 +273,7 @@ public partial class ReceptionAccountDocumentService(ApplicationDbContext contex
         {
             AccountingObjectId = accountingObjectId,
             AccountId = setting.PatientAccId,
-            Nature = AccountingTransactionNature.Debtor,
+            TransactionType = AccountTransactionType.Debtor,
             DebitAmount = credAmount,
             Sl = patientName + (patientId == null ? "" : " - بستانکار بیمار -" + patientId)
         };
@@ -288,7 +288,7 @@ public partial class ReceptionAccountDocumentService(ApplicationDbContext contex
         {
             AccountingObjectId = accountingObjectId,
             AccountId = setting.MoneyBackToPatientsAccId,
-            Nature = AccountingTransactionNature.Debtor,
+            TransactionType = AccountTransactionType.Debtor,
             DebitAmount = amount,
             Sl = patientName + (patientId == null ? "" : " - " + patientId)
         };
@@ -305,7 +305,7 @@ public partial class ReceptionAccountDocumentService(ApplicationDbContext contex
         {
             AccountingObjectId = accountingObjectId,
             AccountId = bank.title.IndexOf("سند حسابداری بانک", StringComparison.OrdinalIgnoreCase) > -1 ? 1 : accountingObjectId,
-            Nature = bank.isDebtor ? AccountingTransactionNature.Debtor : AccountingTransactionNature.Creditor,
+            TransactionType = bank.isDebtor ? AccountTransactionType.Debtor : AccountTransactionType.Creditor,
             DebitAmount = amount,
             Sl = $"{bank.title} - {CleanText(bank.title)}"
         });
@@ -322,7 +322,7 @@ public partial class ReceptionAccountDocumentService(ApplicationDbContext contex
         {
             AccountingObjectId = accountingObjectId,
             AccountId = insuranceId == null ? accountingObjectId : 20,
-            Nature = AccountingTransactionNature.Debtor,
+            TransactionType = AccountTransactionType.Debtor,
             DebitAmount = insuranceShare,
             Sl = insuranceName + (insuranceId == null ? "" : $" - {insuranceId}")
         });
@@ -335,7 +335,7 @@ public partial class ReceptionAccountDocumentService(ApplicationDbContext contex
         {
             AccountingObjectId = accountingObjectId,
             AccountId = supplementInsuranceId == null ? accountingObjectId : 21,
-            Nature = AccountingTransactionNature.Debtor,
+            TransactionType = AccountTransactionType.Debtor,
             DebitAmount = supplementShareAmount,
             Sl = supplementInsuranceName + (supplementInsuranceId == null ? "" : $" - {supplementInsuranceId}")
         });
@@ -350,7 +350,7 @@ public partial class ReceptionAccountDocumentService(ApplicationDbContext contex
         {
             AccountingObjectId = null,
             AccountId = 18,
-            Nature = AccountingTransactionNature.Debtor,
+            TransactionType = AccountTransactionType.Debtor,
             DebitAmount = discount,
             Sl = "بدهکار مراکز درمانی هزینه تخفیف"
         });
@@ -368,7 +368,7 @@ public partial class ReceptionAccountDocumentService(ApplicationDbContext contex
         {
             AccountingObjectId = accountingObjectId,
             AccountId = bank.title.IndexOf("سند حسابداری بانک", StringComparison.OrdinalIgnoreCase) > -1 ? 1 : accountingObjectId,
-            Nature = bank.isDebtor ? AccountingTransactionNature.Debtor : AccountingTransactionNature.Creditor,
+            TransactionType = bank.isDebtor ? AccountTransactionType.Debtor : AccountTransactionType.Creditor,
             DebitAmount = debtSettlement ? 0 : amount,
             CreditAmount = debtSettlement ? amount : 0,
             Sl = $"{bank.title} - {CleanText(bank.title)}",
