@@ -147,6 +147,11 @@ public class I10MappingProfile : Profile
         CreateMap<global::VelraNo.Domain.Entities.DoctorReasonForReference.PrescribeGroupDrug, global::VelraNo.Application.DTOs.Requests.ReasonForReference.PrescribeGroupDrugResponse>();
         CreateMap<global::VelraNo.Domain.Entities.DoctorReasonForReference.PrescribeGroupParaClinic, global::VelraNo.Application.DTOs.Responses.ReasonForReference.PrescribeGroupTaminParaclinicResponse>();
         CreateMap<global::VelraNo.Domain.Entities.DoctorReasonForReference.PrescribeGroupParaClinic, global::VelraNo.Application.DTOs.Responses.ReasonForReference.PrescribeGroupSalamatParaclinicResponse>();
+        // A group's drugs and para-clinics are added by their own services, not mapped.
+        CreateMap<global::VelraNo.Application.DTOs.Requests.PrescribeGroup.CreatePrescribeGroupDto, global::VelraNo.Domain.PrescribeGroup>()
+            .ForMember(d => d.Drugs, o => o.Ignore());
+        CreateMap<global::VelraNo.Application.DTOs.Requests.PrescribeGroup.UpdatePrescribeGroupDto, global::VelraNo.Domain.PrescribeGroup>();
+        CreateMap<global::VelraNo.Domain.PrescribeGroup, global::VelraNo.Application.DTOs.Responses.PrescribeGroup.GetPrescribeGroupResponse>();
         CreateMap<global::VelraNo.Domain.Entities.CenterService.CenterTariff, global::VelraNo.Application.DTOs.Responses.CenterTariff.CenterTariffResponse>();
         CreateMap<global::VelraNo.Domain.Entities.CenterService.CenterTariff, global::VelraNo.Application.DTOs.Responses.CenterTariff.CenterTariffListResponse>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.ParaClinicReport.AddParaClinicReportDto, global::VelraNo.Domain.Entities.ParaClinicReport>();

@@ -14,6 +14,10 @@ using VelraNo.Application.DTOs.Responses;
 using VelraNo.Application.DTOs.Responses.Material;
 using VelraNo.Application.DTOs.Responses.MaterialInsuranceAmount;
 using VelraNo.Application.DTOs.Responses.WareHouse;
+using VelraNo.Application.DTOs.Requests.WareHouseRotation;
+using VelraNo.Application.DTOs.Responses.Factor;
+using VelraNo.Application.DTOs.Responses.WareHouseRelease;
+using VelraNo.Domain.Entities.MaterialBuy;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Domain.Entities.MaterialSale;
@@ -89,5 +93,30 @@ public class WareHouseMappingProfile : Profile
         CreateMap<AddWarehouseTransferDto, WarehouseTransfer>();
         CreateMap<UpdateWarehouseTransferDto, WarehouseTransfer>();
         CreateMap<WarehouseTransfer, GetWarehouseTransferByIdResponse>();
+
+        // Warehouse, releaser/receiver names, material names and the factor's columns flatten by name.
+        CreateMap<WareHouseRelease, GetWareHouseReleaseResponse>();
+        CreateMap<WarehouseTransaction, GetWareHouseReleaseItemResponse>();
+        CreateMap<PurchaseFactor, PurchaseFactorResponse>();
+        // The service fills the details itself.
+        CreateMap<PurchaseFactor, SinglePurchaseFactorResponse>()
+            .ForMember(d => d.Details, o => o.Ignore());
+        CreateMap<PurchaseFactorPayment, FactorPayments>();
+        CreateMap<PurchaseFactorDetail, PurchaseFactorDetailResponse>();
+        CreateMap<PurchaseFactorDetail, PurchaseFactorDetailListResponse>();
+
+        // On an update the counted materials are replaced by the request's.
+        CreateMap<WarehouseRotationMaterialDto, WarehouseRotationMaterial>();
+        CreateMap<CreateWareHouseRotationDto, WarehouseRotation>();
+        CreateMap<UpdateWareHouseRotationDto, WarehouseRotation>();
+        // The lists are projected: the entity's computed counts are written as sums the database can run.
+        CreateMap<WarehouseRotation, GetWarehouseRotationListResponse>()
+            .ForMember(d => d.DeductionCount, o => o.MapFrom(s => s.Materials.Sum(m => m.CountedNumber < m.CountInApp ? m.CountInApp - m.CountedNumber : 0)))
+            .ForMember(d => d.AdditionCount, o => o.MapFrom(s => s.Materials.Sum(m => m.CountedNumber > m.CountInApp ? m.CountedNumber - m.CountInApp : 0)));
+        CreateMap<WarehouseRotation, GetWarehouseRotationListExportResponse>()
+            .ForMember(d => d.DeductionCount, o => o.MapFrom(s => s.Materials.Sum(m => m.CountedNumber < m.CountInApp ? m.CountInApp - m.CountedNumber : 0)))
+            .ForMember(d => d.AdditionCount, o => o.MapFrom(s => s.Materials.Sum(m => m.CountedNumber > m.CountInApp ? m.CountedNumber - m.CountInApp : 0)));
+        CreateMap<WarehouseRotation, GetWarehouseRotationResponse>();
+        CreateMap<WarehouseRotationMaterial, GetWarehouseRotationResponse.MaterialItem>();
     }
 }

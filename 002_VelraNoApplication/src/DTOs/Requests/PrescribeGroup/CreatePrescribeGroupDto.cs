@@ -4,6 +4,8 @@ namespace VelraNo.Application.DTOs.Requests.PrescribeGroup;
 
 public class CreatePrescribeGroupDto
 {
+    [MaxLength(100)]
+    public string Name { get; set; }
     public List<SalamatDrugRepoDto> Drugs { get; set; }
     public List<SalamatParaClinicRepoDto> SalamatParaclinics { get; set; }
     public List<TaminParaClinicRepoDto> TaminParaclinics { get; set; }

@@ -1,5 +1,11 @@
 namespace VelraNo.Application.DTOs.Responses.Factor;
 
-public class PurchaseFactorDetailListResponse
+/// <summary>
+/// A purchased line in the list across factors, with its factor's number, date and warehouse.
+/// </summary>
+public class PurchaseFactorDetailListResponse : PurchaseFactorDetailResponse
 {
+    public int FactorCustomId { get; set; }
+    public DateTime FactorPurchaseDate { get; set; }
+    public string? FactorWarehouseTitle { get; set; }
 }
