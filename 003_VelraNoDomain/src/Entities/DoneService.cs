@@ -85,6 +85,10 @@ public class DoneService : BaseEntity
     public long OtherCommission { get; set; }
     public long DentistryCommission { get; set; }
     public long PhysiotherapyCommission { get; set; }
+    /// <summary>
+    /// A CooperationType value: how the staff member who did the service works with the center.
+    /// </summary>
+    public int CooperationTypeId { get; set; }
 
     #region Lab
 

@@ -14,6 +14,7 @@ public class DoneServiceUsers : BaseEntity
     public int? AssistantId { get; set; }
     [ForeignKey(nameof(DoneService))]
     public int DoneServiceId { get; set; }
+    public string? ReceptionType { get; set; }
     /// <summary>
     /// Null means no share has been computed, as distinct from a share of zero.
     /// </summary>

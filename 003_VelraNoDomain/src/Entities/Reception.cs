@@ -61,6 +61,8 @@ namespace VelraNo.Domain.Entities
         /// Paid through the cash desk (fund), on top of Paid.
         /// </summary>
         public long SandoghPaidAmount { get; set; }
+        public bool IsActivated { get; set; }
+        public int ReceptionNumber { get; set; }
         public long MoneyBackToPatient { get; set; }
         [ForeignKey(nameof(MoneyBackBank))] public int? MoneyBackBankId { get; set; }
         public Bank MoneyBackBank { get; set; }
