@@ -8,8 +8,6 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Storage;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
-using VelraNo.Application.Common.Exceptions;
-using VelraNo.Application.Contracts.Infrastructure;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Doctor;
@@ -17,7 +15,6 @@ using VelraNo.Application.ExternalServices.Salamat;
 using VelraNo.Application.ExternalServices.Salamat.SalamatModels.response;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
-using VelraNo.Domain.Enums;
 using VelraNo.Infrastructure.Extensions;
 
 namespace VelraNo.Infrastructure.Services;

@@ -23,7 +23,7 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
     /// <summary>
     /// A null dto is rejected before any lookup is made.
     /// </summary>
-    public async Task CopyAssistantCenterService(CopyAssistantServiceDto copyAssistantServiceDto)
+    public async Task CopyAssistantCenterServicesAsync(CopyAssistantServiceDto copyAssistantServiceDto)
     {
         Ensure.ArgumentNotNull(copyAssistantServiceDto, nameof(copyAssistantServiceDto));
 

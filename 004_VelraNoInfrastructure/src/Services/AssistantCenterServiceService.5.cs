@@ -16,7 +16,7 @@ namespace VelraNo.Infrastructure.Services;
 
 public partial class AssistantCenterServiceService : IAssistantCenterServiceService, IScopedDependency
 {
-    public async Task<IEnumerable<GetAssistantCenterServiceForReceptionResponse?>> GetAssistantCenterServiceForReceptionAsync(GetAssistantCenterServicesForReceptionParams request)
+    public async Task<IEnumerable<GetAssistantCenterServiceForReceptionResponse?>> GetAssistantCenterServicesForReceptionAsync(GetAssistantCenterServicesForReceptionParams request)
     {
         Ensure.ArgumentNotNull(request, nameof(request));
         
@@ -69,6 +69,7 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
         // clinic and office, and split queries avoid one wide join across these collections.
         var baseQuery = _context.CenterServiceDetails.FilterCenter(centerInfo)
             .Include(x => x.ServiceDetail)
+            .Include(x => x.ServiceDetail.Child)
             .Include(x => x.ServiceDetail.ServiceDetailCustomIds.Where(c => c.ClinicId == centerInfo.ClinicId && c.OfficeId == centerInfo.OfficeId))
             .Include(x => x.InsuranceFunds)
             .ThenInclude(x => x.Insurance)
@@ -101,7 +102,7 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
             query = query.Where(x => x.ServiceDetail.ServiceDetailCustomIds.Any(c => c.CustomId == request.CustomCenterServiceId));
         
         if (request.ContractType != null)
-            query = query.Where(x => x.InsuranceContractId != null && x.InsuranceContract.ContractType == (int)request.ContractType);
+            query = query.Where(x => x.InsuranceContractId != null && x.InsuranceContract.ContractType == request.ContractType);
         
         // An empty code list applies no filter. It does not return an empty result.
         if (request.TaminSrvCodes.Any())

@@ -26,7 +26,7 @@ namespace VelraNo.Infrastructure.Services
         /// Returns the services assigned to an assistant in one clinic office, with each shift's
         /// commission attached. Throws when parameters is null or the assistant id matches no user.
         /// </summary>
-        public async Task<IEnumerable<GetAssistantCenterServiceResponse>> GetListAssistantCenterService(GetAssistantCenterServiceIdParams parameters)
+        public async Task<IEnumerable<GetAssistantCenterServiceResponse>> GetServicesAsync(GetAssistantCenterServiceIdParams parameters)
         {
             Ensure.ArgumentNotNull(parameters, nameof(parameters));
 
@@ -35,7 +35,7 @@ namespace VelraNo.Infrastructure.Services
             // Rejects the request with BadRequestException when no user has the given id. AllAsync
             // over an empty Users set returns true, so an empty table also rejects every id. The
             // check covers any user, not only assistants.
-            if (await _dbContext.Users.AllAsync(x => x.Id != parameters.AssistantId))
+            if (await _context.Users.AllAsync(x => x.Id != parameters.AssistantId))
                 throw new BadRequestException("کد دستیار صحیح نمی باشد");
 
 
@@ -44,7 +44,7 @@ namespace VelraNo.Infrastructure.Services
             // block of the response is picked from this list. If two rows share a ServiceDetailId,
             // the shift blocks take the first one found, and which one that is follows the
             // database order.
-            var assistantCenterServiceDetails = await _dbContext.AssistantCenterServices
+            var assistantCenterServiceDetails = await _context.AssistantCenterServices
                                                                 .Where(x => x.AssistantId == parameters.AssistantId
                                                                             && x.ClinicId == parameters.ClinicId
                                                                             && x.OfficeId == parameters.OfficeId)
@@ -73,7 +73,7 @@ namespace VelraNo.Infrastructure.Services
             // AsSplitQuery runs each include as its own query to avoid one wide join over teeth
             // and insurance rows. If the assistant has no rows here, the Contains list is empty
             // and the result is an empty list, not an error.
-            var data = await _dbContext.CenterServiceDetails
+            var data = _context.CenterServiceDetails
                                              .Include(x => x.ServiceDetail).ThenInclude(p => p.ServiceDetailCustomIds.Where(c => c.ClinicId == parameters.ClinicId && c.OfficeId == parameters.OfficeId))
                                              .Include(x => x.Office)
                                              .Include(x => x.Clinic)
@@ -112,25 +112,21 @@ namespace VelraNo.Infrastructure.Services
                               .Select(x => new GetAssistantCenterServiceResponse{
                                  Tooth=x.Teeth,
                                  OfficeId = x.OfficeId,
-                                 OfficeName = x.Office.Title,
+                                 OfficeName = x.Office?.Title,
                                  ClinicId = x.ClinicId,
-                                 ClinicName = x.Clinic.Name,
+                                 ClinicName = x.Clinic?.Name,
                                  Id = x.Id,
-                                 Price = x.Price,
-                                 DetailPrice = x.VarietyDetails,
-                                 Code = x.ServiceDetail.Code,
+                                 // A center service detail's price is its ServiceCost; no entity holds variety details, an Iran code,
+                                 // show title/code or a calculation basis id, so those members stay unset.
+                                 Price = x.ServiceCost,
+                                 Code = x.ServiceDetail.NationalCode,
                                  CustomCode = x.ServiceDetail.ServiceDetailCustomIds.FirstOrDefault(s => s.ClinicId == parameters.ClinicId && s.OfficeId == parameters.OfficeId)?.CustomId,
-                                 CustomTitle = x.ServiceDetail.ServiceDetailCustomIds.FirstOrDefault(s => s.ClinicId == parameters.ClinicId && s.OfficeId == parameters.OfficeId)?.CustomTitle,
-                                 IranCode = x.ServiceDetail.IranCode,
+                                 CustomTitle = x.ServiceDetail.ServiceDetailCustomIds.FirstOrDefault(s => s.ClinicId == parameters.ClinicId && s.OfficeId == parameters.OfficeId)?.CustomName,
                                  ServiceDetailCustomIds = x.ServiceDetail.ServiceDetailCustomIds,
                                  ServiceDetailId = x.ServiceDetail.Id,
                                  ServiceDetailTitle = x.ServiceDetail.Title,
-                                 ServiceDetailShowTitle = x.ServiceDetail.ShowTitle,
-                                 ServiceDetailShowCode = x.ServiceDetail.ShowCode,
-                                 InsuranceId = x.InsuranceFunds.Id,
-                                 InsuranceName = x.InsuranceFunds.Insurance.Title,
-                                 CalculationBasisId = (byte)x.CalculationBasisId,
-                                 CalculationBasisName = ((CalculationBasisType)x.CalculationBasisId).GetDisplay(),
+                                 InsuranceId = x.InsuranceFunds?.Id,
+                                 InsuranceName = x.InsuranceFunds?.Insurance?.Name,
                                  EveningAssistantFinancial = assistantCenterServiceDetails.Where(a => a.ServiceDetailId == x.ServiceDetailId)
                                                                                           .Select(x => new AssistantCenterServiceCostResponse
                                                                                           {

@@ -38,6 +38,8 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
     [InlineData(typeof(IDoctorCenterService))]
     [InlineData(typeof(IDoctorService))]
     [InlineData(typeof(IPatientService))]
+    [InlineData(typeof(IAssistantCenterServiceService))]
+    [InlineData(typeof(IAccountService))]
     public void The_service_resolves_from_the_start_container(Type contract)
     {
         using var scope = factory.Services.CreateScope();
