@@ -88,68 +88,53 @@ namespace VelraNo.Infrastructure.Services
             try
             {
                 var centerInfo = _centerService.GetCenterId();
-                var userId = _userService.GetUserId();
+                var userId = _userService.CurrentUserId();
                 var now = DateTime.Now;
                 foreach (var item in request.Items)
                 {
                     var ids = new List<int>() { item.DoneServiceId };
-                    if (item.StatusId == LabTestStatus.Completed)
+                    if (item.StatusId == LabTestStatus.Answered)
                     {
-                        var departmetType =await _context.Services.Where(x => x.Id == item.ServiceId).Select(x => x.DepartmentType).FirstOrDefaultAsync();
-                        departmentId = (int?)departmetType;
-                        if (departmetType == DepartmentType.Profile)
+                        if (await _context.ServiceDetails.AnyAsync(x => x.ParentId == item.ServiceId))
                         {
-                            // For a Profile service, every child done service this user created
-                            // under the same reception gets the status instead of only the
+                            // For a profile (a service with child services), every child done
+                            // service under the same reception gets the status instead of only the
                             // requested id.
-                            ids = await _context.DoneServices.Where(x => x.ReceptionId == item.ReceptionId && x.ParentServiceId == item.ServiceId && x.CreatorUserId == userId).Select(x => x.Id).ToListAsync();
+                            ids = await _context.DoneServices.Where(x => x.ReceptionId == item.ReceptionId && x.CenterServiceDetail.ServiceDetail.ParentId == item.ServiceId).Select(x => x.Id).ToListAsync();
                         }
                     }
-                    var statusIds = await _context.DoneServices.Where(x => ids.Contains(x.Id)).Select(x => x.CenterStatusId).ToListAsync();
-                    var isDeletedAll = statusIds.All(x => x == LabTestStatus.New || x == LabTestStatus.DeleteRequest);
-                    // Deletion is allowed only while every affected service is New or
-                    // DeleteRequest. Otherwise the method returns without saving, so histories
+                    var statusIds = await _context.DoneServices.Where(x => ids.Contains(x.Id)).Select(x => x.StatusId).ToListAsync();
+                    var isDeletedAll = statusIds.All(x => x == null || x == LabTestStatus.PendingSampling);
+                    // Cancelling is allowed only while no affected service has been sampled
+                    // (no status yet or PendingSampling). Otherwise the method returns without saving, so histories
                     // queued for earlier items are dropped.
-                    if (request.StatusId == LabTestStatus.Deleted && ids.Any() && !isDeletedAll)
+                    if (request.StatusId == LabTestStatus.Canceled && ids.Any() && !isDeletedAll)
                     {
                         return;
                     }
                     foreach (var id in ids)
                     {
-                        if (request.StatusId == LabTestStatus.Deleted)
-                        {
-                            // Services with support history cannot be deleted; the throw rolls
-                            // back the whole request.
-                            var exist = await _context.DoneServiceActionHistories.AnyAsync(x => x.DoneServiceId == id);
-                            if (exist)
-                            {
-                                throw new BadRequestException("در مورد این خدمت فعالیت های پشتیبانی انجام شده و امکان حذف آن نمی باشد");
-                            }
-                        }
-                        // UpdateFromQuery writes to the database right away instead of waiting for
+                        // ExecuteUpdateAsync writes to the database right away instead of waiting for
                         // SaveChanges, so the transaction is what keeps it together with the
                         // histories.
-                        _context.DoneServices.Where(x =>
+                        await _context.DoneServices.Where(x =>
                         x.Reception.ClinicId == centerInfo.ClinicId &&
                         x.Reception.OfficeId == centerInfo.OfficeId &&
                         x.Id == id &&
                         x.ReceptionId == item.ReceptionId
-                        ).UpdateFromQuery(x => new DoneService()
+                        ).ExecuteUpdateAsync(x => x
+                            .SetProperty(d => d.StatusId, request.StatusId)
+                            .SetProperty(d => d.StatusChangedAt, now)
+                            .SetProperty(d => d.StatusChangerUserId, userId));
+                        _context.DoneServiceStatusLogs.Add(new DoneServiceStatusLog()
                         {
-                            CenterStatusId = request.StatusId,
-                            ReceptionType = item.ReceptionType,
-                            CreatorUserId = departmentId==(int?)DepartmentType.Column?userId:x.CreatorUserId,
-                            IsAutomated = isAutomated
-                        });
-                        _context.DoneServiceStatusHistories.Add(new DoneServiceStatusHistory()
-                        {
-                            DateTime = now,
+                            CreateDate = now, CreatorId = userId, IsAutomated = isAutomated, ClinicId = centerInfo.ClinicId, OfficeId = centerInfo.OfficeId,
                             DoneServiceId = id,
-                            TestStatusId = request.StatusId
+                            Status = request.StatusId.Value
                         });
                     }
                 }
-                if (request.StatusId == LabTestStatus.Deleted)
+                if (request.StatusId == LabTestStatus.Canceled)
                 {
                     var requestedIds = request.Items.Select(x => x.DoneServiceId).ToList();
                     // Only ids in the caller's center are used, so patient payments from other
@@ -173,24 +158,6 @@ UPDATE [dbo].[PatientPays]
                     }
 
                 }
-                // Follow-up work for deletion, recognition or a reset to New runs before the save
-                // so it shares the same commit.
-                switch (request.StatusId)
-                {
-                    case LabTestStatus.Deleted:
-                        await DeleteDoctorFees.RunAsync(_context);
-                        await DeleteManualReceptionCommissions.RunAsync(_context);
-                        break;
-                    case LabTestStatus.Recognized:
-                        await AddNotification.ToManualReceptionCommission(_context, request.Items.Select(x => x.DoneServiceId));
-                        break;
-                    case LabTestStatus.New:
-                        await CreateDoctorFees.RunAsync(_context);
-                        await AddNotification.ToManualReceptionCommission(_context, request.Items.Select(x => x.DoneServiceId));
-                        break;
-                    default:
-                        break;
-                }
                 await _context.SaveChangesAsync();
                 if (transaction != null) await transaction.CommitAsync();
             }
@@ -213,6 +180,42 @@ UPDATE [dbo].[PatientPays]
                 throw new BadRequestException("اطلاعات خدمت ارائه شده یافت نشد");
             }
             doneService.Comment = request.Comment;
+            await _context.SaveChangesAsync();
+        }
+
+        /// <summary>
+        /// Records the lab's verdict on one sample (a lab done service in the caller's center): a
+        /// result moves it to Answered with its submitter, no result to RepeatRequired. Only a
+        /// settled reception (Balance at or below zero) takes it.
+        /// </summary>
+        public async Task UpdateResultForPaid(int sampleId, bool result, bool isAbnormal)
+        {
+            var centerInfo = _centerService.GetCenterId();
+            var doneService = await _context.DoneServices.Include(x => x.Reception).FirstOrDefaultAsync(x => x.Reception.ClinicId == centerInfo.ClinicId && x.Reception.OfficeId == centerInfo.OfficeId && x.Id == sampleId);
+            if (doneService == null)
+            {
+                throw new BadRequestException("اطلاعات خدمت ارائه شده یافت نشد");
+            }
+            if (doneService.Reception.Balance > 0)
+            {
+                throw new BadRequestException("پذیرش مورد نظر هنوز تسویه نشده است");
+            }
+            var userId = _userService.CurrentUserId();
+            var now = DateTime.Now;
+            doneService.StatusId = result ? LabTestStatus.Answered : LabTestStatus.RepeatRequired;
+            doneService.StatusChangedAt = now;
+            doneService.StatusChangerUserId = userId;
+            if (result)
+            {
+                doneService.ResultSubmitterUserId = userId;
+                doneService.ResultSubmittedAt = now;
+            }
+            _context.DoneServiceStatusLogs.Add(new DoneServiceStatusLog()
+            {
+                CreateDate = now, CreatorId = userId, ClinicId = centerInfo.ClinicId, OfficeId = centerInfo.OfficeId,
+                DoneServiceId = doneService.Id,
+                Status = doneService.StatusId.Value
+            });
             await _context.SaveChangesAsync();
         }
 
