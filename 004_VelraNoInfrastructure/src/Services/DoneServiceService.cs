@@ -185,8 +185,8 @@ UPDATE [dbo].[PatientPays]
 
         /// <summary>
         /// Records the lab's verdict on one sample (a lab done service in the caller's center): a
-        /// result moves it to Answered with its submitter, no result to RepeatRequired. Only a
-        /// settled reception (Balance at or below zero) takes it.
+        /// result moves it to Answered with its submitter, no result to RepeatRequired; the abnormal
+        /// flag is kept either way. Only a settled reception (Balance at or below zero) takes it.
         /// </summary>
         public async Task UpdateResultForPaid(int sampleId, bool result, bool isAbnormal)
         {
@@ -205,6 +205,7 @@ UPDATE [dbo].[PatientPays]
             doneService.StatusId = result ? LabTestStatus.Answered : LabTestStatus.RepeatRequired;
             doneService.StatusChangedAt = now;
             doneService.StatusChangerUserId = userId;
+            doneService.IsAbnormal = isAbnormal;
             if (result)
             {
                 doneService.ResultSubmitterUserId = userId;

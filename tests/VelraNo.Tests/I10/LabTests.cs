@@ -72,9 +72,9 @@ public class LabTests(I10Fixture fx)
         var service = scope.ServiceProvider.GetRequiredService<ILaboratoryReportService>();
         var sample = reception.DoneServices.Single().Id;
 
-        await service.UpdateAsync(new UpdateDoneServiceResultDto { SampleId = sample, Result = true });
+        await service.UpdateAsync(new UpdateDoneServiceResultDto { SampleId = sample, Result = true, IsAbnormal = true });
         var saved = await Read(sample);
-        Assert.Equal((LabTestStatus.Answered, reception.CreatorId), (saved.StatusId.Value, saved.ResultSubmitterUserId.Value));
+        Assert.Equal((LabTestStatus.Answered, reception.CreatorId, true), (saved.StatusId.Value, saved.ResultSubmitterUserId.Value, saved.IsAbnormal));
         Assert.Equal(LabTestStatus.Answered, Assert.Single(saved.StatusLogs).Status);
 
         using var owingScope = fx.Scope(owing.CreatorId, owing.OfficeId);
