@@ -30,4 +30,19 @@ public static class QueryableExtensions
     {
         return condition ? source.Where(predicate) : source;
     }
+
+    /// <summary>
+    /// Keeps the rows whose date falls in the Jalali year and month (month 0: the whole year); the
+    /// month is turned into a date range, so the filter runs in the database.
+    /// </summary>
+    public static IQueryable<T> FilterCorrections<T>(this IQueryable<T> query, Expression<Func<T, DateTime>> date, int year, int month)
+    {
+        var calendar = new System.Globalization.PersianCalendar();
+        var start = calendar.ToDateTime(year, month == 0 ? 1 : month, 1, 0, 0, 0, 0);
+        var end = month == 0 ? calendar.AddYears(start, 1) : calendar.AddMonths(start, 1);
+        var body = Expression.AndAlso(
+            Expression.GreaterThanOrEqual(date.Body, Expression.Constant(start)),
+            Expression.LessThan(date.Body, Expression.Constant(end)));
+        return query.Where(Expression.Lambda<Func<T, bool>>(body, date.Parameters));
+    }
 }

@@ -52,7 +52,9 @@ public class WareHouseMappingProfile : Profile
             .ForMember(d => d.ExpireDates, o => o.Ignore());
         CreateMap<WareHouseMaterials, GetDepartmentMaterialResponse>();
 
-        CreateMap<AddWareHouseTransactionDto, WarehouseTransaction>();
+        // A movement without a date keeps the entity's own (now).
+        CreateMap<AddWareHouseTransactionDto, WarehouseTransaction>()
+            .ForMember(d => d.CreateDate, o => o.MapFrom((s, d) => s.CreateDate ?? d.CreateDate));
         CreateMap<CreateWareHouseDto, Warehouse>();
         CreateMap<EditWareHouseDto, Warehouse>();
         CreateMap<Warehouse, WareHouseResponse>();
@@ -90,6 +92,20 @@ public class WareHouseMappingProfile : Profile
         CreateMap<SaleFactor, GetPharmacyFactorDto>()
             .ForMember(d => d.PatientFullName, o => o.MapFrom(s => s.Patient.User.FirstName + " " + s.Patient.User.LastName))
             .ForMember(d => d.PharmacyDoctorFullName, o => o.MapFrom(s => s.PharmacyDoctor.User.FirstName + " " + s.PharmacyDoctor.User.LastName));
+        // A sale without a date keeps the factor's own; an edit takes the same rules.
+        CreateMap<AddSaleFactorDto, SaleFactor>()
+            .ForMember(d => d.SaleDate, o => o.MapFrom((s, d) => s.SaleDate ?? d.SaleDate));
+        CreateMap<EditSaleFactorDto, SaleFactor>()
+            .IncludeBase<AddSaleFactorDto, SaleFactor>();
+        CreateMap<SaleFactor, SaleFactorResponse>()
+            .ForMember(d => d.SupplementInsuranceName, o => o.MapFrom(s => s.SupplementInsurance.Title))
+            .ForMember(d => d.PersonFullName, o => o.MapFrom(s => s.GetPersonName()));
+        CreateMap<SaleFactor, SingleSaleFactorResponse>()
+            .IncludeBase<SaleFactor, SaleFactorResponse>();
+        CreateMap<SaleFactorPayment, FactorPayments>();
+        CreateMap<SaleFactorDetail, SaleFactorDetailResponse>()
+            .ForMember(d => d.MaterialId, o => o.MapFrom(s => s.MaterialInsuranceAmount.MaterialId))
+            .ForMember(d => d.MaterialName, o => o.MapFrom(s => s.MaterialInsuranceAmount.Material.Name));
         CreateMap<AddWarehouseTransferDto, WarehouseTransfer>();
         CreateMap<UpdateWarehouseTransferDto, WarehouseTransfer>();
         CreateMap<WarehouseTransfer, GetWarehouseTransferByIdResponse>();

@@ -5,11 +5,11 @@ namespace VelraNo.Application.DTOs.Requests.Factor;
 
 public class AddSaleFactorDto
 {
-    public string WithoutInsurance { get; set; }
+    public bool WithoutInsurance { get; set; }
     public int WareHouseId { get; set; }
     public long Paid { get; set; }
     public long Payable { get; set; }
-    public int ReceptionId { get; set; }
+    public int? ReceptionId { get; set; }
     public List<SaleFactorDetailDto> SaleFactorDetails { get; set; } = [];
     public string TitleCode { get; set; }
     public string Title { get; set; }
@@ -39,7 +39,7 @@ public class AddSaleFactorDto
     public long SupplementInsuranceShareAmount { get; set; }
     public decimal FactorSum { get; set; }
     public string Description { get; set; }
-    public DateTime SaleDate { get; set; }
+    public DateTime? SaleDate { get; set; }
     public long TechnicalAmount { get; set; }
     public int UserId { get; set; }
 }

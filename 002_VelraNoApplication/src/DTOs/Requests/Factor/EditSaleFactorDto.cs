@@ -1,15 +1,10 @@
-using VelraNo.Domain.Entities.MaterialSale;
-
 namespace VelraNo.Application.DTOs.Requests.Factor;
 
-public class EditSaleFactorDto
+/// <summary>
+/// An edited sale factor: the fields of a new one plus the id of the factor it replaces. A missing
+/// SaleDate keeps the stored date.
+/// </summary>
+public class EditSaleFactorDto : AddSaleFactorDto
 {
-    public string WithoutInsurance { get; set; }
-    public int WareHouseId { get; set; }
-    public long Paid { get; set; }
-    public long Payable { get; set; }
     public int Id { get; set; }
-    public int ReceptionId { get; set; }
-    public ICollection<SaleFactorDetail> SaleFactorDetails { get; set; }
-    public DateTime SaleDate { get; set; }
 }

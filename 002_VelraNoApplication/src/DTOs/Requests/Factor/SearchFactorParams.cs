@@ -3,8 +3,8 @@ namespace VelraNo.Application.DTOs.Requests.Factor;
 public class SearchFactorParams
 {
     public string BearerToken { get; set; }
-    public DateTime From { get; set; }
-    public DateTime UpTo { get; set; }
+    public DateTime? From { get; set; }
+    public DateTime? UpTo { get; set; }
     public int CustomerId { get; set; }
     public bool? IsConfirmed { get; set; }
     public bool IsEditable { get; set; }
@@ -21,8 +21,8 @@ public class SearchFactorParams
     public int Status { get; set; }
     public string SearchText { get; set; }
     public bool HasCartexRequest { get; set; }
-    public int MaterialId { get; set; }
-    public string DebtMoreThan { get; set; }
+    public int? MaterialId { get; set; }
+    public long? DebtMoreThan { get; set; }
     public Order_By? OrderBy { get; set; }
     public Order_Type? OrderType { get; set; }
 }

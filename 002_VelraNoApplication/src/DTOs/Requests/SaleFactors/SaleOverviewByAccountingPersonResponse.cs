@@ -40,4 +40,24 @@ public class SaleOverviewByAccountingPersonResponse
         public long SupplementInsuranceAmount_Paid { get; set; }
         public long SupplementInsuranceAmount_Balance { get; set; }
     }
+
+    /// <summary>
+    /// One detail row of the accounting-person overview before grouping: the person and its sale
+    /// factor's amounts and paid parts.
+    /// </summary>
+    public class tmp
+    {
+        public int? AccountingPersonId { get; set; }
+        public string AccountingPersonName { get; set; }
+        public long SaleAmount { get; set; }
+        public long PaidAmount { get; set; }
+        public long OwnShareAmount { get; set; }
+        public long OwnShareAmount_Paid { get; set; }
+        public long InsuranceShare_OwnShareAmount { get; set; }
+        public long InsuranceShare_OwnShareAmount_Paid { get; set; }
+        public long HealthCenterCoveredInsuranceAmount { get; set; }
+        public long HealthCenterCoveredInsuranceAmount_Paid { get; set; }
+        public long SupplementInsuranceAmount { get; set; }
+        public long SupplementInsuranceAmount_Paid { get; set; }
+    }
 }

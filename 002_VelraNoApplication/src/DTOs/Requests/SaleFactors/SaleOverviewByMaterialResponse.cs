@@ -2,6 +2,6 @@ namespace VelraNo.Application.DTOs.Requests.SaleFactors;
 
 public class SaleOverviewByMaterialResponse
 {
-    public long Sum { get; set; }
-    public ICollection<global::VelraNo.Domain.Entities.Material> Materials { get; set; }
+    public decimal Sum { get; set; }
+    public List<SaleOverviewMaterialResponse> Materials { get; set; } = [];
 }

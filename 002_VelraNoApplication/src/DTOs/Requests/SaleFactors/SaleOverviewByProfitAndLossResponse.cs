@@ -23,7 +23,7 @@ public class SaleOverviewByProfitAndLossResponse
         public string CalculatedProfit { get; set; }
         public string ActualProfit { get; set; }
         public string ListName { get; set; }
-        public string Income { get; set; }
-        public string Outcome { get; set; }
+        public long Income { get; set; }
+        public long Outcome { get; set; }
     }
 }

@@ -5,7 +5,7 @@ public class SalesOverviewByCustomerResponse
     public string List { get; set; }
     public string Reports { get; set; }
     public string FilterInfo { get; set; }
-    public string Customers { get; set; }
+    public List<SalesOverviewCustomerResponse> Customers { get; set; } = [];
     public long Sum { get; set; }
     public long OthersSum { get; set; }
 

@@ -2,8 +2,8 @@ namespace VelraNo.Application.DTOs.Requests.SaleFactors;
 
 public class SalesOverviewRequest
 {
-    public string? FromDate { get; set; }
-    public string? ToDate { get; set; }
+    public DateTime? FromDate { get; set; }
+    public DateTime? ToDate { get; set; }
     public string DisableConsumableReceipts { get; set; }
     public string ResultMode { get; set; }
     public DateTime From { get; set; }
@@ -12,5 +12,7 @@ public class SalesOverviewRequest
     public DateTime EndPersianDate { get; set; }
     public int Year { get; set; }
     public int Month { get; set; }
-    public int? AccountingPersonId { get; set; }
+    public List<int>? AccountingPersonId { get; set; }
+    /// <summary>Customers and materials whose sum is below this amount are left out of the overview lists.</summary>
+    public long MinimumSum { get; set; }
 }

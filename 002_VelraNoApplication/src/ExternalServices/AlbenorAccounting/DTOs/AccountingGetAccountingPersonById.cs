@@ -14,7 +14,7 @@ public record AccountingGetAccountingPersonById
         public string Name { get; set; }
         public string FirstName { get; set; }
         public string? LastName { get; set; }
-        public string PhoneNumbers { get; set; }
+        public List<BaseAccountingPersonPhoneRequest> PhoneNumbers { get; set; } = [];
         public List<global::VelraNo.Domain.Entities.RecentlyAdded.AccountingObject>? AccountingObjects { get; set; }
     }
 }
