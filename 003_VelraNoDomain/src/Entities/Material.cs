@@ -33,6 +33,10 @@ public class Material : BaseCenterEntity
     /// Null means no sale price set, which differs from a price of zero.
     /// </summary>
     public decimal? SalePrice { get; set; }
+    [MaxLength(100)]
+    public string? Code { get; set; }
+    [MaxLength(100)]
+    public string? NationalCode { get; set; }
     public TaxInfoModel? TaxInfo { get; set; }
 
     public virtual MaterialUnitType MaterialUnitType { get; set; }

@@ -63,6 +63,12 @@ namespace VelraNo.Domain.Entities
         public long SandoghPaidAmount { get; set; }
         public bool IsActivated { get; set; }
         public int ReceptionNumber { get; set; }
+        /// <summary>
+        /// On a confirmed reception the sale of its materials sets the delivered state (100, fully delivered).
+        /// </summary>
+        public bool Confirm { get; set; }
+        public int DeliveredStatusCode { get; set; }
+        public string? DeliveredStatus { get; set; }
         public long MoneyBackToPatient { get; set; }
         [ForeignKey(nameof(MoneyBackBank))] public int? MoneyBackBankId { get; set; }
         public Bank MoneyBackBank { get; set; }

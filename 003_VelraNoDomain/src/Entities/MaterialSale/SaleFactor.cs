@@ -81,6 +81,23 @@ public class SaleFactor : BaseCenterEntity
     public int? PharmacyDoctorId { get; set; }
     public bool Pharmacy { get; set; }
 
+    /// <summary>
+    /// Who bought: a patient (CustomerId is the patient's number), a doctor (the doctor's id) or others.
+    /// </summary>
+    public SaleCustomerType CustomerType { get; set; }
+    public int CustomerId { get; set; }
+    /// <summary>
+    /// A SaleFactorStatusEnum value.
+    /// </summary>
+    public int SaleFactorStatusId { get; set; }
+    /// <summary>
+    /// What is still owed of the payer's and of the insurer's share.
+    /// </summary>
+    public long OwnerShareBalance { get; set; }
+    public long InsurerShareBalance { get; set; }
+    public int? SalePrescriptionFactorId { get; set; }
+    public SalePrescriptionFactors.SalePrescriptionFactor? SalePrescriptionFactor { get; set; }
+
     public Patient? Patient { get; set; }
     public User? Secretary { get; set; }
     public User? Assistant { get; set; }
