@@ -14,6 +14,10 @@ using VelraNo.Application.DTOs.Responses;
 using VelraNo.Application.DTOs.Responses.Material;
 using VelraNo.Application.DTOs.Responses.MaterialInsuranceAmount;
 using VelraNo.Application.DTOs.Responses.WareHouse;
+using VelraNo.Application.DTOs.Requests.WareHouseRotation;
+using VelraNo.Application.DTOs.Responses.Factor;
+using VelraNo.Application.DTOs.Responses.WareHouseRelease;
+using VelraNo.Domain.Entities.MaterialBuy;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Domain.Entities.MaterialSale;
@@ -48,7 +52,9 @@ public class WareHouseMappingProfile : Profile
             .ForMember(d => d.ExpireDates, o => o.Ignore());
         CreateMap<WareHouseMaterials, GetDepartmentMaterialResponse>();
 
-        CreateMap<AddWareHouseTransactionDto, WarehouseTransaction>();
+        // A movement without a date keeps the entity's own (now).
+        CreateMap<AddWareHouseTransactionDto, WarehouseTransaction>()
+            .ForMember(d => d.CreateDate, o => o.MapFrom((s, d) => s.CreateDate ?? d.CreateDate));
         CreateMap<CreateWareHouseDto, Warehouse>();
         CreateMap<EditWareHouseDto, Warehouse>();
         CreateMap<Warehouse, WareHouseResponse>();
@@ -74,10 +80,59 @@ public class WareHouseMappingProfile : Profile
         CreateMap<FactorPayments, SaleFactorPayment>();
         CreateMap<CreatePharmacyFactorDto, SaleFactor>();
         CreateMap<UpdatePharmacyFactorDto, SaleFactor>();
-        CreateMap<SaleFactor, GetPharmacyFactorByIdDto>();
-        CreateMap<SaleFactor, GetPharmacyFactorDto>();
+        // Names are the users' first and last names; InsuranceName, SupplementInsuranceTitle and
+        // BankName flatten by name.
+        CreateMap<SaleFactor, GetPharmacyFactorByIdDto>()
+            .ForMember(d => d.PatientFullName, o => o.MapFrom(s => s.Patient.User.FirstName + " " + s.Patient.User.LastName))
+            .ForMember(d => d.PharmacyDoctorFullName, o => o.MapFrom(s => s.PharmacyDoctor.User.FirstName + " " + s.PharmacyDoctor.User.LastName));
+        CreateMap<SaleFactorDetail, GetPharmacyFactorByIdDto.Detail>()
+            .ForMember(d => d.MaterialId, o => o.MapFrom(s => s.MaterialInsuranceAmount.MaterialId))
+            .ForMember(d => d.MaterialName, o => o.MapFrom(s => s.MaterialInsuranceAmount.Material.Name));
+        CreateMap<SaleFactorPayment, GetPharmacyFactorByIdDto.Payment>();
+        CreateMap<SaleFactor, GetPharmacyFactorDto>()
+            .ForMember(d => d.PatientFullName, o => o.MapFrom(s => s.Patient.User.FirstName + " " + s.Patient.User.LastName))
+            .ForMember(d => d.PharmacyDoctorFullName, o => o.MapFrom(s => s.PharmacyDoctor.User.FirstName + " " + s.PharmacyDoctor.User.LastName));
+        // A sale without a date keeps the factor's own; an edit takes the same rules.
+        CreateMap<AddSaleFactorDto, SaleFactor>()
+            .ForMember(d => d.SaleDate, o => o.MapFrom((s, d) => s.SaleDate ?? d.SaleDate));
+        CreateMap<EditSaleFactorDto, SaleFactor>()
+            .IncludeBase<AddSaleFactorDto, SaleFactor>();
+        CreateMap<SaleFactor, SaleFactorResponse>()
+            .ForMember(d => d.SupplementInsuranceName, o => o.MapFrom(s => s.SupplementInsurance.Title))
+            .ForMember(d => d.PersonFullName, o => o.MapFrom(s => s.GetPersonName()));
+        CreateMap<SaleFactor, SingleSaleFactorResponse>()
+            .IncludeBase<SaleFactor, SaleFactorResponse>();
+        CreateMap<SaleFactorPayment, FactorPayments>();
+        CreateMap<SaleFactorDetail, SaleFactorDetailResponse>()
+            .ForMember(d => d.MaterialId, o => o.MapFrom(s => s.MaterialInsuranceAmount.MaterialId))
+            .ForMember(d => d.MaterialName, o => o.MapFrom(s => s.MaterialInsuranceAmount.Material.Name));
         CreateMap<AddWarehouseTransferDto, WarehouseTransfer>();
         CreateMap<UpdateWarehouseTransferDto, WarehouseTransfer>();
         CreateMap<WarehouseTransfer, GetWarehouseTransferByIdResponse>();
+
+        // Warehouse, releaser/receiver names, material names and the factor's columns flatten by name.
+        CreateMap<WareHouseRelease, GetWareHouseReleaseResponse>();
+        CreateMap<WarehouseTransaction, GetWareHouseReleaseItemResponse>();
+        CreateMap<PurchaseFactor, PurchaseFactorResponse>();
+        // The service fills the details itself.
+        CreateMap<PurchaseFactor, SinglePurchaseFactorResponse>()
+            .ForMember(d => d.Details, o => o.Ignore());
+        CreateMap<PurchaseFactorPayment, FactorPayments>();
+        CreateMap<PurchaseFactorDetail, PurchaseFactorDetailResponse>();
+        CreateMap<PurchaseFactorDetail, PurchaseFactorDetailListResponse>();
+
+        // On an update the counted materials are replaced by the request's.
+        CreateMap<WarehouseRotationMaterialDto, WarehouseRotationMaterial>();
+        CreateMap<CreateWareHouseRotationDto, WarehouseRotation>();
+        CreateMap<UpdateWareHouseRotationDto, WarehouseRotation>();
+        // The lists are projected: the entity's computed counts are written as sums the database can run.
+        CreateMap<WarehouseRotation, GetWarehouseRotationListResponse>()
+            .ForMember(d => d.DeductionCount, o => o.MapFrom(s => s.Materials.Sum(m => m.CountedNumber < m.CountInApp ? m.CountInApp - m.CountedNumber : 0)))
+            .ForMember(d => d.AdditionCount, o => o.MapFrom(s => s.Materials.Sum(m => m.CountedNumber > m.CountInApp ? m.CountedNumber - m.CountInApp : 0)));
+        CreateMap<WarehouseRotation, GetWarehouseRotationListExportResponse>()
+            .ForMember(d => d.DeductionCount, o => o.MapFrom(s => s.Materials.Sum(m => m.CountedNumber < m.CountInApp ? m.CountInApp - m.CountedNumber : 0)))
+            .ForMember(d => d.AdditionCount, o => o.MapFrom(s => s.Materials.Sum(m => m.CountedNumber > m.CountInApp ? m.CountedNumber - m.CountInApp : 0)));
+        CreateMap<WarehouseRotation, GetWarehouseRotationResponse>();
+        CreateMap<WarehouseRotationMaterial, GetWarehouseRotationResponse.MaterialItem>();
     }
 }
