@@ -6,6 +6,7 @@ using VelraNo.Application.DTOs.Requests.City;
 using VelraNo.Application.DTOs.Requests.Departmetns;
 using VelraNo.Application.DTOs.Requests.MedicalTests;
 using VelraNo.Application.DTOs.Requests.PrescribedLaboratory;
+using VelraNo.Application.DTOs.Requests.PrescribeGroup;
 using VelraNo.Application.DTOs.Requests.ServiceDetailFormula;
 using VelraNo.Application.DTOs.Requests.ServiceDetailUnit;
 using VelraNo.Application.DTOs.Requests.State;
@@ -200,5 +201,22 @@ public class ServiceTests(I10Fixture fx)
 
         cache.Clear("i10-key");
         Assert.False(cache.TryGetValue("i10-key", out int _));
+    }
+
+    [Fact]
+    public async Task A_doctor_keeps_renames_and_deletes_an_empty_prescribe_group_that_only_a_doctor_may_make()
+    {
+        var doctor = await fx.SaveAsync(new Doctor { MedicalSystemCode = "9", User = NewUser(AppUserType.Doctor), Expertise = new Expertise { Title = "General" } });
+        using var scope = fx.Scope(doctor.UserId);
+        var service = scope.ServiceProvider.GetRequiredService<IPrescribeGroupService>();
+
+        var group = await service.CreateAsync(new CreatePrescribeGroupDto { Name = "Cold" });
+        await service.UpdateAsync(new UpdatePrescribeGroupDto { Id = group.Id, Name = "Flu" });
+        Assert.Equal("Flu", Assert.Single(await service.GetAsync()).Name);
+        await service.DeleteAsync(group.Id);
+        Assert.Empty(await service.GetAsync());
+
+        using var patient = fx.Scope((await fx.SaveAsync(NewUser(AppUserType.Patient))).Id);
+        await Assert.ThrowsAsync<BadRequestException>(() => patient.ServiceProvider.GetRequiredService<IPrescribeGroupService>().CreateAsync(new CreatePrescribeGroupDto { Name = "x" }));
     }
 }
