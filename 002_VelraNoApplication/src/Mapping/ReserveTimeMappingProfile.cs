@@ -36,5 +36,26 @@ public class ReserveTimeMappingProfile : Profile
         CreateMap<UpdateReserveTimeNoteDto, ReserveTimeNote>();
         CreateMap<ReserveTimeNote, GetReserveTimeNoteResponse>()
             .ForMember(d => d.CreatorFullName, o => o.MapFrom(s => s.Creator.FirstName + " " + s.Creator.LastName));
+
+        // A period is read with its times and draft times: people by full name, services by their
+        // service's title, body organs (BodyOrganName flattens) of both kinds of service.
+        CreateMap<TreatmentPeriod, VelraNo.Application.DTOs.Responses.TreatmentPeriod.GetTreatmentPeriodResponse>();
+        CreateMap<DoctorReserveTime, VelraNo.Application.DTOs.Responses.TreatmentPeriod.GetTreatmentPeriodResponse.TimeDto>()
+            .ForMember(d => d.DoctorFullName, o => o.MapFrom(s => s.Doctor.User.FirstName + " " + s.Doctor.User.LastName))
+            .ForMember(d => d.AssistantFullName, o => o.MapFrom(s => s.Assistant.FirstName + " " + s.Assistant.LastName))
+            .ForMember(d => d.Services, o => o.MapFrom(s => s.TreatmentPeriodTimeServices));
+        CreateMap<TreatmentPeriodTempTime, VelraNo.Application.DTOs.Responses.TreatmentPeriod.GetTreatmentPeriodResponse.TempTimeDto>()
+            .ForMember(d => d.DoctorFullName, o => o.MapFrom(s => s.Doctor.User.FirstName + " " + s.Doctor.User.LastName))
+            .ForMember(d => d.AssistantFullName, o => o.MapFrom(s => s.Assistant.FirstName + " " + s.Assistant.LastName))
+            .ForMember(d => d.Services, o => o.MapFrom(s => s.TreatmentPeriodTempServices));
+        CreateMap<TreatmentPeriodTimeService, VelraNo.Application.DTOs.Responses.TreatmentPeriod.GetTreatmentPeriodResponse.ServiceDto>()
+            .ForMember(d => d.ServiceTitle, o => o.MapFrom(s => s.CenterServiceDetail.ServiceDetail.Title))
+            .ForMember(d => d.BodyOrgans, o => o.MapFrom(s => s.TreatmentServiceBodyOrgans));
+        CreateMap<TreatmentPeriodTempService, VelraNo.Application.DTOs.Responses.TreatmentPeriod.GetTreatmentPeriodResponse.ServiceDto>()
+            .ForMember(d => d.ServiceTitle, o => o.MapFrom(s => s.CenterServiceDetail.ServiceDetail.Title))
+            .ForMember(d => d.ServiceCost, o => o.Ignore())
+            .ForMember(d => d.BodyOrgans, o => o.MapFrom(s => s.TreatmentTempServiceBodyOrgans));
+        CreateMap<TreatmentServiceBodyOrgan, VelraNo.Application.DTOs.Responses.TreatmentPeriod.GetTreatmentPeriodResponse.BodyOrganDto>();
+        CreateMap<TreatmentTempServiceBodyOrgan, VelraNo.Application.DTOs.Responses.TreatmentPeriod.GetTreatmentPeriodResponse.BodyOrganDto>();
     }
 }

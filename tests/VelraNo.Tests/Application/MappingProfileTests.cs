@@ -7,6 +7,7 @@ using VelraNo.Application.Helpers;
 using VelraNo.Application.Mapping;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Departments;
+using VelraNo.Domain.Entities.Physiotherapy;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 
@@ -68,5 +69,36 @@ public class MappingProfileTests
         var link = new DoctorDepartment { DepartmentId = 4, Department = new Department { Title = "Lab" } };
 
         Assert.Equal("Lab", Mapper.Map<GetDoctorDepartmentDto>(link).DepartmentName);
+    }
+
+    [Fact]
+    public void A_treatment_period_is_read_with_its_times_people_services_and_body_organs()
+    {
+        var period = new TreatmentPeriod
+        {
+            Title = "Knee",
+            TreatmentPeriodTimes = [new DoctorReserveTime { Doctor = new Doctor { User = new User { FirstName = "Sara", LastName = "Rad" } } }],
+            TreatmentPeriodTempTimes =
+            [
+                new TreatmentPeriodTempTime
+                {
+                    TreatmentPeriodTempServices =
+                    [
+                        new TreatmentPeriodTempService
+                        {
+                            CenterServiceDetail = new VelraNo.Domain.Entities.CenterService.CenterServiceDetail { ServiceDetail = new ServiceDetail { Title = "Laser" } },
+                            TreatmentTempServiceBodyOrgans = [new TreatmentTempServiceBodyOrgan { BodyOrganId = 3, BodyOrgan = new BodyOrgan { Name = "Knee" } }]
+                        }
+                    ]
+                }
+            ]
+        };
+
+        var response = Mapper.Map<VelraNo.Application.DTOs.Responses.TreatmentPeriod.GetTreatmentPeriodResponse>(period);
+
+        Assert.Equal("Sara Rad", response.TreatmentPeriodTimes.Single().DoctorFullName);
+        var service = response.TreatmentPeriodTempTimes.Single().Services.Single();
+        Assert.Equal("Laser", service.ServiceTitle);
+        Assert.Equal("Knee", service.BodyOrgans.Single().BodyOrganName);
     }
 }
