@@ -9,4 +9,12 @@ public static class MoneyExtensions
     {
         return (long)Math.Round(amount, MidpointRounding.AwayFromZero);
     }
+
+    /// <summary>
+    /// A long amount is already whole rials, so rounding as ToRoundMoney does leaves it as it is.
+    /// </summary>
+    public static long ToRoundValue(this long amount)
+    {
+        return amount;
+    }
 }

@@ -13,7 +13,7 @@ public class CalculateFactorDetailsDto
         public decimal Count { get; set; }
     }
 
-    public List<SaleFactorDetailDto> SaleFactorDetails { get; set; } = [];
+    public ICollection<global::VelraNo.Domain.Entities.MaterialSale.SaleFactorDetail> SaleFactorDetails { get; set; }
     public int? SupplementInsuranceId { get; set; }
     public int InsuranceId { get; set; }
 }

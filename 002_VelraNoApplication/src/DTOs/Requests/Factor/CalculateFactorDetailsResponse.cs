@@ -5,8 +5,8 @@ namespace VelraNo.Application.DTOs.Requests.Factor;
 public class CalculateFactorDetailsResponse
 {
     public List<MaterialInfo> Materials { get; set; } = [];
-    public List<global::VelraNo.Application.DTOs.Responses.Factor.FactorDetailResponse> SaleFactorDetails { get; set; } = [];
-    public List<FactorPayments> SaleFactorPayments { get; set; } = [];
+    public ICollection<global::VelraNo.Domain.Entities.MaterialSale.SaleFactorDetail> SaleFactorDetails { get; set; }
+    public string SaleFactorPayments { get; set; }
 
     /// <summary>
     /// One priced line: the tariff, its names, the count, the unit price and the total split into

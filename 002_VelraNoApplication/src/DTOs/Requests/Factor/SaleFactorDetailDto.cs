@@ -12,8 +12,4 @@ public class SaleFactorDetailDto
     public long UserShareAmount { get; set; }
     public decimal Count { get; set; }
     public long Discount { get; set; }
-    /// <summary>The reception material this line is taken from, when the sale books a reception's items.</summary>
-    public int? ReceptionMaterialId { get; set; }
-    public string? Description { get; set; }
-    public int SaleType { get; set; }
 }

@@ -13,13 +13,13 @@ public class SaleOverviewByWareHouseResponse
         public string WareHouseName { get; set; }
         public long InputFirstUnitPrice { get; set; }
         public long InputSecondUnitPrice { get; set; }
-        public int InputFirstUnitCount { get; set; }
-        public int InputSecondUnitCount { get; set; }
+        public decimal InputFirstUnitCount { get; set; }
+        public decimal InputSecondUnitCount { get; set; }
         public long OutputFirstUnitPrice { get; set; }
         public long OutputSecondUnitPrice { get; set; }
-        public int OutputFirstUnitCount { get; set; }
-        public int OutputSecondUnitCount { get; set; }
-        public long InputAmount { get; set; }
-        public long OutputAmount { get; set; }
+        public decimal OutputFirstUnitCount { get; set; }
+        public decimal OutputSecondUnitCount { get; set; }
+        public decimal InputAmount { get; set; }
+        public decimal OutputAmount { get; set; }
     }
 }

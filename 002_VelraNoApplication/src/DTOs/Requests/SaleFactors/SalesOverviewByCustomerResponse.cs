@@ -2,10 +2,10 @@ namespace VelraNo.Application.DTOs.Requests.SaleFactors;
 
 public class SalesOverviewByCustomerResponse
 {
-    public string List { get; set; }
+    public List<Detail> List { get; set; } = [];
     public string Reports { get; set; }
     public string FilterInfo { get; set; }
-    public List<SalesOverviewCustomerResponse> Customers { get; set; } = [];
+    public string Customers { get; set; }
     public long Sum { get; set; }
     public long OthersSum { get; set; }
 
@@ -13,7 +13,7 @@ public class SalesOverviewByCustomerResponse
     {
         public int Id { get; set; }
         public string CustomerName { get; set; }
-        public string BalanceAtStart { get; set; }
+        public long BalanceAtStart { get; set; }
         public long SaleAmount { get; set; }
         public long PaidAmount { get; set; }
         public int AccountId { get; set; }

@@ -12,7 +12,7 @@ public class SalesOverviewRequest
     public DateTime EndPersianDate { get; set; }
     public int Year { get; set; }
     public int Month { get; set; }
-    public List<int>? AccountingPersonId { get; set; }
-    /// <summary>Customers and materials whose sum is below this amount are left out of the overview lists.</summary>
+    public List<int?>? AccountingPersonId { get; set; }
+    /// <summary>Materials whose sales sum is below this amount are left out of the material overview list.</summary>
     public long MinimumSum { get; set; }
 }
