@@ -65,6 +65,8 @@ public class UserMappingProfile : Profile
         CreateMap<CreateDoctorBankDto, Bank>();
         CreateMap<UpdateDoctorBankDto, Bank>();
         CreateMap<Bank, GetDoctorBanksDto>();
+        CreateMap<Bank, VelraNo.Application.DTOs.Requests.AssistantBank.GetAssistantBanksDto>();
+        CreateMap<VelraNo.Application.DTOs.Requests.AssistantBank.UpdateAssistantBankDto, VelraNo.Application.DTOs.Requests.AssistantBank.CreateAssistantBankDto>();
 
         // The signature travels as Base64 text; none gives no image.
         CreateMap<CreateExternalDoctorDto, ExternalDoctor>()

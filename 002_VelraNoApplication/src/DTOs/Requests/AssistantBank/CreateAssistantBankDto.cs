@@ -1,10 +1,12 @@
+using VelraNo.Shared.AppEnums;
+
 namespace VelraNo.Application.DTOs.Requests.AssistantBank;
 
 public class CreateAssistantBankDto
 {
     public string Name { get; set; }
-    public string AccountClassification { get; set; }
-    public int AirplayNumber { get; set; }
+    public BankAccountClassification? AccountClassification { get; set; }
+    public string AirplayNumber { get; set; }
     public int AssistantId { get; set; }
-    public string BankAccountType { get; set; }
+    public BankAccountType BankAccountType { get; set; }
 }
