@@ -114,6 +114,20 @@ public class I10MappingProfile : Profile
         CreateMap<global::VelraNo.Application.DTOs.Requests.SharedFolder.CreateSharedFolderDto, global::VelraNo.Domain.Entities.SharedFolder>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.SharedFolder.UpdateSharedFolderDto, global::VelraNo.Domain.Entities.SharedFolder>();
         CreateMap<global::VelraNo.Domain.Entities.SharedFolder, global::VelraNo.Application.DTOs.Responses.SharedFolder.GetSharedFolderDto>();
+        // A shared-folder service: its reception's patient, the patient's wallet balance in the reception's center and the room's number.
+        CreateMap<global::VelraNo.Domain.Entities.DoneService, global::VelraNo.Application.DTOs.Responses.SharedFolderService.GetSharedFolderServiceDto>()
+            .ForMember(d => d.PatientId, o => o.MapFrom(s => s.Reception.PatientId))
+            .ForMember(d => d.PatientFullName, o => o.MapFrom(s => s.Reception.Patient.User.FirstName + " " + s.Reception.Patient.User.LastName))
+            .ForMember(d => d.PatientBalance, o => o.MapFrom(s => s.Reception.Patient.User.Wallets
+                .Where(w => w.ClinicId == s.Reception.ClinicId && w.OfficeId == s.Reception.OfficeId).Sum(w => w.Balance)))
+            .ForMember(d => d.ReceptionCustomId, o => o.MapFrom(s => s.Reception.CustomId ?? 0))
+            .ForMember(d => d.ServiceName, o => o.MapFrom(s => s.CenterServiceDetail.ServiceDetail.Title))
+            .ForMember(d => d.RoomNumber, o => o.MapFrom(s => s.Reception.Room.RoomNumber));
+        CreateMap<global::VelraNo.Domain.Entities.OnlineConsultantMessage, global::VelraNo.Application.DTOs.Requests.OnlineConsultant.GetConsultantMessageResponse>()
+            .ForMember(d => d.SenderFullName, o => o.MapFrom(s => s.Sender.FirstName + " " + s.Sender.LastName));
+        CreateMap<global::VelraNo.Domain.Entities.OnlineConsultant, global::VelraNo.Application.DTOs.Requests.OnlineConsultant.GetUserConsultantResponse>()
+            .ForMember(d => d.DoctorFullName, o => o.MapFrom(s => s.Reception.Doctor.User.FirstName + " " + s.Reception.Doctor.User.LastName))
+            .ForMember(d => d.PatientFullName, o => o.MapFrom(s => s.Reception.Patient.User.FirstName + " " + s.Reception.Patient.User.LastName));
         CreateMap<global::VelraNo.Application.DTOs.Requests.SupplementaryInsuranceContract.AddSupplementaryInsuranceContractDto, global::VelraNo.Domain.Entities.SupplementaryInsurances.SupplementaryInsuranceContract>();
         CreateMap<global::VelraNo.Domain.Entities.SupplementaryInsurances.SupplementaryInsuranceContract, global::VelraNo.Application.DTOs.Responses.SupplementaryInsuranceContract.GetSupplementaryInsuranceContractsByIdResponse>();
         CreateMap<global::VelraNo.Domain.Entities.SupplementaryInsurances.SupplementaryInsuranceContract, global::VelraNo.Application.DTOs.Responses.SupplementaryInsuranceContract.GetSupplementaryInsuranceContractsResponse>();

@@ -101,4 +101,15 @@ public class MappingProfileTests
         Assert.Equal("Laser", service.ServiceTitle);
         Assert.Equal("Knee", service.BodyOrgans.Single().BodyOrganName);
     }
+
+    [Fact]
+    public void A_shared_folder_service_shows_the_patient_s_wallet_balance_in_the_reception_s_center()
+    {
+        var user = new User { FirstName = "Ali", LastName = "Nik", Wallets = [new Wallet { ClinicId = 1, Balance = 500 }, new Wallet { ClinicId = 2, Balance = 300 }] };
+        var done = new DoneService { Reception = new Reception { ClinicId = 1, PatientId = 9, Patient = new Patient { User = user } } };
+
+        var dto = Mapper.Map<VelraNo.Application.DTOs.Responses.SharedFolderService.GetSharedFolderServiceDto>(done);
+
+        Assert.Equal((9, "Ali Nik", 500L, 0), (dto.PatientId, dto.PatientFullName, dto.PatientBalance, dto.ReceptionCustomId));
+    }
 }
