@@ -521,12 +521,14 @@ public partial class ReceptionService
     {
         Ensure.ArgumentNotNull(request, nameof(request));
         await _receptionRepository.UpdateComment(request.ReceptionId, request.Comment, _centerService.GetCenterId());
+        await _unitOfWork.SaveChangesAsync();
     }
 
     public async Task UpdateReceptionDateAsync(UpdateReceptionDateDto request)
     {
         Ensure.ArgumentNotNull(request, nameof(request));
         await _receptionRepository.UpdateReceptionDate(request.ReceptionId, request.ReceptionDate, _centerService.GetCenterId());
+        await _unitOfWork.SaveChangesAsync();
     }
 
     /// <summary>The doctors and assistants recorded on each done service of the reception.</summary>
@@ -717,6 +719,7 @@ public partial class ReceptionService
     {
         Ensure.ArgumentNotNull(request, nameof(request));
         await _receptionRepository.UpdateDitasPatient(request.ReceptionId, request.DitasCompositionId, request.DitasPatientId, _centerService.GetCenterId());
+        await _unitOfWork.SaveChangesAsync();
     }
 
     public async Task SetNextVisitDateAsync(SetNextVisitDateRequest request)
@@ -735,6 +738,7 @@ public partial class ReceptionService
         var reception = await _receptionRepository.GetById(request.ReceptionId, centerInfo)
                         ?? throw new BadRequestException("اطلاعات پذیرش یافت نشد");
         await _receptionRepository.UpdatePrintCount(reception.Id, reception.PrintCount + 1, centerInfo);
+        await _unitOfWork.SaveChangesAsync();
     }
 
     /// <summary>

@@ -24,6 +24,8 @@ public class ResolveTests(I5Fixture fixture)
     [InlineData(typeof(IWalletService))]
     [InlineData(typeof(ICouponService))]
     [InlineData(typeof(IReceptionServiceGroupServiceService))]
+    [InlineData(typeof(IReceptionAccountDocumentService))]
+    [InlineData(typeof(IReceptionService))]
     public void The_service_resolves_from_the_start_container(Type contract)
     {
         using var scope = fixture.Factory.Services.CreateScope();
