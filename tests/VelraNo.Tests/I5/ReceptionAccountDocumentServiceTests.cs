@@ -1,0 +1,129 @@
+using System.Security.Claims;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Linq;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.ReceptionAccountDocument;
+using VelraNo.Application.Exceptions;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.Accounting;
+using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Persistence.DataContext;
+using VelraNo.Shared.AppEnums;
+using VelraNo.Shared.Common;
+using VelraNo.Tests.I9;
+
+namespace VelraNo.Tests.I5;
+
+/// <summary>
+/// The reception vouchers, through the start's container on I5's own database, posted to a
+/// loopback accounting server; each test in an office of its own with its accounting token.
+/// </summary>
+[Collection("I5")]
+public class ReceptionAccountDocumentServiceTests(I5Fixture fixture) : IAsyncLifetime
+{
+    private readonly Loopback _api = new();
+    private WebApplicationFactory<Program> _factory;
+    private Office _office;
+
+    public async Task InitializeAsync()
+    {
+        await _api.StartAsync();
+        _factory = fixture.Factory.WithWebHostBuilder(b => b.UseSetting("Setting:AccountingBaseUrl", _api.Url));
+        _office = await fixture.SaveAsync(new Office { Title = "Clinic", AccountingSecretKey = "key", City = new City { Name = "Yazd", State = new State { Name = "Yazd", Organization = new Organization { Name = "Health" } } } });
+        await fixture.SaveAsync(new CenterAccountingToken { OfficeId = _office.Id, AccessToken = "tok", ExpireDate = DateTime.Now.AddDays(1) });
+        await fixture.SaveAsync(new CenterSetting { OfficeId = _office.Id, Accounting = new AccountingSetting { AutoAddReceptionCredAccountDocument = true, AutoAddReceptionDebtAccountDocument = true, AutoAddReceptionDebtSettlementAccountDocument = true } });
+    }
+
+    public async Task DisposeAsync()
+    {
+        await _factory.DisposeAsync();
+        await _api.DisposeAsync();
+    }
+
+    private IServiceScope Scope()
+    {
+        var scope = _factory.Services.CreateScope();
+        scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = new DefaultHttpContext
+        {
+            User = new ClaimsPrincipal(new ClaimsIdentity([new Claim(ClaimTypes.NameIdentifier, "1"), new Claim(CustomClaimTypes.OfficeId, _office.Id.ToString())], "Bearer"))
+        };
+        return scope;
+    }
+
+    private static IReceptionAccountDocumentService Service(IServiceScope scope) => scope.ServiceProvider.GetRequiredService<IReceptionAccountDocumentService>();
+
+    /// <summary>A reception of the office that owes 1000, its patient with accounting object 70.</summary>
+    private async Task<Reception> SaveDebtorReceptionAsync(params ReceptionAccountDocument[] documents)
+    {
+        var patient = await fixture.SaveAsync(new Patient { User = new User { FirstName = "Sara", LastName = "Karimi", UniqueId = Guid.NewGuid() } });
+        await fixture.SaveAsync(new AccountingObject { UserId = patient.UserId, OfficeId = _office.Id, AccountingObjectId = 70, Type = AccountingObjectType.Patient });
+        return await fixture.SaveAsync(new Reception { PatientId = patient.Id, CreatorId = patient.UserId, OfficeId = _office.Id, PayAble = 1000, AccountDocuments = [.. documents] });
+    }
+
+    private static JArray PostedLines(Loopback.Call call) => (JArray)JObject.Parse(call.Body).GetValue("transactions", StringComparison.OrdinalIgnoreCase);
+
+    [Fact]
+    public async Task Receptions_are_gathered_in_one_consolidated_voucher_that_books_the_debt_and_the_sale_and_is_linked_to_them()
+    {
+        var reception = await SaveDebtorReceptionAsync();
+        _api.Reply = """{"data":{"accountDocumentId":9}}""";
+        using var scope = Scope();
+
+        await Service(scope).CreateConsolidatedAccountDocumentAsync(new CreateConsolidatedReceptionAccountDocumentDto { ReceptionIds = [reception.Id] });
+
+        var lines = PostedLines(_api.Calls.Last(x => x.Path == "/api/AccountDocument" && x.Method == "POST"));
+        Assert.Contains(lines, x => (int?)x["accountingObjectId"] == 70 && (int)x["transactionType"] == (int)AccountTransactionType.Creditor);
+        Assert.Contains(lines, x => (long)x["amount"] == 1000 && (int)x["subsidiaryAccountId"] == (int)AccountingAction.Sale);
+        var link = Assert.Single(await fixture.Context(scope).ReceptionAccountDocuments.Where(x => x.ReceptionId == reception.Id).ToListAsync());
+        Assert.Equal((9, true), (link.AccountDocumentId, link.IsConsolidated));
+        await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).CreateConsolidatedAccountDocumentAsync(new CreateConsolidatedReceptionAccountDocumentDto { ReceptionIds = [reception.Id] }));
+    }
+
+    [Fact]
+    public async Task A_single_receptions_voucher_is_posted_as_a_reception_document_and_its_id_returned()
+    {
+        var saved = await SaveDebtorReceptionAsync();
+        _api.Reply = """{"data":{"accountDocumentId":12}}""";
+        using var scope = Scope();
+        var reception = await fixture.Context(scope).Receptions.Include(x => x.ReceptionPayments).Include(x => x.DoneServices).SingleAsync(x => x.Id == saved.Id);
+
+        Assert.Equal(12, await Service(scope).AddAccountDocumentAsync(reception));
+
+        var body = JObject.Parse(_api.Calls.Last(x => x.Path == "/api/AccountDocument").Body);
+        Assert.Equal((int)AccountingDocumentType.ReceptionAccountDocument, (int)body.GetValue("type", StringComparison.OrdinalIgnoreCase));
+        Assert.Contains(PostedLines(_api.Calls.Last(x => x.Path == "/api/AccountDocument")), x => (int?)x["accountingObjectId"] == 70);
+    }
+
+    [Fact]
+    public async Task Revoking_drops_and_deletes_the_receptions_own_vouchers_and_a_vouchers_links_are_removed_by_its_id()
+    {
+        var reception = await SaveDebtorReceptionAsync(new ReceptionAccountDocument { AccountDocumentId = 6 }, new ReceptionAccountDocument { AccountDocumentId = 7, IsConsolidated = true });
+        using var scope = Scope();
+        var tracked = await fixture.Context(scope).Receptions.Include(x => x.AccountDocuments).SingleAsync(x => x.Id == reception.Id);
+
+        await Service(scope).RevokeNoneConsolidatedReceptionAsync(tracked, null);
+        Assert.Equal([7], tracked.AccountDocuments.Select(x => x.AccountDocumentId));
+        Assert.Single(_api.Calls, x => (x.Method, x.Path) == ("DELETE", "/api/AccountDocument/6"));
+
+        await Service(scope).DeleteReceptionAccountDocumentsAsync(7);
+        Assert.Empty(await fixture.Context(scope).ReceptionAccountDocuments.AsNoTracking().Where(x => x.ReceptionId == reception.Id && x.AccountDocumentId == 7).ToListAsync());
+    }
+
+    [Fact]
+    public async Task A_consolidated_voucher_is_rebuilt_for_its_receptions_and_the_old_one_deleted()
+    {
+        var reception = await SaveDebtorReceptionAsync(new ReceptionAccountDocument { AccountDocumentId = 5, IsConsolidated = true });
+        _api.Reply = """{"data":{"accountDocumentId":9}}""";
+        using var scope = Scope();
+        var tracked = await fixture.Context(scope).Receptions.Include(x => x.AccountDocuments).SingleAsync(x => x.Id == reception.Id);
+
+        await Service(scope).ReCreateConsolidatedAccountDocumentAsync(tracked);
+
+        Assert.Equal([9], await fixture.Context(scope).ReceptionAccountDocuments.AsNoTracking().Where(x => x.ReceptionId == reception.Id).Select(x => x.AccountDocumentId).ToListAsync());
+        Assert.Contains(_api.Calls, x => x.Path == "/api/AccountDocument" && x.Method == "POST");
+        Assert.Contains(_api.Calls, x => (x.Method, x.Path) == ("DELETE", "/api/AccountDocument/5"));
+    }
+}
