@@ -224,6 +224,8 @@ public partial class ReceptionService
 
             var oldPayments = await context.ReceptionPayments.Where(x => x.ReceptionId == reception.Id && !x.DebtSettlement).ToListAsync();
             context.ReceptionPayments.RemoveRange(oldPayments);
+            // Out of the reception's list too, or saving the reception finds them again and keeps them.
+            reception.ReceptionPayments?.RemoveAll(oldPayments.Contains);
             reception.Paid = updateReceptionDto.CalcPaid
                              + await context.ReceptionPayments.Where(x => x.ReceptionId == reception.Id && x.DebtSettlement).SumAsync(x => x.Amount);
             await AddReceptionPaymentsAsync(updateReceptionDto.Payments, reception);

@@ -134,4 +134,39 @@ public class ReceptionServiceTests(I5Fixture fixture)
         using var other = Scope(null);
         await Assert.ThrowsAsync<BadRequestException>(() => Service(other).IncreasePrintCountAsync(new UpdateReceptionPrintCountRequest { ReceptionId = reception.Id }));
     }
+
+    [Fact]
+    public async Task The_receptions_info_shows_its_patient_service_and_payment_and_an_edit_replaces_the_payment()
+    {
+        var center = await SaveCenterAsync();
+        using var scope = Scope(center.Office);
+        var id = (await Service(scope).CreateReceptionAsync(Request(center, 400))).ReceptionId;
+        var edit = Request(center, 1000);
+
+        var info = await Service(scope).GetReceptionInfoAsync(id);
+        Assert.Equal(("Sara Karimi", 400L, 1), (info.PatientFullName, info.Paid, info.Services.Count));
+        await Service(scope).UpdateReceptionAsync(new UpdateReceptionDto { ReceptionId = id, ReceptionInfo = edit.ReceptionInfo, DoneServices = edit.DoneServices, Payments = edit.Payments });
+
+        info = await Service(scope).GetReceptionInfoAsync(id);
+        Assert.Equal((1000L, 0L, 1000L), (info.Paid, info.Balance, Assert.Single(info.Payments).Amount));
+        Assert.Single(info.Services);
+    }
+
+    [Fact]
+    public async Task A_debt_is_settled_in_part_more_than_the_debt_is_refused_and_delivery_marks_the_reception_visited()
+    {
+        var center = await SaveCenterAsync();
+        using var scope = Scope(center.Office);
+        var id = (await Service(scope).CreateReceptionAsync(Request(center, 0))).ReceptionId;
+
+        await Service(scope).DebtSettlementAsync(new DebtSettlementDto { ReceptionId = id, Payments = [new ReceptionPaymentDto { BankId = center.Bank.Id, Amount = 300 }] });
+        await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).DebtSettlementAsync(new DebtSettlementDto { ReceptionId = id, Payments = [new ReceptionPaymentDto { BankId = center.Bank.Id, Amount = 800 }] }));
+        await Service(scope).DeliverReceptionServicesAsync(new UpdateIsVisitedStatusDto { ReceptionIds = [id] });
+
+        var saved = await fixture.Context(scope).Receptions.AsNoTracking().Include(x => x.DoneServices).Include(x => x.ReceptionPayments).SingleAsync(x => x.Id == id);
+        Assert.Equal((300L, 700L, true), (saved.Paid, saved.Balance, saved.IsVisited));
+        Assert.True(Assert.Single(saved.ReceptionPayments).DebtSettlement);
+        Assert.NotNull(saved.DebtSettlementGroup);
+        Assert.All(saved.DoneServices, x => Assert.Equal(1, x.DeliveredBy));
+    }
 }
