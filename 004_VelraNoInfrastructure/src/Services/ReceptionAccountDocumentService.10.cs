@@ -88,7 +88,7 @@ namespace VelraNo.Infrastructure.Services
                     }
                     else
                     {
-                        // The bank ledger is matched by BankAccountId against AccountingObjectId.
+                        // The bank ledger is matched by the payment's BankId.
                         // If no entry matches, bankAo is null and reading its AccountingObjectId
                         // throws.
                         var bankAo = aoResult.BanksAcc.FirstOrDefault(x => x.BankId == item.BankId);
@@ -180,7 +180,7 @@ namespace VelraNo.Infrastructure.Services
                     Description = $"بازگشت وجه به بیمار {patientFullName} بابت ابطال پذیرش",
                 });
 
-                // Here the bank ledger is matched by the admission's own BankAccountId, not by
+                // Here the bank ledger is matched by the admission's own MoneyBackBankId, not by
                 // bankId.
                 var bankAo = aoResult.BanksAcc.FirstOrDefault(x => x.BankId == reception.MoneyBackBankId);
                 var bankSubsidiary =

@@ -29,7 +29,7 @@ public partial class ReceptionAccountDocumentService(ApplicationDbContext contex
     public async Task CreateConsolidatedAccountDocumentAsync(CreateConsolidatedReceptionAccountDocumentDto request)
     {
         var centerInfo = centerService.GetCenterId();
-        // The three flags come from AutoAddAccSetting. Each flag that is off excludes one kind of
+        // The three flags come from GetSettingAddAutoReceptionDebtCred. Each flag that is off excludes one kind of
         // reception below: debt-settlement groups, refunds or negative balances, and part-paid
         // receptions.
         var (tamin, bankPayment, debtSettlement) = await GetSettingAddAutoReceptionDebtCred();
@@ -222,8 +222,8 @@ public partial class ReceptionAccountDocumentService(ApplicationDbContext contex
     }
 
     /// <summary>
-    /// Returns the salary-calculator amount for the DoneServiceUser row that matches the service
-    /// and user, or 0 if there is none. doctorName is not used.
+    /// Returns the doctor's share of the service (by the salary calculator) when a DoneServiceUser row
+    /// ties the doctor to it, or 0 if there is none; doctorName names the doctor in its errors.
     /// </summary>
     private async Task<long> CalculateDoctorAmountFromDoneService(DoneService doneService, int doctorId, string doctorName)
     {
