@@ -206,7 +206,8 @@ public class WarehouseService : IWarehouseService, IScopedDependency
                 SaleFactorId = updateInventory.SaleFactorId,
                 CurrentInventory = wareHouseMaterial.InventoryCount,
                 WareHouseReleaseId = updateInventory.WareHouseReleaseId,
-                UnitPrice = updateInventory.UnitPrice
+                UnitPrice = updateInventory.UnitPrice,
+                CreateDate = updateInventory.CreateDate
             });
         }
 
