@@ -9,6 +9,6 @@ namespace VelraNo.Infrastructure.Services;
 /// Registered as a scoped dependency through the IScopedDependency marker; declares no members of
 /// its own.
 /// </summary>
-public class AccountService : IAccountService, IScopedDependency
+public partial class AccountService : IAccountService, IScopedDependency
 {
 }

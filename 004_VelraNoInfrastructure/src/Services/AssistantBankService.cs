@@ -35,25 +35,19 @@ public class AssistantBankService : IScopedDependency, IAssistantBankService
     {
         await ValidateBank(request);
 
-        // The center, branch, names, phones, address and logo are copied onto the row at creation
-        // and never refreshed by UpdateAsync, so later center edits do not reach existing
-        // accounts.
+        // The center is copied onto the row at creation (its clinic or office, which the reads
+        // filter on) and never refreshed by UpdateAsync. No entity or center DTO holds a branch,
+        // center name, phones, address or logo, so no such snapshot is kept.
         var center = _centerService.GetCenterId()!;
         var item = new Bank
         {
             Name = request.Name,
-            Center = center.CenterId,
-            BranchId = center.BranchId,
-            BranchName = center.BranchName,
-            CenterName = center.CenterName,
-            CenterPhone1 = center.CenterPhone1,
-            CenterPhone2 = center.CenterPhone2,
-            CenterAddress = center.CenterAddress,
-            CenterLogo = center.CenterLogo,
+            ClinicId = center.ClinicId,
+            OfficeId = center.OfficeId,
             AccountClassification = request.AccountClassification,
-            AirplayNumber = request.AirplayNumber,
+            AccountNumber = request.AirplayNumber,
             AssistantId = request.AssistantId,
-            BankAccountType = request.BankAccountType
+            AccountTypeId = request.BankAccountType
         };
 
         await _context.Banks.AddAsync(item);
@@ -81,9 +75,9 @@ public class AssistantBankService : IScopedDependency, IAssistantBankService
         // Only these fields are editable; the center snapshot stays as created.
         model.Name = request.Name;
         model.AccountClassification = request.AccountClassification;
-        model.AirplayNumber = request.AirplayNumber;
+        model.AccountNumber = request.AirplayNumber;
         model.AssistantId = request.AssistantId;
-        model.BankAccountType = request.BankAccountType;
+        model.AccountTypeId = request.BankAccountType;
         await _context.SaveChangesAsync();
     }
 

@@ -12,7 +12,6 @@ using VelraNo.Application.DTOs.Requests.IxlaLix;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
 using VelraNo.Application.Helpers;
 using VelraNo.Services.Dto.Requests;
-using SecurityProtocol = VelraNo.Common.RestClient.SecurityProtocol;
 using VelraNo.Domain.Entities;
 using Microsoft.EntityFrameworkCore;
 

@@ -1,8 +1,6 @@
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.User;
-using VelraNo.Application.DTOs.Responses.InsuranceTariff;
-using VelraNo.Application.DTOs.Responses.Result;
 using VelraNo.Application.DTOs.Responses.User;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Helpers;
