@@ -40,6 +40,7 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
     [InlineData(typeof(IPatientService))]
     [InlineData(typeof(IAssistantCenterServiceService))]
     [InlineData(typeof(IAccountService))]
+    [InlineData(typeof(IAssistantBankService))]
     public void The_service_resolves_from_the_start_container(Type contract)
     {
         using var scope = factory.Services.CreateScope();

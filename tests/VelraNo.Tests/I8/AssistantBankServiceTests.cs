@@ -1,0 +1,30 @@
+using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.AssistantBank;
+using VelraNo.Application.Exceptions;
+using VelraNo.Domain.Entities;
+using VelraNo.Shared.AppEnums;
+
+namespace VelraNo.Tests.I8;
+
+[Collection("I8")]
+public class AssistantBankServiceTests(I8Fixture fixture)
+{
+    [Fact]
+    public async Task An_assistants_account_is_kept_in_the_center_it_was_made_in_then_edited_and_deleted()
+    {
+        var clinic = await fixture.ClinicAsync("assistant banks");
+        var assistant = await fixture.SaveAsync(new User { UserName = "bank-assistant" });
+        using var scope = fixture.Scope(clinicId: clinic.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IAssistantBankService>();
+
+        await Assert.ThrowsAsync<BadRequestException>(() => service.CreateAsync(new CreateAssistantBankDto { Name = "x", AssistantId = int.MaxValue }));
+        var bank = await service.CreateAsync(new CreateAssistantBankDto { Name = "Melli", AirplayNumber = "0101", AssistantId = assistant.Id, BankAccountType = BankAccountType.Sharing });
+        await service.UpdateAsync(new UpdateAssistantBankDto { Id = bank.Id, Name = "Melli 2", AirplayNumber = "0202", AssistantId = assistant.Id, BankAccountType = BankAccountType.Sharing });
+
+        var listed = Assert.Single(await service.GetAsync(assistant.Id, "Melli"));
+        Assert.Equal((bank.Id, "Melli 2", "0202", BankAccountType.Sharing, clinic.Id), (listed.Id, listed.Name, listed.AccountNumber, listed.AccountTypeId, bank.ClinicId));
+        await service.DeleteAsync(bank.Id);
+        await Assert.ThrowsAsync<BadRequestException>(() => service.GetByIdAsync(bank.Id));
+    }
+}
