@@ -3,6 +3,8 @@ using Microsoft.AspNetCore.Http;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.Departments;
+using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
 
 namespace VelraNo.Tests.I9;
@@ -40,5 +42,39 @@ public class MessageServiceTests(I9Fixture fx)
         Assert.Empty(await messages.GetDefaultMessagesAsync());
         var notMine = await Assert.ThrowsAsync<BadRequestException>(() => messages.DeleteDefaultMessagesAsync(added.Id));
         Assert.Equal("اطلاعات درخواستی یافت نشد", notMine.Message);
+    }
+
+    [Fact]
+    public async Task A_message_is_sent_as_the_signed_in_user_and_both_sides_read_the_same_conversation()
+    {
+        var ali = await SaveUser();
+        var sara = await SaveUser();
+        var other = await SaveUser();
+        SignIn(ali);
+        var messages = fx.Get<IMessageService>();
+        var sent = await messages.AddMessageAsync(new() { ReceiverId = sara, MessageText = "salam" });
+        Assert.Equal((ali, sara), (sent.SenderId, sent.ReceiverId));
+        SignIn(sara);
+        await messages.AddMessageAsync(new() { ReceiverId = ali, MessageText = "salam ali" });
+        await messages.AddMessageAsync(new() { ReceiverId = other, MessageText = "elsewhere" });
+
+        Assert.Equal(["salam", "salam ali"], (await messages.GetMessagesAsync(ali)).Select(x => x.MessageText));
+        SignIn(ali);
+        Assert.Equal(2, (await messages.GetMessagesAsync(sara)).Count());
+    }
+
+    [Fact]
+    public async Task The_chat_lists_the_centers_staff_whose_links_are_live()
+    {
+        var context = fx.Get<ApplicationDbContext>();
+        var clinic = new Clinic { Name = "chat", UniqeId = Guid.NewGuid(), City = new City { Name = "c", State = new State { Name = "s", Organization = new Organization { Name = "o" } } } };
+        var department = new Department { Title = "chat", Clinic = clinic };
+        var doctor = new Doctor { User = new User { FirstName = "Dr", LastName = "Pak", UniqueId = Guid.NewGuid() }, MedicalSystemCode = "9", Expertise = new Expertise { Title = "e" } };
+        context.AddRange(new DoctorDepartment { Doctor = doctor, Department = department },
+            new SecretaryDepartment { Secretary = new User { FirstName = "Old", LastName = "Desk", UniqueId = Guid.NewGuid() }, Department = department, IsDelete = true });
+        await context.SaveChangesAsync();
+
+        var users = await fx.Get<IMessageService>().GetChatUsersAsync(clinic.Id, null);
+        Assert.Equal("Dr Pak", Assert.Single(users).FullName);
     }
 }
