@@ -20,9 +20,9 @@ namespace VelraNo.Tests.I8;
 public class AccountServiceTests(I8Fixture fixture)
 {
     [Fact]
-    public async Task A_user_changes_the_password_only_with_the_current_one_and_a_wrong_password_logs_in_nobody()
+    public async Task A_user_changes_the_password_only_with_the_current_one_and_logs_in_with_the_new_one_only()
     {
-        var user = await fixture.SaveAsync(new User { UserName = "acc1", Password = "old".CreateSha256Hash() });
+        var user = await fixture.SaveAsync(new User { UserName = "acc1", Password = "old".CreateSha256Hash(), UserTypes = [new UserType { UserTypeId = AppUserType.SuperAdmin }] });
         using var scope = fixture.Scope(user.Id);
         var service = scope.ServiceProvider.GetRequiredService<IAccountService>();
 
@@ -32,6 +32,10 @@ public class AccountServiceTests(I8Fixture fixture)
         var saved = await fixture.Context(scope).Users.AsNoTracking().SingleAsync(x => x.Id == user.Id);
         Assert.Equal("new".CreateSha256Hash(), saved.Password);
         await Assert.ThrowsAsync<BadRequestException>(() => service.LoginAsync(new LoginDto { Username = "ACC1", Password = "old" }));
+
+        var login = await service.LoginAsync(new LoginDto { Username = "ACC1", Password = "new" });
+        Assert.False(string.IsNullOrEmpty(login.Token.Token));
+        Assert.NotNull((await fixture.Context(scope).Users.AsNoTracking().SingleAsync(x => x.Id == user.Id)).LastLogin);
     }
 
     [Fact]
