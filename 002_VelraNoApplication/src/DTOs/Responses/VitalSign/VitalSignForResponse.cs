@@ -1,5 +1,28 @@
 namespace VelraNo.Application.DTOs.Responses.VitalSign;
 
+/// <summary>
+/// The VitalSign's own columns, matched by name.
+/// </summary>
 public class VitalSignForResponse
 {
+    public int Id { get; set; }
+    public DateTime CreateDate { get; set; }
+    public bool IsDelete { get; set; }
+    public int PatientId { get; set; }
+    public float? Height { get; set; }
+    public float? Weight { get; set; }
+    public float? BloodPressure { get; set; }
+    public int? BloodGlucose { get; set; }
+    public float? BodyTemperature { get; set; }
+    public int? Pulse { get; set; }
+    public int? Triglyceride { get; set; }
+    public int? BreathingRate { get; set; }
+    public float? AroundTheHead { get; set; }
+    public int? Waist { get; set; }
+    public float? BMI { get; set; }
+    public float? DiasBP { get; set; }
+    public float? SysBP { get; set; }
+    public DateTime VitalSignDate { get; set; }
+    public string Comment { get; set; }
+    public int DoctorId { get; set; }
 }
