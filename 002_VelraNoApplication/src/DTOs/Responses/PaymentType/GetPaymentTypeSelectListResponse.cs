@@ -1,5 +1,14 @@
 namespace VelraNo.Application.DTOs.Responses.PaymentType;
 
+/// <summary>
+/// The PaymentType's own columns, matched by name.
+/// </summary>
 public class GetPaymentTypeSelectListResponse
 {
+    public int Id { get; set; }
+    public DateTime CreateDate { get; set; }
+    public bool IsDelete { get; set; }
+    public int? ClinicId { get; set; }
+    public int? OfficeId { get; set; }
+    public string Name { get; set; }
 }
