@@ -12,7 +12,7 @@ public sealed class I4Fixture() : GroupFixture("velrano_i4")
     /// An office of its own, so a test's center holds only the rows it saves.
     /// </summary>
     public Task<Office> NewOfficeAsync() =>
-        SaveAsync(new Office { Title = "Payroll", City = new City { Name = "Yazd", State = new State { Name = "Yazd", Organization = new Organization { Name = "Health" } } } });
+        SaveAsync(new Office { Title = "Payroll " + Guid.NewGuid(), City = new City { Name = "Yazd", State = new State { Name = "Yazd", Organization = new Organization { Name = "Health" } } } });
 }
 
 [CollectionDefinition("I4")]
