@@ -256,8 +256,8 @@ public partial class ReceptionAccountDocumentService(ApplicationDbContext contex
             AccountingObjectId = accountingObjectId,
             AccountId = setting.PatientAccId,
             TransactionType = AccountTransactionType.Creditor,
-            CreditAmount = debtAmount,
-            Sl = patientName + (patientId == null ? "" : " - بدهکار بیمار -" + patientId)
+            Amount = debtAmount,
+            Description = patientName + (patientId == null ? "" : " - بدهکار بیمار -" + patientId)
         };
     }
 
@@ -274,8 +274,8 @@ public partial class ReceptionAccountDocumentService(ApplicationDbContext contex
             AccountingObjectId = accountingObjectId,
             AccountId = setting.PatientAccId,
             TransactionType = AccountTransactionType.Debtor,
-            DebitAmount = credAmount,
-            Sl = patientName + (patientId == null ? "" : " - بستانکار بیمار -" + patientId)
+            Amount = credAmount,
+            Description = patientName + (patientId == null ? "" : " - بستانکار بیمار -" + patientId)
         };
     }
 
@@ -289,14 +289,14 @@ public partial class ReceptionAccountDocumentService(ApplicationDbContext contex
             AccountingObjectId = accountingObjectId,
             AccountId = setting.MoneyBackToPatientsAccId,
             TransactionType = AccountTransactionType.Debtor,
-            DebitAmount = amount,
-            Sl = patientName + (patientId == null ? "" : " - " + patientId)
+            Amount = amount,
+            Description = patientName + (patientId == null ? "" : " - " + patientId)
         };
     }
 
     /// <summary>
-    /// The amount always goes into DebitAmount, even when Nature is Creditor. AccountId is 1 only
-    /// if the title contains the marker text; otherwise it is the object id.
+    /// The side follows isDebtor. AccountId is 1 only if the title contains the marker text;
+    /// otherwise it is the object id.
     /// </summary>
     private Task<AddAccountDocumentDto.TransactionDto> GetMoneyBackToPatientsBankTransaction(long amount,
         (string title, bool isDebtor) bank, int? accountingObjectId)
@@ -306,8 +306,8 @@ public partial class ReceptionAccountDocumentService(ApplicationDbContext contex
             AccountingObjectId = accountingObjectId,
             AccountId = bank.title.IndexOf("سند حسابداری بانک", StringComparison.OrdinalIgnoreCase) > -1 ? 1 : accountingObjectId,
             TransactionType = bank.isDebtor ? AccountTransactionType.Debtor : AccountTransactionType.Creditor,
-            DebitAmount = amount,
-            Sl = $"{bank.title} - {CleanText(bank.title)}"
+            Amount = amount,
+            Description = $"{bank.title} - {CleanText(bank.title)}"
         });
     }
 
@@ -323,8 +323,8 @@ public partial class ReceptionAccountDocumentService(ApplicationDbContext contex
             AccountingObjectId = accountingObjectId,
             AccountId = insuranceId == null ? accountingObjectId : 20,
             TransactionType = AccountTransactionType.Debtor,
-            DebitAmount = insuranceShare,
-            Sl = insuranceName + (insuranceId == null ? "" : $" - {insuranceId}")
+            Amount = insuranceShare,
+            Description = insuranceName + (insuranceId == null ? "" : $" - {insuranceId}")
         });
     }
     private Task<AddAccountDocumentDto.TransactionDto> GetSupplementInsuranceTransaction(
@@ -336,8 +336,8 @@ public partial class ReceptionAccountDocumentService(ApplicationDbContext contex
             AccountingObjectId = accountingObjectId,
             AccountId = supplementInsuranceId == null ? accountingObjectId : 21,
             TransactionType = AccountTransactionType.Debtor,
-            DebitAmount = supplementShareAmount,
-            Sl = supplementInsuranceName + (supplementInsuranceId == null ? "" : $" - {supplementInsuranceId}")
+            Amount = supplementShareAmount,
+            Description = supplementInsuranceName + (supplementInsuranceId == null ? "" : $" - {supplementInsuranceId}")
         });
     }
 
@@ -351,13 +351,14 @@ public partial class ReceptionAccountDocumentService(ApplicationDbContext contex
             AccountingObjectId = null,
             AccountId = 18,
             TransactionType = AccountTransactionType.Debtor,
-            DebitAmount = discount,
-            Sl = "بدهکار مراکز درمانی هزینه تخفیف"
+            Amount = discount,
+            Description = "بدهکار مراکز درمانی هزینه تخفیف"
         });
     }
 
     /// <summary>
-    /// With debtSettlement set, the amount moves to the credit side. Nature still follows isDebtor.
+    /// With debtSettlement set, the amount goes to the credit side; otherwise the side follows
+    /// isDebtor.
     /// </summary>
     private async Task<AddAccountDocumentDto.TransactionDto> GetBankTransaction(long amount,
         (string title, bool isDebtor) bank, int accountingObjectId, bool debtSettlement = false)
@@ -368,10 +369,9 @@ public partial class ReceptionAccountDocumentService(ApplicationDbContext contex
         {
             AccountingObjectId = accountingObjectId,
             AccountId = bank.title.IndexOf("سند حسابداری بانک", StringComparison.OrdinalIgnoreCase) > -1 ? 1 : accountingObjectId,
-            TransactionType = bank.isDebtor ? AccountTransactionType.Debtor : AccountTransactionType.Creditor,
-            DebitAmount = debtSettlement ? 0 : amount,
-            CreditAmount = debtSettlement ? amount : 0,
-            Sl = $"{bank.title} - {CleanText(bank.title)}",
+            TransactionType = bank.isDebtor && !debtSettlement ? AccountTransactionType.Debtor : AccountTransactionType.Creditor,
+            Amount = amount,
+            Description = $"{bank.title} - {CleanText(bank.title)}",
         };
     }
 }

@@ -75,7 +75,7 @@ public class ReceptionAccountDocumentServiceTests(I5Fixture fixture) : IAsyncLif
         await Service(scope).CreateConsolidatedAccountDocumentAsync(new CreateConsolidatedReceptionAccountDocumentDto { ReceptionIds = [reception.Id] });
 
         var lines = PostedLines(_api.Calls.Last(x => x.Path == "/api/AccountDocument" && x.Method == "POST"));
-        Assert.Contains(lines, x => (int?)x["accountingObjectId"] == 70 && (int)x["transactionType"] == (int)AccountTransactionType.Creditor);
+        Assert.Contains(lines, x => (int?)x["accountingObjectId"] == 70 && (long)x["amount"] == 1000 && (int)x["transactionType"] == (int)AccountTransactionType.Creditor);
         Assert.Contains(lines, x => (long)x["amount"] == 1000 && (int)x["subsidiaryAccountId"] == (int)AccountingAction.Sale);
         var link = Assert.Single(await fixture.Context(scope).ReceptionAccountDocuments.Where(x => x.ReceptionId == reception.Id).ToListAsync());
         Assert.Equal((9, true), (link.AccountDocumentId, link.IsConsolidated));
