@@ -169,4 +169,21 @@ public class ReceptionServiceTests(I5Fixture fixture)
         Assert.NotNull(saved.DebtSettlementGroup);
         Assert.All(saved.DoneServices, x => Assert.Equal(1, x.DeliveredBy));
     }
+
+    [Fact]
+    public async Task A_price_is_worked_out_without_a_reception_and_a_saved_ones_receipt_lists_its_patient_and_service()
+    {
+        var center = await SaveCenterAsync();
+        using var scope = Scope(center.Office);
+        var request = Request(center, 400);
+
+        var price = await Service(scope).CalculateReceptionAmountAsync(request);
+        Assert.Equal((1000L, 1000L), (price.PatientPayable, price.ServicePrice.Cost));
+        Assert.False(await fixture.Context(scope).Receptions.AnyAsync(x => x.OfficeId == center.Office.Id));
+        var id = (await Service(scope).CreateReceptionAsync(request)).ReceptionId;
+
+        var receipt = await Service(scope).GetReceiptDataAsync(id);
+        Assert.Equal(("Sara Karimi", 1000L, 400L), (receipt.Info.Patient.FullName, receipt.Info.Payable, receipt.Info.Paid));
+        Assert.Equal("Visit", Assert.Single(receipt.List).ServiceName);
+    }
 }
