@@ -3,12 +3,20 @@
 using DNTCommon.Web.Core;
 using HtmlAgilityPack;
 using VelraNo.Application;
+using VelraNo.Application.Contracts.Persistence.Accounting;
+using VelraNo.Application.Contracts.Persistence.Accounting.Item;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Accounting;
+using VelraNo.Application.DTOs.Responses.Accounting;
+using VelraNo.Application.DTOs.Responses.Base;
+using VelraNo.Domain.Accounting.Constants;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Accounting;
+using VelraNo.License.Extensions;
 using VelraNo.Shared.AppEnums;
+using VelraNo.Shared.Constants.Application;
+using VelraNo.Shared.Exceptions;
 
 #endregion
 
@@ -73,7 +81,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
         {
             return new AddAccountDocumentDto.TransactionDto()
             {
-                TransactionType = AccountTransactionType.Creditor,
+                TransactionType = AccountTransactionType.Credit,
                 Amount = amount,
                 AccountType = AccountType.Detailed,
                 MainAccountType = AccountTurn.سند_حسابداری_داخلی
@@ -92,7 +100,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
         {
             return new AddAccountDocumentDto.TransactionDto()
             {
-                TransactionType = AccountTransactionType.Creditor,
+                TransactionType = AccountTransactionType.Credit,
                 Amount = amount,
                 AccountType = AccountType.Detailed,
                 MainAccountType = AccountTurn.سند_حسابداری_داخلی
@@ -112,7 +120,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
         {
             return new AddAccountDocumentDto.TransactionDto
             {
-                Amount = transactions.Where(a => a.TransactionType == AccountTransactionType.Creditor).Sum(a => a.Amount) - transactions.Where(a => a.TransactionType == AccountTransactionType.Debtor).Sum(a => a.Amount),
+                Amount = transactions.Where(a => a.TransactionType == AccountTransactionType.Credit).Sum(a => a.Amount) - transactions.Where(a => a.TransactionType == AccountTransactionType.Debit).Sum(a => a.Amount),
                 AccountType = AccountType.Detailed,
                 MainAccountType = AccountingConstants.FormsType.سند_حسابداری_داخلی
                     .GetFirst<int>(),
@@ -133,13 +141,41 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
                 AccountType = AccountType.Detailed,
                 MainAccountType = AccountingConstants.FormsType.سند_حسابداری_داخلی
                     .GetFirst<int>(),
-                TransactionType = AccountTransactionType.Creditor,
+                TransactionType = AccountTransactionType.Credit,
                 Amount = saleAmount,
                 Description = $"فروش خدمات پزشکی",
                 AccountingObjType = AccountingObjType.Create,
                 AccountingObjectSubId = (int)DefaultSaleService.Service,
             };
         }
+
+        /// <summary>
+        /// Reads the internal-document setting for the Un_Finalize action. Each flag is false
+        /// unless IsSetted accepts the setting, so an unset setting yields (false, false, false).
+        /// Debtor and creditor come from its TransactionType and can't both be true; banking
+        /// depends only on a bank being set.
+        /// </summary>
+        private async Task<(bool debtor, bool creditor, bool banking)> AutoAddAccSetting()
+        {
+            var accSetting = await accSettingService.FindByFormTypeAsync(AccountTurn.سند_حسابداری_داخلی.GetFirst<int>(), AccountingAction.Un_Finalize);
+            var isSetted = accSettingService.IsSetted(accSetting);
+
+            return (isSetted && accSetting.TransactionType == TransactionType.بدهکار, isSetted && accSetting.TransactionType == TransactionType.بستانکار, isSetted && accSetting.BankId is not null);
+        }
+
+
+
+    /// <summary>
+    /// Returns the Id of the default config for internal documents and the given action, or 0 when
+    /// none exists, so callers get 0 rather than null.
+    /// </summary>
+    private async Task<int> GetDefaultActionSubIdAsync(AccountingAction action)
+    {
+        var defaultConfig = await accountingDefaultConfigService.FirstOrDefaultAsNoTrackingAsync(a => a.FormType == AccountTurn.سند_حسابداری_داخلی.GetFirst<int>() && a.Action == action);
+        return defaultConfig?.Id ?? 0;
+
+    }
+
 
     #endregion
 }
