@@ -4,12 +4,10 @@ using System.Linq;
 using System.Threading.Tasks;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Persistence.Contexts;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
 using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.DTOs.Requests.SaleFactors;
-using VelraNo.Shared.Extensions;
 using DNTPersianUtils.Core;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.MaterialSale;
@@ -18,7 +16,7 @@ namespace VelraNo.Infrastructure.Services
 {
     public partial class SaleFactorService : ISaleFactorService, IScopedDependency
     {
-        public async Task<SalesOverviewByCustomerResponse> GetSalesOverviewByCustomerAsync(SalesOverviewRequest request)
+        public async Task<SalesOverviewByCustomerResponse> SalesOverviewByCustomerAsync(SalesOverviewRequest request)
         {
             var centerInfo = _centerService.GetCenterId();
             var result = await _context.UsedMaterials.AsNoTracking()

@@ -1,12 +1,10 @@
 using AutoMapper;
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Constants;
 using VelraNo.Application.Contracts.Services;
-using VelraNo.Application.DTOs.Common;
 using VelraNo.Application.DTOs.Requests.Factor;
 using VelraNo.Application.DTOs.Requests.Material;
 using VelraNo.Application.Exceptions;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingDeleteAccountDocumentModel;
+using static VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingDeleteAccountDocumentModel;
 using VelraNo.Application.Helpers;
 using VelraNo.Application.Models;
 using VelraNo.Domain.Entities;
@@ -73,7 +71,7 @@ namespace VelraNo.Infrastructure.Services
 
             if (editSaleFactorDto.ReceptionId != null)
             {
-                await AddReceptionMaterials(editSaleFactorDto.SaleFactorDetails, editSaleFactorDto.ReceptionId.Value, true);
+                await SaveMaterialsAsync(editSaleFactorDto.ReceptionId.Value, editSaleFactorDto.SaleFactorDetails, true);
             }
             else
             {

@@ -2,16 +2,11 @@ using AutoMapper;
 using DNTCommon.Web.Core;
 using DNTPersianUtils.Core;
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Factor;
 using VelraNo.Application.DTOs.Responses.Factor;
 using VelraNo.Application.Exceptions;
-using VelraNo.Domain.Entities.Base.Factors;
-using VelraNo.Domain.Entities.Base.Product;
-using VelraNo.Domain.Entities.Securities;
-using VelraNo.Domain.Enums.Base;
 using System.Net.Http.Json;
 using System.Web;
 

@@ -8,47 +8,26 @@ using VelraNo.Application.DTOs.Requests;
 using VelraNo.Application.DTOs.Requests.Factor;
 using VelraNo.Application.DTOs.Requests.MaterialInsuranceAmount;
 using VelraNo.Application.DTOs.Requests.SaleFactors;
-using VelraNo.Application.DTOs.Requests.SalePrescriptionFactors;
-using VelraNo.Application.DTOs.Requests.Sale;
 using VelraNo.Application.DTOs.Responses;
 using VelraNo.Application.DTOs.Responses.Factor;
 using VelraNo.Application.DTOs.Responses.MaterialInsuranceAmount;
-using VelraNo.Application.DTOs.Responses.SaleFactors;
-using VelraNo.Application.DTOs.Responses.SalePrescriptionFactors;
-using VelraNo.Application.DTOs.Responses.WareHouseling;
 using VelraNo.Application.Extensions;
-using VelraNo.Application.Utils;
 using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Domain.Entities.MaterialSale;
-using VelraNo.Domain.Entities.Patients;
-using VelraNo.Domain.Entities.SalePrescriptionFactors;
-using VelraNo.Domain.Entities.Warehousing;
-using VelraNo.Domain.Entities.Warehousing.Enums;
-using VelraNo.Domain.Enums;
-using VelraNo.License.Services;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services;
-using VelraNo.Services.Api;
 using VelraNo.Services.Dto.Requests;
-using VelraNo.Services.Dto.Responses;
-using VelraNo.Services.Dto.Responses.Accounting.GetAccountingSubject;
 using VelraNo.Shared;
-using VelraNo.Shared.Constants.Constants;
+using VelraNo.Shared.Constants;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
-using VelraNo.Application.DTOs.Requests.Warehousing;
-using VelraNo.Application.DTOs.Responses.Warehousing;
 using VelraNo.Application.ExternalServices.AlbenorAccounting;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingGetAccountingPersonById;
-using VelraNo.Shared.Constants.Enums;
-using VelraNo.Shared.Wrapper;
 using DNTCommon.Web.Core;
 using VelraNo.Domain.Entities;
-using VelraNo.Shared.Constants.Constants.Permission;
 
 namespace VelraNo.Infrastructure.Services;
 
@@ -57,70 +36,66 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
     public async Task<SaleOverviewByWareHouseResponse>
         SalesOverviewByWareHouseAsync(SalesOverviewRequest request)
     {
-        // Every query below is limited to the current center through FilterCenter.
+        // Every query below is limited to the warehouses of the current center.
         var centerId = _centerService.GetCenterId();
-        var cacheQuery = _context.WareHouseInventoryOperationDetails.AsNoTracking()
-            .FilterCenter(centerId)
-            .Where(x => x.WareHouseInventoryOperation.WareHouseInventoryOperationTypeId
-                        == (int)WareHouseInventoryOperationTypeEnum.CachierInventory)
-            .Where(x => x.WareHouseInventoryOperation.WareHouseInventoryOperationStatusId
-                        == (int)WareHouseInventoryOperationStatusEnum.Done);
+        var cacheQuery = _context.WarehouseTransactions.AsNoTracking()
+            .Where(x => x.Warehouse.Department.ClinicId == centerId.ClinicId &&
+                        x.Warehouse.Department.OfficeId == centerId.OfficeId);
 
         if (request.FromDate != null && request.ToDate != null)
         {
             // Both bounds compare only the date part and are inclusive, so a single-day range
             // covers that whole day.
             cacheQuery = cacheQuery.Where(
-                x => x.WareHouseInventoryOperation.RegDateTime.Date >= request.FromDate.Value.Date &&
-                     x.WareHouseInventoryOperation.RegDateTime.Date <= request.ToDate.Value.Date);
+                x => x.CreateDate.Date >= request.FromDate.Value.Date &&
+                     x.CreateDate.Date <= request.ToDate.Value.Date);
         }
         else
         {
             if (request.FromDate != null)
                 cacheQuery = cacheQuery.Where(
-                    x => x.WareHouseInventoryOperation.RegDateTime.Date >= request.FromDate.Value.Date);
+                    x => x.CreateDate.Date >= request.FromDate.Value.Date);
             if (request.ToDate != null)
                 cacheQuery = cacheQuery.Where(
-                    x => x.WareHouseInventoryOperation.RegDateTime.Date <= request.ToDate.Value.Date);
+                    x => x.CreateDate.Date <= request.ToDate.Value.Date);
         }
 
-        // Type and status are checked on the operation header, but the input/output split below
-        // uses each detail's own type id. A detail whose type is neither Input nor Output adds
-        // zero to every column.
+        // Incoming movements fill the input columns and outgoing ones the output columns. A
+        // movement has one unit and one price, so the second-unit columns stay zero.
         var cache = await cacheQuery.Select(x => new
         {
-            WarehouseId = x.WareHouseInventoryOperation.WareHouseId,
-            WareHouseName = x.WareHouseInventoryOperation.WareHouse.Name,
-            InputFirstUnitPrice = x.WareHouseInventoryOperationTypeId == (int)WareHouseInventoryOperationTypeEnum.Input
-                ? x.FirstUnitPrice
+            WarehouseId = x.WareHouseId,
+            WareHouseName = x.Warehouse.Title,
+            InputFirstUnitPrice = x.TransactionType == WareHouseTransactionType.Incoming
+                ? x.UnitPrice ?? 0
                 : 0,
-            InputSecondUnitPrice = x.WareHouseInventoryOperationTypeId == (int)WareHouseInventoryOperationTypeEnum.Input
-                ? x.SecondUnitPrice
+            InputSecondUnitPrice = x.TransactionType == WareHouseTransactionType.Incoming
+                ? 0L
                 : 0,
             InputFirstUnitCount =
-                x.WareHouseInventoryOperationTypeId == (int)WareHouseInventoryOperationTypeEnum.Input
-                    ? x.FirstUnitCount
+                x.TransactionType == WareHouseTransactionType.Incoming
+                    ? x.Count
                     : 0,
             InputSecondUnitCount =
-                x.WareHouseInventoryOperationTypeId == (int)WareHouseInventoryOperationTypeEnum.Input
-                    ? x.SecondUnitCount
+                x.TransactionType == WareHouseTransactionType.Incoming
+                    ? 0m
                     : 0,
 
             OutputFirstUnitPrice =
-                x.WareHouseInventoryOperationTypeId == (int)WareHouseInventoryOperationTypeEnum.Output
-                    ? x.FirstUnitPrice
+                x.TransactionType == WareHouseTransactionType.Outgoing
+                    ? x.UnitPrice ?? 0
                     : 0,
             OutputSecondUnitPrice =
-                x.WareHouseInventoryOperationTypeId == (int)WareHouseInventoryOperationTypeEnum.Output
-                    ? x.SecondUnitPrice
+                x.TransactionType == WareHouseTransactionType.Outgoing
+                    ? 0L
                     : 0,
             OutputFirstUnitCount =
-                x.WareHouseInventoryOperationTypeId == (int)WareHouseInventoryOperationTypeEnum.Output
-                    ? x.FirstUnitCount
+                x.TransactionType == WareHouseTransactionType.Outgoing
+                    ? x.Count
                     : 0,
             OutputSecondUnitCount =
-                x.WareHouseInventoryOperationTypeId == (int)WareHouseInventoryOperationTypeEnum.Output
-                    ? x.SecondUnitCount
+                x.TransactionType == WareHouseTransactionType.Outgoing
+                    ? 0m
                     : 0
         }).ToListAsync();
 
@@ -156,120 +131,6 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
         };
     }
 
-    public async Task<SaleOverviewByAccountingPersonResponse> SalesOverviewByAccountingPersonAsync(
-        SalesOverviewRequest request)
-    {
-        var centerId = _centerService.GetCenterId();
-        var cacheQuery =
-            _context.SalePrescriptionFactorDetails.Include(x => x.ReceptionQueueAccountingPerson)
-                .ThenInclude(x => x.AccountingPerson)
-                .AsNoTracking()
-                .FilterCenter(centerId)
-                .Where(x => x.SaleFactor.SalePrescriptionFactor.SalePrescriptionFactorStatusId ==
-                            (int)SalePrescriptionFactorStatusEnum.Finalized);
-
-        // Dates are compared against the sale factor's SaleDate, not the operation date used in
-        // the warehouse overview.
-        if (request.FromDate != null && request.ToDate != null)
-        {
-            cacheQuery = cacheQuery.Where(
-                x => x.SaleFactor.SaleDate.Date >= request.FromDate.Value.Date
-                     && x.SaleFactor.SaleDate.Date <= request.ToDate.Value.Date);
-        }
-        else
-        {
-            if (request.FromDate != null)
-                cacheQuery =
-                    cacheQuery.Where(x => x.SaleFactor.SaleDate.Date >= request.FromDate.Value.Date);
-            if (request.ToDate != null)
-                cacheQuery =
-                    cacheQuery.Where(x => x.SaleFactor.SaleDate.Date <= request.ToDate.Value.Date);
-        }
-
-        IQueryable<SalePrescriptionFactorDetail>? query;
-        // With a non-empty id list, only rows linked to an accounting person are kept. With no
-        // list, rows without one stay in and are grouped under a null id and an empty name.
-        if (request.AccountingPersonId is { Count: > 0 })
-        {
-            query = cacheQuery.Where(x => x.ReceptionQueueAccountingPerson != null)?
-                .Where(x => (bool)request.AccountingPersonId?.Contains(x.ReceptionQueueAccountingPerson.AccountingPersonId)!);
-        }
-        else
-        {
-            query = cacheQuery;
-        }
-
-        // Each row carries its whole sale factor's amounts, so a factor with several detail rows
-        // is counted once per row in the sums below.
-        var cache = await query.Select(x => new SaleOverviewByAccountingPersonResponse.tmp
-            {
-                AccountingPersonId = x.ReceptionQueueAccountingPerson != null
-                    ? x.ReceptionQueueAccountingPerson.AccountingPersonId
-                    : (int?)null,
-                AccountingPersonName = x.ReceptionQueueAccountingPerson != null
-                    ? x.ReceptionQueueAccountingPerson.AccountingPersonName
-                    : "",
-                SaleAmount = x.SaleFactor.Amount,
-                PaidAmount = x.SaleFactor.Amount - x.SaleFactor.Balance,
-                OwnShareAmount = x.SaleFactor.UserShareAmount,
-                OwnShareAmount_Paid = x.SaleFactor.Amount - x.SaleFactor.OwnerShareBalance,
-                InsuranceShare_OwnShareAmount = x.SaleFactor.InsuranceShareAmount,
-                InsuranceShare_OwnShareAmount_Paid = x.SaleFactor.Amount - x.SaleFactor.InsurerShareBalance,
-                HealthCenterCoveredInsuranceAmount = x.SaleFactor.Amount < x.SaleFactor.InsuranceShareAmount
-                    ? x.SaleFactor.Amount
-                    : x.SaleFactor.InsuranceShareAmount,
-                HealthCenterCoveredInsuranceAmount_Paid = x.SaleFactor.Amount < x.SaleFactor.InsuranceShareAmount
-                    ? x.SaleFactor.Amount - x.SaleFactor.Balance
-                    : x.SaleFactor.InsuranceShareAmount - x.SaleFactor.Balance,
-                SupplementInsuranceAmount =
-                    x.SaleFactor.Amount < (x.SaleFactor.UserShareAmount + x.SaleFactor.InsuranceShareAmount)
-                        ? x.SaleFactor.Amount - (x.SaleFactor.InsuranceShareAmount + x.SaleFactor.UserShareAmount)
-                        : x.SaleFactor.SupplementInsuranceShareAmount,
-                SupplementInsuranceAmount_Paid =
-                    x.SaleFactor.Amount < (x.SaleFactor.UserShareAmount + x.SaleFactor.InsuranceShareAmount)
-                        ? x.SaleFactor.Amount - (x.SaleFactor.InsuranceShareAmount + x.SaleFactor.UserShareAmount)
-                        : x.SaleFactor.SupplementInsuranceShareAmount - x.SaleFactor.Balance
-            }).ToListAsync();
-
-        // Count is the number of detail rows in the group, not the number of distinct sale
-        // factors. Each balance is the sum of that row's amount minus its paid part.
-        var groups = cache.GroupBy(x => new
-            {
-                x.AccountingPersonId,
-                x.AccountingPersonName
-            })
-            .Select(g => new SaleOverviewByAccountingPersonResponse.Detail
-            {
-                AccountingPersonId = g.Key.AccountingPersonId,
-                AccountingPersonName = g.Key.AccountingPersonName,
-                Count = g.Count(),
-                SaleAmount = g.Sum(x => x.SaleAmount),
-                PaidAmount = g.Sum(x => x.PaidAmount),
-                UnpaidAmount = g.Sum(x => x.SaleAmount - x.PaidAmount),
-                OwnShareAmount = g.Sum(x => x.OwnShareAmount),
-                OwnShareAmount_Paid = g.Sum(x => x.OwnShareAmount_Paid),
-                OwnShareAmount_Balance = g.Sum(x => x.OwnShareAmount - x.OwnShareAmount_Paid),
-                InsuranceShare_OwnShareAmount = g.Sum(x => x.InsuranceShare_OwnShareAmount),
-                InsuranceShare_OwnShareAmount_Paid = g.Sum(x => x.InsuranceShare_OwnShareAmount_Paid),
-                InsuranceShare_OwnShareAmount_Balance =
-                    g.Sum(x => x.InsuranceShare_OwnShareAmount - x.InsuranceShare_OwnShareAmount_Paid),
-                HealthCenterCoveredInsuranceAmount = g.Sum(x => x.HealthCenterCoveredInsuranceAmount),
-                HealthCenterCoveredInsuranceAmount_Paid = g.Sum(x => x.HealthCenterCoveredInsuranceAmount_Paid),
-                HealthCenterCoveredInsuranceAmount_Balance = g.Sum(x =>
-                    x.HealthCenterCoveredInsuranceAmount - x.HealthCenterCoveredInsuranceAmount_Paid),
-                SupplementInsuranceAmount = g.Sum(x => x.SupplementInsuranceAmount),
-                SupplementInsuranceAmount_Paid = g.Sum(x => x.SupplementInsuranceAmount_Paid),
-                SupplementInsuranceAmount_Balance =
-                    g.Sum(x => x.SupplementInsuranceAmount - x.SupplementInsuranceAmount_Paid)
-            });
-
-        // Null ids sort before any number, so rows with no accounting person come first.
-        return new SaleOverviewByAccountingPersonResponse
-        {
-            Details = groups.OrderBy(x => x.AccountingPersonId).ToList()
-        };
-    }
-
     public async Task<SaleOverviewByProfitAndLossResponse> SalesOverviewByProfitAndLossAsync(
         SalesOverviewRequest request)
     {
@@ -280,12 +141,8 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
 
         var centerId = _centerService.GetCenterId();
 
-        // Deleted factors and factors whose prescription is not finalized are left out.
         var cacheQuery = _context.SaleFactors.AsNoTracking()
-            .FilterCenter(centerId)
-            .Where(x => x.SaleFactorStatusId != (int)SaleFactorStatusEnum.Deleted &&
-                        x.SalePrescriptionFactor.SalePrescriptionFactorStatusId ==
-                        (int)SalePrescriptionFactorStatusEnum.Finalized);
+            .FilterCenter(centerId);
 
         if (request.FromDate != null && request.ToDate != null)
         {
@@ -318,38 +175,35 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
         }
 
         // Concat translates to SQL only if both projections have the same property names, order
-        // and types. That is why Count is 1L here and the literal strings fill the unused fields.
+        // and types. That is why Count is 1m here and the literal strings fill the unused fields.
         var cache = await query.Select(x => new
             {
                 Id = x.Id,
                 MaterialName = "",
-                Count = 1L,
-                UnitPrice = x.Amount < x.InsuranceShareAmount ? x.Amount : x.InsuranceShareAmount,
+                Count = 1m,
+                UnitPrice = x.FactorSum < x.InsuranceShareAmount ? x.FactorSum : x.InsuranceShareAmount,
                 SaleDate = x.SaleDate,
-                UnitRoundPrice = x.Amount < x.InsuranceShareAmount
-                    ? (decimal)x.Amount.ToRoundValue()
-                    : (decimal)x.InsuranceShareAmount.ToRoundValue(),
-                InsuranceName = x.Record.InsuranceBase.Name ?? "",
+                UnitRoundPrice = x.FactorSum < x.InsuranceShareAmount
+                    ? (decimal)x.FactorSum
+                    : (decimal)x.InsuranceShareAmount,
+                InsuranceName = x.Insurance.Name ?? "",
                 IssuedType = "پیش فاکتور ترخیص"
             }).AsQueryable()
             .Concat(_context.SaleFactorDetails.AsNoTracking()
-                .FilterCenter(centerId)
-                .Where(x => x.Factor.SaleFactorStatusId != (int)SaleFactorStatusEnum.Deleted &&
-                            x.Factor.SalePrescriptionFactor.SalePrescriptionFactorStatusId ==
-                            (int)SalePrescriptionFactorStatusEnum.Finalized)
+                .Where(x => x.Factor.ClinicId == centerId.ClinicId && x.Factor.OfficeId == centerId.OfficeId)
                 .Where(x => query.Select(m => m.Id).Contains(x.FactorId))
                 .Select(x => new
                 {
                     Id = x.Factor.Id,
-                    MaterialName = x.Material.Title,
+                    MaterialName = x.MaterialInsuranceAmount.Material.Name,
                     Count = x.Count,
-                    UnitPrice = x.Factor.Amount < x.Factor.InsuranceShareAmount
-                        ? x.Factor.Amount
+                    UnitPrice = x.Factor.FactorSum < x.Factor.InsuranceShareAmount
+                        ? x.Factor.FactorSum
                         : x.Factor.InsuranceShareAmount,
                     SaleDate = x.Factor.SaleDate,
-                    UnitRoundPrice = x.Factor.Amount < x.Factor.InsuranceShareAmount
-                        ? (decimal)x.Factor.Amount.ToRoundValue()
-                        : (decimal)x.Factor.InsuranceShareAmount.ToRoundValue(),
+                    UnitRoundPrice = x.Factor.FactorSum < x.Factor.InsuranceShareAmount
+                        ? (decimal)x.Factor.FactorSum
+                        : (decimal)x.Factor.InsuranceShareAmount,
                     InsuranceName = "",
                     IssuedType = "کالای ترخیص"
                 }))
@@ -360,7 +214,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
         var data = cache.GroupBy(x => x.SaleDate.Date)
             .Select(g => new SaleOverviewByProfitAndLossResponse.Detail
             {
-                ListName = g.Key.DateToString(),
+                ListName = g.Key.ToJalaliDate(),
                 Income = g.Sum(x => x.UnitPrice),
                 Outcome = g.Sum(x => x.UnitPrice)
             });
@@ -375,7 +229,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
     /// The sum covers factors of this center strictly before the given day. The ids are compared
     /// with ==, so a null id matches only factors whose id is null too.
     /// </summary>
-    private async Task<long> GetBalanceBeforeAsync(DateTime date, int? accountingPersonId, int? patientId)
+    private async Task<long> GetBalanceBeforeAsync(DateTime date, int? accountingPersonId = null, int? patientId = null)
     {
         var centerId = _centerService.GetCenterId();
         var balanced = await _context.SaleFactors.FilterCenter(centerId).Where(
@@ -388,96 +242,6 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
         if (balanced > 0)
             return -balanced;
         return balanced;
-    }
-
-    /// <summary>
-    /// Non-edit mode takes counts out of the reception's stock and adds each detail straight to the
-    /// context. Edit mode puts counts back and adds the collected details at the end. Either way
-    /// nothing is saved here.
-    /// </summary>
-    private async Task AddReceptionMaterials(List<SaleFactorDetailDto> materials, int receptionId,
-        bool editMode = false)
-    {
-        var validItems = new List<SaleFactorDetail>();
-        // Entries with a zero reception material id or zero insurance amount id are skipped
-        // without error.
-        var itemReceptionMaterials = materials.Where(x =>
-            x.ReceptionMaterialId != 0 && x.MaterialInsuranceAmountId != 0).ToList();
-        var receptionMaterial = new List<ReceptionMaterial>();
-        foreach (var dtoItem in itemReceptionMaterials)
-        {
-            // One query per entry. The match also requires the given reception, so a material
-            // belonging to another reception is reported as not found.
-            var item = await _context.ReceptionMaterials.Include(x => x.Reception).Include(x => x.Material)
-                .Include(x => x.Material.CensusTransactionType)
-                .FirstOrDefaultAsync(x =>
-                    x.Id == dtoItem.ReceptionMaterialId
-                    && x.ReceptionId == receptionId);
-
-            if (item == null)
-            {
-                throw new BadRequestException(GlobalMessage.MaterialNotFound);
-            }
-
-            if (!editMode)
-            {
-                // A count above what is left on the reception is rejected before any change is
-                // made to this item. Items handled earlier in the loop may already be changed.
-                if (dtoItem.Count > item.Count)
-                    throw new BadRequestException(
-                        $"{MessageConstants.MaterialCountOverLimitMessage} : {item?.Material?.Title}");
-                // The tracked entity is changed, so the new count is written when the caller
-                // saves.
-                item.Count -= dtoItem.Count;
-                await _context.SaleFactorDetails.AddAsync(new SaleFactorDetail
-                {
-                    ReceptionMaterialId = dtoItem.ReceptionMaterialId,
-                    Count = dtoItem.Count,
-                    Description = dtoItem.Description,
-                    MaterialId = item.MaterialId,
-                    MaterialInsuranceAmountId = item.MaterialInsuranceAmountId,
-                    NationalCode = item.Material.NationalCode
-                });
-                receptionMaterial.Add(item);
-            }
-            else
-            {
-                var sum = dtoItem.Count + item.Count;
-                // The sum is below the requested count only when the stored count is negative or
-                // the addition wraps around, and both are rejected.
-                if (sum < dtoItem.Count)
-                    throw new BadRequestException(
-                        $"{MessageConstants.MaterialCountOverLimitMessage} : {item?.Material?.Title}");
-
-                item.Count = sum;
-                validItems.Add(new SaleFactorDetail
-                {
-                    ReceptionMaterialId = item.Id,
-                    Count = dtoItem.Count,
-                    Description = dtoItem.Description,
-                    MaterialId = item.MaterialId,
-                    MaterialInsuranceAmountId = dtoItem.MaterialInsuranceAmountId,
-                    NationalCode = item.Material.NationalCode
-                });
-                receptionMaterial.Add(item);
-            }
-        }
-
-        if (receptionMaterial.Any())
-        {
-            // Every item was loaded with the same receptionId, so the first one's reception stands
-            // for all of them.
-            var reception = receptionMaterial.FirstOrDefault().Reception;
-            // The delivered status changes only on confirmed receptions. It is set to fully
-            // delivered whatever counts remain.
-            if (reception.Confirm)
-            {
-                reception.DeliveredStatusCode = 100;
-                reception.DeliveredStatus = "کاملا تحویل شده";
-            }
-        }
-
-        await _context.SaleFactorDetails.AddRangeAsync(validItems);
     }
 
     /// <summary>

@@ -8,15 +8,11 @@ using VelraNo.Application.DTOs.Requests.Factor;
 using VelraNo.Application.DTOs.Requests.Material;
 using VelraNo.Application.DTOs.Requests.MaterialInsuranceAmount;
 using VelraNo.Application.DTOs.Responses;
-using VelraNo.Application.DTOs.Responses.Commons;
 using System.Data;
-using VelraNo.Shared.Extensions;
 using System.Data.Common;
-using VelraNo.Logging;
 using Microsoft.Data.SqlClient;
 using VelraNo.Shared.Constants;
 using VelraNo.Application.DTOs.Responses.Factor;
-using GenericFilter;
 using VelraNo.Application.Helpers;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
@@ -86,7 +82,7 @@ namespace VelraNo.Infrastructure.Services
                     ReceptionId = receptionId,
                     DepartmentId = reception.DepartmentId!.Value,
                     Count = material.Count
-                }, quantitativeDeductionAllowed: false, checkDepartmentConstraint: false);
+                });
 
 
                 // Pricing takes the insurance and supplement rules from the tariff row, not from

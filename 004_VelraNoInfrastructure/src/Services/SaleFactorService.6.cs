@@ -10,7 +10,7 @@ using VelraNo.Application.Exceptions;
 
 namespace VelraNo.Infrastructure.Services;
 
-public partial class SaleFactorService(IApplicationDbContext context, IMaterialInsuranceAmountService materialInsuranceAmountService, IReceptionService receptionService, IMapper mapper, IApplicationUser applicationUser, IWarehouseService warehouseService, ISiteSettingService siteSettingService, IReceptionServiceService receptionServiceService, IDoctorServiceAmountService doctorServiceAmountService, IMinioService minioService) : ISaleFactorService, IScopedDependency
+public partial class SaleFactorService : ISaleFactorService, IScopedDependency
 {
     /// <inheritdoc/>
     public async Task<CalculateFactorDetailsResponse> CalculateFactorDetailsAsync(CalculateFactorDetailsDto request)
@@ -25,7 +25,7 @@ public partial class SaleFactorService(IApplicationDbContext context, IMaterialI
             // Only the terms and display names are projected. The material, insurance and
             // supplementary insurance names come through navigation joins, so no full entities are
             // loaded or tracked.
-            var materialDetail = await context.MaterialInsuranceAmount
+            var materialDetail = await _context.MaterialInsuranceAmount
                                           .Where(x => x.Id == item.MaterialInsuranceAmountId)
                                           .Select(x => new
                                           {
@@ -53,7 +53,7 @@ public partial class SaleFactorService(IApplicationDbContext context, IMaterialI
 
             // The unit price and every share are worked out by the insurance amount service from
             // the stored terms and the requested count. This method does no arithmetic of its own.
-            var calculatePrice = await materialInsuranceAmountService.CalculatePriceAsync(new CalculateMaterialInsuranceAmountDto
+            var calculatePrice = await _materialInsuranceService.CalculatePriceAsync(new CalculateMaterialInsuranceAmountDto
             {
                 Count = item.Count,
                 MaterialId = materialDetail.MaterialId,

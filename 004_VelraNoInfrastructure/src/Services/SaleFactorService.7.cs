@@ -6,19 +6,13 @@ using AutoMapper;
 using DNTCommon.Web.Core;
 using VelraNo.Application.DTOs.Requests.Factor;
 using VelraNo.Application.DTOs.Requests.CustomId;
-using VelraNo.Domain.Entities.Factor;
 using VelraNo.Domain.Entities.MaterialSale;
-using VelraNo.Domain.Enums.MaterialSale;
 using VelraNo.Persistence;
 using VelraNo.Shared;
 using System;
 using System.Linq.Expressions;
-using VelraNo.Application.DTOs.Results;
 using Microsoft.EntityFrameworkCore;
 using VelraNo.Domain.Entities;
-using VelraNo.Domain.Enums.Sale;
-using VelraNo.Application.DTOs.Requests.Sale;
-using VelraNo.Domain.Entities.Patient;
 using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Application.Helpers;
 using VelraNo.Application.Exceptions;
@@ -26,9 +20,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using VelraNo.Application.DTOs.Requests.Material;
 using VelraNo.Application.ExternalServices.AlbenorAccounting;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTAsChequeManagementModel;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingDeleteAccountDocumentModel;
-using VelraNo.Domain.Enums;
+using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 using Microsoft.Data.SqlClient;
 using VelraNo.Application.DTOs.Requests.SaleFactors;
 using VelraNo.Domain.Entities.Departments;
@@ -101,7 +93,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
             // stock directly.
             if (addSaleFactorDto.ReceptionId != null)
             {
-                await AddReceptionMaterials(addSaleFactorDto.SaleFactorDetails, addSaleFactorDto.ReceptionId.Value, false);
+                await SaveMaterialsAsync(addSaleFactorDto.ReceptionId.Value, addSaleFactorDto.SaleFactorDetails, false);
             }
             else
             {
@@ -146,27 +138,4 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
     }
 
     #endregion
-
-    public async Task<SaleOverviewByAccountingPersonResponse> GetSaleOverview(SalesOverviewRequest request)
-    {
-        var result = await _saleFactorRepository.GetSaleOverview(request);
-
-        foreach (var value in result.GeneralInfo)
-        {
-            var saleOverviewByAccountingPersonResponses = value.AccountingData;
-            foreach (var item in saleOverviewByAccountingPersonResponses)
-            {
-                // One accounting lookup per row; a person that is not found leaves the title null
-                // rather than failing the overview.
-                var accountingPerson = await _albenorAccountingService.GetAccountingPersonByIdAsync(new ()
-                {
-                    AccountingPersonId = item.AccountingPersonId
-                });
-
-                item.Title = accountingPerson == null ? null : $"{accountingPerson.FirstName} {accountingPerson.LastName}";
-            }
-        }
-
-        return result;
-    }
 }

@@ -5,24 +5,19 @@ using System.Linq.Expressions;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Persistence.Repositories;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.SaleFactors;
-using VelraNo.Application.DTOs.Requests.Warehouses;
 using VelraNo.Application.ExternalServices.AlbenorAccounting;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingGetAccountingPersonById;
 using VelraNo.Application.Extensions;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.MaterialBuy;
-using VelraNo.Domain.Enums;
-using VelraNo.Shared.Enums;
 
 namespace VelraNo.Infrastructure.Services;
 
 public partial class SaleFactorService : ISaleFactorService, IScopedDependency
 {
-    public async Task<SaleOverviewByAccountingPersonResponse> GetSaleOverviewByAccountingPersonResponseAsync(
+    public async Task<SaleOverviewByAccountingPersonResponse> SalesOverviewByAccountingPersonAsync(
         SalesOverviewRequest request)
     {
         // centerId is read here but is not used in the filter below.

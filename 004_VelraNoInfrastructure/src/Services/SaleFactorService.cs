@@ -4,13 +4,9 @@ using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Factor;
-using VelraNo.Application.DTOs.Requests.MaterialRepacking;
 using VelraNo.Application.DTOs.Responses.Factor;
-using VelraNo.Application.DTOs.Responses.MaterialRepacking;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingInsertNewAccountDetailAndMakeAccountDocument;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.Dtos.AccountingGetListOfAccountDetails;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain;
 using VelraNo.Domain.Entities.MaterialSale;
@@ -143,7 +139,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
                 if (item.AccountDocumentId.HasValue)
                 {
                     var document = await _albenorAccountingService.GetAccountDocumentByIdAsync(
-                        new AccountingGetAccountDocumentByIdModel.Request(item.AccountDocumentId.Value));
+                        new AccountingGetAccountDocumentByIdModel.Request { AccountDocumentId = item.AccountDocumentId.Value });
                     item.AccountDocumentCreateDate = document.RegisterDate;
                 }
 
