@@ -364,7 +364,7 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
 
         // This passes if at least one requested time matches an offered slot; the remaining times
         // are not checked against the offered list here.
-        if (!doctorTimes.Any(x => reserveTimeDto.RequestTimes.Any(n => n == x.Time)))
+        if (!doctorTimes.Any(x => reserveTimeDto.RequestTimes.Any(n => n == x.DateTime.TimeOfDay)))
         {
             throw new BadRequestException("زمان انتخاب شده معتبر نمی باشد");
         }

@@ -182,7 +182,7 @@ namespace VelraNo.Infrastructure.Services
 
                 var center = centerInfo;
 
-                CenterDayOfWeekForQueueDto centerDayOfWeek = new CenterDayOfWeekForQueueDto() { ClinicId = (int)center.ClinicId, OfficeId = (int)center.OfficeId, Date = dtMin };
+                CenterDayOfWeekForQueueDto centerDayOfWeek = new CenterDayOfWeekForQueueDto() { ClinicId = center.ClinicId, OfficeId = center.OfficeId, Date = dtMin };
                 if (request.CenterDoctorShiftRangeId == null)
                 {
                     centerDayOfWeek.DoctorId = request.DoctorId;
@@ -195,7 +195,7 @@ namespace VelraNo.Infrastructure.Services
                 // Blocked days are checked through a raw SQL query on CenterDayOfWeeks, and any
                 // matching row disables the whole day.
                 var isBlockDayQuery = GetIsBlockedQueueByDay(centerDayOfWeek);
-                var isBlockDay = _context.CenterDayOfWeeks.FromSqlRaw(isBlockDayQuery).Any();
+                var isBlockDay = _context.CenterDayOfWeeks.FromSql(isBlockDayQuery).Any();
                 if (isBlockDay)
                 {
                     response.Days.Add(new DoctorReserveTimeDay()
@@ -299,7 +299,7 @@ namespace VelraNo.Infrastructure.Services
                             // day is open only while that count is below the limit.
                             if (_context.DoctorReserveTimes.Refine().Where(x =>
                                     x.Date == dtMin.Date && x.CenterDoctorShiftRangeId == request.CenterDoctorShiftRangeId &&
-                                    x.IsActive == true && (x.IsDeleted == null || x.IsDeleted == false)).Count() <
+                                    x.IsActive == true && (x.IsDelete == null || x.IsDelete == false)).Count() <
                                 (doctorQueue != null ? doctorQueue.CalculatedCountFillableQueue() : shiftRange.CapacityPerShift))
                             {
                                 isAvall = true;

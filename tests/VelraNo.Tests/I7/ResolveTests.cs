@@ -17,6 +17,9 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
     [InlineData(typeof(IReserveTimeNoteService))]
     [InlineData(typeof(IAssistantReserveTimeService))]
     [InlineData(typeof(ICenterServiceReserveTimeService))]
+    [InlineData(typeof(IReserveTimeService))]
+    [InlineData(typeof(ITreatmentPeriodService))]
+    [InlineData(typeof(IOnlineReserveTimeService))]
     public void The_service_resolves_from_the_start(Type contract)
     {
         using var scope = factory.Services.CreateScope();

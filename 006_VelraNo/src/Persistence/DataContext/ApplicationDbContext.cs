@@ -96,6 +96,9 @@ public partial class ApplicationDbContext : DbContext
     public virtual DbSet<PrescribedDrug> PrescribedDrugs { get; set; }
     public virtual DbSet<PrescribedLaboratory> PrescribedLaboratories { get; set; }
     public virtual DbSet<DoctorReserveTime> DoctorReserveTimes { get; set; }
+    public DbSet<DoctorQueue> DoctorQueues { get; set; }
+    public DbSet<CenterDayOfWeek> CenterDayOfWeeks { get; set; }
+    public DbSet<CenterSpecialDate> CenterSpecialDates { get; set; }
     public virtual DbSet<ReasonForReference> ReasonForReferences { get; set; }
     public virtual DbSet<Reception> Receptions { get; set; }
     public virtual DbSet<ReceptionAssistantSelected> ReceptionAssistantSelecteds { get; set; }

@@ -1,0 +1,90 @@
+using System.Net;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.ReserveTime;
+using VelraNo.Application.Exceptions;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.Departments;
+using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Services.Dto.Requests;
+
+namespace VelraNo.Tests.I7;
+
+[Collection("I7")]
+public class ReserveTimeTests(I7Fixture fx)
+{
+    private static readonly DateTime Day = new(2031, 9, 1);
+
+    /// <summary>
+    /// An office with 20-minute visits, a doctor shifted 08:00-09:00 on Day who takes a queue that day, and a patient.
+    /// </summary>
+    private async Task<(Office Office, Department Department, Doctor Doctor, CenterDoctorShiftRange Range, Patient Patient)> SavedDoctorDayAsync()
+    {
+        var office = await fx.SaveAsync(new Office { Title = "Clinic", City = new City { Name = "Qom", State = new State { Name = "Qom", Organization = new Organization { Name = "Health" } } } });
+        await fx.SaveAsync(new CenterSetting { OfficeId = office.Id, TimeBetweenTwoVisit = TimeSpan.FromMinutes(20) });
+        var department = await fx.SaveAsync(new Department { Title = "general", OfficeId = office.Id });
+        var doctor = await fx.SaveAsync(new Doctor { MedicalSystemCode = "9", DurationOfVisit = 20, User = new User { FirstName = "Dr", LastName = "Amini", UniqueId = Guid.NewGuid() }, Expertise = new Expertise { Title = "e" } });
+        var shift = await fx.SaveAsync(new CenterDoctorShift
+        {
+            DepartmentId = department.Id, StartDate = Day, EndDate = Day,
+            Ranges = [new CenterDoctorShiftRange { Date = Day, StartTime = new TimeSpan(8, 0, 0), EndTime = new TimeSpan(9, 0, 0), Persons = [new CenterDoctorShiftRangePeron { DoctorId = doctor.Id }] }]
+        });
+        await fx.SaveAsync(new DoctorQueue { OfficeId = office.Id, DoctorId = doctor.Id, Date = Day, EachVisitTime = TimeSpan.FromMinutes(20) });
+        var patient = await fx.SaveAsync(new Patient { User = new User { FirstName = "Reza", LastName = "Test", UniqueId = Guid.NewGuid() } });
+        return (office, department, doctor, shift.Ranges[0], patient);
+    }
+
+    private static GetDoctorReserveTimeParamsV2 DayOf((Office, Department Department, Doctor Doctor, CenterDoctorShiftRange, Patient) s) =>
+        new() { DoctorId = s.Doctor.Id, DepartmentId = s.Department.Id, InputDate = Day };
+
+    private IServiceScope Scope(Office office, int userId)
+    {
+        var scope = fx.Scope(userId, office.Id);
+        scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext!.Connection.RemoteIpAddress = IPAddress.Loopback;
+        return scope;
+    }
+
+    [Fact]
+    public async Task A_doctor_day_is_cut_into_the_center_visits_and_a_booked_time_is_listed_confirmed_once_and_deleted_alone_or_with_the_day()
+    {
+        var s = await SavedDoctorDayAsync();
+        using var scope = Scope(s.Office, s.Doctor.UserId);
+        var reserves = scope.ServiceProvider.GetRequiredService<IReserveTimeService>();
+
+        var days = (await reserves.GetDoctorReserveTimeV2Async(DayOf(s), new BaseCenterDto(null, s.Office.Id))).Days;
+        Assert.Equal([Day.AddDays(-2), Day.AddDays(-1), Day], days.Select(x => x.Date));
+        Assert.All(days.Take(2), x => Assert.False(x.ReserveTimes.Single().EnableReserve));
+        Assert.Equal([8 * 60, 8 * 60 + 20, 8 * 60 + 40], days[2].ReserveTimes.Where(x => x.EnableReserve).Select(x => (int)x.DateTime.TimeOfDay.TotalMinutes));
+
+        var reserve = new ReserveTimeDto { DoctorId = s.Doctor.Id, DepartmentId = s.Department.Id, CenterDoctorShiftRangeId = s.Range.Id, PatientId = s.Patient.Id, RequestDate = Day, RequestTimes = [new TimeSpan(8, 10, 0)] };
+        await Assert.ThrowsAsync<BadRequestException>(() => reserves.ReserveTimeV2Async(reserve));
+        reserve.RequestTimes = [new TimeSpan(8, 20, 0)];
+        var id = (await reserves.ReserveTimeV2Async(reserve)).Single();
+
+        await reserves.ConfirmReserveTimeAsync(new ConfirmReserveTimeDto { Id = id });
+        await Assert.ThrowsAsync<BadRequestException>(() => reserves.ConfirmReserveTimeAsync(new ConfirmReserveTimeDto { Id = id }));
+        var listed = (await reserves.GetPatientReserveTimesAsync(new GetPatientReserveTimesPrams { PatientId = s.Patient.Id })).Single();
+        Assert.Equal((id, new TimeSpan(8, 20, 0), true), (listed.Id, listed.Time.Value, listed.IsConfirmed.Value));
+
+        await reserves.DeleteReservedTimeAsync(id);
+        Assert.Empty(await reserves.GetPatientReserveTimesAsync(new GetPatientReserveTimesPrams { PatientId = s.Patient.Id }));
+        reserve.RequestTimes = [new TimeSpan(8, 40, 0)];
+        await reserves.ReserveTimeV2Async(reserve);
+        var deleteAll = new DeleteAllReserveTimeDto { RequestDate = Day, OfficeId = s.Office.Id };
+        await reserves.DeleteAllReservedTimeAsync(deleteAll);
+        Assert.Empty(await reserves.GetPatientReserveTimesAsync(new GetPatientReserveTimesPrams { PatientId = s.Patient.Id }));
+        await Assert.ThrowsAsync<BadRequestException>(() => reserves.DeleteAllReservedTimeAsync(deleteAll));
+    }
+
+    [Fact]
+    public async Task A_blocked_day_of_the_doctor_offers_no_time()
+    {
+        var s = await SavedDoctorDayAsync();
+        await fx.SaveAsync(new CenterDayOfWeek { OfficeId = s.Office.Id, DoctorId = s.Doctor.Id, Date = Day });
+        using var scope = Scope(s.Office, s.Doctor.UserId);
+
+        var days = (await scope.ServiceProvider.GetRequiredService<IReserveTimeService>().GetDoctorReserveTimeV2Async(DayOf(s), new BaseCenterDto(null, s.Office.Id))).Days;
+        Assert.DoesNotContain(days.SelectMany(x => x.ReserveTimes), x => x.EnableReserve);
+    }
+}
