@@ -107,7 +107,7 @@ namespace VelraNo.Infrastructure.Services
                             new ReceptionServiceDto
                             {
                                 Count = 1,
-                                CenterServiceDetailId = service.Id,
+                                CenterServiceDetailId = centerService.Id,
                             }
                 },
                 CreatorId = addOnlineConsultantDto.CreatorId

@@ -29,7 +29,7 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
         "StateService", "StaticDataService", "SupplementInsuranceContractService", "SupplementaryInsuranceService", "TextLaboratoryService",
         "UiSettingService", "VisitImageTemplateService", "VisitNoteService", "VitalSignService", "WiseTextService",
         "InsuranceContractService", "CenterSettingService", "ClinicService", "ContactService", "GalleryService", "OfficeService",
-        "ReasonForReferenceService", "PrescribeDrugService", "PrescribeGroupService", "LaboratoryReportService", "DoneServiceService"
+        "ReasonForReferenceService", "PrescribeDrugService", "PrescribeGroupService", "LaboratoryReportService", "DoneServiceService", "OnlineConsultantService", "SharedFolderServiceService"
     ];
 
     [Fact]
