@@ -34,7 +34,7 @@ public class AttendanceTests(I4Fixture fx)
         var service = scope.ServiceProvider.GetRequiredService<IAttendanceService>();
         var shift = await service.StartAsync(new() { DoctorIds = [1] });
         await Assert.ThrowsAsync<BadRequestException>(() => service.StartAsync(new()));
-        Assert.Single(await service.GetAsync(DateTime.Today, DateTime.Today, AppUserType.Secretary));
+        Assert.Equal(shift.Id, Assert.Single(await service.GetAsync(DateTime.Today, DateTime.Today, AppUserType.Secretary)).Id);
 
         using (var otherScope = Scope(other.Id, office.Id))
             await Assert.ThrowsAsync<BadRequestException>(() => otherScope.ServiceProvider.GetRequiredService<IAttendanceService>().EndAsync(shift.Id));
