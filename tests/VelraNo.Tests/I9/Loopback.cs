@@ -126,12 +126,16 @@ public sealed class I9Fixture : IAsyncLifetime
 
     public T Get<T>() => Factory.Services.CreateScope().ServiceProvider.GetRequiredService<T>();
 
-    /// <summary>Runs the rest of the test as inside a request that carries this Authorization header.</summary>
-    public void AsRequest(string authorization)
+    /// <summary>
+    /// Runs the rest of the test as inside a request that carries this Authorization header, with
+    /// the request's services taken from a new scope of this start (or of another one given).
+    /// </summary>
+    public HttpContext AsRequest(string authorization, IServiceProvider services = null)
     {
-        var context = new DefaultHttpContext();
+        var context = new DefaultHttpContext { RequestServices = (services ?? Factory.Services).CreateScope().ServiceProvider };
         context.Request.Headers.Authorization = authorization;
         Get<IHttpContextAccessor>().HttpContext = context;
+        return context;
     }
 
     public async Task DisposeAsync()
