@@ -32,6 +32,16 @@ public class SepasClientsTests(I9Fixture fx)
     }
 
     [Fact]
+    public async Task PrintBill_returns_only_the_print_of_the_answer()
+    {
+        fx.AsRequest("Bearer " + fx.Get<IJwtService>().CreateCenterToken(new BaseCenterDto { CenterId = "c-1", ClinicId = 1 }).Token);
+        fx.Api.Answer(200, """{"data":{"resCode":0,"info":{"print":"<html>bill</html>"}}}""");
+
+        Assert.Equal("<html>bill</html>", await fx.Get<IEPresSalamtServiceApi>().PrintBill(new SalamatPrintBillDto()));
+        Assert.Equal(("POST", "/api/Salamat/PrintBill"), (fx.Api.Calls.Single().Method, fx.Api.Calls.Single().Path));
+    }
+
+    [Fact]
     public async Task RegisterPrescription_posts_to_the_tamin_path_and_returns_the_inner_answer()
     {
         fx.AsRequest("Bearer " + fx.Get<IJwtService>().CreateCenterToken(new BaseCenterDto { CenterId = "c-3", ClinicId = 1 }).Token);
@@ -69,7 +79,7 @@ public class SepasClientsTests(I9Fixture fx)
         fx.Api.Answer(200, """{"data":{}}""");
         await ditas.HasMetric(new DitasSimpleHasMetricRequestDto());
         var call = fx.Api.Calls.Single();
-        Assert.Equal(("/api/Ditas/HasMetric", "pid-1", "auth-1"), (call.Path, call.Headers["x-pid"], call.Headers["x-authCode"]));
+        Assert.Equal(("/api/Ditas/HasMetric", "pid-1", "auth-1", "dTpw"), (call.Path, call.Headers["x-pid"], call.Headers["x-authCode"], call.Headers["x-credentials"]));
 
         // A request without a service id is looked up as CisOperationalMode, which this center lacks.
         var noPackage = await Assert.ThrowsAsync<BadRequestException>(() => ditas.GetProviderScheduling(new DitasGetProviderSchedulingRequest()));
