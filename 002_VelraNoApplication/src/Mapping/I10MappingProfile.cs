@@ -144,6 +144,7 @@ public class I10MappingProfile : Profile
         CreateMap<global::VelraNo.Application.DTOs.Requests.VisitImageTemplate.UpdateVisitImageTemplateDto, global::VelraNo.Domain.Entities.VisitImageTemplate>();
         CreateMap<global::VelraNo.Domain.Entities.VisitImageTemplate, global::VelraNo.Application.DTOs.Responses.VisitImageTemplate.VisitImageTemplateForResponse>();
         CreateMap<global::VelraNo.Domain.Entities.VisitNote, global::VelraNo.Application.DTOs.Responses.VisitNote.VisitNoteForResponse>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.VisitNote.AddVisitNoteItemDto, global::VelraNo.Domain.Entities.VisitNote>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.VisitNote.AddVisitNoteTemplateDto, global::VelraNo.Domain.Entities.VisitNoteTemplate>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.VisitNote.UpdateVisitNoteTemplateDto, global::VelraNo.Domain.Entities.VisitNoteTemplate>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.VisitNote.AddFromExcelVisitNoteTemplateDto, global::VelraNo.Domain.Entities.VisitNoteTemplate>();

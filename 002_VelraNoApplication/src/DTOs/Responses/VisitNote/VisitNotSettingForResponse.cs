@@ -2,4 +2,5 @@ namespace VelraNo.Application.DTOs.Responses.VisitNote;
 
 public class VisitNotSettingForResponse
 {
+    public string Text1ForeColor { get; set; }
 }

@@ -1,0 +1,112 @@
+using System.Net;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.TextLaboratory;
+using VelraNo.Application.DTOs.Requests.VisitNote;
+using VelraNo.Application.Exceptions;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Shared.AppEnums;
+
+namespace VelraNo.Tests.I10;
+
+/// <summary>
+/// A doctor's text lab panels with a patient's results, and the notes and note templates of a visit.
+/// </summary>
+[Collection("I10")]
+public class NoteAndTextLabTests(I10Fixture fx)
+{
+    private static User NewUser(AppUserType type) => new()
+    {
+        FirstName = "Note", LastName = "User", NationalCode = Guid.NewGuid().ToString("N")[..10], UniqueId = Guid.NewGuid(),
+        UserTypes = [new UserType { UserTypeId = type }]
+    };
+
+    private Task<Doctor> NewDoctor() => fx.SaveAsync(new Doctor { MedicalSystemCode = "5", User = NewUser(AppUserType.Doctor), Expertise = new Expertise { Title = "GP" } });
+
+    [Fact]
+    public async Task A_text_lab_panel_is_added_updated_given_results_and_deleted_only_once_its_results_are_gone()
+    {
+        var doctor = await NewDoctor();
+        var patient = await fx.SaveAsync(new Patient { User = NewUser(AppUserType.Patient) });
+        using var scope = fx.Scope(doctor.UserId);
+        scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext.Connection.RemoteIpAddress = IPAddress.Loopback;
+        var service = scope.ServiceProvider.GetRequiredService<ITextLaboratoryService>();
+
+        await service.AddTextLaboratoryGroupAsync(new AddTextLaboratoryGroupDto { Title = "CBC", DoctorId = doctor.Id, Labels = new() { Parameter1Label = "WBC" }, NormalRanges = new() });
+        var group = Assert.Single(await service.GetTextLaboratoriesAsync(doctor.Id));
+        await service.UpdateTextLaboratoryAsync(new UpdateTextLaboratoryGroupDto { Id = group.Id, Title = "Blood", Labels = new() { Parameter1Label = "RBC" } });
+        Assert.Equal("Blood", Assert.Single(await service.GetTextLaboratoriesAsync(doctor.Id)).Title);
+        Assert.Equal("RBC", (await service.GetTextLaboratoryLabelsAsync(group.Id)).Parameter1Label);
+        Assert.Equal(group.Id, (await service.GetTextLaboratoryNormalValuesAsync(group.Id)).LaboratoryGroupId);
+
+        await service.AddTextLaboratoryValuesAsync(new TextLaboratoryGroupValueDto { LaboratoryGroupId = group.Id, PatientId = patient.Id, DoctorId = doctor.Id, LaboratoryDate = DateTime.Today, Parameter1Value = "5" });
+        var value = Assert.Single(await service.GetTextLaboratoryValuesAsync(patient.Id, null));
+        value.Parameter1Value = "6";
+        await service.UpdateTextLaboratoryValuesAsync(value);
+        Assert.Equal("6", (await service.GetTextLaboratoryValuesByIdAsync(value.Id)).Parameter1Value);
+
+        await Assert.ThrowsAsync<BadRequestException>(() => service.DeleteTextLaboratoryAsync(group.Id));
+        await service.DeleteTextLaboratoryValueAsync(value.Id);
+        await service.DeleteTextLaboratoryAsync(group.Id);
+        Assert.Empty(await service.GetTextLaboratoriesAsync(doctor.Id));
+    }
+
+    [Fact]
+    public void A_results_values_are_named_by_the_panels_labels_and_unlabelled_ones_are_left_out()
+    {
+        using var scope = fx.Scope();
+        var values = scope.ServiceProvider.GetRequiredService<ITextLaboratoryService>().GetTextLaboratoryGroupValues(
+            new TextLaboratoryValue { Parameter1Value = "6", Parameter2Value = "x", Parameter3Value = "7" },
+            new TextLaboratoryLabel { Parameter1Label = "RBC", Parameter3Label = "HB" });
+        Assert.Equal(new Dictionary<string, string> { ["RBC"] = "6", ["HB"] = "7" }, values);
+    }
+
+    [Fact]
+    public async Task A_receptions_visit_notes_are_added_listed_and_deleted_and_an_unknown_id_deletes_none()
+    {
+        var user = NewUser(AppUserType.Patient);
+        var reception = await fx.SaveAsync(new Reception { Patient = new Patient { User = user }, Creator = user, ReceptionDate = DateTime.Now });
+        using (var scope = fx.Scope())
+        {
+            var service = scope.ServiceProvider.GetRequiredService<IVisitNoteService>();
+            await Assert.ThrowsAsync<BadRequestException>(() => service.AddVisitNoteAsync(new AddVisitNoteDto { Items = [] }));
+            await service.AddVisitNoteAsync(new AddVisitNoteDto { Items = [new() { Text = "cough", Type = VisitNoteType.History, ReceptionId = reception.Id },
+                new() { Text = "flu", Type = VisitNoteType.Diagnosis, ReceptionId = reception.Id }] });
+            var first = (await service.GetVisitNotesAsync(reception.Id)).First();
+            await Assert.ThrowsAsync<BadRequestException>(() => service.DeleteVisitNoteAsync(new DeleteVisitNotesDto { Ids = [first.Id, int.MaxValue] }));
+        }
+        using var next = fx.Scope();
+        var notes = next.ServiceProvider.GetRequiredService<IVisitNoteService>();
+        var ids = (await notes.GetVisitNotesAsync(reception.Id)).Select(x => x.Id).ToList();
+        Assert.Equal(2, ids.Count);
+        await notes.DeleteVisitNoteAsync(new DeleteVisitNotesDto { Ids = ids });
+        Assert.Empty(await notes.GetVisitNotesAsync(reception.Id));
+    }
+
+    [Fact]
+    public async Task A_doctor_lists_the_shared_templates_with_its_own_and_keeps_its_note_colours()
+    {
+        var doctor = await NewDoctor();
+        var other = await NewDoctor();
+        var tag = Guid.NewGuid().ToString("N");
+        using var scope = fx.Scope();
+        var service = scope.ServiceProvider.GetRequiredService<IVisitNoteService>();
+
+        await service.AddVisitNoteTemplateAsync(new AddVisitNoteTemplateDto { Text = "shared " + tag, Type = VisitNoteType.History });
+        var own = await service.AddVisitNoteTemplateAsync(new AddVisitNoteTemplateDto { Text = "own " + tag, Type = VisitNoteType.History, DoctorId = doctor.Id });
+        await service.UpdateVisitNoteTemplateAsync(new UpdateVisitNoteTemplateDto { Id = own.Id, Text = "mine " + tag });
+        Task<List<string>> List(int doctorId) => service.GetVisitNoteTemplatesAsync(new VisitNoteTemplateForRequestDto { Text = tag, DoctorId = doctorId, PageNumber = 1, PageSize = 10 })
+            .ContinueWith(t => t.Result.List.Select(x => x.Text).Order().ToList());
+        Assert.Equal(["mine " + tag, "shared " + tag], await List(doctor.Id));
+        Assert.Equal(["shared " + tag], await List(other.Id));
+        await service.DeleteVisitNoteTemplateAsync(own.Id);
+        await Assert.ThrowsAsync<BadRequestException>(() => service.DeleteVisitNoteTemplateAsync(own.Id));
+
+        await Assert.ThrowsAsync<BadRequestException>(() => service.GetVisitNoteSettingAsync(doctor.Id));
+        await service.UpdateVisitNoteSettingAsync(new UpdateVisitNotSettingDto { DoctorId = doctor.Id, Text1ForeColor = "red" });
+        await service.UpdateVisitNoteSettingAsync(new UpdateVisitNotSettingDto { DoctorId = doctor.Id, Text1ForeColor = "blue" });
+        Assert.Equal("blue", (await service.GetVisitNoteSettingAsync(doctor.Id)).Text1ForeColor);
+    }
+}
