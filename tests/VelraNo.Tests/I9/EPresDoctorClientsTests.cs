@@ -58,23 +58,28 @@ public class EPresDoctorClientsTests(I9Fixture fx)
     private Loopback.Call Sent => fx.Api.Calls.Single();
 
     [Fact]
-    public async Task A_delivery_call_needs_the_doctor_header_the_centers_para_id_and_the_doctors_delivery_login()
+    public async Task A_delivery_call_of_either_version_needs_the_doctor_header_the_centers_para_id_and_the_doctors_delivery_login()
     {
         var deliver = fx.Get<IEPresTaminDeliverServiceApi>();
+        var v1 = fx.Get<IEPresTaminDeliverServiceApiV1>();
+        async Task Refused(string message)
+        {
+            Assert.Equal(message, (await Assert.ThrowsAsync<BadRequestException>(() => deliver.DelEprescAsync("1"))).Message);
+            Assert.Equal(message, (await Assert.ThrowsAsync<BadRequestException>(() => v1.DelEprescAsync("1"))).Message);
+        }
         fx.Api.Answer(200, Data);
         fx.AsRequest("Bearer x");
-        Assert.Equal(" هدر اطلاعات پزشک به درستی تنظیم نشده است", (await Assert.ThrowsAsync<BadRequestException>(() => deliver.DelEprescAsync("1"))).Message);
+        await Refused(" هدر اطلاعات پزشک به درستی تنظیم نشده است");
 
         As(await AtClinicAsync(paraId: null));
-        Assert.Equal("شناسه پاراکلینیکی مرکز وارد نشده است", (await Assert.ThrowsAsync<BadRequestException>(() => deliver.DelEprescAsync("1"))).Message);
+        await Refused("شناسه پاراکلینیکی مرکز وارد نشده است");
 
         var (clinic, doctor) = await AtClinicAsync("para-1");
         As((clinic, doctor));
-        Assert.Equal("تنظیمات ارائه خدمات پاراکلینیکی پزشک انجام نشده است", (await Assert.ThrowsAsync<BadRequestException>(() => deliver.DelEprescAsync("1"))).Message);
+        await Refused("تنظیمات ارائه خدمات پاراکلینیکی پزشک انجام نشده است");
 
-        var setting = new TaminDoctorSetting { ClinicId = clinic.Id, DoctorId = doctor.Id, ServiceDeliveryUsername = "du" };
-        await SaveAsync(setting);
-        Assert.Equal("اطلاعات پزشک جهت ارائه خدمات پاراکلینیک وارد نشده است", (await Assert.ThrowsAsync<BadRequestException>(() => deliver.DelEprescAsync("1"))).Message);
+        await SaveAsync(new TaminDoctorSetting { ClinicId = clinic.Id, DoctorId = doctor.Id, ServiceDeliveryUsername = "du" });
+        await Refused("اطلاعات پزشک جهت ارائه خدمات پاراکلینیک وارد نشده است");
         Assert.Empty(fx.Api.Calls);
     }
 
