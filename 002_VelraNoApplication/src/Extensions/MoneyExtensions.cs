@@ -17,4 +17,12 @@ public static class MoneyExtensions
     {
         return amount;
     }
+
+    /// <summary>
+    /// An amount as text with thousands separators (1000000 gives "1,000,000").
+    /// </summary>
+    public static string ToMoney(this long amount)
+    {
+        return amount.ToString("#,0", System.Globalization.CultureInfo.InvariantCulture);
+    }
 }

@@ -25,6 +25,9 @@ public class DoneServiceUsers : BaseEntity
     public bool IsRetreatment { get; set; }
     public decimal? UserPercent { get; set; }
     public bool HasShareParticipation { get; set; }
+    public string? DoctorAmountDescription { get; set; }
+    public string? CreatedBy { get; set; }
+    public int? CreatedById { get; set; }
 
     #region Relations
     public Doctor? Doctor { get; set; }

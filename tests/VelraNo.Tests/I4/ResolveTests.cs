@@ -9,7 +9,7 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
     // The I4 services in the build, by class name.
     private static readonly string[] Group =
     [
-        "AssistantSalarySettingService", "AttendanceService", "DeductionService", "DoctorFeeService", "EmployeeSalaryService",
+        "AssistantSalarySettingService", "AttendanceService", "DeductionService", "DoctorFeeService", "DoctorSalarySettingService", "EmployeeSalaryService",
         "SalaryCalculatorService", "SecretarySalaryService", "ShiftTimeService", "SurplusageService"
     ];
 

@@ -99,6 +99,7 @@ public partial class ApplicationDbContext : DbContext
     public DbSet<DoctorQueue> DoctorQueues { get; set; }
     public DbSet<CenterDayOfWeek> CenterDayOfWeeks { get; set; }
     public DbSet<CenterSpecialDate> CenterSpecialDates { get; set; }
+    public DbSet<DoctorManualCommission> DoctorManualCommissions { get; set; }
     public virtual DbSet<ReasonForReference> ReasonForReferences { get; set; }
     public virtual DbSet<Reception> Receptions { get; set; }
     public virtual DbSet<ReceptionAssistantSelected> ReceptionAssistantSelecteds { get; set; }

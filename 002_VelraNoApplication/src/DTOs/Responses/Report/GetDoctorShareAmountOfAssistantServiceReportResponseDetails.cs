@@ -6,7 +6,9 @@ namespace VelraNo.Application.DTOs.Responses.Report;
 public class GetDoctorShareAmountOfAssistantServiceReportResponseDetails
 {
     public int AssistantDoctorId { get; set; }
+    public string ReceptionType { get; set; }
     public int ReceptionId { get; set; }
+    public int ReceptionNumber { get; set; }
     public string ReceptionDate { get; set; }
     public int ServiceId { get; set; }
     public string ServiceName { get; set; }
@@ -15,5 +17,9 @@ public class GetDoctorShareAmountOfAssistantServiceReportResponseDetails
     public string DoctorName { get; set; }
     public long? CenterFee { get; set; }
     public long? DoctorShareAmount { get; set; }
+    public string DoctorShareAmountDescription { get; set; }
+    public string CreatedBy { get; set; }
+    public int? CreatedById { get; set; }
     public string CreatedDateTime { get; set; }
+    public bool IsActivated { get; set; }
 }
