@@ -1,0 +1,82 @@
+using System.Net;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.InsuranceContract;
+using VelraNo.Application.Exceptions;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.CenterService;
+using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Services.Dto.Requests;
+using VelraNo.Shared.AppEnums;
+
+namespace VelraNo.Tests.I10;
+
+/// <summary>
+/// An office's insurance contracts: listing, ordering, the existence check and deletion.
+/// </summary>
+[Collection("I10")]
+public class ContractTests(I10Fixture fx)
+{
+    private async Task<(Office Office, CenterTariff Tariff, ServiceDetail Service)> NewTariff()
+    {
+        var office = await fx.SaveAsync(new Office { Title = "Center " + Guid.NewGuid(),
+            City = new City { Name = "Qom", State = new State { Name = "Qom", Organization = new Organization { Name = "Health" } } } });
+        var service = await fx.SaveAsync(new ServiceDetail { Title = "Visit" });
+        var tariff = await fx.SaveAsync(new CenterTariff { Title = "Main", OfficeId = office.Id, EndDate = DateTime.Today.AddYears(1), IsActive = true,
+            Services = [new() { ServiceDetailId = service.Id, Price = 1000 }] });
+        return (office, tariff, service);
+    }
+
+    private Task<User> Admin() => fx.SaveAsync(new User { FirstName = "Staff", UniqueId = Guid.NewGuid(), UserTypes = [new UserType { UserTypeId = AppUserType.Admin }] });
+
+    /// <summary>
+    /// A request of the office's admin, from this machine (the history log reads the caller's address).
+    /// </summary>
+    private IServiceScope Scope(int officeId, User admin)
+    {
+        var scope = fx.Scope(admin.Id, officeId);
+        scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext.Connection.RemoteIpAddress = IPAddress.Loopback;
+        return scope;
+    }
+
+    [Fact]
+    public async Task An_offices_contracts_are_listed_by_activity_reordered_and_deleted()
+    {
+        var (office, tariff, detail) = await NewTariff();
+        var admin = await Admin();
+        using var scope = Scope(office.Id, admin);
+        var service = scope.ServiceProvider.GetRequiredService<IInsuranceContractService>();
+        UpdateInsuranceContractDto Contract(string title, DateTime end) => new() { Title = title, ContractType = InsuranceContractType.Cash, MainCenterTariffId = tariff.Id,
+            StartDate = DateTime.Today.AddYears(-2), EndDate = end, IsActive = true, Services = [new() { ServiceDetailId = detail.Id, InsurancePercent = 50 }] };
+        var live = await service.AddInsuranceContractAsync(Contract("Live", DateTime.Today.AddYears(1)));
+        var expired = await service.AddInsuranceContractAsync(Contract("Expired", DateTime.Today.AddYears(-1)));
+
+        Assert.Equal([live.Id], (await service.GetInsuranceContractsAsync(new BaseCenterDto(null, office.Id) { IsActive = true })).Select(x => x.Id));
+        Assert.Equal([expired.Id], (await service.GetInsuranceContractsAsync(new BaseCenterDto(null, office.Id) { IsActive = false })).Select(x => x.Id));
+        await service.UpdateOrderAsync(new UpdateInsuranceContractOrderRequestDto { InsuranceContractId = live.Id, Order = 3 });
+        Assert.Equal(3, (await service.GetInsuranceContractsAsync(new BaseCenterDto(null, office.Id))).Single(x => x.Id == live.Id).Order);
+
+        Assert.False(await service.IsInsuranceContractExist(live.Id));
+        using var next = Scope(office.Id, admin);
+        service = next.ServiceProvider.GetRequiredService<IInsuranceContractService>();
+        await service.DeleteInsuranceContractAsync(live.Id);
+        Assert.True(await service.IsInsuranceContractExist(live.Id));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.DeleteInsuranceContractAsync(live.Id));
+    }
+
+    [Fact]
+    public async Task A_contract_whose_service_was_delivered_is_not_deleted()
+    {
+        var (office, tariff, detail) = await NewTariff();
+        using var scope = Scope(office.Id, await Admin());
+        var service = scope.ServiceProvider.GetRequiredService<IInsuranceContractService>();
+        var contract = await service.AddInsuranceContractAsync(new UpdateInsuranceContractDto { Title = "Used", ContractType = InsuranceContractType.Cash,
+            MainCenterTariffId = tariff.Id, StartDate = DateTime.Today, EndDate = DateTime.Today.AddYears(1), IsActive = true, Services = [new() { ServiceDetailId = detail.Id }] });
+        var user = new User { FirstName = "P", UniqueId = Guid.NewGuid() };
+        var row = fx.Context(scope).CenterServiceDetails.First(x => x.InsuranceContractId == contract.Id);
+        await fx.SaveAsync(new DoneService { CenterServiceDetailId = row.Id, Reception = new Reception { OfficeId = office.Id, Patient = new Patient { User = user }, Creator = user, ReceptionDate = DateTime.Now } });
+
+        await Assert.ThrowsAsync<BadRequestException>(() => service.DeleteInsuranceContractAsync(contract.Id));
+    }
+}
