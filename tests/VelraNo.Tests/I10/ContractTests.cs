@@ -2,7 +2,9 @@ using System.Net;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.Center;
 using VelraNo.Application.DTOs.Requests.InsuranceContract;
+using VelraNo.Application.DTOs.Responses.ServiceDetail;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
@@ -13,7 +15,7 @@ using VelraNo.Shared.AppEnums;
 namespace VelraNo.Tests.I10;
 
 /// <summary>
-/// An office's insurance contracts: listing, ordering, the existence check and deletion.
+/// An office's insurance contracts (listing, ordering, the existence check and deletion) and its own services.
 /// </summary>
 [Collection("I10")]
 public class ContractTests(I10Fixture fx)
@@ -78,5 +80,24 @@ public class ContractTests(I10Fixture fx)
         await fx.SaveAsync(new DoneService { CenterServiceDetailId = row.Id, Reception = new Reception { OfficeId = office.Id, Patient = new Patient { User = user }, Creator = user, ReceptionDate = DateTime.Now } });
 
         await Assert.ThrowsAsync<BadRequestException>(() => service.DeleteInsuranceContractAsync(contract.Id));
+    }
+
+    [Fact]
+    public async Task An_office_adds_finds_edits_and_deletes_its_own_service_with_a_national_code_of_its_own()
+    {
+        var (office, _, _) = await NewTariff();
+        var group = await fx.SaveAsync(new ServiceDetailGroup { Name = "Sono" });
+        var tag = Guid.NewGuid().ToString("N")[..8];
+        using var scope = Scope(office.Id, await Admin());
+        var service = scope.ServiceProvider.GetRequiredService<IServiceDetailService>();
+        await Assert.ThrowsAsync<BadRequestException>(() => service.AddServiceDetailAsync(new AddServiceDetailDto { Title = "x", GroupId = int.MaxValue }));
+
+        var added = await service.AddServiceDetailAsync(new AddServiceDetailDto { Title = "Sono " + tag, GroupId = group.Id, NationalCode = tag });
+        await Assert.ThrowsAsync<BadRequestException>(() => service.AddServiceDetailAsync(new AddServiceDetailDto { Title = "Other", GroupId = group.Id, NationalCode = tag }));
+        await service.UpdateServiceDetailAsync(new EditServiceDetailDto { Id = added.Id, Title = "Echo " + tag, GroupId = group.Id, CustomName = "Eko" });
+        Assert.Equal([(added.Id, "Echo " + tag)], (await service.GetServicesWithoutPaginationAsync(new GetServiceDetailParams { Name = "Eko" })).Select(x => (x.Id, x.Title)));
+
+        await service.DeleteServiceDetailAsync(new DeleteCenterObject { Id = added.Id });
+        Assert.Empty(await service.GetServicesWithoutPaginationAsync(new GetServiceDetailParams { Name = tag }));
     }
 }

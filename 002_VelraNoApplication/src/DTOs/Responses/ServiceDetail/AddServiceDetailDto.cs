@@ -2,6 +2,7 @@ namespace VelraNo.Application.DTOs.Responses.ServiceDetail;
 
 public class AddServiceDetailDto
 {
+    public string Title { get; set; }
     public int? GroupId { get; set; }
     public string? NationalCode { get; set; }
     public int? ServiceDetailLabelId { get; set; }

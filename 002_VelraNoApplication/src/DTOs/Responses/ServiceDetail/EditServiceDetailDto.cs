@@ -3,6 +3,7 @@ namespace VelraNo.Application.DTOs.Responses.ServiceDetail;
 public class EditServiceDetailDto
 {
     public int Id { get; set; }
+    public string Title { get; set; }
     public int? CustomId { get; set; }
     public int? ServiceDetailLabelId { get; set; }
     public int? UnitId { get; set; }

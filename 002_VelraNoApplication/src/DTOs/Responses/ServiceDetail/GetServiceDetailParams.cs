@@ -6,7 +6,7 @@ public class GetServiceDetailParams
     public int PageSize { get; set; }
     public string Name { get; set; }
     public int? GroupId { get; set; }
-    public int Id { get; set; }
+    public int? Id { get; set; }
     public string? NationalCode { get; set; }
     public int? SkipCenterTariff { get; set; }
     public string TaminSrvCode { get; set; }
