@@ -2,6 +2,7 @@ using System.Net;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.SharedArchive;
 using VelraNo.Application.DTOs.Requests.TextLaboratory;
 using VelraNo.Application.DTOs.Requests.VisitNote;
 using VelraNo.Application.Exceptions;
@@ -12,7 +13,8 @@ using VelraNo.Shared.AppEnums;
 namespace VelraNo.Tests.I10;
 
 /// <summary>
-/// A doctor's text lab panels with a patient's results, and the notes and note templates of a visit.
+/// A doctor's text lab panels with a patient's results, the notes and note templates of a visit,
+/// and a patient's archive shared with other doctors.
 /// </summary>
 [Collection("I10")]
 public class NoteAndTextLabTests(I10Fixture fx)
@@ -108,5 +110,25 @@ public class NoteAndTextLabTests(I10Fixture fx)
         await service.UpdateVisitNoteSettingAsync(new UpdateVisitNotSettingDto { DoctorId = doctor.Id, Text1ForeColor = "red" });
         await service.UpdateVisitNoteSettingAsync(new UpdateVisitNotSettingDto { DoctorId = doctor.Id, Text1ForeColor = "blue" });
         Assert.Equal("blue", (await service.GetVisitNoteSettingAsync(doctor.Id)).Text1ForeColor);
+    }
+
+    [Fact]
+    public async Task A_doctor_shares_a_patients_archive_once_per_receiving_doctor_and_withdraws_it()
+    {
+        var (owner, first, second) = (await NewDoctor(), await NewDoctor(), await NewDoctor());
+        var patient = await fx.SaveAsync(new Patient { User = NewUser(AppUserType.Patient) });
+        var office = await fx.SaveAsync(new Office { Title = "Share " + Guid.NewGuid(),
+            City = new City { Name = "Qom", State = new State { Name = "Qom", Organization = new Organization { Name = "Health" } } } });
+        using var scope = fx.Scope();
+        var service = scope.ServiceProvider.GetRequiredService<ISharedArchiveService>();
+        var share = new SharePatientArchiveDto { PatientDoctorId = owner.Id, PatientId = patient.Id, OfficeId = office.Id, ReceiverDoctorIds = [first.Id, second.Id] };
+
+        await service.SharePatientArchiveAsync(share);
+        await Assert.ThrowsAsync<BadRequestException>(() => service.SharePatientArchiveAsync(share));
+        var shared = await service.GetSharedArchiveAsync(new GetSharedArchiveParams { PatientDoctorId = owner.Id, OfficeId = office.Id });
+        Assert.Equal(2, shared.Count());
+        await service.RemoveSharedArchiveAsync(shared.First().Id);
+        Assert.Single(await service.GetSharedArchiveAsync(new GetSharedArchiveParams { PatientDoctorId = owner.Id, OfficeId = office.Id }));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.RemoveSharedArchiveAsync(shared.First().Id));
     }
 }
