@@ -2,6 +2,7 @@ using System.Net;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.DrugInterference;
 using VelraNo.Application.DTOs.Requests.SharedArchive;
 using VelraNo.Application.DTOs.Requests.TextLaboratory;
 using VelraNo.Application.DTOs.Requests.VisitNote;
@@ -14,7 +15,7 @@ namespace VelraNo.Tests.I10;
 
 /// <summary>
 /// A doctor's text lab panels with a patient's results, the notes and note templates of a visit,
-/// and a patient's archive shared with other doctors.
+/// a patient's archive shared with other doctors, and a doctor's own drug interferences.
 /// </summary>
 [Collection("I10")]
 public class NoteAndTextLabTests(I10Fixture fx)
@@ -130,5 +131,26 @@ public class NoteAndTextLabTests(I10Fixture fx)
         await service.RemoveSharedArchiveAsync(shared.First().Id);
         Assert.Single(await service.GetSharedArchiveAsync(new GetSharedArchiveParams { PatientDoctorId = owner.Id, OfficeId = office.Id }));
         await Assert.ThrowsAsync<BadRequestException>(() => service.RemoveSharedArchiveAsync(shared.First().Id));
+    }
+
+    [Fact]
+    public async Task A_doctors_drug_interference_is_found_from_either_drug_and_removed()
+    {
+        var doctor = await NewDoctor();
+        var tag = Guid.NewGuid().ToString("N")[..8];
+        using var scope = fx.Scope();
+        var service = scope.ServiceProvider.GetRequiredService<IDrugInterferenceService>();
+        AddSalamatInterferenceDto Pair(int doctorId) => new() { DoctorId = doctorId,
+            SalamatDrug = new() { Fullname = "Warfarin", Nationalnumber = "W" + tag, Format = "tab", Genericcode = "1" },
+            DrugInterference = new() { Fullname = "Aspirin", Nationalnumber = "A" + tag, Format = "tab", Genericcode = "2" } };
+        await Assert.ThrowsAsync<BadRequestException>(() => service.AddSalamatInterferenceAsync(Pair(int.MaxValue)));
+
+        await service.AddSalamatInterferenceAsync(Pair(doctor.Id));
+        Assert.Equal("Aspirin", Assert.Single(await service.GetSalamatDrugInterference("W" + tag, doctor.Id)).Title);
+        Assert.Equal("Warfarin", Assert.Single(await service.GetSalamatDrugInterference("A" + tag, doctor.Id)).Title);
+        var pair = Assert.Single(await service.GetAllSalamatDrugInterfrence(doctor.Id));
+        await service.RemoveSalamatInterferenceAsync(pair.Id);
+        Assert.Empty(await service.GetAllSalamatDrugInterfrence(doctor.Id));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.RemoveSalamatInterferenceAsync(pair.Id));
     }
 }
