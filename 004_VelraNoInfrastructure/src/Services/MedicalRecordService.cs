@@ -190,6 +190,7 @@ public class MedicalRecordService : IMedicalRecordService, IScopedDependency
             // CreateDate and can be grouped by it.
             var now = DateTime.Now;
             changes.ForEach(log => log.CreateDate = now);
+            changes.ForEach(log => log.SetCenter(_centerService.GetCenterId()));
             _context.MedicalRecordLogs.AddRange(changes);
             await _context.SaveChangesAsync();
         }

@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.Center;
+using VelraNo.Application.DTOs.Requests.MedicalRecords;
 using VelraNo.Application.DTOs.Requests.InsuranceContract;
 using VelraNo.Application.DTOs.Responses.ServiceDetail;
 using VelraNo.Application.Exceptions;
@@ -15,7 +16,7 @@ using VelraNo.Shared.AppEnums;
 namespace VelraNo.Tests.I10;
 
 /// <summary>
-/// An office's insurance contracts (listing, ordering, the existence check and deletion) and its own services.
+/// An office's insurance contracts (listing, ordering, the existence check and deletion) its own services, and the approval of a reception's medical record.
 /// </summary>
 [Collection("I10")]
 public class ContractTests(I10Fixture fx)
@@ -99,5 +100,20 @@ public class ContractTests(I10Fixture fx)
 
         await service.DeleteServiceDetailAsync(new DeleteCenterObject { Id = added.Id });
         Assert.Empty(await service.GetServicesWithoutPaginationAsync(new GetServiceDetailParams { Name = tag }));
+    }
+
+    [Fact]
+    public async Task Approving_a_receptions_medical_record_logs_each_change_under_the_office()
+    {
+        var (office, _, detail) = await NewTariff();
+        var user = new User { FirstName = "P", UniqueId = Guid.NewGuid() };
+        var reception = await fx.SaveAsync(new Reception { OfficeId = office.Id, Patient = new Patient { User = user }, Creator = user, ReceptionDate = DateTime.Now, DoneServices = [new DoneService { CenterServiceDetail = new CenterServiceDetail { ServiceDetailId = detail.Id, OfficeId = office.Id } }] });
+        using var scope = Scope(office.Id, await Admin());
+        var service = scope.ServiceProvider.GetRequiredService<IMedicalRecordService>();
+        var done = new ApprovedReceptionByMedicalReportDto.DoneServiceDetailDto { Id = reception.DoneServices.Single().Id, ApprovedInsuranceAmount = 700 };
+        await Assert.ThrowsAsync<BadRequestException>(() => service.ApproveReceptionAsync(new() { ReceptionId = reception.Id, DoneServices = [new() { Id = int.MaxValue }] }));
+
+        await service.ApproveReceptionAsync(new() { ReceptionId = reception.Id, IsApproved = true, DoneServices = [done] });
+        Assert.Equal(2, (await service.GetChangeLogsAsync(reception.Id)).Count());
     }
 }
