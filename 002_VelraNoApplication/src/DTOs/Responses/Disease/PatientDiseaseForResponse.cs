@@ -1,5 +1,14 @@
 namespace VelraNo.Application.DTOs.Responses.Disease;
 
+/// <summary>
+/// The PatientDisease's own columns, matched by name.
+/// </summary>
 public class PatientDiseaseForResponse
 {
+    public int Id { get; set; }
+    public DateTime CreateDate { get; set; }
+    public bool IsDelete { get; set; }
+    public int PatientId { get; set; }
+    public int DiseaseId { get; set; }
+    public int? ReceptionId { get; set; }
 }
