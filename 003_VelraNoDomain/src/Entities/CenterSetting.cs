@@ -88,15 +88,6 @@ public class CenterSetting : BaseCenterEntity
     /// </summary>
     public TimeSpan TimeBetweenTwoVisit { get; set; }
     /// <summary>
-    /// Whether the consolidated reception voucher merges each group (debt settlements, receptions, doctors'
-    /// fees, assistants' fees, money back to patients) into one line.
-    /// </summary>
-    public bool DebtSettlementMerge { get; set; }
-    public bool ReceptionMerge { get; set; }
-    public bool ReceptionDoctorMerge { get; set; }
-    public bool ReceptionAssistantMerge { get; set; }
-    public bool ReceptionMoneyBackToPatientsAccMerge { get; set; }
-    /// <summary>
     /// Uses Office when ClinicId has no value, otherwise Clinic. Returns null if that navigation is
     /// not loaded.
     /// </summary>

@@ -76,16 +76,6 @@ public class DoneService : BaseEntity
     public long ServiceNetModifier { get; set; }
     public long AssistantHospitalFeeModifier { get; set; }
     /// <summary>
-    /// The center's commissions on the service, by kind; the reception voucher posts their sum.
-    /// </summary>
-    public long AnalyzesCommission { get; set; }
-    public long RadiologyCommission { get; set; }
-    public long SurgeryCommission { get; set; }
-    public long InjectCommission { get; set; }
-    public long OtherCommission { get; set; }
-    public long DentistryCommission { get; set; }
-    public long PhysiotherapyCommission { get; set; }
-    /// <summary>
     /// A CooperationType value: how the staff member who did the service works with the center.
     /// </summary>
     public int CooperationTypeId { get; set; }

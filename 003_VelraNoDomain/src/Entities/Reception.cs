@@ -57,10 +57,6 @@ namespace VelraNo.Domain.Entities
         public Coupon Coupon { get; set; }
         public long PayAble { get; set; }
         public long Paid { get; set; }
-        /// <summary>
-        /// Paid through the cash desk (fund), on top of Paid.
-        /// </summary>
-        public long SandoghPaidAmount { get; set; }
         public bool IsActivated { get; set; }
         public int ReceptionNumber { get; set; }
         /// <summary>

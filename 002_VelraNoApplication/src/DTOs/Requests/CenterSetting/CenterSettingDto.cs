@@ -23,12 +23,4 @@ public class CenterSettingDto
     public bool? CreateDefaultInsuranceContracts { get; set; }
     public AppEnums.VisitPageVersion? VisitPageVersion { get; set; }
     public ElectronicPrescribe ElectronicPrescribe { get; set; }
-    /// <summary>
-    /// Whether the consolidated reception voucher merges each group into one line.
-    /// </summary>
-    public bool DebtSettlementMerge { get; set; }
-    public bool ReceptionMerge { get; set; }
-    public bool ReceptionDoctorMerge { get; set; }
-    public bool ReceptionAssistantMerge { get; set; }
-    public bool ReceptionMoneyBackToPatientsAccMerge { get; set; }
 }
