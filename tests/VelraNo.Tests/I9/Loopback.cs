@@ -4,7 +4,10 @@ using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Persistence.DataContext;
+using VelraNo.Stubs.PostgreSql;
 
 namespace VelraNo.Tests.I9;
 
@@ -86,13 +89,15 @@ public sealed class I9Fixture : IAsyncLifetime
     /// <summary>The second address of the e-prescription service, tried when the first fails.</summary>
     public Loopback Backup { get; } = new();
     public WebApplicationFactory<Program> Factory { get; private set; }
-    /// <summary>I9's own database on this machine's PostgreSQL; the start creates its schema when it is empty.</summary>
+    /// <summary>I9's own database on this machine's PostgreSQL, dropped first; the start creates its schema when it is empty.</summary>
     public const string Database = "Host=127.0.0.1;Port=5432;Database=velrano_i9;Username=velrano;Password=velrano";
 
     public async Task InitializeAsync()
     {
         await Api.StartAsync();
         await Backup.StartAsync();
+        using (var context = new ApplicationDbContext(new DbContextOptionsBuilder<ApplicationDbContext>().UsePostgreSqlStandIn(Database).Options))
+            context.Database.EnsureDeleted();
         Factory = Start(b =>
         {
             b.UseSetting("ConnectionStrings:VelraNoConnection", Database);
