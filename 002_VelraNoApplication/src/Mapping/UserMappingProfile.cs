@@ -75,5 +75,18 @@ public class UserMappingProfile : Profile
             .ForMember(d => d.Signature, o => { o.AllowNull(); o.MapFrom(s => s.Signature.GetBytesFromBase64()); });
         CreateMap<ExternalDoctor, GetExternalDoctorByIdResponse>();
         CreateMap<ExternalDoctor, GetExternalDoctorListResponse>();
+
+        // The patient's reminders and their trackings; the list shows the patient's name.
+        CreateMap<VelraNo.Application.DTOs.Requests.PatientReminder.AddPatientReminderDto, PatientReminder>();
+        CreateMap<VelraNo.Application.DTOs.Requests.PatientReminder.EditPatientReminderDto, PatientReminder>();
+        CreateMap<PatientReminder, VelraNo.Application.DTOs.Responses.PatientReminder.GetPatientReminderResponse>()
+            .ForMember(d => d.PatientFirstName, o => o.MapFrom(s => s.Patient.User.FirstName))
+            .ForMember(d => d.PatientLastName, o => o.MapFrom(s => s.Patient.User.LastName));
+        CreateMap<VelraNo.Application.DTOs.Requests.PatientReminderTracking.AddPatientReminderTrackingDto, PatientReminderTracking>();
+        CreateMap<VelraNo.Application.DTOs.Requests.PatientReminderTracking.EditPatientReminderTrackingDto, PatientReminderTracking>();
+        CreateMap<PatientReminderTracking, VelraNo.Application.DTOs.Responses.PatientReminderTracking.GetPatientReminderTrackingResponse>();
+        CreateMap<DoctorsSecretary, SecretaryListResponse>();
+        CreateMap<VelraNo.Application.DTOs.Requests.Disease.AddPatientDiseaseDto, PatientDisease>()
+            .ForMember(d => d.DiseaseId, o => o.MapFrom(s => s.DiseasesId));
     }
 }

@@ -550,6 +550,7 @@ namespace VelraNo.Infrastructure.Services
                 MaterialId = getCustomIdObj.Id,
                 CustomId = lastCustomId
             };
+            newCustomId.SetCenter(getCustomIdObj.CenterInfo ?? _centerService.GetCenterId());
 
             // The row is saved right away so the next call sees this number as the current
             // highest.

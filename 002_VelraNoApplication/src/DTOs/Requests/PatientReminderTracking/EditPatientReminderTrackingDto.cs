@@ -5,4 +5,5 @@ public class EditPatientReminderTrackingDto
     public int Id { get; set; }
     public int PatientReminderId { get; set; }
     public bool IsFinal { get; set; }
+    public string Description { get; set; }
 }
