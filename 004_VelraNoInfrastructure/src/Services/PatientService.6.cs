@@ -98,7 +98,7 @@ public partial class PatientService : IPatientService, IScopedDependency
                 var secretary = worksheet.Cells[row, 11].Text?.Trim();
                 var shortMobile = worksheet.Cells[row, 12].Text?.Trim();
 
-                if (await GetByNationalCodeAsync(nationalCode) is null)
+                if (!await context.Patients.AnyAsync(x => x.User.NationalCode == nationalCode))
                 {
                     var patient = new CreatePatientDto
                     {

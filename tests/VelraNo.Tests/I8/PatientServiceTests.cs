@@ -1,9 +1,18 @@
+using Microsoft.AspNetCore.Http;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using OfficeOpenXml;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.Patient;
 using VelraNo.Application.DTOs.Requests.User;
 using VelraNo.Application.Exceptions;
+using VelraNo.Application.DTOs.Requests.CustomId;
 using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Domain.Entities.CustomId;
+using VelraNo.Infrastructure.Services;
+using VelraNo.Services.Dto.Requests;
+using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.I8;
 
@@ -43,5 +52,121 @@ public class PatientServiceTests(I8Fixture fixture)
         Assert.Equal(0, await service.GetPatientBalanceAsync(new GetPatientBalanceDto { PatientId = patient.Id }));
         await Assert.ThrowsAsync<BadRequestException>(() => service.PayToPatientAsync(new PayToPatientDto { PatientId = patient.Id, TotalPaidAmount = 10, Payments = [] }));
         await Assert.ThrowsAsync<BadRequestException>(() => service.GetPatientBalanceAsync(new GetPatientBalanceDto { PatientId = int.MaxValue }));
+    }
+
+    [Fact]
+    public async Task A_patient_is_found_by_the_centers_custom_id_archive_code_and_user_and_the_highest_numeric_archive_code_is_read()
+    {
+        var clinic = await fixture.ClinicAsync("patient-codes");
+        var patient = await fixture.SaveAsync(new Patient { User = new User { FirstName = "coded", NationalCode = "7770001111" } });
+        await fixture.SaveAsync(new CustomPatientId { PatientId = patient.Id, ClinicId = clinic.Id, CustomId = 12, ArchiveCode = "305" });
+        var other = await fixture.SaveAsync(new Patient { User = new User() });
+        await fixture.SaveAsync(new CustomPatientId { PatientId = other.Id, ClinicId = clinic.Id, CustomId = 13, ArchiveCode = "A7" });
+        using var scope = fixture.Scope(clinicId: clinic.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IPatientService>();
+
+        var byCustomId = await service.GetByCustomIdAsync(new GetByCustomIdParams { CustomId = 12, ClinicId = clinic.Id });
+        Assert.Equal((patient.Id, 12, "305"), (byCustomId.Id, byCustomId.CustomId, byCustomId.ArchiveCode));
+        Assert.Equal(patient.Id, (await service.GetByArchiveCodeAsync(new GetPatientByArchiveCodeDto { ArchiveCode = "305", ClinicId = clinic.Id })).Id);
+        Assert.Equal("7770001111", (await service.GetByUserIdAsync(patient.UserId)).NationalCode);
+        Assert.Equal("305", await service.GetMaxArchiveCodeAsync());
+        await Assert.ThrowsAsync<BadRequestException>(() => service.GetByCustomIdAsync(new GetByCustomIdParams { CustomId = 12, ClinicId = int.MaxValue }));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.GetByArchiveCodeAsync(new GetPatientByArchiveCodeDto { ArchiveCode = "A7", OfficeId = clinic.Id }));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.DeleteAsync(patient.Id));
+    }
+
+    [Fact]
+    public async Task A_patients_insurance_and_fingerprint_are_replaced_and_unknown_ones_are_refused()
+    {
+        var clinic = await fixture.ClinicAsync("patient-updates");
+        var insurance = await fixture.SaveAsync(new Insurance { Name = "new", CenterCode = "2" });
+        var patient = await fixture.SaveAsync(new Patient { User = new User() });
+        var outside = await fixture.SaveAsync(new Patient { User = new User() });
+        await fixture.SaveAsync(new CenterPatient { PatientId = patient.Id, ClinicId = clinic.Id });
+        using var scope = fixture.Scope(clinicId: clinic.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IPatientService>();
+
+        await service.UpdatePatientInsuranceAsync(new UpdatePatientInsuranceDto { PatientId = patient.Id, InsuranceId = insurance.Id });
+        await service.UpdateFingerPrintAsync(new UpdatePatientFingerPrintRequestDto { PatientId = patient.Id, FingerPrintDataBytes = [1, 2], FingerPrintImageBytes = [3] });
+
+        var saved = await fixture.Context(scope).Patients.AsNoTracking().Include(x => x.User).SingleAsync(x => x.Id == patient.Id);
+        Assert.Equal(insurance.Id, saved.InsuranceId);
+        Assert.Equal([1, 2, 3], saved.User.FingerPrintData.Concat(saved.User.FingerPrintImage));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.UpdatePatientInsuranceAsync(new UpdatePatientInsuranceDto { PatientId = patient.Id, InsuranceId = int.MaxValue }));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.UpdatePatientInsuranceAsync(new UpdatePatientInsuranceDto { PatientId = int.MaxValue, InsuranceId = insurance.Id }));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.UpdateFingerPrintAsync(new UpdatePatientFingerPrintRequestDto { PatientId = outside.Id }));
+    }
+
+    [Fact]
+    public async Task The_sms_lists_hold_the_centers_patients_with_a_mobile_that_take_messages()
+    {
+        var clinic = await fixture.ClinicAsync("patient-sms");
+        var center = new BaseCenterDto(clinic.Id, null);
+        var taking = await fixture.SaveAsync(new Patient { SmsPhone = "09121110001", User = new User { FirstName = "Reza", LastName = "K" } });
+        var muted = await fixture.SaveAsync(new Patient { SmsPhone = "09121110002", DisableSmsNotifications = true, User = new User() });
+        var landline = await fixture.SaveAsync(new Patient { SmsPhone = "0211110003", User = new User() });
+        foreach (var p in new[] { taking, muted, landline })
+        {
+            await fixture.SaveAsync(new CenterPatient { PatientId = p.Id, ClinicId = clinic.Id });
+            await fixture.SaveAsync(new Reception { PatientId = p.Id, CreatorId = p.UserId, ClinicId = clinic.Id });
+        }
+        using var scope = fixture.Scope(clinicId: clinic.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IPatientService>();
+
+        Assert.Equal("09121110001", await service.GetSmsPhoneByPatientId(taking.Id));
+        var all = await ((PatientService)service).GetAllSms(center);
+        Assert.Contains(all, x => x.SmsPhoneNumber == "09121110001" && x.FullName == "Reza K");
+        Assert.DoesNotContain(all, x => x.SmsPhoneNumber == "0211110003");
+        var patients = (await service.GetAllSmsPatients(center, null)).ToList();
+        Assert.Equal([taking.Id, landline.Id], patients.Select(x => x.PatientId).Order());
+        Assert.Contains(patients, x => x.FirstName == "Reza" && x.SmsPhoneNumber == "09121110001");
+        var error = await Assert.ThrowsAsync<BadRequestException>(() => service.SendBulkSmsAsync(new SendBulkSmsDto { Text = "hi", PageSize = 10, PageNumber = 1 }));
+        Assert.Equal("تنظیمات پیامک مرکز انجام نشده است", error.Message);
+    }
+
+    [Fact]
+    public async Task A_visit_summary_lists_the_patients_visited_receptions_of_the_center_only()
+    {
+        var clinic = await fixture.ClinicAsync("patient-visits");
+        var patient = await fixture.SaveAsync(new Patient { User = new User() });
+        var visited = await fixture.SaveAsync(new Reception { PatientId = patient.Id, CreatorId = patient.UserId, ClinicId = clinic.Id, IsVisited = true, Comment = "seen" });
+        await fixture.SaveAsync(new Reception { PatientId = patient.Id, CreatorId = patient.UserId, ClinicId = clinic.Id });
+        await fixture.SaveAsync(new Reception { PatientId = patient.Id, CreatorId = patient.UserId, IsVisited = true });
+        using var scope = fixture.Scope(clinicId: clinic.Id);
+
+        var summary = Assert.Single(await scope.ServiceProvider.GetRequiredService<IPatientService>().GetVisitSummaryAsync(new GetVisitSummaryDto { PatientId = patient.Id }));
+
+        Assert.Equal((visited.Id, "seen"), (summary.ReceptionId, summary.Comment));
+        Assert.Empty(await scope.ServiceProvider.GetRequiredService<IPatientService>().GetVisitSummaryAsync(new GetVisitSummaryDto { PatientId = patient.Id, DoctorIds = [int.MaxValue] }));
+    }
+
+    [Fact]
+    public async Task The_centers_patients_are_exported_to_a_sheet_and_new_ones_imported_from_one()
+    {
+        var clinic = await fixture.ClinicAsync("patient-excel");
+        var insurance = await fixture.SaveAsync(new Insurance { Name = "excel-insurance", CenterCode = "3" });
+        var admin = await fixture.SaveAsync(new User { UserName = "exceladmin" });
+        using var scope = fixture.Scope(admin.Id, clinic.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IPatientService>();
+        using var sheet = new ExcelPackage();
+        var cells = sheet.Workbook.Worksheets.Add("p").Cells;
+        string[][] rows = [["Mina", "Sadr", "Ali", "6660001111", "", "زن", "excel-insurance", "", "09120000011", "09120000011"],
+                           ["Omid", "Sadr", "Ali", "6660001112", "", "مرد", "excel-insurance", "", "09120000012", "09120000012"]];
+        for (var r = 0; r < rows.Length; r++)
+            for (var c = 0; c < rows[r].Length; c++)
+                cells[r + 2, c + 1].Value = rows[r][c];
+        var file = new MemoryStream(sheet.GetAsByteArray());
+
+        var message = await service.ImportPatientFromExcelAsync(new FormFile(file, 0, file.Length, "file", "patients.xlsx"));
+        Assert.Contains("2", message);
+        file.Position = 0;
+        Assert.Contains("0", await service.ImportPatientFromExcelAsync(new FormFile(file, 0, file.Length, "file", "patients.xlsx")));
+        var imported = await fixture.Context(scope).Patients.AsNoTracking().Include(x => x.User).SingleAsync(x => x.User.NationalCode == "6660001111");
+        Assert.Equal(("Mina", insurance.Id, Gender.Female), (imported.User.FirstName, imported.InsuranceId, imported.User.Gender));
+
+        using var exported = new ExcelPackage(await service.ExportToExcel(new SearchPatientDto { PageSize = 10, PageNumber = 1 }));
+        var text = exported.Workbook.Worksheets.First().Cells.Select(x => x.Text).ToList();
+        Assert.Contains("6660001111", text);
+        Assert.Contains("6660001112", text);
     }
 }
