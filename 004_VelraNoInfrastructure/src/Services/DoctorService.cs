@@ -565,10 +565,12 @@ public class DoctorService : IDoctorService, IScopedDependency
                     {
                         ServiceDetailId = centerService.ServiceDetailId,
                         DoctorFinancialPercent = percentTaminPercent,
-                        PaymentMethod = CenterServicePaymentMethodForProvider.Amount
+                        PaymentMethod = CenterServicePaymentMethodForProvider.Percentage
                     }
                 },
                 DoctorId = addAutoDoctorCenterService.DoctorId,
+                ClinicId = addAutoDoctorCenterService.ClinicId,
+                OfficeId = addAutoDoctorCenterService.OfficeId,
             });
 
         }
