@@ -200,4 +200,53 @@ public class EPresDoctorClientsTests(I9Fixture fx)
         var captchas = (List<CaptchaItem>)await armed.CheckEligibleDynamicAsync(new ArmedForcesEligibleDto.Request());
         Assert.Equal("c-1", captchas.Single().Captcha);
     }
+
+    [Fact]
+    public async Task Every_delivery_job_of_either_version_calls_its_own_operation()
+    {
+        var (clinic, doctor) = await AtClinicAsync("para-4");
+        As((clinic, doctor));
+        await SaveAsync(new TaminDoctorSetting { ClinicId = clinic.Id, DoctorId = doctor.Id, ServiceDeliveryUsername = "du", ServiceDeliveryPassword = "dp" });
+        foreach (var (contract, service) in new (Type, object)[] { (typeof(IEPresTaminDeliverServiceApi), fx.Get<IEPresTaminDeliverServiceApi>()), (typeof(IEPresTaminDeliverServiceApiV1), fx.Get<IEPresTaminDeliverServiceApiV1>()) })
+            foreach (var job in contract.GetMethods())
+            {
+                fx.Api.Answer(200, Data);
+                var arguments = Job.Arguments(job);
+                Assert.NotNull(await Job.RunAsync(service, job, arguments));
+
+                var path = Sent.Path.Split('/');
+                Assert.Equal(job.Name[..^"Async".Length], path[3]);
+                Assert.Equal(arguments.Where(a => a is int || job.Name.StartsWith("Del")).Select(a => a.ToString()), path.Skip(4));
+                Assert.Equal(("para-4", "du"), (Sent.Headers["TaminParaId"], Sent.Headers["ServiceDeliveryUsername"]));
+            }
+    }
+
+    [Fact]
+    public async Task Every_armed_forces_job_posts_to_its_operation_with_the_doctors_session()
+    {
+        var (clinic, doctor) = await AtClinicAsync("p", cid: "cid-2");
+        As((clinic, doctor));
+        await SaveAsync(new ArmedForcesDoctorSetting { ClinicId = clinic.Id, DoctorId = doctor.Id, Username = "u", Password = "p", RequestId = "rq", AccessToken = "tk", SessionId = "ss" });
+        var armed = fx.Get<IEpresArmedForcesService>();
+        var operations = new Dictionary<string, string>
+        {
+            [nameof(IEpresArmedForcesService.CheckEligibleDynamicAsync)] = "CheckEligible",
+            [nameof(ArmedForcesDeleteUploadedDocumentFileDto)] = "DeleteUploadedDocument",
+        };
+        foreach (var job in typeof(IEpresArmedForcesService).GetMethods().Where(m => m.GetParameters().Length == 1))
+        {
+            var result = job.ReturnType.GetGenericArguments()[0];
+            var answer = !result.IsGenericType ? """{"data":{}}""" : result.GetGenericArguments()[0] == typeof(string) ? """{"data":["s"]}""" : """{"data":[{}]}""";
+            fx.Api.Answer(200, answer);
+            Assert.NotNull(await Job.RunAsync(armed, job, Job.Arguments(job)));
+
+            var operation = operations.GetValueOrDefault(job.Name) ?? operations.GetValueOrDefault(job.GetParameters()[0].ParameterType.DeclaringType?.Name ?? "") ?? job.Name[..^"Async".Length];
+            Assert.Equal(("POST", "/api/ArmedForces/" + operation), (Sent.Method, Sent.Path));
+            Assert.Equal(("rq", "tk", "ss"), (Sent.Headers["requestId"], Sent.Headers["Token"], Sent.Headers["sessionId"]));
+        }
+
+        fx.Api.Answer(200, """{"data":{"list":[]}}""");
+        Assert.NotNull(await armed.UpdateArmedForcesServices());
+        Assert.Equal("/api/drugs/UpdateArmedForcesServicesFromApi/00000000-0000-0000-0000-000000000000", Sent.Path);
+    }
 }

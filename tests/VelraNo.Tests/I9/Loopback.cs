@@ -6,6 +6,8 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Stubs.PostgreSql;
 
@@ -153,3 +155,22 @@ public sealed class I9Fixture : IAsyncLifetime
 
 [CollectionDefinition("I9")]
 public class I9Collection : ICollectionFixture<I9Fixture>;
+
+/// <summary>
+/// Runs one job of a client with plain arguments: "a0", "a1" ... for text, 4 for a number and a new
+/// instance of any other type, and returns what its task gives.
+/// </summary>
+public static class Job
+{
+    public static object[] Arguments(MethodInfo job) => job.GetParameters().Select((p, i) =>
+        p.ParameterType == typeof(string) ? $"a{i}"
+        : p.ParameterType == typeof(int) ? 4
+        : p.ParameterType.GetConstructor(Type.EmptyTypes) is null ? RuntimeHelpers.GetUninitializedObject(p.ParameterType) : Activator.CreateInstance(p.ParameterType)).ToArray();
+
+    public static async Task<object> RunAsync(object service, MethodInfo job, object[] arguments)
+    {
+        var task = (Task)job.Invoke(service, arguments)!;
+        await task;
+        return task.GetType().GetProperty("Result")!.GetValue(task);
+    }
+}

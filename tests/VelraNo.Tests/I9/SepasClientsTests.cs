@@ -1,4 +1,5 @@
 using VelraNo.Shared.Common;
+using Microsoft.EntityFrameworkCore;
 using System.Security.Claims;
 using Microsoft.AspNetCore.Http;
 using VelraNo.Application.Contracts.Services;
@@ -84,5 +85,72 @@ public class SepasClientsTests(I9Fixture fx)
         // A request without a service id is looked up as CisOperationalMode, which this center lacks.
         var noPackage = await Assert.ThrowsAsync<BadRequestException>(() => ditas.GetProviderScheduling(new DitasGetProviderSchedulingRequest()));
         Assert.Equal("PID سرویس مورد نظر در این مرکز به ثبت نرسیده است", noPackage.Message);
+    }
+
+    [Fact]
+    public async Task Every_salamat_job_posts_its_request_to_its_operation_and_returns_the_inner_envelope()
+    {
+        fx.AsRequest("Bearer " + fx.Get<IJwtService>().CreateCenterToken(new BaseCenterDto { CenterId = "c-1", ClinicId = 1 }).Token);
+        var salamat = fx.Get<IEPresSalamtServiceApi>();
+        foreach (var job in typeof(IEPresSalamtServiceApi).GetMethods().Where(m => m.ReturnType.IsGenericType && m.ReturnType.GetGenericArguments()[0] != typeof(string)))
+        {
+            fx.Api.Answer(200, """{"data":{"resCode":7}}""");
+            var result = await Job.RunAsync(salamat, job, Job.Arguments(job));
+
+            Assert.Equal(("POST", $"{salamat.GetBaseUrl()}/{job.Name}"), (fx.Api.Calls.Single().Method, fx.Api.Calls.Single().Path + (job.Name.EndsWith("Async") ? "Async" : "")));
+            Assert.StartsWith("{", fx.Api.Calls.Single().Body);
+            Assert.Equal(7, result.GetType().GetProperty("ResCode")!.GetValue(result));
+        }
+    }
+
+    [Fact]
+    public async Task Every_ditas_job_posts_to_its_operation_with_the_package_of_its_own_service()
+    {
+        var context = fx.Get<ApplicationDbContext>();
+        var clinic = new Clinic
+        {
+            Name = "ditas-all", UniqeId = Guid.NewGuid(),
+            City = new City { Name = "c", State = new State { Name = "s", Organization = new Organization { Name = "o" } } },
+            SepasSetting = new() { AuthorizationCode = "auth-2", Username = "u", Password = "p" },
+        };
+        context.Add(clinic);
+        await context.SaveChangesAsync();
+        fx.AsRequest("Bearer " + fx.Get<IJwtService>().CreateCenterToken(new BaseCenterDto { CenterId = "c-2", ClinicId = clinic.Id }).Token);
+        fx.Get<IHttpContextAccessor>().HttpContext!.User = new ClaimsPrincipal(new ClaimsIdentity([new Claim(CustomClaimTypes.ClinicId, clinic.Id.ToString())]));
+        var ditas = fx.Get<IEPresDitasServiceApi>();
+        foreach (var job in typeof(IEPresDitasServiceApi).GetMethods())
+        {
+            var arguments = Job.Arguments(job);
+            var service = ((IDitasServiceIdentifier)arguments[0]).DitasServiceId is { Length: > 0 } id ? id : "CisOperationalMode";
+            if (!await context.SepasPackages.AnyAsync(x => x.ClinicId == clinic.Id && x.ServiceId == service))
+            {
+                context.Add(new SepasPackage { ClinicId = clinic.Id, ServiceId = service, Pid = "pid-" + service });
+                await context.SaveChangesAsync();
+            }
+            fx.Api.Answer(200, """{"data":{}}""");
+            Assert.NotNull(await Job.RunAsync(ditas, job, arguments));
+
+            var call = fx.Api.Calls.Single();
+            Assert.Equal(($"/api/Ditas/{job.Name}", "pid-" + service, "auth-2"), (call.Path, call.Headers["x-pid"], call.Headers["x-authCode"]));
+        }
+    }
+
+    [Fact]
+    public async Task Every_tamin_job_posts_its_request_or_gets_with_its_arguments_as_the_query()
+    {
+        fx.AsRequest("Bearer " + fx.Get<IJwtService>().CreateCenterToken(new BaseCenterDto { CenterId = "c-3", ClinicId = 1 }).Token);
+        var tamin = fx.Get<IEPresTaminServiceApi>();
+        foreach (var job in typeof(IEPresTaminServiceApi).GetMethods().Where(m => m.ReturnType != typeof(string)))
+        {
+            fx.Api.Answer(200, """{"data":{"status":1}}""");
+            var arguments = Job.Arguments(job);
+            Assert.NotNull(await Job.RunAsync(tamin, job, arguments));
+
+            var call = fx.Api.Calls.Single();
+            var text = arguments.OfType<string>().ToArray();
+            Assert.Equal(text.Length > 0 || arguments.Length == 0 ? "GET" : "POST", call.Method);
+            Assert.Equal($"/api/Tamin/{job.Name}" + string.Concat(arguments.OfType<int>().Select(n => "/" + n)), call.Path);
+            Assert.Equal(text.Select(a => "=" + a), call.Query.Split('&').Where(q => q.Length > 1).Select(q => q[q.IndexOf('=')..]));
+        }
     }
 }

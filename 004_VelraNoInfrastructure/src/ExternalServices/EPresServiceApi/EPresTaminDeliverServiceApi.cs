@@ -93,7 +93,7 @@ public class EPresTaminDeliverServiceApi : BaseEpresApiService, IEPresTaminDeliv
     {
         var headers = await GetDefaultHeaders();
         var response = await PostWithFallback(_httpService,
-            "/api/TaminServiceDelivery/RequestParPresAsnadById", request, headers);
+            "/api/TaminServiceDelivery/RegisterDialPres", request, headers);
         CheckResponseStatusCode(response);
         return Desrialize<BaseEPresApiResponse<TaminDeliverBaseResponse<object>>>(response.Content!).Data;
     }
