@@ -4,6 +4,10 @@ using LicenseManager.Services.Services;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.DTOs.Requests.Sms;
+using VelraNo.Application.DTOs.Requests.SmsApi;
+using VelraNo.Application.DTOs.Responses.Sms;
+using VelraNo.Services.Dto.Requests;
+using VelraNo.Shared.AppEnums;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
@@ -78,6 +82,7 @@ public class SmsServiceTests(I9Fixture fx)
         Assert.Equal(["12345"], result.InvalidNumbers);
         Assert.Equal(["09121234567"], result.duplicateNumbers);
         Assert.False((await sms.ExtractPhoneNumbersWithValidation("not base64!")).IsSuccess);
+        Assert.Equal([true, false, false], new[] { "09351234567", "09411234567", "0912123456" }.Select(sms.IsValidPhoneNumber));
     }
 
     [Fact]
@@ -95,5 +100,108 @@ public class SmsServiceTests(I9Fixture fx)
 
         var notes = await sms.GetReceiveMessageLogAsync(new GetReceivedMessageLogsParams { OfficeId = office.Id, MessageId = 5 });
         Assert.Equal(("called back", "Mina Sadr"), (Assert.Single(notes).Text, notes[0].Creator));
+    }
+
+    /// <summary>The rest of the test runs as a request of this office, whose login the SMS server takes.</summary>
+    private ISmsService AsOffice(Office office, string token)
+    {
+        fx.Api.Fixed["/api/Auth/Login"] = (200, $$$"""{"data":{"token":"{{{token}}}"}}""");
+        fx.AsRequest("");
+        fx.Get<IHttpContextAccessor>().HttpContext!.User = new ClaimsPrincipal(new ClaimsIdentity([new Claim(CustomClaimTypes.OfficeId, office.Id.ToString())]));
+        return fx.Get<ISmsService>();
+    }
+
+    private Loopback.Call Sent => fx.Api.Calls.Last(c => c.Path != "/api/Auth/Login");
+
+    [Fact]
+    public async Task A_pattern_message_goes_out_under_the_centers_login_and_is_kept_with_its_values()
+    {
+        var office = await OfficeAsync("pattern");
+        var sms = AsOffice(office, "t3");
+        fx.Api.Answer(200, """{"statusCode":200}""");
+
+        Assert.True(await sms.SendWithPatternAsync(new SendSmsWithPatternDto { OfficeId = office.Id, Mobile = "09120000010", PatternType = SmsPatternType.AddReserveTime, PatternValues = ["a", "b"], IsCenterSms = true }));
+        Assert.Equal(("/api/sms/SendWithPattern", "Bearer t3", "True"), (Sent.Path, Sent.Headers["Authorization"], Sent.Headers["CenterSms"]));
+        Assert.Contains("\"patternCode\":\"4707_014\"", Sent.Body);
+        var kept = await fx.Get<ApplicationDbContext>().Sms.SingleAsync(x => x.OfficeId == office.Id);
+        Assert.Equal(("a|b", "09120000010", SmsPatternType.AddReserveTime, true), (kept.Text, kept.Receiver, kept.Type, kept.IsSuccess));
+
+        Assert.Equal("t3", await sms.LoginApiServerAsync(new GetSmsApiTokenDto { OfficeId = office.Id }));
+        fx.Api.Answer(200, """{"data":{"balance":12,"lineNumber":"5000"}}""");
+        var report = await sms.GetSmsReportAsync(new GetSmsApiTokenDto { OfficeId = office.Id });
+        Assert.Equal((12, "5000", "GET", "/api/sms/GetReport"), (report!.Balance, report.LineNumber, Sent.Method, Sent.Path));
+    }
+
+    [Fact]
+    public async Task A_center_registers_on_the_sms_server_once_and_keeps_the_login_it_gets()
+    {
+        var office = await OfficeAsync(null);
+        var sms = AsOffice(office, "t4");
+        fx.Api.Answer(200, """{"data":{"username":"new-user","password":"new-pass"}}""");
+
+        await sms.RegisterOnSmsServerAsync(new BaseCenterDto { OfficeId = office.Id });
+        Assert.Equal("/api/app/Register", Sent.Path);
+        var body = Newtonsoft.Json.Linq.JObject.Parse(Sent.Body);
+        Assert.Equal((office.Id.ToString(), "2", "sms - شهر c - ارگان o"), ((string)body["officeId"], (string)body["appType"], (string)body["description"]));
+        var saved = await fx.Get<ApplicationDbContext>().Offices.SingleAsync(x => x.Id == office.Id);
+        Assert.Equal(("new-user", "new-pass"), (saved.SmsApiUsername, saved.SmsApiPassword));
+
+        var again = await Assert.ThrowsAsync<BadRequestException>(() => sms.RegisterOnSmsServerAsync(new BaseCenterDto { OfficeId = office.Id }));
+        Assert.Equal("این مرکز قبلا در سرور پیامک به ثبت رسیده است", again.Message);
+    }
+
+    [Fact]
+    public async Task Received_messages_get_a_local_mobile_their_patients_name_and_their_latest_note()
+    {
+        var office = await OfficeAsync("inbox");
+        var context = fx.Get<ApplicationDbContext>();
+        var writer = new User { FirstName = "Ali", LastName = "Nik", NationalCode = Guid.NewGuid().ToString("N")[..10], UniqueId = Guid.NewGuid() };
+        var patient = new Patient { SmsPhone = "09121230000", User = new User { FirstName = "Sara", LastName = "Ra", NationalCode = Guid.NewGuid().ToString("N")[..10], UniqueId = Guid.NewGuid() } };
+        context.AddRange(writer, patient);
+        await context.SaveChangesAsync();
+        context.Add(new SmsLog { OfficeId = office.Id, MessageId = 41, Text = "answered", CreatorId = writer.Id });
+        await context.SaveChangesAsync();
+        var sms = AsOffice(office, "t5");
+        fx.Api.Answer(200, """{"data":{"list":[{"id":41,"mobile":"989121230000"},{"id":42,"mobile":"09350000000"}],"pagination":{"totalCount":2}}}""");
+
+        var page = await sms.GetReceivedMessagesAsync(new GetReceiveMessgesParams { From = new DateTime(2025, 1, 2), UpTo = new DateTime(2025, 1, 3), PageNumber = 1, PageSize = 20, Text = "hi" });
+        Assert.Equal(("/api/sms/GetReceiveMessages", "Bearer t5"), (Sent.Path, Sent.Headers["Authorization"]));
+        Assert.Contains("PageSize=20", Sent.Query);
+        Assert.Contains("Text=hi", Sent.Query);
+        Assert.Equal(("09121230000", "Sara Ra", "answered"), (page.List[0].Mobile, page.List[0].Sender, page.List[0].LatestLog.Text));
+        Assert.Equal(("در سامانه به ثبت نرسیده", null), (page.List[1].Sender, page.List[1].LatestLog));
+    }
+
+    [Fact]
+    public async Task Scheduled_messages_are_listed_by_dates_and_deleted_by_id_a_failed_delete_only_logged()
+    {
+        var sms = AsOffice(await OfficeAsync("schedule"), "t6");
+        fx.Api.Answer(200, """{"data":[{"id":3,"text":"later"}]}""");
+
+        Assert.Equal("later", Assert.Single(await sms.GetScheduledSmsAsync(new DateTime(2025, 2, 1), null)).Text);
+        Assert.Equal(("GET", "/api/sms/GetScheduledSms", "?from=02/01/2025 00:00:00"), (Sent.Method, Sent.Path, Uri.UnescapeDataString(Sent.Query)));
+
+        fx.Api.Answer(200, """{"errors":["gone"]}""");
+        await sms.DeleteScheduledSmsAsync(3);
+        Assert.Equal(("POST", "/api/sms/DeleteScheduledSms/3"), (Sent.Method, Sent.Path));
+    }
+
+    [Fact]
+    public async Task The_cost_of_a_message_the_charge_link_and_a_manual_charge_go_under_the_centers_login()
+    {
+        var office = await OfficeAsync("charge");
+        var sms = AsOffice(office, "t7");
+        fx.Api.Answer(200, """{"data":{"totalPages":2,"totalCost":900}}""");
+
+        var cost = await sms.CalculateSmsCostAsync(new CalculateSmsCostRequest { Text = "x", Mobiles = ["09120000011"] });
+        Assert.Equal((2, 900L, "/api/sms/CalculateSmsCost"), (cost.TotalPages, cost.TotalCost, Sent.Path));
+        Assert.Contains("500099999", Sent.Body);
+
+        Assert.Equal($"{fx.Api.Url}/payment/ChargeSmSAccount?amount=5000&utoken=t7", await sms.CreateLinkPaymentAsync(new CreatePaymentLinkRequest { amount = 5000 }));
+
+        fx.Api.Answer(200, """{"data":{"isSuccess":true,"message":"ok"}}""");
+        var charge = await sms.ManualChargeSmSAccount(new ManualSmsChargeDto(7000, office.Id, null));
+        Assert.Equal((true, "ok"), (charge.IsSuccess, charge.Message));
+        Assert.Equal(("GET", "/api/Transaction/ManualChargeSmSAccount", "?amount=7000", "Bearer t7"), (Sent.Method, Sent.Path, Sent.Query, Sent.Headers["Authorization"]));
     }
 }
