@@ -65,6 +65,7 @@ public class AccountServiceTests(I8Fixture fixture)
         scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = request;
         var service = scope.ServiceProvider.GetRequiredService<IEvraFenAccountService>();
         Assert.Equal(cas.Url + "/login?service=" + HttpUtility.UrlEncode("https://c/b?a=1"), service.GetSSoLoginRedirectUrl("https://c/b?a=1"));
+        Assert.Equal(cas.Url + "/Logout?service=" + HttpUtility.UrlEncode("https://c/b?a=1"), service.GetSSoLogOutRedirectUrl("https://c/b?a=1"));
 
         cas.Answer(200, """{"serviceResponse":{"authenticationFailure":{"code":"INVALID_TICKET"}}}""");
         await Assert.ThrowsAsync<BadRequestException>(() => service.LoginAsync("ST-1", "https://c/b"));

@@ -31,11 +31,15 @@ public class ParameterServicesTests(I9Fixture fx)
         var salamat = fx.Get<ISalamatParameterService>();
         Assert.Equal("Every two hours", (await salamat.GetConsummationInstructions()).First().Key);
         Assert.Equal("Once a day", (await salamat.GetConsummationInstructions(doctor.Id)).First().Key);
+        Assert.Equal("0.5", salamat.GetConsummationSizeV2().Single(x => x.Key == "a").Value["نصف"]);
+        Assert.Equal(salamat.GetParaClinicTypes().Select(x => x.Key).Order(), salamat.GetParaClinicTypes().Select(x => x.Key));
 
         var tamin = fx.Get<ITaminParameterService>();
         Assert.Equal(60, (await tamin.GetInstructions()).First().Key);
         Assert.Equal(62, (await tamin.GetInstructions(doctor.Id)).First().Key);
         Assert.Equal(170, (await tamin.GetNumberOfPeriods()).First().Key);
         Assert.Equal(171, (await tamin.GetNumberOfPeriods(doctor.Id)).First().Key);
+        Assert.Equal(("", "همه"), (tamin.GetParaClinicTypes().First().Key, tamin.GetParaClinicTypes().First().Value));
+        Assert.Equal(tamin.GetUsages(), tamin.GetUsages(doctor.Id));
     }
 }

@@ -123,4 +123,20 @@ public class SalamatUiServiceTests(I9Fixture fx)
         Assert.Empty(price.ServicesPrice);
         await Assert.ThrowsAsync<BadRequestException>(() => service.CalculateOnlinePriceAsync(new CalculateServicesPriceDto { ReceptionId = int.MaxValue }));
     }
+
+    [Fact]
+    public async Task A_two_step_login_sends_the_code_with_the_session_and_keeps_the_new_session_for_today()
+    {
+        var (doctor, _, _, setting) = await ClinicOfTodayAsync("pending");
+        InClinic(setting.ClinicId!.Value);
+        fx.Api.Answer(200, """{"data":{"resCode":0,"info":{"sessionId":"s-9"}}}""");
+
+        var result = await fx.Get<ISalamatUiService>().GetDoctorSessionWithTwoStepAsync(new GetDoctorSessionTwoStepDto { SessionId = "pending", OtpCode = 4321 }, doctor.Id);
+
+        Assert.Equal("s-9", result.Session);
+        Assert.Equal("/api/Salamat/SendCPartyOtp", fx.Api.Calls.Single().Path);
+        Assert.Contains("\"otp\":4321", fx.Api.Calls.Single().Body);
+        var saved = await fx.Get<ApplicationDbContext>().SalamatDoctorSettings.FindAsync(setting.Id);
+        Assert.Equal(("s-9", DateTime.Today), (saved!.DoctorSession, saved.SessionCreateDate));
+    }
 }
