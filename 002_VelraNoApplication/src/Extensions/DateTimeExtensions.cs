@@ -187,6 +187,31 @@ public static class DateTimeExtensions
     {
         return new MinuteDuration(TimeSpan.FromMinutes(minutes));
     }
+
+    /// <summary>
+    /// The Persian date as yyyy/MM/dd.
+    /// </summary>
+    public static string ToPersianDateWithFormat(this DateTime date)
+    {
+        return $"{Calendar.GetYear(date):0000}/{Calendar.GetMonth(date):00}/{Calendar.GetDayOfMonth(date):00}";
+    }
+
+    /// <summary>
+    /// The Persian name of the week day, e.g. شنبه for Saturday.
+    /// </summary>
+    public static string GetPersianDayOfWeekLong(this DateTime date)
+    {
+        return date.DayOfWeek switch
+        {
+            DayOfWeek.Saturday => "شنبه",
+            DayOfWeek.Sunday => "یکشنبه",
+            DayOfWeek.Monday => "دوشنبه",
+            DayOfWeek.Tuesday => "سه شنبه",
+            DayOfWeek.Wednesday => "چهارشنبه",
+            DayOfWeek.Thursday => "پنجشنبه",
+            _ => "جمعه"
+        };
+    }
 }
 
 /// <summary>

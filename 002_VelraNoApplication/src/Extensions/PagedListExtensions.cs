@@ -25,6 +25,15 @@ public static class PagedListExtensions
         return new PagedList<TDestination>(items, number, size, totalCount);
     }
 
+    /// <summary>
+    /// The first page at the default page size.
+    /// </summary>
+    public static Task<PagedList<TDestination>> ToPagedList<TSource, TDestination>(this IQueryable<TSource> query,
+        IConfigurationProvider configuration)
+    {
+        return query.ToPagedList<TSource, TDestination>(configuration, null, null);
+    }
+
     public static Task<PagedList<TDestination>> ToPagedList<TSource, TDestination>(this IQueryable<TSource> query,
         IMapper mapper, int? pageNumber, int? pageSize)
     {

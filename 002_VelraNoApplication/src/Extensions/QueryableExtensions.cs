@@ -45,4 +45,12 @@ public static class QueryableExtensions
             Expression.LessThan(date.Body, Expression.Constant(end)));
         return query.Where(Expression.Lambda<Func<T, bool>>(body, date.Parameters));
     }
+
+    /// <summary>
+    /// Keeps the items whose filled state (1 filled, 0 not) is among ids; all items when ids is empty.
+    /// </summary>
+    public static List<T> FilterHasFilledIds<T>(this List<T> source, List<int> ids, Func<T, bool> isFilled)
+    {
+        return ids is null || ids.Count == 0 ? source : source.Where(x => ids.Contains(isFilled(x) ? 1 : 0)).ToList();
+    }
 }

@@ -46,6 +46,8 @@ public class CenterSetting : BaseCenterEntity
     public int? UseNewPriceForTreatmentPeriodAfterHowManyDays { get; set; }
     public bool? UseCenterShift { get; set; }
     public bool ReceptionNeedApproval { get; set; }
+    public bool PaymentToColleaguesCalculationsIsActive { get; set; }
+    public bool AssistantPerformanceReportIsActive { get; set; }
     [MaxLength(1200)]
     public string SurveyText { get; set; }
     public bool UseSharedGallery { get; set; }

@@ -30,6 +30,8 @@ public class Doctor : BaseEntity
     public string? DoctorColor { get; set; }
 
     public int UserId { get; set; }
+    public int? AdmissionId { get; set; }
+    public Admission Admission { get; set; }
     /// <summary>
     /// Login details for the automation system, kept together with the optional job id.
     /// </summary>

@@ -15,6 +15,7 @@ public class Insurance : BaseEntity
 {
     [MaxLength(100)]
     public string Name { get; set; }
+    public int? CompanyId { get; set; }
     /// <summary>
     /// CenterCode is the only required text field; Name may be null.
     /// </summary>

@@ -19,6 +19,11 @@ namespace VelraNo.Domain.Entities
         /// than null.
         /// </summary>
         public int UserId { get; set; }
+        public int? ClinicId { get; set; }
+        public int? OfficeId { get; set; }
+        public string? PatientType { get; set; }
+        public string? PassportNo { get; set; }
+        public int OldId { get; set; }
         public BloodType? BloodGroup { get; set; }
         /// <summary>
         /// Values longer than the limit fail DataAnnotations validation. When the schema is built

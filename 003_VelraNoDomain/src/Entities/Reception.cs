@@ -121,6 +121,18 @@ namespace VelraNo.Domain.Entities
         public virtual ICollection<VisitNote> VisitNotes { get; set; }
         public virtual ICollection<History> Histories { get; set; }
         public virtual ICollection<OnlineConsultant> OnlineConsultants { get; set; }
+        public virtual ICollection<Consultation> Consultations { get; set; }
+        public virtual ICollection<ToothDetail> ToothDetails { get; set; } = new List<ToothDetail>();
+        public string ServiceInfo { get; set; }
+        public ReceptionStatus ReceptionStatus { get; set; }
+        public bool IsFinal { get; set; }
+        public bool IsPaid { get; set; }
+        public virtual ICollection<ReceptionDoctor> ReceptionDoctors { get; set; } = new List<ReceptionDoctor>();
+        public virtual ICollection<Invoice> Invoices { get; set; } = new List<Invoice>();
+        public virtual ICollection<InsuranceReceptionDoneService> InsuranceReceptionDoneServices { get; set; } = new List<InsuranceReceptionDoneService>();
+        public virtual ICollection<ReceptionServiceLine> ReceptionServices { get; set; } = new List<ReceptionServiceLine>();
+        public ShamsiDate CreatedOnShamsi { get; set; } = new();
+        [NotMapped] public bool HasInsurance => InsuranceId != null;
         public List<ReceptionPayment> ReceptionPayments { get; set; } = new List<ReceptionPayment>();
         public List<ReceptionAccountDocument> AccountDocuments { get; set; } = new List<ReceptionAccountDocument>();
         public ICollection<WarehouseTransaction> WareHouseTransactions { get; set; }

@@ -32,6 +32,7 @@ public partial class ServiceDetail : BaseCenterEntity
 
     public string? Description { get; set; }
 
+    public Enums.FollowRoleEnum FollowRole { get; set; }
     public double? ProfessionalKCoefficient { get; set; }
     public double? TechnicalKCoefficient { get; set; }
     public double? AnesthesiologistKCoefficient { get; set; }

@@ -181,7 +181,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
         if (request.StatusId != null)
         {
-            query = query.Where(x => x.StatusId == (int?)request.StatusId);
+            query = query.Where(x => x.StatusId == (LabTestStatus?)request.StatusId);
         }
 
         if (request.AnswerDate != null)

@@ -3,6 +3,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.Report;
+using VelraNo.Application.DTOs.Responses.Report;
 using VelraNo.Application.DTOs.Requests.DoctorSalary;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Helpers;

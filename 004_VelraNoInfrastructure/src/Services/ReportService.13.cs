@@ -99,7 +99,7 @@ public partial class ReportService : IReportService, IScopedDependency
             queryBanksPayments = request.DateFilterType switch
             {
                 ReceptionDateFilterType.ReceptionDate => queryBanksPayments.FilterByDateTime(request, s => s.Reception.ReceptionDate),
-                ReceptionDateFilterType.PaymentDate => queryBanksPayments.FilterByDateTime(request, s => s.PayDate),
+                ReceptionDateFilterType.PayDate => queryBanksPayments.FilterByDateTime(request, s => s.PayDate),
                 _ => queryBanksPayments.FilterByDateTime(request, s => s.PayDate)
             };
         }
@@ -192,7 +192,7 @@ public partial class ReportService : IReportService, IScopedDependency
             .GroupBy(x => 1)
             .Select(x => new
             {
-                newPatients = x.Count(p => p.CreateDateTime.Date == DateTime.Today.Date)
+                newPatients = x.Count(p => p.CreateDate.Date == DateTime.Today.Date)
             });
 
         // Grouping on a constant folds all rows into one group so the counts come back in a single

@@ -195,7 +195,7 @@ public partial class ReportService : IReportService, IScopedDependency
             receptions = receptions.Where(x => x.IsDelete == request.IsDelete.Value);
 
         // Grouping by secretary only orders the output; entries are still one per reception.
-        var receptionList = await receptions.GroupBy(x => x.SecretaryId).ToListAsync();
+        var receptionList = await receptions.GroupBy(x => x.CreatorId).ToListAsync();
 
         foreach (var rec in receptionList)
         {
@@ -207,8 +207,8 @@ public partial class ReportService : IReportService, IScopedDependency
                         Count = 1,
                         Date = workTime.ReceptionDate,
                         SecretaryId = rec.Key,
-                        SecretaryName = workTime.Secretary?.FullName,
-                        Time = workTime.ReceptionTime,
+                        SecretaryName = workTime.Creator?.GetFullName(),
+                        Time = workTime.ReceptionDate.TimeOfDay,
                     }
                 );
             }
@@ -237,7 +237,7 @@ public partial class ReportService : IReportService, IScopedDependency
             .Where(x =>
                 x.ClinicId == centerInfo.ClinicId
                 && x.OfficeId == centerInfo.OfficeId
-                && x.SecretaryId == secretaryId
+                && x.CreatorId == secretaryId
             )
             .Where(x => x.DoneServices.Any() || x.Consultations.Any())
             .FilterByDateTime(request, f => f.ReceptionDate, true)
@@ -255,11 +255,11 @@ public partial class ReportService : IReportService, IScopedDependency
                 {
                     Count = rec.DoneServices.Count + rec.Consultations?.Count ?? 0,
                     Date = rec.ReceptionDate,
-                    SecretaryId = rec.SecretaryId,
-                    Amount = rec.InvoicePrice,
-                    SecretaryName = rec.Secretary?.FullName,
-                    Time = rec.ReceptionTime,
-                    PatientName = rec.CenterPatient?.FullName ?? rec.PatientName,
+                    SecretaryId = rec.CreatorId,
+                    Amount = rec.PayAble,
+                    SecretaryName = rec.Creator?.GetFullName(),
+                    Time = rec.ReceptionDate.TimeOfDay,
+                    PatientName = rec.Patient?.GetFullName(),
                     Service = string.Join(
                         ", ",
                         rec.DoneServices.GroupBy(g => g.CenterServiceDetail.ServiceDetail.Title)

@@ -104,7 +104,7 @@ public partial class ReportService : IReportService, IScopedDependency
                     ProvidingDateTime = doneService.Reception?.ReceptionDate ?? doneService.CreateDate
                 });
                 centerShareAmount += shareAmountResult.CenterShareAmount;
-                userShareAmount += shareAmountResult.UserShareAmount;
+                userShareAmount += shareAmountResult.UserShareAmount ?? 0;
             }
 
             response.Services.Add(new GetAssistantFinancialServiceResponse

@@ -13,6 +13,7 @@ using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Responses.PagedList;
 using System.Linq.Expressions;
 
+using PaginationParams = VelraNo.Services.Responses.PagedList.PaginationParams;
 namespace VelraNo.Infrastructure.Services;
 
 public partial class ReportService : IReportService

@@ -19,8 +19,8 @@ public partial class ReportService : IReportService, IScopedDependency
     /// </summary>
     public IQueryable<Reception> GetReceptionReportsQuery(IQueryable<Reception> query, GetReceptionReportParams request)
     {
-        var centerInfo = CenterSettingHelper.GetCenterId();
-        var centerSetting = CenterSettingHelper.GetCenterSetting();
+        var centerInfo = _centerService.GetCenterId();
+        var centerSetting = _centerSettingService.GetCenterSetting();
         // For the consolidated accounting document, admissions whose entry type is not created
         // automatically under the center's accounting settings are left out.
         if (request.IsConsolidatedAccountDocument == true)
@@ -152,13 +152,13 @@ public partial class ReportService : IReportService, IScopedDependency
             switch (request.ReceptionFinancialState)
             {
                 // Fully paid means a zero balance on an admission that is not deleted.
-                case ReceptionFinancialState.Payed:
+                case ReceptionFinancialState.CompleteSettlement:
                     query = query.Where(x => x.Balance == 0 && x.IsDelete == false);
                     break;
-                case ReceptionFinancialState.PartialPayed:
+                case ReceptionFinancialState.IncompleteSettlement:
                     query = query.Where(x => x.Balance > 0 && x.Paid > 0);
                     break;
-                case ReceptionFinancialState.Deabt:
+                case ReceptionFinancialState.NotSettled:
                     query = query.Where(x => x.Balance > 0 && x.Paid == 0);
                     break;
             }

@@ -66,12 +66,12 @@ public partial class ReportService : IReportService, IScopedDependency
     {
         var result = new ReceptionReportPagedList(new List<ReceptionReportResponse>(), 0, request.CurrentPage, request.PageSize);
         var query = _context.Receptions
-            .Where(r => r.CreationDate >= request.From && r.CreationDate <= request.To && r.IsFinal)
+            .Where(r => r.CreateDate >= request.From && r.CreateDate <= request.To && r.IsFinal)
             .WhereIf(request.PatientId > 0, r => r.PatientId == request.PatientId)
             .WhereIf(request.DoctorId > 0, r => r.ReceptionDoctors.Select(q => q.DoctorId).Any(q => q == request.DoctorId))
             .WhereIf(request.InsuranceId > 0, r => r.InsuranceId == request.InsuranceId)
-            .WhereIf(request.SupplementaryInsuranceId > 0, r => r.DoneServices.Select(ds => ds.SupplementaryInsuranceId).Any(q => q == request.SupplementaryInsuranceId))
-            .WhereIf(!string.IsNullOrWhiteSpace(request.DoctorUserName), r => r.ReceptionDoctors.Select(q => q.DoctorUser.UserName).Any(q => q == request.DoctorUserName))
+            .WhereIf(request.SupplementaryInsuranceId > 0, r => r.DoneServices.Select(ds => ds.Reception.SupplementInsuranceId).Any(q => q == request.SupplementaryInsuranceId))
+            .WhereIf(!string.IsNullOrWhiteSpace(request.DoctorUserName), r => r.ReceptionDoctors.Select(q => q.Doctor.User.UserName).Any(q => q == request.DoctorUserName))
             .WhereIf(!string.IsNullOrWhiteSpace(request.DoctorType), r => r.ReceptionDoctors.Select(q => q.DoctorType).Any(q => q == request.DoctorType))
             .WhereIf(request.PaymentType == "0", r => r.IsPaid == false)
             .WhereIf(request.PaymentType == "1", r => r.IsPaid == true)
@@ -85,7 +85,7 @@ public partial class ReportService : IReportService, IScopedDependency
         // applied.
         var defaultPatientType = patientsTypes.FirstOrDefault(q => !q.StartsWith("حضوری")) ??
                          patientsTypes.FirstOrDefault() ?? "";
-        var patientTypes = await _context.PatientTypes.Where(q => !q.StartsWith("حضوری")).Select(q => new ReceptionReportResponse.PatientTypeDto{Id = q.Id, Title = q.Title}).ToListAsync();
+        var patientTypes = await _context.PatientTypes.Where(q => !q.Title.StartsWith("حضوری")).Select(q => new ReceptionReportResponse.PatientTypeDto{Id = q.Id, Title = q.Title}).ToListAsync();
         result.PatientTypes = patientTypes;
 
         var reportQuery = query.ProjectTo<ReceptionReportResponse>(_mapper.ConfigurationProvider);
@@ -122,25 +122,25 @@ public partial class ReportService : IReportService, IScopedDependency
         var receptionQueryResult = await query
             .Include(r => r.Patient)
             .Include(r => r.Invoices)
-            .Include(r => r.Center)
-            .Include(r => r.Payments)
+            .Include(r => r.Clinic)
+            .Include(r => r.ReceptionPayments)
             .Include(r => r.DoneServices)
             .ThenInclude(r => r.CenterServiceDetail)
             .ThenInclude(r => r.ServiceDetail)
             .Include(r => r.ReceptionDoctors)
             .ThenInclude(r => r.Doctor)
-            .ThenInclude(r => r.Person)
+            .ThenInclude(r => r.User)
             .Select(r => new
             {
                 r.Id,
                 r.Patient.PatientType,
                 r.InsuranceId,
-                PayableAmounts = r.DoneServices.Sum(q => q.PayableAmount) + r.ReceptionDoctors.Where(rd => rd.DoctorType != DoctorType.Referrer).Sum(q => q.Total),
-                Payments = r.Payments.Where(q => !q.IsDeleted).Select(p => new
+                PayableAmounts = r.DoneServices.Sum(q => q.PatientShare) + r.ReceptionDoctors.Where(rd => rd.DoctorType != DoctorType.Referrer).Sum(q => q.Total),
+                Payments = r.ReceptionPayments.Where(q => !q.IsDelete).Select(p => new
                 {
                     p.Amount,
                     p.BankId,
-                    p.BankAccount.BankName
+                    BankName = p.Bank.Name
                 })
             }).ToListAsync();
 
@@ -226,10 +226,10 @@ public partial class ReportService : IReportService, IScopedDependency
     public async Task<InsuranceReportsListResponseDto> GetInsuranceReports(GetReceptionReportParams request)
     {
         var query = _context.Receptions
-            .Where(r => r.CreationDate >= request.From && r.CreationDate <= request.To && r.IsFinal && r.InsuranceReceptionDoneServices.Any(q => !q.IsDeleted))
+            .Where(r => r.CreateDate >= request.From && r.CreateDate <= request.To && r.IsFinal && r.InsuranceReceptionDoneServices.Any(q => !q.IsDeleted))
             .WhereIf(request.PatientId > 0, r => r.PatientId == request.PatientId)
             .WhereIf(request.DoctorId > 0, r => r.ReceptionDoctors.Select(q => q.DoctorId).Any(q => q == request.DoctorId))
-            .WhereIf(!string.IsNullOrWhiteSpace(request.DoctorUserName), r => r.ReceptionDoctors.Select(q => q.DoctorUser.UserName).Any(q => q == request.DoctorUserName))
+            .WhereIf(!string.IsNullOrWhiteSpace(request.DoctorUserName), r => r.ReceptionDoctors.Select(q => q.Doctor.User.UserName).Any(q => q == request.DoctorUserName))
             .WhereIf(!string.IsNullOrWhiteSpace(request.DoctorType), r => r.ReceptionDoctors.Select(q => q.DoctorType).Any(q => q == request.DoctorType))
             .WhereIf(request.PaymentType == "0", r => r.IsPaid == false)
             .WhereIf(request.PaymentType == "1", r => r.IsPaid == true)
@@ -252,10 +252,10 @@ public partial class ReportService : IReportService, IScopedDependency
                 .Select(r => new InsuranceReportsListResponseDto.InsuranceReportResponseDto
                 {
                     Id = r.Id,
-                    ReceptionNo = r.ReceptionNo,
-                    CreationDate = r.CreationDate,
-                    PatientName = r.Patient.Person.FirstName + " " + r.Patient.Person.LastName,
-                    NationalNo = r.Patient.Person.NationalNo ?? r.Patient.Person.PassportNo,
+                    ReceptionNo = r.ReceptionNumber,
+                    CreationDate = r.CreateDate,
+                    PatientName = r.Patient.User.FirstName + " " + r.Patient.User.LastName,
+                    NationalNo = r.Patient.User.NationalCode ?? r.Patient.PassportNo,
                     InsuranceService = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.ServiceCount * (a.ServiceCost)),
                     InsuranceBaseRate = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.ServiceCount * (a.InsuranceTariff ?? 0)),
                     InsuranceContractRate = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.ServiceCount * ((a.ServiceCost * a.CenterServiceDetail.InsuranceRate / 100) ?? 0)),

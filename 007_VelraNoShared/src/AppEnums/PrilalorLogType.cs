@@ -143,5 +143,9 @@ public enum PrilalorLogType
     [Display(Name = "ثبت پذیرش ")]
     CreateReception = 49,
     [Display(Name = "ویرایش کلی برنامه زمانی پزشک ")]
-    UpdateDoctorTimeTableFullLog = 50
+    UpdateDoctorTimeTableFullLog = 50,
+    [Display(Name = "شروع کار")]
+    StartTime = 51,
+    [Display(Name = "پایان کار")]
+    EndTime = 52
 }

@@ -10,5 +10,8 @@ public enum ReceptionStatus
     [Display(Name = "اقدام نشده")] NotStarted = 1,
     [Display(Name = "درحال تکمیل")] InProcess = 2,
     [Display(Name = "تکمیل شده")] Completed = 3,
-    [Display(Name = "چاپ شده")] Printed = 4
+    [Display(Name = "چاپ شده")] Printed = 4,
+    [Display(Name = "ویزیت شده")] Active = 5,
+    [Display(Name = "در انتظار ویزیت")] Occupied = 6,
+    [Display(Name = "لغو شده")] Cancel = 7
 }

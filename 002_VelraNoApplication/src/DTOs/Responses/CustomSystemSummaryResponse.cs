@@ -2,9 +2,9 @@ namespace VelraNo.Application.DTOs.Responses;
 
 public class CustomSystemSummaryResponse
 {
-    public string TotalReceptions { get; set; }
+    public int TotalReceptions { get; set; }
     public int DoneServicesCount { get; set; }
-    public string TotalPatients { get; set; }
+    public TotalPatientResponse TotalPatients { get; set; }
     public string NewPatients { get; set; }
     public string UnRegisterPatients { get; set; }
     public string ReceiptCounts { get; set; }
@@ -12,6 +12,15 @@ public class CustomSystemSummaryResponse
     public string TotalServicesBasedOnType { get; set; }
     public long TotalServicesCost { get; set; }
     public long TotalUsedMaterialCost { get; set; }
-    public string TotalDoneServices { get; set; }
-    public string TotalElectronicPrescribe { get; set; }
+    public int TotalDoneServices { get; set; }
+    public int TotalElectronicPrescribe { get; set; }
+}
+
+/// <summary>
+/// Patients counted by gender.
+/// </summary>
+public class TotalPatientResponse
+{
+    public int Male { get; set; }
+    public int Female { get; set; }
 }

@@ -4,7 +4,17 @@ namespace VelraNo.Application.DTOs.Responses;
 
 public class SupplementaryInsuranceReportsListResponseDto
 {
-    public ICollection<GetMedicalTestPatientItemRequestDto> Items { get; set; }
+    public SupplementaryInsuranceReportsListResponseDto()
+    {
+    }
+
+    public SupplementaryInsuranceReportsListResponseDto(List<SupplementaryInsuranceReportsResponseDto> items)
+    {
+        Items = items;
+        TotalCount = items.Count;
+    }
+
+    public List<SupplementaryInsuranceReportsResponseDto> Items { get; set; }
     public int TotalCount { get; set; }
 
     public class SupplementaryInsuranceReportResponseDto
@@ -21,3 +31,8 @@ public class SupplementaryInsuranceReportsListResponseDto
         public long SupplementaryInsuranceVatAmount { get; set; }
     }
 }
+
+/// <summary>
+/// One supplementary insurance's sums over the receptions it covers.
+/// </summary>
+public record SupplementaryInsuranceReportsResponseDto(string Title, long? SupplementShare, long PatientShare, long ServicesCost, long UsedMaterialCost);

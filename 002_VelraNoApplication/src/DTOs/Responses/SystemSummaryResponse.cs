@@ -2,15 +2,23 @@ namespace VelraNo.Application.DTOs.Responses;
 
 public class SystemSummaryResponse
 {
-    public string ReceptionSummary { get; set; }
-    public string DoneServiceSummary { get; set; }
-    public string DoctorSummary { get; set; }
-    public string AppointmentSummary { get; set; }
-    public bool UsedMaterialSummary { get; set; }
-    public string PaymentSummary { get; set; }
-    public string InvoiceSummary { get; set; }
+    public Summary ReceptionSummary { get; set; }
+    public Summary DoneServiceSummary { get; set; }
+    public Summary DoctorSummary { get; set; }
+    public Summary AppointmentSummary { get; set; }
+    public Summary UsedMaterialSummary { get; set; }
+    public Summary PaymentSummary { get; set; }
+    public Summary InvoiceSummary { get; set; }
     public string TotalReceptions { get; set; }
     public string TotalDoneServices { get; set; }
     public string TotalPatients { get; set; }
     public string TotalElectronicPrescribe { get; set; }
+
+    public class Summary
+    {
+        public long Number { get; set; }
+        public long MinAmount { get; set; }
+        public long MaxAmount { get; set; }
+        public long Davigar { get; set; }
+    }
 }

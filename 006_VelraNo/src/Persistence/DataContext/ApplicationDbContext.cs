@@ -102,6 +102,11 @@ public partial class ApplicationDbContext : DbContext
     public DbSet<DoctorManualCommission> DoctorManualCommissions { get; set; }
     public virtual DbSet<ReasonForReference> ReasonForReferences { get; set; }
     public virtual DbSet<Reception> Receptions { get; set; }
+    public DbSet<ReagentDiagnosisType> ReagentDiagnosisTypes { get; set; }
+    public DbSet<ReceptionDoctor> ReceptionDoctors { get; set; }
+    public DbSet<ReceptionAssistant> ReceptionAssistants { get; set; }
+    public DbSet<Assistant> Assistants { get; set; }
+    public DbSet<PatientType> PatientTypes { get; set; }
     public virtual DbSet<ReceptionAssistantSelected> ReceptionAssistantSelecteds { get; set; }
     public virtual DbSet<RelatedImage> RelatedImages { get; set; }
     public virtual DbSet<RelatedImageGroup> RelatedImageGroups { get; set; }

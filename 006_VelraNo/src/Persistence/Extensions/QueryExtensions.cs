@@ -158,4 +158,56 @@ public static class QueryExtensions
         return query.FilterByDateTime(request.From, request.UpTo, request.FromTime, request.UpToTime, selector,
             request.DateTimeFilterType ?? DateTimeFilterType.DateTime);
     }
+
+    /// <summary>
+    /// The request's date range; with onlyDate the request's times are left out, so whole days
+    /// are taken.
+    /// </summary>
+    public static IQueryable<T> FilterByDateTime<T>(
+        this IQueryable<T> query,
+        IDateTimeFilter request, Expression<Func<T, DateTime>> selector, bool onlyDate)
+    {
+        return query.FilterByDateTime(request.From, request.UpTo, onlyDate ? null : request.FromTime,
+            onlyDate ? null : request.UpToTime, selector, request.DateTimeFilterType ?? DateTimeFilterType.DateTime);
+    }
+
+    /// <summary>
+    /// The receptions the secretary made; all of them when no secretary is given.
+    /// </summary>
+    public static IQueryable<Reception> FilterSecretary(this IQueryable<Reception> query, int? secretaryId)
+    {
+        return secretaryId is null ? query : query.Where(x => x.CreatorId == secretaryId);
+    }
+
+    /// <summary>
+    /// The parts of the receptions the secretary made; all of them when no secretary is given.
+    /// </summary>
+    public static IQueryable<T> FilterSecretary<T>(this IQueryable<T> query, int? secretaryId) where T : IReceptionPart
+    {
+        return secretaryId is null ? query : query.Where(x => x.Reception.CreatorId == secretaryId);
+    }
+
+    /// <summary>
+    /// The receptions of the doctor; all of them when no doctor is given.
+    /// </summary>
+    public static IQueryable<Reception> FilterDoctors(this IQueryable<Reception> query, int? doctorId)
+    {
+        return doctorId is null ? query : query.Where(x => x.DoctorId == doctorId);
+    }
+
+    /// <summary>
+    /// The done services' user rows of the center.
+    /// </summary>
+    public static IQueryable<DoneServiceUsers> FilterCenter(this IQueryable<DoneServiceUsers> source, BaseCenterDto centerDto)
+    {
+        return source.Where(x => x.ClinicId == centerDto.ClinicId && x.OfficeId == centerDto.OfficeId);
+    }
+
+    /// <summary>
+    /// The patients registered in the center.
+    /// </summary>
+    public static IQueryable<Patient> FilterCenter(this IQueryable<Patient> source, BaseCenterDto centerDto)
+    {
+        return source.Where(x => x.ClinicId == centerDto.ClinicId && x.OfficeId == centerDto.OfficeId);
+    }
 }

@@ -7,6 +7,6 @@ public class GetAssistantSalarySummaryRequest
     public int[] AssistantIds { get; set; }
     public DateTime From { get; set; }
     public DateTime To { get; set; }
-    public string Y { get; set; }
-    public string M { get; set; }
+    public int Y { get; set; }
+    public int M { get; set; }
 }

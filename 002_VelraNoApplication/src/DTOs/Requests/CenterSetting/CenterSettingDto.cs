@@ -15,6 +15,8 @@ public class CenterSettingDto
     public ParaClinicReportSettingDto ParaClinicReport { get; set; }
     public LabSetting Lab { get; set; }
     public bool ReceptionNeedApproval { get; set; }
+    public bool PaymentToColleaguesCalculationsIsActive { get; set; }
+    public bool AssistantPerformanceReportIsActive { get; set; }
     public bool SendSmsAfterReception { get; set; }
     public int DisableOperationBeforeEndOperationInMinute { get; set; }
     public bool? SendSurveySms { get; set; }

@@ -1,10 +1,16 @@
+using VelraNo.Shared.AppEnums;
 namespace VelraNo.Application.DTOs.Requests.Report;
 
-public class GetBankReportParams
+public class GetBankReportParams : VelraNo.Application.Contracts.IDateTimeFilter
 {
-    public bool IsDelete { get; set; }
+    public DateTimeFilterType? DateTimeFilterType { get; set; }
+    public TimeSpan? UpToTime { get; set; }
+    public TimeSpan? FromTime { get; set; }
+    public DateTime? UpTo { get; set; }
+    public DateTime? From { get; set; }
+    public bool? IsDelete { get; set; }
     public int[] BankIds { get; set; }
-    public string DateFilterType { get; set; }
+    public ReceptionDateFilterType? DateFilterType { get; set; }
     public int[] DoctorIds { get; set; }
     public int[] AssistantIds { get; set; }
     public List<int> CreatorIds { get; set; }

@@ -1,18 +1,17 @@
-using VelraNo.Application.DTOs.Responses.InsuranceContract;
-
 namespace VelraNo.Application.DTOs.Requests.Report;
 
+/// <summary>
+/// Today's figures of the center for the admin's dashboard.
+/// </summary>
 public class GetDashboardAdminStatsDto
 {
-    public ICollection<global::VelraNo.Domain.Entities.Reception> Receptions { get; set; }
-    public string VisitedReceptions { get; set; }
-    public string NotVisitedReceptions { get; set; }
-    public bool CancelledReceptions { get; set; }
-    public ICollection<InsuranceContractServiceResponse>? Services { get; set; }
-    public string NotPaidSalary { get; set; }
-    public string PaidSalary { get; set; }
-    public string NewPatients { get; set; }
-    public string NotResultServices { get; set; }
-    public string SmsCredit { get; set; }
-    public string? User { get; set; }
+    public int Receptions { get; set; }
+    public int VisitedReceptions { get; set; }
+    public int NotVisitedReceptions { get; set; }
+    public int CancelledReceptions { get; set; }
+    public int Services { get; set; }
+    public long NotPaidSalary { get; set; }
+    public long PaidSalary { get; set; }
+    public int NewPatients { get; set; }
+    public int NotResultServices { get; set; }
 }

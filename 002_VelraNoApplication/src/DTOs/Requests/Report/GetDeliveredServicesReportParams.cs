@@ -1,12 +1,18 @@
+using VelraNo.Shared.AppEnums;
 namespace VelraNo.Application.DTOs.Requests.Report;
 
-public class GetDeliveredServicesReportParams
+public class GetDeliveredServicesReportParams : VelraNo.Application.Contracts.IDateTimeFilter
 {
+    public DateTimeFilterType? DateTimeFilterType { get; set; }
+    public TimeSpan? UpToTime { get; set; }
+    public TimeSpan? FromTime { get; set; }
+    public DateTime? UpTo { get; set; }
+    public DateTime? From { get; set; }
     public DateTime StartDate { get; set; }
     public DateTime EndDate { get; set; }
     public int CenterId { get; set; }
-    public int SecretaryId { get; set; }
-    public int DoctorId { get; set; }
+    public int? SecretaryId { get; set; }
+    public int? DoctorId { get; set; }
     public int[] DoctorIds { get; set; }
     public int InsuranceId { get; set; }
     public bool IsDelete { get; set; }

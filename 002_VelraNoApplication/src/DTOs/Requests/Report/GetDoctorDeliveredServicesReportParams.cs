@@ -1,6 +1,12 @@
+using VelraNo.Shared.AppEnums;
 namespace VelraNo.Application.DTOs.Requests.Report;
 
-public class GetDoctorDeliveredServicesReportParams
+public class GetDoctorDeliveredServicesReportParams : VelraNo.Application.Contracts.IDateTimeFilter
 {
+    public DateTimeFilterType? DateTimeFilterType { get; set; }
+    public TimeSpan? UpToTime { get; set; }
+    public TimeSpan? FromTime { get; set; }
+    public DateTime? UpTo { get; set; }
+    public DateTime? From { get; set; }
     public int UserId { get; set; }
 }

@@ -4,7 +4,7 @@ public class GetDoctorMonthlyWorkReportResponse
 {
     public string MonthName { get; set; }
     public string DoctorFullName { get; set; }
-    public string List { get; set; }
+    public List<ListDto> List { get; set; }
     public int YearMonth { get; set; }
     public int Year { get; set; }
     public int Month { get; set; }
@@ -14,12 +14,12 @@ public class GetDoctorMonthlyWorkReportResponse
 
     public class ListDto
     {
-        public DateTime Date { get; set; }
-        public int WeekDay { get; set; }
+        public string Date { get; set; }
+        public string WeekDay { get; set; }
         public int VisitCount { get; set; }
         public long VisitPrice { get; set; }
-        public DateTime InTime { get; set; }
-        public DateTime OutTime { get; set; }
+        public TimeSpan? InTime { get; set; }
+        public TimeSpan? OutTime { get; set; }
         public DateTime ReceptionDate { get; set; }
         public int TotalWorkedHour { get; set; }
         public long ServiceCost { get; set; }

@@ -2,7 +2,7 @@ namespace VelraNo.Application.DTOs.Requests.Report;
 
 public class GetMonthlySystemSummaryParams
 {
-    public int DoctorId { get; set; }
-    public DateTime StartDate { get; set; }
-    public DateTime EndDate { get; set; }
+    public int? DoctorId { get; set; }
+    public DateTime? StartDate { get; set; }
+    public DateTime? EndDate { get; set; }
 }

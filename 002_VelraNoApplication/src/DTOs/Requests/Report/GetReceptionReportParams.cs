@@ -1,34 +1,36 @@
+using VelraNo.Shared.AppEnums;
 using VelraNo.Application.DTOs.Requests.Gallery;
 
 namespace VelraNo.Application.DTOs.Requests.Report;
 
-public class GetReceptionReportParams
+public class GetReceptionReportParams : VelraNo.Application.Contracts.IDateTimeFilter
 {
-    public DateTime From { get; set; }
-    public DateTime UpTo { get; set; }
+    public DateTimeFilterType? DateTimeFilterType { get; set; }
+    public DateTime? From { get; set; }
+    public DateTime? UpTo { get; set; }
     public TimeSpan? FromTime { get; set; }
     public TimeSpan? UpToTime { get; set; }
-    public bool IsDelete { get; set; }
+    public bool? IsDelete { get; set; }
     public int[] DoctorIds { get; set; }
     public int[] AssistantIds { get; set; }
     public bool? IsConsolidatedAccountDocument { get; set; }
-    public OrderBy? OrderBy { get; set; }
-    public int CustomId { get; set; }
+    public OrderListType? OrderBy { get; set; }
+    public int? CustomId { get; set; }
     public int? PatientCustomId { get; set; }
     public string? PatientName { get; set; }
-    public bool HasRentalDevice { get; set; }
-    public string ServiceId { get; set; }
+    public bool? HasRentalDevice { get; set; }
+    public int? ServiceId { get; set; }
     public int? InsuranceContractId { get; set; }
-    public List<int> InsuranceContractIds { get; set; }
-    public string HaveElectronicPrescribe { get; set; }
-    public bool IsVisited { get; set; }
+    public int[] InsuranceContractIds { get; set; }
+    public bool? HaveElectronicPrescribe { get; set; }
+    public bool? IsVisited { get; set; }
     public string SamadCode { get; set; }
-    public int PatientId { get; set; }
+    public int? PatientId { get; set; }
     public List<int> CenterServiceDetailIds { get; set; }
     public List<int> ServiceDetailIds { get; set; }
-    public string ReceptionFinancialState { get; set; }
-    public string HaveAccountDocument { get; set; }
-    public bool NeedApproval { get; set; }
+    public ReceptionFinancialState? ReceptionFinancialState { get; set; }
+    public bool? HaveAccountDocument { get; set; }
+    public bool? NeedApproval { get; set; }
     public int? GroupId { get; set; }
     public List<int> DepartmentIds { get; set; }
     public List<int> RoomIds { get; set; }
@@ -57,7 +59,7 @@ public class GetReceptionReportParams
     public string PaymentType { get; set; }
     public bool UseExcelPaginate { get; set; }
     public string SortBy { get; set; }
-    public int LastId { get; set; }
+    public int? LastId { get; set; }
     public int CompanyId { get; set; }
     public List<int> HaveFilledResumeIds { get; set; }
     public int PageNumber { get; set; }

@@ -1,11 +1,17 @@
+using VelraNo.Shared.AppEnums;
 namespace VelraNo.Application.DTOs.Requests.Report;
 
-public class GetSaleFactorReportParameters
+public class GetSaleFactorReportParameters : VelraNo.Application.Contracts.IDateTimeFilter
 {
+    public DateTimeFilterType? DateTimeFilterType { get; set; }
+    public TimeSpan? UpToTime { get; set; }
+    public TimeSpan? FromTime { get; set; }
+    public DateTime? UpTo { get; set; }
+    public DateTime? From { get; set; }
     public int CenterId { get; set; }
     public DateTime StartDate { get; set; }
     public DateTime EndDate { get; set; }
-    public int MaterialId { get; set; }
+    public int? MaterialId { get; set; }
     public List<int> InsuranceIds { get; set; }
     public int PageNumber { get; set; }
     public int PageSize { get; set; }

@@ -1,10 +1,14 @@
+using VelraNo.Shared.AppEnums;
 namespace VelraNo.Application.DTOs.Requests.Report;
 
-public class GetSecretaryWorkTimeParams
+public class GetSecretaryWorkTimeParams : VelraNo.Application.Contracts.IDateTimeFilter
 {
-    public DateTime From { get; set; }
-    public DateTime UpTo { get; set; }
-    public bool IsDelete { get; set; }
+    public DateTimeFilterType? DateTimeFilterType { get; set; }
+    public TimeSpan? UpToTime { get; set; }
+    public TimeSpan? FromTime { get; set; }
+    public DateTime? From { get; set; }
+    public DateTime? UpTo { get; set; }
+    public bool? IsDelete { get; set; }
     public int CenterId { get; set; }
     public int SecretaryId { get; set; }
     public DateTime To { get; set; }

@@ -19,6 +19,31 @@ namespace VelraNo.Application.DTOs.Responses.AssistantSalary
         /// </summary>
         public long TotalCenterShareAmount => Days.Sum(x => x.TotalCenterShareAmount);
         public List<AssistantSalaryResponsePerDay> Days { get; set; } = [];
+        public List<ListDetail> List { get; set; } = [];
+        public decimal TotalSalary { get; set; }
+
+        /// <summary>
+        /// One assistant's fixed salary, or one day of an assistant's service shares.
+        /// </summary>
+        public class ListDetail
+        {
+            public string Id { get; set; }
+            public int AssistantId { get; set; }
+            public string Name { get; set; }
+            public int D { get; set; }
+            public long? LastMonthSalary { get; set; }
+            public decimal? FixSalaryAmount { get; set; }
+            public decimal? ServiceAmount { get; set; }
+            public decimal? InsuranceAmount { get; set; }
+            public decimal? CashAmount { get; set; }
+            public decimal? UnhandledCashAmount { get; set; }
+            public decimal? UnhandledInsuranceAmount { get; set; }
+            public string CalculationNote { get; set; }
+            public int DailyShiftCounter { get; set; }
+            public int NightShiftCounter { get; set; }
+            public int WorkDayCounter { get; set; }
+            public decimal WorkHourCounter { get; set; }
+        }
     }
     public class AssistantSalaryResponsePerDay
     {

@@ -2,5 +2,5 @@ namespace VelraNo.Application.DTOs.Responses.Report;
 
 public class AssisatntReceptionSummaryReportResponse
 {
-    public byte[] Data { get; set; }
+    public List<AssistantReceptionSummaryReportDetailsResponse> Data { get; set; }
 }

@@ -2,5 +2,5 @@ namespace VelraNo.Application.DTOs.Responses.Report;
 
 public class AssistantDeliveredServicesReportResponse
 {
-    public byte[] Data { get; set; }
+    public List<AssistantDeliveredServicesReportDetails> Data { get; set; }
 }

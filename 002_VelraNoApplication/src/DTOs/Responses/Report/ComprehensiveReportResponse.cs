@@ -1,56 +1,24 @@
 namespace VelraNo.Application.DTOs.Responses.Report;
 
+/// <summary>
+/// The center's comprehensive report for one period: reception totals and one list per view
+/// (departments, banks, services, service groups, materials, insurances, staff, devices).
+/// </summary>
 public class ComprehensiveReportResponse
 {
-    public string ReceptionReport { get; set; }
-    public string DepartmentReport { get; set; }
-    public string BanksReport { get; set; }
-    public string DoneServicesReport { get; set; }
-    public string DoneServicesByGroupReport { get; set; }
-    public string SaleMaterialsReport { get; set; }
-    public string InsuranceReport { get; set; }
-    public string SupplementInsuranceReport { get; set; }
-    public string DoctorsReport { get; set; }
-    public string AssistantsReport { get; set; }
-    public string SecretariesReport { get; set; }
-    public string DeviceReport { get; set; }
-    public string DoneServicesReportByDoctorAssistant { get; set; }
-
-    public class AssistantsReportModel
-    {
-    }
-
-    public class BankReportModel
-    {
-    }
-
-    public class DepartmentReportModel
-    {
-    }
-
-    public class DeviceReportModel
-    {
-    }
-
-    public class DoctorsReportModel
-    {
-    }
-
-    public class DoneServiceByDoctorAssistantReportModel
-    {
-    }
-
-    public class DoneServiceGroupsModel
-    {
-    }
-
-    public class DoneServiceReportModel
-    {
-    }
-
-    public class InsuranceReportModel
-    {
-    }
+    public ReceptionReportModel ReceptionReport { get; set; } = new();
+    public DepartmentReportModel DepartmentReport { get; set; } = new();
+    public BankReportModel BanksReport { get; set; } = new();
+    public DoneServiceReportModel DoneServicesReport { get; set; } = new();
+    public DoneServiceGroupsModel DoneServicesByGroupReport { get; set; } = new();
+    public SaleMaterialsReportModel SaleMaterialsReport { get; set; } = new();
+    public InsuranceReportModel InsuranceReport { get; set; } = new();
+    public SupplementInsuranceReportModel SupplementInsuranceReport { get; set; } = new();
+    public DoctorsReportModel DoctorsReport { get; set; } = new();
+    public AssistantsReportModel AssistantsReport { get; set; } = new();
+    public SecretariesReportModel SecretariesReport { get; set; } = new();
+    public DeviceReportModel DeviceReport { get; set; } = new();
+    public DoneServiceByDoctorAssistantReportModel DoneServicesReportByDoctorAssistant { get; set; } = new();
 
     public class ReceptionReportModel
     {
@@ -62,15 +30,152 @@ public class ComprehensiveReportResponse
         public long SupplementInsuranceShareAmount { get; set; }
     }
 
-    public class SaleMaterialsReportModel
+    public class DepartmentReportModel
     {
+        public List<Detail> List { get; set; } = new();
+        public class Detail
+        {
+            public string Name { get; set; }
+            public int ReceptionCount { get; set; }
+            public int DoneServicesCount { get; set; }
+            public long ServiceCost { get; set; }
+            public long PatientShareAmount { get; set; }
+            public long InsuranceShareAmount { get; set; }
+            public long CenterDiscount { get; set; }
+            public long DiscountAmountForInsurance { get; set; }
+            public long DiscountAmountForSupplementInsurance { get; set; }
+            public long InsuranceContractDiscount { get; set; }
+            public long ServiceDiscount { get; set; }
+            public long SupplementInsuranceShareAmount { get; set; }
+            public long DoctorDiscount { get; set; }
+        }
     }
 
-    public class SecretariesReportModel
+    public class BankReportModel
     {
+        public List<Detail> List { get; set; } = new();
+        public class Detail
+        {
+            public string Name { get; set; }
+            public long Amount { get; set; }
+        }
+    }
+
+    public class DoneServiceReportModel
+    {
+        public List<Detail> List { get; set; } = new();
+        public class Detail
+        {
+            public string Name { get; set; }
+            public int Count { get; set; }
+            public long Cost { get; set; }
+            public long PatientShareAmount { get; set; }
+            public long InsuranceShareAmount { get; set; }
+        }
+    }
+
+    public class DoneServiceGroupsModel
+    {
+        public List<Detail> List { get; set; } = new();
+        public class Detail
+        {
+            public string Name { get; set; }
+            public int Count { get; set; }
+            public long Cost { get; set; }
+            public long PatientShareAmount { get; set; }
+            public long InsuranceShareAmount { get; set; }
+        }
+    }
+
+    public class SaleMaterialsReportModel
+    {
+        public List<Detail> List { get; set; } = new();
+        public class Detail
+        {
+            public string Name { get; set; }
+            public decimal Count { get; set; }
+            public long Cost { get; set; }
+            public long PatientShareAmount { get; set; }
+            public long InsuranceShareAmount { get; set; }
+            public string Description { get; set; }
+        }
+    }
+
+    public class InsuranceReportModel
+    {
+        public List<Detail> List { get; set; } = new();
+        public class Detail
+        {
+            public string Name { get; set; }
+            public int ReceptionCount { get; set; }
+            public int DoneServiceCount { get; set; }
+            public long InsuranceShareAmount { get; set; }
+        }
     }
 
     public class SupplementInsuranceReportModel
     {
+        public List<Detail> List { get; set; } = new();
+        public class Detail
+        {
+            public string Name { get; set; }
+            public int ReceptionCount { get; set; }
+            public int DoneServiceCount { get; set; }
+            public long SupplementInsuranceShareAmount { get; set; }
+        }
+    }
+
+    public class DoctorsReportModel
+    {
+        public List<Detail> List { get; set; } = new();
+        public class Detail
+        {
+            public string FullName { get; set; }
+            public int Count { get; set; }
+            public long ServiceCost { get; set; }
+        }
+    }
+
+    public class AssistantsReportModel
+    {
+        public List<Detail> List { get; set; } = new();
+        public class Detail
+        {
+            public string FullName { get; set; }
+            public int Count { get; set; }
+            public long ServiceCost { get; set; }
+        }
+    }
+
+    public class SecretariesReportModel
+    {
+        public List<Detail> List { get; set; } = new();
+        public class Detail
+        {
+            public string FullName { get; set; }
+            public int Count { get; set; }
+            public long ServiceCost { get; set; }
+        }
+    }
+
+    public class DeviceReportModel
+    {
+        public List<Detail> List { get; set; } = new();
+        public class Detail
+        {
+            public string Name { get; set; }
+            public int Count { get; set; }
+        }
+    }
+
+    public class DoneServiceByDoctorAssistantReportModel
+    {
+        public List<Detail> List { get; set; } = new();
+        public class Detail
+        {
+            public string DoctorFullName { get; set; }
+            public int Count { get; set; }
+            public long Cost { get; set; }
+        }
     }
 }

@@ -1,18 +1,21 @@
-using VelraNo.Application.DTOs.Requests.DoctorMedicalTestPatients;
-using VelraNo.Application.DTOs.Requests.Report;
+using VelraNo.Services.Responses.PagedList;
 
 namespace VelraNo.Application.DTOs.Responses.Report;
 
-public class DoneServicesReportResponsePagedList
+/// <summary>
+/// A page of the done-services report with the per-reception sums of the whole filtered set.
+/// </summary>
+public class DoneServicesReportResponsePagedList : PagedList<DoneServicesReportResponse>
 {
-    public int CurrentPage { get; set; }
-    public int PageSize { get; set; }
-    public decimal TotalCount { get; set; }
-    public ICollection<GetMedicalTestPatientItemRequestDto> Items { get; set; }
-    public long Sum { get; set; }
+    public DoneServicesReportResponsePagedList(IEnumerable<DoneServicesReportResponse> items, int totalCount, int currentPage, int pageSize)
+        : base(items, currentPage, pageSize, totalCount)
+    {
+    }
+
+    public int CurrentPage { get => Pagination.PageNumber; set => Pagination.PageNumber = value; }
+    public int PageSize { get => Pagination.PageSize ?? 0; set => Pagination.PageSize = value; }
+    public int TotalCount { get => Pagination.TotalCount; set => Pagination.TotalCount = value; }
+    public List<DoneServicesReportResponse> Items { get => List; set => List = value; }
+    public List<DoneServicesReportResponse.QueryResult> Sum { get; set; }
     public int Count { get; set; }
-    public string ServicesSummary { get; set; }
-    public string List { get; set; }
-    public PaginationParams Pagination { get; set; }
-    public TotalUsedMaterialCount Totals { get; set; }
 }

@@ -10,6 +10,7 @@ public class GetAssistantMonthlyWorkReportResponse
     public string PersianDateString { get; set; }
     public string AssistantName { get; set; }
     public byte[] Data { get; set; }
+    public List<ListDto> List { get; set; }
 
     public class ListDto
     {

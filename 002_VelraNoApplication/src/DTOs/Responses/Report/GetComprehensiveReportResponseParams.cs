@@ -1,9 +1,11 @@
+using VelraNo.Shared.AppEnums;
 namespace VelraNo.Application.DTOs.Responses.Report;
 
-public class GetComprehensiveReportResponseParams
+public class GetComprehensiveReportResponseParams : VelraNo.Application.Contracts.IDateTimeFilter
 {
-    public DateTime From { get; set; }
-    public DateTime UpTo { get; set; }
+    public DateTimeFilterType? DateTimeFilterType { get; set; }
+    public DateTime? From { get; set; }
+    public DateTime? UpTo { get; set; }
     public TimeSpan? FromTime { get; set; }
     public TimeSpan? UpToTime { get; set; }
     public int[] DoctorIds { get; set; }

@@ -2,7 +2,7 @@ namespace VelraNo.Application.DTOs.Responses.Report;
 
 public class GetDoneServiceGroupReportResponse
 {
-    public string List { get; set; }
+    public List<ListDto> List { get; set; }
 
     public class ListDto
     {

@@ -2,7 +2,7 @@ namespace VelraNo.Application.DTOs.Responses.Report;
 
 public class GetFinancialReportByDepartmentsResponse
 {
-    public string List { get; set; }
+    public List<ListDetail> List { get; set; }
 
     public class ListDetail
     {
@@ -10,6 +10,6 @@ public class GetFinancialReportByDepartmentsResponse
         public long Discount { get; set; }
         public long SupplementInsuranceAmount { get; set; }
         public long InsuranceAmount { get; set; }
-        public string Received { get; set; }
+        public long Received { get; set; }
     }
 }

@@ -19,7 +19,7 @@ public class GetSecretaryWorkTimeResponse
     public VelraNo.Application.DTOs.Responses.Doctor.WorkTimeSettingDto WorkTimeSetting { get; set; }
     public int StandardWorkDays { get; set; }
     public decimal StandardWorkHours { get; set; }
-    public string SecretaryWork { get; set; }
+    public List<GetSecretaryWorkTimeInfoResponse> SecretaryWork { get; set; } = new();
     public string CenterCode { get; set; }
     public string CenterTitle { get; set; }
     public int SecretaryId { get; set; }
@@ -49,4 +49,16 @@ public class GetSecretaryWorkTimeResponse
         public decimal HolidayHour { get; set; }
         public decimal NightAmountPerHour { get; set; }
     }
+}
+
+/// <summary>
+/// One reception a secretary made: when, and by whom.
+/// </summary>
+public class GetSecretaryWorkTimeInfoResponse
+{
+    public int Count { get; set; }
+    public DateTime Date { get; set; }
+    public TimeSpan Time { get; set; }
+    public int SecretaryId { get; set; }
+    public string SecretaryName { get; set; }
 }

@@ -4,25 +4,25 @@ namespace VelraNo.Application.DTOs.Responses.Report;
 
 public class InsuranceReportsListResponseDto
 {
-    public ICollection<GetMedicalTestPatientItemRequestDto> Items { get; set; }
+    public List<InsuranceReportResponseDto> Items { get; set; }
     public int TotalCount { get; set; }
 
     public class InsuranceReportResponseDto
     {
         public int Id { get; set; }
-        public string ReceptionNo { get; set; }
-        public string? CreationDate { get; set; }
+        public int ReceptionNo { get; set; }
+        public DateTime CreationDate { get; set; }
         public string? PatientName { get; set; }
         public string NationalNo { get; set; }
-        public string InsuranceService { get; set; }
-        public string InsuranceBaseRate { get; set; }
-        public string InsuranceContractRate { get; set; }
-        public long CenterDiscount { get; set; }
+        public long InsuranceService { get; set; }
+        public long InsuranceBaseRate { get; set; }
+        public decimal InsuranceContractRate { get; set; }
+        public decimal CenterDiscount { get; set; }
         public long VatAmount { get; set; }
         public long InsuranceShare { get; set; }
         public long PatientShare { get; set; }
-        public string SupplementaryInsuranceBaseRate { get; set; }
-        public string SupplementaryInsuranceContractRate { get; set; }
+        public long SupplementaryInsuranceBaseRate { get; set; }
+        public decimal SupplementaryInsuranceContractRate { get; set; }
         public long SupplementaryInsuranceShare { get; set; }
         public long SupplementaryInsuranceVatAmount { get; set; }
     }

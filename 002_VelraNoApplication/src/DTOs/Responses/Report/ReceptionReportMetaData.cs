@@ -4,10 +4,10 @@ namespace VelraNo.Application.DTOs.Responses.Report;
 
 public class ReceptionReportMetaData
 {
-    public ICollection<DoctorFeePaymentDto> Payments { get; set; }
-    public string TotalPayments { get; set; }
+    public List<ReceptionPaymentsForReportResponse> Payments { get; set; }
+    public long TotalPayments { get; set; }
     public long TotalAmount { get; set; }
-    public string PatientTypes { get; set; }
+    public List<PatientTypeCount> PatientTypes { get; set; }
     public int TotalPatient { get; set; }
     public string TotalAdditionalPatient { get; set; }
     public string TotalPureAdditionalPatient { get; set; }
@@ -39,4 +39,12 @@ public class ReceptionReportMetaData
     public string ParamDescriptionTitles { get; set; }
     public bool ElectronicPrescribe { get; set; }
     public string Summary { get; set; }
+
+    public class PatientTypeCount
+    {
+        public string TotalTitle { get; set; }
+        public int Total { get; set; }
+        public string CashTitle { get; set; }
+        public int Cash { get; set; }
+    }
 }

@@ -26,6 +26,22 @@ public class ReceptionReportResponse
 /// </summary>
 public class ReceptionReportPagedList : Services.Responses.PagedList.PagedList<ReceptionReportResponse>
 {
+    public ReceptionReportPagedList()
+    {
+    }
+
+    public ReceptionReportPagedList(IEnumerable<ReceptionReportResponse> items, int totalCount, int currentPage, int pageSize)
+        : base(items, currentPage, pageSize, totalCount)
+    {
+    }
+
+    public int CurrentPage { get => Pagination.PageNumber; set => Pagination.PageNumber = value; }
+    public int PageSize { get => Pagination.PageSize ?? 0; set => Pagination.PageSize = value; }
+    public int TotalCount { get => Pagination.TotalCount; set => Pagination.TotalCount = value; }
+    public List<ReceptionReportResponse> Items { get => List; set => List = value; }
+    public ReceptionReportMetaData MetaData { get; set; }
+    public string DefaultPatientType { get; set; }
+    public List<ReceptionReportResponse.PatientTypeDto> PatientTypes { get; set; }
     public string CenterNationalCode { get; set; }
     public ReceptionReportMetaData Totals { get; set; }
 }

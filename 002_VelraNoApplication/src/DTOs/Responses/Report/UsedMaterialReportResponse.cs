@@ -40,6 +40,19 @@ public class TotalUsedMaterialCount
 
 public class UsedMaterialReportResponsePagedList : Services.Responses.PagedList.PagedList<UsedMaterialReportResponse>
 {
+    public UsedMaterialReportResponsePagedList()
+    {
+    }
+
+    public UsedMaterialReportResponsePagedList(IEnumerable<UsedMaterialReportResponse> items, int totalCount, int currentPage, int pageSize)
+        : base(items, currentPage, pageSize, totalCount)
+    {
+    }
+
+    public int CurrentPage { get => Pagination.PageNumber; set => Pagination.PageNumber = value; }
+    public int PageSize { get => Pagination.PageSize ?? 0; set => Pagination.PageSize = value; }
+    public int TotalCount { get => Pagination.TotalCount; set => Pagination.TotalCount = value; }
+    public List<UsedMaterialReportResponse> Items { get => List; set => List = value; }
     public TotalUsedMaterialCount Totals { get; set; }
     public List<UsedMaterialSummaryResponse> MaterialSummary { get; set; }
 }

@@ -24,6 +24,8 @@ public class BaseCenterDto : IValidatableObject
 
     public int? OfficeId { get; set; }
 
+    public string Name { get; set; }
+
     public int? DepartmentId { get; set; }
     
     public bool? IsDelete { get; set; }

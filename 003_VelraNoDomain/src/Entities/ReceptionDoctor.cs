@@ -1,0 +1,38 @@
+using VelraNo.Domain.Common;
+
+namespace VelraNo.Domain.Entities;
+
+/// <summary>
+/// A reception a part belongs to, so the reports can filter the part by the reception's secretary.
+/// </summary>
+public interface IReceptionPart
+{
+    Reception Reception { get; }
+}
+
+/// <summary>
+/// A doctor who took part in a reception.
+/// </summary>
+public class ReceptionDoctor : BaseCenterEntity, IReceptionPart
+{
+    public int ReceptionId { get; set; }
+    public Reception Reception { get; set; }
+    public int DoctorId { get; set; }
+    public Doctor Doctor { get; set; }
+    /// <summary>
+    /// The doctor's part in the reception; DoctorType.Referrer for the referring doctor.
+    /// </summary>
+    public string DoctorType { get; set; }
+    public long Total { get; set; }
+}
+
+/// <summary>
+/// An assistant who took part in a reception.
+/// </summary>
+public class ReceptionAssistant : BaseCenterEntity, IReceptionPart
+{
+    public int ReceptionId { get; set; }
+    public Reception Reception { get; set; }
+    public int AssistantId { get; set; }
+    public User Assistant { get; set; }
+}
