@@ -42,6 +42,25 @@ public class ServiceDeviceShiftRange : BaseEntity
     public List<ServiceDeviceShiftRangeDevice> Devices { get; set; } = new();
     public List<DoctorReserveTime> DeviceReserveTimes { get; set; } = new();
     public ServiceDeviceShift ServiceDeviceShift { get; set; }
+
+    /// <summary>
+    /// Each loaded device of the range with its visit times on the range's day: one every
+    /// DeliveryDurationInMinutes of the device from StartTime while the visit ends by EndTime, or
+    /// the whole range as one visit when the device or its duration is not loaded.
+    /// </summary>
+    public List<(int Id, List<(DateTime StartDate, DateTime EndDate)> ShiftTimes)> GetDevices()
+    {
+        return Devices.Select(device =>
+        {
+            var step = device.ServiceDevice?.DeliveryDurationInMinutes > 0
+                ? TimeSpan.FromMinutes(device.ServiceDevice.DeliveryDurationInMinutes)
+                : EndTime - StartTime;
+            var times = new List<(DateTime StartDate, DateTime EndDate)>();
+            for (var start = StartTime; step > TimeSpan.Zero && start + step <= EndTime; start += step)
+                times.Add((Date.Date + start, Date.Date + start + step));
+            return (device.ServiceDeviceId, times);
+        }).ToList();
+    }
 }
 
 /// <summary>

@@ -134,7 +134,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
         if (isAllDayReserved)
         {
             var reserveTimes = await _context.DoctorReserveTimes
-                .Where(x => x.Date.Date == request.Date.Date && x.IsDeleted == false && x.ServiceDeviceId == request.ServiceDeviceId && (!request.ServiceDeviceShiftRangeId.HasValue || x.ServiceDeviceShiftRangeId == request.ServiceDeviceShiftRangeId))
+                .Where(x => x.Date.Date == request.Date.Date && x.IsDelete == false && x.ServiceDeviceId == request.ServiceDeviceId && (!request.ServiceDeviceShiftRangeId.HasValue || x.ServiceDeviceShiftRangeId == request.ServiceDeviceShiftRangeId))
                 .Select(x => new
                 {
                     x.Id,
@@ -395,7 +395,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
             throw new BadRequestException("اطلاعات نوبت یافت نشد");
         }
         
-        reservedTime.IsDeleted = true;
+        reservedTime.IsDelete = true;
         reservedTime.DeleterId = _userService.CurrentUserId();
         
         await _context.SaveChangesAsync();
@@ -412,7 +412,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
         await _log.AddLogsAsync(new AddLogDto()
         {
             ObjectCreationDate = reservedTime.Date,
-            LogType = PrilalorLogType.NobatDeleted,
+            LogType = PrilalorLogType.ServiceDeviceDeleteReserveTime,
             PatientId = reservedTime.PatientId,
             ServiceDeviceId = reservedTime.ServiceDeviceId,
             Description = $"{reservedTime.GuestFirstName} {reservedTime.GuestLastName} - {reservedTime.Date.ToJalaliDate()} - {reservedTime.Time.To24Time()}",

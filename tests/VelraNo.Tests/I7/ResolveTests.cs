@@ -20,6 +20,7 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
     [InlineData(typeof(IReserveTimeService))]
     [InlineData(typeof(ITreatmentPeriodService))]
     [InlineData(typeof(IOnlineReserveTimeService))]
+    [InlineData(typeof(IServiceDeviceReserveTimeService))]
     public void The_service_resolves_from_the_start(Type contract)
     {
         using var scope = factory.Services.CreateScope();

@@ -57,4 +57,24 @@ public class ServiceDevice : BaseCenterEntity
     public ICollection<DoneServiceUsedDevice> DoneServiceUsedDevices { get; set; }
     public ICollection<ReceptionRentalDevice> ReceptionRentalDevices { get; set; }
     public ICollection<DoctorReserveTime> DoctorReserveTimes { get; set; }
+    /// <summary>
+    /// Reservations open only between FromPreScheduleDate and ToPreScheduleDate, and each day's
+    /// visits run between their times of day.
+    /// </summary>
+    public bool HasPreSchedule { get; set; }
+    public DateTime FromPreScheduleDate { get; set; }
+    public DateTime ToPreScheduleDate { get; set; }
+    /// <summary>
+    /// Minutes from one visit's start to the next.
+    /// </summary>
+    public int SpaceTimeBetweenVisits { get; set; }
+    /// <summary>
+    /// Reservations one visit time may hold at once.
+    /// </summary>
+    public int MaxConcurrentCapacity { get; set; }
+    public int VisitCountPerInterval { get; set; }
+    public VisitIntervalType VisitIntervalType { get; set; }
+    public int PreScheduleDays { get; set; }
+    public MaxFutureSchedulingType MaxFutureSchedulingType { get; set; }
+    public bool ShowTimeOnline { get; set; }
 }

@@ -16,7 +16,7 @@ public class CenterSettingDto
     public LabSetting Lab { get; set; }
     public bool ReceptionNeedApproval { get; set; }
     public bool SendSmsAfterReception { get; set; }
-    public int DisableOperationBeforeEndOperationInMinute { get; set; }
+    public int? DisableOperationBeforeEndOperationInMinute { get; set; }
     public bool? SendSurveySms { get; set; }
     public int? HowManyMinutesToVisitFortNonPatientService { get; set; }
     public int? HowManyMinutesToVisitForPatientService { get; set; }

@@ -38,5 +38,9 @@ namespace VelraNo.Application.DTOs.Requests.ReserveTime
         public bool IsArrived { get; set; }
         public bool? IsConfirmed { get; set; }
         public bool IsGroupReserveTime { get; set; }
+        /// <summary>
+        /// The free times of the day.
+        /// </summary>
+        public IEnumerable<TimeSpan?> Times { get; set; }
     }
 }
