@@ -475,7 +475,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
             }
         }
 
-        if (!await _context.ServiceDetails.AnyAsync(x => x.Id == reserveTimeDto.ServiceDeviceId))
+        if (!await _context.ServiceDevices.AnyAsync(x => x.Id == reserveTimeDto.ServiceDeviceId))
         {
             throw new BadRequestException("کد دستگاه ارسال شده معتبر نمی باشد");
         }
