@@ -18,7 +18,7 @@ public class CenterSettingDto
     public bool PaymentToColleaguesCalculationsIsActive { get; set; }
     public bool AssistantPerformanceReportIsActive { get; set; }
     public bool SendSmsAfterReception { get; set; }
-    public int DisableOperationBeforeEndOperationInMinute { get; set; }
+    public int? DisableOperationBeforeEndOperationInMinute { get; set; }
     public bool? SendSurveySms { get; set; }
     public int? HowManyMinutesToVisitFortNonPatientService { get; set; }
     public int? HowManyMinutesToVisitForPatientService { get; set; }
