@@ -1,3 +1,6 @@
+using System.IdentityModel.Tokens.Jwt;
+using System.Security.Claims;
+using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
@@ -7,7 +10,9 @@ using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Infrastructure.Services;
 using VelraNo.Persistence.DataContext;
+using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.I8;
@@ -126,5 +131,117 @@ public class UserServiceTests(I8Fixture fixture)
         var user = await scope.ServiceProvider.GetRequiredService<IUserService>().AddAsync(dto);
 
         Assert.Null(user.Picture);
+    }
+
+    [Fact]
+    public async Task The_current_users_info_holds_its_types_and_its_providers_in_the_clinic()
+    {
+        var clinic = await fixture.ClinicAsync("user-info");
+        var doctor = await fixture.SaveAsync(new Doctor { MedicalSystemCode = "info", User = new User { FirstName = "Ava", LastName = "N" }, Expertise = new Expertise { Title = "e" } });
+        await fixture.SaveAsync(new UserType { UserId = doctor.UserId, UserTypeId = AppUserType.Doctor, ClinicId = clinic.Id });
+        await fixture.SaveAsync(new UserType { UserId = doctor.UserId, UserTypeId = AppUserType.Secretary, ClinicId = clinic.Id });
+        using var scope = fixture.Scope(doctor.UserId, clinic.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IUserService>();
+
+        var info = await service.GetUserInfoAsync();
+
+        Assert.Equal((doctor.UserId, "Ava N", false), (info.UserId, info.FullName, info.IsSuperAdmin));
+        Assert.Equal([AppUserType.Doctor, AppUserType.Secretary], info.UserTypes.Order());
+        Assert.Contains(info.Providers, x => x.UserTypeId == AppUserType.Doctor && x.ProviderId == doctor.Id);
+        Assert.Contains(info.Providers, x => x.UserTypeId == AppUserType.Secretary && x.ProviderId == doctor.UserId);
+        using var nobody = fixture.Scope(int.MaxValue, clinic.Id);
+        await Assert.ThrowsAsync<BadRequestException>(() => nobody.ServiceProvider.GetRequiredService<IUserService>().GetUserInfoAsync());
+    }
+
+    [Fact]
+    public async Task The_centers_users_are_its_doctors_and_employees_each_once_active_or_not()
+    {
+        var clinic = await fixture.ClinicAsync("center-users");
+        var department = await fixture.SaveAsync(new Department { Title = "d", ClinicId = clinic.Id });
+        var doctor = await fixture.SaveAsync(new Doctor { MedicalSystemCode = "cu", User = new User { FirstName = "Doc" }, Expertise = new Expertise { Title = "e" } });
+        await fixture.SaveAsync(new DoctorDepartment { DoctorId = doctor.Id, DepartmentId = department.Id });
+        await fixture.SaveAsync(new EmployeeCenter { EmployeeId = doctor.UserId, ClinicId = clinic.Id });
+        var employee = await fixture.SaveAsync(new User { FirstName = "Emp" });
+        await fixture.SaveAsync(new EmployeeCenter { EmployeeId = employee.Id, ClinicId = clinic.Id, IsDelete = true });
+        using var scope = fixture.Scope();
+        var service = scope.ServiceProvider.GetRequiredService<IUserService>();
+        var center = new BaseCenterDto(clinic.Id, null);
+
+        Assert.Equal([doctor.UserId, employee.Id], (await service.GetCenterUsersAsync(center)).Select(x => x.Id).Order());
+        center.IsDelete = false;
+        Assert.Equal(doctor.UserId, Assert.Single(await service.GetCenterUsersAsync(center)).Id);
+    }
+
+    [Fact]
+    public async Task A_user_is_found_by_national_code_a_free_random_code_is_made_and_removing_an_admin_is_refused()
+    {
+        var clinic = await fixture.ClinicAsync("user-codes");
+        var user = await fixture.SaveAsync(new User { FirstName = "coded", NationalCode = "4441110001" });
+        await fixture.SaveAsync(new UserType { UserId = user.Id, UserTypeId = AppUserType.Nurse, ClinicId = clinic.Id });
+        using var scope = fixture.Scope();
+        var service = scope.ServiceProvider.GetRequiredService<IUserService>();
+
+        var found = await service.FindUserByNationalCodeAsync(clinic.Id, null, "4441110001");
+        Assert.Equal((user.Id, AppUserType.Nurse), (found.Id, Assert.Single(found.UserTypes).UserTypeId));
+        Assert.Equal(user.Id, (await service.GetUserByNationalCodeAsync("4441110001")).Id);
+        await Assert.ThrowsAsync<BadRequestException>(() => service.GetUserByNationalCodeAsync("no-such-code"));
+        var code = await service.GenerateUniqueRandomNationalCode();
+        Assert.Matches("^[0-9]{12}$", code);
+        Assert.False(await fixture.Context(scope).Users.AnyAsync(x => x.NationalCode == code));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.RemoveAdminAsync(new RemoveAdminDto()));
+        Assert.True(UserService.IsValidNationalCode("x"));
+    }
+
+    [Fact]
+    public async Task The_access_checks_pass_only_the_types_they_name()
+    {
+        var clinic = await fixture.ClinicAsync("user-access");
+        var admin = await fixture.SaveAsync(new User { FirstName = "admin" });
+        await fixture.SaveAsync(new UserType { UserId = admin.Id, UserTypeId = AppUserType.SuperAdmin });
+        await fixture.SaveAsync(new EmployeeCenter { EmployeeId = admin.Id, ClinicId = clinic.Id });
+        var doctor = await fixture.SaveAsync(new User { FirstName = "doctor" });
+        await fixture.SaveAsync(new UserType { UserId = doctor.Id, UserTypeId = AppUserType.Doctor });
+        var software = await fixture.SaveAsync(new User { FirstName = "software" });
+        await fixture.SaveAsync(new UserType { UserId = software.Id, UserTypeId = AppUserType.SuperAdminSoftware });
+        var center = new BaseCenterDto(clinic.Id, null);
+
+        using (var scope = fixture.Scope(admin.Id))
+        {
+            var service = scope.ServiceProvider.GetRequiredService<IUserService>();
+            await service.ValidateUserIsSuperAdmin();
+            await service.ValidateUserIsAdmin();
+            await service.ValidateUserIsAdmin_Doctor();
+            await service.ValidateUserIsDoctor();
+            Assert.Equal((admin.Id, true), (service.CurrentUserId(), service.IsAuthenticated()));
+            Assert.True(await service.IsAdminAsync(admin.Id, center));
+            Assert.False(await service.IsAdminAsync(doctor.Id, center));
+            Assert.False(await service.IsSuperAdminAsync(admin.Id));
+            Assert.True(await service.IsSuperAdminAsync(software.Id));
+        }
+        using (var scope = fixture.Scope(doctor.Id))
+        {
+            var service = scope.ServiceProvider.GetRequiredService<IUserService>();
+            await service.ValidateUserIsAdmin_Doctor();
+            Assert.Equal("only admins", (await Assert.ThrowsAsync<BadRequestException>(() => service.ValidateUserIsSuperAdmin("only admins"))).Message);
+            await Assert.ThrowsAsync<BadRequestException>(() => service.ValidateUserIsAdmin());
+        }
+        using (var scope = fixture.Scope(software.Id))
+            await Assert.ThrowsAsync<BadRequestException>(() => scope.ServiceProvider.GetRequiredService<IUserService>().ValidateUserIsAdmin_Doctor());
+    }
+
+    [Fact]
+    public void The_current_user_type_is_read_from_the_actor_claim_of_the_bearer_token()
+    {
+        using var scope = fixture.Scope();
+        var service = scope.ServiceProvider.GetRequiredService<IUserService>();
+        var request = scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext!.Request;
+        string Token(params Claim[] claims) => "Bearer " + new JwtSecurityTokenHandler().WriteToken(new JwtSecurityToken(claims: claims));
+
+        Assert.Null(((UserService)service).TryGetCurrentUserTypeId());
+        request.Headers.Authorization = Token(new Claim(ClaimTypes.Actor, nameof(AppUserType.Nurse)));
+        Assert.Equal((AppUserType.Nurse, AppUserType.Nurse), (service.CurrentUserTypeId(), ((UserService)service).TryGetCurrentUserTypeId()));
+        request.Headers.Authorization = Token(new Claim(ClaimTypes.Name, "x"));
+        Assert.Throws<BadRequestException>(() => service.CurrentUserTypeId());
+        Assert.Null(((UserService)service).TryGetCurrentUserTypeId());
     }
 }
