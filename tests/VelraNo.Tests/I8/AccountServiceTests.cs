@@ -4,6 +4,7 @@ using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Responses.Automation;
 using VelraNo.Application.DTOs.Requests.User;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.EvraFen;
@@ -74,5 +75,79 @@ public class AccountServiceTests(I8Fixture fixture)
         cas.Answer(200, """{"serviceResponse":{"authenticationSuccess":{"user":" NoSuchUser "}}}""");
         var refused = await Assert.ThrowsAsync<BadRequestException>(() => service.LoginAsync("ST-2", "https://c/b"));
         Assert.Contains("nosuchuser", refused.Message);
+    }
+
+    [Fact]
+    public async Task A_super_admin_or_manager_sets_another_users_name_and_password_and_a_taken_name_is_refused()
+    {
+        var manager = await fixture.SaveAsync(new User { UserName = "acc-manager", UserTypes = [new UserType { UserTypeId = AppUserType.Manager }] });
+        var user = await fixture.SaveAsync(new User { UserName = "acc-old" });
+        using var scope = fixture.Scope(manager.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IAccountService>();
+
+        await service.UpdateAccountInfoAsync(new ChangeUserPasswordDto { UserId = user.Id, Username = " ACC-New ", Password = "pw" });
+
+        var saved = await fixture.Context(scope).Users.AsNoTracking().SingleAsync(x => x.Id == user.Id);
+        Assert.Equal(("acc-new", "pw".CreateSha256Hash()), (saved.UserName, saved.Password));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.UpdateAccountInfoAsync(new ChangeUserPasswordDto { UserId = user.Id, Username = "acc-manager", Password = "pw" }));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.UpdateAccountInfoAsync(new ChangeUserPasswordDto { UserId = int.MaxValue, Username = "x", Password = "pw" }));
+        using var plain = fixture.Scope(user.Id);
+        await Assert.ThrowsAsync<BadRequestException>(() => plain.ServiceProvider.GetRequiredService<IAccountService>()
+            .UpdateAccountInfoAsync(new ChangeUserPasswordDto { UserId = manager.Id, Username = "mine", Password = "pw" }));
+    }
+
+    [Fact]
+    public async Task A_password_is_reset_only_with_the_users_confirm_code_before_it_expires()
+    {
+        var user = await fixture.SaveAsync(new User { UserName = "acc-reset", ConfirmCode = "1234", ConfirmCodeExpireDate = DateTime.Now.AddMinutes(5) });
+        var late = await fixture.SaveAsync(new User { UserName = "acc-late", ConfirmCode = "1234", ConfirmCodeExpireDate = DateTime.Now.AddMinutes(-1) });
+        using var scope = fixture.Scope();
+        var service = scope.ServiceProvider.GetRequiredService<IAccountService>();
+
+        await Assert.ThrowsAsync<BadRequestException>(() => service.ResetPasswordAsync(new ResetPasswordDto { Username = "acc-reset", ConfirmCode = "9999", NewPassword = "n" }));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.ResetPasswordAsync(new ResetPasswordDto { Username = "acc-late", ConfirmCode = "1234", NewPassword = "n" }));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.ResetPasswordAsync(new ResetPasswordDto { Username = "acc-nobody", ConfirmCode = "1234", NewPassword = "n" }));
+        await service.ResetPasswordAsync(new ResetPasswordDto { Username = " ACC-RESET ", ConfirmCode = "1234", NewPassword = "n" });
+
+        Assert.Equal("n".CreateSha256Hash(), (await fixture.Context(scope).Users.AsNoTracking().SingleAsync(x => x.Id == user.Id)).Password);
+        Assert.Null((await fixture.Context(scope).Users.AsNoTracking().SingleAsync(x => x.Id == late.Id)).Password);
+    }
+
+    [Fact]
+    public async Task A_logout_is_logged_with_the_doctor_or_patient_it_was()
+    {
+        var clinic = await fixture.ClinicAsync("logout");
+        var doctor = await fixture.SaveAsync(new Doctor { MedicalSystemCode = "out", User = new User(), Expertise = new Expertise { Title = "e" } });
+        var patient = await fixture.SaveAsync(new Patient { User = new User() });
+        using (var doctors = fixture.Scope(doctor.UserId, clinic.Id))
+            await doctors.ServiceProvider.GetRequiredService<IAccountService>().LogOutAsync(new LogOutDto { UserId = doctor.UserId, ClinicId = clinic.Id, UserType = AppUserType.Doctor });
+        using var scope = fixture.Scope(patient.UserId, clinic.Id);
+        await scope.ServiceProvider.GetRequiredService<IAccountService>().LogOutAsync(new LogOutDto { UserId = patient.UserId, ClinicId = clinic.Id, UserType = AppUserType.Patient });
+
+        var logs = await fixture.Context(scope).History.AsNoTracking().Where(x => x.ClinicId == clinic.Id && x.LogType == PrilalorLogType.Logout).ToListAsync();
+        Assert.Equal(2, logs.Count);
+        Assert.Contains(logs, x => x.DoctorId == doctor.Id);
+        Assert.Contains(logs, x => x.PatientId == patient.Id);
+    }
+
+    [Fact]
+    public async Task A_doctors_automation_token_comes_from_the_automation_server_with_the_doctors_credentials()
+    {
+        var bare = await fixture.SaveAsync(new Doctor { MedicalSystemCode = "auto-0", User = new User(), Expertise = new Expertise { Title = "e" } });
+        var doctor = await fixture.SaveAsync(new Doctor { MedicalSystemCode = "auto-1", User = new User(), Expertise = new Expertise { Title = "e" }, AutomationUsername = "dr", AutomationPassword = "pw" });
+        await using var automation = new Loopback();
+        await automation.StartAsync();
+        using var factory = fixture.Factory.WithWebHostBuilder(b => b.UseSetting("Setting:AutomationBaseUrl", automation.Url));
+        using var scope = factory.Services.CreateScope();
+        scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = new DefaultHttpContext();
+        var service = scope.ServiceProvider.GetRequiredService<IAccountService>();
+        automation.Answer(200, """{"token":"auto-token"}""");
+
+        Assert.Equal("auto-token", await service.GetAutomationTokenAsync(new GetAutomationTokenDto { DoctorId = doctor.Id }));
+        Assert.Equal("/account/login", automation.Calls.Single().Path);
+        Assert.Contains("\"dr\"", automation.Calls.Single().Body);
+        await Assert.ThrowsAsync<BadRequestException>(() => service.GetAutomationTokenAsync(new GetAutomationTokenDto { DoctorId = bare.Id }));
+        automation.Answer(401, "");
+        await Assert.ThrowsAsync<BadRequestException>(() => service.GetAutomationTokenAsync(new GetAutomationTokenDto { DoctorId = doctor.Id }));
     }
 }
