@@ -88,5 +88,6 @@ public class UserMappingProfile : Profile
         CreateMap<DoctorsSecretary, SecretaryListResponse>();
         CreateMap<VelraNo.Application.DTOs.Requests.Disease.AddPatientDiseaseDto, PatientDisease>()
             .ForMember(d => d.DiseaseId, o => o.MapFrom(s => s.DiseasesId));
+        CreateMap<SharedFolder, VelraNo.Application.DTOs.Responses.Assitant.GetAssistantSharedFolderResponse>();
     }
 }

@@ -27,4 +27,18 @@ public class AssistantBankServiceTests(I8Fixture fixture)
         await service.DeleteAsync(bank.Id);
         await Assert.ThrowsAsync<BadRequestException>(() => service.GetByIdAsync(bank.Id));
     }
+
+    [Fact]
+    public void The_account_classifications_and_types_list_every_value_of_their_enums_for_assistants_and_doctors()
+    {
+        using var scope = fixture.Scope();
+        var assistants = scope.ServiceProvider.GetRequiredService<IAssistantBankService>();
+        var doctors = scope.ServiceProvider.GetRequiredService<IDoctorBankService>();
+
+        Assert.Equal(Enum.GetValues<BankAccountClassification>().Select(x => (int)x), assistants.GetAccountClassification().Select(x => x.Id));
+        Assert.Equal(Enum.GetValues<BankAccountType>().Select(x => (int)x), assistants.GetAccountTypes().Select(x => x.Id));
+        Assert.Equal(assistants.GetAccountClassification().Select(x => x.Title), doctors.GetAccountClassification().Select(x => x.Title));
+        Assert.Equal(assistants.GetAccountTypes().Select(x => x.Title), doctors.GetAccountTypes().Select(x => x.Title));
+        Assert.DoesNotContain(doctors.GetAccountTypes(), x => string.IsNullOrEmpty(x.Title));
+    }
 }

@@ -1,3 +1,4 @@
+using VelraNo.Domain.Entities.RecentlyAdded;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
@@ -52,5 +53,26 @@ public class AssistantDepartmentServiceTests(I8Fixture fixture)
 
         Assert.True(await scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().AssistantDepartments
             .IgnoreQueryFilters().Where(x => x.Id == link.Id).Select(x => x.IsDelete).SingleAsync());
+    }
+
+    [Fact]
+    public async Task An_assistants_and_doctors_default_room_is_set_in_the_department_of_the_center()
+    {
+        var clinic = await fixture.ClinicAsync("default-rooms");
+        var department = await fixture.SaveAsync(new Department { Title = "rooms", ClinicId = clinic.Id });
+        var room = await fixture.SaveAsync(new Room { Name = "r1", DepartmentId = department.Id });
+        var assistant = await fixture.SaveAsync(new User { FirstName = "room-assistant" });
+        var link = await fixture.SaveAsync(new AssistantDepartment { AssistantId = assistant.Id, DepartmentId = department.Id });
+        var doctor = await fixture.SaveAsync(new Doctor { MedicalSystemCode = "room", User = new User(), Expertise = new Expertise { Title = "e" } });
+        var doctorLink = await fixture.SaveAsync(new DoctorDepartment { DoctorId = doctor.Id, DepartmentId = department.Id });
+        using var scope = fixture.Scope(clinicId: clinic.Id);
+
+        await scope.ServiceProvider.GetRequiredService<IAssistantDepartmentService>().UpdateDefaultRoomIdAsync(assistant.Id, room.Id, department.Id);
+        await scope.ServiceProvider.GetRequiredService<IDoctorDepartmentService>().UpdateDefaultRoomIdAsync([doctor.Id], room.Id, department.Id);
+        await scope.ServiceProvider.GetRequiredService<IDoctorDepartmentService>().UpdateDefaultRoomIdAsync([], int.MaxValue, department.Id);
+
+        var context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
+        Assert.Equal(room.Id, (await context.AssistantDepartments.AsNoTracking().SingleAsync(x => x.Id == link.Id)).DefaultRoomId);
+        Assert.Equal(room.Id, (await context.DoctorDepartments.AsNoTracking().SingleAsync(x => x.Id == doctorLink.Id)).DefaultRoomId);
     }
 }

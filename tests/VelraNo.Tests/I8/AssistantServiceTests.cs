@@ -1,3 +1,6 @@
+using VelraNo.Application.DTOs.Requests.Center;
+using VelraNo.Domain.Entities.Departments;
+using VelraNo.Domain.Entities.RecentlyAdded;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
@@ -27,5 +30,25 @@ public class AssistantServiceTests(I8Fixture fixture)
         Assert.Equal((25, true, clinic.Id), (detail.ServiceDeliveryDurationInMinutes, detail.WithoutLogin, detail.ClinicId));
         Assert.Equal(user.Id, (await service.GetAsync(user.Id)).Id);
         await Assert.ThrowsAsync<BadRequestException>(() => service.AddAsync(request, false));
+    }
+
+    [Fact]
+    public async Task An_assistant_sees_the_shared_folders_of_the_center_it_belongs_to_and_without_a_licence_cannot_be_toggled()
+    {
+        var clinic = await fixture.ClinicAsync("shared-folders");
+        var department = await fixture.SaveAsync(new Department { Title = "d", ClinicId = clinic.Id });
+        var assistant = await fixture.SaveAsync(new User { FirstName = "folder-assistant" });
+        var link = await fixture.SaveAsync(new AssistantDepartment { AssistantId = assistant.Id, DepartmentId = department.Id });
+        var folder = await fixture.SaveAsync(new SharedFolder { Name = "scans", ClinicId = clinic.Id, Users = [new SharedFolderUser { AssistantId = assistant.Id }] });
+        await fixture.SaveAsync(new SharedFolder { Name = "elsewhere", Users = [new SharedFolderUser { AssistantId = assistant.Id }] });
+        using (var scope = fixture.Scope(assistant.Id, clinic.Id))
+        {
+            var service = scope.ServiceProvider.GetRequiredService<IAssistantService>();
+            var listed = Assert.Single(await service.GetSharedFolders());
+            Assert.Equal((folder.Id, "scans"), (listed.Id, listed.Name));
+            await Assert.ThrowsAsync<BadRequestException>(() => service.ToggleAssistantStateAsync(new DeleteCenterObject { Id = assistant.Id }));
+        }
+        using var check = fixture.Scope();
+        Assert.False((await fixture.Context(check).AssistantDepartments.AsNoTracking().SingleAsync(x => x.Id == link.Id)).IsDelete);
     }
 }

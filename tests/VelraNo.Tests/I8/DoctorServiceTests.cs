@@ -98,7 +98,7 @@ public class DoctorServiceTests(I8Fixture fixture)
         var admin = await fixture.SaveAsync(new User { UserName = "licenceadmin" });
         using var sheet = new ExcelPackage();
         var cells = sheet.Workbook.Worksheets.Add("d").Cells;
-        string[] row = ["Nima", "Rad", "مرد", "e", "m-9", "5550001111", "0912"];
+        string[] row = ["Nima", "Rad", "مرد", "e", "m-9", "5551110001", "0912"];
         for (var c = 0; c < row.Length; c++)
             cells[2, c + 1].Value = row[c];
         var file = new MemoryStream(sheet.GetAsByteArray());
@@ -113,6 +113,6 @@ public class DoctorServiceTests(I8Fixture fixture)
 
         using var check = fixture.Scope();
         Assert.False((await fixture.Context(check).DoctorDepartments.AsNoTracking().SingleAsync(x => x.Id == link.Id)).IsDelete);
-        Assert.False(await fixture.Context(check).Doctors.AnyAsync(x => x.User.NationalCode == "5550001111"));
+        Assert.False(await fixture.Context(check).Doctors.AnyAsync(x => x.User.NationalCode == "5551110001"));
     }
 }

@@ -58,7 +58,7 @@ public class PatientServiceTests(I8Fixture fixture)
     public async Task A_patient_is_found_by_the_centers_custom_id_archive_code_and_user_and_the_highest_numeric_archive_code_is_read()
     {
         var clinic = await fixture.ClinicAsync("patient-codes");
-        var patient = await fixture.SaveAsync(new Patient { User = new User { FirstName = "coded", NationalCode = "7770001111" } });
+        var patient = await fixture.SaveAsync(new Patient { User = new User { FirstName = "coded", NationalCode = "7771110001" } });
         await fixture.SaveAsync(new CustomPatientId { PatientId = patient.Id, ClinicId = clinic.Id, CustomId = 12, ArchiveCode = "305" });
         var other = await fixture.SaveAsync(new Patient { User = new User() });
         await fixture.SaveAsync(new CustomPatientId { PatientId = other.Id, ClinicId = clinic.Id, CustomId = 13, ArchiveCode = "A7" });
@@ -68,7 +68,7 @@ public class PatientServiceTests(I8Fixture fixture)
         var byCustomId = await service.GetByCustomIdAsync(new GetByCustomIdParams { CustomId = 12, ClinicId = clinic.Id });
         Assert.Equal((patient.Id, 12, "305"), (byCustomId.Id, byCustomId.CustomId, byCustomId.ArchiveCode));
         Assert.Equal(patient.Id, (await service.GetByArchiveCodeAsync(new GetPatientByArchiveCodeDto { ArchiveCode = "305", ClinicId = clinic.Id })).Id);
-        Assert.Equal("7770001111", (await service.GetByUserIdAsync(patient.UserId)).NationalCode);
+        Assert.Equal("7771110001", (await service.GetByUserIdAsync(patient.UserId)).NationalCode);
         Assert.Equal("305", await service.GetMaxArchiveCodeAsync());
         await Assert.ThrowsAsync<BadRequestException>(() => service.GetByCustomIdAsync(new GetByCustomIdParams { CustomId = 12, ClinicId = int.MaxValue }));
         await Assert.ThrowsAsync<BadRequestException>(() => service.GetByArchiveCodeAsync(new GetPatientByArchiveCodeDto { ArchiveCode = "A7", OfficeId = clinic.Id }));

@@ -1,3 +1,5 @@
+using VelraNo.Domain.Entities.Departments;
+using VelraNo.Application.DTOs.Requests.Center;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
@@ -29,5 +31,20 @@ public class SecretaryServiceTests(I8Fixture fixture)
 
         await service.DeleteAsync(user.Id);
         await Assert.ThrowsAsync<BadRequestException>(() => service.GetAsync(user.Id));
+    }
+
+    [Fact]
+    public async Task Without_a_licence_a_secretary_cannot_be_toggled_and_stays_as_it_was()
+    {
+        var clinic = await fixture.ClinicAsync("secretary-toggle");
+        var department = await fixture.SaveAsync(new Department { Title = "d", ClinicId = clinic.Id });
+        var secretary = await fixture.SaveAsync(new User { FirstName = "toggled" });
+        var link = await fixture.SaveAsync(new SecretaryDepartment { SecretaryId = secretary.Id, DepartmentId = department.Id });
+        using (var scope = fixture.Scope(clinicId: clinic.Id))
+            await Assert.ThrowsAsync<BadRequestException>(() => scope.ServiceProvider.GetRequiredService<ISecretaryService>()
+                .ToggleSecretaryStateAsync(new DeleteCenterObject { Id = secretary.Id }));
+
+        using var check = fixture.Scope();
+        Assert.False((await fixture.Context(check).SecretaryDepartments.AsNoTracking().SingleAsync(x => x.Id == link.Id)).IsDelete);
     }
 }

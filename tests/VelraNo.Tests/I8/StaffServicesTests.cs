@@ -1,3 +1,5 @@
+using VelraNo.Domain.Entities.FamilyMembers;
+using VelraNo.Application.DTOs.Requests.Patient;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
@@ -125,5 +127,104 @@ public class StaffServicesTests(I8Fixture fixture)
         Assert.True(await context.UserType.AnyAsync(x => x.UserId == user.Id && x.UserTypeId == AppUserType.Secretary && x.ClinicId == clinic.Id));
         await Assert.ThrowsAsync<BadRequestException>(() =>
             service.AddAsync(new UserForCreateDto { UserName = "employee2", NationalCode = "4440002222", UserType = AppUserType.Doctor }));
+    }
+
+    [Fact]
+    public async Task A_family_member_or_a_whole_family_is_removed()
+    {
+        var parent = await fixture.SaveAsync(new User { FirstName = "parent" });
+        var first = await fixture.SaveAsync(new Family { ParentId = parent.Id, Member = new User { FirstName = "m1" } });
+        await fixture.SaveAsync(new Family { ParentId = parent.Id, Member = new User { FirstName = "m2" } });
+        using var scope = fixture.Scope();
+        var service = Get<IFamilyService>(scope);
+        var families = Get<ApplicationDbContext>(scope).Families;
+
+        await service.RemoveFamilyMemeberAsync(first.Id);
+        Assert.Equal(1, await families.CountAsync(x => x.ParentId == parent.Id));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.RemoveFamilyMemeberAsync(first.Id));
+        await service.RemoveFamilyAsync(parent.Id);
+        Assert.False(await families.AnyAsync(x => x.ParentId == parent.Id));
+    }
+
+    [Fact]
+    public async Task A_patient_is_moved_to_a_group_of_the_center_joining_it_if_needed_and_removed_from_it()
+    {
+        var clinic = await fixture.ClinicAsync("patient-groups");
+        var group = await fixture.SaveAsync(new PatientGroup { Title = "vip", ClinicId = clinic.Id });
+        var patient = await fixture.SaveAsync(new Patient { User = new User() });
+        var member = await fixture.SaveAsync(new Patient { User = new User() });
+        var link = await fixture.SaveAsync(new CenterPatient { PatientId = member.Id, ClinicId = clinic.Id });
+        using var scope = fixture.Scope(member.UserId, clinic.Id);
+        var service = Get<ICenterPatientService>(scope);
+        var links = Get<ApplicationDbContext>(scope).CenterPatients.AsNoTracking();
+
+        await service.UpdateGroupAsync(patient.Id, group.Id);
+        await service.UpdateGroupAsync(member.Id, group.Id);
+        Assert.Equal(group.Id, (await links.SingleAsync(x => x.PatientId == patient.Id && x.ClinicId == clinic.Id)).GroupId);
+        Assert.Equal(group.Id, (await links.SingleAsync(x => x.Id == link.Id)).GroupId);
+        await Assert.ThrowsAsync<BadRequestException>(() => service.UpdateGroupAsync(patient.Id, int.MaxValue));
+        await service.RemoveCenterPatientAsync(link.Id);
+        Assert.False(await links.AnyAsync(x => x.Id == link.Id));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.RemoveCenterPatientAsync(link.Id));
+    }
+
+    [Fact]
+    public async Task The_centers_cached_patient_list_is_read_again_once_invalidated()
+    {
+        var clinic = await fixture.ClinicAsync("patient-cache");
+        var first = await fixture.SaveAsync(new Patient { User = new User { FirstName = "cached" } });
+        await fixture.SaveAsync(new CenterPatient { PatientId = first.Id, ClinicId = clinic.Id });
+        using var scope = fixture.Scope(clinicId: clinic.Id);
+        var patients = Get<IPatientService>(scope);
+        var search = new SearchPatientDto { PageSize = 25, PageNumber = 1 };
+        Assert.Single((await patients.GetAsync(search)).List);
+        var second = await fixture.SaveAsync(new Patient { User = new User { FirstName = "late" } });
+        await fixture.SaveAsync(new CenterPatient { PatientId = second.Id, ClinicId = clinic.Id });
+
+        Assert.Single((await patients.GetAsync(search)).List);
+        patients.InvalidateGetPatientCache();
+        Assert.Equal(2, (await patients.GetAsync(search)).List.Count);
+        var third = await fixture.SaveAsync(new Patient { User = new User { FirstName = "later" } });
+        await fixture.SaveAsync(new CenterPatient { PatientId = third.Id, ClinicId = clinic.Id });
+        ((VelraNo.Infrastructure.Services.CenterPatientService)Get<ICenterPatientService>(scope)).InvalidateGetPatientCache();
+        Assert.Equal(3, (await patients.GetAsync(search)).List.Count);
+    }
+
+    [Fact]
+    public async Task Small_staff_jobs_read_a_doctors_setting_list_the_employee_types_number_external_doctors_and_protect_text()
+    {
+        var clinic = await fixture.ClinicAsync("small-staff");
+        var doctor = await fixture.SaveAsync(new Doctor { MedicalSystemCode = "setting", User = new User(), Expertise = new Expertise { Title = "e" } });
+        await fixture.SaveAsync(new ExternalDoctor { FirstName = "x", LastName = "y", CustomId = 6, ClinicId = clinic.Id, Expertise = new Expertise { Title = "e" }, Address = new ExternalDoctorAddress() });
+        using var scope = fixture.Scope(clinicId: clinic.Id);
+
+        var setting = await Get<IDoctorSettingService>(scope).GetDoctorSettingAsync(doctor.Id);
+        Assert.Equal((doctor.Id, true), (setting.DoctorId, setting.ElectronicPrescribe));
+        Assert.Equal(AppUserType.Secretary, (AppUserType)Assert.Single(Get<IEmployeeService>(scope).GetEmployeeTypes()).Id);
+        Assert.Equal(7, await ((VelraNo.Infrastructure.Services.ExternalDoctorService)Get<IExternalDoctorService>(scope)).GetNewCustomtIdAsync());
+        var protector = Get<VelraNo.Infrastructure.Services.DataProtectionService>(scope);
+        var secret = protector.Encrypt("نام کاربری");
+        Assert.NotEqual("نام کاربری", secret);
+        Assert.Equal("نام کاربری", protector.Decrypt(secret));
+        Assert.Equal("abc", protector.Decrypt(protector.Encrypt("abc", "other-key"), "other-key"));
+        Assert.Throws<ArgumentException>(() => protector.Encrypt(""));
+    }
+
+    [Fact]
+    public async Task The_role_tree_is_read_and_exported_from_its_roots_and_seeding_is_skipped_once_roles_exist()
+    {
+        await fixture.SaveAsync(new Role { Id = 880201, Name = "root-role", DisplayName = "Root", Children = [new Role { Id = 880202, Name = "child-role", DisplayName = "Child" }] });
+        using var scope = fixture.Scope();
+        var service = Get<IRoleService>(scope);
+
+        await service.ImportRolesFromExcel();
+        var roots = await service.GetRoles();
+        Assert.Contains(roots, x => x.Id == 880201 && x.Name == "root-role");
+        Assert.DoesNotContain(roots, x => x.Id == 880202);
+        using var sheet = new OfficeOpenXml.ExcelPackage(await service.ExportFlatExcelAsync());
+        var cells = sheet.Workbook.Worksheets.First().Cells;
+        var rows = Enumerable.Range(2, sheet.Workbook.Worksheets.First().Dimension.End.Row - 1).Select(r => (cells[r, 1].Text, cells[r, 4].Text)).ToList();
+        Assert.Contains(("880202", "880201"), rows);
+        Assert.True(rows.IndexOf(("880201", "")) < rows.IndexOf(("880202", "880201")));
     }
 }
