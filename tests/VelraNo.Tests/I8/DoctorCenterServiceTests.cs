@@ -61,4 +61,25 @@ public class DoctorCenterServiceTests(I8Fixture fixture)
         Assert.Equal((to.Id, 400L), (left.DoctorId, left.DoctorFinancialAmount.Value));
         await Assert.ThrowsAsync<BadRequestException>(() => service.DeleteDoctorCenterServiceAsync(new DeleteDoctorCenterServiceRequestDto { Ids = [rows[from.Id].Id] }));
     }
+
+    [Fact]
+    public async Task A_reception_lists_the_doctors_center_services_of_the_contract_and_refuses_unknown_keys()
+    {
+        var clinic = await fixture.ClinicAsync("reception services");
+        var doctor = await DoctorAsync("dcs4");
+        InsuranceContract Contract() => new() { MainCenterTariff = new CenterTariff { Title = "t" }, StartDate = DateTime.Today, EndDate = DateTime.Today.AddYears(1), ClinicId = clinic.Id };
+        var contract = await fixture.SaveAsync(Contract());
+        var other = await fixture.SaveAsync(Contract());
+        var detail = await fixture.SaveAsync(new CenterServiceDetail { ClinicId = clinic.Id, ServiceCost = 800, InsuranceContractId = contract.Id, ServiceDetail = new ServiceDetail { Title = "dressing", ClinicId = clinic.Id } });
+        using var scope = fixture.Scope(clinicId: clinic.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IDoctorCenterService>();
+        await service.AddDoctorCenterServiceAsync(new AddDoctorCenterServiceDto { ClinicId = clinic.Id, DoctorId = doctor.Id, CenterServices = [Amount(detail.ServiceDetailId, 100)] });
+
+        var listed = Assert.Single(await service.GetDoctorCenterServicesForReceptionAsync(new GetDoctorCenterServicesParameters { DoctorId = doctor.Id, InsuranceContractId = contract.Id }));
+        Assert.Equal(detail.ServiceDetailId, listed.ServiceDetailId);
+        Assert.Empty(await service.GetDoctorCenterServicesForReceptionAsync(new GetDoctorCenterServicesParameters { DoctorId = doctor.Id, InsuranceContractId = other.Id }));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.GetDoctorCenterServicesForReceptionAsync(new GetDoctorCenterServicesParameters { DoctorId = doctor.Id, InsuranceId = 1 }));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.GetDoctorCenterServicesForReceptionAsync(new GetDoctorCenterServicesParameters { DoctorId = doctor.Id, InsuranceContractId = int.MaxValue }));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.GetDoctorCenterServicesForReceptionAsync(new GetDoctorCenterServicesParameters { DoctorId = int.MaxValue, InsuranceContractId = contract.Id }));
+    }
 }
