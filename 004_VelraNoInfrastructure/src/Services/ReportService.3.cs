@@ -270,7 +270,7 @@ public partial class ReportService : IReportService, IScopedDependency
             response.ReceptionRecords = groupedReceptions.Select(r => new ReceptionDailyReportGetResponseDto(r.Endodontic)).ToList();
         }
 
-        if (groupedReceptions.Any(x => x.Endodontic is not null))
+        if (groupedReceptions.Any(x => x.IsNotEndodontic is not null))
         {
             response.ReceptionRecords = groupedReceptions.Select(r => new ReceptionDailyReportGetResponseDto(r.IsNotEndodontic)).ToList();
         }

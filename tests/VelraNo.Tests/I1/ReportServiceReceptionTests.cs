@@ -1,0 +1,117 @@
+using VelraNo.Application.DTOs.Requests.Report;
+using VelraNo.Application.Exceptions;
+using VelraNo.Domain.Entities;
+using VelraNo.Shared.AppEnums;
+
+namespace VelraNo.Tests.I1;
+
+/// <summary>
+/// The reception reports: the filtered receptions, their totals and their exports.
+/// </summary>
+[Collection("I1")]
+public class ReportServiceReceptionTests(I1Fixture fx)
+{
+    private static GetReceptionReportParams Today(int? patientId = null) =>
+        new() { OrderBy = OrderListType.DescendingDate, From = DateTime.Today, UpTo = DateTime.Today, PatientId = patientId };
+
+    [Fact]
+    public async Task The_reception_query_keeps_the_center_s_receptions_and_applies_the_filters()
+    {
+        var s = await ReportScenario.SaveAsync(fx, "RepQuery");
+        using var scope = fx.Scope(s.Clinic.Id);
+        var reports = ReportScenario.Reports(scope);
+
+        var all = await reports.GetReceptionReportsWithoutPaginateAsync(Today());
+        var unpaid = await reports.GetReceptionReportsWithoutPaginateAsync(new GetReceptionReportParams
+        {
+            OrderBy = OrderListType.AscendingDate, From = DateTime.Today, UpTo = DateTime.Today, ReceptionFinancialState = ReceptionFinancialState.NotSettled
+        });
+        var otherPatient = await reports.GetReceptionReportsWithoutPaginateAsync(Today(s.Reception.PatientId + 1000));
+
+        Assert.Equal([s.Reception.Id], all.Select(x => x.Id));
+        Assert.Empty(unpaid);
+        Assert.Empty(otherPatient);
+        await Assert.ThrowsAsync<BadRequestException>(() => reports.GetReceptionReportsWithoutPaginateAsync(new GetReceptionReportParams()));
+    }
+
+    [Fact]
+    public async Task The_supplementary_insurance_report_sums_the_receptions_per_supplementary_insurance()
+    {
+        var s = await ReportScenario.SaveAsync(fx, "RepSupplement");
+        using var scope = fx.Scope(s.Clinic.Id);
+
+        var report = await ReportScenario.Reports(scope).GetSupplementaryInsuranceReports(Today());
+
+        var item = Assert.Single(report.Items);
+        Assert.Equal(("RepSupplement Supplement", 500L, 3000L, 10000L, 200L), (item.Title, item.SupplementShare.Value, item.PatientShare, item.ServicesCost, item.UsedMaterialCost));
+    }
+
+    [Fact]
+    public async Task The_reception_exports_write_one_row_per_reception()
+    {
+        var s = await ReportScenario.SaveAsync(fx, "RepExport");
+        using var scope = fx.Scope(s.Clinic.Id);
+        var reports = ReportScenario.Reports(scope);
+
+        var first = ReportScenario.Cells(await reports.GetReceptionReportExportToExcelAsync(Today()));
+        var second = ReportScenario.Cells(await reports.ReceptionReportExportToExcelAsync(Today()));
+
+        Assert.Contains("Reza Nazari", first);
+        Assert.Contains("Reza Nazari", second);
+    }
+
+    [Fact]
+    public async Task The_paged_reception_report_counts_the_final_receptions_with_a_referrer_and_totals_their_payments()
+    {
+        var s = await ReportScenario.SaveAsync(fx, "RepPaged");
+        using var scope = fx.Scope(s.Clinic.Id);
+
+        var report = await ReportScenario.Reports(scope).GetReceptionReportsAsync(new GetReceptionReportParams
+        {
+            From = DateTime.Today, To = DateTime.Today.AddDays(1), PatientId = s.Reception.PatientId, CurrentPage = 1, PageSize = 10
+        });
+
+        Assert.Equal(1, report.TotalCount);
+        Assert.Equal([s.Reception.Id], report.Items.Select(x => x.Id));
+        Assert.Equal(1000, report.MetaData.TotalPayments);
+        Assert.Equal("RepPaged Bank", Assert.Single(report.MetaData.Payments).BankName);
+        Assert.Equal(3000, report.MetaData.TotalAmount);
+        Assert.Equal("بیمه X", report.DefaultPatientType);
+        Assert.Equal([(1, 0), (1, 1)], report.MetaData.PatientTypes.Select(x => (x.Total, x.Cash)));
+    }
+
+    [Fact]
+    public async Task The_insurance_report_sums_the_insured_services_of_the_final_receptions()
+    {
+        var s = await ReportScenario.SaveAsync(fx, "RepInsurance", r => r.InsuranceReceptionDoneServices =
+        [
+            new InsuranceReceptionDoneService
+            {
+                Insurance = r.Insurance, CenterServiceDetail = r.DoneServices[0].CenterServiceDetail, ServiceCount = 2, ServiceCost = 1000,
+                InsuranceTariff = 800, VatAmount = 10, InsuranceShareAmount = 700, PatientShare = 300
+            },
+            new InsuranceReceptionDoneService { Insurance = r.Insurance, CenterServiceDetail = r.DoneServices[0].CenterServiceDetail, IsDeleted = true, ServiceCount = 1, ServiceCost = 9000 }
+        ]);
+        using var scope = fx.Scope(s.Clinic.Id);
+
+        var report = await ReportScenario.Reports(scope).GetInsuranceReports(new GetReceptionReportParams
+        {
+            From = DateTime.Today, To = DateTime.Today.AddDays(1), PatientId = s.Reception.PatientId, DoctorId = s.Doctor.Id, InsuranceId = s.Insurance.Id
+        });
+
+        var item = Assert.Single(report.Items);
+        Assert.Equal((2000L, 1600L, 10L, 700L, 300L, "Reza Nazari"), (item.InsuranceService, item.InsuranceBaseRate, item.VatAmount, item.InsuranceShare, item.PatientShare, item.PatientName));
+    }
+
+    [Fact]
+    public async Task The_print_report_is_empty_and_the_daily_report_counts_the_day_s_receptions()
+    {
+        var s = await ReportScenario.SaveAsync(fx, "RepDaily");
+        using var scope = fx.Scope(s.Clinic.Id);
+        var reports = ReportScenario.Reports(scope);
+
+        Assert.Null(await reports.GetReceptionReportForPrintAsync(Today()));
+        var daily = await reports.DailyReceptionReportAsync(Today());
+        Assert.Equal(1, daily.ReceptionRecords.Sum(x => x.ReceptionCount));
+    }
+}
