@@ -1,6 +1,13 @@
+using VelraNo.Shared.AppEnums;
 namespace VelraNo.Application.DTOs.Requests.Report;
 
-public class GetReceptionShiftReportParams
+public class GetReceptionShiftReportParams : VelraNo.Application.Contracts.IDateTimeFilter
 {
+    public DateTimeFilterType? DateTimeFilterType { get; set; }
+    public TimeSpan? UpToTime { get; set; }
+    public TimeSpan? FromTime { get; set; }
+    public DateTime? UpTo { get; set; }
+    public DateTime? From { get; set; }
+    public OrderListType? OrderBy { get; set; }
     public int? DepartmentId { get; set; }
 }
