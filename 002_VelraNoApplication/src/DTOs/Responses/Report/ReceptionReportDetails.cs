@@ -41,14 +41,14 @@ public record DoctorReceptionSummaryReportDetails
     {
         ReceptionId = reception.Id;
         ReceptionDate = reception.ReceptionDate;
-        PatientFullName = reception.Patient?.GetFullName();
+        PatientId = reception.PatientId;
         PayAble = reception.PayAble;
         Paid = reception.Paid;
     }
 
     [Display(Name = "شماره پذیرش")] public int ReceptionId { get; init; }
     [Display(Name = "تاریخ پذیرش")] public DateTime ReceptionDate { get; init; }
-    [Display(Name = "بیمار")] public string PatientFullName { get; init; }
+    [Display(Name = "شناسه بیمار")] public int PatientId { get; init; }
     [Display(Name = "قابل پرداخت")] public long PayAble { get; init; }
     [Display(Name = "پرداختی")] public long Paid { get; init; }
 }
