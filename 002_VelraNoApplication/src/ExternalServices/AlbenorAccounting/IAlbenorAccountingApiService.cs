@@ -1,5 +1,6 @@
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.Materials;
+using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialBySignatures;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialCustomCodes;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialGroups;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialInsuranceAmounts;
@@ -361,4 +362,7 @@ public interface IAlbenorAccountingApiService
     /// <summary>The page number and size travel beside the filter, in the query.</summary>
     Task<PagedList<AccountingGetWareHousesModel.Response>> GetWareHousesAsync(AccountingGetWareHousesModel.Request request, int pageNumber, int pageSize);
     #endregion
+
+    /// <summary>Materials filtered by insurance signature (province, insurance type, group codes).</summary>
+    Task<List<AccountingGetMaterialBySignaturesModel.Response>> GetMaterialBySignaturesAsync(AccountingGetMaterialBySignaturesModel.Request request, CancellationToken cancellationToken = default);
 }

@@ -1,23 +1,12 @@
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.ExternalServices.AlbenorAccounting;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.GroupPrices;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.GroupSalesRates;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialBySignatures;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialCustomCodes;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialGroups;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialInsuranceAmounts;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialPrices;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialUnitTypes;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.Materials;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.OrganizationalGroups;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.Regions;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.RiyalExchanges;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.SalesPrices;
-using VelraNo.Contracts;
-using VelraNo.Shared.FileManagers;
-using VelraNo.Shared.Helpers;
-using VelraNo.Shared.WebSharedFramework.Contracts;
 using RestSharp;
 using System.Collections.Specialized;
 using System.Security.Cryptography;
@@ -26,7 +15,7 @@ using Task = System.Threading.Tasks.Task;
 
 namespace VelraNo.Infrastructure.ExternalServices.AlbenorAccounting;
 
-public partial class AlbenorAccountingApiService(RestCallService restCallService)
+public partial class AlbenorAccountingApiService
     : IAlbenorAccountingApiService, ISingletonDependency
 {
     #region Material
@@ -62,7 +51,7 @@ public partial class AlbenorAccountingApiService(RestCallService restCallService
         if (request.OfficeGroupCode != null)
             queryParams.Add("OfficeGroupCode", request.OfficeGroupCode.ToString());
 
-        var response = await restCallService.GetAsync(UriBuilder("Material/get"), queryParams, GetHeaders(request));
+        var response = await _httpService.GetAsync(UriBuilder("Material/get"), queryParams, GetHeaders(request));
         // The status check runs before deserialising so that an error body is never parsed as a
         // success envelope. Keep this order in every method below.
         CheckResponseStatusCode(response);
@@ -105,7 +94,7 @@ public partial class AlbenorAccountingApiService(RestCallService restCallService
         if (request.OfficeGroupCode != null)
             queryParams.Add("OfficeGroupCode", request.OfficeGroupCode.ToString());
 
-        var response = await restCallService.GetAsync(UriBuilder("MaterialBySignature/get"), queryParams, GetHeaders(request));
+        var response = await _httpService.GetAsync(UriBuilder("MaterialBySignature/get"), queryParams, GetHeaders(request));
         CheckResponseStatusCode(response);
 
         return Deserialize<BaseAlbenorAccountingResponseDto<List<AccountingGetMaterialBySignaturesModel.Response>>>(response.Content).Data;
@@ -118,7 +107,7 @@ public partial class AlbenorAccountingApiService(RestCallService restCallService
         // This endpoint is read with POST and a null body, unlike the other list calls. No filter
         // from the request goes into a query string or body, so anything the server sees of the
         // request travels only through GetHeaders(request).
-        var response = await restCallService.PostAsync<Dictionary<string, string>>(UriBuilder("MaterialCustomCode/get"), GetHeaders(request), null);
+        var response = await _httpService.PostAsync<Dictionary<string, string>>(UriBuilder("MaterialCustomCode/get"), GetHeaders(request), null);
         CheckResponseStatusCode(response);
 
         return Deserialize<BaseAlbenorAccountingResponseDto<List<AccountingGetMaterialCustomCodesModel.Response>>>(response.Content).Data;
@@ -127,7 +116,7 @@ public partial class AlbenorAccountingApiService(RestCallService restCallService
     {
         // The Id is placed in the path, not the query, so null is passed for the query parameters.
         // Its text is inserted as-is by string interpolation.
-        var response = await restCallService.GetAsync(UriBuilder($"MaterialCustomCode/GetById/{request.Id}"), null, GetHeaders(request));
+        var response = await _httpService.GetAsync(UriBuilder($"MaterialCustomCode/GetById/{request.Id}"), null, GetHeaders(request));
         CheckResponseStatusCode(response);
 
         return Deserialize<BaseAlbenorAccountingResponseDto<AccountingGetMaterialCustomCodeModel.Response>>(response.Content).Data;
@@ -151,7 +140,7 @@ public partial class AlbenorAccountingApiService(RestCallService restCallService
         if (request.Name != null)
             queryParams.Add("Name", request.Name);
 
-        var response = await restCallService.GetAsync(UriBuilder("MaterialGroup/get"), queryParams, GetHeaders(request));
+        var response = await _httpService.GetAsync(UriBuilder("MaterialGroup/get"), queryParams, GetHeaders(request));
         CheckResponseStatusCode(response);
 
         return Deserialize<BaseAlbenorAccountingResponseDto<List<AccountingGetMaterialGroupsModel.Response>>>(response.Content).Data;
@@ -159,7 +148,7 @@ public partial class AlbenorAccountingApiService(RestCallService restCallService
     public async Task<AccountingGetMaterialGroupByIdModel.Response> GetMaterialGroupByIdAsync(AccountingGetMaterialGroupByIdModel.Request request, CancellationToken cancellationToken = default)
     {
         // Single-item lookup. Unlike the list methods, Data is a single object rather than a list.
-        var response = await restCallService.GetAsync(UriBuilder($"MaterialGroup/GetById/{request.Id}"), null, GetHeaders(request));
+        var response = await _httpService.GetAsync(UriBuilder($"MaterialGroup/GetById/{request.Id}"), null, GetHeaders(request));
         CheckResponseStatusCode(response);
 
         return Deserialize<BaseAlbenorAccountingResponseDto<AccountingGetMaterialGroupByIdModel.Response>>(response.Content).Data;
@@ -180,7 +169,7 @@ public partial class AlbenorAccountingApiService(RestCallService restCallService
         if (request.DepartmentId.HasValue)
             queryParams.Add("DepartmentId", request.DepartmentId.ToString());
 
-        var response = await restCallService.GetAsync(UriBuilder("MaterialInsuranceAmount/get"), queryParams, GetHeaders(request));
+        var response = await _httpService.GetAsync(UriBuilder("MaterialInsuranceAmount/get"), queryParams, GetHeaders(request));
         CheckResponseStatusCode(response);
 
         return Deserialize<BaseAlbenorAccountingResponseDto<List<AccountingGetMaterialInsuranceAmountsModel.Response>>>(response.Content).Data;
@@ -188,7 +177,7 @@ public partial class AlbenorAccountingApiService(RestCallService restCallService
     public async Task<AccountingGetMaterialInsuranceAmountByIdModel.Response> GetMaterialInsuranceAmountByIdAsync(AccountingGetMaterialInsuranceAmountByIdModel.Request request, CancellationToken cancellationToken = default)
     {
         // The Id goes in the path as in the other GetById calls, and no query parameters are sent.
-        var response = await restCallService.GetAsync(UriBuilder($"MaterialInsuranceAmount/GetById/{request.Id}"), null, GetHeaders(request));
+        var response = await _httpService.GetAsync(UriBuilder($"MaterialInsuranceAmount/GetById/{request.Id}"), null, GetHeaders(request));
         CheckResponseStatusCode(response);
 
         return Deserialize<BaseAlbenorAccountingResponseDto<AccountingGetMaterialInsuranceAmountByIdModel.Response>>(response.Content).Data;
@@ -208,7 +197,7 @@ public partial class AlbenorAccountingApiService(RestCallService restCallService
         if (request.DepartmentId.HasValue)
             queryParams.Add("DepartmentId", request.DepartmentId.ToString());
 
-        var response = await restCallService.GetAsync(UriBuilder("MaterialUnitType/get"), queryParams, GetHeaders(request));
+        var response = await _httpService.GetAsync(UriBuilder("MaterialUnitType/get"), queryParams, GetHeaders(request));
         CheckResponseStatusCode(response);
 
         return Deserialize<BaseAlbenorAccountingResponseDto<List<AccountingGetMaterialUnitTypesModel.Response>>>(response.Content).Data;
@@ -217,7 +206,7 @@ public partial class AlbenorAccountingApiService(RestCallService restCallService
     {
         // Follows the same path-id pattern. The response type is the singular
         // AccountingGetMaterialUnitTypeModel, not the list model.
-        var response = await restCallService.GetAsync(UriBuilder($"MaterialUnitType/GetById/{request.Id}"), null, GetHeaders(request));
+        var response = await _httpService.GetAsync(UriBuilder($"MaterialUnitType/GetById/{request.Id}"), null, GetHeaders(request));
         CheckResponseStatusCode(response);
 
         return Deserialize<BaseAlbenorAccountingResponseDto<AccountingGetMaterialUnitTypeModel.Response>>(response.Content).Data;

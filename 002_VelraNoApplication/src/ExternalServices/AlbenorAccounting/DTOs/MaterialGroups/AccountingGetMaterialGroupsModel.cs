@@ -6,7 +6,7 @@ public record AccountingGetMaterialGroupsModel
     {
         public int? ClinicId { get; set; }
         public int? OfficeId { get; set; }
-        public int DepartmentId { get; set; }
+        public int? DepartmentId { get; set; }
         public string Name { get; set; }
     }
 

@@ -7,7 +7,7 @@ public record AccountingGetMaterialInsuranceAmountsModel
     {
         public int? ClinicId { get; set; }
         public int? OfficeId { get; set; }
-        public int DepartmentId { get; set; }
+        public int? DepartmentId { get; set; }
         public int CenterId { get; set; }
         public int MaterialId { get; set; }
         public int InsuranceId { get; set; }

@@ -6,7 +6,7 @@ public record AccountingGetMaterialUnitTypesModel
     {
         public int? ClinicId { get; set; }
         public int? OfficeId { get; set; }
-        public int DepartmentId { get; set; }
+        public int? DepartmentId { get; set; }
     }
 
     public record Response

@@ -11,7 +11,7 @@ public record AccountingGetMaterialsModel
     {
         public int? ClinicId { get; set; }
         public int? OfficeId { get; set; }
-        public int DepartmentId { get; set; }
+        public int? DepartmentId { get; set; }
         public string Name { get; set; }
         public int? ProvinceId { get; set; }
         public string InsuranceType { get; set; }
