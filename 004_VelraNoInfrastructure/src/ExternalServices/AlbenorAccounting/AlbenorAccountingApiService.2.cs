@@ -59,7 +59,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         var headers = GetHeaders(request);
         var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
-        return Deserialize<List<AccountingFinancialYearGetModel.Response>>(response.Content);
+        return Deserialize<BaseAlbenorAccountingResponseDto<List<AccountingFinancialYearGetModel.Response>>>(response.Content).Data;
     }
 
     public async Task<string> CloseFinancialYearAsync(
@@ -136,7 +136,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         var headers = GetHeaders(request);
         var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
-        return Deserialize<List<AccountingGetFeatureInstallmentModel.Response>>(response.Content);
+        return Deserialize<BaseAlbenorAccountingResponseDto<List<AccountingGetFeatureInstallmentModel.Response>>>(response.Content).Data;
     }
 
     public async Task<List<AccountingGetOverdoueInstallmentModel.Response>> GetOverdueInstallmentsAsync(
@@ -146,7 +146,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         var headers = GetHeaders(request);
         var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
-        return Deserialize<List<AccountingGetOverdoueInstallmentModel.Response>>(response.Content);
+        return Deserialize<BaseAlbenorAccountingResponseDto<List<AccountingGetOverdoueInstallmentModel.Response>>>(response.Content).Data;
     }
 
     public async Task<AccountingCreateCheckModel.Response> CreateCheckAsync(
@@ -200,7 +200,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         var headers = GetHeaders(request);
         var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
-        return Deserialize<List<AccountingGetCheckStatusModel.Response>>(response.Content);
+        return Deserialize<BaseAlbenorAccountingResponseDto<List<AccountingGetCheckStatusModel.Response>>>(response.Content).Data;
     }
 
     public async Task<AccountingCreateAccountingPerson.Response> CreateAccountingPersonAsync(
@@ -263,7 +263,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         var headers = GetHeaders(request);
         var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
-        return Deserialize<List<AccountingGetAccountingPersonBaseType.Response>>(response.Content);
+        return Deserialize<BaseAlbenorAccountingResponseDto<List<AccountingGetAccountingPersonBaseType.Response>>>(response.Content).Data;
     }
 
     public async Task<List<AccountingGetAccountingPersonSubType.Response>> GetGetAccountingPersonSubTypesAsync(
@@ -273,7 +273,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         var headers = GetHeaders(request);
         var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
-        return Deserialize<List<AccountingGetAccountingPersonSubType.Response>>(response.Content);
+        return Deserialize<BaseAlbenorAccountingResponseDto<List<AccountingGetAccountingPersonSubType.Response>>>(response.Content).Data;
     }
 
     #region Privates
@@ -408,7 +408,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         var headers = GetHeaders(request);
         var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
-        return Deserialize<List<AccountingGetAccountTypes.Response>>(response.Content);
+        return Deserialize<BaseAlbenorAccountingResponseDto<List<AccountingGetAccountTypes.Response>>>(response.Content).Data;
     }
 
     public async Task<AccountingCreateGeneralAccountGroupModel.Response> CreateGeneralAccountGroupAsync(
@@ -446,7 +446,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         var headers = GetHeaders(request);
         var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
-        return Deserialize<List<AccountingGetGeneralAccountGroupType.Response>>(response.Content);
+        return Deserialize<BaseAlbenorAccountingResponseDto<List<AccountingGetGeneralAccountGroupType.Response>>>(response.Content).Data;
     }
     
     public async Task UpdateTaxInfoAsync(AccountingUpdateTaxInfoModel.Request request)
@@ -500,7 +500,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         var headers = GetHeaders(request);
         var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
-        return Deserialize<List<AccountingGetSubsidiaryAccountLedgerModel.Response>>(response.Content);
+        return Deserialize<BaseAlbenorAccountingResponseDto<List<AccountingGetSubsidiaryAccountLedgerModel.Response>>>(response.Content).Data;
     }
     public async Task DeleteSubsidiaryAccountLedgerAsync(AccountingDeleteSubsidiaryAccountLedgerModel.Request request)
     {
