@@ -274,6 +274,24 @@ public class AccountingApiClientTests(AccountingApiFixture fx) : IClassFixture<A
     }
 
     [Fact]
+    public async Task The_token_taking_reads_ask_the_get_routes_with_the_filters_that_are_set()
+    {
+        var none = CancellationToken.None;
+        VelraNo.Infrastructure.ExternalServices.AlbenorAccounting.AlbenorAccountingApiService Api(IAlbenorAccountingApiService c) => (VelraNo.Infrastructure.ExternalServices.AlbenorAccounting.AlbenorAccountingApiService)c;
+        Assert.Equal(7, (await Ask("GET", "/api/Material/get", DataList, c => Api(c).GetMaterialsAsync(new() { ClinicId = 2, Name = "" }, none))).Single().Id);
+        Assert.Equal("?ClinicId=2&Name=", fx.Api.Calls.Single().Query);
+        Assert.Equal("n7", (await Ask("POST", "/api/MaterialCustomCode/get", DataList, c => Api(c).GetMaterialCustomCodesAsync(new(), none))).Single().Name);
+        Assert.Equal("n7", (await Ask("GET", "/api/MaterialCustomCode/GetById/5", Data, c => Api(c).GetMaterialCustomCodeByIdAsync(new() { Id = 5 }, none))).Code);
+        Assert.Single(await Ask("GET", "/api/MaterialGroup/get", DataList, c => Api(c).GetMaterialGroupsAsync(new() { DepartmentId = 3 }, none)));
+        Assert.Equal("?DepartmentId=3", fx.Api.Calls.Single().Query);
+        Assert.NotNull(await Ask("GET", "/api/MaterialGroup/GetById/5", Data, c => Api(c).GetMaterialGroupByIdAsync(new() { Id = 5 }, none)));
+        Assert.Equal(7, (await Ask("GET", "/api/MaterialInsuranceAmount/get", DataList, c => Api(c).GetMaterialInsuranceAmountsAsync(new(), none))).Single().Id);
+        Assert.NotNull(await Ask("GET", "/api/MaterialInsuranceAmount/GetById/5", Data, c => Api(c).GetMaterialInsuranceAmountByIdAsync(new() { Id = 5 }, none)));
+        Assert.Single(await Ask("GET", "/api/MaterialUnitType/get", DataList, c => Api(c).GetMaterialUnitTypesAsync(new(), none)));
+        Assert.NotNull(await Ask("GET", "/api/MaterialUnitType/GetById/5", Data, c => Api(c).GetMaterialUnitTypeByIdAsync(new() { Id = 5 }, none)));
+    }
+
+    [Fact]
     public async Task Server_faults_become_BadRequest_with_their_own_message()
     {
         foreach (var (status, message) in new[] { (500, "خطایی در سرور حسابداری رخ داده است"), (404, "خدمت مورد نظر در سرویس حسابداری یافت نشد"), (405, "MethodNotAllowed") })
