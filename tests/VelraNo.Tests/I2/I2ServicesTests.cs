@@ -6,6 +6,7 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.AlbenorAccounting;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 using VelraNo.Shared;
+using VelraNo.Shared.AppEnums;
 using VelraNo.Tests.I9;
 
 namespace VelraNo.Tests.I2;
@@ -70,5 +71,21 @@ public class I2ServicesTests
         });
         Assert.Equal(["a", "b"], (await service.GetAsync(saved.Id)).Columns.Select(x => x.Text));
         await Assert.ThrowsAsync<BadRequestException>(() => service.UpdateAsync(new UpdateDynamicReportSettingDto { Id = -1 }));
+    }
+
+    [Fact]
+    public async Task Layouts_are_listed_by_report_type_and_an_unknown_one_reads_empty()
+    {
+        await using var factory = new WebApplicationFactory<Program>()
+            .WithWebHostBuilder(b => b.UseSetting("ConnectionStrings:VelraNoConnection", Database));
+        using var scope = factory.Services.CreateScope();
+        var service = scope.ServiceProvider.GetRequiredService<IDynamicReportSettingService>();
+        await service.CreateAsync(new CreateDynamicReportSettingDto { Title = "select-i2-a", ReportType = DynamicReportType.Financial, Columns = [] });
+        await service.CreateAsync(new CreateDynamicReportSettingDto { Title = "select-i2-b", ReportType = DynamicReportType.DynamicSalary, Columns = [] });
+
+        var list = await service.GetSelectListAsync(DynamicReportType.Financial);
+        Assert.Contains(list, x => x.Title == "select-i2-a" && x.Id > 0);
+        Assert.DoesNotContain(list, x => x.Title == "select-i2-b");
+        Assert.Null((await service.GetAsync(-1)).Title);
     }
 }
