@@ -24,5 +24,25 @@ public class I3MappingProfile : Profile
         CreateMap<AccountingGetTransactionsModel.Response, GetCenterTransactionsResponse>();
         CreateMap<AccountingGetAccountDocumentByIdModel.Response, GetAccountDocumentByIdResponse>();
         CreateMap<AccountingAddAccountDocumentModel.Request.TransactionDto, GetAccountDocumentByIdResponse.TransactionDto>();
+        // The accounting service's exports, edits and document pages (AlbenorAccountingService .cs, .3, .6, .7, _Accounting).
+        CreateMap<VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.WareHouseTransfers.AccountingGetWareHouseTransfersModel.Response, VelraNo.Application.DTOs.Responses.GetWarehouseTransferExportResponse>();
+        CreateMap<VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.WareHouseRotations.AccountingGetWareHouseRotationsModel.Response, VelraNo.Application.DTOs.Requests.WareHouseRotation.GetWarehouseRotationListExportResponse>();
+        CreateMap<VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.WareHouseReleases.AccountingGetWareHouseReleasesModel.Response, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.WareHouseReleases.GetWareHouseReleaseExportResponse>();
+        CreateMap<VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.Materials.AccountingGetMaterialsModel.Response, VelraNo.Application.DTOs.Responses.Material.GetWareHouseMaterialExportResponse>()
+            .ForMember(d => d.SalePrice, o => o.MapFrom(s => (long?)s.SalePrice));
+        CreateMap<VelraNo.Application.DTOs.Requests.Factor.SearchFactorParams, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.SaleFactor.AccountingGetSaleFactorsModel.Request>();
+        CreateMap<VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.SaleFactor.AccountingGetSaleFactorsModel.Response, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.SaleFactor.AccountingGetSaleFactorsModel.Response>();
+        CreateMap<VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingGetAccountDocumentsModel.Response, VelraNo.Application.DTOs.Requests.Accounting.GetAccountingDocumentResponse>();
+        CreateMap<VelraNo.Application.DTOs.Requests.AccountingFinancialYear.UpdateAccountingFinancialYearDto, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingFinancialYearUpdateModel.Request>();
+        CreateMap<VelraNo.Application.DTOs.Requests.Material.EditMaterialDto, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.Materials.AccountingUpdateMaterialModel.Request>();
+        CreateMap<VelraNo.Application.DTOs.Requests.MaterialUnitType.UpdateMaterialUnitTypeRequest, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialUnitTypes.AccountingUpdateMaterialUnitTypeModel.Request>();
+        CreateMap<VelraNo.Application.DTOs.Requests.MaterialGroup.AddMaterialGroupDto, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialGroups.AccountingAddMaterialGroupModel.Request>();
+        CreateMap<VelraNo.Application.DTOs.Requests.MaterialCustomCode.AddMaterialCustomCodeDto, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialCustomCodes.AccountingAddMaterialCustomCodeModel.Request>();
+        CreateMap<VelraNo.Application.DTOs.Requests.MaterialCustomCode.UpdateMaterialCustomCodeDto, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialCustomCodes.AccountingUpdateMaterialCustomCodeModel.Request>();
+        CreateMap<VelraNo.Application.DTOs.Requests.MaterialInsuranceAmount.AddMaterialInsuranceAmountDto, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialInsuranceAmounts.AccountingAddMaterialInsuranceAmountModel.Request>();
+        CreateMap<VelraNo.Application.DTOs.Requests.MaterialInsuranceAmount.UpdateMaterialInsuranceAmountDto, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialInsuranceAmounts.AccountingUpdateMaterialInsuranceAmountModel.Request>();
+        CreateMap<VelraNo.Application.DTOs.Requests.Factor.AddSaleFactorDto, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.SaleFactor.AccountingAddSaleFactorModel.Request>();
+        CreateMap<VelraNo.Application.DTOs.Requests.Factor.EditSaleFactorDto, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.SaleFactor.AccountingUpdateSaleFactorModel.Request>();
+        CreateMap(typeof(VelraNo.Services.Responses.PagedList.PagedList<>), typeof(VelraNo.Services.Responses.PagedList.PagedList<>));
     }
 }

@@ -218,8 +218,8 @@ namespace VelraNo.Infrastructure.Services
             if (entity.AccountDocumentId != null)
                 throw new BadRequestException("برای این مورد قبلا سند ثبت شده است. جهت ثبت مجدد, ابتدا اقدام به حذف سند مرتبط نمایید");
 
-            // Only the receiver, releaser and warehouse are carried over into the document
-            // request. The release id is passed separately so the document can be tied back to
+            // The receiver, releaser, warehouse and released materials are carried over into the
+            // document request, so the document is priced by what left the store. The release id is passed separately so the document can be tied back to
             // this release.
             var accountDocumentId = await AddWareHouseReleaseAccountDocumentAsync(new AddWareHouseReleaseDto
             {
@@ -228,6 +228,7 @@ namespace VelraNo.Infrastructure.Services
                 ReleaserId = entity.ReleaserId,
 
                 WareHouseId = entity.WareHouseId,
+                Materials = entity.Materials.Select(x => new WareHouseReleaseItemDto { MaterialId = x.MaterialId, Count = x.Count }).ToList(),
             }, id);
 
             // The document id is stored only after the remote call returns. If that call throws,

@@ -11,7 +11,7 @@ namespace VelraNo.Tests.I3;
 
 /// <summary>Administrative costs, through the start's container on I3's own database.</summary>
 [Collection("I3")]
-public class AdministrativeCostServiceTests
+public class AdministrativeCostServiceTests(I3Fixture fx)
 {
     private const string Database = "Host=127.0.0.1;Port=5432;Database=velrano_i3;Username=velrano;Password=velrano";
 
@@ -45,5 +45,19 @@ public class AdministrativeCostServiceTests
         await service.UpdateAdministrativeCostAsync(new EditAdministrativeCostDto { Id = cost.Id, Title = "Power", Comment = "bill" });
         var read = await service.GetAdministrativeCostByIdAsync(cost.Id);
         Assert.Equal(("Power", "bill"), (read.Title, read.Comment));
+    }
+
+    [Fact]
+    public async Task The_costs_of_a_center_are_listed_and_narrowed_by_a_part_of_their_title()
+    {
+        var office = await fx.NewOfficeAsync(withToken: false);
+        await fx.SaveAsync(new AdministrativeCost { Title = "Rent of hall", Comment = "", OfficeId = office.Id });
+        await fx.SaveAsync(new AdministrativeCost { Title = "Water", Comment = "", OfficeId = office.Id });
+        await fx.SaveAsync(new AdministrativeCost { Title = "Rent", Comment = "" });
+        using var scope = fx.Scope(office.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IAdministrativeCostService>();
+
+        Assert.Equal(2, (await service.GetAdministrativeCostsAsync(new GetAdministrativeCostDto { OfficeId = office.Id })).Count());
+        Assert.Equal(["Rent of hall"], (await service.GetAdministrativeCostsAsync(new GetAdministrativeCostDto { OfficeId = office.Id, Name = "Rent" })).Select(x => x.Title));
     }
 }

@@ -42,15 +42,27 @@ public sealed class I3Fixture : IAsyncLifetime
     }
 
     /// <summary>A scope whose request is made by user 1 of the fixture's office.</summary>
-    public IServiceScope Scope()
+    public IServiceScope Scope() => Scope(Office.Id);
+
+    /// <summary>A scope whose request is made by user 1 of the given office.</summary>
+    public IServiceScope Scope(int officeId)
     {
         var scope = Factory.Services.CreateScope();
         scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = new DefaultHttpContext
         {
             User = new ClaimsPrincipal(new ClaimsIdentity(
-                [new Claim(ClaimTypes.NameIdentifier, "1"), new Claim(CustomClaimTypes.OfficeId, Office.Id.ToString())], "Bearer"))
+                [new Claim(ClaimTypes.NameIdentifier, "1"), new Claim(CustomClaimTypes.OfficeId, officeId.ToString())], "Bearer"))
         };
         return scope;
+    }
+
+    /// <summary>Another office, with an accounting token of its own unless told otherwise.</summary>
+    public async Task<Office> NewOfficeAsync(bool withToken = true)
+    {
+        var office = await SaveAsync(new Office { Title = "Branch", AccountingSecretKey = "key", City = new City { Name = "Yazd", StateId = Office.City.StateId } });
+        if (withToken)
+            await SaveAsync(new CenterAccountingToken { OfficeId = office.Id, AccessToken = "tok", ExpireDate = DateTime.Now.AddDays(1) });
+        return office;
     }
 
     public async Task<T> SaveAsync<T>(T entity) where T : class

@@ -28,6 +28,8 @@ public sealed class Loopback : IAsyncDisposable
     public bool Drop { get; set; }
     /// <summary>Paths that always get the same answer (a login a client makes before each call).</summary>
     public Dictionary<string, (int Status, string Body)> Fixed { get; } = new(StringComparer.OrdinalIgnoreCase);
+    /// <summary>When set, the body of each answer not fixed is made from the request received.</summary>
+    public Func<Call, string> Respond { get; set; }
     public string Url { get; private set; }
 
     public Loopback()
@@ -55,7 +57,7 @@ public sealed class Loopback : IAsyncDisposable
                 ctx.Abort();
                 return;
             }
-            var (status, reply) = Fixed.TryGetValue(ctx.Request.Path, out var answer) ? answer : (Status, Reply);
+            var (status, reply) = Fixed.TryGetValue(ctx.Request.Path, out var answer) ? answer : (Status, Respond?.Invoke(Calls[^1]) ?? Reply);
             ctx.Response.StatusCode = status;
             ctx.Response.ContentType = "application/json";
             await ctx.Response.WriteAsync(reply);
@@ -75,6 +77,7 @@ public sealed class Loopback : IAsyncDisposable
         Status = status;
         Reply = body;
         Drop = false;
+        Respond = null;
     }
 
     public async ValueTask DisposeAsync() => await _app.DisposeAsync();

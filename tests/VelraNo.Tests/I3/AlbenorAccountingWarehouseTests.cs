@@ -1,0 +1,204 @@
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Linq;
+using OfficeOpenXml;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.Accounting;
+using VelraNo.Application.DTOs.Requests.Factor;
+using VelraNo.Application.DTOs.Requests.Material;
+using VelraNo.Application.DTOs.Requests.WareHouseRelease;
+using VelraNo.Application.DTOs.Requests.WareHouseRotation;
+using VelraNo.Application.DTOs.Requests.WareHouseTransfer;
+using VelraNo.Application.DTOs.Responses.WareHouseRelease;
+using VelraNo.Application.Exceptions;
+using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.Accounting;
+using VelraNo.Domain.Entities.Departments;
+using VelraNo.Domain.Entities.MaterialBuy;
+using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Infrastructure.Services;
+using VelraNo.Services.Dto.Requests;
+using VelraNo.Shared.AppEnums;
+using VelraNo.Tests.I9;
+
+namespace VelraNo.Tests.I3;
+
+/// <summary>
+/// The accounting service's store and sale jobs: the documents priced from the center's purchases,
+/// the order-limit watch, the sale factor documents and the workbooks made from the server's lists.
+/// </summary>
+[Collection("I3")]
+public class AlbenorAccountingWarehouseTests(I3Fixture fx)
+{
+    private static AlbenorAccountingService Service(IServiceScope scope) => (AlbenorAccountingService)scope.ServiceProvider.GetRequiredService<IAlbenorAccountingService>();
+
+    private static JToken Field(JToken body, string name) => ((JObject)body).GetValue(name, StringComparison.OrdinalIgnoreCase);
+
+    private static IEnumerable<long> Amounts(Loopback.Call call) => Field(JObject.Parse(call.Body), "transactions").Select(x => (long)Field(x, "amount"));
+
+    /// <summary>A material the fixture's office bought twice, at sub-unit prices of 100 and 300.</summary>
+    private async Task<Material> BoughtMaterialAsync()
+    {
+        var store = await fx.SaveAsync(new Warehouse { Title = "Main", Department = new Department { Title = "Ward", OfficeId = fx.Office.Id } });
+        var unit = await fx.SaveAsync(new MaterialUnitType { Title = "Box", OfficeId = fx.Office.Id });
+        var material = await fx.SaveAsync(new Material { Name = "Gauze", MaterialUnitTypeId = unit.Id, OfficeId = fx.Office.Id });
+        await fx.SaveAsync(new PurchaseFactor
+        {
+            OfficeId = fx.Office.Id, WareHouseId = store.Id, PurchaseDate = DateTime.Now,
+            PurchaseFactorDetails = [new() { MaterialId = material.Id, SubUnitPurchasePrice = 100 }, new() { MaterialId = material.Id, SubUnitPurchasePrice = 300 }]
+        });
+        return material;
+    }
+
+    private async Task WithFixedAsync(Dictionary<string, string> answers, Func<Task> test)
+    {
+        foreach (var (path, body) in answers)
+            fx.Api.Fixed[path] = (200, body);
+        try
+        {
+            await test();
+        }
+        finally
+        {
+            fx.Api.Fixed.Clear();
+        }
+    }
+
+    [Fact]
+    public async Task A_transfer_document_moves_the_average_purchase_cost_once_and_is_deleted_only_when_there_is_one()
+    {
+        var material = await BoughtMaterialAsync();
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, """{"data":{"accountDocumentId":50}}""");
+        await WithFixedAsync(new()
+        {
+            ["/api/WareHouseTransfer/5"] = $$$"""{"data":{"id":5,"wareHouseTransactions":[{"materialId":{{{material.Id}}},"count":2}]}}""",
+            ["/api/WareHouseTransfer/6"] = """{"data":{"id":6,"accountDocumentId":9}}"""
+        }, async () =>
+        {
+            await Service(scope).CreateWareHouseTransferAccountDocumentAsync(5);
+            Assert.Equal([400L, 400L], Amounts(fx.Api.Calls.Single(x => x.Path == "/api/AccountDocument")));
+
+            await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).CreateWareHouseTransferAccountDocumentAsync(6));
+            await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).DeleteWareHouseTransferAccountDocumentAsync(5));
+            await Service(scope).DeleteWareHouseTransferAccountDocumentAsync(6);
+            Assert.Equal("/api/AccountDocument/9", fx.Api.Calls.Last().Path);
+        });
+    }
+
+    [Fact]
+    public async Task A_release_document_is_priced_by_the_released_materials_and_deleted_only_when_there_is_one()
+    {
+        var material = await BoughtMaterialAsync();
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, """{"data":{"accountDocumentId":51}}""");
+        await WithFixedAsync(new()
+        {
+            ["/api/WareHouseRelease/7"] = $$$"""{"data":{"id":7,"materials":[{"materialId":{{{material.Id}}},"count":3}]}}""",
+            ["/api/WareHouseRelease/8"] = """{"data":{"id":8,"accountDocumentId":10}}"""
+        }, async () =>
+        {
+            await Service(scope).CreateWareHouseReleaseAccountDocumentAsync(7);
+            Assert.Equal([600L, 600L], Amounts(fx.Api.Calls.Single(x => x.Path == "/api/AccountDocument")));
+
+            await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).CreateWareHouseReleaseAccountDocumentAsync(8));
+            await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).DeleteWareHouseReleaseAccountDocumentAsync(7));
+            await Service(scope).DeleteWareHouseReleaseAccountDocumentAsync(8);
+            Assert.Equal("/api/AccountDocument/10", fx.Api.Calls.Last().Path);
+        });
+    }
+
+    [Fact]
+    public async Task A_given_unit_price_prices_a_release_and_a_material_never_bought_cannot_be_priced()
+    {
+        var unit = await fx.SaveAsync(new MaterialUnitType { Title = "Pack", OfficeId = fx.Office.Id });
+        var unbought = await fx.SaveAsync(new Material { Name = "Tape", MaterialUnitTypeId = unit.Id, OfficeId = fx.Office.Id });
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, """{"data":{"accountDocumentId":52}}""");
+
+        Assert.Equal(52, await Service(scope).AddWareHouseReleaseAccountDocumentAsync(
+            new AddWareHouseReleaseDto { Materials = [new() { MaterialId = unbought.Id, Count = 2, UnitPrice = 50 }] }, 1));
+        Assert.Equal([100L, 100L], Amounts(fx.Api.Calls.Single()));
+
+        await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).AddWareHouseTransferAccountDocumentAsync(
+            new AddWarehouseTransferDto { Materials = [new() { MaterialId = unbought.Id, Count = 1 }] }, 1));
+    }
+
+    [Fact]
+    public async Task The_materials_at_or_under_their_order_limit_in_the_center_are_reported()
+    {
+        using var scope = fx.Scope();
+        var office = fx.Office.Id;
+        fx.Api.Answer(200, $$"""
+            {"data":[{"id":1,"materialName":"low","officeId":{{office}},"inventoryCount":2,"orderLimit":5},
+            {"id":2,"officeId":{{office}},"inventoryCount":9,"orderLimit":5},{"id":3,"officeId":{{office}},"inventoryCount":0},
+            {"id":4,"officeId":{{office + 1000}},"inventoryCount":1,"orderLimit":5}]}
+            """);
+
+        var low = (await Service(scope).MaterialsReachedOrderLimitAsync(new BaseCenterDto(null, office))).Single();
+        Assert.Equal((1, "low", 5), (low.MaterialId, low.MaterilName, low.OrderLimit));
+    }
+
+    [Fact]
+    public async Task A_sale_document_debits_the_bank_payments_and_the_unpaid_rest_against_the_person_and_credits_the_sum()
+    {
+        var bank = await fx.SaveAsync(new Bank { Name = "Mellat", AccountNumber = "1", Sheba = "IR1", Branch = "b", OfficeId = fx.Office.Id });
+        await fx.SaveAsync(new AccountingObject { BankId = bank.Id, OfficeId = fx.Office.Id, AutoAdded = true, AccountingObjectId = 120, Type = AccountingObjectType.Bank });
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, """{"data":{"accountDocumentId":60}}""");
+        await WithFixedAsync(new() { ["/api/AccountingPerson/12"] = """{"firstName":"Sara","lastName":"Nik","accountingObjects":[{"id":77}]}""" }, async () =>
+        {
+            Assert.Equal(60, await Service(scope).AddSaleFactorAccountDocumentAsync(new AddSaleFactorDto
+            {
+                Payments = [new FactorPayments { BankId = bank.Id, Amount = 600 }], Paid = 600, Payable = 1000, FactorSum = 1000, AccountingPersonId = 12
+            }, 3));
+            var lines = Field(JObject.Parse(fx.Api.Calls.Single(x => x.Path == "/api/AccountDocument").Body), "transactions");
+            Assert.Equal([(120, 600L, (int)AccountTransactionType.Debtor), (77, 400L, (int)AccountTransactionType.Debtor), (0, 1000L, (int)AccountTransactionType.Creditor)],
+                lines.Select(x => ((int?)Field(x, "accountingObjectId") ?? 0, (long)Field(x, "amount"), (int)Field(x, "transactionType"))));
+        });
+    }
+
+    [Fact]
+    public async Task A_sale_factor_gets_one_document_marked_on_it_and_loses_it_only_when_it_has_one()
+    {
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, """{"data":{"accountDocumentId":61}}""");
+        await WithFixedAsync(new()
+        {
+            ["/api/SaleFactor/20"] = """{"data":{"id":20,"customId":4}}""",
+            ["/api/SaleFactor/21"] = """{"data":{"id":21,"accountDocumentId":11}}"""
+        }, async () =>
+        {
+            await Service(scope).CreateSaleFactorAccountDocumentAsync(20);
+            Assert.Contains("4", (string)Field(JObject.Parse(fx.Api.Calls.Single(x => x.Path == "/api/AccountDocument").Body), "description"));
+            Assert.Contains(fx.Api.Calls, x => x.Path == "/api/SaleFactor/SetAccId/20");
+
+            await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).CreateSaleFactorAccountDocumentAsync(21));
+            await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).DeleteSaleFactorAccountDocumentAsync(20));
+            await Service(scope).DeleteSaleFactorAccountDocumentAsync(21);
+            Assert.Equal("/api/AccountDocument/11", fx.Api.Calls.Last().Path);
+        });
+    }
+
+    public static TheoryData<string, string, string, Func<IAlbenorAccountingService, Task<MemoryStream>>> Exports => new()
+    {
+        { "ExportWareHouseTransferToExcelAsync", "WarehouseTransfer", """[{"id":1}]""", s => s.ExportWareHouseTransferToExcelAsync(new GetWareHouseTransferParams()) },
+        { "ExportWareHouseRotationToExcelAsync", "WarehouseRotation", """[{"id":1}]""", s => s.ExportWareHouseRotationToExcelAsync(new GetWarehouseRotationParams()) },
+        { "ExportWareHouseReleasesToExcelAsync", "WarehouseTransfer", """[{"id":1}]""", s => s.ExportWareHouseReleasesToExcelAsync(new GetWareHouseReleaseParams()) },
+        { "ExportWareHousematerialsToExcelAsync", "WareHouseMaterials", """[{"id":1}]""", s => s.ExportWareHousematerialsToExcelAsync(new GetWareHouseMaterialsParams()) },
+        { "ExportSaleFactorsToExcelAsync", "SaleFactors", """[{"id":1}]""", s => s.ExportSaleFactorsToExcelAsync(new SearchFactorParams()) },
+        { "GetTransactionsExportToExcelAsync", "sheet1", """{"list":[{"amount":5,"transactionType":1,"createDate":"2024-05-01T10:00:00"}]}""", s => s.GetTransactionsExportToExcelAsync(new GetCenterTransactionRequestDto()) }
+    };
+
+    [Theory]
+    [MemberData(nameof(Exports))]
+    public async Task An_export_makes_a_workbook_of_the_server_list(string job, string sheet, string data, Func<IAlbenorAccountingService, Task<MemoryStream>> export)
+    {
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, $$$"""{"data":{{{data}}}}""");
+
+        using var book = new ExcelPackage(await export(Service(scope)));
+        var page = book.Workbook.Worksheets.First();
+        Assert.True(sheet == page.Name, $"{job} made {page.Name}");
+    }
+}
