@@ -160,6 +160,15 @@ public class AlbenorAccountingRelayTests(I3Fixture fx)
         { "GetSaleFactorByIdAsync", "/api/SaleFactor/7", false, """{}""", s => s.GetSaleFactorByIdAsync(7) },
         { "DeleteSaleFactorAsync", "/api/SaleFactor/7", true, """{}""", s => s.DeleteSaleFactorAsync(7) },
         { "SetAccountDocumentForSaleFactorAsync", "/api/SaleFactor/SetAccId/0", false, """{}""", s => s.SetAccountDocumentForSaleFactorAsync(new AccountingSetAccountDocumentForSaleFactor.Request()) },
+        { "GetFinancialYearAsync", "/api/FinancialYear", true, """[]""", s => s.GetFinancialYearAsync(new AccountingFinancialYearGetModel.Request()) },
+        { "GetGetAccountingPersonBaseTypesAsync", "/api/AccountingPersonBaseType", true, """[]""", s => s.GetGetAccountingPersonBaseTypesAsync() },
+        { "GetGetAccountingPersonSubTypesAsync", "/api/AccountingPersonSubType", true, """[]""", s => s.GetGetAccountingPersonSubTypesAsync() },
+        { "GetGeneralAccountGroupTypes", "/api/generalAccountGroup", false, """[]""", s => s.GetGeneralAccountGroupTypes() },
+        { "GetAccountTypes", "/api/AccountType", false, """[]""", s => s.GetAccountTypes() },
+        { "GetCheckStatusAsync", "/api/CheckStatus", true, """[]""", s => s.GetCheckStatusAsync() },
+        { "GetSubsidiaryAccountLedgerAsync", "/api/SubsidiaryAccountLedger", true, """[]""", s => s.GetSubsidiaryAccountLedgerAsync(new AccountingGetSubsidiaryAccountLedgerModel.Request()) },
+        { "GetFeatureInstallmentsAsync", "/api/Installment/FeaturedInstallments", true, """[]""", s => s.GetFeatureInstallmentsAsync(new AccountingGetFeatureInstallmentModel.Request()) },
+        { "GetOverdueInstallmentsAsync", "/api/Installment/OverdueInstallments", true, """[]""", s => s.GetOverdueInstallmentsAsync(new AccountingGetOverdoueInstallmentModel.Request()) },
     };
 
     [Theory]

@@ -201,4 +201,30 @@ public class AlbenorAccountingWarehouseTests(I3Fixture fx)
         var page = book.Workbook.Worksheets.First();
         Assert.True(sheet == page.Name, $"{job} made {page.Name}");
     }
+
+    [Fact]
+    public async Task Tax_invoices_carry_the_center_economy_code_and_each_reception_totals_and_a_blank_code_stops_them()
+    {
+        var office = await fx.NewOfficeAsync();
+        await fx.SaveAsync(new CenterSetting { OfficeId = office.Id, Accounting = new AccountingSetting { EconomyCode = "411" } });
+        var patient = await fx.SaveAsync(new Patient { User = new User { FirstName = "Ali", LastName = "Rad", NationalCode = Guid.NewGuid().ToString("N")[..10], UniqueId = Guid.NewGuid() } });
+        var reception = await fx.SaveAsync(new Reception
+        {
+            OfficeId = office.Id, PatientId = patient.Id, CreatorId = patient.UserId, ServicesCost = 1000, CouponDiscount = 100, CenterDiscount = 50, PayAble = 850
+        });
+        using (var scope = fx.Scope(office.Id))
+        {
+            fx.Api.Answer(200, """{"data":[]}""");
+            await Service(scope).SendTaxInvoicesAsync(new SendTaxInvoiceRequest { ReceptionIds = [reception.Id] });
+        }
+        var call = fx.Api.Calls.Single();
+        var header = (JObject)JObject.Parse(call.Body).Descendants().OfType<JProperty>().First(x => x.Name.Equals("header", StringComparison.OrdinalIgnoreCase)).Value;
+        Assert.Equal(("/api/tax", "411", 1000L, 850L, 850L),
+            (call.Path, (string)Field(header, "tins"), (long)Field(header, "tprdis"), (long)Field(header, "tadis"), (long)Field(header, "tbill")));
+
+        var blank = await fx.NewOfficeAsync();
+        await fx.SaveAsync(new CenterSetting { OfficeId = blank.Id, Accounting = new AccountingSetting { EconomyCode = " " } });
+        using (var scope = fx.Scope(blank.Id))
+            await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).SendTaxInvoicesAsync(new SendTaxInvoiceRequest()));
+    }
 }
