@@ -4,6 +4,8 @@ using Newtonsoft.Json.Linq;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.Accounting;
 using VelraNo.Application.Exceptions;
+using VelraNo.Application.Contracts.Factories.AccountingDetailCode;
+using VelraNo.Application.Helpers;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Departments;
@@ -180,5 +182,48 @@ public class AlbenorAccountingObjectTests(I3Fixture fx)
         Assert.Equal("بانک به بانک", transfers[0].Title);
         var actions = Service(scope).GetAccountingActions().ToList();
         Assert.Equal(Enum.GetValues<AccountingAction>().Select(x => (int)x), actions.Select(x => x.Id));
+    }
+
+    [Fact]
+    public async Task A_patient_object_is_named_after_the_user_with_the_patient_account_an_unknown_patient_is_refused_and_a_kind_without_a_maker_too()
+    {
+        var patient = await fx.SaveAsync(new Patient { User = new User { FirstName = "Nima", LastName = "Fard", NationalCode = Guid.NewGuid().ToString("N")[..10], UniqueId = Guid.NewGuid() } });
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, "{}");
+        fx.Api.Respond = call => Register(call, _ => 640);
+
+        await Service(scope).AddAccountingObjectForAccountDocumentCreationAsync(new AddReceptionAccountingObjectDto { PatientIds = [patient.Id] });
+        var sent = Field(JObject.Parse(fx.Api.Calls.Single().Body), "accounts").Single();
+        Assert.Equal("Nima Fard", (string)Field(sent, "name"));
+        Assert.Equal([AccountingHelper.GetAccountingObjectDefaultSubsidiaryId(AccountingObjectType.Patient)], Field(sent, "subsidiaryAccounts").Select(x => (int)Field(x, "subsidiaryAccountId")));
+        Assert.True(await scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().AccountingObjects.AnyAsync(x => x.UserId == patient.UserId && x.AccountingObjectId == 640));
+
+        await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).AddAccountingObjectForAccountDocumentCreationAsync(new AddReceptionAccountingObjectDto { PatientIds = [int.MaxValue] }).AsTask());
+        Assert.Throws<ArgumentOutOfRangeException>(() => scope.ServiceProvider.GetRequiredService<IAccountingObjectFactory>().Create(AccountingObjectType.Other));
+    }
+
+    [Fact]
+    public async Task A_ledger_of_one_kind_asks_for_the_center_objects_of_that_kind_only()
+    {
+        var office = await fx.NewOfficeAsync();
+        var insurance = await fx.SaveAsync(new Insurance { Name = "Health", CenterCode = "I-7" });
+        await fx.SaveAsync(new AccountingObject { InsuranceId = insurance.Id, OfficeId = office.Id, AccountingObjectId = 650, Type = AccountingObjectType.Insurance });
+        var bank = await SaveBankAsync("Sepah", office.Id);
+        await fx.SaveAsync(new AccountingObject { BankId = bank.Id, OfficeId = office.Id, AccountingObjectId = 651, Type = AccountingObjectType.Bank });
+        using var scope = fx.Scope(office.Id);
+        fx.Api.Answer(200, """{"data":{"list":[]}}""");
+
+        await Service(scope).GetTransactionsAsync(new GetCenterTransactionRequestDto { AccountingObjectType = AccountingObjectType.Insurance });
+        Assert.Equal([650], Field(JObject.Parse(fx.Api.Calls.Single().Body), "accObjIds").Select(x => (int)x));
+    }
+
+    [Fact]
+    public async Task Only_banks_are_widely_used_objects()
+    {
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, "{}");
+        Assert.Empty(await Service(scope).GetWidelyUsedAccountingObjectsAsync(
+            new AccountingGetWidelyUsedAccountingObjectsModel.Request { AccountingObjectType = (int)AccountingObjectType.Insurance }));
+        Assert.Empty(fx.Api.Calls);
     }
 }

@@ -16,6 +16,7 @@ using VelraNo.Domain.Entities.Accounting;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.MaterialBuy;
 using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Domain.Entities.SupplementaryInsurances;
 using VelraNo.Infrastructure.Services;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
@@ -226,5 +227,27 @@ public class AlbenorAccountingWarehouseTests(I3Fixture fx)
         await fx.SaveAsync(new CenterSetting { OfficeId = blank.Id, Accounting = new AccountingSetting { EconomyCode = " " } });
         using (var scope = fx.Scope(blank.Id))
             await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).SendTaxInvoicesAsync(new SendTaxInvoiceRequest()));
+    }
+
+    [Fact]
+    public async Task A_sale_document_debits_the_discount_and_both_insurer_shares_and_needs_a_person_with_an_object_for_the_unpaid_rest()
+    {
+        var insurance = await fx.SaveAsync(new Insurance { Name = "Health", CenterCode = "I-8" });
+        var supplement = await fx.SaveAsync(new SupplementaryInsurance { Title = "Plus" });
+        await fx.SaveAsync(new AccountingObject { InsuranceId = insurance.Id, OfficeId = fx.Office.Id, AutoAdded = true, AccountingObjectId = 130, Type = AccountingObjectType.Insurance });
+        await fx.SaveAsync(new AccountingObject { SupplementInsuranceId = supplement.Id, OfficeId = fx.Office.Id, AutoAdded = true, AccountingObjectId = 131, Type = AccountingObjectType.SupplementInsurance });
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, """{"data":{"accountDocumentId":62}}""");
+
+        await Service(scope).AddSaleFactorAccountDocumentAsync(new AddSaleFactorDto
+        {
+            Discount = 100, InsuranceId = insurance.Id, InsuranceShareAmount = 500, SupplementInsuranceId = supplement.Id, SupplementInsuranceShareAmount = 200, FactorSum = 800
+        }, 5);
+        var lines = Field(JObject.Parse(fx.Api.Calls.Single().Body), "transactions");
+        Assert.Equal([(0, 100L), (130, 500L), (131, 200L), (0, 800L)], lines.Select(x => ((int?)Field(x, "accountingObjectId") ?? 0, (long)Field(x, "amount"))));
+
+        await WithFixedAsync(new() { ["/api/AccountingPerson/13"] = """{"firstName":"Omid","accountingObjects":[]}""" }, async () =>
+            await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).AddSaleFactorAccountDocumentAsync(
+                new AddSaleFactorDto { Payable = 300, FactorSum = 300, AccountingPersonId = 13 }, 6)));
     }
 }
