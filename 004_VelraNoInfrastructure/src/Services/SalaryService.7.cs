@@ -2,6 +2,7 @@ using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.DoctorSalary;
+using VelraNo.Application.DTOs.Responses.DoctorSalary;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Shared.AppEnums;
 
@@ -16,7 +17,7 @@ public partial class SalaryService : ISalaryService, IScopedDependency
     /// Lists the center's secretaries with the insurance or tax deduction for the requested year
     /// and month.
     /// </summary>
-    public async Task<List<Application.DTOs.Requests.DoctorSalary.GetInsuredAndTaxListDetailResponse>> GetInsuredAndTaxListAsync(
+    public async Task<List<GetInsuredAndTaxListDetailResponse>> GetInsuredAndTaxListAsync(
         GetInsuredAndTaxListRequestParams request, DeductionType deductionType)
     {
         var centerInfo = _callerInfo.GetCenterId();
@@ -29,7 +30,7 @@ public partial class SalaryService : ISalaryService, IScopedDependency
                 x.Department.ClinicId == centerInfo.ClinicId &&
                 x.Department.OfficeId == centerInfo.OfficeId &&
                 !x.IsDelete)
-            .Select(x => new Application.DTOs.Requests.DoctorSalary.GetInsuredAndTaxListDetailResponse()
+            .Select(x => new GetInsuredAndTaxListDetailResponse()
             {
                 Id = x.SecretaryId,
                 FullName = $"{x.Secretary.FirstName} {x.Secretary.LastName}",
@@ -95,11 +96,11 @@ public partial class SalaryService : ISalaryService, IScopedDependency
 
             // Only one of the two percentages is non-zero: the summed percentage goes to the
             // insurance slot or the tax slot, depending on the requested deduction type.
-            var deductionPercentTaxable = deductionType == DeductionType.InsurableSalary
+            var deductionPercentTaxable = deductionType == DeductionType.Insurance
                 ? (decimal)calculateValue.DeductionPercent
                 : decimal.Zero;
 
-            var deductionPercentTax = deductionType == DeductionType.TaxableSalaryBeforeTax
+            var deductionPercentTax = deductionType == DeductionType.Tax
                 ? (decimal)calculateValue.DeductionPercent
                 : decimal.Zero;
 
@@ -111,8 +112,8 @@ public partial class SalaryService : ISalaryService, IScopedDependency
             // مالیات + بیمه خودش
             secretary.Amount = deductionType switch
             {
-                DeductionType.InsurableSalary => calculateAmounts.Item2,
-                DeductionType.TaxableSalaryBeforeTax => calculateAmounts.Item1,
+                DeductionType.Insurance => calculateAmounts.Item2,
+                DeductionType.Tax => calculateAmounts.Item1,
                 _ => 0
             };
         }

@@ -1,18 +1,12 @@
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.DoctorSalary;
+using VelraNo.Application.DTOs.Responses.Report;
 using VelraNo.Application.DTOs.Requests.Salary;
-using VelraNo.Application.Exchange;
-using VelraNo.Application.Services;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.SalarySetting;
-using VelraNo.Domain.Extensions;
 using VelraNo.Persistence.Extensions;
-using VelraNo.Services.Contracts;
-using VelraNo.Shared.Constant;
-using VelraNo.Shared.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -31,12 +25,12 @@ namespace VelraNo.Infrastructure.Services
         /// Assistants with no record for the requested year and month keep the zero totals and
         /// empty shift counts set in the projection.
         /// </summary>
-        public async Task<List<GetSecretaryWorkTimeResponse>> GetAssistantWorkTime(GetWorkTimeRequestParams request)
+        public async Task<List<GetSecretaryWorkTimeResponse>> GetSecretaryWorkTime(GetWorkTimeRequestParams request)
         {
             var centerInfo = centerService.GetCenterId();
             // This only builds the query. Nothing runs until ToListAsync, and deleted links are
             // left out.
-            var secretarys = genericBusiness
+            var secretarys = _context
                 .SecretaryDepartments
                 .Include(x => x.Secretary)
                 .ThenInclude(x => x.AssistantSalarySetting)
@@ -57,7 +51,7 @@ namespace VelraNo.Infrastructure.Services
 
             // The query is read-only, so tracking is skipped. Records for assistants missing from
             // the list above are loaded but never used.
-            var workedShifts = await genericBusiness
+            var workedShifts = await _context
                 .SecretarySalarySetting
                 .AsNoTracking()
                 .Include(x => x.WorkedShift)

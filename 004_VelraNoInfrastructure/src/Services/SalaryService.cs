@@ -72,9 +72,9 @@ namespace VelraNo.Infrastructure.Services
         {
             return new GetWorkTimesResponse()
             {
-                Doctors = await GetDoctorsWorkTimesAsync(request),
-                Assistants = await GetAssistantsWorkTimesAsync(request),
-                Secretaries = await GetSecretariesWorkTimesAsync(request),
+                Doctors = await GetDoctorListAsWorkTimeAsync(request),
+                Assistants = await GetAssistantWorkTime(request),
+                Secretaries = await GetSecretaryWorkTime(request),
             };
         }
 
@@ -93,15 +93,15 @@ namespace VelraNo.Infrastructure.Services
 
         /// <summary>
         /// Builds the insurance list per role for the given month. The helpers take the deduction
-        /// type, but the rows they return always carry both the insurance and the tax amounts.
+        /// type, and each row's Amount is that deduction of the month.
         /// </summary>
         public async Task<GetInsuredAndTaxListResponse> GetInsuredListAsync(GetInsuredAndTaxListRequestParams request)
         {
             return new GetInsuredAndTaxListResponse()
             {
-                Doctors = await GetDoctorsDeductionListAsync(request, DeductionType.Insurance),
-                Assistants = await GetAssistantsDeductionListAsync(request, DeductionType.Insurance),
-                Secretaries = await GetSecretariesDeductionListAsync(request, DeductionType.Insurance),
+                Doctors = await GetDoctorDataByDeductionAsync(request, DeductionType.Insurance),
+                Assistants = await GetInsuredAndTaxListDetailAsync(request, DeductionType.Insurance),
+                Secretaries = await GetInsuredAndTaxListAsync(request, DeductionType.Insurance),
             };
         }
 
@@ -113,9 +113,9 @@ namespace VelraNo.Infrastructure.Services
         {
             return new GetInsuredAndTaxListResponse()
             {
-                Doctors = await GetDoctorsDeductionListAsync(request, DeductionType.Tax),
-                Assistants = await GetAssistantsDeductionListAsync(request, DeductionType.Tax),
-                Secretaries = await GetSecretariesDeductionListAsync(request, DeductionType.Tax),
+                Doctors = await GetDoctorDataByDeductionAsync(request, DeductionType.Tax),
+                Assistants = await GetInsuredAndTaxListDetailAsync(request, DeductionType.Tax),
+                Secretaries = await GetInsuredAndTaxListAsync(request, DeductionType.Tax),
             };
         }
 
@@ -315,288 +315,10 @@ namespace VelraNo.Infrastructure.Services
             }
         }
 
-        private async Task<List<GetDoctorWorkTimeResponse>> GetDoctorsWorkTimesAsync(GetWorkTimeRequestParams request)
-        {
-            // Lists this month's doctors via FilterCenter(year, month) and projects their standing
-            // work-time values, server-side, into the response.
-            var doctors = await _context.Doctors.FilterCenter(request.Year, request.Month)
-                                                .Select(x => new GetDoctorWorkTimeResponse()
-                                                {
-                                                    Id = x.Id,
-                                                    FullName = x.User.Person.FirstName + " " + x.User.Person.LastName,
-                                                    DoctorWorkedType = new Application.DTOs.Responses.Doctor.DoctorWorkedTypeDto()
-                                                    {
-                                                        IsMembershipType = x.DoctorWorkedType.IsMembershipType,
-                                                        IsCompletedServices = x.DoctorWorkedType.IsCompletedServices,
-                                                        IsShift = x.DoctorWorkedType.IsShift,
-                                                    },
-                                                    WorkTimeSetting = new Application.DTOs.Responses.Doctor.WorkTimeSettingDto()
-                                                    {
-                                                        StandardWorkDays = x.DoctorSalarySetting.StandardWorkDays,
-                                                        StandardWorkHours = x.DoctorSalarySetting.StandardWorkHours,
-                                                    },
-                                                    WorkTime = new GetDoctorWorkTimeResponse.WorkTimeDto()
-                                                    {
-                                                        TotalWorkedDays = x.DoctorSalarySetting.TotalWorkedDays,
-                                                        TotalWorkedHours = x.DoctorSalarySetting.TotalWorkedHours,
-                                                        TotalOvertimeWorkedHours = x.DoctorSalarySetting.TotalOvertimeWorkedHours,
-                                                        WorkedShift = new GetDoctorWorkTimeResponse.WorkedShiftModel()
-                                                        {
-                                                            MorningShiftCount = x.DoctorSalarySetting.WorkedShift.MorningShiftCount,
-                                                            EveningShiftCount = x.DoctorSalarySetting.WorkedShift.EveningShiftCount,
-                                                            NightShiftCount = x.DoctorSalarySetting.WorkedShift.NightShiftCount,
-                                                            NightShiftHour = x.DoctorSalarySetting.WorkedShift.NightShiftHour,
-                                                            HolidayHour = x.DoctorSalarySetting.WorkedShift.HolidayHour,
-                                                            NightAmountPerHour = x.DoctorSalarySetting.WorkedShift.NightAmountPerHour,
-                                                            HolidaysAmountPerHour = x.DoctorSalarySetting.WorkedShift.HolidaysAmountPerHour,
-                                                        }
-                                                    }
-                                                }).ToListAsync();
-
-            // StandardWorkDays and StandardWorkHours on the top-level response are filled from the
-            // salary service for the requested year and month. They are separate from the
-            // WorkTimeSetting values projected above.
-            if (doctors.Any())
-            {
-                var doctorIds = doctors.Select(x => x.Id).ToList();
-
-                // All settings are fetched in one call for the whole id list, then matched in
-                // memory, rather than one query per doctor.
-                var doctorSalarySettings = await _doctorSalaryService.GetDoctorsSalarySettintAsync(doctorIds, request.Year, request.Month);
-                foreach (var doctor in doctors)
-                {
-                    var doctorSalarySetting = doctorSalarySettings.FirstOrDefault(x => x.DoctorId == doctor.Id);
-                    // A doctor without a matching setting keeps the default StandardWorkDays and
-                    // StandardWorkHours on the response.
-                    if (doctorSalarySetting != null)
-                    {
-                        doctor.StandardWorkDays = doctorSalarySetting.StandardWorkDays;
-                        doctor.StandardWorkHours = doctorSalarySetting.StandardWorkHours;
-                    }
-                }
-            }
-
-            // ToListAsync returns a list, so this yields the list itself, which is empty when no
-            // doctor matched.
-            return doctors ?? [];
-        }
-
-        private async Task<List<GetAssistantWorkTimeResponse>> GetAssistantsWorkTimesAsync(GetWorkTimeRequestParams request)
-        {
-            // Same projection as for doctors, without the worked-type flags or
-            // HolidaysAmountPerHour.
-            var assistants = await _context.Assistants.FilterCenter(request.Year, request.Month)
-                                                   .Select(x => new GetAssistantWorkTimeResponse()
-                                                   {
-                                                       Id = x.Id,
-                                                       FullName = x.User.Person.FirstName + " " + x.User.Person.LastName,
-                                                       WorkTimeSetting = new Application.DTOs.Responses.Doctor.WorkTimeSettingDto()
-                                                       {
-                                                           StandardWorkDays = x.AssistantSalarySetting.StandardWorkDays,
-                                                           StandardWorkHours = x.AssistantSalarySetting.StandardWorkHours,
-                                                       },
-                                                       WorkTime = new GetAssistantWorkTimeResponse.WorkTimeDto()
-                                                       {
-                                                           TotalWorkedDays = x.AssistantSalarySetting.TotalWorkedDays,
-                                                           TotalWorkedHours = x.AssistantSalarySetting.TotalWorkedHours,
-                                                           TotalOvertimeWorkedHours = x.AssistantSalarySetting.TotalOvertimeWorkedHours,
-                                                           WorkedShift = new GetAssistantWorkTimeResponse.WorkedShiftModel()
-                                                           {
-                                                               MorningShiftCount = x.AssistantSalarySetting.WorkedShift.MorningShiftCount,
-                                                               EveningShiftCount = x.AssistantSalarySetting.WorkedShift.EveningShiftCount,
-                                                               NightShiftCount = x.AssistantSalarySetting.WorkedShift.NightShiftCount,
-                                                               NightShiftHour = x.AssistantSalarySetting.WorkedShift.NightShiftHour,
-                                                               HolidayHour = x.AssistantSalarySetting.WorkedShift.HolidayHour,
-                                                               NightAmountPerHour = x.AssistantSalarySetting.WorkedShift.NightAmountPerHour,
-                                                           }
-                                                       }
-                                                   }).ToListAsync();
-
-            // Overlays the month's standard days and hours from the assistant salary service, as
-            // for doctors.
-            if (assistants.Any())
-            {
-                var assistantIds = assistants.Select(x => x.Id).ToList();
-
-                var assistantSalarySettings = await _assistantSalaryService.GetAssistantsSalarySettintAsync(assistantIds, request.Year, request.Month);
-                foreach (var assistant in assistants)
-                {
-                    var assistantSalarySetting = assistantSalarySettings.FirstOrDefault(x => x.AssistantId == assistant.Id);
-                    if (assistantSalarySetting != null)
-                    {
-                        assistant.StandardWorkDays = assistantSalarySetting.StandardWorkDays;
-                        assistant.StandardWorkHours = assistantSalarySetting.StandardWorkHours;
-                    }
-                }
-            }
-
-            return assistants ?? [];
-        }
-
-        private async Task<List<GetSecretaryWorkTimeResponse>> GetSecretariesWorkTimesAsync(GetWorkTimeRequestParams request)
-        {
-            // Same projection as for assistants, read from the secretary salary setting.
-            var secretaries = await _context.Secretaries.FilterCenter(request.Year, request.Month)
-                                                   .Select(x => new GetSecretaryWorkTimeResponse()
-                                                   {
-                                                       Id = x.Id,
-                                                       FullName = x.User.Person.FirstName + " " + x.User.Person.LastName,
-                                                       WorkTimeSetting = new Application.DTOs.Responses.Doctor.WorkTimeSettingDto()
-                                                       {
-                                                           StandardWorkDays = x.SecretarySalarySetting.StandardWorkDays,
-                                                           StandardWorkHours = x.SecretarySalarySetting.StandardWorkHours,
-                                                       },
-                                                       WorkTime = new GetSecretaryWorkTimeResponse.WorkTimeDto()
-                                                       {
-                                                           TotalWorkedDays = x.SecretarySalarySetting.TotalWorkedDays,
-                                                           TotalWorkedHours = x.SecretarySalarySetting.TotalWorkedHours,
-                                                           TotalOvertimeWorkedHours = x.SecretarySalarySetting.TotalOvertimeWorkedHours,
-                                                           WorkedShift = new GetSecretaryWorkTimeResponse.WorkedShiftModel()
-                                                           {
-                                                               MorningShiftCount = x.SecretarySalarySetting.WorkedShift.MorningShiftCount,
-                                                               EveningShiftCount = x.SecretarySalarySetting.WorkedShift.EveningShiftCount,
-                                                               NightShiftCount = x.SecretarySalarySetting.WorkedShift.NightShiftCount,
-                                                               NightShiftHour = x.SecretarySalarySetting.WorkedShift.NightShiftHour,
-                                                               HolidayHour = x.SecretarySalarySetting.WorkedShift.HolidayHour,
-                                                               NightAmountPerHour = x.SecretarySalarySetting.WorkedShift.NightAmountPerHour,
-                                                           }
-                                                       }
-                                                   }).ToListAsync();
-
-            // Overlays the month's standard days and hours from the secretary salary service, as
-            // for doctors.
-            if (secretaries.Any())
-            {
-                var secretaryIds = secretaries.Select(x => x.Id).ToList();
-
-                var secretarySalarySettings = await _secretarySalaryService.GetSecretariesSalarySettintAsync(secretaryIds, request.Year, request.Month);
-                // The loop variable is named assistant but iterates secretaries.
-                foreach (var assistant in secretaries)
-                {
-                    var secretarySalarySetting = secretarySalarySettings.FirstOrDefault(x => x.SecretaryId == assistant.Id);
-                    if (secretarySalarySetting != null)
-                    {
-                        assistant.StandardWorkDays = secretarySalarySetting.StandardWorkDays;
-                        assistant.StandardWorkHours = secretarySalarySetting.StandardWorkHours;
-                    }
-                }
-            }
-
-            return secretaries ?? [];
-        }
-
         #endregion
 
 
         #region InsuredConsulting Helper
-
-        private async Task<List<GetInsuredAndTaxListDetailResponse>> GetDoctorsDeductionListAsync(GetInsuredAndTaxListRequestParams request, DeductionType deductionType)
-        {
-            // Both calls start before either is awaited, so they run concurrently. This works only
-            // as long as the salary service does not share one DbContext instance across the two
-            // calls.
-            var doctorsListTask = _doctorSalaryService.GetDoctorsListAsync(request.Year, request.Month);
-            var doctorsReceiptListTask = _doctorSalaryService.GetDoctorsReceiptListAsync(request.Year, request.Month);
-
-            await Task.WhenAll(doctorsListTask, doctorsReceiptListTask);
-
-            // Awaiting a task that has already finished just returns its result. Task.WhenAll
-            // above has already surfaced any failure.
-            var doctors = await doctorsListTask;
-            var doctorsReceipt = await doctorsReceiptListTask;
-
-            var detailResponses = new List<GetInsuredAndTaxListDetailResponse>();
-            foreach (var doctor in doctors)
-            {
-                // Each staff member is listed even without a receipt for the month. In that case
-                // both deductions are reported as 0. If several receipts match, only the first is
-                // used.
-                var receipt = doctorsReceipt.FirstOrDefault(x => x.DoctorId == doctor.Id);
-
-                detailResponses.Add(new GetInsuredAndTaxListDetailResponse()
-                {
-                    Id = doctor.Id,
-                    FullName = doctor.FirstName + " " + doctor.LastName,
-                    NationalCode = doctor.NationalCode,
-                    Credit1 = doctor.Credit1,
-                    Credit2 = doctor.Credit2,
-                    DeduceInsurance = receipt?.PublicDeduceInsurance ?? 0,
-                    DeduceTax = receipt?.PublicDeduceTax ?? 0,
-                });
-            }
-
-            return detailResponses;
-        }
-
-        private async Task<List<GetInsuredAndTaxListDetailResponse>> GetAssistantsDeductionListAsync(GetInsuredAndTaxListRequestParams request, DeductionType deductionType)
-        {
-            // Starts the list load and the receipt load together. The same concurrency caveat as
-            // for doctors applies.
-            var assistantsListTask = _assistantSalaryService.GetAssistantsListAsync(request.Year, request.Month);
-            var assistantsReceiptListTask = _assistantSalaryService.GetAssistantsReceiptListAsync(request.Year, request.Month);
-
-            await Task.WhenAll(assistantsListTask, assistantsReceiptListTask);
-
-            var assistants = await assistantsListTask;
-            var assistantsReceipt = await assistantsReceiptListTask;
-
-
-            var detailResponses = new List<GetInsuredAndTaxListDetailResponse>();
-            foreach (var assistant in assistants)
-            {
-                // Assistants without a receipt are still listed, with zero deductions.
-                var receipt = assistantsReceipt.FirstOrDefault(x => x.AssistantId == assistant.Id);
-
-                detailResponses.Add(new GetInsuredAndTaxListDetailResponse()
-                {
-                    Id = assistant.Id,
-                    FullName = assistant.FirstName + " " + assistant.LastName,
-                    NationalCode = assistant.NationalCode,
-                    Credit1 = assistant.Credit1,
-                    Credit2 = assistant.Credit2,
-                    DeduceInsurance = receipt?.PublicDeduceInsurance ?? 0,
-                    DeduceTax = receipt?.PublicDeduceTax ?? 0,
-
-                });
-            }
-
-            return detailResponses;
-        }
-
-        private async Task<List<GetInsuredAndTaxListDetailResponse>> GetSecretariesDeductionListAsync(GetInsuredAndTaxListRequestParams request, DeductionType deductionType)
-        {
-            // Starts the list load and the receipt load together. The same concurrency caveat as
-            // for doctors applies.
-            var secretariesListTask = _secretarySalaryService.GetSecretariesListAsync(request.Year, request.Month);
-            var secretariesReceiptListTask = _secretarySalaryService.GetSecretariesReceiptListAsync(request.Year, request.Month);
-
-            await Task.WhenAll(secretariesListTask, secretariesReceiptListTask);
-
-            var secretaries = await secretariesListTask;
-            var secretariesReceipt = await secretariesReceiptListTask;
-
-
-            var detailResponses = new List<GetInsuredAndTaxListDetailResponse>();
-            foreach (var secretary in secretaries)
-            {
-                // Secretaries without a receipt are still listed, with zero deductions.
-                var receipt = secretariesReceipt.FirstOrDefault(x => x.SecretaryId == secretary.Id);
-
-                detailResponses.Add(new GetInsuredAndTaxListDetailResponse()
-                {
-                    Id = secretary.Id,
-                    FullName = secretary.FirstName + " " + secretary.LastName,
-                    NationalCode = secretary.NationalCode,
-                    Credit1 = secretary.Credit1,
-                    Credit2 = secretary.Credit2,
-                    DeduceInsurance = receipt?.PublicDeduceInsurance ?? 0,
-                    DeduceTax = receipt?.PublicDeduceTax ?? 0,
-
-                });
-            }
-
-            return detailResponses;
-        }
 
         /// <summary>
         /// Computes tax and insurance from the taxable base, which is the sum of receipt items

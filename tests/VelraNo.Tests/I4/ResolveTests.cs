@@ -10,7 +10,7 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
     private static readonly string[] Group =
     [
         "AssistantSalarySettingService", "AttendanceService", "DeductionService", "DoctorFeeService", "DoctorSalarySettingService", "EmployeeSalaryService",
-        "SalaryCalculatorService", "SecretarySalaryService", "ShiftTimeService", "SurplusageService"
+        "SalaryCalculatorService", "SalaryService", "SecretarySalaryService", "ShiftTimeService", "SurplusageService"
     ];
 
     [Fact]

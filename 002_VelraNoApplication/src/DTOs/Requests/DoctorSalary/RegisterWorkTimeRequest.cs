@@ -1,10 +1,12 @@
+using VelraNo.Application.DTOs.Requests.Salary;
+
 namespace VelraNo.Application.DTOs.Requests.DoctorSalary;
 
 public class RegisterWorkTimeRequest
 {
     public int Year { get; set; }
     public int Month { get; set; }
-    public string DoctorWorkTimes { get; set; }
-    public string AssistantWorkTimes { get; set; }
-    public string SecretaryWorkTimes { get; set; }
+    public DoctorWorkTimeDto[] DoctorWorkTimes { get; set; }
+    public AssistantWorkTimeDto[] AssistantWorkTimes { get; set; }
+    public SecretaryWorkTimeDto[] SecretaryWorkTimes { get; set; }
 }

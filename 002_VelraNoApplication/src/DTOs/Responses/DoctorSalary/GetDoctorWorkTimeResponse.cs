@@ -15,6 +15,12 @@ public class GetDoctorWorkTimeResponse
     public WorkTimeDto WorkTime { get; set; }
     public int StandardWorkDays { get; set; }
     public decimal StandardWorkHours { get; set; }
+    public int DoctorId { get; set; }
+    public string Name { get; set; }
+    public int TotalWorkedDays { get; set; }
+    public decimal TotalWorkedHours { get; set; }
+    public decimal TotalOvertimeWorkedHours { get; set; }
+    public VelraNo.Application.DTOs.Requests.DoctorSalary.WorkedShiftCountDto WorkedShift { get; set; }
 
     public class WorkTimeDto
     {

@@ -13,4 +13,8 @@ public class GetInsuredAndTaxListDetailResponse
     public string Credit2 { get; set; }
     public long DeduceInsurance { get; set; }
     public long DeduceTax { get; set; }
+    public string EmploymentType { get; set; }
+    public string InsuranceNumber { get; set; }
+    public string PersonnelNumber { get; set; }
+    public long Amount { get; set; }
 }
