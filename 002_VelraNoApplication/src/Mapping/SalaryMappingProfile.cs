@@ -69,5 +69,7 @@ public class SalaryMappingProfile : Profile
         CreateMap<MonthSalarySetting, MonthlySalaryItemResponseDto>()
             .ForMember(d => d.Title, o => o.MapFrom(s => s.MonthlySalaryItem.Title));
         CreateMap<WorkedShiftModel, WorkedShiftAmountDto>();
+        // A doctor found by personnel number: the doctor's own members (SalaryService.2).
+        CreateMap<DoctorCenterInfo, VelraNo.Application.DTOs.Responses.Doctor.SingleDoctorResponse>().IncludeMembers(x => x.Doctor);
     }
 }
