@@ -8,6 +8,7 @@ using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Domain.Entities.SalarySetting;
+using DoctorSalarySettingService = VelraNo.Infrastructure.Services.DoctorSalarySettingService;
 using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.I4;
@@ -114,5 +115,44 @@ public class DoctorSalaryTests(I4Fixture fx)
 
         var rows = await service.GetDoctorShareOfAssistantServicesAsync(new() { DoctorId = assistant.Id, From = InMehr1403.Date, UpTo = InMehr1403.Date, Page = 1, PageSize = 10 });
         Assert.Equal(("Yas Test", 50_000L), (Assert.Single(rows.List).AssistantDoctorName, rows.List[0].DoctorShareAmount));
+    }
+    [Fact]
+    public async Task Doctor_month_V2_pays_the_service_percentage_plus_the_holiday_percentage_on_a_holiday()
+    {
+        var office = await fx.NewOfficeAsync();
+        var doctor = await NewDoctorAsync("Arash");
+        var detail = await DoneServiceAsync(doctor, officeId: office.Id);
+        await fx.SaveAsync(new DoctorCenterService { DoctorId = doctor.Id, ServiceDetailId = detail.ServiceDetailId, OfficeId = office.Id, PaymentMethod = CenterServicePaymentMethodForProvider.Percentage, DoctorFinancialPercent = 20, HolidayDoctorFinancialPercent = 5 });
+        await fx.SaveAsync(new DoctorSalarySetting { DoctorId = doctor.Id, Year = 1403, Month = 7, FixedDailyAmount = 80_000, OfficeId = office.Id });
+        await fx.SaveAsync(new Holiday { Title = "holiday", Date = InMehr1403.Date, OfficeId = office.Id });
+
+        using var scope = fx.Scope(officeId: office.Id);
+        var service = (DoctorSalarySettingService)scope.ServiceProvider.GetRequiredService<IDoctorSalaryService>();
+        var day = Assert.Single((await service.GetDoctorSalaryV2Async(new() { DoctorId = doctor.Id, Year = 1403, Month = 7 })).Days);
+        var done = Assert.Single(day.DoneServices);
+        Assert.Equal((80_000L, 200_000L, 50_000L, 250_000L, 700_000L), (day.FixedDailyAmount, done.DoctorCalculatedServiceAmount, done.DoctorHolidayCalculatedAmount, done.DoctorFinalAmount, done.CenterShareAmount));
+        Assert.Empty((await service.GetDoctorSalaryV2Async(new() { DoctorId = doctor.Id, Year = 1403, Month = 8 })).Days);
+    }
+
+    [Fact]
+    public async Task Changing_the_doctor_share_amount_stores_its_percentage_and_books_each_manual_commission()
+    {
+        var office = await fx.NewOfficeAsync();
+        var doctor = await NewDoctorAsync("Babak");
+        var detail = new CenterServiceDetail { ServiceDetail = new ServiceDetail { Title = "dressing" }, ServiceCost = 1_000_000, OfficeId = office.Id };
+        await fx.SaveAsync(detail);
+        var doctorService = await fx.SaveAsync(new DoctorCenterService { DoctorId = doctor.Id, ServiceDetailId = detail.ServiceDetailId, OfficeId = office.Id });
+        await fx.SaveAsync(new DoctorManualCommission { DoctorId = doctor.Id, SalaryAddition = 20_000, Title = "lab", OfficeId = office.Id });
+
+        using var scope = fx.Scope(officeId: office.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IDoctorSalaryService>();
+        var context = fx.Context(scope);
+        await service.ChangeDoctorShareAmountAsync(new() { DoctorServiceId = doctorService.Id, NewInomAmount = 300_000, IsSign = true });
+        Assert.Equal(30, (await context.DoctorCenterServices.AsNoTracking().SingleAsync(x => x.Id == doctorService.Id)).DoctorFinancialPercent);
+        await service.ChangeDoctorShareAmountAsync(new() { DoctorServiceId = doctorService.Id, NewInomAmount = 0, IsSign = false });
+        Assert.Equal(0, (await context.DoctorCenterServices.AsNoTracking().SingleAsync(x => x.Id == doctorService.Id)).DoctorFinancialPercent);
+        Assert.Equal(20_000, (await context.DoctorDeductions.SingleAsync(x => x.DoctorId == doctor.Id)).DeductionAmount);
+        Assert.Equal(20_000, (await context.DoctorSurplusages.SingleAsync(x => x.DoctorId == doctor.Id)).SurplusageAmount);
+        await Assert.ThrowsAsync<NullReferenceException>(() => service.ChangeDoctorShareAmountAsync(new() { DoctorServiceId = int.MaxValue, NewInomAmount = 1 }));
     }
 }
