@@ -45,3 +45,29 @@ public class SalaryCalculatorTests(WebApplicationFactory<Program> factory) : ICl
         Assert.Equal(0, result.CenterShareAmount);
     }
 }
+
+[Collection("I4")]
+public class SalaryCalculatorShiftTests(I4Fixture fx)
+{
+    [Fact]
+    public async Task Shift_of_the_providing_time_picks_the_rate_and_a_doctor_zero_shift_rate_falls_back_to_the_general_one()
+    {
+        var office = await fx.NewOfficeAsync();
+        foreach (var type in new[] { ShiftTimeType.Assistant, ShiftTimeType.Doctor })
+            await fx.SaveAsync(new ShiftTime { Name = "evening", Type = type, TimeType = ShiftType.Evening, From = TimeSpan.FromHours(16), UpTo = TimeSpan.FromHours(22), OfficeId = office.Id });
+        CalculateUserAndCenterAmountDto Assistant(int hour, bool general = false) =>
+            new(new AssistantCenterService { PaymentMethod = CenterServicePaymentMethodForProvider.Percentage, AssistantFinancialPercent = 30, EveningAssistantFinancialPercent = 40, CalculationBasisPercent = 100 })
+            { ProvidingDateTime = DateTime.Today.AddHours(hour), Paid = 1_100_000, ServiceCount = 1, CenterDiscount = 0, UserDiscount = 0, ServiceDiscount = 100_000, DentalKCost = 0, DoNotUseShift = general };
+
+        using var scope = fx.Scope(officeId: office.Id);
+        var calculator = scope.ServiceProvider.GetRequiredService<ISalaryCalculatorService>();
+        var evening = await calculator.CalculateUserAndCenterIncome(Assistant(18));
+        Assert.Equal((400_000L, 600_000L, 40m), (evening.UserShareAmount, evening.CenterShareAmount, evening.UserPrecent));
+        Assert.Equal(300_000, (await calculator.CalculateUserAndCenterIncome(Assistant(10))).UserShareAmount);
+        Assert.Equal(300_000, (await calculator.CalculateUserAndCenterIncome(Assistant(18, general: true))).UserShareAmount);
+
+        var doctor = new CalculateUserAndCenterAmountDto(new DoctorCenterService { PaymentMethod = CenterServicePaymentMethodForProvider.Percentage, DoctorFinancialPercent = 20, EveningDoctorFinancialPercent = 0, CalculationBasisPercent = 100 })
+            { ProvidingDateTime = DateTime.Today.AddHours(18), Paid = 1_000_000, ServiceCount = 1, CenterDiscount = 0, UserDiscount = 0, ServiceDiscount = 0, DentalKCost = 0 };
+        Assert.Equal(200_000, (await calculator.CalculateUserAndCenterIncome(doctor)).UserShareAmount);
+    }
+}
