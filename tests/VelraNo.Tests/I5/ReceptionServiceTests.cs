@@ -3,6 +3,8 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.CustomId;
+using VelraNo.Application.DTOs.Requests.Patient;
 using VelraNo.Application.DTOs.Requests.Reception;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
@@ -185,5 +187,136 @@ public class ReceptionServiceTests(I5Fixture fixture)
         var receipt = await Service(scope).GetReceiptDataAsync(id);
         Assert.Equal(("Sara Karimi", 1000L, 400L), (receipt.Info.Patient.FullName, receipt.Info.Payable, receipt.Info.Paid));
         Assert.Equal("Visit", Assert.Single(receipt.List).ServiceName);
+    }
+
+    private Task<Reception> SaveReceptionAsync(Center center, Reception reception)
+    {
+        (reception.PatientId, reception.CreatorId, reception.OfficeId) = (center.Patient.Id, center.Patient.UserId, center.Office.Id);
+        return fixture.SaveAsync(reception);
+    }
+
+    private Task<Doctor> SaveDoctorAsync() =>
+        fixture.SaveAsync(new Doctor { MedicalSystemCode = "7", User = new User { FirstName = "Reza", LastName = "Amini", UniqueId = Guid.NewGuid() }, Expertise = new Expertise { Title = "General" } });
+
+    [Fact]
+    public async Task The_receptions_reference_reason_tracking_codes_reagent_ditas_ids_and_users_are_recorded_in_its_center_only()
+    {
+        var center = await SaveCenterAsync();
+        var reception = await SaveReceptionAsync(center, new Reception());
+        var reason = await fixture.SaveAsync(new ReasonForReference { Title = "Pain", OfficeId = center.Office.Id });
+        var reagent = await fixture.SaveAsync(new Reagent { FirstName = "Ali", LastName = "Nouri", OfficeId = center.Office.Id });
+        var doctor = await SaveDoctorAsync();
+        using var scope = Scope(center.Office);
+
+        await Service(scope).UpdateReasonForReferenceCodeAsync(new UpdateReasonForReferenceCodeDto { ReceptionId = reception.Id, ReasonForReferenceId = reason.Id });
+        await Service(scope).UpdateReceptionTrackingAsync(new UpdateReceptionTrackingCodeDto { ReceptionId = reception.Id, TaminTrackingCode = "T1", SalamatTrackingCode = "S1" });
+        await Service(scope).UpdateReagentAsync(new UpdateReceptionReagentDto { ReceptionId = reception.Id, ReagentId = reagent.Id });
+        await Service(scope).UpdateDitasInfoAsync(new UpdateDitasInfo { ReceptionId = reception.Id, DitasCompositionId = "c1", DitasPatientId = "p1" });
+        await Service(scope).UpdateReceptionUsersAsync(new UpdateReceptionUsersRequestDto { ReceptionId = reception.Id, DoctorId = doctor.Id, AssistantId = center.Patient.UserId });
+
+        var saved = await fixture.Context(scope).Receptions.AsNoTracking().SingleAsync(x => x.Id == reception.Id);
+        Assert.Equal(((int?)reason.Id, "T1", "S1", (int?)reagent.Id), (saved.ReasonForReferenceId, saved.TaminTrackingCode, saved.SalamatTrackingCode, saved.ReagentId));
+        Assert.Equal(("c1", "p1", (int?)doctor.Id, (int?)center.Patient.UserId), (saved.DitasCompositionId, saved.DitasPatientId, saved.DoctorId, saved.AssistantId));
+        using var other = Scope(null);
+        await Assert.ThrowsAsync<BadRequestException>(() => Service(other).UpdateReceptionUsersAsync(new UpdateReceptionUsersRequestDto { ReceptionId = reception.Id }));
+        await Assert.ThrowsAsync<BadRequestException>(() => Service(other).UpdateReagentAsync(new UpdateReceptionReagentDto { ReceptionId = reception.Id }));
+    }
+
+    [Fact]
+    public async Task A_patient_who_owes_is_refused_and_finds_own_receptions_by_user_short_code_and_custom_id()
+    {
+        var center = await SaveCenterAsync();
+        var code = Guid.NewGuid().ToString("N")[..8];
+        var reception = await SaveReceptionAsync(center, new Reception { PayAble = 500, Balance = 500, UniqueId = code, CustomId = 31 });
+        using var scope = fixture.Scope(center.Patient.UserId, center.Office.Id);
+
+        await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).EnsureNoUnpaidBalanceAsync(center.Patient.UserId));
+        await Service(scope).EnsureNoUnpaidBalanceAsync(center.Bank.Id + 100000);
+        var mine = Assert.Single(await Service(scope).GetPatientReceptionsAsync());
+        Assert.Equal((reception.Id, 500L), (mine.Id, mine.PayAble));
+        Assert.Equal(reception.Id, (await Service(scope).GetPatientReceptionDetailsAsync(code)).Id);
+        await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).GetPatientReceptionDetailsAsync("unknown"));
+        Assert.Equal(reception.Id, (await Service(scope).GetReceptionInfoByCustomIdAsync(new GetByCustomIdParams { CustomId = 31 })).Id);
+        await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).GetReceptionInfoByCustomIdAsync(new GetByCustomIdParams { CustomId = 32 }));
+    }
+
+    [Fact]
+    public async Task A_doctors_share_is_worked_out_and_the_saved_receptions_services_providers_common_services_and_amounts_are_read()
+    {
+        var center = await SaveCenterAsync();
+        var doctor = await SaveDoctorAsync();
+        await fixture.SaveAsync(new DoctorCenterService { DoctorId = doctor.Id, ServiceDetailId = center.Service.ServiceDetailId, DoctorFinancialPercent = 20, OfficeId = center.Office.Id });
+        using var scope = Scope(center.Office);
+        var request = Request(center, 400);
+        request.DoneServices[0].DoctorIds = [doctor.Id];
+
+        var share = Assert.Single(await Service(scope).CalculateReceptionUsersShareAmount(request));
+        Assert.Equal(((int?)doctor.Id, "Reza Amini", 200L), (share.DoctorId, share.FullName, share.ShareAmount));
+        var id = (await Service(scope).CreateReceptionAsync(request)).ReceptionId;
+
+        Assert.Equal("Visit", Assert.Single(await Service(scope).GetReceptionServicesAsync(id, new(null, center.Office.Id))).ServiceName);
+        var provider = Assert.Single(await Service(scope).GetReceptionProvidersAsync(new GetReceptionProvidersParams { ReceptionId = id }));
+        Assert.Equal(((int?)doctor.Id, "Reza Amini"), (provider.DoctorId, provider.FullName));
+        var common = Assert.Single(await Service(scope).GetCommonCenterServicesAsync(new GetCommonCenterRequestParams { DoctorId = doctor.Id }));
+        Assert.Equal((center.Service.Id, "Visit", 1), (common.CenterServiceDetailId, common.Title, common.UsageCount));
+        var amount = await Service(scope).GetReceptionAmountAsync(id);
+        Assert.Equal((1000L, 1000L), (amount.PatientPayable, amount.ServicePrice.Cost));
+    }
+
+    [Fact]
+    public async Task The_doctors_shares_of_an_attendances_receptions_are_worked_out_again_from_the_setting()
+    {
+        var center = await SaveCenterAsync();
+        var doctor = await SaveDoctorAsync();
+        await fixture.SaveAsync(new DoctorCenterService { DoctorId = doctor.Id, ServiceDetailId = center.Service.ServiceDetailId, DoctorFinancialPercent = 30, OfficeId = center.Office.Id });
+        var attendance = await fixture.SaveAsync(new Attendance { UserId = doctor.UserId, OfficeId = center.Office.Id, StartDateTime = DateTime.Now });
+        var reception = await SaveReceptionAsync(center, new Reception
+        {
+            AttendanceId = attendance.Id,
+            DoneServices = [new DoneService { CenterServiceDetailId = center.Service.Id, Count = 1, ServiceCost = 1000, DoneServiceUsers = [new DoneServiceUsers { DoctorId = doctor.Id }] }]
+        });
+        using var scope = Scope(center.Office);
+
+        await Service(scope).UpdateDoctorShareAmountAsync(attendance.Id);
+
+        var user = await fixture.Context(scope).DoneServiceUsers.AsNoTracking().SingleAsync(x => x.DoneService.ReceptionId == reception.Id);
+        Assert.Equal(((long?)300, (long?)700, (decimal?)30), (user.UserShareAmount, user.CenterShareAmount, user.UserPercent));
+    }
+
+    [Fact]
+    public async Task A_receptions_payments_are_replaced_but_its_settlements_kept_and_its_receipt_header_and_physio_factor_read()
+    {
+        var center = await SaveCenterAsync();
+        using var scope = Scope(center.Office);
+        var id = (await Service(scope).CreateReceptionAsync(Request(center, 400))).ReceptionId;
+        await Service(scope).DebtSettlementAsync(new DebtSettlementDto { ReceptionId = id, Payments = [new ReceptionPaymentDto { BankId = center.Bank.Id, Amount = 100 }] });
+
+        using (var edit = Scope(center.Office))
+            await Service(edit).UpdateReceptionPaymentsAsync(new UpdateReceptionPaymentDto { ReceptionId = id, Payments = [new ReceptionPaymentDto { BankId = center.Bank.Id, Amount = 700 }] });
+
+        var saved = await fixture.Context(scope).Receptions.AsNoTracking().Include(x => x.ReceptionPayments).SingleAsync(x => x.Id == id);
+        Assert.Equal((800L, 200L), (saved.Paid, saved.Balance));
+        Assert.Equal([100L, 700L], saved.ReceptionPayments.Select(x => x.Amount).Order());
+        Assert.Equal("Clinic", (await Service(scope).GetReceptionReceiptMetaDataAsync()).ReceiptMetaData.CenterInfo.Name);
+        var factor = await Service(scope).GetPhysioReceiptMetaDataAsync(new GetPhysioFactorRequestDto { ReceptionId = id });
+        Assert.Equal(("Sara Karimi", 0), (factor.PatientFullName, factor.Devices.Count));
+        using var other = Scope(null);
+        await Assert.ThrowsAsync<BadRequestException>(() => Service(other).GetPhysioReceiptMetaDataAsync(new GetPhysioFactorRequestDto { ReceptionId = id }));
+    }
+
+    [Fact]
+    public async Task Receptions_whose_cost_differs_from_their_shares_and_discounts_are_listed_and_exported()
+    {
+        var center = await SaveCenterAsync();
+        var mismatch = await SaveReceptionAsync(center, new Reception { ServicesCost = 1000, PatientShare = 600 });
+        await SaveReceptionAsync(center, new Reception { ServicesCost = 500, PatientShare = 300, InsuranceShare = 200 });
+        using var scope = Scope(center.Office);
+
+        var page = await Service(scope).GetFinancialMismatchReceptionsAsync(new SearchDebtorPatientDto { PageNumber = 1, PageSize = 10 });
+
+        var row = Assert.Single(page.List);
+        Assert.Equal((mismatch.Id, 400L), (row.ReceptionId, row.Difference));
+        using var package = new OfficeOpenXml.ExcelPackage(await Service(scope).GetFinancialMismatchReceptionsToExcelAsync(new SearchDebtorPatientDto()));
+        Assert.Contains(package.Workbook.Worksheets.First().Cells, x => x.Text == "Sara Karimi");
     }
 }
