@@ -1,6 +1,7 @@
 using AutoMapper;
 using VelraNo.Application.DTOs.Requests.LaboratoryReport;
 using VelraNo.Application.DTOs.Requests.Reception;
+using VelraNo.Application.DTOs.Requests.ReceptionFinancialConfirmations;
 using VelraNo.Application.DTOs.Requests.ReceptionResult;
 using VelraNo.Application.DTOs.Requests.ReceptionServiceGroupService;
 using VelraNo.Application.DTOs.Responses.BankTransaction;
@@ -53,5 +54,7 @@ public class ReceptionMappingProfile : Profile
         CreateMap<WalletTransaction, GetWalletTransactionDto>()
             .ForMember(d => d.BankName, o => o.MapFrom(s => s.Bank.Name))
             .ForMember(d => d.UserFullName, o => o.MapFrom(s => s.Wallet.User.FirstName + " " + s.Wallet.User.LastName));
+
+        CreateMap<ReceptionFinancialConfirmation, GetReceptionFinancialConfirmationDetailResponse>();
     }
 }

@@ -81,6 +81,12 @@ public class PaymentsAndQueueServicesTests(I5Fixture fixture)
 
         await Assert.ThrowsAsync<BadRequestException>(() => service.ClearWaitingVisitAsync(new WaitingVisitParams()));
         await Assert.ThrowsAsync<BadRequestException>(() => service.RemoveFromWaitingVisitAsync(waiting.Id));
+
+        // A reception's rows are all taken off the list with the caller's save.
+        await service.Add(new WaitingVisit { ReceptionId = reception.Id, PatientId = reception.PatientId, DoctorId = doctor.Id, QueueNumber = 2 });
+        await service.RemoveAllByReception(reception.Id);
+        await context.SaveChangesAsync();
+        Assert.False(await context.WaitingVisits.AnyAsync(x => x.ReceptionId == reception.Id));
     }
 
     [Fact]
@@ -185,5 +191,14 @@ public class PaymentsAndQueueServicesTests(I5Fixture fixture)
 
         Assert.True(await context.ReceptionFinancialConfirmations.AnyAsync(x => x.CreatorConfirmerId == own.CreatorId && x.Receptions.Any(r => r.ReceptionId == own.Id)));
         await Assert.ThrowsAsync<BadRequestException>(() => service.CreatorConfirmationAsync(Request(own)));
+
+        // The accountant's review is kept on the day's confirmation and shown with its receptions.
+        var day = DateOnly.FromDateTime(own.ReceptionDate);
+        await service.AccountantConfirmationAsync(new ReceptionFinancialConfirmationByAccountantRequest { CreatorId = own.CreatorId, ForDate = day, IsDeclined = true, AccountantComment = "short" });
+        var details = await service.GetConfirmationDetailsAsync(day, own.CreatorId);
+        Assert.Equal((true, false, "short", (int?)own.CreatorId), (details.IsDeclined, details.IsConfirmed, details.AccountantComment, details.AccountantConfirmerId));
+        Assert.Equal(own.Id, Assert.Single(details.Receptions).ReceptionId);
+        await Assert.ThrowsAsync<BadRequestException>(() => service.GetConfirmationDetailsAsync(day.AddDays(1), own.CreatorId));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.AccountantConfirmationAsync(new ReceptionFinancialConfirmationByAccountantRequest { CreatorId = other.CreatorId, ForDate = day }));
     }
 }

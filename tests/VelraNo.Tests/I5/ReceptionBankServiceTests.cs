@@ -4,6 +4,7 @@ using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Services.Dto.Requests;
 
@@ -27,5 +28,21 @@ public class ReceptionBankServiceTests(I5Fixture fixture)
         Assert.True((await context.Banks.AsNoTracking().SingleAsync(x => x.Id == bank.Id)).ShowInReception);
 
         await Assert.ThrowsAsync<BadRequestException>(() => service.ToggleAsync(bank.Id, new BaseCenterDto(7002, null)));
+    }
+
+    [Fact]
+    public async Task Only_the_centers_own_banks_shown_in_reception_are_offered_with_their_devices()
+    {
+        var office = await fixture.SaveAsync(new Office { Title = "Clinic", City = new City { Name = "Yazd", State = new State { Name = "Yazd", Organization = new Organization { Name = "Health" } } } });
+        var user = await fixture.SaveAsync(new User { FirstName = "Ali", LastName = "Nouri", UniqueId = Guid.NewGuid() });
+        Bank Bank(string name, bool shown, int? assistantId = null) => new() { Name = name, AccountNumber = "1", Sheba = "IR1", Branch = "b", OfficeId = office.Id, ShowInReception = shown, AssistantId = assistantId };
+        await fixture.SaveAsync(Bank("Shown", true));
+        await fixture.SaveAsync(Bank("Hidden", false));
+        await fixture.SaveAsync(Bank("Assistant's", true, user.Id));
+        using var scope = fixture.Scope(1, office.Id);
+
+        var banks = await scope.ServiceProvider.GetRequiredService<IReceptionBankService>().GetReceptionBankAsync(new BaseCenterDto());
+
+        Assert.Equal("Shown", Assert.Single(banks).Name);
     }
 }

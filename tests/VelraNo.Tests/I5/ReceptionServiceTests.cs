@@ -5,11 +5,13 @@ using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.CustomId;
 using VelraNo.Application.DTOs.Requests.Patient;
+using VelraNo.Application.DTOs.Requests.PatientRentalDevice;
 using VelraNo.Application.DTOs.Requests.Reception;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.Departments;
+using VelraNo.Domain.Entities.Physiotherapy;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 
@@ -318,5 +320,31 @@ public class ReceptionServiceTests(I5Fixture fixture)
         Assert.Equal((mismatch.Id, 400L), (row.ReceptionId, row.Difference));
         using var package = new OfficeOpenXml.ExcelPackage(await Service(scope).GetFinancialMismatchReceptionsToExcelAsync(new SearchDebtorPatientDto()));
         Assert.Contains(package.Workbook.Worksheets.First().Cells, x => x.Text == "Sara Karimi");
+    }
+
+    [Fact]
+    public async Task A_receptions_rented_devices_are_listed_by_recipient_and_shown_on_its_physio_factor()
+    {
+        var center = await SaveCenterAsync();
+        var device = await fixture.SaveAsync(new ServiceDevice { Name = "Brace", DepartmentId = center.Department.Id, OfficeId = center.Office.Id });
+        var reception = await SaveReceptionAsync(center, new Reception
+        {
+            RentalDevices =
+            [
+                new ReceptionRentalDevice { DeviceId = device.Id, Price = 300, RentalPeriod = 2, RecipientMobile = "09120000001" },
+                new ReceptionRentalDevice { DeviceId = device.Id, Price = 500, RentalPeriod = 1, RecipientMobile = "09120000002" }
+            ]
+        });
+        using var scope = Scope(center.Office);
+
+        var page = await scope.ServiceProvider.GetRequiredService<IPatientRentalDeviceService>().GetPatientRentalDeviceAsync(new GetPatientRentalDeviceParams
+        {
+            OfficeId = center.Office.Id, RecipientMobile = "09120000001", PageNumber = 1, PageSize = 10
+        });
+
+        var row = Assert.Single(page.List);
+        Assert.Equal((reception.Id, 300L), (row.ReceptionId, row.Price));
+        var factor = await Service(scope).GetPhysioReceiptMetaDataAsync(new GetPhysioFactorRequestDto { ReceptionId = reception.Id });
+        Assert.Equal(["Brace", "Brace"], factor.Devices.Select(x => x.DeviceName));
     }
 }

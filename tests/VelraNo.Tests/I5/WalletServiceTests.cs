@@ -157,4 +157,23 @@ public class WalletServiceTests(I5Fixture fixture)
         Assert.Equal([30L, 80L], kept);
         Assert.Equal(-110, await Service(scope).GetBalanceByUserIdAsync(center.Patient.UserId));
     }
+
+    [Fact]
+    public async Task A_reception_counts_as_reset_only_when_one_of_its_wallet_postings_is_both_archived_and_deleted()
+    {
+        var center = await SaveCenterAsync();
+        var reset = await SaveReceptionAsync(center);
+        var kept = await SaveReceptionAsync(center);
+        var wallet = await fixture.SaveAsync(new Wallet { UserId = center.Patient.UserId, OfficeId = center.Office.Id, DateModified = DateTime.Now });
+        WalletTransaction Posting(Reception reception, bool archived, bool deleted) =>
+            new() { WalletId = wallet.Id, CreatorId = center.Patient.UserId, ReceptionId = reception.Id, Amount = 10, Type = WalletTransactionType.Decrease, IsArchived = archived, IsDelete = deleted };
+        await fixture.SaveAsync(Posting(reset, true, true));
+        await fixture.SaveAsync(Posting(kept, true, false));
+        await fixture.SaveAsync(Posting(kept, false, true));
+        using var scope = fixture.Scope(center.Patient.UserId, center.Office.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IWalletTransactionService>();
+
+        Assert.True(await service.WasItReset(reset.Id));
+        Assert.False(await service.WasItReset(kept.Id));
+    }
 }
