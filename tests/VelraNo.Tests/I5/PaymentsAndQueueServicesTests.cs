@@ -201,4 +201,30 @@ public class PaymentsAndQueueServicesTests(I5Fixture fixture)
         await Assert.ThrowsAsync<BadRequestException>(() => service.GetConfirmationDetailsAsync(day.AddDays(1), own.CreatorId));
         await Assert.ThrowsAsync<BadRequestException>(() => service.AccountantConfirmationAsync(new ReceptionFinancialConfirmationByAccountantRequest { CreatorId = other.CreatorId, ForDate = day }));
     }
+
+    [Fact]
+    public async Task A_card_device_tests_as_reachable_only_while_its_port_listens_and_a_sep_device_is_tested_by_paying()
+    {
+        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        using var scope = fixture.Factory.Services.CreateScope();
+        var context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
+        var device = new PosDevice { Ip = " 127.0.0.1 ", Port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port, TerminalId = "T2", Bank = new Bank { Name = "Melli", AccountNumber = "1", Sheba = "IR1", Branch = "b" } };
+        context.PosDevices.Add(device);
+        await context.SaveChangesAsync();
+        var services = scope.ServiceProvider.GetServices<IPcPosService>().ToList();
+        var behPardakht = services.OfType<BehPardakhtPcPosService>().Single();
+        var parsian = services.OfType<ParsianPcPosService>().Single();
+
+        Assert.True(await behPardakht.TestConnectionAsync(device.Id));
+        Assert.True(await parsian.TestConnectionAsync(device.Id));
+        listener.Stop();
+        Assert.False(await behPardakht.TestConnectionAsync(device.Id));
+        Assert.False(await parsian.TestConnectionAsync(device.Id));
+
+        await Assert.ThrowsAsync<BadRequestException>(() => behPardakht.TestConnectionAsync(device.Id + 100000));
+        await Assert.ThrowsAsync<BadRequestException>(() => parsian.TestConnectionAsync(device.Id + 100000));
+        await Assert.ThrowsAsync<BadRequestException>(() => services.OfType<SepPcPosService>().Single().TestConnectionAsync(device.Id));
+        Assert.NotNull(await behPardakht.GetPosPaymentResultAsync("1"));
+    }
 }
