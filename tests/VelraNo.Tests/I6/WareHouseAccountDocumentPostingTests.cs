@@ -1,0 +1,140 @@
+using System.Security.Claims;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Linq;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.Factor;
+using VelraNo.Application.DTOs.Requests.Pharmacy;
+using VelraNo.Application.DTOs.Requests.WareHouseRelease;
+using VelraNo.Application.DTOs.Requests.WareHouseTransfer;
+using VelraNo.Application.Helpers;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.Accounting;
+using VelraNo.Domain.Entities.Departments;
+using VelraNo.Domain.Entities.MaterialBuy;
+using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Shared.AppEnums;
+using VelraNo.Shared.Common;
+using VelraNo.Tests.I9;
+
+namespace VelraNo.Tests.I6;
+
+/// <summary>
+/// The warehouse vouchers (releases, transfers, purchases, sales and pharmacy sales) as posted to a
+/// loopback accounting server, each test in an office of its own with its accounting token.
+/// </summary>
+[Collection("I6")]
+public class WareHouseAccountDocumentPostingTests(I6Fixture fx) : IAsyncLifetime
+{
+    private readonly Loopback _api = new();
+    private WebApplicationFactory<Program> _factory;
+    private Office _office;
+    private Bank _bank;
+
+    public async Task InitializeAsync()
+    {
+        await _api.StartAsync();
+        _api.Reply = """{"data":{"accountDocumentId":9}}""";
+        _factory = fx.Factory.WithWebHostBuilder(b => b.UseSetting("Setting:AccountingBaseUrl", _api.Url));
+        _office = await fx.SaveAsync(new Office { Title = "Depot", AccountingSecretKey = "key", City = new City { Name = "Yazd", State = new State { Name = "Yazd", Organization = new Organization { Name = "Health" } } } });
+        await fx.SaveAsync(new CenterAccountingToken { OfficeId = _office.Id, AccessToken = "tok", ExpireDate = DateTime.Now.AddDays(1) });
+        _bank = await fx.SaveAsync(new Bank { Name = "Melli", AccountNumber = "1", Sheba = "IR1", Branch = "b", OfficeId = _office.Id });
+        await fx.SaveAsync(new AccountingObject { BankId = _bank.Id, OfficeId = _office.Id, AccountingObjectId = 55, Type = AccountingObjectType.Bank });
+    }
+
+    public async Task DisposeAsync()
+    {
+        await _factory.DisposeAsync();
+        await _api.DisposeAsync();
+    }
+
+    private IServiceScope Scope()
+    {
+        var scope = _factory.Services.CreateScope();
+        scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = new DefaultHttpContext
+        {
+            User = new ClaimsPrincipal(new ClaimsIdentity([new Claim(ClaimTypes.NameIdentifier, "1"), new Claim(CustomClaimTypes.OfficeId, _office.Id.ToString())], "Bearer"))
+        };
+        return scope;
+    }
+
+    private static IWareHouseAccountDocumentService Service(IServiceScope scope) => scope.ServiceProvider.GetRequiredService<IWareHouseAccountDocumentService>();
+
+    /// <summary>The lines of the last voucher posted, as (subsidiary, amount, debtor?, accounting object).</summary>
+    private List<(int Sub, decimal Amount, bool Debtor, int? Object)> PostedLines() =>
+        ((JArray)JObject.Parse(_api.Calls.Last(x => x.Path == "/api/AccountDocument" && x.Method == "POST").Body).GetValue("transactions", StringComparison.OrdinalIgnoreCase))
+        .Select(x => ((int)x["subsidiaryAccountId"], (decimal)x["amount"], (int)x["transactionType"] == (int)AccountTransactionType.Debtor, (int?)x["accountingObjectId"])).ToList();
+
+    private static int Sub(AccountingAction action) => AccountingHelper.GetDefaultActionSubId(action);
+
+    private async Task<Patient> SavePatientWithAccountAsync()
+    {
+        var patient = await fx.SaveAsync(new Patient { User = new User { FirstName = "Sara", LastName = "Karimi", UniqueId = Guid.NewGuid() } });
+        await fx.SaveAsync(new AccountingObject { UserId = patient.UserId, OfficeId = _office.Id, AccountingObjectId = 70, Type = AccountingObjectType.Patient });
+        return patient;
+    }
+
+    [Fact]
+    public async Task Releases_transfers_and_rotation_receipts_book_their_cost_against_the_warehouse_accounts_and_the_auto_flags_follow_the_setting()
+    {
+        var warehouse = await fx.SaveAsync(new Warehouse { Title = "Main", Department = new Department { Title = "Ward", OfficeId = _office.Id } });
+        var unit = await fx.SaveAsync(new MaterialUnitType { Title = "Box", OfficeId = _office.Id });
+        var material = await fx.SaveAsync(new Material { Name = "Gauze", MaterialUnitTypeId = unit.Id, OfficeId = _office.Id });
+        await fx.SaveAsync(new PurchaseFactor { WareHouseId = warehouse.Id, OfficeId = _office.Id, PurchaseDate = DateTime.Today, PurchaseFactorDetails = [new() { MaterialId = material.Id, SubUnitPurchasePrice = 150, SubUnitCount = 4, ExpirationDate = DateTime.Today.AddYears(1) }] });
+        await fx.SaveAsync(new CenterSetting { OfficeId = _office.Id, Accounting = new AccountingSetting { AutoAddWareHouseReleaseAccountDocument = true, AutoAddSaleFactorAccountDocument = true } });
+        using var scope = Scope();
+
+        Assert.Equal(9, await Service(scope).AddWareHouseReleaseAccountDocumentAsync(new AddWareHouseReleaseDto { Materials = [new() { MaterialId = material.Id, Count = 2, UnitPrice = 50 }] }, 5));
+        Assert.Equal([(Sub(AccountingAction.WareHouseOutCome), 100m, true, null), (Sub(AccountingAction.WareHouse), 100m, false, null)], PostedLines().OrderByDescending(x => x.Debtor));
+        await Service(scope).AddWareHouseReleaseAccountDocumentForWarehouseRotationAsync(new AddWareHouseReleaseDto { Materials = [new() { MaterialId = material.Id, Count = 1, UnitPrice = 70 }] }, 6);
+        Assert.Equal([(Sub(AccountingAction.WareHouseOutComeTurn), 70m, true, null), (Sub(AccountingAction.WareHouseTurn), 70m, false, null)], PostedLines().OrderByDescending(x => x.Debtor));
+        // A transfer is valued at the average purchase price: 3 x 150.
+        await Service(scope).AddWareHouseTransferAccountDocumentAsync(new AddWarehouseTransferDto { Materials = [new() { MaterialId = material.Id, Count = 3 }] }, 7);
+        Assert.All(PostedLines(), x => Assert.Equal(450m, x.Amount));
+        await Service(scope).AddPurchaseFactorAccountDocumentForWarehouseRotationAsync(new AddPurchaseFactorDto { FactorSum = 800, PurchaseDate = DateTime.Today }, 8);
+        Assert.Equal([(Sub(AccountingAction.WareHouseTurn), 800m, true, null), (Sub(AccountingAction.WareHouseOutComeTurn), 800m, false, null)], PostedLines().OrderByDescending(x => x.Debtor));
+
+        Assert.Equal((true, false, false, true), (await Service(scope).AutoAddWareHouseReleaseAccountDocumentAsync(), await Service(scope).AutoAddWareTransferAccountDocumentAsync(),
+            await Service(scope).AutoAddPurchaseFactorAccountDocumentAsync(), await Service(scope).AutoAddSaleFactorAccountDocumentAsync()));
+    }
+
+    [Fact]
+    public async Task A_purchase_credits_the_supplier_for_the_unpaid_rest_the_bank_for_its_payment_and_the_discount_against_the_whole_purchase()
+    {
+        _api.Fixed["/api/AccountingPerson/12"] = (200, """{"firstName":"Pars","lastName":"Trade","accountingObjects":[{"id":44}]}""");
+        using var scope = Scope();
+
+        await Service(scope).AddPurchaseFactorAccountDocumentAsync(new AddPurchaseFactorDto
+        {
+            AccountingPersonId = 12, PurchaseDate = DateTime.Today, FactorSum = 1000, Discount = 100, Payable = 900, PaymentSum = 600,
+            Payments = [new FactorPayments { BankId = _bank.Id, Amount = 600 }]
+        }, 3);
+
+        Assert.Equal(
+            [(Sub(AccountingAction.CashBuy), 300m, false, 44), (Sub(AccountingAction.BankWithdraw), 600m, false, 55), (Sub(AccountingAction.BuyDiscount), 100m, false, null), (Sub(AccountingAction.Buy), 1000m, true, null)],
+            PostedLines().OrderBy(x => x.Debtor).ThenByDescending(x => x.Amount == 300).ThenByDescending(x => x.Amount == 600));
+        await Assert.ThrowsAsync<VelraNo.Application.Exceptions.BadRequestException>(() => Service(scope).AddPurchaseFactorAccountDocumentAsync(new AddPurchaseFactorDto(), 3));
+    }
+
+    [Fact]
+    public async Task A_sale_and_a_pharmacy_sale_debit_the_bank_the_discount_and_the_patients_unpaid_rest_against_the_whole_sale()
+    {
+        var patient = await SavePatientWithAccountAsync();
+        using var scope = Scope();
+        (int, decimal, bool, int?)[] expected =
+            [(Sub(AccountingAction.BankDeposit), 400m, true, 55), (Sub(AccountingAction.SaleDiscount), 100m, true, null), (Sub(AccountingAction.Partner), 500m, true, 70), (Sub(AccountingAction.Sale), 1000m, false, null)];
+
+        await Service(scope).AddSaleFactorAccountDocumentAsync(new AddSaleFactorDto
+        {
+            PatientId = patient.Id, FactorSum = 1000, Discount = 100, Payable = 900, Paid = 400, Payments = [new FactorPayments { BankId = _bank.Id, Amount = 400 }]
+        }, 4);
+        Assert.Equal(expected, PostedLines());
+
+        await Service(scope).AddPharmacyFactorAccountDocumentAsync(new CreatePharmacyFactorDto
+        {
+            PatientId = patient.Id, FactorSum = 1000, Discount = 100, Payable = 900, Paid = 400, Payments = [new FactorPayments { BankId = _bank.Id, Amount = 400 }]
+        }, 4);
+        Assert.Equal(expected, PostedLines());
+    }
+}
