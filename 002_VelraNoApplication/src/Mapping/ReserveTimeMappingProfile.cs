@@ -57,5 +57,22 @@ public class ReserveTimeMappingProfile : Profile
             .ForMember(d => d.BodyOrgans, o => o.MapFrom(s => s.TreatmentTempServiceBodyOrgans));
         CreateMap<TreatmentServiceBodyOrgan, VelraNo.Application.DTOs.Responses.TreatmentPeriod.GetTreatmentPeriodResponse.BodyOrganDto>();
         CreateMap<TreatmentTempServiceBodyOrgan, VelraNo.Application.DTOs.Responses.TreatmentPeriod.GetTreatmentPeriodResponse.BodyOrganDto>();
+
+        // A month's shift is copied as a new shift: new ranges (a fresh UniqueId, no bookings) and
+        // new person rows; the copier resets the shift and range ids.
+        CreateMap<CenterAssistantShift, CenterAssistantShift>();
+        CreateMap<CenterAssistantShiftRange, CenterAssistantShiftRange>()
+            .ForMember(d => d.UniqueId, o => o.Ignore()).ForMember(d => d.CenterAssistantShift, o => o.Ignore()).ForMember(d => d.AssistantReserveTimes, o => o.Ignore());
+        CreateMap<CenterAssistantShiftRangePerson, CenterAssistantShiftRangePerson>()
+            .ForMember(d => d.Id, o => o.Ignore()).ForMember(d => d.CenterAssistantShiftRange, o => o.Ignore());
+        CreateMap<CenterSecretaryShift, CenterSecretaryShift>();
+        CreateMap<CenterSecretaryShiftRange, CenterSecretaryShiftRange>().ForMember(d => d.CenterSecretaryShift, o => o.Ignore());
+        CreateMap<CenterSecretaryShiftRangePerson, CenterSecretaryShiftRangePerson>()
+            .ForMember(d => d.Id, o => o.Ignore()).ForMember(d => d.CenterSecretaryShiftRange, o => o.Ignore());
+
+        CreateMap<CenterAssistantShiftRange, VelraNo.Application.DTOs.Responses.Doctor.GetDoctorShiftResponse>();
+
+        CreateMap<VelraNo.Application.DTOs.Requests.Calender.AddCalenderEventDto, CalenderEvent>();
+        CreateMap<VelraNo.Application.DTOs.Requests.Calender.EditCalenderEventDto, CalenderEvent>();
     }
 }
