@@ -14,14 +14,16 @@ public static class PagedListExtensions
 {
     /// <summary>
     /// Counts the query, then reads only the asked page, projected in the database through the
-    /// mapper configuration.
+    /// mapper configuration; a page of the type asked is read as it is, with its includes.
     /// </summary>
     public static async Task<PagedList<TDestination>> ToPagedList<TSource, TDestination>(this IQueryable<TSource> query,
         IConfigurationProvider configuration, int? pageNumber, int? pageSize)
     {
         var totalCount = await query.CountAsync();
         var page = Page(query, pageNumber, pageSize, totalCount, out var number, out var size);
-        var items = await page.ProjectTo<TDestination>(configuration).ToListAsync();
+        var items = typeof(TSource) == typeof(TDestination)
+            ? (await page.ToListAsync()).Cast<TDestination>().ToList()
+            : await page.ProjectTo<TDestination>(configuration).ToListAsync();
         return new PagedList<TDestination>(items, number, size, totalCount);
     }
 

@@ -40,7 +40,7 @@ public class I10MappingProfile : Profile
         CreateMap<global::VelraNo.Domain.Entities.DentalStatus, global::VelraNo.Application.DTOs.Responses.DentalStatus.DentalStatusResponse>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.Disease.AddDiseaseDto, global::VelraNo.Domain.Entities.Disease>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.Disease.UpdateDiseaseDto, global::VelraNo.Domain.Entities.Disease>();
-        CreateMap<global::VelraNo.Domain.Entities.Disease, global::VelraNo.Application.DTOs.Responses.SelectListResponseDto>();
+        CreateMap<global::VelraNo.Domain.Entities.Disease, global::VelraNo.Application.DTOs.Responses.SelectListResponseDto>().ForMember(d => d.Title, o => o.MapFrom(s => s.Name));
         CreateMap<global::VelraNo.Domain.Entities.GeneralHealthInfoGroup, global::VelraNo.Application.DTOs.Responses.GeneralHealthInfoSetting.GeneralHealthInfoSettingResponseDto>();
         CreateMap<global::VelraNo.Domain.Entities.GeneralHealthInfoAttribute, global::VelraNo.Application.DTOs.Responses.GeneralHealthInfoSetting.GeneralHealthInfoAttributeDto>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.GeneralHealthInfoCategory.CreateGeneralHealthInfoCategoryDto, global::VelraNo.Domain.Entities.GeneralHealthInfoCategory>();
@@ -194,5 +194,15 @@ public class I10MappingProfile : Profile
         CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.Office, global::VelraNo.Application.DTOs.Responses.Office.OfficeForResponse>()
             .ForMember(d => d.Logo, o => o.MapFrom(s => s.Logo == null ? null : Convert.ToBase64String(s.Logo)));
         CreateMap<global::VelraNo.Application.DTOs.Requests.ReasonForReference.ReasonForReferenceDto, global::VelraNo.Domain.Entities.ReasonForReference>();
+        CreateMap<global::VelraNo.Domain.Entities.TaminParaClinicRepository, global::VelraNo.Application.DTOs.Requests.DoctorReasonForReference.TaminParaClinicRepoDto>();
+        CreateMap<global::VelraNo.Domain.Entities.SalamatParaClinicRepository, global::VelraNo.Application.DTOs.Requests.DoctorReasonForReference.SalamatParaClinicRepoDto>();
+        CreateMap<global::VelraNo.Domain.Entities.SalamatDrugsRepository, global::VelraNo.Application.DTOs.Requests.DoctorReasonForReference.SalamatDrugRepoDto>();
+        CreateMap<global::VelraNo.Application.DTOs.Responses.InsuranceContract.CalculateInsuranceContractServiceResponse, global::VelraNo.Application.DTOs.Responses.InsuranceContract.CalculateInsuranceContractServiceResponseExportToExcel>();
+        CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.Organization, global::VelraNo.Application.DTOs.Responses.Organiaztion.OrganizationTreeResponse>();
+        CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.State, global::VelraNo.Application.DTOs.Responses.Organiaztion.OrganizationTreeResponse.StateNode>();
+        CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.City, global::VelraNo.Application.DTOs.Responses.Organiaztion.OrganizationTreeResponse.CityNode>();
+        CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.Office, global::VelraNo.Application.DTOs.Responses.Organiaztion.OrganizationTreeResponse.OfficeNode>();
+        CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.Clinic, global::VelraNo.Application.DTOs.Responses.Organiaztion.OrganizationTreeResponse.ClinicNode>();
+        CreateMap<global::VelraNo.Domain.Entities.Departments.Department, global::VelraNo.Application.DTOs.Responses.Organiaztion.OrganizationTreeResponse.DepartmentNode>();
     }
 }

@@ -1047,7 +1047,7 @@ public class CenterServiceDetailService : ICenterServiceDetailService, IScopedDe
 
     public async Task ToggleChangeablePrice(bool canChange)
     {
-        await _context.CenterServiceDetails.Where(x => x.ChangeablePrice != canChange).ExecuteUpdateAsync(s => s.SetProperty(x => x.ChangeablePrice, x => !canChange));
+        await _context.CenterServiceDetails.Where(x => x.ChangeablePrice == canChange).ExecuteUpdateAsync(s => s.SetProperty(x => x.ChangeablePrice, x => !canChange));
     }
 
     public async Task UpdateDeliveryDurationAsync(UpdateDeliveryTimeDto request)

@@ -768,7 +768,7 @@ public class CenterTariffService(
             return;
         }
 
-        foreach (var item in items)
+        foreach (var item in items.ToList())
         {
             var query = items.Where(x => x.Id == item.Id);
             var service = await query.FirstOrDefaultAsync();

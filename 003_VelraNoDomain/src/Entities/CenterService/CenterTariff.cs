@@ -16,7 +16,7 @@ public class CenterTariff : BaseCenterEntity
     public string Description { get; set; }
     public DateTime StartDate { get; set; }
     public DateTime EndDate { get; set; }
-    public ICollection<CenterTariffService> Services { get; set; }
+    public ICollection<CenterTariffService> Services { get; set; } = new List<CenterTariffService>();
     public ICollection<InsuranceContract> MainInsuranceContracts { get; set; }
     public ICollection<InsuranceContract> WithoutInsuranceContracts { get; set; }
     public ICollection<InsuranceContract> DiffInsuranceContracts { get; set; }

@@ -1,9 +1,9 @@
-using VelraNo.Domain.Entities.DoctorReasonForReference;
+using VelraNo.Application.DTOs.Requests.DoctorReasonForReference;
 
 namespace VelraNo.Application.DTOs.Requests.Favorites;
 
 public class AddSalamatFavoriteDrugDto
 {
     public int DoctorId { get; set; }
-    public ICollection<PrescribeGroupDrug> Drugs { get; set; }
+    public ICollection<SalamatDrugRepoDto> Drugs { get; set; }
 }

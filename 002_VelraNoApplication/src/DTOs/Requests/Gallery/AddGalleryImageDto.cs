@@ -4,8 +4,9 @@ public class AddGalleryImageDto
 {
     public int ImageTypeId { get; set; }
     public int PatientId { get; set; }
-    public int DoctorId { get; set; }
+    public int? DoctorId { get; set; }
     public bool SendSms { get; set; }
     public List<Microsoft.AspNetCore.Http.IFormFile> Files { get; set; }
-    public int DoneServiceId { get; set; }
+    public int? DoneServiceId { get; set; }
+    public int? ReceptionId { get; set; }
 }

@@ -4,7 +4,7 @@ public class GetLabWorkListParams
 {
     public int PageNumber { get; set; }
     public int PageSize { get; set; }
-    public int CustomWorkListId { get; set; }
+    public int? CustomWorkListId { get; set; }
     public bool? IsParent { get; set; }
     public int? ServiceDetailGroupId { get; set; }
     public DateTime? From { get; set; }
@@ -16,5 +16,5 @@ public class GetLabWorkListParams
     public LabTestStatus? Status { get; set; }
     public DateTime? AnswerDate { get; set; }
     public bool? HasResult { get; set; }
-    public int ServiceDetailId { get; set; }
+    public int? ServiceDetailId { get; set; }
 }

@@ -4,4 +4,5 @@ public class AddRelatedImageWithGroupDto : BaseCenterDto
 {
     public int DoctorId { get; set; }
     public int PatientId { get; set; }
+    public string Name { get; set; }
 }

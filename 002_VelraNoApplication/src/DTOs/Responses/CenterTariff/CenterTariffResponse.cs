@@ -15,4 +15,5 @@ public class CenterTariffResponse
     public DateTime StartDate { get; set; }
     public DateTime EndDate { get; set; }
     public bool IsActive { get; set; }
+    public string Title { get; set; }
 }
