@@ -140,9 +140,12 @@ public class I10MappingProfile : Profile
         CreateMap<global::VelraNo.Domain.Entities.TextLaboratoryNormalValue, global::VelraNo.Application.DTOs.Requests.TextLaboratory.TextLaboratoryGroupNormalValueDto>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.TextLaboratory.TextLaboratoryGroupValueDto, global::VelraNo.Domain.Entities.TextLaboratoryValue>();
         CreateMap<global::VelraNo.Domain.Entities.TextLaboratoryValue, global::VelraNo.Application.DTOs.Requests.TextLaboratory.TextLaboratoryGroupValueDto>();
-        CreateMap<global::VelraNo.Application.DTOs.Requests.VisitImageTemplate.AddVisitImageTemplateDto, global::VelraNo.Domain.Entities.VisitImageTemplate>();
-        CreateMap<global::VelraNo.Application.DTOs.Requests.VisitImageTemplate.UpdateVisitImageTemplateDto, global::VelraNo.Domain.Entities.VisitImageTemplate>();
-        CreateMap<global::VelraNo.Domain.Entities.VisitImageTemplate, global::VelraNo.Application.DTOs.Responses.VisitImageTemplate.VisitImageTemplateForResponse>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.VisitImageTemplate.AddVisitImageTemplateDto, global::VelraNo.Domain.Entities.VisitImageTemplate>()
+            .ForMember(d => d.Image, o => o.MapFrom(s => Convert.FromBase64String(s.Image)));
+        CreateMap<global::VelraNo.Application.DTOs.Requests.VisitImageTemplate.UpdateVisitImageTemplateDto, global::VelraNo.Domain.Entities.VisitImageTemplate>()
+            .ForMember(d => d.Image, o => o.MapFrom(s => Convert.FromBase64String(s.Image)));
+        CreateMap<global::VelraNo.Domain.Entities.VisitImageTemplate, global::VelraNo.Application.DTOs.Responses.VisitImageTemplate.VisitImageTemplateForResponse>()
+            .ForMember(d => d.Image, o => o.MapFrom(s => s.Image == null ? null : Convert.ToBase64String(s.Image)));
         CreateMap<global::VelraNo.Domain.Entities.VisitNote, global::VelraNo.Application.DTOs.Responses.VisitNote.VisitNoteForResponse>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.VisitNote.AddVisitNoteItemDto, global::VelraNo.Domain.Entities.VisitNote>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.VisitNote.AddVisitNoteTemplateDto, global::VelraNo.Domain.Entities.VisitNoteTemplate>();
@@ -198,6 +201,10 @@ public class I10MappingProfile : Profile
         CreateMap<global::VelraNo.Domain.Entities.SalamatParaClinicRepository, global::VelraNo.Application.DTOs.Requests.DoctorReasonForReference.SalamatParaClinicRepoDto>();
         CreateMap<global::VelraNo.Domain.Entities.SalamatDrugsRepository, global::VelraNo.Application.DTOs.Requests.DoctorReasonForReference.SalamatDrugRepoDto>();
         CreateMap<global::VelraNo.Application.DTOs.Responses.InsuranceContract.CalculateInsuranceContractServiceResponse, global::VelraNo.Application.DTOs.Responses.InsuranceContract.CalculateInsuranceContractServiceResponseExportToExcel>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.CustomLabWorkLists.CustomWorkListServiceDetailDto, global::VelraNo.Domain.Entities.CustomWorkListService>();
+        CreateMap<global::VelraNo.Domain.Entities.CustomWorkListService, global::VelraNo.Application.DTOs.Requests.CustomLabWorkLists.GetCustomLabWorkListByIdResponseDto.ServiceDetailsDto>()
+            .ForMember(u => u.Id, opt => opt.MapFrom(s => s.ServiceDetail.Id))
+            .ForMember(u => u.Title, opt => opt.MapFrom(s => s.ServiceDetail.Title));
         CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.Organization, global::VelraNo.Application.DTOs.Responses.Organiaztion.OrganizationTreeResponse>();
         CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.State, global::VelraNo.Application.DTOs.Responses.Organiaztion.OrganizationTreeResponse.StateNode>();
         CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.City, global::VelraNo.Application.DTOs.Responses.Organiaztion.OrganizationTreeResponse.CityNode>();

@@ -4,4 +4,6 @@ public class AddMedicalConsentDto
 {
     public int PatientId { get; set; }
     public int MedicalConsentTemplateId { get; set; }
+    public string Name { get; set; }
+    public string Text { get; set; }
 }

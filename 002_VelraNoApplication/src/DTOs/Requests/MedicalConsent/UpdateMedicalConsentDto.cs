@@ -5,4 +5,6 @@ public class UpdateMedicalConsentDto
     public int PatientId { get; set; }
     public int MedicalConsentTemplateId { get; set; }
     public int Id { get; set; }
+    public string Name { get; set; }
+    public string Text { get; set; }
 }

@@ -3,4 +3,7 @@ namespace VelraNo.Application.DTOs.Requests.ParaClinicReportTemplate;
 public class AddParaClinicReportTemplateDto
 {
     public int ReportType { get; set; }
+    public string Title { get; set; }
+    public string Text { get; set; }
+    public string CustomCode { get; set; }
 }

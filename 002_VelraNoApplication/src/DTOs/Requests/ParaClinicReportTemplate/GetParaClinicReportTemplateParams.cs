@@ -2,6 +2,6 @@ namespace VelraNo.Application.DTOs.Requests.ParaClinicReportTemplate;
 
 public class GetParaClinicReportTemplateParams
 {
-    public int ReportType { get; set; }
+    public int? ReportType { get; set; }
     public string CustomCode { get; set; }
 }

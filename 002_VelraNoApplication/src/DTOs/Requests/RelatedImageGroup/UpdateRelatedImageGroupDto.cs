@@ -3,4 +3,5 @@ namespace VelraNo.Application.DTOs.Requests.RelatedImageGroup;
 public class UpdateRelatedImageGroupDto
 {
     public int Id { get; set; }
+    public string Name { get; set; }
 }

@@ -4,4 +4,5 @@ public class AddServiceDetailCustomCodeDto
 {
     public int InsuranceId { get; set; }
     public int ServiceDetailId { get; set; }
+    public string Code { get; set; }
 }

@@ -8,4 +8,8 @@ public class AddSupplementaryInsuranceContractDto
     public int SupplementaryInsuranceId { get; set; }
     public ICollection<InsuranceContractServiceResponse>? Services { get; set; }
     public int? PatientGroupId { get; set; }
+    public string Title { get; set; }
+    public DateTime StartDate { get; set; }
+    public DateTime EndDate { get; set; }
+    public bool IsActive { get; set; }
 }

@@ -9,4 +9,5 @@ public class VisitImageTemplateForResponse
     public DateTime CreateDate { get; set; }
     public bool IsDelete { get; set; }
     public int DoctorId { get; set; }
+    public string Image { get; set; }
 }
