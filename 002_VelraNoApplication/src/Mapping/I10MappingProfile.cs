@@ -205,6 +205,14 @@ public class I10MappingProfile : Profile
         CreateMap<global::VelraNo.Domain.Entities.CustomWorkListService, global::VelraNo.Application.DTOs.Requests.CustomLabWorkLists.GetCustomLabWorkListByIdResponseDto.ServiceDetailsDto>()
             .ForMember(u => u.Id, opt => opt.MapFrom(s => s.ServiceDetail.Id))
             .ForMember(u => u.Title, opt => opt.MapFrom(s => s.ServiceDetail.Title));
+        CreateMap<global::VelraNo.Application.DTOs.Requests.SharedFolder.SharedFolderUserDto, global::VelraNo.Domain.Entities.SharedFolderUser>();
+        CreateMap<global::VelraNo.Domain.Entities.SharedFolderUser, global::VelraNo.Application.DTOs.Responses.SharedFolder.SharedFolderUserResponse>()
+            .ForMember(d => d.Name, o => o.MapFrom(s => s.Assistant.FirstName + " " + s.Assistant.LastName));
+        CreateMap<global::VelraNo.Application.DTOs.Requests.CenterService.AddCenterServiceDto, global::VelraNo.Domain.Entities.CenterService.CenterServiceDetail>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.Room.CreateRoomDto, global::VelraNo.Domain.Entities.Room>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.Room.UpdateRoomDto, global::VelraNo.Domain.Entities.Room>();
+        CreateMap<global::VelraNo.Domain.Entities.Room, global::VelraNo.Application.DTOs.Responses.Room.GetRoomResponse>()
+            .ForMember(d => d.DepartmentName, o => o.MapFrom(s => s.Department.Title));
         CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.Organization, global::VelraNo.Application.DTOs.Responses.Organiaztion.OrganizationTreeResponse>();
         CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.State, global::VelraNo.Application.DTOs.Responses.Organiaztion.OrganizationTreeResponse.StateNode>();
         CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.City, global::VelraNo.Application.DTOs.Responses.Organiaztion.OrganizationTreeResponse.CityNode>();

@@ -79,8 +79,9 @@ public class CenterServiceCrudTests(I10Fixture fx)
         Assert.Contains(await contracts.GetInsuranceContractsAsync(new BaseCenterDto(null, office.Id), getFreeContracts: true), x => x.Id == -1);
         await Assert.ThrowsAsync<BadRequestException>(() => contracts.ToggleActiveAsync(int.MaxValue));
 
-        await contracts.DeleteInsuranceContractAsync(contract.Id);
-        Assert.False(await fx.Context(scope).SupplementaryInsuranceContracts.AnyAsync(x => x.Id == contract.Id));
-        await Assert.ThrowsAsync<BadRequestException>(() => contracts.DeleteInsuranceContractAsync(contract.Id));
+        using var next = fx.Request(office.Id);
+        await next.Get<ISupplementInsuranceContractService>().DeleteInsuranceContractAsync(contract.Id);
+        Assert.False(await fx.Context(next).SupplementaryInsuranceContracts.AnyAsync(x => x.Id == contract.Id));
+        await Assert.ThrowsAsync<BadRequestException>(() => next.Get<ISupplementInsuranceContractService>().DeleteInsuranceContractAsync(contract.Id));
     }
 }

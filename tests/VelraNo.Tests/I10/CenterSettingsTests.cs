@@ -29,12 +29,11 @@ public class CenterSettingsTests(I10Fixture fx)
         await labels.CreateAsync(new CreateLaboratoryNormLabelDto { Title = "Child" });
         Assert.Equal(2, (await labels.GetAsync(new GetLaboratoryNormLabelParams { PageNumber = 1, PageSize = 10 })).Pagination.TotalCount);
         Assert.Equal(["Adult"], (await labels.GetSelectListAsync("Adu")).Select(x => x.Title));
-        using (var other = fx.Request((await fx.Office()).Id))
-            Assert.Empty(await other.Get<ILaboratoryNormLabelService>().GetSelectListAsync(null));
-
         await labels.DeleteAsync(adult.Id);
         Assert.Equal(["Child"], (await labels.GetSelectListAsync(null)).Select(x => x.Title));
         await Assert.ThrowsAsync<BadRequestException>(() => labels.DeleteAsync(adult.Id));
+        using var other = fx.Request((await fx.Office()).Id);
+        Assert.Empty(await other.Get<ILaboratoryNormLabelService>().GetSelectListAsync(null));
     }
 
     [Fact]

@@ -97,6 +97,7 @@ public class ContractTests(I10Fixture fx)
         await Assert.ThrowsAsync<BadRequestException>(() => service.AddServiceDetailAsync(new AddServiceDetailDto { Title = "Other", GroupId = group.Id, NationalCode = tag }));
         await service.UpdateServiceDetailAsync(new EditServiceDetailDto { Id = added.Id, Title = "Echo " + tag, GroupId = group.Id, CustomName = "Eko" });
         Assert.Equal([(added.Id, "Echo " + tag)], (await service.GetServicesWithoutPaginationAsync(new GetServiceDetailParams { Name = "Eko" })).Select(x => (x.Id, x.Title)));
+        Assert.Equal([added.Id], (await service.GetServicesAsync(new GetServiceDetailParams { Name = "Eko", PageNumber = 1, PageSize = 10 })).List.Select(x => x.Id));
 
         await service.DeleteServiceDetailAsync(new DeleteCenterObject { Id = added.Id });
         Assert.Empty(await service.GetServicesWithoutPaginationAsync(new GetServiceDetailParams { Name = tag }));

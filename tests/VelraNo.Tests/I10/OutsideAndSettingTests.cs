@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.ServiceDetailSetting;
@@ -66,5 +67,21 @@ public class OutsideAndSettingTests(I10Fixture fx)
         Assert.Equal(("/account/login", true), (api.Calls[0].Path, api.Calls[0].Body.Contains("\"ali\"")));
         api.Answer(401, "{}");
         await Assert.ThrowsAsync<BadRequestException>(() => automation.Get<IAutomationService>().LoginAsync(new LoginDto { Username = "ali", Password = "bad" }));
+    }
+
+    [Fact]
+    public async Task The_outside_addresses_are_written_into_the_programs_settings_file_leaving_the_empty_ones()
+    {
+        var root = Directory.CreateTempSubdirectory().FullName;
+        foreach (var file in Directory.GetFiles(fx.Factory.Services.GetRequiredService<IWebHostEnvironment>().ContentRootPath, "appsettings*.json"))
+            File.Copy(file, Path.Combine(root, Path.GetFileName(file)));
+        var before = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(root, "appsettings.json")));
+        await using var factory = fx.Factory.WithWebHostBuilder(b => b.UseContentRoot(root));
+        var service = factory.Services.GetRequiredService<IAppSettingJsonService>();
+
+        await service.UpdateAsync(new() { PrescribeUrl = "http://new", LicenseBaseUrl2 = "http://lic" });
+        var json = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(root, "appsettings.json")));
+        Assert.Equal(("http://new", (string)before["Setting"]["PrescribeUrl2"], "http://lic"), ((string)json["Setting"]["PrescribeUrl"], (string)json["Setting"]["PrescribeUrl2"], (string)json["Setting"]["License"]["BaseUrl2"]));
+        Directory.Delete(root, true);
     }
 }

@@ -61,7 +61,7 @@ public class TemplatesAndVisitTests(I10Fixture fx)
             DoneService = new DoneService { Count = 1, Reception = new Reception { PatientId = patient.Id, CreatorId = patient.UserId, ReceptionDate = DateTime.Now },
                 CenterServiceDetail = new VelraNo.Domain.Entities.CenterService.CenterServiceDetail { ServiceDetail = new ServiceDetail { Title = "Sono" }, OfficeId = office.Id } } });
         await Assert.ThrowsAsync<BadRequestException>(() => templates.DeleteAsync(template.Id));
-        var spare = await templates.AddAsync(new AddParaClinicReportTemplateDto { ReportType = type.Id, Title = "Spare" });
+        var spare = await templates.AddAsync(new AddParaClinicReportTemplateDto { ReportType = type.Id, Title = "Spare", Text = "" });
         await templates.DeleteAsync(spare.Id);
         await Assert.ThrowsAsync<BadRequestException>(() => templates.GetByIdAsync(spare.Id));
     }

@@ -4,10 +4,10 @@ public class GetDentalStatusParams
 {
     public DateTime? From { get; set; }
     public DateTime? UpTo { get; set; }
-    public int ReceptionId { get; set; }
-    public int PatientId { get; set; }
+    public int? ReceptionId { get; set; }
+    public int? PatientId { get; set; }
     public DentalStatusType? Status { get; set; }
-    public ToothLocation Location { get; set; }
-    public ToothType ToothType { get; set; }
-    public bool FirstVisit { get; set; }
+    public ToothLocation? Location { get; set; }
+    public ToothType? ToothType { get; set; }
+    public bool? FirstVisit { get; set; }
 }
