@@ -72,6 +72,12 @@ public class ReserveTimeMappingProfile : Profile
 
         CreateMap<CenterAssistantShiftRange, VelraNo.Application.DTOs.Responses.Doctor.GetDoctorShiftResponse>();
 
+        // A session is moved by its new day and time; its services are the center services chosen
+        // for it (the response's Id is the center service detail's).
+        CreateMap<UpdateTreatmentPeriodTimesDto, DoctorReserveTime>();
+        CreateMap<VelraNo.Application.DTOs.Responses.InsuranceContract.InsuranceContractServiceResponse, TreatmentPeriodTimeService>()
+            .ForMember(d => d.Id, o => o.Ignore()).ForMember(d => d.CenterServiceDetailId, o => o.MapFrom(s => s.Id));
+
         CreateMap<VelraNo.Application.DTOs.Requests.Calender.AddCalenderEventDto, CalenderEvent>();
         CreateMap<VelraNo.Application.DTOs.Requests.Calender.EditCalenderEventDto, CalenderEvent>();
     }
