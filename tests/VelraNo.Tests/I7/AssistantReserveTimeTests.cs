@@ -100,4 +100,21 @@ public class AssistantReserveTimeTests(I7Fixture fx)
         await reserves.DeleteAllReservedTimeAsync(Day);
         Assert.False(await fx.Context(scope).DoctorReserveTimes.AnyAsync(x => x.OfficeId == s.Office.Id));
     }
+
+    [Fact]
+    public async Task An_assistant_shift_range_is_cut_into_visits_marking_the_booked_one_and_a_reserve_is_known_by_id()
+    {
+        var s = await SavedAssistantShiftAsync();
+        await fx.SaveAsync(new DoctorReserveTime { OfficeId = s.Office.Id, AssistantId = s.Assistant.Id, CenterAssistantShiftRangeId = s.Range.Id, PatientId = s.Patient.Id, Date = Day, Time = new TimeSpan(8, 20, 0) });
+        var reserve = await fx.SaveAsync(new AssistantReserveTime { OfficeId = s.Office.Id, AssistantId = s.Assistant.Id, Date = Day });
+        using var scope = Scope(s.Office, s.Assistant);
+        var reserves = scope.ServiceProvider.GetRequiredService<AssistantReserveTimeService>();
+
+        var times = await reserves.GetShiftTimesAsync(new GetCenterFreeTimesParams { AssistantId = s.Assistant.Id, CenterAssistantShiftRangeId = s.Range.Id, InputDate = Day });
+        Assert.Equal([(480, false), (500, true), (520, false), (540, false)], times.Select(x => ((int)x.Time.TotalMinutes, x.IsReserved)));
+        await Assert.ThrowsAsync<NotFoundException>(() => reserves.GetShiftTimesAsync(new GetCenterFreeTimesParams { AssistantId = s.Assistant.Id, CenterAssistantShiftRangeId = -1, InputDate = Day }));
+
+        Assert.True(await reserves.IsExist(reserve.Id));
+        Assert.False(await reserves.IsExist(-1));
+    }
 }

@@ -117,4 +117,30 @@ public class CenterServiceReserveTimeTests(I7Fixture fx)
         Assert.False(await fx.Context(scope).DoctorReserveTimes.AnyAsync(x => ids.Contains(x.Id)));
         await Assert.ThrowsAsync<BadRequestException>(() => reserves.DeleteQueueAsync(ids[1]));
     }
+
+    [Fact]
+    public async Task The_service_shift_day_lists_each_visit_with_its_guest_and_a_booking_is_checked_for_patient_service_shift_and_taken_time()
+    {
+        var s = await SavedServiceShiftAsync();
+        using var scope = Scope(s);
+        var reserves = scope.ServiceProvider.GetRequiredService<ICenterServiceReserveTimeService>();
+
+        await reserves.ReserveTimeAsync(Guest(s, 30));
+        var times = await reserves.GetServiceShiftTimesAsync(new GetCenterServiceReserveTimesParams { ServiceDetailId = s.Service.ServiceDetailId, InputDate = Day });
+        Assert.Equal([(new TimeSpan(9, 0, 0), false, null), (new TimeSpan(9, 30, 0), true, "Sara"), (new TimeSpan(10, 0, 0), false, null)], times.Select(x => (x.Time, x.IsReserved, x.GuestFirstName)));
+
+        var offered = new List<VelraNo.Application.DTOs.Responses.CenterServiceReserveTime.CenterServiceReserveTimeDetailResponse> { new() { Time = new TimeSpan(9, 0, 0) } };
+        await reserves.ValidateAddReserveTimeAsync(Guest(s, 0), offered);
+        var stranger = Guest(s, 0);
+        stranger.PatientId = -1;
+        await Assert.ThrowsAsync<BadRequestException>(() => reserves.ValidateAddReserveTimeAsync(stranger, offered));
+        var otherService = Guest(s, 0);
+        otherService.ServiceDetailId = -1;
+        await Assert.ThrowsAsync<BadRequestException>(() => reserves.ValidateAddReserveTimeAsync(otherService, offered));
+        var otherShift = Guest(s, 0);
+        otherShift.CenterServiceShiftRangeId = -1;
+        await Assert.ThrowsAsync<BadRequestException>(() => reserves.ValidateAddReserveTimeAsync(otherShift, offered));
+        offered[0].GuestMobile = "09121234567";
+        await Assert.ThrowsAsync<BadRequestException>(() => reserves.ValidateAddReserveTimeAsync(Guest(s, 0), offered));
+    }
 }
