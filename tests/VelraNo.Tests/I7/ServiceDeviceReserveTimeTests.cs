@@ -142,5 +142,23 @@ public class ServiceDeviceReserveTimeTests(I7Fixture fx)
         Assert.Equal([new TimeSpan(10, 0, 0), new TimeSpan(10, 20, 0), new TimeSpan(10, 40, 0)], duration.RequiredTimes);
         await Assert.ThrowsAsync<WarningException>(() => reserves.CalculateDurationForServiceAsync(new GetRequiredDurationForServiceDto { DeviceId = s.Device.Id, ServiceDetailId = odd.ServiceDetailId, SelectedTime = new TimeSpan(10, 0, 0) }));
         await Assert.ThrowsAsync<BadRequestException>(() => reserves.CalculateDurationForServiceAsync(new GetRequiredDurationForServiceDto { DeviceId = -1, ServiceDetailId = detail.ServiceDetailId }));
+        var slow = await fx.SaveAsync(new ServiceDevice { Name = "slow", OfficeId = s.Office.Id, DepartmentId = s.Device.DepartmentId, DeliveryDurationInMinutes = 90 });
+        var unset = await fx.SaveAsync(new ServiceDevice { Name = "unset", OfficeId = s.Office.Id, DepartmentId = s.Device.DepartmentId });
+        await Assert.ThrowsAsync<WarningException>(() => reserves.CalculateDurationForServiceAsync(new GetRequiredDurationForServiceDto { DeviceId = slow.Id, ServiceDetailId = detail.ServiceDetailId, SelectedTime = TimeSpan.Zero }));
+        await Assert.ThrowsAsync<WarningException>(() => reserves.CalculateDurationForServiceAsync(new GetRequiredDurationForServiceDto { DeviceId = unset.Id, ServiceDetailId = detail.ServiceDetailId, SelectedTime = TimeSpan.Zero }));
+    }
+
+    [Fact]
+    public async Task A_device_without_a_pre_schedule_offers_the_whole_day_and_an_unknown_device_is_refused()
+    {
+        var day = new DateTime(2032, 2, 16);
+        var s = await SavedDeviceAsync(day);
+        var allDay = await fx.SaveAsync(new ServiceDevice { Name = "tens", OfficeId = s.Office.Id, DepartmentId = s.Device.DepartmentId, FromPreScheduleDate = day, ToPreScheduleDate = day, SpaceTimeBetweenVisits = 360 });
+        using var scope = Scope(s.Office, s.Patient.UserId);
+        var reserves = scope.ServiceProvider.GetRequiredService<IServiceDeviceReserveTimeService>();
+
+        var days = (await reserves.GetReserveTimesAsync(new GetServiceDeviceReserveTimeParams { ServiceDeviceId = allDay.Id, InputDate = day, Date = day.AddDays(-1) })).Days;
+        Assert.Equal([0, 6, 12, 18], days.Single().ReserveTimes.Select(x => x.Time.Hours));
+        await Assert.ThrowsAsync<BadRequestException>(() => reserves.GetReserveTimesAsync(new GetServiceDeviceReserveTimeParams { ServiceDeviceId = -1 }));
     }
 }
