@@ -141,6 +141,10 @@ public class SalarySettingTests(I4Fixture fx)
 
         var row = Assert.Single((await service.GetAssistantSalarySummaryAsync(new() { Year = 1403, Month = 7, AssistantIds = [assistant.Id] })).List);
         Assert.Equal((1_000_000L, 300_000L, 700_000L, 0L), (row.ServiceCost, row.AssistantShareAmount, row.CenterShareAmount, row.Benefits));
+        // The export's last row is the summary's row of the assistant.
+        using var export = new OfficeOpenXml.ExcelPackage(await service.GetAssistantSalarySummaryExportToExcelAsync(new() { Year = 1403, Month = 7, AssistantIds = [assistant.Id] }));
+        var sheet = export.Workbook.Worksheets.First();
+        Assert.Contains(sheet.Cells[sheet.Dimension.End.Row, 1, sheet.Dimension.End.Row, sheet.Dimension.End.Column], c => c.Text == "Roya Test");
 
         var receipt = await service.GetSalaryReceiptAsync(assistant.Id, 1403, 7);
         Assert.Equal(300_000, Assert.Single(receipt.Items, x => x.IsBenefit).Amount);
