@@ -90,6 +90,20 @@ public class SalaryServiceTests(I4Fixture fx)
     }
 
     [Fact]
+    public async Task Secretary_without_a_fixed_deduction_gets_its_percentage_of_the_month_receipt()
+    {
+        var (office, _, _, secretary) = await StaffAsync();
+        var insurance = await fx.SaveAsync(new Deduction { Name = "insurance", Type = DeductionType.Insurance });
+        // 10 days at 100,000: a monthly work of 1,000,000, of which 7% is insured.
+        await fx.SaveAsync(new SecretarySalarySetting { SecretaryId = secretary.Id, Year = 1403, Month = 7, OfficeId = office, TotalWorkedDays = 10, FixedDailyAmount = 100_000, Deductions = [new() { DeductionId = insurance.Id, DeductionPercent = 7 }] });
+
+        using var scope = fx.Scope(officeId: office);
+        var service = scope.ServiceProvider.GetRequiredService<ISalaryService>();
+        Assert.Equal(70_000, (await service.GetInsuredListAsync(new() { Year = 1403, Month = 7 })).Secretaries.Single().Amount);
+        Assert.Equal(0, (await service.GetTaxListAsync(new() { Year = 1403, Month = 7 })).Secretaries.Single().Amount);
+    }
+
+    [Fact]
     public async Task Staff_are_found_by_personnel_number_in_the_center_only()
     {
         var (office, doctor, assistant, secretary) = await StaffAsync();
