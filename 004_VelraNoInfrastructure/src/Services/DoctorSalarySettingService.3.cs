@@ -126,6 +126,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
             DoctorDeduction? deduction = !request.IsSign ? null : new DoctorDeduction
             {
                 ClinicId = centerInfo.ClinicId,
+                OfficeId = centerInfo.OfficeId,
                 DeductionAmount = commission.SalaryAddition,
                 DeductionDescription = commission.Title + ", " + subDescription,
                 DeductionTitle = "سایر کسورات",
@@ -140,6 +141,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
             DoctorSurplusage? surplusage = request.IsSign ? null : new DoctorSurplusage
             {
                 ClinicId = centerInfo.ClinicId,
+                OfficeId = centerInfo.OfficeId,
                 SurplusageAmount = commission.SalaryAddition,
                 SurplusageDescription = commission.Title + ", " + subDescription,
                 SurplusageTitle = "سایر اضافات",

@@ -151,8 +151,9 @@ public class DoctorSalaryTests(I4Fixture fx)
         Assert.Equal(30, (await context.DoctorCenterServices.AsNoTracking().SingleAsync(x => x.Id == doctorService.Id)).DoctorFinancialPercent);
         await service.ChangeDoctorShareAmountAsync(new() { DoctorServiceId = doctorService.Id, NewInomAmount = 0, IsSign = false });
         Assert.Equal(0, (await context.DoctorCenterServices.AsNoTracking().SingleAsync(x => x.Id == doctorService.Id)).DoctorFinancialPercent);
-        Assert.Equal(20_000, (await context.DoctorDeductions.SingleAsync(x => x.DoctorId == doctor.Id)).DeductionAmount);
-        Assert.Equal(20_000, (await context.DoctorSurplusages.SingleAsync(x => x.DoctorId == doctor.Id)).SurplusageAmount);
+        // Each commission is booked once, in the doctor's center: a deduction when signed, else a surplusage.
+        Assert.Equal((20_000L, office.Id), await context.DoctorDeductions.Where(x => x.DoctorId == doctor.Id).Select(x => new ValueTuple<long, int?>(x.DeductionAmount, x.OfficeId)).SingleAsync());
+        Assert.Equal((20_000L, office.Id), await context.DoctorSurplusages.Where(x => x.DoctorId == doctor.Id).Select(x => new ValueTuple<long, int?>(x.SurplusageAmount, x.OfficeId)).SingleAsync());
         await Assert.ThrowsAsync<NullReferenceException>(() => service.ChangeDoctorShareAmountAsync(new() { DoctorServiceId = int.MaxValue, NewInomAmount = 1 }));
     }
 }
