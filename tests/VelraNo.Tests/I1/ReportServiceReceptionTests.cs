@@ -31,7 +31,7 @@ public class ReportServiceReceptionTests(I1Fixture fx)
         Assert.Equal([s.Reception.Id], all.Select(x => x.Id));
         Assert.Empty(unpaid);
         Assert.Empty(otherPatient);
-        await Assert.ThrowsAsync<BadRequestException>(() => reports.GetReceptionReportsWithoutPaginateAsync(new GetReceptionReportParams()));
+        await Assert.ThrowsAsync<BadRequestException>(() => reports.GetReceptionReportsWithoutPaginateAsync(new GetReceptionReportParams { OrderBy = (OrderListType)9 }));
     }
 
     [Fact]

@@ -14,7 +14,7 @@ public class GetReceptionReportParams : VelraNo.Application.Contracts.IDateTimeF
     public int[] DoctorIds { get; set; }
     public int[] AssistantIds { get; set; }
     public bool? IsConsolidatedAccountDocument { get; set; }
-    public OrderListType? OrderBy { get; set; }
+    public OrderListType? OrderBy { get; set; } = OrderListType.DescendingDate;
     public int? CustomId { get; set; }
     public int? PatientCustomId { get; set; }
     public string? PatientName { get; set; }

@@ -1,0 +1,224 @@
+using System.Globalization;
+using System.Security.Claims;
+using Microsoft.AspNetCore.Http;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Application.DTOs.Requests.AsssistantSalary;
+using VelraNo.Application.DTOs.Requests.DoctorSalary;
+using VelraNo.Application.DTOs.Requests.Report;
+using VelraNo.Application.DTOs.Responses.Report;
+using VelraNo.Application.Exceptions;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Enums;
+using VelraNo.Persistence.DataContext;
+using VelraNo.Shared.AppEnums;
+using VelraNo.Shared.Common;
+
+namespace VelraNo.Tests.I1;
+
+/// <summary>
+/// The center's summaries: payments, departments, the comprehensive report, shifts, the system
+/// summaries, the monthly work reports, the dashboard and the assistants' salary.
+/// </summary>
+[Collection("I1")]
+public class ReportServiceSummaryTests(I1Fixture fx)
+{
+    private static readonly PersianCalendar Persian = new();
+
+    /// <summary>
+    /// A scope whose request is made by the user at the clinic.
+    /// </summary>
+    private IServiceScope UserScope(int clinicId, int userId)
+    {
+        var scope = fx.Scope(clinicId);
+        scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext.User = new ClaimsPrincipal(new ClaimsIdentity(
+            [new Claim(CustomClaimTypes.ClinicId, clinicId.ToString()), new Claim(ClaimTypes.NameIdentifier, userId.ToString())], "Bearer"));
+        return scope;
+    }
+
+    [Fact]
+    public async Task The_patient_and_bank_reports_sum_the_payments_and_export_them()
+    {
+        var s = await ReportScenario.SaveAsync(fx, "Payments");
+        using var scope = fx.Scope(s.Clinic.Id);
+        var reports = ReportScenario.Reports(scope);
+        var patientRequest = new GetPatientReceptionReportRequestParams { PatientId = s.Reception.PatientId, From = DateTime.Today, UpTo = DateTime.Today };
+        var bankRequest = new GetBankReportParams { DateFilterType = ReceptionDateFilterType.PayDate, From = DateTime.Today, UpTo = DateTime.Today, PageNumber = 1, PageSize = 10 };
+
+        var patients = await reports.GetPatientReceptionReportAsync(patientRequest);
+        var patientCells = ReportScenario.Cells(await reports.GetPatientReceptionReportExportToExcelAsync(patientRequest));
+        var banks = await reports.GetBankReportAsync(bankRequest);
+        var bankCells = ReportScenario.Cells(await reports.GetBankReportExportToExcelAsync(bankRequest));
+
+        var row = Assert.Single(patients.Data);
+        Assert.Equal(("Reza Nazari", 1000L, 100L, 50L, 1), (row.PatientFullName, row.ReceptionPayments, row.CenterDiscount, row.DoctorDiscount, row.ReceptionCount));
+        Assert.Contains("Reza Nazari", patientCells);
+        Assert.Equal(("Payments Bank", 1000L), (Assert.Single(banks.Data.List).BankName, banks.Data.List[0].Amount));
+        Assert.Single(banks.DataForPrint);
+        Assert.Contains("Payments Bank", bankCells);
+    }
+
+    [Fact]
+    public async Task The_departments_report_sums_each_department_s_discounts_shares_and_payments()
+    {
+        var s = await ReportScenario.SaveAsync(fx, "Departments");
+        using var scope = fx.Scope(s.Clinic.Id);
+        var reports = ReportScenario.Reports(scope);
+        var request = new GetFinancialReportByDepartmentParams { From = DateTime.Today, UpTo = DateTime.Today };
+
+        var report = await reports.GetFinancialReportByDepartmentsAsync(request);
+        var cells = ReportScenario.Cells(await reports.GetFinancialReportByDepartmentsExportToExcelAsync(request));
+
+        var row = Assert.Single(report.List);
+        Assert.Equal(("Departments Ward", 150L, 7000L, 500L, 1000L), (row.DepartmentName, row.Discount, row.InsuranceAmount, row.SupplementInsuranceAmount, row.Received));
+        Assert.Contains("Departments Ward", cells);
+    }
+
+    [Fact]
+    public async Task The_comprehensive_report_breaks_the_period_down_by_every_view()
+    {
+        var s = await ReportScenario.SaveAsync(fx, "Comprehensive");
+        using var scope = fx.Scope(s.Clinic.Id);
+
+        var report = await ReportScenario.Reports(scope).GetCenterComprehensiveReportAsync(new GetComprehensiveReportResponseParams { From = DateTime.Today, UpTo = DateTime.Today });
+
+        Assert.Equal((1, 3000L, 1000L), (report.ReceptionReport.Count, report.ReceptionReport.Payable, report.ReceptionReport.Paid));
+        Assert.Equal("Comprehensive Ward", Assert.Single(report.DepartmentReport.List).Name);
+        Assert.Equal(1000, Assert.Single(report.BanksReport.List).Amount);
+        Assert.Equal(2, Assert.Single(report.DoneServicesReport.List).Count);
+        Assert.Equal("Comprehensive Group", Assert.Single(report.DoneServicesByGroupReport.List).Name);
+        Assert.Equal(200, Assert.Single(report.SaleMaterialsReport.List).Cost);
+        Assert.Equal(7000, Assert.Single(report.InsuranceReport.List).InsuranceShareAmount);
+        Assert.Equal(500, Assert.Single(report.SupplementInsuranceReport.List).SupplementInsuranceShareAmount);
+        Assert.Equal(10000, Assert.Single(report.DoctorsReport.List).ServiceCost);
+        Assert.Single(report.SecretariesReport.List);
+        Assert.Empty(report.AssistantsReport.List);
+    }
+
+    [Fact]
+    public async Task The_shift_report_groups_the_day_s_receptions_by_work_shift()
+    {
+        var s = await ReportScenario.SaveAsync(fx, "Shift");
+        await fx.SaveAsync(new ShiftTime { ClinicId = s.Clinic.Id, Name = "Shift All Day", From = TimeSpan.Zero, UpTo = new TimeSpan(23, 59, 59) });
+        using var scope = fx.Scope(s.Clinic.Id);
+
+        var report = await ReportScenario.Reports(scope).GetReceptionShiftReportAsync(new GetReceptionShiftReportParams
+        {
+            OrderBy = OrderListType.DescendingDate, From = DateTime.Today, UpTo = DateTime.Today
+        });
+
+        // The receptions are not narrowed to the center (only the shifts are), so the row holds
+        // every reception of today in the database.
+        var row = Assert.Single(report.List);
+        Assert.Equal("Shift All Day", row.ShiftName);
+        Assert.True(row.Paid >= 1000 && row.Payable >= 3000);
+    }
+
+    [Fact]
+    public async Task The_system_summaries_count_the_receptions_per_month_and_per_day()
+    {
+        var s = await ReportScenario.SaveAsync(fx, "SystemSummary");
+        using var scope = fx.Scope(s.Clinic.Id);
+        var reports = ReportScenario.Reports(scope);
+        var request = new GetMonthlySystemSummaryParams { DoctorId = s.Doctor.Id, StartDate = DateTime.Today, EndDate = DateTime.Today };
+
+        var monthly = await reports.GetMonthlySystemSummaryAsync(request);
+        var daily = await reports.GetDailySystemSummaryAsync(request);
+
+        var month = Assert.Single(monthly).Value;
+        Assert.Equal((1, 1, 10000L, 200L), (month.TotalReceptions, month.TotalDoneServices, month.TotalServicesCost, month.TotalUsedMaterialCost));
+        Assert.Equal(1, daily[DateTime.Today].TotalReceptions);
+        Assert.Equal(0, (await reports.GetSystemSummaryAsync(new GetSystemSummaryParams())).ReceptionSummary.Number);
+        await Assert.ThrowsAsync<BadRequestException>(() => reports.GetDailySystemSummaryAsync(new GetMonthlySystemSummaryParams { StartDate = DateTime.Today.AddDays(-31), EndDate = DateTime.Today }));
+    }
+
+    [Fact]
+    public async Task The_monthly_work_reports_need_the_center_s_setting_and_list_the_days_worked()
+    {
+        var assistant = ReportScenario.NewUser("Nika", "Assistant");
+        var s = await ReportScenario.SaveAsync(fx, "Monthly", r =>
+            r.DoneServices[0].DoneServiceUsers.Add(new DoneServiceUsers { Assistant = assistant, UserShareAmount = 900 }));
+        var year = Persian.GetYear(DateTime.Today);
+        var month = Persian.GetMonth(DateTime.Today);
+        using var scope = UserScope(s.Clinic.Id, s.Doctor.UserId);
+        var reports = ReportScenario.Reports(scope);
+        var doctorRequest = new GetDoctorSalaryParams { Year = year, Month = month, DoctorId = s.Doctor.Id };
+        var assistantRequest = new GetAssistantSalaryParams { Year = year, Month = month, AssistantId = assistant.Id };
+
+        await Assert.ThrowsAsync<BadRequestException>(() => reports.GetDoctorMonthlyReportAsync(doctorRequest));
+        await Assert.ThrowsAsync<BadRequestException>(() => reports.GetAssistantMonthlyReportAsync(assistantRequest));
+        await fx.SaveAsync(new CenterSetting { ClinicId = s.Clinic.Id, PaymentToColleaguesCalculationsIsActive = true, AssistantPerformanceReportIsActive = true });
+        var doctor = await reports.GetDoctorMonthlyReportAsync(doctorRequest);
+        var assistantReport = await reports.GetAssistantMonthlyReportAsync(assistantRequest);
+        using var anonymous = fx.Scope(s.Clinic.Id);
+        var nobody = await ReportScenario.Reports(anonymous).GetDoctorMonthlyReportAsync(doctorRequest);
+
+        Assert.Equal(("Dr Amini", 2), (doctor.DoctorFullName, Assert.Single(doctor.List).VisitCount));
+        Assert.Equal(("Nika Assistant", 10000L, 900L), (assistantReport.AssistantFullName, Assert.Single(assistantReport.List).ServiceCost, assistantReport.List[0].AssistantShareAmount));
+        Assert.Null(nobody.List);
+    }
+
+    [Fact]
+    public async Task The_dashboard_counts_today_s_receptions_services_and_new_patients_of_the_center()
+    {
+        var s = await ReportScenario.SaveAsync(fx, "Dashboard", r => r.ReceptionStatus = ReceptionStatus.Active);
+        using (var setup = fx.Factory.Services.CreateScope())
+        {
+            var context = setup.ServiceProvider.GetRequiredService<ApplicationDbContext>();
+            await context.DoneServiceUsers.Where(x => x.DoneService.ReceptionId == s.Reception.Id).ExecuteUpdateAsync(x => x
+                .SetProperty(u => u.ClinicId, s.Clinic.Id).SetProperty(u => u.ReceptionId, s.Reception.Id).SetProperty(u => u.Type, DoneServiceUserType.Doctor)
+                .SetProperty(u => u.Share, 4000).SetProperty(u => u.DeliveryStatus, DoneServiceUserDeliveryStatus.InComplete));
+            await context.Patients.Where(x => x.Id == s.Reception.PatientId).ExecuteUpdateAsync(x => x.SetProperty(p => p.ClinicId, s.Clinic.Id));
+        }
+        using var scope = fx.Scope(s.Clinic.Id);
+
+        var stats = await ReportScenario.Reports(scope).GetDashboardAdminStatsAsync();
+
+        Assert.Equal((1, 1, 0, 0), (stats.Receptions, stats.VisitedReceptions, stats.NotVisitedReceptions, stats.CancelledReceptions));
+        Assert.Equal((1, 1, 4000L, 0L, 1), (stats.Services, stats.NotResultServices, stats.NotPaidSalary, stats.PaidSalary, stats.NewPatients));
+    }
+
+    [Fact]
+    public async Task The_assistants_salary_summary_adds_the_fixed_salary_and_the_shared_services_of_the_month()
+    {
+        var admission = new Admission { Schedules = [new Schedule { ScheduleYear = 1390, ScheduleMonth = 2, Day = 5, CurrentDayValue = 1, WorkHours = 8 }] };
+        var s = await ReportScenario.SaveAsync(fx, "AssistantSalary", r =>
+        {
+            r.Doctor.Admission = admission;
+            r.CreatedOnShamsi = new ShamsiDate { Y = 1390, M = 2, D = 5 };
+            r.ReceptionServices =
+            [
+                new ReceptionServiceLine
+                {
+                    CreatedOnShamsi = new ShamsiDate { Y = 1390, M = 2, D = 5 }, Doctor = r.Doctor, Service = r.DoneServices[0].CenterServiceDetail.ServiceDetail,
+                    PriceSource = PriceSourceEnum.WithPrice, FinalPrice = 10000
+                }
+            ];
+            r.DoneServices[0].CenterServiceDetail.ServiceDetail.FollowRole = FollowRoleEnum.Assistant;
+        });
+        await fx.SaveAsync(new Assistant
+        {
+            ClinicId = s.Clinic.Id, FirstName = "Sam", LastName = "Helper", SalaryAmount = 3000, SalarySharePercentage = 10,
+            AssistantRuleType = AssistantRuleTypeEnum.SharedWithDoctor, AdmissionId = admission.Id
+        });
+        using var scope = fx.Scope(s.Clinic.Id);
+        var reports = ReportScenario.Reports(scope);
+        var request = new GetAssistantSalarySummaryRequest { Y = 1390, M = 2 };
+
+        var summary = await reports.GetAssistantSalarySummaryAsync(request);
+        var cells = ReportScenario.Cells(await reports.GetAssistantSalarySummaryExportToExcelAsync(request));
+
+        Assert.Equal(1100m, summary.TotalSalary);
+        Assert.Equal((5, 1000m), (summary.List.Single(x => x.ServiceAmount != null).D, summary.List.Single(x => x.ServiceAmount != null).InsuranceAmount.Value));
+        Assert.Equal(100m, summary.List.Single(x => x.FixSalaryAmount != null).FixSalaryAmount);
+        Assert.Contains("Sam Helper", cells);
+    }
+
+    [Fact]
+    public async Task The_reagent_report_refuses_a_year_before_1001()
+    {
+        using var scope = fx.Scope(1);
+
+        await Assert.ThrowsAsync<ApplicationException>(() => ReportScenario.Reports(scope).GetReagentReportAsync(new GetReagentReportParams { Year = 999 }));
+    }
+}
