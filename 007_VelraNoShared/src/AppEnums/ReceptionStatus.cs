@@ -3,7 +3,7 @@ using System.ComponentModel.DataAnnotations;
 namespace VelraNo.Shared.AppEnums;
 
 /// <summary>
-/// Progress runs in numeric order from 1 to 4.
+/// Progress runs in numeric order from 1 to 4; 5 to 7 are the visit states the admin dashboard counts.
 /// </summary>
 public enum ReceptionStatus
 {
