@@ -171,9 +171,9 @@ namespace VelraNo.Infrastructure.Services
                     }
 
 
-                    // This branch checks only for null, not for entries, so an empty patient list
-                    // reaches First() and throws.
-                    if (accObjcets.PatientAcc != null)
+                    // Like the others, this branch needs a patient entry, so a sale to a doctor,
+                    // assistant or secretary alone keeps its debtor.
+                    if (accObjcets.PatientAcc?.Any() == true)
                     {
                         accObjectId = accObjcets.PatientAcc.First().AccountingObjectId;
                         accObjectName = await _context.Patients

@@ -107,7 +107,7 @@ public class AlbenorAccountingObjectTests(I3Fixture fx)
     }
 
     [Fact]
-    public async Task A_new_person_gets_its_phone_and_address_registered_under_the_id_the_server_gives()
+    public async Task A_new_person_gets_its_phone_and_address_registered_under_the_id_the_server_gives_only_when_it_has_them()
     {
         using var scope = fx.Scope();
         fx.Api.Answer(200, "{}");
@@ -117,6 +117,10 @@ public class AlbenorAccountingObjectTests(I3Fixture fx)
         Assert.Equal(5, person.Id);
         Assert.Equal(["/api/AccountingPerson", "/api/AccountingPerson/5/Phone", "/api/AccountingPerson/5/Address"], fx.Api.Calls.Select(x => x.Path));
         Assert.Equal("0912", (string)Field(JObject.Parse(fx.Api.Calls[1].Body), "phoneNumber"));
+
+        fx.Api.Calls.Clear();
+        await Service(scope).CreateAccountingPersonAsync(new AccountingCreateAccountingPerson.Request { Province = "Yazd" });
+        Assert.Equal(["/api/AccountingPerson"], fx.Api.Calls.Select(x => x.Path));
     }
 
     [Fact]

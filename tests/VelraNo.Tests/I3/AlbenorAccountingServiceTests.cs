@@ -179,4 +179,20 @@ public class AlbenorAccountingServiceTests(I3Fixture fx)
         request.OfficeId = fx.Office.Id + 1000;
         await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).CreateAdministrativeCostAccountDocumentAsync(request));
     }
+
+    [Fact]
+    public async Task A_document_issuance_drops_the_source_and_describes_the_asset_the_issuance_and_the_bank()
+    {
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, """{"data":{"accountDocumentId":15}}""");
+
+        Assert.Equal(15, await Service(scope).ReceiptAndPaymentAsync(new ReceiptAndPaymentRequestDto
+        {
+            Type = AccountingReceiptAndPaymentType.DocumentIssuance, Source = "cash", DocumentIssuance = 33, BankAccountingObjectId = 70
+        }));
+        var body = JObject.Parse(fx.Api.Calls.Single().Body);
+        Assert.Equal(JTokenType.Null, Field(body, "source")?.Type ?? JTokenType.Null);
+        Assert.Equal([(1, (int?)AccountingAction.Asset, 2), (1, 33, 1), (2, 70, 1)],
+            Field(body, "descriptions").Select(x => ((int)Field(x, "requestEntityType"), (int?)Field(x, "subType"), (int)Field(x, "transactionType"))));
+    }
 }

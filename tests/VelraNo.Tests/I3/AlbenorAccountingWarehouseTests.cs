@@ -250,4 +250,22 @@ public class AlbenorAccountingWarehouseTests(I3Fixture fx)
             await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).AddSaleFactorAccountDocumentAsync(
                 new AddSaleFactorDto { Payable = 300, FactorSum = 300, AccountingPersonId = 13 }, 6)));
     }
+
+    [Fact]
+    public async Task A_sale_to_a_doctor_alone_files_the_unpaid_rest_against_the_doctor_object()
+    {
+        var doctor = await fx.SaveAsync(new Doctor
+        {
+            MedicalSystemCode = "m-1", Expertise = new Expertise { Title = "General" },
+            User = new User { FirstName = "Ali", LastName = "Karimi", NationalCode = Guid.NewGuid().ToString("N")[..10], UniqueId = Guid.NewGuid() }
+        });
+        await fx.SaveAsync(new AccountingObject { UserId = doctor.UserId, OfficeId = fx.Office.Id, AutoAdded = true, AccountingObjectId = 140, Type = AccountingObjectType.Doctor });
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, """{"data":{"accountDocumentId":63}}""");
+
+        await Service(scope).AddSaleFactorAccountDocumentAsync(new AddSaleFactorDto { Payable = 300, FactorSum = 300, DoctorId = doctor.Id }, 7);
+        var debt = Field(JObject.Parse(fx.Api.Calls.Single().Body), "transactions").First();
+        Assert.Equal((140, 300L), ((int)Field(debt, "accountingObjectId"), (long)Field(debt, "amount")));
+        Assert.Contains("Ali Karimi", (string)Field(debt, "description"));
+    }
 }
