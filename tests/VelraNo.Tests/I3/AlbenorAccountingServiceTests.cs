@@ -195,4 +195,28 @@ public class AlbenorAccountingServiceTests(I3Fixture fx)
         Assert.Equal([(1, (int?)AccountingAction.Asset, 2), (1, 33, 1), (2, 70, 1)],
             Field(body, "descriptions").Select(x => ((int)Field(x, "requestEntityType"), (int?)Field(x, "subType"), (int)Field(x, "transactionType"))));
     }
+
+    [Fact]
+    public async Task An_insurer_share_above_the_price_takes_the_whole_price_and_a_supplementary_share_above_the_rest_takes_the_rest()
+    {
+        fx.Api.Answer(200, "{}");
+        fx.Api.Fixed["/api/MaterialInsuranceAmount/table"] = (200, """
+            {"data":[{"id":7,"materialId":5,"paymentMethod":2,"insuranceFixedAmount":5000},
+            {"id":8,"materialId":5,"paymentMethod":1,"insurancePercent":40,"supplementInsurancePaymentMethod":2,"supplementInsuranceFixedAmount":900}]}
+            """);
+        fx.Api.Fixed["/api/Material/list"] = (200, """{"data":[{"id":5,"salePrice":1000}]}""");
+        using var scope = fx.Scope();
+        try
+        {
+            var lines = (await Service(scope).CalculateFactorDetailsAsync(new CalculateFactorDetailsDto
+            {
+                Materials = [new() { MaterialInsuranceAmountId = 7, Count = 1 }, new() { MaterialInsuranceAmountId = 8, Count = 1 }]
+            })).Materials;
+            Assert.Equal([(1000L, 0L, 0L), (400L, 600L, 0L)], lines.Select(x => (x.InsuranceShareAmount, x.SupplementInsuranceShareAmount, x.PatientShareAmount)));
+        }
+        finally
+        {
+            fx.Api.Fixed.Clear();
+        }
+    }
 }
