@@ -43,6 +43,9 @@ public class I3MappingProfile : Profile
         CreateMap<VelraNo.Application.DTOs.Requests.MaterialInsuranceAmount.UpdateMaterialInsuranceAmountDto, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialInsuranceAmounts.AccountingUpdateMaterialInsuranceAmountModel.Request>();
         CreateMap<VelraNo.Application.DTOs.Requests.Factor.AddSaleFactorDto, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.SaleFactor.AccountingAddSaleFactorModel.Request>();
         CreateMap<VelraNo.Application.DTOs.Requests.Factor.EditSaleFactorDto, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.SaleFactor.AccountingUpdateSaleFactorModel.Request>();
+        CreateMap<VelraNo.Application.ExternalServices.AlbenorAccounting.AccountingSalesOverviewByCustomerModel.Response, VelraNo.Application.DTOs.Requests.SaleFactors.SalesOverviewByCustomerResponse>();
+        CreateMap<VelraNo.Application.ExternalServices.AlbenorAccounting.AccountingSalesOverviewByMaterialModel.Response, VelraNo.Application.DTOs.Requests.SaleFactors.SaleOverviewByMaterialResponse>();
+        CreateMap<VelraNo.Application.ExternalServices.AlbenorAccounting.AccountingSalesOverviewByProfitAndLossModel.Response, VelraNo.Application.DTOs.Requests.SaleFactors.SaleOverviewByProfitAndLossResponse>();
         CreateMap(typeof(VelraNo.Services.Responses.PagedList.PagedList<>), typeof(VelraNo.Services.Responses.PagedList.PagedList<>));
     }
 }

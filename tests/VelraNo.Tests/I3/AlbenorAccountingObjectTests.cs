@@ -230,4 +230,17 @@ public class AlbenorAccountingObjectTests(I3Fixture fx)
             new AccountingGetWidelyUsedAccountingObjectsModel.Request { AccountingObjectType = (int)AccountingObjectType.Insurance }));
         Assert.Empty(fx.Api.Calls);
     }
+
+    [Fact]
+    public async Task A_deleted_object_is_removed_on_the_server_and_from_the_center_rows()
+    {
+        var bank = await SaveBankAsync("Ansar", fx.Office.Id);
+        await fx.SaveAsync(new AccountingObject { BankId = bank.Id, OfficeId = fx.Office.Id, AccountingObjectId = 660, Type = AccountingObjectType.Bank });
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, "{}");
+
+        await Service(scope).DeleteAccountingObjectAsync(new AccountingDeleteAccountingObject.Request { Id = 660 });
+        Assert.Equal("/api/AccountingObject/660", fx.Api.Calls.Single().Path);
+        Assert.False(await scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().AccountingObjects.AnyAsync(x => x.AccountingObjectId == 660));
+    }
 }

@@ -169,6 +169,11 @@ public class AlbenorAccountingRelayTests(I3Fixture fx)
         { "GetSubsidiaryAccountLedgerAsync", "/api/SubsidiaryAccountLedger", true, """[]""", s => s.GetSubsidiaryAccountLedgerAsync(new AccountingGetSubsidiaryAccountLedgerModel.Request()) },
         { "GetFeatureInstallmentsAsync", "/api/Installment/FeaturedInstallments", true, """[]""", s => s.GetFeatureInstallmentsAsync(new AccountingGetFeatureInstallmentModel.Request()) },
         { "GetOverdueInstallmentsAsync", "/api/Installment/OverdueInstallments", true, """[]""", s => s.GetOverdueInstallmentsAsync(new AccountingGetOverdoueInstallmentModel.Request()) },
+        { "SalesOverviewByMaterialAsync", "/api/SaleFactor/GetCustomerMaterialOverview", true, """{}""", s => s.SalesOverviewByMaterialAsync(new SalesOverviewRequest()) },
+        { "SalesOverviewByProfitAndLossAsync", "/api/SaleFactor/GetCustomerProfitAndLossOverview", true, """{}""", s => s.SalesOverviewByProfitAndLossAsync(new SalesOverviewRequest()) },
+        { "GetAccountingObjectsListAsync", "/api/AccountingObject/GetAccountingObjects", true, """[]""", s => s.GetAccountingObjectsListAsync(new GetAccountingObjectsDto()) },
+        { "DeleteAccountDocumentAsync", "/api/AccountDocument/0", true, """{}""", s => s.DeleteAccountDocumentAsync(new AccountingDeleteAccountDocumentModel.Request()) },
+        { "GetMaterialsAsync", "/api/Material/list", true, """[]""", s => s.GetMaterialsAsync(new AccountingGetMaterialsModel.Request()) },
     };
 
     [Theory]

@@ -8,6 +8,7 @@ using VelraNo.Application.DTOs.Requests.Material;
 using VelraNo.Application.DTOs.Requests.WareHouseRelease;
 using VelraNo.Application.DTOs.Requests.WareHouseRotation;
 using VelraNo.Application.DTOs.Requests.WareHouseTransfer;
+using VelraNo.Application.DTOs.Requests.SaleFactors;
 using VelraNo.Application.DTOs.Responses.WareHouseRelease;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
@@ -267,5 +268,17 @@ public class AlbenorAccountingWarehouseTests(I3Fixture fx)
         var debt = Field(JObject.Parse(fx.Api.Calls.Single().Body), "transactions").First();
         Assert.Equal((140, 300L), ((int)Field(debt, "accountingObjectId"), (long)Field(debt, "amount")));
         Assert.Contains("Ali Karimi", (string)Field(debt, "description"));
+    }
+
+    [Fact]
+    public async Task The_sales_per_customer_are_read_for_the_period_with_the_center_token()
+    {
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, """{"data":{"sum":900,"list":[{"customerName":"Ali","saleAmount":900}]}}""");
+
+        var overview = await Service(scope).SalesOverviewByCustomerAsync(new SalesOverviewRequest { From = new DateTime(2024, 1, 1), UpTo = new DateTime(2024, 2, 1) });
+        Assert.Equal((900L, "Ali", 900L), (overview.Sum, overview.List.Single().CustomerName, overview.List.Single().SaleAmount));
+        var call = fx.Api.Calls.Single();
+        Assert.Equal(("/api/SaleFactor/GetCustomerSalesOverview", "bearer tok"), (call.Path, call.Headers["Authorization"]));
     }
 }

@@ -9,7 +9,10 @@ public record AccountingSalesOverviewByProfitAndLossModel
         public DateTime UpTo { get; set; }
     }
 
+    /// <summary>The server's profit and loss per sale line, in the shape the program's overview takes.</summary>
     public record Response
     {
+        public string List { get; set; }
+        public List<VelraNo.Application.DTOs.Requests.SaleFactors.SaleOverviewByProfitAndLossResponse.Detail> Details { get; set; } = [];
     }
 }
