@@ -8,6 +8,7 @@ using VelraNo.Application.DTOs.Requests.Material;
 using VelraNo.Application.DTOs.Requests.WareHouseRelease;
 using VelraNo.Application.DTOs.Requests.WareHouseRotation;
 using VelraNo.Application.DTOs.Requests.WareHouseTransfer;
+using VelraNo.Application.DTOs.Requests.SaleFactors;
 using VelraNo.Application.DTOs.Responses.WareHouseRelease;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
@@ -249,5 +250,35 @@ public class AlbenorAccountingWarehouseTests(I3Fixture fx)
         await WithFixedAsync(new() { ["/api/AccountingPerson/13"] = """{"firstName":"Omid","accountingObjects":[]}""" }, async () =>
             await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).AddSaleFactorAccountDocumentAsync(
                 new AddSaleFactorDto { Payable = 300, FactorSum = 300, AccountingPersonId = 13 }, 6)));
+    }
+
+    [Fact]
+    public async Task A_sale_to_a_doctor_alone_files_the_unpaid_rest_against_the_doctor_object()
+    {
+        var doctor = await fx.SaveAsync(new Doctor
+        {
+            MedicalSystemCode = "m-1", Expertise = new Expertise { Title = "General" },
+            User = new User { FirstName = "Ali", LastName = "Karimi", NationalCode = Guid.NewGuid().ToString("N")[..10], UniqueId = Guid.NewGuid() }
+        });
+        await fx.SaveAsync(new AccountingObject { UserId = doctor.UserId, OfficeId = fx.Office.Id, AutoAdded = true, AccountingObjectId = 140, Type = AccountingObjectType.Doctor });
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, """{"data":{"accountDocumentId":63}}""");
+
+        await Service(scope).AddSaleFactorAccountDocumentAsync(new AddSaleFactorDto { Payable = 300, FactorSum = 300, DoctorId = doctor.Id }, 7);
+        var debt = Field(JObject.Parse(fx.Api.Calls.Single().Body), "transactions").First();
+        Assert.Equal((140, 300L), ((int)Field(debt, "accountingObjectId"), (long)Field(debt, "amount")));
+        Assert.Contains("Ali Karimi", (string)Field(debt, "description"));
+    }
+
+    [Fact]
+    public async Task The_sales_per_customer_are_read_for_the_period_with_the_center_token()
+    {
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, """{"data":{"sum":900,"list":[{"customerName":"Ali","saleAmount":900}]}}""");
+
+        var overview = await Service(scope).SalesOverviewByCustomerAsync(new SalesOverviewRequest { From = new DateTime(2024, 1, 1), UpTo = new DateTime(2024, 2, 1) });
+        Assert.Equal((900L, "Ali", 900L), (overview.Sum, overview.List.Single().CustomerName, overview.List.Single().SaleAmount));
+        var call = fx.Api.Calls.Single();
+        Assert.Equal(("/api/SaleFactor/GetCustomerSalesOverview", "bearer tok"), (call.Path, call.Headers["Authorization"]));
     }
 }
