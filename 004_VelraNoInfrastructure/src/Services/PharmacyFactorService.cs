@@ -448,6 +448,7 @@ public class PharmacyFactorService : IPharmacyFactorService, IScopedDependency
                 Description = data.Description,
                 PatientId = data.PatientId.Value,
                 SaleDate = data.SaleDate,
+                Paid = data.Paid, Payable = data.Payable, Discount = data.Discount, FactorSum = data.FactorSum, InsuranceShareAmount = data.InsuranceShareAmount, SupplementInsuranceShareAmount = data.SupplementInsuranceShareAmount,
                 InsuranceId = data.InsuranceId,
                 TechnicalAmount = data.TechnicalAmount,
                 SupplementInsuranceId = data.SupplementInsuranceId,

@@ -177,6 +177,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
         var accoundDocumentId = await _warHouseAccService.AddSaleFactorAccountDocumentAsync(new()
         {
             SaleDate = data.SaleDate,
+            Paid = data.Paid, Payable = data.Payable, Discount = data.Discount, FactorSum = data.FactorSum, InsuranceShareAmount = data.InsuranceShareAmount, SupplementInsuranceShareAmount = data.SupplementInsuranceShareAmount,
             TechnicalAmount = data.TechnicalAmount,
             Description = data.Description,
             WareHouseId = data.WareHouseId,

@@ -1,6 +1,7 @@
 using System.Security.Claims;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
 using VelraNo.Application.Contracts.Services;
@@ -13,6 +14,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Accounting;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.MaterialBuy;
+using VelraNo.Domain.Entities.MaterialSale;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 using VelraNo.Shared.Common;
@@ -136,5 +138,58 @@ public class WareHouseAccountDocumentPostingTests(I6Fixture fx) : IAsyncLifetime
             PatientId = patient.Id, FactorSum = 1000, Discount = 100, Payable = 900, Paid = 400, Payments = [new FactorPayments { BankId = _bank.Id, Amount = 400 }]
         }, 4);
         Assert.Equal(expected, PostedLines());
+    }
+
+    [Fact]
+    public async Task A_saved_sale_or_pharmacy_factors_voucher_carries_its_amounts_and_is_linked_to_it_once()
+    {
+        var patient = await SavePatientWithAccountAsync();
+        var warehouse = await fx.SaveAsync(new Warehouse { Title = "Main", Department = new Department { Title = "Ward", OfficeId = _office.Id } });
+        var doctor = await fx.SaveAsync(new Doctor { MedicalSystemCode = "9", User = new User(), Expertise = new Expertise { Title = "e" } });
+        SaleFactor Factor(bool pharmacy) => new()
+        {
+            OfficeId = _office.Id, WareHouseId = warehouse.Id, PatientId = patient.Id, FactorSum = 1000, Discount = 100, Payable = 900, Paid = 400,
+            Payments = [new SaleFactorPayment { BankId = _bank.Id, Amount = 400 }], SaleFactorDetails = [],
+            Pharmacy = pharmacy, PharmacyDoctorId = doctor.Id, PrescriptionDate = DateTime.Today, PrescriptionDeliveredDate = DateTime.Today, PrescriptionValidityDate = DateTime.Today
+        };
+        var sale = await fx.SaveAsync(Factor(false));
+        var pharmacy = await fx.SaveAsync(Factor(true));
+        using var scope = Scope();
+        (int, decimal, bool, int?)[] expected =
+            [(Sub(AccountingAction.BankDeposit), 400m, true, 55), (Sub(AccountingAction.SaleDiscount), 100m, true, null), (Sub(AccountingAction.Partner), 500m, true, 70), (Sub(AccountingAction.Sale), 1000m, false, null)];
+
+        await scope.ServiceProvider.GetRequiredService<ISaleFactorService>().CreateAccountDocumentAsync(sale.Id);
+        Assert.Equal(expected, PostedLines());
+        await scope.ServiceProvider.GetRequiredService<IPharmacyFactorService>().CreateAccountDocumentAsync(pharmacy.Id);
+        Assert.Equal(expected, PostedLines());
+
+        var linked = await fx.Context(scope).SaleFactors.AsNoTracking().Where(x => x.Id == sale.Id || x.Id == pharmacy.Id).Select(x => x.AccountDocumentId).ToListAsync();
+        Assert.Equal([9, 9], linked);
+        await Assert.ThrowsAsync<VelraNo.Application.Exceptions.BadRequestException>(() => scope.ServiceProvider.GetRequiredService<IPharmacyFactorService>().CreateAccountDocumentAsync(pharmacy.Id));
+    }
+
+    [Fact]
+    public async Task A_saved_transfers_voucher_values_its_moves_at_the_average_purchase_price_and_is_linked_to_it()
+    {
+        var department = await fx.SaveAsync(new Department { Title = "Ward", OfficeId = _office.Id });
+        var source = await fx.SaveAsync(new Warehouse { Title = "Main", DepartmentId = department.Id });
+        var target = await fx.SaveAsync(new Warehouse { Title = "Ward", DepartmentId = department.Id });
+        var unit = await fx.SaveAsync(new MaterialUnitType { Title = "Box", OfficeId = _office.Id });
+        var material = await fx.SaveAsync(new Material { Name = "Gauze", MaterialUnitTypeId = unit.Id, OfficeId = _office.Id });
+        await fx.SaveAsync(new PurchaseFactor { WareHouseId = source.Id, OfficeId = _office.Id, PurchaseDate = DateTime.Today, PurchaseFactorDetails = [new() { MaterialId = material.Id, SubUnitPurchasePrice = 120, SubUnitCount = 4, ExpirationDate = DateTime.Today.AddYears(1) }] });
+        var user = await fx.SaveAsync(new User { FirstName = "Sima", LastName = "Razi", UniqueId = Guid.NewGuid() });
+        var transfer = await fx.SaveAsync(new WarehouseTransfer
+        {
+            SourceWareHouseId = source.Id, DestinationWareHouseId = target.Id, TransfereeUserId = user.Id, DeliveryUserId = user.Id, TransferDate = DateTime.Today,
+            WareHouseTransactions = [new WarehouseTransaction { MaterialId = material.Id, WareHouseId = source.Id, Count = 2, TransactionType = WareHouseTransactionType.Outgoing }]
+        });
+        using var scope = Scope();
+        var service = scope.ServiceProvider.GetRequiredService<IWareHouseTransferService>();
+
+        await service.CreateAccountDocumentAsync(transfer.Id);
+
+        Assert.All(PostedLines(), x => Assert.Equal(240m, x.Amount));
+        Assert.Equal(9, await fx.Context(scope).WarehouseTransfers.Where(x => x.Id == transfer.Id).Select(x => x.AccountDocumentId).SingleAsync());
+        await Assert.ThrowsAsync<VelraNo.Application.Exceptions.BadRequestException>(() => service.CreateAccountDocumentAsync(transfer.Id));
     }
 }
