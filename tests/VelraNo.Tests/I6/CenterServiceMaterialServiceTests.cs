@@ -44,6 +44,10 @@ public class CenterServiceMaterialServiceTests(I6Fixture fx)
         await Assert.ThrowsAsync<BadRequestException>(() =>
             materials.AddCenterServiceMaterialAsync(new AddCenterServiceMaterialDto { CenterServiceDetailId = entry.Id, MaterialInsuranceAmountId = amount.Id, Count = 1 }));
 
+        await materials.UpdateCenterServiceMaterialAsync(new UpdateCenterServiceMaterialDto { Id = listed.Id, Count = 5 });
+        Assert.Equal(5, (await materials.GetCenterServiceMaterialsAsync(listed.Id)).Count);
+        await Assert.ThrowsAsync<BadRequestException>(() => materials.UpdateCenterServiceMaterialAsync(new UpdateCenterServiceMaterialDto { Id = listed.Id + 100000, Count = 1 }));
+
         await materials.DeleteCenterServiceMaterialAsync(listed.Id);
         Assert.False(await rows.AnyAsync());
         await Assert.ThrowsAsync<BadRequestException>(() => materials.GetCenterServiceMaterialsAsync(listed.Id));

@@ -120,4 +120,30 @@ public class MaterialServiceTests(I6Fixture fx)
         Assert.Equal([MaterialKardexType.Outgoing, MaterialKardexType.Incoming], kardex.List.Select(x => x.KardexType));
         Assert.Equal("Nima Sadr", kardex.List.First().ReceiverName);
     }
+
+    [Fact]
+    public async Task A_stores_moved_materials_are_listed_with_price_and_expiry_and_a_departments_stock_is_summed_over_its_stores()
+    {
+        var (office, warehouse, material) = await NewStockAsync("Catheter");
+        var second = await fx.SaveAsync(new Warehouse { Title = "Spare", DepartmentId = warehouse.DepartmentId });
+        await fx.SaveAsync(new WareHouseMaterials { WarehouseId = warehouse.Id, MaterialId = material.Id, InventoryCount = 4 });
+        await fx.SaveAsync(new WareHouseMaterials { WarehouseId = second.Id, MaterialId = material.Id, InventoryCount = 3 });
+        await fx.SaveAsync(new WarehouseTransaction { WareHouseId = warehouse.Id, MaterialId = material.Id, Count = 4, TransactionType = WareHouseTransactionType.Incoming });
+        var expiry = DateTime.Today.AddYears(1);
+        await fx.SaveAsync(new VelraNo.Domain.Entities.MaterialBuy.PurchaseFactor
+        {
+            WareHouseId = warehouse.Id, OfficeId = office.Id, PurchaseDate = DateTime.Today,
+            PurchaseFactorDetails = [new() { MaterialId = material.Id, SubUnitPurchasePrice = 600, SubUnitCount = 4, ExpirationDate = expiry }]
+        });
+        using var scope = fx.Scope(officeId: office.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IMaterialService>();
+
+        var listed = Assert.Single((await service.GetWareHouseMaterials(new GetWareHouseMaterialsParams { WareHouseId = warehouse.Id, PageNumber = 1, PageSize = 10 })).List);
+        Assert.Equal((material.Id, 4m, 1000m, expiry), (listed.MaterialId, listed.InventoryCount, listed.SalePrice, Assert.Single(listed.ExpireDates)));
+        Assert.Empty((await service.GetWareHouseMaterials(new GetWareHouseMaterialsParams { WareHouseId = second.Id, PageNumber = 1, PageSize = 10 })).List);
+
+        var department = Assert.Single(await service.GetDepartmentMaterials(warehouse.DepartmentId, "Cath"));
+        Assert.Equal((material.Id, 7m), (department.MaterialId, department.InventoryCount));
+        Assert.Empty(await service.GetDepartmentMaterials(warehouse.DepartmentId, "Gauze"));
+    }
 }

@@ -111,4 +111,24 @@ public class SaleFactorServiceTests(I6Fixture fx)
         Assert.Empty((await service.SalesOverviewByAccountingPersonAsync(request)).List);
         Assert.Single((await service.SalesOverviewByProfitAndLossAsync(request)).Details);
     }
+
+    [Fact]
+    public async Task A_receptions_sale_books_its_materials_to_the_visit_from_the_departments_stock_and_an_edit_replaces_them()
+    {
+        var (office, store, amount, patient) = await NewShopAsync();
+        var reception = await fx.SaveAsync(new Reception { PatientId = patient.Id, CreatorId = patient.UserId, OfficeId = office.Id, DepartmentId = store.DepartmentId });
+        using var scope = fx.Scope(officeId: office.Id);
+        var service = scope.ServiceProvider.GetRequiredService<ISaleFactorService>();
+        var sale = Sale(store, amount, patient, 2);
+        sale.ReceptionId = reception.Id;
+        var edit = Sale(store, amount, patient, 1);
+
+        var factor = await service.CreateAsync(sale);
+        Assert.Equal(8m, await StockAsync(scope, store, amount));
+        await service.UpdateAsync(new EditSaleFactorDto { Id = factor.Id, ReceptionId = reception.Id, WithoutInsurance = true, WareHouseId = store.Id, SaleFactorDetails = edit.SaleFactorDetails });
+
+        Assert.Equal(9m, await StockAsync(scope, store, amount));
+        var used = Assert.Single(await fx.Context(scope).UsedMaterials.AsNoTracking().Where(x => x.ReceptionId == reception.Id).ToListAsync());
+        Assert.Equal((1m, 400L), (used.Count, used.MaterialCost));
+    }
 }

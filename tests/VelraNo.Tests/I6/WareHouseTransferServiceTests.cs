@@ -65,5 +65,6 @@ public class WareHouseTransferServiceTests(I6Fixture fx)
         await service.DeleteAsync(saved.Id);
         Assert.False(await fx.Context(scope).WarehouseTransfers.AnyAsync(x => x.Id == saved.Id));
         await Assert.ThrowsAsync<BadRequestException>(() => service.DeleteAsync(saved.Id));
+        Assert.Equal([1, 2], service.GetTransferTypes().Select(x => x.Id));
     }
 }
