@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using OfficeOpenXml;
@@ -168,5 +169,23 @@ public class PatientServiceTests(I8Fixture fixture)
         var text = exported.Workbook.Worksheets.First().Cells.Select(x => x.Text).ToList();
         Assert.Contains("6660001111", text);
         Assert.Contains("6660001112", text);
+    }
+
+    [Fact]
+    public async Task A_patients_images_come_from_the_file_store_in_the_order_asked_with_none_for_a_missing_one()
+    {
+        await using var store = new VelraNo.Tests.I9.Loopback();
+        await store.StartAsync();
+        using var factory = fixture.Factory.WithWebHostBuilder(b => b.UseSetting("Setting:FileStoreBaseUrl", store.Url));
+        using var scope = factory.Services.CreateScope();
+        var request = new DefaultHttpContext();
+        request.Request.Headers.Authorization = "Bearer caller";
+        scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = request;
+        store.Answer(200, """{"data":{"list":[{"id":9,"file":"OQ=="},{"id":4,"file":"NA=="}],"pagination":{"pageNumber":1,"pageSize":50,"totalCount":2}}}""");
+
+        var images = await scope.ServiceProvider.GetRequiredService<IPatientService>().GetImages([4, 7, 9]);
+
+        Assert.Equal(["NA==", "", "OQ=="], images);
+        Assert.Equal("?Page=1&PageSize=50&Id=4,7,9", Uri.UnescapeDataString(store.Calls.Single().Query));
     }
 }
