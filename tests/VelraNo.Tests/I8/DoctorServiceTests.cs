@@ -115,4 +115,25 @@ public class DoctorServiceTests(I8Fixture fixture)
         Assert.False((await fixture.Context(check).DoctorDepartments.AsNoTracking().SingleAsync(x => x.Id == link.Id)).IsDelete);
         Assert.False(await fixture.Context(check).Doctors.AnyAsync(x => x.User.NationalCode == "5551110001"));
     }
+
+    [Fact]
+    public async Task A_doctor_is_registered_with_salamat_only_under_the_login_it_was_checked_with()
+    {
+        var department = await fixture.SaveAsync(new Department { Title = "d" });
+        var expertise = await fixture.SaveAsync(new Expertise { Title = "salamat" });
+        await fixture.SaveAsync(new DoctorSalamatInfoTemp { SalamatUsername = "s-user", SalamatPassword = "s-pass" });
+        using var scope = fixture.Scope();
+        var request = new AddDoctorWithSalamatInfoDto
+        {
+            DoctorInfo = new CreateDoctorDto
+            {
+                DepartmentId = department.Id,
+                User = new UserForCreateDto { UserName = "drsalamat", NationalCode = "3331110001", FirstName = "Sam", Password = "p" },
+                Doctor = new DoctorForCreateDto { ExpertiseId = expertise.Id, MedicalSystemCode = "s-1", SalamatUsername = "s-user", SalamatPassword = "wrong" }
+            }
+        };
+
+        await Assert.ThrowsAsync<BadRequestException>(() => scope.ServiceProvider.GetRequiredService<IDoctorService>().AddDoctorWithSalamatInfoAsync(request));
+        Assert.False(await fixture.Context(scope).Users.AnyAsync(x => x.NationalCode == "3331110001"));
+    }
 }
