@@ -107,6 +107,8 @@ public class ServiceDeviceReserveTimeTests(I7Fixture fx)
         var guest = Reserve(s, day, 8, 0);
         guest.GuestMobile = "09120000000";
         await Assert.ThrowsAsync<BadRequestException>(() => reserves.ReserveTimeAsync(guest));
+        guest.PatientId = null;
+        Assert.Equal("لطفا تمامی اطلاعات بیمار مهمان را بصورت کامل وارد کنید", (await Assert.ThrowsAsync<BadRequestException>(() => reserves.ReserveTimeAsync(guest))).Message);
     }
 
     [Fact]

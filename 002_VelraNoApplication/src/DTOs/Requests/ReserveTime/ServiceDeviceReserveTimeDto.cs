@@ -3,7 +3,7 @@ namespace VelraNo.Application.DTOs.Requests.ReserveTime;
 public class ServiceDeviceReserveTimeDto
 {
     public bool InternalRequest { get; set; }
-    public int PatientId { get; set; }
+    public int? PatientId { get; set; }
     public int ServiceDeviceId { get; set; }
     public int? ServiceDeviceShiftRangeId { get; set; }
     public int DepartmentId { get; set; }
