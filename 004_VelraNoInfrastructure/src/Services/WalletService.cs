@@ -849,14 +849,12 @@ namespace VelraNo.Infrastructure.Services
                         var accBalance = accountingObjects.FirstOrDefault(x => x.Id == acc.accountingObjectId)?.Balance ?? 0;
                         var walletBalance = accBalance < 0 ? Math.Abs(accBalance) :
                             accBalance > 0 ? -accBalance : 0;
-                        // Here the wallets and Initial transactions record 0 as modifier and
-                        // creator instead of a looked-up user.
                         var wallet = new Wallet
                         {
                             UserId = acc.Value,
                             Balance = walletBalance,
                             DateModified = DateTime.Now,
-                            ModifierId = 0
+                            ModifierId = superAdminUserId
                         };
                         wallet.SetCenter(baseCenterInfo);
 
@@ -868,7 +866,7 @@ namespace VelraNo.Infrastructure.Services
                                 {
                                     Amount = walletBalance,
                                     Description="مقدار اولیه",
-                                    CreatorId=0,
+                                    CreatorId=superAdminUserId,
                                     Type=WalletTransactionType.Initialize
                                 }
                             };
@@ -915,7 +913,7 @@ namespace VelraNo.Infrastructure.Services
                             Type = WalletTransactionType.Decrease,
                             FixReceptionBalance = true,
                             UserId = row.UserId
-                        }, baseCenterInfo, 0);
+                        }, baseCenterInfo, superAdminUserId);
                     }
 
                     // As in ConvertReceptionBalanceAsync, each patient's posted debt is then
