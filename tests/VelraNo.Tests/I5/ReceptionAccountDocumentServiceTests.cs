@@ -126,4 +126,30 @@ public class ReceptionAccountDocumentServiceTests(I5Fixture fixture) : IAsyncLif
         Assert.Contains(_api.Calls, x => x.Path == "/api/AccountDocument" && x.Method == "POST");
         Assert.Contains(_api.Calls, x => (x.Method, x.Path) == ("DELETE", "/api/AccountDocument/5"));
     }
+
+    [Fact]
+    public async Task A_paid_receptions_voucher_books_the_insurers_share_and_the_bank_payment_on_their_own_accounting_objects_and_nothing_on_the_patient()
+    {
+        var patient = await fixture.SaveAsync(new Patient { User = new User { FirstName = "Sara", LastName = "Karimi", UniqueId = Guid.NewGuid() } });
+        var insurer = await fixture.SaveAsync(new Insurance { Name = "Armed forces", CenterCode = "I-9" });
+        var bank = await fixture.SaveAsync(new Bank { Name = "Melli", AccountNumber = "1", Sheba = "IR1", Branch = "b", OfficeId = _office.Id });
+        await fixture.SaveAsync(new AccountingObject { UserId = patient.UserId, OfficeId = _office.Id, AccountingObjectId = 70, Type = AccountingObjectType.Patient });
+        await fixture.SaveAsync(new AccountingObject { InsuranceId = insurer.Id, OfficeId = _office.Id, AccountingObjectId = 80, Type = AccountingObjectType.Insurance });
+        await fixture.SaveAsync(new AccountingObject { BankId = bank.Id, OfficeId = _office.Id, AccountingObjectId = 90, Type = AccountingObjectType.Bank });
+        var saved = await fixture.SaveAsync(new Reception
+        {
+            PatientId = patient.Id, CreatorId = patient.UserId, OfficeId = _office.Id, ServicesCost = 1000, InsuranceShare = 400, InsuranceId = insurer.Id, PayAble = 600, Paid = 600,
+            ReceptionPayments = [new ReceptionPayment { BankId = bank.Id, Amount = 600 }]
+        });
+        _api.Reply = """{"data":{"accountDocumentId":14}}""";
+        using var scope = Scope();
+        var reception = await fixture.Context(scope).Receptions.Include(x => x.ReceptionPayments).Include(x => x.DoneServices).SingleAsync(x => x.Id == saved.Id);
+
+        Assert.Equal(14, await Service(scope).AddAccountDocumentAsync(reception));
+
+        var lines = PostedLines(_api.Calls.Last(x => x.Path == "/api/AccountDocument"));
+        Assert.Contains(lines, x => (int?)x["accountingObjectId"] == 80 && (long)x["amount"] == 400 && (int)x["transactionType"] == (int)AccountTransactionType.Debtor);
+        Assert.Contains(lines, x => (int?)x["accountingObjectId"] == 90 && (long)x["amount"] == 600);
+        Assert.DoesNotContain(lines, x => (int?)x["accountingObjectId"] == 70 && (long)x["amount"] != 0);
+    }
 }
