@@ -40,7 +40,7 @@ public class I10MappingProfile : Profile
         CreateMap<global::VelraNo.Domain.Entities.DentalStatus, global::VelraNo.Application.DTOs.Responses.DentalStatus.DentalStatusResponse>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.Disease.AddDiseaseDto, global::VelraNo.Domain.Entities.Disease>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.Disease.UpdateDiseaseDto, global::VelraNo.Domain.Entities.Disease>();
-        CreateMap<global::VelraNo.Domain.Entities.Disease, global::VelraNo.Application.DTOs.Responses.SelectListResponseDto>();
+        CreateMap<global::VelraNo.Domain.Entities.Disease, global::VelraNo.Application.DTOs.Responses.SelectListResponseDto>().ForMember(d => d.Title, o => o.MapFrom(s => s.Name));
         CreateMap<global::VelraNo.Domain.Entities.GeneralHealthInfoGroup, global::VelraNo.Application.DTOs.Responses.GeneralHealthInfoSetting.GeneralHealthInfoSettingResponseDto>();
         CreateMap<global::VelraNo.Domain.Entities.GeneralHealthInfoAttribute, global::VelraNo.Application.DTOs.Responses.GeneralHealthInfoSetting.GeneralHealthInfoAttributeDto>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.GeneralHealthInfoCategory.CreateGeneralHealthInfoCategoryDto, global::VelraNo.Domain.Entities.GeneralHealthInfoCategory>();
@@ -140,9 +140,12 @@ public class I10MappingProfile : Profile
         CreateMap<global::VelraNo.Domain.Entities.TextLaboratoryNormalValue, global::VelraNo.Application.DTOs.Requests.TextLaboratory.TextLaboratoryGroupNormalValueDto>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.TextLaboratory.TextLaboratoryGroupValueDto, global::VelraNo.Domain.Entities.TextLaboratoryValue>();
         CreateMap<global::VelraNo.Domain.Entities.TextLaboratoryValue, global::VelraNo.Application.DTOs.Requests.TextLaboratory.TextLaboratoryGroupValueDto>();
-        CreateMap<global::VelraNo.Application.DTOs.Requests.VisitImageTemplate.AddVisitImageTemplateDto, global::VelraNo.Domain.Entities.VisitImageTemplate>();
-        CreateMap<global::VelraNo.Application.DTOs.Requests.VisitImageTemplate.UpdateVisitImageTemplateDto, global::VelraNo.Domain.Entities.VisitImageTemplate>();
-        CreateMap<global::VelraNo.Domain.Entities.VisitImageTemplate, global::VelraNo.Application.DTOs.Responses.VisitImageTemplate.VisitImageTemplateForResponse>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.VisitImageTemplate.AddVisitImageTemplateDto, global::VelraNo.Domain.Entities.VisitImageTemplate>()
+            .ForMember(d => d.Image, o => o.MapFrom(s => Convert.FromBase64String(s.Image)));
+        CreateMap<global::VelraNo.Application.DTOs.Requests.VisitImageTemplate.UpdateVisitImageTemplateDto, global::VelraNo.Domain.Entities.VisitImageTemplate>()
+            .ForMember(d => d.Image, o => o.MapFrom(s => Convert.FromBase64String(s.Image)));
+        CreateMap<global::VelraNo.Domain.Entities.VisitImageTemplate, global::VelraNo.Application.DTOs.Responses.VisitImageTemplate.VisitImageTemplateForResponse>()
+            .ForMember(d => d.Image, o => o.MapFrom(s => s.Image == null ? null : Convert.ToBase64String(s.Image)));
         CreateMap<global::VelraNo.Domain.Entities.VisitNote, global::VelraNo.Application.DTOs.Responses.VisitNote.VisitNoteForResponse>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.VisitNote.AddVisitNoteItemDto, global::VelraNo.Domain.Entities.VisitNote>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.VisitNote.AddVisitNoteTemplateDto, global::VelraNo.Domain.Entities.VisitNoteTemplate>();
@@ -194,5 +197,27 @@ public class I10MappingProfile : Profile
         CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.Office, global::VelraNo.Application.DTOs.Responses.Office.OfficeForResponse>()
             .ForMember(d => d.Logo, o => o.MapFrom(s => s.Logo == null ? null : Convert.ToBase64String(s.Logo)));
         CreateMap<global::VelraNo.Application.DTOs.Requests.ReasonForReference.ReasonForReferenceDto, global::VelraNo.Domain.Entities.ReasonForReference>();
+        CreateMap<global::VelraNo.Domain.Entities.TaminParaClinicRepository, global::VelraNo.Application.DTOs.Requests.DoctorReasonForReference.TaminParaClinicRepoDto>();
+        CreateMap<global::VelraNo.Domain.Entities.SalamatParaClinicRepository, global::VelraNo.Application.DTOs.Requests.DoctorReasonForReference.SalamatParaClinicRepoDto>();
+        CreateMap<global::VelraNo.Domain.Entities.SalamatDrugsRepository, global::VelraNo.Application.DTOs.Requests.DoctorReasonForReference.SalamatDrugRepoDto>();
+        CreateMap<global::VelraNo.Application.DTOs.Responses.InsuranceContract.CalculateInsuranceContractServiceResponse, global::VelraNo.Application.DTOs.Responses.InsuranceContract.CalculateInsuranceContractServiceResponseExportToExcel>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.CustomLabWorkLists.CustomWorkListServiceDetailDto, global::VelraNo.Domain.Entities.CustomWorkListService>();
+        CreateMap<global::VelraNo.Domain.Entities.CustomWorkListService, global::VelraNo.Application.DTOs.Requests.CustomLabWorkLists.GetCustomLabWorkListByIdResponseDto.ServiceDetailsDto>()
+            .ForMember(u => u.Id, opt => opt.MapFrom(s => s.ServiceDetail.Id))
+            .ForMember(u => u.Title, opt => opt.MapFrom(s => s.ServiceDetail.Title));
+        CreateMap<global::VelraNo.Application.DTOs.Requests.SharedFolder.SharedFolderUserDto, global::VelraNo.Domain.Entities.SharedFolderUser>();
+        CreateMap<global::VelraNo.Domain.Entities.SharedFolderUser, global::VelraNo.Application.DTOs.Responses.SharedFolder.SharedFolderUserResponse>()
+            .ForMember(d => d.Name, o => o.MapFrom(s => s.Assistant.FirstName + " " + s.Assistant.LastName));
+        CreateMap<global::VelraNo.Application.DTOs.Requests.CenterService.AddCenterServiceDto, global::VelraNo.Domain.Entities.CenterService.CenterServiceDetail>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.Room.CreateRoomDto, global::VelraNo.Domain.Entities.Room>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.Room.UpdateRoomDto, global::VelraNo.Domain.Entities.Room>();
+        CreateMap<global::VelraNo.Domain.Entities.Room, global::VelraNo.Application.DTOs.Responses.Room.GetRoomResponse>()
+            .ForMember(d => d.DepartmentName, o => o.MapFrom(s => s.Department.Title));
+        CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.Organization, global::VelraNo.Application.DTOs.Responses.Organiaztion.OrganizationTreeResponse>();
+        CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.State, global::VelraNo.Application.DTOs.Responses.Organiaztion.OrganizationTreeResponse.StateNode>();
+        CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.City, global::VelraNo.Application.DTOs.Responses.Organiaztion.OrganizationTreeResponse.CityNode>();
+        CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.Office, global::VelraNo.Application.DTOs.Responses.Organiaztion.OrganizationTreeResponse.OfficeNode>();
+        CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.Clinic, global::VelraNo.Application.DTOs.Responses.Organiaztion.OrganizationTreeResponse.ClinicNode>();
+        CreateMap<global::VelraNo.Domain.Entities.Departments.Department, global::VelraNo.Application.DTOs.Responses.Organiaztion.OrganizationTreeResponse.DepartmentNode>();
     }
 }
