@@ -277,7 +277,7 @@ public class WareHouseTransferService : IWareHouseTransferService, IScopedDepend
                 DestinationWareHouseId = data.DestinationWareHouseId,
                 SourceWareHouseId = data.SourceWareHouseId,
                 TransfereeUserId = data.TransfereeUserId,
-                Materials = data.WareHouseTransactions.Select(x => new WarehouseTransferMaterialDto
+                Materials = data.WareHouseTransactions.Where(x => x.TransactionType == WareHouseTransactionType.Outgoing).Select(x => new WarehouseTransferMaterialDto
                 {
                     MaterialId = x.MaterialId,
                     Count = x.Count

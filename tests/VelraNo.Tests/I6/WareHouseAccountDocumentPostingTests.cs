@@ -169,7 +169,7 @@ public class WareHouseAccountDocumentPostingTests(I6Fixture fx) : IAsyncLifetime
     }
 
     [Fact]
-    public async Task A_saved_transfers_voucher_values_its_moves_at_the_average_purchase_price_and_is_linked_to_it()
+    public async Task A_transfers_voucher_values_the_moved_count_once_at_the_average_purchase_price_and_is_linked_to_it()
     {
         var department = await fx.SaveAsync(new Department { Title = "Ward", OfficeId = _office.Id });
         var source = await fx.SaveAsync(new Warehouse { Title = "Main", DepartmentId = department.Id });
@@ -178,13 +178,14 @@ public class WareHouseAccountDocumentPostingTests(I6Fixture fx) : IAsyncLifetime
         var material = await fx.SaveAsync(new Material { Name = "Gauze", MaterialUnitTypeId = unit.Id, OfficeId = _office.Id });
         await fx.SaveAsync(new PurchaseFactor { WareHouseId = source.Id, OfficeId = _office.Id, PurchaseDate = DateTime.Today, PurchaseFactorDetails = [new() { MaterialId = material.Id, SubUnitPurchasePrice = 120, SubUnitCount = 4, ExpirationDate = DateTime.Today.AddYears(1) }] });
         var user = await fx.SaveAsync(new User { FirstName = "Sima", LastName = "Razi", UniqueId = Guid.NewGuid() });
-        var transfer = await fx.SaveAsync(new WarehouseTransfer
-        {
-            SourceWareHouseId = source.Id, DestinationWareHouseId = target.Id, TransfereeUserId = user.Id, DeliveryUserId = user.Id, TransferDate = DateTime.Today,
-            WareHouseTransactions = [new WarehouseTransaction { MaterialId = material.Id, WareHouseId = source.Id, Count = 2, TransactionType = WareHouseTransactionType.Outgoing }]
-        });
+        await fx.SaveAsync(new WareHouseMaterials { WarehouseId = source.Id, MaterialId = material.Id, InventoryCount = 5 });
         using var scope = Scope();
         var service = scope.ServiceProvider.GetRequiredService<IWareHouseTransferService>();
+        // The transfer logs the move out of the source and into the target: the voucher values the move once.
+        var transfer = await service.AddAsync(new AddWarehouseTransferDto
+        {
+            SourceWareHouseId = source.Id, DestinationWareHouseId = target.Id, TransfereeUserId = user.Id, DeliveryUserId = user.Id, Materials = [new() { MaterialId = material.Id, Count = 2 }]
+        });
 
         await service.CreateAccountDocumentAsync(transfer.Id);
 
