@@ -193,4 +193,35 @@ public class WareHouseAccountDocumentPostingTests(I6Fixture fx) : IAsyncLifetime
         Assert.Equal(9, await fx.Context(scope).WarehouseTransfers.Where(x => x.Id == transfer.Id).Select(x => x.AccountDocumentId).SingleAsync());
         await Assert.ThrowsAsync<VelraNo.Application.Exceptions.BadRequestException>(() => service.CreateAccountDocumentAsync(transfer.Id));
     }
+
+    [Fact]
+    public async Task A_count_below_the_stock_releases_the_shortage_and_one_above_it_receives_the_surplus_each_with_its_rotation_voucher()
+    {
+        var warehouse = await fx.SaveAsync(new Warehouse { Title = "Main", Department = new Department { Title = "Ward", OfficeId = _office.Id } });
+        var unit = await fx.SaveAsync(new MaterialUnitType { Title = "Box", OfficeId = _office.Id });
+        var shortage = await fx.SaveAsync(new Material { Name = "Gauze", MaterialUnitTypeId = unit.Id, OfficeId = _office.Id, SalePrice = 50 });
+        var surplus = await fx.SaveAsync(new Material { Name = "Tape", MaterialUnitTypeId = unit.Id, OfficeId = _office.Id, SalePrice = 30 });
+        await fx.SaveAsync(new WareHouseMaterials { WarehouseId = warehouse.Id, MaterialId = shortage.Id, InventoryCount = 10 });
+        await fx.SaveAsync(new WareHouseMaterials { WarehouseId = warehouse.Id, MaterialId = surplus.Id, InventoryCount = 10 });
+        var user = await fx.SaveAsync(new User { FirstName = "Sima", LastName = "Razi", UniqueId = Guid.NewGuid() });
+        using var scope = Scope();
+
+        var count = await scope.ServiceProvider.GetRequiredService<IWareHouseRotationService>().CreateAsync(new VelraNo.Application.DTOs.Requests.WareHouseRotation.CreateWareHouseRotationDto
+        {
+            WarehouseId = warehouse.Id, UserId = user.Id, Date = DateTime.Today,
+            Materials = [new() { MaterialId = shortage.Id, CountedNumber = 7, UnitPrice = 40 }, new() { MaterialId = surplus.Id, CountedNumber = 12, UnitPrice = 40 }]
+        });
+
+        var stock = await fx.Context(scope).WareHouseMaterials.AsNoTracking().Where(x => x.WarehouseId == warehouse.Id).ToDictionaryAsync(x => x.MaterialId, x => x.InventoryCount);
+        Assert.Equal((7m, 12m), (stock[shortage.Id], stock[surplus.Id]));
+        Assert.True(await fx.Context(scope).WareHouseReleases.AnyAsync(x => x.WarehouseRotationId == count.Id));
+        Assert.True(await fx.Context(scope).PurchaseFactors.AnyAsync(x => x.WarehouseRotationId == count.Id));
+        var vouchers = _api.Calls.Where(x => x.Path == "/api/AccountDocument" && x.Method == "POST").ToList();
+        // The surplus of 2 and the shortage of 3, at 40 each, on the rotation accounts.
+        var lines = vouchers.SelectMany(v => ((JArray)JObject.Parse(v.Body).GetValue("transactions", StringComparison.OrdinalIgnoreCase))
+            .Select(x => ((int)x["subsidiaryAccountId"], (decimal)x["amount"]))).ToList();
+        Assert.Equal(2, vouchers.Count);
+        Assert.Equal([80m, 80m, 120m, 120m], lines.Select(x => x.Item2).Order());
+        Assert.All(lines, x => Assert.Contains(x.Item1, new[] { Sub(AccountingAction.WareHouseTurn), Sub(AccountingAction.WareHouseOutComeTurn) }));
+    }
 }
