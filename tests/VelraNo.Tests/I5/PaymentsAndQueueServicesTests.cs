@@ -81,6 +81,12 @@ public class PaymentsAndQueueServicesTests(I5Fixture fixture)
 
         await Assert.ThrowsAsync<BadRequestException>(() => service.ClearWaitingVisitAsync(new WaitingVisitParams()));
         await Assert.ThrowsAsync<BadRequestException>(() => service.RemoveFromWaitingVisitAsync(waiting.Id));
+
+        // A reception's rows are all taken off the list with the caller's save.
+        await service.Add(new WaitingVisit { ReceptionId = reception.Id, PatientId = reception.PatientId, DoctorId = doctor.Id, QueueNumber = 2 });
+        await service.RemoveAllByReception(reception.Id);
+        await context.SaveChangesAsync();
+        Assert.False(await context.WaitingVisits.AnyAsync(x => x.ReceptionId == reception.Id));
     }
 
     [Fact]
@@ -185,5 +191,40 @@ public class PaymentsAndQueueServicesTests(I5Fixture fixture)
 
         Assert.True(await context.ReceptionFinancialConfirmations.AnyAsync(x => x.CreatorConfirmerId == own.CreatorId && x.Receptions.Any(r => r.ReceptionId == own.Id)));
         await Assert.ThrowsAsync<BadRequestException>(() => service.CreatorConfirmationAsync(Request(own)));
+
+        // The accountant's review is kept on the day's confirmation and shown with its receptions.
+        var day = DateOnly.FromDateTime(own.ReceptionDate);
+        await service.AccountantConfirmationAsync(new ReceptionFinancialConfirmationByAccountantRequest { CreatorId = own.CreatorId, ForDate = day, IsDeclined = true, AccountantComment = "short" });
+        var details = await service.GetConfirmationDetailsAsync(day, own.CreatorId);
+        Assert.Equal((true, false, "short", (int?)own.CreatorId), (details.IsDeclined, details.IsConfirmed, details.AccountantComment, details.AccountantConfirmerId));
+        Assert.Equal(own.Id, Assert.Single(details.Receptions).ReceptionId);
+        await Assert.ThrowsAsync<BadRequestException>(() => service.GetConfirmationDetailsAsync(day.AddDays(1), own.CreatorId));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.AccountantConfirmationAsync(new ReceptionFinancialConfirmationByAccountantRequest { CreatorId = other.CreatorId, ForDate = day }));
+    }
+
+    [Fact]
+    public async Task A_card_device_tests_as_reachable_only_while_its_port_listens_and_a_sep_device_is_tested_by_paying()
+    {
+        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        using var scope = fixture.Factory.Services.CreateScope();
+        var context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
+        var device = new PosDevice { Ip = " 127.0.0.1 ", Port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port, TerminalId = "T2", Bank = new Bank { Name = "Melli", AccountNumber = "1", Sheba = "IR1", Branch = "b" } };
+        context.PosDevices.Add(device);
+        await context.SaveChangesAsync();
+        var services = scope.ServiceProvider.GetServices<IPcPosService>().ToList();
+        var behPardakht = services.OfType<BehPardakhtPcPosService>().Single();
+        var parsian = services.OfType<ParsianPcPosService>().Single();
+
+        Assert.True(await behPardakht.TestConnectionAsync(device.Id));
+        Assert.True(await parsian.TestConnectionAsync(device.Id));
+        listener.Stop();
+        Assert.False(await behPardakht.TestConnectionAsync(device.Id));
+        Assert.False(await parsian.TestConnectionAsync(device.Id));
+
+        await Assert.ThrowsAsync<BadRequestException>(() => behPardakht.TestConnectionAsync(device.Id + 100000));
+        await Assert.ThrowsAsync<BadRequestException>(() => parsian.TestConnectionAsync(device.Id + 100000));
+        await Assert.ThrowsAsync<BadRequestException>(() => services.OfType<SepPcPosService>().Single().TestConnectionAsync(device.Id));
+        Assert.NotNull(await behPardakht.GetPosPaymentResultAsync("1"));
     }
 }
