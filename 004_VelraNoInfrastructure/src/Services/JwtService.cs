@@ -32,6 +32,7 @@ public class JwtService(IOptions<AppConfiguration> options) : IJwtService, ISing
     {
         var claims = UserClaims(user);
         claims.AddRange(CenterClaims(new BaseCenterDto(request.ClinicId, request.OfficeId) { CenterId = request.CenterId }));
+        claims.Add(new Claim(ClaimTypes.Actor, request.UserType.ToString()));
         return Create(claims, Setting.SecretKey);
     }
 

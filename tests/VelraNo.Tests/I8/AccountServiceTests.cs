@@ -52,6 +52,9 @@ public class AccountServiceTests(I8Fixture fixture)
         var token = await service.GetCenterTokenAsync(new LogInToCenterRequestDto { UserType = AppUserType.SuperAdmin, ClinicId = clinic.Id });
 
         Assert.False(string.IsNullOrEmpty(token.Token));
+        // The type the user entered the center under is what the center's requests are served as.
+        scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext.Request.Headers.Authorization = "Bearer " + token.Token;
+        Assert.Equal(AppUserType.SuperAdmin, scope.ServiceProvider.GetRequiredService<IUserService>().CurrentUserTypeId());
     }
 
     [Fact]
