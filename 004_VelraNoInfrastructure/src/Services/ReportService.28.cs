@@ -16,7 +16,7 @@ public partial class ReportService : IReportService, IScopedDependency
     /// active or revoked. All holds every reception the request's filter matches. So RentalDevices
     /// must not be added to Active or Revoked when checking sums.
     /// </summary>
-    public async Task<GetReceptionReportForPrintResponse> GetReceptionReportForPrint(GetReceptionReportRequest request)
+    public async Task<GetReceptionReportForPrintResponse> GetReceptionReportForPrintAsync(GetReceptionReportParams request)
     {
         // The query is only composed here. The totals, services and payments steps below each run
         // it as their own database round trip, so all three see the same filter.

@@ -289,11 +289,6 @@ public partial class ReportService : IReportService, IScopedDependency
         });
     }
 
-    public async Task<GetReceptionReportForPrintResponse> GetReceptionReportForPrintAsync(GetReceptionReportParams request)
-    {
-        return null;
-    }
-
     public async Task<IEnumerable<ReceptionReportResponse>> GetReceptionReportsWithoutPaginateAsync(GetReceptionReportParams request)
     {
         var items = await GetReceptionReportsQuery(request).ProjectTo<ReceptionReportResponse>(_mapper.ConfigurationProvider).ToListAsync();
