@@ -58,6 +58,8 @@ public partial class ReportService : IReportService, IScopedDependency
     private IDocumentService documentService => _documentService;
     private IMapper mapper => _mapper;
     private ICenterService identityFacadeService => _centerService;
+    private ApplicationDbContext dbContext => _context;
+    private ICenterService currentUserInfo => _centerService;
 
 
     #region Reception
@@ -474,61 +476,5 @@ public partial class ReportService : IReportService, IScopedDependency
     #endregion
 
     #region SystemSummary
-    /// <summary>
-    /// Every summary figure is returned as zero, regardless of the request.
-    /// </summary>
-    public async Task<SystemSummaryResponse> GetSystemSummaryAsync(GetSystemSummaryParams request)
-    {
-        return new SystemSummaryResponse
-        {
-            ReceptionSummary = new SystemSummaryResponse.Summary
-            {
-                Number = 0,
-                MinAmount = 0,
-                MaxAmount = 0,
-                Davigar = 0
-            },
-            DoneServiceSummary = new SystemSummaryResponse.Summary
-            {
-                Number = 0,
-                MinAmount = 0,
-                MaxAmount = 0,
-                Davigar = 0
-            },
-            DoctorSummary = new SystemSummaryResponse.Summary
-            {
-                Number = 0,
-                MinAmount = 0,
-                MaxAmount = 0,
-                Davigar = 0
-            },
-            AppointmentSummary = new SystemSummaryResponse.Summary
-            {
-                Number = 0,
-                MinAmount = 0,
-                MaxAmount = 0,
-                Davigar = 0
-            },
-            UsedMaterialSummary = new SystemSummaryResponse.Summary
-            {
-                Number = 0,
-                MinAmount = 0,
-                MaxAmount = 0,
-                Davigar = 0
-            },
-            PaymentSummary = new SystemSummaryResponse.Summary
-            {
-                Number = 0,
-                MinAmount = 0,
-                MaxAmount = 0,
-                Davigar = 0
-            },
-            InvoiceSummary = new SystemSummaryResponse.Summary
-            {
-                Number = 0,
-                Davigar = 0
-            },
-        };
-    }
     #endregion
 }

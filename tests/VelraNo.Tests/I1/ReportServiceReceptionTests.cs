@@ -35,6 +35,24 @@ public class ReportServiceReceptionTests(I1Fixture fx)
     }
 
     [Fact]
+    public async Task The_print_report_lists_the_receptions_and_sums_them_per_bucket()
+    {
+        var s = await ReportScenario.SaveAsync(fx, "RepPrint");
+        using var scope = fx.Scope(s.Clinic.Id);
+
+        var print = await ReportScenario.Reports(scope).GetReceptionReportForPrintAsync(Today());
+
+        Assert.Equal([s.Reception.Id], print.List.Select(x => x.Id));
+        var active = print.Totals.Active;
+        Assert.Equal((10000L, 3000L, 1000L, 1000L, 100L, 200L), (active.ServicesCost, active.PatientShare, active.Paid, active.Payments, active.CenterDiscount, active.UsedMaterialCost));
+        var payment = Assert.Single(active.ReceptionPayments);
+        Assert.Equal((s.Bank.Id, "RepPrint Bank", 1000L), (payment.BankId, payment.BankName, payment.Amount));
+        Assert.Equal(10000, print.Totals.All.ServicesCost);
+        Assert.Equal((0L, 0L), (print.Totals.Revoked.ServicesCost, print.Totals.RentalDevices.ServicesCost));
+        Assert.Empty(print.Totals.Revoked.ReceptionPayments);
+    }
+
+    [Fact]
     public async Task The_supplementary_insurance_report_sums_the_receptions_per_supplementary_insurance()
     {
         var s = await ReportScenario.SaveAsync(fx, "RepSupplement");
@@ -104,13 +122,12 @@ public class ReportServiceReceptionTests(I1Fixture fx)
     }
 
     [Fact]
-    public async Task The_print_report_is_empty_and_the_daily_report_counts_the_day_s_receptions()
+    public async Task The_daily_report_counts_the_day_s_receptions()
     {
         var s = await ReportScenario.SaveAsync(fx, "RepDaily");
         using var scope = fx.Scope(s.Clinic.Id);
         var reports = ReportScenario.Reports(scope);
 
-        Assert.Null(await reports.GetReceptionReportForPrintAsync(Today()));
         var daily = await reports.DailyReceptionReportAsync(Today());
         Assert.Equal(1, daily.ReceptionRecords.Sum(x => x.ReceptionCount));
     }

@@ -115,6 +115,22 @@ public class ReportServiceSummaryTests(I1Fixture fx)
     }
 
     [Fact]
+    public async Task The_system_summary_counts_the_center_s_receptions_services_patients_and_prescriptions()
+    {
+        var s = await ReportScenario.SaveAsync(fx, "Summary", r => { r.EprscId = "E-1"; r.Patient.User.Gender = Gender.Male; });
+        await fx.SaveAsync(new CenterPatient { ClinicId = s.Clinic.Id, PatientId = s.Reception.PatientId });
+        using var scope = fx.Scope(s.Clinic.Id);
+        var reports = ReportScenario.Reports(scope);
+
+        var mine = await reports.GetSystemSummaryAsync(new GetSystemSummaryParams { DoctorId = s.Doctor.Id });
+        var other = await reports.GetSystemSummaryAsync(new GetSystemSummaryParams { DoctorId = s.Doctor.Id + 1000 });
+
+        Assert.Equal((1, 1, 1, 0, 1), (mine.TotalReceptions, mine.TotalDoneServices, mine.TotalPatients.Male, mine.TotalPatients.Female, mine.TotalElectronicPrescribe));
+        // The patient counts ignore the doctor filter.
+        Assert.Equal((0, 0, 1), (other.TotalReceptions, other.TotalDoneServices, other.TotalPatients.Male));
+    }
+
+    [Fact]
     public async Task The_system_summaries_count_the_receptions_per_month_and_per_day()
     {
         var s = await ReportScenario.SaveAsync(fx, "SystemSummary");
@@ -128,7 +144,6 @@ public class ReportServiceSummaryTests(I1Fixture fx)
         var month = Assert.Single(monthly).Value;
         Assert.Equal((1, 1, 10000L, 200L), (month.TotalReceptions, month.TotalDoneServices, month.TotalServicesCost, month.TotalUsedMaterialCost));
         Assert.Equal(1, daily[DateTime.Today].TotalReceptions);
-        Assert.Equal(0, (await reports.GetSystemSummaryAsync(new GetSystemSummaryParams())).ReceptionSummary.Number);
         await Assert.ThrowsAsync<BadRequestException>(() => reports.GetDailySystemSummaryAsync(new GetMonthlySystemSummaryParams { StartDate = DateTime.Today.AddDays(-31), EndDate = DateTime.Today }));
     }
 

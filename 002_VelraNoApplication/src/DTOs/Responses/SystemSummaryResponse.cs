@@ -9,10 +9,10 @@ public class SystemSummaryResponse
     public Summary UsedMaterialSummary { get; set; }
     public Summary PaymentSummary { get; set; }
     public Summary InvoiceSummary { get; set; }
-    public string TotalReceptions { get; set; }
-    public string TotalDoneServices { get; set; }
-    public string TotalPatients { get; set; }
-    public string TotalElectronicPrescribe { get; set; }
+    public int TotalReceptions { get; set; }
+    public int TotalDoneServices { get; set; }
+    public TotalPatientResponse TotalPatients { get; set; } = new();
+    public int TotalElectronicPrescribe { get; set; }
 
     public class Summary
     {

@@ -2,5 +2,5 @@ namespace VelraNo.Application.DTOs.Requests.Report;
 
 public class GetSystemSummaryParams
 {
-    public int DoctorId { get; set; }
+    public int? DoctorId { get; set; }
 }
