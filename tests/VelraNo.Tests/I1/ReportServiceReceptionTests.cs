@@ -53,6 +53,20 @@ public class ReportServiceReceptionTests(I1Fixture fx)
     }
 
     [Fact]
+    public async Task The_print_report_puts_a_revoked_reception_under_revoked_and_skips_a_negative_patient_share()
+    {
+        var s = await ReportScenario.SaveAsync(fx, "RepPrintRevoked", r => { r.IsDelete = true; r.PatientShare = -200; });
+        using var scope = fx.Scope(s.Clinic.Id);
+
+        var totals = (await ReportScenario.Reports(scope).GetReceptionReportForPrintAsync(Today())).Totals;
+
+        Assert.Equal((0L, 10000L, 10000L), (totals.Active.ServicesCost, totals.Revoked.ServicesCost, totals.All.ServicesCost));
+        Assert.Equal((0L, 0L), (totals.Revoked.PatientShare, totals.All.PatientShare));
+        Assert.Empty(totals.Active.ReceptionPayments);
+        Assert.Equal(1000, Assert.Single(totals.Revoked.ReceptionPayments).Amount);
+    }
+
+    [Fact]
     public async Task The_supplementary_insurance_report_sums_the_receptions_per_supplementary_insurance()
     {
         var s = await ReportScenario.SaveAsync(fx, "RepSupplement");
