@@ -51,6 +51,8 @@ public class LabWorkListTests(I10Fixture fx)
         var labels = await service.GetLabelsAsync(reception.Id);
         Assert.Equal((7, group.Name), (labels.Info.ReceptionCustomId, Assert.Single(labels.LabelGroups).Name));
         Assert.Equal([cbc.Label], labels.LabelGroups[0].Labels);
+        await scope.Get<VelraNo.Persistence.DataContext.ApplicationDbContext>().Users.Where(x => x.Id == patient.Id).ExecuteUpdateAsync(s => s.SetProperty(x => x.Gender, (Gender?)null));
+        Assert.Null((await service.GetLabelsAsync(reception.Id)).Info.Patient.Gender);
         await Assert.ThrowsAsync<BadRequestException>(() => service.GetLabelsAsync(int.MaxValue));
     }
 
