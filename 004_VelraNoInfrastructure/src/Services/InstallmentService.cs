@@ -2,6 +2,7 @@ using LicenseManager.Services.Services;
 using Microsoft.EntityFrameworkCore;
 using DNTPersianUtils.Core;
 using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.Extensions;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
@@ -10,7 +11,7 @@ using VelraNo.Application.Helpers;
 
 namespace VelraNo.Infrastructure.Services;
 
-public class InstallmentService
+public class InstallmentService : IScopedDependency
 {
     private readonly ApplicationDbContext _context;
     private readonly IAlbenorAccountingService _accountingService;

@@ -11,6 +11,7 @@ using VelraNo.Application.DTOs.Requests.ReceptionServiceGroup;
 using VelraNo.Application.DTOs.Requests.WaitingVisit;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Infrastructure.Services;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.AppEnums;
@@ -226,5 +227,21 @@ public class PaymentsAndQueueServicesTests(I5Fixture fixture)
         await Assert.ThrowsAsync<BadRequestException>(() => parsian.TestConnectionAsync(device.Id + 100000));
         await Assert.ThrowsAsync<BadRequestException>(() => services.OfType<SepPcPosService>().Single().TestConnectionAsync(device.Id));
         Assert.NotNull(await behPardakht.GetPosPaymentResultAsync("1"));
+    }
+
+    [Fact]
+    public async Task An_installments_receivers_are_the_centers_accounting_persons_with_a_valid_mobile_their_patients_phone_first()
+    {
+        var office = await fixture.SaveAsync(new Office { Title = "installments", City = new City { Name = "c", State = new State { Name = "s", Organization = new Organization { Name = "o" } } } });
+        User Person(string mobile, string smsPhone) => new() { FirstName = "Reza", LastName = "Kia", Mobile = mobile, UniqueId = Guid.NewGuid(), Patients = smsPhone == null ? [] : [new Patient { SmsPhone = smsPhone }] };
+        await fixture.SaveAsync(new AccountingObject { OfficeId = office.Id, AccountingObjectId = 901, Name = "a", User = Person("09120000001", "09350000002") });
+        await fixture.SaveAsync(new AccountingObject { OfficeId = office.Id, AccountingObjectId = 902, Name = "b", User = Person("09120000003", "123") });
+        await fixture.SaveAsync(new AccountingObject { OfficeId = office.Id, AccountingObjectId = 903, Name = "c", User = Person("bad", null) });
+        using var scope = fixture.Scope(officeId: office.Id);
+
+        var receivers = await scope.ServiceProvider.GetRequiredService<InstallmentService>().GetAccountingObjectNameAsync([901, 902, 903, 901, 904]);
+
+        Assert.Equal(["09350000002", "09120000003"], new[] { receivers[901].Mobile, receivers[902].Mobile });
+        Assert.Equal(2, receivers.Count);
     }
 }

@@ -26,6 +26,7 @@ public class ResolveTests(I5Fixture fixture)
     [InlineData(typeof(IReceptionServiceGroupServiceService))]
     [InlineData(typeof(IReceptionAccountDocumentService))]
     [InlineData(typeof(IReceptionService))]
+    [InlineData(typeof(VelraNo.Infrastructure.Services.InstallmentService))]
     public void The_service_resolves_from_the_start_container(Type contract)
     {
         using var scope = fixture.Factory.Services.CreateScope();
