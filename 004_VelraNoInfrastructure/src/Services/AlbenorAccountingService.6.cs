@@ -219,8 +219,8 @@ namespace VelraNo.Infrastructure.Services
                 throw new BadRequestException("برای این مورد قبلا سند ثبت شده است. جهت ثبت مجدد, ابتدا اقدام به حذف سند مرتبط نمایید");
 
             // The receiver, releaser, warehouse and released materials are carried over into the
-            // document request, so the document is priced by what left the store. The release id is passed separately so the document can be tied back to
-            // this release.
+            // document request, so the document is priced by what left the store. The release id
+            // is passed separately so the document can be tied back to this release.
             var accountDocumentId = await AddWareHouseReleaseAccountDocumentAsync(new AddWareHouseReleaseDto
             {
                 ReceiverId = entity.ReceiverId,
