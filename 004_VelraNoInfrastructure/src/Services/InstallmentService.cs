@@ -8,6 +8,7 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Application.Helpers;
+using VelraNo.Application.DTOs.Requests.Sms;
 
 namespace VelraNo.Infrastructure.Services;
 
@@ -16,6 +17,7 @@ public class InstallmentService : IScopedDependency
     private readonly ApplicationDbContext _context;
     private readonly IAlbenorAccountingService _accountingService;
     private readonly ICenterService _centerService;
+    private readonly ISmsService _smsService;
 
     /// <summary>
     /// Look-ahead window in days for upcoming installments, passed to the accounting service query.
@@ -29,6 +31,7 @@ public class InstallmentService : IScopedDependency
         _context = context;
         _accountingService = accountingService;
         _centerService = centerService;
+        _smsService = smsService;
     }
 
 
@@ -42,9 +45,8 @@ public class InstallmentService : IScopedDependency
 
         var smsList = new List<(string mobile,string message)>();
         var centerId = _centerService.GetCenterId();
-        // Started before the patient lookup so both run together; awaiting the same task inside
-        // the loop yields the one cached result.
-        var centerNameTask = _centerService.GetCenterName(centerId);
+        // Read before the patient lookup: both use the one context, which runs a query at a time.
+        var centerName = await _centerService.GetCenterName(centerId);
         var accountingIds = installments.Select(installment => installment.AccountingObjectId).ToArray();
         var patientList = await GetAccountingObjectNameAsync(accountingIds);
         // No patient has a usable mobile, so no message can be built.
@@ -63,11 +65,12 @@ public class InstallmentService : IScopedDependency
                 // "#,0" groups thousands with no decimals, e.g. 1500000 becomes 1,500,000, then
                 // shown in Persian digits.
                 var amount = (nextInstallment!.Amount).ToString("#,0").ToPersianNumbers();
-                var message = $"{patientInfo.Name}\r\nتاریخ سر رسید اقساط شما {dueDate} می باشد.\r\nاز اینکه در پرداخت به موقع اقساط ما را همراهی می کنید سپاسگزاریم\r\nمبلغ قسط : {amount}\r\n{await centerNameTask}";
+                var message = $"{patientInfo.Name}\r\nتاریخ سر رسید اقساط شما {dueDate} می باشد.\r\nاز اینکه در پرداخت به موقع اقساط ما را همراهی می کنید سپاسگزاریم\r\nمبلغ قسط : {amount}\r\n{centerName}";
                 smsList.Add((patientInfo.Mobile, message));
             }
            
         }
+        await SendAsync(smsList, centerId);
     }
     public async Task SendOverdueSmsAsync()
     {
@@ -79,7 +82,7 @@ public class InstallmentService : IScopedDependency
 
         var smsList = new List<(string mobile,string message)>();
         var centerId = _centerService.GetCenterId();
-        var centerNameTask = _centerService.GetCenterName(centerId);
+        var centerName = await _centerService.GetCenterName(centerId);
 
         
         var accountingIds = installments.Select(installment => installment.AccountingObjectId).ToArray();
@@ -94,9 +97,21 @@ public class InstallmentService : IScopedDependency
                 var overdueInstallment = installment.Parts.Where(x=>!x.IsPaid).ToList();
                 var count = overdueInstallment.Count();
                 var amount = overdueInstallment.Sum(x => x.Amount);
-                var message = $"قسط عقب افتاده\r\n\r\n{patientInfo.Name}\r\nتعداد {count} قسط از اقساط شما در مرکز {await centerNameTask} معوق گردید\r\nلطفاً با پرداخت به موقع قسط مزبور ما را همراهی کنید سپاسگزاریم\r\nمبلغ قسط : {amount}";
+                var message = $"قسط عقب افتاده\r\n\r\n{patientInfo.Name}\r\nتعداد {count} قسط از اقساط شما در مرکز {centerName} معوق گردید\r\nلطفاً با پرداخت به موقع قسط مزبور ما را همراهی کنید سپاسگزاریم\r\nمبلغ قسط : {amount}";
                 smsList.Add((patientInfo.Mobile, message));
             }
+        }
+        await SendAsync(smsList, centerId);
+    }
+
+    /// <summary>
+    /// Sends each built message to its own receiver on the center's SMS line.
+    /// </summary>
+    private async Task SendAsync(List<(string mobile, string message)> smsList, BaseCenterDto centerId)
+    {
+        foreach (var (mobile, message) in smsList)
+        {
+            await _smsService.SendSimpleAsync(new SimpleSmsDto { ClinicId = centerId.ClinicId, OfficeId = centerId.OfficeId, Mobiles = [mobile], Text = message });
         }
     }
 

@@ -107,6 +107,7 @@ public sealed class I9Fixture : IAsyncLifetime
         {
             b.UseSetting("ConnectionStrings:VelraNoConnection", Database);
             b.UseSetting("Setting:FileStoreBaseUrl", Api.Url);
+            b.UseSetting("Setting:AccountingBaseUrl", Api.Url);
             b.UseSetting("Setting:TaxServiceBaseUrl", Api.Url);
             b.UseSetting("Setting:BaseSmsApiUrl", Api.Url);
             b.UseSetting("Setting:AutomationBaseUrl", Api.Url);
