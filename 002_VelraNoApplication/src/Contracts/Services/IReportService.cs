@@ -158,4 +158,15 @@ public interface IReportService
     public Task<GetDashboardAdminStatsDto> GetDashboardAdminStatsAsync();
     
     public Task<ReceptionShiftReportPagedList> GetReceptionShiftReportAsync(GetReceptionShiftReportParams request);
+
+    public Task<List<GetDoctorSaleFactorReportResponse>> GetDoctorSaleFactorReport(GetSaleFactorReportParameters request);
+
+    /// <summary>
+    /// Receptions counted by whether the patient came (present) or not (absent).
+    /// </summary>
+    public Task<List<GetReceptionResultReportResponseDto>> GetReceptionResultStatusReport(GetReceptionResultReportParams request, BaseCenterDto centerInfo);
+
+    public Task<List<GetCenterBankAccountRulesReportResponse>> GetCenterBankAccountRulesReport(GetCenterBankAccountRulesReportRequest request, BaseCenterDto centerInfo);
+
+    public Task<List<GetCenterBankAccountRulesReportResponse>> GetCenterBankCardRulesReport(GetCenterBankCardRulesReportRequest request, BaseCenterDto centerInfo);
 }

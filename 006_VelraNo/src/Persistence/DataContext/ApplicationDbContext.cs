@@ -375,6 +375,7 @@ public partial class ApplicationDbContext : DbContext
     public DbSet<RoleGroup> RoleGroups { get; set; }
     public DbSet<UserRoleGroup> UserRoleGroups { get; set; }
     public DbSet<Domain.Entities.Accounting.AccountDocumentTrackingNumber> AccountDocumentTrackingNumbers { get; set; }
+    public DbSet<CenterBankAccountRule> CenterBankAccountRules { get; set; }
 
     /// <summary>
     /// Conventions apply before OnModelCreating. Explicit configuration in ModelConfiguration
