@@ -36,9 +36,10 @@ namespace VelraNo.Infrastructure.Services
                      x.ServiceCost == 0).Sum(x => x.Count),
                     FreeServiceCount = x.Where(x => x.CenterServiceDetail.ServiceDetail.ParentId != null &&
                      x.ServiceCost == 0).Sum(x => x.Count),
-                    UnitPrice = x.Sum(x => x.ServiceCost) / x.Sum(x => x.Count) + x.Where(x => x.CenterServiceDetail.ServiceDetail.ParentId != null &&
+                    UnitPrice = x.Sum(x => x.ServiceCost) / x.Sum(x => x.Count) + (x.Where(x => x.CenterServiceDetail.ServiceDetail.ParentId != null &&
+               x.ServiceCost == 0).Sum(x => x.Count) == 0 ? 0 : x.Where(x => x.CenterServiceDetail.ServiceDetail.ParentId != null &&
                x.ServiceCost == 0).Sum(x => x.ServiceCost) / x.Where(x => x.CenterServiceDetail.ServiceDetail.ParentId != null &&
-               x.ServiceCost == 0).Sum(x => x.Count),
+               x.ServiceCost == 0).Sum(x => x.Count)),
                     TotalServiceDetailCost = x.Sum(x => x.ServiceCost),
                     TotalPatientDiscount = x.Sum(x => x.Discount) + 0,
                     TotalServiceCost = x.Sum(x => x.ServiceCost) + 0
