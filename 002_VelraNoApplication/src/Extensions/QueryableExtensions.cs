@@ -53,4 +53,21 @@ public static class QueryableExtensions
     {
         return ids is null || ids.Count == 0 ? source : source.Where(x => ids.Contains(isFilled(x) ? 1 : 0)).ToList();
     }
+
+    /// <summary>
+    /// Orders by a property named in text, "Date" or "Date desc" (name case-insensitive); an empty
+    /// expression leaves the query as it is, an unknown name throws.
+    /// </summary>
+    public static IQueryable<T> OrderByColumn<T>(this IQueryable<T> query, string sortExpression)
+    {
+        if (string.IsNullOrWhiteSpace(sortExpression))
+            return query;
+        var parts = sortExpression.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        var parameter = Expression.Parameter(typeof(T), "x");
+        var property = Expression.PropertyOrField(parameter, parts[0]);
+        var descending = parts.Length > 1 && parts[1].Equals("desc", StringComparison.OrdinalIgnoreCase);
+        var call = Expression.Call(typeof(Queryable), descending ? nameof(Queryable.OrderByDescending) : nameof(Queryable.OrderBy),
+            [typeof(T), property.Type], query.Expression, Expression.Quote(Expression.Lambda(property, parameter)));
+        return query.Provider.CreateQuery<T>(call);
+    }
 }

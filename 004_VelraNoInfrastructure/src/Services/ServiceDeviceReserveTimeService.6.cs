@@ -1,25 +1,18 @@
 using System.Net.Http.Json;
-using VelraNo.Application.Contracts.Infrastructure;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
 using VelraNo.Application.DTOs.Requests.ServiceDeviceReseveTime;
-using VelraNo.Application.DTOs.Responses.Common;
-using VelraNo.Application.DTOs.Responses.Device;
 using VelraNo.Application.DTOs.Responses.ServiceDeviceReserveTime;
 using VelraNo.Application.Extensions;
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Domain.HttpClients;
 using RestSharp;
 using VelraNo.Persistence;
-using VelraNo.Application.DTOs.Responses.ReserveTime;
 using Microsoft.IdentityModel.Tokens;
 using AutoMapper;
 using VelraNo.Persistence.Migrations;
 using VelraNo.Domain.Entities;
 using VelraNo.Shared;
-using VelraNo.Application.DTOs.Responses.Account;
-using VelraNo.Application.Utils;
 
 namespace VelraNo.Infrastructure.Services;
 
@@ -34,9 +27,9 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
     public async Task<GetServiceDeviceReserveTimeResponse> GetServiceDeviceReserveTimes(GetServiceDeviceReserveTimeRequest request)
     {
         var response=new GetServiceDeviceReserveTimeResponse();
-        // This only builds the query; nothing runs against the database until ToPaginationAsync
+        // This only builds the query; nothing runs against the database until ToPagedListAsync
         // awaits.
-        var serviceDeviceReserveTimesQuery = GisUow.ServiceDeviceReserveTimes.GetServiceDeviceReserveTimes();
+        var serviceDeviceReserveTimesQuery = _context.DoctorReserveTimes.AsNoTracking().Where(x => x.ServiceDeviceId != null && !x.IsDelete);
 
 
         // Sorting has to come before paging so each page is cut from one stable order; paging
@@ -44,7 +37,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
         // and the paging uses the caller's Page and PageSize unchanged.
         var serviceDeviceReserveTimes = await serviceDeviceReserveTimesQuery
            .OrderByColumn(request.SortExpression)
-           .ToPaginationAsync(request.Page, request.PageSize);
+           .ToPagedListAsync(request.Page, request.PageSize);
 
 
 

@@ -5,6 +5,7 @@ using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
 using VelraNo.Application.DTOs.Requests.ServiceDevice;
+using VelraNo.Application.DTOs.Requests.ServiceDeviceReseveTime;
 using VelraNo.Application.DTOs.Responses.ServiceDeviceReserveTime;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
@@ -162,5 +163,24 @@ public class ServiceDeviceReserveTimeTests(I7Fixture fx)
         var days = (await reserves.GetReserveTimesAsync(new GetServiceDeviceReserveTimeParams { ServiceDeviceId = allDay.Id, InputDate = day, Date = day.AddDays(-1) })).Days;
         Assert.Equal([0, 6, 12, 18], days.Single().ReserveTimes.Select(x => x.Time.Hours));
         await Assert.ThrowsAsync<BadRequestException>(() => reserves.GetReserveTimesAsync(new GetServiceDeviceReserveTimeParams { ServiceDeviceId = -1 }));
+    }
+
+    [Fact]
+    public async Task The_device_bookings_are_paged_in_the_asked_order_leaving_out_deleted_and_doctor_bookings()
+    {
+        var day = new DateTime(2032, 2, 18);
+        var s = await SavedDeviceAsync(day);
+        var first = await fx.SaveAsync(new DoctorReserveTime { OfficeId = s.Office.Id, ServiceDeviceId = s.Device.Id, PatientId = s.Patient.Id, Date = day, Time = new TimeSpan(8, 0, 0) });
+        var second = await fx.SaveAsync(new DoctorReserveTime { OfficeId = s.Office.Id, ServiceDeviceId = s.Device.Id, PatientId = s.Patient.Id, Date = day, Time = new TimeSpan(8, 20, 0) });
+        await fx.SaveAsync(new DoctorReserveTime { OfficeId = s.Office.Id, ServiceDeviceId = s.Device.Id, Date = day, IsDelete = true });
+        await fx.SaveAsync(new DoctorReserveTime { OfficeId = s.Office.Id, PatientId = s.Patient.Id, Date = day });
+        using var scope = Scope(s.Office, s.Patient.UserId);
+        var reserves = scope.ServiceProvider.GetRequiredService<IServiceDeviceReserveTimeService>();
+
+        var page = (await reserves.GetServiceDeviceReserveTimes(new GetServiceDeviceReserveTimeRequest { SortExpression = "Id desc", Page = 1, PageSize = 2 })).ServiceDeviceReserveTimes;
+        Assert.Equal([second.Id, first.Id], page.List.Select(x => x.Id));
+        Assert.Equal((1, 2), (page.Pagination.PageNumber, page.Pagination.PageSize.Value));
+        var next = (await reserves.GetServiceDeviceReserveTimes(new GetServiceDeviceReserveTimeRequest { SortExpression = "Id", Page = 2, PageSize = page.Pagination.TotalCount - 1 })).ServiceDeviceReserveTimes;
+        Assert.Equal([second.Id], next.List.Select(x => x.Id));
     }
 }

@@ -1,5 +1,6 @@
 using VelraNo.Application.DTOs.Requests.ReserveTime;
 using VelraNo.Application.DTOs.Requests.ServiceDevice;
+using VelraNo.Application.DTOs.Requests.ServiceDeviceReseveTime;
 using VelraNo.Application.DTOs.Responses.ServiceDevice;
 using VelraNo.Application.DTOs.Responses.ServiceDeviceReserveTime;
 using VelraNo.Domain.Entities.Physiotherapy;
@@ -39,4 +40,8 @@ public interface IServiceDeviceReserveTimeService
     /// </summary>
     Task<CalculateDurationForServiceResponse> CalculateDurationForServiceAsync(GetRequiredDurationForServiceDto request);
 
+    /// <summary>
+    /// One page of the device bookings, ordered by the request's column.
+    /// </summary>
+    Task<GetServiceDeviceReserveTimeResponse> GetServiceDeviceReserveTimes(GetServiceDeviceReserveTimeRequest request);
 }

@@ -1,3 +1,5 @@
+using VelraNo.Services.Responses.PagedList;
+
 namespace VelraNo.Application.DTOs.Responses.ServiceDeviceReserveTime;
 
 public class GetServiceDeviceReserveTimeResponse
@@ -5,6 +7,10 @@ public class GetServiceDeviceReserveTimeResponse
     public int ServiceDeviceId { get; set; }
     public string DeviceName { get; set; }
     public List<ServiceDeviceReserveTimeDay> Days { get; set; } = new();
+    /// <summary>
+    /// One page of the device bookings, filled by the paged list only.
+    /// </summary>
+    public PagedList<DoctorReserveTime> ServiceDeviceReserveTimes { get; set; }
 }
 
 /// <summary>
