@@ -17,8 +17,8 @@ public class ReserveTimeMappingProfile : Profile
 {
     public ReserveTimeMappingProfile()
     {
-        CreateMap<CenterServiceShift, CreateCenterServiceShiftDto>();
-        CreateMap<CenterServiceShiftRange, CenterServiceShiftRangeDto>();
+        CreateMap<CenterServiceShift, CreateCenterServiceShiftDto>().ReverseMap();
+        CreateMap<CenterServiceShiftRange, CenterServiceShiftRangeDto>().ReverseMap();
 
         CreateMap<Doctor, OnlineReserveTimeDoctorListWithPaginationResponse>();
 

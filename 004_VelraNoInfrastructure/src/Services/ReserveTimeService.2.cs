@@ -374,7 +374,7 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
         if (centerSetting?.EnableReserveSameTimeMultiple != true)
         {
             //NOTE: در صورتی که امکان ثبت دو نوبت با زمان یکسان وجود نداشته باشد نوباتی که در زمان درخواست شودهدارای PatientId باشند را چک میکنیم تا مطمئن شویم زمان درخواست شده قبلا رزرو نشده باشد
-            var handledReserveTimes = doctorTimes.Where(x => x.PatientId != null || !string.IsNullOrEmpty(x.GuestMobile))?.Select(x => x.Time);
+            var handledReserveTimes = await _context.DoctorReserveTimes.FilterCenter(centerInfo).Where(x => x.DoctorId == reserveTimeDto.DoctorId && x.Date.Date == reserveTimeDto.RequestDate.Date && x.Time != null && (x.PatientId != null || !string.IsNullOrEmpty(x.GuestMobile))).Select(x => x.Time.Value).ToListAsync();
             if (reserveTimeDto.RequestTimes.Intersect(handledReserveTimes).Any())
             {
                 throw new BadRequestException("زمان انتخاب شده قبلا رزرو شده است");

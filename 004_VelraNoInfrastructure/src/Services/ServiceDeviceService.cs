@@ -215,8 +215,10 @@ public class ServiceDeviceService : IServiceDeviceService, IScopedDependency
 					var gregorianDate = _jalaliCalender.PersianToGregorian(request.PersianYear, destination.MonthNumber, dayOfMonth);
 					range.Date = gregorianDate;
 				}
+				_context.CenterServiceShifts.Add(_mapper.Map<CenterServiceShift>(copiedRequest));
 			}
 
+			await _context.SaveChangesAsync();
 			await transaction.CommitAsync();
 		}
 		finally

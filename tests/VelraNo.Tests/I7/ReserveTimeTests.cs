@@ -1,5 +1,6 @@
 using System.Net;
 using Microsoft.AspNetCore.Http;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
@@ -86,5 +87,24 @@ public class ReserveTimeTests(I7Fixture fx)
 
         var days = (await scope.ServiceProvider.GetRequiredService<IReserveTimeService>().GetDoctorReserveTimeV2Async(DayOf(s), new BaseCenterDto(null, s.Office.Id))).Days;
         Assert.DoesNotContain(days.SelectMany(x => x.ReserveTimes), x => x.EnableReserve);
+    }
+
+    [Fact]
+    public async Task A_booked_time_is_refused_to_a_second_patient_unless_the_center_allows_one_time_twice()
+    {
+        var s = await SavedDoctorDayAsync();
+        var other = await fx.SaveAsync(new Patient { User = new User { FirstName = "Ali", LastName = "Test", UniqueId = Guid.NewGuid() } });
+        using var scope = Scope(s.Office, s.Doctor.UserId);
+        var reserves = scope.ServiceProvider.GetRequiredService<IReserveTimeService>();
+        var reserve = new ReserveTimeDto { DoctorId = s.Doctor.Id, DepartmentId = s.Department.Id, CenterDoctorShiftRangeId = s.Range.Id, PatientId = s.Patient.Id, RequestDate = Day, RequestTimes = [new TimeSpan(8, 20, 0)] };
+        await reserves.ReserveTimeV2Async(reserve);
+
+        reserve.PatientId = other.Id;
+        Assert.Equal("زمان انتخاب شده قبلا رزرو شده است", (await Assert.ThrowsAsync<BadRequestException>(() => reserves.ReserveTimeV2Async(reserve))).Message);
+        var setting = await fx.Context(scope).CenterSettings.SingleAsync(x => x.OfficeId == s.Office.Id);
+        setting.EnableReserveSameTimeMultiple = true;
+        await fx.Context(scope).SaveChangesAsync();
+        await reserves.ReserveTimeV2Async(reserve);
+        Assert.Equal(2, await fx.Context(scope).DoctorReserveTimes.CountAsync(x => x.DoctorId == s.Doctor.Id && x.Time == new TimeSpan(8, 20, 0)));
     }
 }
