@@ -212,6 +212,14 @@ public static class DateTimeExtensions
             _ => "جمعه"
         };
     }
+
+    /// <summary>
+    /// The week day and the Jalali date, e.g. شنبه 1403/01/04.
+    /// </summary>
+    public static string ToJalaliDateLongWeekday(this DateTime date)
+    {
+        return $"{date.GetPersianDayOfWeekLong()} {date.ToJalaliDate()}";
+    }
 }
 
 /// <summary>

@@ -100,6 +100,15 @@ public class CenterSetting : BaseCenterEntity
         return Clinic?.Name;
     }
 
+    /// <summary>
+    /// The weekly schedule SMS: its text ([PatientName], [ReceptionId], [ReceptionDate],
+    /// [ReceptionTime], and @DoctorName, @PageantTitle, @ProfessionalTitle when SmsDoctorSacheText is
+    /// on), the SenderPanelSetting it goes from and when it last went.
+    /// </summary>
+    public string SmsTextWeekSchedule { get; set; }
+    public int? DefaultSmsPanel { get; set; }
+    public bool SmsDoctorSacheText { get; set; }
+    public DateTime? LastSmsSendDateWeekSchedule { get; set; }
 }
 
 /// <summary>

@@ -120,4 +120,10 @@ public class Doctor : BaseEntity
         // For example, "Ali" and "Rezaei" give "Ali Rezaei".
         return this.User.FirstName + " " + this.User.LastName;
     }
+
+    /// <summary>
+    /// The doctor's honorific and professional titles, as the SMS texts name them.
+    /// </summary>
+    public string? PageantTitle { get; set; }
+    public string? ProfessionalTitle { get; set; }
 }

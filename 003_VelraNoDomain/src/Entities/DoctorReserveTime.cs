@@ -133,6 +133,7 @@ public class DoctorReserveTime : BaseCenterEntity
     /// </summary>
     public bool IsActive { get; set; } = true;
 
+
     /// <summary>
     /// The booking as a log line, in the form the single-booking logs use: patient (or guest)
     /// name, Jalali date and 24-hour time. Reads Patient.User, so include it to get the name.
@@ -142,4 +143,11 @@ public class DoctorReserveTime : BaseCenterEntity
         var name = Patient != null ? $"{Patient.User?.FirstName} {Patient.User?.LastName}" : $"{GuestFirstName} {GuestLastName}";
         return $"{name}-{Date.ToJalaliDate()}:{Time.To24Time()}";
     }
+
+    /// <summary>
+    /// The user who booked the group (GroupId) and its name; cleared when the group is dissolved.
+    /// </summary>
+    public int? GroupCreatorUserId { get; set; }
+    public string? GroupName { get; set; }
+    public VelraNo.Domain.Enums.ReceptionType ReceptionType { get; set; }
 }

@@ -52,4 +52,19 @@ public interface IReserveTimeService
     /// </summary>
     Task<List<int>> ReplaceReserveTimeV2Async(ReplaceReserveTimeDto reserveTimeDto, BaseCenterDto? centerInfo = null, bool createdByIxlaLix = false);
     Task UpdateReserveTimeCommentAsync(UpdateReserveTimeCommentDto request);
+    /// <summary>
+    /// The dates of the center's doctor shift ranges, in order.
+    /// </summary>
+    Task<List<DateTime>?> GetCenterShiftDays(BaseCenterDto requestDto, CancellationToken cancellationToken);
+    /// <summary>
+    /// Dissolves a booking group; without a patient id its bookings pass to the group creator's
+    /// patient, who is texted for each.
+    /// </summary>
+    Task DeleteAllReserveTimeGroups(Guid? groupId, int? patientId, CancellationToken cancellationToken);
+    Task<List<DoctorReserveTime>> GetReserveTimesForDate(DateTime startDate, DateTime endDate, CancellationToken cancellationToken);
+    /// <summary>
+    /// Texts each phone booked from startDate to endDate its latest booking, in the center's weekly
+    /// schedule text, and stamps the last send.
+    /// </summary>
+    Task RunWeekScheduleSms(DateTime startDate, DateTime endDate, string? type, CancellationToken cancellationToken, int createdByUserId);
 }

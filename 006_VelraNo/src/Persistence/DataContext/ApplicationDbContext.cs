@@ -286,6 +286,7 @@ public partial class ApplicationDbContext : DbContext
     public DbSet<ExternalDoctor> ExternalDoctors { get; set; }
     public DbSet<BankTransaction> BankTransactions { get; set; }
     public DbSet<ReserveTimeNote> ReserveTimeNotes { get; set; }
+    public DbSet<SenderPanelSetting> SenderPanelSettings { get; set; }
     public DbSet<ShiftTime> ShiftTimes { get; set; }
     public DbSet<TaminDoctorSetting> TaminDoctorSettings { get; set; }
     public DbSet<CustomSecretaryId> CustomSecretaryIds { get; set; }
