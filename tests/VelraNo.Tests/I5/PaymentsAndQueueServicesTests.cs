@@ -11,6 +11,7 @@ using VelraNo.Application.DTOs.Requests.ReceptionServiceGroup;
 using VelraNo.Application.DTOs.Requests.WaitingVisit;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Infrastructure.Services;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.AppEnums;
@@ -81,6 +82,12 @@ public class PaymentsAndQueueServicesTests(I5Fixture fixture)
 
         await Assert.ThrowsAsync<BadRequestException>(() => service.ClearWaitingVisitAsync(new WaitingVisitParams()));
         await Assert.ThrowsAsync<BadRequestException>(() => service.RemoveFromWaitingVisitAsync(waiting.Id));
+
+        // A reception's rows are all taken off the list with the caller's save.
+        await service.Add(new WaitingVisit { ReceptionId = reception.Id, PatientId = reception.PatientId, DoctorId = doctor.Id, QueueNumber = 2 });
+        await service.RemoveAllByReception(reception.Id);
+        await context.SaveChangesAsync();
+        Assert.False(await context.WaitingVisits.AnyAsync(x => x.ReceptionId == reception.Id));
     }
 
     [Fact]
@@ -185,5 +192,56 @@ public class PaymentsAndQueueServicesTests(I5Fixture fixture)
 
         Assert.True(await context.ReceptionFinancialConfirmations.AnyAsync(x => x.CreatorConfirmerId == own.CreatorId && x.Receptions.Any(r => r.ReceptionId == own.Id)));
         await Assert.ThrowsAsync<BadRequestException>(() => service.CreatorConfirmationAsync(Request(own)));
+
+        // The accountant's review is kept on the day's confirmation and shown with its receptions.
+        var day = DateOnly.FromDateTime(own.ReceptionDate);
+        await service.AccountantConfirmationAsync(new ReceptionFinancialConfirmationByAccountantRequest { CreatorId = own.CreatorId, ForDate = day, IsDeclined = true, AccountantComment = "short" });
+        var details = await service.GetConfirmationDetailsAsync(day, own.CreatorId);
+        Assert.Equal((true, false, "short", (int?)own.CreatorId), (details.IsDeclined, details.IsConfirmed, details.AccountantComment, details.AccountantConfirmerId));
+        Assert.Equal(own.Id, Assert.Single(details.Receptions).ReceptionId);
+        await Assert.ThrowsAsync<BadRequestException>(() => service.GetConfirmationDetailsAsync(day.AddDays(1), own.CreatorId));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.AccountantConfirmationAsync(new ReceptionFinancialConfirmationByAccountantRequest { CreatorId = other.CreatorId, ForDate = day }));
+    }
+
+    [Fact]
+    public async Task A_card_device_tests_as_reachable_only_while_its_port_listens_and_a_sep_device_is_tested_by_paying()
+    {
+        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        using var scope = fixture.Factory.Services.CreateScope();
+        var context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
+        var device = new PosDevice { Ip = " 127.0.0.1 ", Port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port, TerminalId = "T2", Bank = new Bank { Name = "Melli", AccountNumber = "1", Sheba = "IR1", Branch = "b" } };
+        context.PosDevices.Add(device);
+        await context.SaveChangesAsync();
+        var services = scope.ServiceProvider.GetServices<IPcPosService>().ToList();
+        var behPardakht = services.OfType<BehPardakhtPcPosService>().Single();
+        var parsian = services.OfType<ParsianPcPosService>().Single();
+
+        Assert.True(await behPardakht.TestConnectionAsync(device.Id));
+        Assert.True(await parsian.TestConnectionAsync(device.Id));
+        listener.Stop();
+        Assert.False(await behPardakht.TestConnectionAsync(device.Id));
+        Assert.False(await parsian.TestConnectionAsync(device.Id));
+
+        await Assert.ThrowsAsync<BadRequestException>(() => behPardakht.TestConnectionAsync(device.Id + 100000));
+        await Assert.ThrowsAsync<BadRequestException>(() => parsian.TestConnectionAsync(device.Id + 100000));
+        await Assert.ThrowsAsync<BadRequestException>(() => services.OfType<SepPcPosService>().Single().TestConnectionAsync(device.Id));
+        Assert.NotNull(await behPardakht.GetPosPaymentResultAsync("1"));
+    }
+
+    [Fact]
+    public async Task An_installments_receivers_are_the_centers_accounting_persons_with_a_valid_mobile_their_patients_phone_first()
+    {
+        var office = await fixture.SaveAsync(new Office { Title = "installments", City = new City { Name = "c", State = new State { Name = "s", Organization = new Organization { Name = "o" } } } });
+        User Person(string mobile, string smsPhone) => new() { FirstName = "Reza", LastName = "Kia", Mobile = mobile, UniqueId = Guid.NewGuid(), Patients = smsPhone == null ? [] : [new Patient { SmsPhone = smsPhone }] };
+        await fixture.SaveAsync(new AccountingObject { OfficeId = office.Id, AccountingObjectId = 901, Name = "a", User = Person("09120000001", "09350000002") });
+        await fixture.SaveAsync(new AccountingObject { OfficeId = office.Id, AccountingObjectId = 902, Name = "b", User = Person("09120000003", "123") });
+        await fixture.SaveAsync(new AccountingObject { OfficeId = office.Id, AccountingObjectId = 903, Name = "c", User = Person("bad", null) });
+        using var scope = fixture.Scope(officeId: office.Id);
+
+        var receivers = await scope.ServiceProvider.GetRequiredService<InstallmentService>().GetAccountingObjectNameAsync([901, 902, 903, 901, 904]);
+
+        Assert.Equal(["09350000002", "09120000003"], new[] { receivers[901].Mobile, receivers[902].Mobile });
+        Assert.Equal(2, receivers.Count);
     }
 }
