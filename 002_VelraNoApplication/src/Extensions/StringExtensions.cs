@@ -11,6 +11,12 @@ public static class StringExtensions
         int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var result) ? result : 0;
 
     /// <summary>
+    /// The text as a long whole number; 0 when it is empty or not a number.
+    /// </summary>
+    public static long ToLong(this string value) =>
+        long.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var result) ? result : 0;
+
+    /// <summary>
     /// A time text as hours: "12:30" gives 12.5, a plain number is taken as hours; 0 when empty
     /// or not a time.
     /// </summary>

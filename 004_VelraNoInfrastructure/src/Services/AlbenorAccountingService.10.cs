@@ -15,7 +15,9 @@ using VelraNo.Application.DTOs.Requests.MaterialCustomCode;
 using VelraNo.Application.DTOs.Requests.MaterialUnitType;
 using VelraNo.Application.DTOs.Requests.PharmacyFactor;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
+#if BRANCH_ACCOUNTING_OBJECTS
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountItems;
+#endif
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialAccountItem;
 using System.Text.Json;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.Materials;
@@ -27,6 +29,7 @@ using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.SaleFactor;
 using VelraNo.Services.Dto.Requests;
 using AccountingAddMaterialModel = VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.Materials.AccountingAddMaterialModel;
 using AccountingAddSaleFactorModel = VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.SaleFactor.AccountingAddSaleFactorModel;
+using AccountGetSaleFactorModel = VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.SaleFactor.AccountingGetSaleFactorsModel;
 
 namespace VelraNo.Infrastructure.Services;
 
@@ -42,6 +45,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             {
                 MaterialTitle = x.MaterialTitle,
                 MaterialCustomCode = x.MaterialCustomCode,
+                Serial = x.Serial,
                 Mod = x.Mod,
                 Qty = x.Qty,
                 Price = x.MaterialPrice!.Value,
@@ -218,7 +222,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     /// </summary>
     private async Task<decimal> CalculateRefundAmount(List<AddSaleFactorRowDto> rows, List<AddSaleFactorRowDto> refundRows, BusinessModule businessModule)
     {
-        return rows.Select(p => new
+        return (decimal)rows.Select(p => new
         {
             MaterialCustomCode = p.MaterialCustomCode,
             Qty = p.Count,
@@ -386,6 +390,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         return result;
     }
 
+#if BRANCH_ACCOUNTING_OBJECTS
     /// <summary>
     /// برای داروخانه که چند باند جداگانه دارن
     /// </summary>
@@ -484,4 +489,5 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         var accsShouldRemove = accToDelete.Except(currentAccounts).ToList();
         await _unitOfWork.Query<AccountingObject>().Where(x => accsShouldRemove.Contains(x.AlbenorAccountingId)).ExecuteDeleteAsync();
     }
+#endif
 }

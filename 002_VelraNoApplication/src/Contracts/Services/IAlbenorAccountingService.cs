@@ -392,6 +392,7 @@ namespace VelraNo.Application.Contracts.Services
         #region Additional Codes Service
 
         public Task<AccountingAddMaterialCustomCodeModel.Response> AddMaterialCustomCodeAsync(AddMaterialCustomCodeDto request);
+        public Task<AccountingAddMaterialModel.Response> MakeInactiveMaterialCustomCode(AddMaterialCustomCodeDto model);
         /// <summary>
         /// Overloaded with the UpdateMaterialCustomCodeDto version, and a bare null argument is
         /// ambiguous.
@@ -420,6 +421,12 @@ namespace VelraNo.Application.Contracts.Services
 
         #region Factor
         public Task<AccountingAddSaleFactorModel.Response> AddSaleFactorAsync(AddSaleFactorDto request);
+        /// <summary>
+        /// Posts a pharmacy's or a center's sale; with a refund, the earlier invoice is returned first
+        /// and the sale posted again on the returned stock.
+        /// </summary>
+        public Task<AccountingAddSaleFactorModel.Response> AddSaleFactor(VelraNo.Application.DTOs.Requests.PharmacyFactor.BaseAddSaleFactorDto model, BusinessModule businessModule, VelraNo.Application.DTOs.Requests.PharmacyFactor.BaseAddSaleFactorDto? refundDto = null);
+        public Task<AccountingAddSaleFactorModel.Response> AddReturnSaleFactor(ReturnSaleFactorDto model);
         public Task UpdateSaleFactorAsync(EditSaleFactorDto editSaleFactorDto);
         public Task<List<AccountingGetSaleFactorsModel.Response>> GetSaleFactorsAsync(SearchFactorParams model);
         /// <summary>

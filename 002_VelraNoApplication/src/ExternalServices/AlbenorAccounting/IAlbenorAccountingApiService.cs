@@ -332,6 +332,7 @@ public interface IAlbenorAccountingApiService
     Task DeleteMaterialCustomCodeAsync(AccountingDeleteMaterialCustomCodeModel.Request request);
     Task<AccountingGetMaterialCustomCodeModel.Response> GetMaterialCustomCodesByIdAsync(AccountingGetMaterialCustomCodeModel.Request request);
     Task<List<AccountingGetMaterialCustomCodesModel.Response>> GetMaterialCustomCodesAsync(AccountingGetMaterialCustomCodesModel.Request request);
+    Task<AccountingAddMaterialModel.Response> MakeInactiveMaterialCustomCodeAsync(VelraNo.Application.DTOs.Requests.MaterialCustomCode.AddMaterialCustomCodeDto request);
     #endregion
 
     #region Material Insurance Amounts

@@ -13,15 +13,15 @@ public class AddSaleFactorDto
     public List<SaleFactorDetailDto> SaleFactorDetails { get; set; } = [];
     public string TitleCode { get; set; }
     public string Title { get; set; }
-    public string Rows { get; set; }
+    public List<AddSaleFactorRowDto> Rows { get; set; } = [];
     public string MaterialGroupTitle { get; set; }
     public string InvoiceCode { get; set; }
     public string ToWarehouseTitle { get; set; }
-    public string CreateDatePersian { get; set; }
+    public DateTime? CreateDatePersian { get; set; }
     public string AccountCode { get; set; }
     public string AccountTypes { get; set; }
-    public string Dscnt { get; set; }
-    public string TotalDscnt { get; set; }
+    public long Dscnt { get; set; }
+    public long TotalDscnt { get; set; }
     public long DscntPrice { get; set; }
     public decimal? Vat { get; set; }
     public string ExactlyReceiverPersonName { get; set; }

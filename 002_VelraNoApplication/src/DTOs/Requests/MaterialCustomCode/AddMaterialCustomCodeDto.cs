@@ -1,6 +1,8 @@
+using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
+
 namespace VelraNo.Application.DTOs.Requests.MaterialCustomCode;
 
-public class AddMaterialCustomCodeDto
+public record AddMaterialCustomCodeDto : BaseAlbenorAccountingRequest
 {
     public int InsuranceId { get; set; }
     public int MaterialId { get; set; }

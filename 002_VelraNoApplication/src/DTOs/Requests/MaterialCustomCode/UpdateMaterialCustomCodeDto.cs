@@ -1,6 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.MaterialCustomCode;
 
-public class UpdateMaterialCustomCodeDto : AddMaterialCustomCodeDto
+public record UpdateMaterialCustomCodeDto : AddMaterialCustomCodeDto
 {
     public int Id { get; set; }
 }

@@ -1,3 +1,5 @@
+using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialAccountItem;
+
 namespace VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.SaleFactor;
 
 public record AccountingGetSaleFactorsModel
@@ -30,9 +32,21 @@ public record AccountingGetSaleFactorsModel
         public int Status { get; set; }
         public string SearchText { get; set; }
         public bool HasCartexRequest { get; set; }
+        /// <summary>The invoice whose rows are asked for; 0 for every invoice.</summary>
+        public long InvoiceNumber { get; set; }
     }
 
+    /// <summary>
+    /// A material row of a sale invoice: what was sold, how many and in which movement.
+    /// </summary>
     public record Response
     {
+        public string MaterialTitle { get; set; }
+        public string MaterialGroupCode { get; set; }
+        public string MaterialCode { get; set; }
+        public string MaterialCustomCode { get; set; }
+        public MaterialTransferType Mod { get; set; }
+        public DateTime Date { get; set; }
+        public double Count { get; set; }
     }
 }
