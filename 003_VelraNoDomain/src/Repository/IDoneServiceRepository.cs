@@ -39,4 +39,8 @@ public interface IDoneServiceRepository
     /// doctorId and assistantId are both nullable.
     /// </summary>
     Task UpdateDoneServiceUserShareAsync(int doneServiceId, int? doctorId, int? assistantId, long userShareAmount, long centerShareAmount, decimal userPercent);
+    /// <summary>
+    /// The reception's done services whose test is a differential one.
+    /// </summary>
+    Task<List<DoneService>> AnyDifferentialResultAsync(int receptionId);
 }

@@ -62,15 +62,15 @@ public partial class LaboratoryReportService : ILaboratoryReportService, IScoped
     private async Task ValidateDifferentialResultAsync(UpdateDoneServiceResultDto request)
     {
         // The reception is not on the request DTO, so the done service is loaded first to get its
-        // ReceptionId and RequestId.
-        var rq = await _repository.DoneServiceRepository.GetByIdAsync(request.DoneServiceId);
-        var dResult = await _repository.DoneServiceRepository.AnyDifferentialResultAsync(rq.ReceptionId);
+        // ReceptionId, the request that its results belong to.
+        var rq = await _doneServiceRepository.GetWithReception(request.DoneServiceId);
+        var dResult = await _doneServiceRepository.AnyDifferentialResultAsync(rq.ReceptionId);
         // Runs only when the changed result's request is among the differential results for the
         // same reception; otherwise the method returns without updating anything.
-        if (dResult.All(x=> x.RequestId != rq.RequestId)) return;
+        if (dResult.All(x=> x.ReceptionId != rq.ReceptionId)) return;
         // Updates every differential request of the reception, not just the one that changed, so a
         // change to one request refreshes all related requests.
-        await this.UpdateDifferentialResultAsync(dResult.Select(x=>x.RequestId).ToList());
+        await this.UpdateDifferentialResultAsync(dResult.Select(x=>x.ReceptionId).ToList());
     }
     #endregion
 }

@@ -28,8 +28,9 @@ public partial class LaboratoryReportService : ILaboratoryReportService, IScoped
     private readonly ICenterService _centerService;
     private readonly IDoneServiceService _doneServiceService;
     private readonly IServiceDetailFormulaService _formulaService;
+    private readonly IDoneServiceRepository _doneServiceRepository;
 
-    public LaboratoryReportService(ApplicationDbContext context, IMapper mapper, IUserService userService, ICenterSettingService centerSettingService, ICenterService centerService, IDoneServiceService doneServiceService, IServiceDetailFormulaService formulaService)
+    public LaboratoryReportService(ApplicationDbContext context, IMapper mapper, IUserService userService, ICenterSettingService centerSettingService, ICenterService centerService, IDoneServiceService doneServiceService, IServiceDetailFormulaService formulaService, IDoneServiceRepository doneServiceRepository)
     {
         _context = context;
         _mapper = mapper;
@@ -38,6 +39,7 @@ public partial class LaboratoryReportService : ILaboratoryReportService, IScoped
         _centerService = centerService;
         _doneServiceService = doneServiceService;
         _formulaService = formulaService;
+        _doneServiceRepository = doneServiceRepository;
     }
 
     #endregion

@@ -187,4 +187,11 @@ public class DoneServiceRepository : IDoneServiceRepository
                 .SetProperty(x => x.UserPercent, userPercent)
             );
     }
+
+    public async Task<List<DoneService>> AnyDifferentialResultAsync(int receptionId)
+    {
+        return await _context.DoneServices.AsNoTracking()
+            .Where(x => x.ReceptionId == receptionId && x.CenterServiceDetail.ServiceDetail.IsDifferential)
+            .ToListAsync();
+    }
 }
