@@ -42,6 +42,8 @@ public class I3MappingProfile : Profile
         CreateMap<VelraNo.Application.DTOs.Requests.MaterialInsuranceAmount.AddMaterialInsuranceAmountDto, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialInsuranceAmounts.AccountingAddMaterialInsuranceAmountModel.Request>();
         CreateMap<VelraNo.Application.DTOs.Requests.MaterialInsuranceAmount.UpdateMaterialInsuranceAmountDto, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialInsuranceAmounts.AccountingUpdateMaterialInsuranceAmountModel.Request>();
         CreateMap<VelraNo.Application.DTOs.Requests.Factor.AddSaleFactorDto, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.SaleFactor.AccountingAddSaleFactorModel.Request>();
+        CreateMap<VelraNo.Application.DTOs.Requests.Material.CreateMaterialDto, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.Materials.AccountingAddMaterialModel.Request>();
+        CreateMap<VelraNo.Application.DTOs.Requests.MaterialUnitType.CreateMaterialUnitTypeRequest, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialUnitTypes.AccountingAddMaterialUnitTypeModel.Request>();
         CreateMap<VelraNo.Application.DTOs.Requests.Factor.AddSaleFactorRowDto, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.SaleFactor.AccountingAddSaleFactorModel.Row>()
             .ForMember(d => d.Price, o => o.MapFrom(s => s.MaterialPrice ?? 0));
         CreateMap<VelraNo.Application.DTOs.Requests.Factor.EditSaleFactorDto, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.SaleFactor.AccountingUpdateSaleFactorModel.Request>();
