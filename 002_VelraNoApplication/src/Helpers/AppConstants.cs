@@ -12,4 +12,9 @@ public static class AppConstants
     public const string AlbenorCardReaderAccountId = "-1";
     public const string AlbenorCardReaderAccountCode = "cardReader";
     public const string AlbenorCardReaderAccountTitle = "کارتخوان";
+
+    /// <summary>
+    /// The insurance that stands for "no insurance": a reception under it (or with none) counts as uninsured.
+    /// </summary>
+    public const int NoInsuranceId = 1;
 }

@@ -121,6 +121,14 @@ public class CenterService(
             .FirstOrDefaultAsync();
     }
 
+    /// <summary>
+    /// The ids of the users who hold a role (UserRoles) in the request's center, each once.
+    /// </summary>
+    public IQueryable<int> GetCenterUsers()
+    {
+        return context.UserRoles.FilterCenter(GetCenterId()).Select(x => x.UserId).Distinct();
+    }
+
     private static int? ReadIntClaim(ClaimsPrincipal user, string claimType)
     {
         return int.TryParse(user?.FindFirst(claimType)?.Value, out var value) ? value : null;

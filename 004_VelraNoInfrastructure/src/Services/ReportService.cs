@@ -42,6 +42,7 @@ public partial class ReportService : IReportService, IScopedDependency
     }
 
     // The other names under which the pieces of this class read the same dependencies.
+    private ICenterService generalRequestContext => _centerService;
     private ApplicationDbContext gpw => _context;
     private ApplicationDbContext _dbContext => _context;
     private ApplicationDbContext _applicationDbContext => _context;

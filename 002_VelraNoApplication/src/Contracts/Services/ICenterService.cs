@@ -11,5 +11,9 @@ namespace VelraNo.Application.Contracts.Services
         string CreateCenterTokenAsync(BaseCenterDto centerInfo);
         Task ToggleAsync(BaseCenterDto request);
         Task<string> GetCenterName(BaseCenterDto centerInfo);
+        /// <summary>
+        /// The ids of the users who hold a role in the request's center, each once.
+        /// </summary>
+        IQueryable<int> GetCenterUsers();
     }
 }

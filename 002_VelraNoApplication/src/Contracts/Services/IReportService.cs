@@ -94,6 +94,22 @@ public interface IReportService
     public Task<DoctorReceptionSummaryReportResponse> GetDoctorReceptionSummaryReportAsync(GetDoctorWorkSummaryReportParams request);
     
     public Task<MemoryStream> GetDoctorReceptionSummaryReportExportToExcelAsync(GetDoctorWorkSummaryReportParams request);
+
+    /// <summary>
+    /// One row per doctor of the center's receptions (GetDoctorReportListResponse rows in Data),
+    /// unlike the one doctor's reception list above.
+    /// </summary>
+    public Task<DoctorReceptionSummaryReportResponse> GetDoctorReceptionSummaryReport(GetDoctorReportParams request);
+
+    /// <summary>
+    /// One row of totals per insurance (in Totals), unlike GetInsuranceReports' row per reception.
+    /// </summary>
+    public Task<InsuranceReportsListResponseDto> GetInsuranceReceptionSummaryReport(GetReceptionReportParams request);
+
+    /// <summary>
+    /// The users of the current center, each with the role held there.
+    /// </summary>
+    public Task<IList<GetUserReportResponse>> GetUserReport(GetUserReportParam request);
         
     public Task<AssisatntReceptionSummaryReportResponse> GetAssistantReceptionSummaryReportAsync(GetAssistantWorkSummaryReportParams request);
     

@@ -2,5 +2,5 @@ namespace VelraNo.Application.DTOs.Responses.Report;
 
 public class DoctorReceptionSummaryReportResponse
 {
-    public List<DoctorReceptionSummaryReportDetails> Data { get; set; }
+    public List<DoctorReceptionSummaryReportDetails> Data { get; set; } = new();
 }

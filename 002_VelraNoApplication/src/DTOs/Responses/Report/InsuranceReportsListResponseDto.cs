@@ -7,6 +7,17 @@ public class InsuranceReportsListResponseDto
     public List<InsuranceReportResponseDto> Items { get; set; }
     public int TotalCount { get; set; }
 
+    public InsuranceReportsListResponseDto()
+    {
+    }
+
+    /// <summary>
+    /// The per-insurance totals of the reception summary, one row per insurance.
+    /// </summary>
+    public InsuranceReportsListResponseDto(List<InsuranceReportsResponseDto> totals) => Totals = totals;
+
+    public List<InsuranceReportsResponseDto> Totals { get; set; }
+
     public class InsuranceReportResponseDto
     {
         public int Id { get; set; }

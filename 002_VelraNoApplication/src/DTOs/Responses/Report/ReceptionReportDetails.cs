@@ -51,6 +51,13 @@ public record DoctorReceptionSummaryReportDetails
     [Display(Name = "شناسه بیمار")] public int PatientId { get; init; }
     [Display(Name = "قابل پرداخت")] public long PayAble { get; init; }
     [Display(Name = "پرداختی")] public long Paid { get; init; }
+
+    /// <summary>
+    /// For the rows of the doctors' summary, which stand for a doctor rather than one reception.
+    /// </summary>
+    protected DoctorReceptionSummaryReportDetails()
+    {
+    }
 }
 
 /// <summary>
