@@ -254,6 +254,60 @@ namespace VelraNo.Domain.Entities
         public int? ShiftTimeId { get; set; }
         public ShiftTime ShiftTime { get; set; }
 
+        /// <summary>
+        /// The receipt's amounts by way of payment, each beside its refund (a report takes the
+        /// payment minus the refund), read by the daily receipts report and the balance sheet.
+        /// </summary>
+        public PatientAccountTypeEnum? PatientAccountType { get; set; }
+        public long CashPayment { get; set; }
+        public long CashRefund { get; set; }
+        [MaxLength(100)]
+        public string PosTrackingNumber1 { get; set; }
+        [MaxLength(100)]
+        public string PosTrackingNumber2 { get; set; }
+        public long PosPayment1 { get; set; }
+        public long PosRefund1 { get; set; }
+        public long PosPayment2 { get; set; }
+        public long PosRefund2 { get; set; }
+        public long CardPayment { get; set; }
+        public long CardPaymentRefund { get; set; }
+        public int ChequeNumber { get; set; }
+        public long ChequePayment { get; set; }
+        public long ChequeRefund { get; set; }
+        public long TotalOtherPriceReceived { get; set; }
+        public long TotalOtherPriceReceivedRefund { get; set; }
+        public long TotalDollar { get; set; }
+        public long TotalDollarRefund { get; set; }
+        public long OnlineVisitPrice { get; set; }
+        public long TotalOnlinePayment { get; set; }
+        public long TransactionTotalPrice { get; set; }
+        public long TransactionTotalPriceRefund { get; set; }
+        public long Imprestee { get; set; }
+        public long ImprestRefund { get; set; }
+        public long RoundingPrice { get; set; }
+        public long RoundingPriceRefund { get; set; }
+        public long CenterDiscountRefund { get; set; }
+        public long PrescriptionDiscount { get; set; }
+        public long PrescriptionDiscountRefund { get; set; }
+        public long OffDiscount { get; set; }
+        public long OffDiscountRefund { get; set; }
+        public long DiscountAlone { get; set; }
+        public long DiscountAloneRefund { get; set; }
+        public long CollectableFromPatients { get; set; }
+        public long CollectableFromPatientsRefund { get; set; }
+        /// <summary>
+        /// Below zero the patient owes (a debtor), above zero the patient is owed (a creditor).
+        /// </summary>
+        public long RemainedValue { get; set; }
+        public long TotalPendingAmount { get; set; }
+        public ReceptionSourceTypeEnum SourceType { get; set; }
+        public ReceptionCashOptionEnum? ReceptionCashOption { get; set; }
+        public DiagnosticStatusTypeEnum? DiagnosticStatusType { get; set; }
+        public int? HospitalizationId { get; set; }
+        public Hospitalization Hospitalization { get; set; }
+        public int? VisitId { get; set; }
+        public Visit Visit { get; set; }
+
         #region methods
         /// <summary>
         /// Copies the assignees of the update model as they stand, so a null clears that assignee.

@@ -7,4 +7,8 @@ namespace VelraNo.Domain.Entities;
 /// </summary>
 public class TreatmentPlan : BaseCenterEntity
 {
+    /// <summary>
+    /// The day of the plan (1 for the first).
+    /// </summary>
+    public int Day { get; set; }
 }

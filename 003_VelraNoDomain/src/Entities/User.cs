@@ -136,6 +136,11 @@ public class User : BaseEntity
     public UserDetail UserDetail { get; set; }
 
     /// <summary>
+    /// Where the user works; see UserCenterEnum.
+    /// </summary>
+    public UserCenterEnum Center { get; set; }
+
+    /// <summary>
     /// First and last name with one space between; a missing part leaves only the space.
     /// </summary>
     public string GetFullName()

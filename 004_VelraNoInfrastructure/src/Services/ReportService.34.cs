@@ -180,7 +180,7 @@ filteredQuery = filteredQuery.Where(x =>
 x.Reception.Hospitalization != null && x.Reception.Hospitalization.SaveDate >= startDate &&
 x.Reception.Hospitalization.SaveDate <= endDate.AddHours(23));
 else
-filteredQuery = filteredQuery.Where(x => x.Reception.ReceiptDate >= startDate && x.Reception.ReceiptDate <= endDate);
+filteredQuery = filteredQuery.Where(x => x.Reception.ReceptionDate >= startDate && x.Reception.ReceptionDate <= endDate);
 }
 else
 {
@@ -228,7 +228,7 @@ _ => query
 
 // An empty or null list leaves the creator filter off, so it then means every creator.
 if (filters.AccessToPages is not null && filters.AccessToPages.Any())
-query = query.Where(x => filters.AccessToPages!.Contains(x.CreateByUserId));
+query = query.Where(x => filters.AccessToPages!.Contains(x.CreatorId));
 
 
 // The date range applies only when both bounds are given, and each report type picks which date
@@ -245,12 +245,12 @@ query = query.Where(x => x.Hospitalization != null && x.SourceType == ReceptionS
 else if (filters.ReportFilterType == ReportFilterTypeEnum.UnPaidOrDebtor)
 {
 // A reception with no payment record counts as unpaid even if RemainedValue is zero.
-query = query.Where(x => x.ReceptionPayment == null || x.RemainedValue < 0);
+query = query.Where(x => !x.ReceptionPayments.Any() || x.RemainedValue < 0);
 }
 
 else if (filters.ReportFilterType == ReportFilterTypeEnum.Creditor)
 {
-query = query.Where(x => x.ReceptionPayment != null && x.RemainedValue > 0);
+query = query.Where(x => x.ReceptionPayments.Any() && x.RemainedValue > 0);
 }
 else if (filters.UserId != 0)
 {
@@ -262,7 +262,7 @@ x.Hospitalization != null && x.Hospitalization.SaveDate >= startDate &&
 x.Hospitalization.SaveDate <= endDate.AddHours(23));
 else
 query = query.Where(x =>
-x.ReceiptDate >= startDate && x.ReceiptDate <= endDate);
+x.ReceptionDate >= startDate && x.ReceptionDate <= endDate);
 }
 else
 {
@@ -308,7 +308,7 @@ if (filters.ReportFilterType == ReportFilterTypeEnum.OutpatientReport)
 query = query.Where(x => x.ReceptionCashOption != ReceptionCashOptionEnum.Returned4ClinicAndHospital);
 
 if (filters.ReportFilterType == ReportFilterTypeEnum.LaboratoryReport)
-query = query.Where(x => x.Description != "تزریق هزینه تشخیصی از آزمایشگاه");
+query = query.Where(x => x.Comment != "تزریق هزینه تشخیصی از آزمایشگاه");
 
 if (filters.ReportFilterType == ReportFilterTypeEnum.ClosedReceptions)
 query = query.Where(x => x.DiagnosticStatusType == DiagnosticStatusTypeEnum.Closed);

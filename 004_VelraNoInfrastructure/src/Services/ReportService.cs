@@ -26,7 +26,8 @@ public partial class ReportService : IReportService, IScopedDependency
     private readonly ICenterSettingService _centerSettingService;
     private readonly ISalaryCalculatorService _salaryCalculatorService;
     private readonly JalaliCalender _jalaliCalender;
-    public ReportService(ApplicationDbContext context, IMapper mapper, ISmsService smsService, ILicenseService licenseService, IUserService userService, IDocumentService documentService, ICenterService centerService, IVelraNoLicenseService velraNoLicenseService, ICenterSettingService centerSettingService, ISalaryCalculatorService salaryCalculatorService, JalaliCalender jalaliCalender)
+    private readonly IServiceDetailService _serviceDetailService;
+    public ReportService(ApplicationDbContext context, IMapper mapper, ISmsService smsService, ILicenseService licenseService, IUserService userService, IDocumentService documentService, ICenterService centerService, IVelraNoLicenseService velraNoLicenseService, ICenterSettingService centerSettingService, ISalaryCalculatorService salaryCalculatorService, JalaliCalender jalaliCalender, IServiceDetailService serviceDetailService)
     {
         _context = context;
         _mapper = mapper;
@@ -39,10 +40,12 @@ public partial class ReportService : IReportService, IScopedDependency
         _centerSettingService = centerSettingService;
         _salaryCalculatorService = salaryCalculatorService;
         _jalaliCalender = jalaliCalender;
+        _serviceDetailService = serviceDetailService;
     }
 
     // The other names under which the pieces of this class read the same dependencies.
     private ICenterService generalRequestContext => _centerService;
+    private IServiceDetailService serviceDetailService => _serviceDetailService;
     private ApplicationDbContext gpw => _context;
     private ApplicationDbContext _dbContext => _context;
     private ApplicationDbContext _applicationDbContext => _context;

@@ -343,4 +343,22 @@ public class ServiceDetailService : IServiceDetailService, IScopedDependency
 
         return query;
     }
+
+    public Task<List<int>> GetLaboratoryServices() => OrderedServices<VisitLaboratory>();
+
+    public Task<List<int>> GetImagingServices() => OrderedServices<VisitImaging>();
+
+    public Task<List<int>> GetUltrasoundServices() => OrderedServices<VisitUltrasound>();
+
+    public Task<List<int>> GetEndoscopyServices() => OrderedServices<VisitEndoscopy>();
+
+    public Task<List<int>> GetAngiographyServices() => OrderedServices<VisitAngiography>();
+
+    public Task<List<int>> GetActionServices() => OrderedServices<VisitAction>();
+
+    /// <summary>
+    /// The ids of the services ordered in visits as orders of the kind, each id once.
+    /// </summary>
+    private Task<List<int>> OrderedServices<TOrder>() where TOrder : VisitOrder =>
+        _context.Set<TOrder>().Select(x => x.ServiceDetailId).Distinct().ToListAsync();
 }

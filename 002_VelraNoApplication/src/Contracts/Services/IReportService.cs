@@ -110,6 +110,21 @@ public interface IReportService
     /// The users of the current center, each with the role held there.
     /// </summary>
     public Task<IList<GetUserReportResponse>> GetUserReport(GetUserReportParam request);
+
+    /// <summary>
+    /// Totals of the daily receipts over the receptions the filters select (payments net of
+    /// refunds).
+    /// </summary>
+    public Task<ReceptionReportMetaData> ReceiptsDailyReportMetaData(ReportFilterDto request);
+
+    public Task<ReceptionReportMetaData> BalanceSheetReportMetaData(ReportFilterDto request);
+
+    /// <summary>
+    /// When the daily report was last sent; a day before now when it never was.
+    /// </summary>
+    public Task<LastSendDailyReportResponse> GetLastSendDailyReportAsync();
+
+    public Task SetLastSendDailyReportAsync(LastSendDailyReportRequest req);
         
     public Task<AssisatntReceptionSummaryReportResponse> GetAssistantReceptionSummaryReportAsync(GetAssistantWorkSummaryReportParams request);
     

@@ -23,4 +23,15 @@ public interface IServiceDetailService
     /// Same parameters as GetServicesAsync, but the result is a plain list with no paging.
     /// </summary>
     Task<List<ServiceDetailsListResponse>> GetServicesWithoutPaginationAsync(GetServiceDetailParams request);
+
+    /// <summary>
+    /// The ids of the services ordered in visits as laboratories, imagings, ultrasounds,
+    /// endoscopies, angiographies and actions, each id once.
+    /// </summary>
+    Task<List<int>> GetLaboratoryServices();
+    Task<List<int>> GetImagingServices();
+    Task<List<int>> GetUltrasoundServices();
+    Task<List<int>> GetEndoscopyServices();
+    Task<List<int>> GetAngiographyServices();
+    Task<List<int>> GetActionServices();
 }

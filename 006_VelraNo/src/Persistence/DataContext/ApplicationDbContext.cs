@@ -102,6 +102,8 @@ public partial class ApplicationDbContext : DbContext
     public DbSet<DoctorManualCommission> DoctorManualCommissions { get; set; }
     public virtual DbSet<ReasonForReference> ReasonForReferences { get; set; }
     public virtual DbSet<Reception> Receptions { get; set; }
+    public virtual DbSet<LastSendDailyReport> LastSendDailyReports { get; set; }
+    public virtual DbSet<ExRequest> ExRequests { get; set; }
     public DbSet<ReagentDiagnosisType> ReagentDiagnosisTypes { get; set; }
     public DbSet<ReceptionDoctor> ReceptionDoctors { get; set; }
     public DbSet<ReceptionAssistant> ReceptionAssistants { get; set; }

@@ -9,32 +9,32 @@ public class ReceptionReportMetaData
     public long TotalAmount { get; set; }
     public List<PatientTypeCount> PatientTypes { get; set; }
     public int TotalPatient { get; set; }
-    public string TotalAdditionalPatient { get; set; }
-    public string TotalPureAdditionalPatient { get; set; }
-    public string TotalCash { get; set; }
-    public string TotalPos { get; set; }
-    public string TotalCard { get; set; }
-    public string TotalOtherPriceReceived { get; set; }
-    public string TotalDollar { get; set; }
-    public string TotalOnlinePayment { get; set; }
+    public int TotalAdditionalPatient { get; set; }
+    public int TotalPureAdditionalPatient { get; set; }
+    public long TotalCash { get; set; }
+    public long TotalPos { get; set; }
+    public long TotalCard { get; set; }
+    public long TotalOtherPriceReceived { get; set; }
+    public long TotalDollar { get; set; }
+    public long TotalOnlinePayment { get; set; }
     public long TotalTransactionTotalPrice { get; set; }
-    public string TotalImprestee { get; set; }
+    public long TotalImprestee { get; set; }
     public long TotalRoundingPrice { get; set; }
     public long TotalOfficeShare { get; set; }
     public long TotalPendingAmount { get; set; }
     public long TotalServicePrice { get; set; }
-    public string TotalCenterDiscount { get; set; }
-    public string TotalPrescriptionDiscount { get; set; }
-    public string TotalOffDiscount { get; set; }
-    public string TotalDiscountAlone { get; set; }
-    public string TotalCollectableFromPatients { get; set; }
-    public string TotalPosPayment1 { get; set; }
-    public string TotalPosRefund1 { get; set; }
-    public string TotalPosPayment2 { get; set; }
-    public string TotalPosRefund2 { get; set; }
+    public long TotalCenterDiscount { get; set; }
+    public long TotalPrescriptionDiscount { get; set; }
+    public long TotalOffDiscount { get; set; }
+    public long TotalDiscountAlone { get; set; }
+    public long TotalCollectableFromPatients { get; set; }
+    public long TotalPosPayment1 { get; set; }
+    public long TotalPosRefund1 { get; set; }
+    public long TotalPosPayment2 { get; set; }
+    public long TotalPosRefund2 { get; set; }
     public int TotalChequeNumber { get; set; }
-    public string TotalChequePayment { get; set; }
-    public string TotalPriceReceived { get; set; }
+    public long TotalChequePayment { get; set; }
+    public long TotalPriceReceived { get; set; }
     public TotalUsedMaterialCount Totals { get; set; }
     public string ParamDescriptionTitles { get; set; }
     public bool ElectronicPrescribe { get; set; }
