@@ -25,4 +25,19 @@ public static class MoneyExtensions
     {
         return amount.ToString("#,0", System.Globalization.CultureInfo.InvariantCulture);
     }
+
+    /// <summary>
+    /// A figure of a report as text with thousands separators, fractions rounded away
+    /// (1234567.6 gives "1,234,568").
+    /// </summary>
+    public static string SeparateMoneySections(this decimal amount)
+    {
+        return amount.ToString("#,0", System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    public static string SeparateMoneySections(this double amount) => ((decimal)amount).SeparateMoneySections();
+
+    public static string SeparateMoneySections(this int amount) => ((decimal)amount).SeparateMoneySections();
+
+    public static string SeparateMoneySections(this long amount) => ((decimal)amount).SeparateMoneySections();
 }

@@ -221,4 +221,18 @@ public class DoneService : BaseEntity
             return this.NumericResult.Value.ToString("G29");
         return this.ResultText;
     }
+    /// <summary>
+    /// Package lines, drug lines, dental-chart lines and lines done on a product or service
+    /// request, as the dynamic reports tell them apart.
+    /// </summary>
+    public bool IsPackage { get; set; }
+    public int? PharmacyDrugId { get; set; }
+    public int? ServicePriceChartId { get; set; }
+    public int? ProductOrServiceRequestId { get; set; }
+
+    /// <summary>
+    /// The doctors' share of this line: the share amounts of its doctor users; none loaded or
+    /// none worked out counts as 0.
+    /// </summary>
+    public long CalculateDoctorCost() => DoneServiceUsers?.Where(u => u.DoctorId != null).Sum(u => u.UserShareAmount ?? 0) ?? 0;
 }

@@ -253,6 +253,11 @@ namespace VelraNo.Domain.Entities
         public Doctor TechnicalDoctor { get; set; }
         public int? ShiftTimeId { get; set; }
         public ShiftTime ShiftTime { get; set; }
+        /// <summary>
+        /// The doctor who referred the patient; the doctors' salary report pays him as well.
+        /// </summary>
+        [ForeignKey(nameof(ReferenceDoctor))] public int? ReferenceDocId { get; set; }
+        public Doctor ReferenceDoctor { get; set; }
 
         #region methods
         /// <summary>

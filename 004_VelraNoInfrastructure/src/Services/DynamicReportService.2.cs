@@ -149,7 +149,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
     /// </summary>
     private async Task RemoveOldSettingAsync(BaseCenterDto centerInfo, DynamicReportType reportType)
     {
-        await gbv.DynamicReportSettings.AsQueryable().FilterCenter(centerInfo).Where(x => (int)x.ReportType == (int)reportType)
+        await _context.DynamicReportSettings.AsQueryable().FilterCenter(centerInfo).Where(x => (int)x.ReportType == (int)reportType)
             .ExecuteDeleteAsync();
     }
 
@@ -202,22 +202,22 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         var id = ids[0];
         return columnType switch
         {
-            DynamicReportHeadColumnType.Insurance => await gbv.Insurances.Where(x => x.Id == id).Select(x => x.Name)
+            DynamicReportHeadColumnType.Insurance => await _context.Insurances.Where(x => x.Id == id).Select(x => x.Name)
                 .FirstOrDefaultAsync(),
-            DynamicReportHeadColumnType.SupplementInsurance => await gbv.SupplementaryInsurances
+            DynamicReportHeadColumnType.SupplementInsurance => await _context.SupplementaryInsurances
                 .Where(x => x.Id == id)
                 .Select(x => x.Title).FirstOrDefaultAsync(),
             DynamicReportHeadColumnType.Report => DynamicReportHeadColumnType.Report.GetDisplayName(),
-            DynamicReportHeadColumnType.Saloon => DynamicReportHeadColumnType.Saloon.GetDisplayName(),
-            DynamicReportHeadColumnType.ShiftTime => await gbv.ShiftTimes.Where(x => x.Id == id).Select(x => x.Name)
+            DynamicReportHeadColumnType.SectionHall => DynamicReportHeadColumnType.SectionHall.GetDisplayName(),
+            DynamicReportHeadColumnType.ShiftTime => await _context.ShiftTimes.Where(x => x.Id == id).Select(x => x.Name)
                 .FirstOrDefaultAsync(),
-            DynamicReportHeadColumnType.InsuranceContract => await gbv.InsuranceContracts.Where(x => x.Id == id)
+            DynamicReportHeadColumnType.InsuranceContract => await _context.InsuranceContracts.Where(x => x.Id == id)
                 .Select(x => x.Title).FirstOrDefaultAsync(),
-            DynamicReportHeadColumnType.SupplementInsuranceContract => await gbv.SupplementaryInsuranceContracts
+            DynamicReportHeadColumnType.SupplementInsuranceContract => await _context.SupplementaryInsuranceContracts
                 .Where(x => x.Id == id)
                 .Select(x => x.Title).FirstOrDefaultAsync(),
             DynamicReportHeadColumnType.Patient => string.Empty,
-            DynamicReportHeadColumnType.DoneServiceTitle => await gbv.ServiceDetails.Where(x => x.Id == id)
+            DynamicReportHeadColumnType.DoneServiceTitle => await _context.ServiceDetails.Where(x => x.Id == id)
                 .Select(x => x.Title).FirstOrDefaultAsync(),
             _ => string.Empty
         };

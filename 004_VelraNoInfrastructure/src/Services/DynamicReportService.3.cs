@@ -13,11 +13,6 @@ namespace VelraNo.Infrastructure.Services;
 public partial class DynamicReportService : IDynamicReportService, IScopedDependency
 {
     /// <summary>
-    /// Each lookup branch issues its own database query through this context.
-    /// </summary>
-    private readonly ApplicationDbContext _db;
-
-    /// <summary>
     /// Resolves the display title for one child column. Fixed kinds (discount, counts, costs,
     /// shares, profession) return a constant Persian label; lookup kinds query their table by the
     /// first id only, so any further ids never affect the title.
@@ -33,17 +28,17 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         // here yield an empty string.
         return columnType switch
         {
-            DynamicReportChildColumnType.Group => await _db.PatientGroups.Where(x => x.Id == id)
-                .Select(x => x.Name).FirstOrDefaultAsync(),
+            DynamicReportChildColumnType.Group => await _context.PatientGroups.Where(x => x.Id == id)
+                .Select(x => x.Title).FirstOrDefaultAsync(),
             DynamicReportChildColumnType.Discount => "تخفیف",
-            DynamicReportChildColumnType.Insurance => await _db.Insurances.Where(x => x.Id == id)
+            DynamicReportChildColumnType.Insurance => await _context.Insurances.Where(x => x.Id == id)
                 .Select(x => x.Name)
                 .FirstOrDefaultAsync(),
-            DynamicReportChildColumnType.SupplementInsurance => await _db.SupplementaryInsurances
+            DynamicReportChildColumnType.SupplementInsurance => await _context.SupplementaryInsurances
                 .Where(x => x.Id == id).Select(x => x.Title).FirstOrDefaultAsync(),
-            DynamicReportChildColumnType.Bank => await _db.Banks.Where(x => x.Id == id).Select(x => x.Name)
+            DynamicReportChildColumnType.Bank => await _context.Banks.Where(x => x.Id == id).Select(x => x.Name)
                 .FirstOrDefaultAsync(),
-            DynamicReportChildColumnType.Credit => await _db.ServiceDetailGroups.Where(x => x.Id == id)
+            DynamicReportChildColumnType.Credit => await _context.ServiceDetailGroups.Where(x => x.Id == id)
                 .Select(x => x.Name).FirstOrDefaultAsync(),
             DynamicReportChildColumnType.PatientSevenShare => "سهم بیمار",
             DynamicReportChildColumnType.ServiceCount => "تعداد",
@@ -52,13 +47,13 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
             DynamicReportChildColumnType.CenterShare => "سهم مرکز",
             DynamicReportChildColumnType.Profession => "تخصص",
             DynamicReportChildColumnType.DoctorShareWithPlus => "درصد سهم پزشک",
-            DynamicReportChildColumnType.InsuranceContracts => await _db.InsuranceContracts
+            DynamicReportChildColumnType.InsuranceContracts => await _context.InsuranceContracts
                 .Where(x => x.Id == id).Select(x => x.Title)
                 .FirstOrDefaultAsync(),
-            DynamicReportChildColumnType.SupplementInsuranceContracts => await _db.SupplementaryInsuranceContracts.Where(x => x.Id == id).Select(x => x.Title).FirstOrDefaultAsync(),
+            DynamicReportChildColumnType.SupplementInsuranceContracts => await _context.SupplementaryInsuranceContracts.Where(x => x.Id == id).Select(x => x.Title).FirstOrDefaultAsync(),
             DynamicReportChildColumnType.None => string.Empty,
-            DynamicReportChildColumnType.Service => await _db.ServiceDetails.Where(x => x.Id == id).Select(x => x.Title).FirstOrDefaultAsync(),
-            DynamicReportChildColumnType.ReportServiceGroups => await _db.ReportServiceGroups
+            DynamicReportChildColumnType.Service => await _context.ServiceDetails.Where(x => x.Id == id).Select(x => x.Title).FirstOrDefaultAsync(),
+            DynamicReportChildColumnType.ReportServiceGroups => await _context.ReportServiceGroups
                 .Where(x => x.Id == id)
                 .Select(x => x.Title).FirstOrDefaultAsync(),
             _ => string.Empty

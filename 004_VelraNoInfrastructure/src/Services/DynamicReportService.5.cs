@@ -1,14 +1,11 @@
 using DNTCommon.Web.Core;
 using DNTPersianUtils.Core;
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.DynamicReport;
-using VelraNo.Application.Enums;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities.DynamicReport;
-using VelraNo.Infrastructure.Repositories;
 using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Infrastructure.Services;
@@ -19,7 +16,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
 
     public async Task<DynamicReportResponse> DynamicReportCenterIncomeAsync(int settingId, int year)
     {
-        var centerInfo = _baseService.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
 
         var report = await _context.DynamicReports
             .Include(x => x.Columns).ThenInclude(c => c.Children)

@@ -19,7 +19,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
     private readonly ApplicationDbContext _context;
     private readonly ICenterService _centerService;
 
-    public DynamicReportService(ApplicationDbContext context, ICenterService centerService, IDocumentService documentService)
+    public DynamicReportService(ApplicationDbContext context, ICenterService centerService)
     {
         _context = context;
         _centerService = centerService;
@@ -161,7 +161,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         // below, so change them together.
         var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 29)));
 
-        var receptionQuery = _context.Receptions.FilterCenter(centerInfo).Where(x => query.Contains(x.ReceptionDate));
+        var receptionQuery = _context.Receptions.FilterCenter(centerInfo).Where(x => query.Contains(x.ReceptionDate.Year * 10000 + x.ReceptionDate.Month * 100 + x.ReceptionDate.Day));
 
         var reportSetting = await _context.DynamicReportSettings.FilterCenter(centerInfo).FirstOrDefaultAsync(x => x.Id == settingId);
         // The setting lookup is limited to the caller's centre, so an id belonging to another
@@ -182,7 +182,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
 
         var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 29)));
 
-        var receptionQuery = _context.Receptions.FilterCenter(centerInfo).Where(x => query.Contains(x.ReceptionDate));
+        var receptionQuery = _context.Receptions.FilterCenter(centerInfo).Where(x => query.Contains(x.ReceptionDate.Year * 10000 + x.ReceptionDate.Month * 100 + x.ReceptionDate.Day));
 
         var reportSetting = await _context.DynamicReportSettings.FilterCenter(centerInfo).FirstOrDefaultAsync(x => x.Id == settingId);
         if (reportSetting == null) throw new Exception(CustomExceptions.DynamicReportSettingNotFoundException);
@@ -201,16 +201,16 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         // SQL and again in memory, and the in-memory filter reads the included Reception.
         var doneServices = _context.DoneServices
             .AsNoTracking()
-            .Include(x => x.Service)
+            .Include(x => x.CenterServiceDetail)
             .Include(x => x.Reception)
                 .ThenInclude(x => x.Doctor)
             .Include(x => x.Reception)
                 .ThenInclude(x => x.ReferenceDoctor)
             .FilterCenter(centerInfo)
             .Where(x => receptionQuery.Any(r => r.Id == x.ReceptionId))
-            .Where(x => x.Reception.Status != ReceptionStatus.Removed)
+            .Where(x => x.Reception.StatusId != ReceptionStatus.Cancel)
             .AsEnumerable()
-            .Where(x => x.Reception.Status != ReceptionStatus.Removed);
+            .Where(x => x.Reception.StatusId != ReceptionStatus.Cancel);
 
         HashSet<int>? dentalServicePriceIds = null;
 
@@ -237,23 +237,23 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         // This materialises the done services once, so the local functions below filter a list in
         // memory instead of hitting the database on every call.
         var serviceResult = doneServices.ToList();
-        var materialResult = await _context.DoneMaterials
+        var materialResult = await _context.UsedMaterials
             .FilterCenter(centerInfo)
-            .Include(x => x.Material).ThenInclude(m => m.MaterialGroup)
+            .Include(x => x.MaterialInsuranceAmount.Material).ThenInclude(m => m.MaterialGroup)
             .Where(x => receptionQuery.Any(r => r.Id == x.ReceptionId))
-            .Where(x => x.Reception.Status != ReceptionStatus.Removed)
+            .Where(x => x.Reception.StatusId != ReceptionStatus.Cancel)
             .ToListAsync();
 
         decimal services()
         {
             var result = serviceResult
                 .Where(x => !x.IsPackage)
-                .Where(x => x.Reception.PaymentType != PaymentType.Insurance)
-                .Where(x => x.Reception.InsuranceBurden == 0)
-                .Where(x => x.ServiceId.HasValue)
-                .Where(x => x.Service.Type != ServiceType.ClinicalService)
-                .Where(x => x.Service.Type != ServiceType.ParaclinicService)
-                .Sum(x => x.Quantity * x.FinalPrice);
+                .Where(x => x.Reception.InsuranceId == null)
+                .Where(x => x.Reception.InsuranceShare == 0)
+                .Where(x => x.CenterServiceDetailId != 0)
+                .Where(x => (ServiceType)x.ServiceTypeId != ServiceType.ClinicalService)
+                .Where(x => (ServiceType)x.ServiceTypeId != ServiceType.ParaclinicService)
+                .Sum(x => x.Count * x.UnitCost);
 
             return result;
         }
@@ -262,11 +262,11 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         {
             var result = serviceResult
                 .Where(x => !x.IsPackage)
-                .Where(x => x.Reception.PaymentType != PaymentType.Insurance)
-                .Where(x => x.Reception.InsuranceBurden == 0)
-                .Where(x => x.ServiceId.HasValue)
-                .Where(x => x.Service.Type == ServiceType.ClinicalService)
-                .Sum(x => x.Quantity * x.FinalPrice);
+                .Where(x => x.Reception.InsuranceId == null)
+                .Where(x => x.Reception.InsuranceShare == 0)
+                .Where(x => x.CenterServiceDetailId != 0)
+                .Where(x => (ServiceType)x.ServiceTypeId == ServiceType.ClinicalService)
+                .Sum(x => x.Count * x.UnitCost);
 
             return result;
         }
@@ -275,11 +275,11 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         {
             var result = serviceResult
                 .Where(x => !x.IsPackage)
-                .Where(x => x.Reception.PaymentType != PaymentType.Insurance)
-                .Where(x => x.Reception.InsuranceBurden == 0)
-                .Where(x => x.ServiceId.HasValue)
-                .Where(x => x.Service.Type == ServiceType.ParaclinicService)
-                .Sum(x => x.Quantity * x.FinalPrice);
+                .Where(x => x.Reception.InsuranceId == null)
+                .Where(x => x.Reception.InsuranceShare == 0)
+                .Where(x => x.CenterServiceDetailId != 0)
+                .Where(x => (ServiceType)x.ServiceTypeId == ServiceType.ParaclinicService)
+                .Sum(x => x.Count * x.UnitCost);
 
             return result;
         }
@@ -288,10 +288,10 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         {
             var result = serviceResult
                 .Where(x => !x.IsPackage)
-                .Where(x => x.Reception.PaymentType != PaymentType.Insurance)
-                .Where(x => x.Reception.InsuranceBurden == 0)
+                .Where(x => x.Reception.InsuranceId == null)
+                .Where(x => x.Reception.InsuranceShare == 0)
                 .Where(x => x.ServicePriceChartId.HasValue)
-                .Sum(x => x.Quantity * x.FinalPrice);
+                .Sum(x => x.Count * x.UnitCost);
 
             return result;
         }
@@ -300,10 +300,10 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         {
             var result = serviceResult
                 .Where(x => !x.IsPackage)
-                .Where(x => x.Reception.PaymentType != PaymentType.Insurance)
-                .Where(x => x.Reception.InsuranceBurden == 0)
+                .Where(x => x.Reception.InsuranceId == null)
+                .Where(x => x.Reception.InsuranceShare == 0)
                 .Where(x => x.PharmacyDrugId.HasValue)
-                .Sum(x => x.Quantity * x.FinalPrice);
+                .Sum(x => x.Count * x.UnitCost);
 
             return result;
         }
@@ -311,8 +311,8 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         decimal secondLevelDocStateServices()
         {
             var result = serviceResult
-                .Where(x => x.Reception.PaymentType == PaymentType.Insurance)
-                .Sum(x => x.PlusInsurance);
+                .Where(x => x.Reception.InsuranceId != null)
+                .Sum(x => x.SupplementInsuranceShareAmount);
 
             return result;
         }
@@ -320,8 +320,8 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         decimal secondLevelDocStateMaterials()
         {
             var result = materialResult
-                .Where(x => x.Reception.PaymentType == PaymentType.Insurance)
-                .Sum(x => x.PlusInsurance);
+                .Where(x => x.Reception.InsuranceId != null)
+                .Sum(x => x.SupplementInsuranceShareAmount);
 
             return result;
         }
@@ -330,8 +330,8 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         {
             var result = serviceResult
                 .Where(x => x.IsPackage)
-                .Where(x => x.Reception.PaymentType == PaymentType.Insurance)
-                .Sum(x => x.PlusInsurance);
+                .Where(x => x.Reception.InsuranceId != null)
+                .Sum(x => x.SupplementInsuranceShareAmount);
 
             return result;
         }
@@ -353,19 +353,19 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                 // period has a chart id.
                 result += serviceResult
                 .Where(x => !x.IsPackage)
-                .Where(x => x.Reception.PaymentType != PaymentType.Insurance)
-                .Where(x => x.Reception.InsuranceBurden == 0)
+                .Where(x => x.Reception.InsuranceId == null)
+                .Where(x => x.Reception.InsuranceShare == 0)
                 // بدون چارت خدمات دندانپزشکی
                 .Where(x => x.ServicePriceChartId == null)
                 // بدون خدمات آزمایشگاه و پاراکلینیک
-                .Where(x => x.ServicePriceChart == null
-                         || x.ServicePriceChart.Service == null
+                .Where(x => x.ServicePriceChartId == null
+                         || x.CenterServiceDetail == null
                          || (
-                                x.ServicePriceChart.Service.Type != ServiceType.ClinicalService
-                             && x.ServicePriceChart.Service.Type != ServiceType.ParaclinicService
+                                (ServiceType)x.ServiceTypeId != ServiceType.ClinicalService
+                             && (ServiceType)x.ServiceTypeId != ServiceType.ParaclinicService
                             )
                 )
-                .Sum(x => x.Quantity * x.FinalPrice);
+                .Sum(x => x.Count * x.UnitCost);
             }
 
             return result;
@@ -381,7 +381,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         decimal discounts()
         {
             var result = receptionQuery
-                .Sum(x => x.Discount) - secondLevelDocState();
+                .Sum(x => x.CenterDiscount + x.DoctorDiscount + x.ServiceDiscount) - secondLevelDocState();
 
             return result < 0 ? 0 : result;
         }
@@ -442,7 +442,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                     ?.Select(c => new DynamicReportRowResponse
                     {
                         Id = c.Id,
-                        Title = c.Title,
+                        Title = c.Text,
                         Value = c.CalculationType switch
                         {
                             CalculationType.Services => services().SeparateMoneySections(),
@@ -471,7 +471,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
 
         var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 29)));
 
-        var receptionQuery = _context.Receptions.FilterCenter(centerInfo).Where(x => query.Contains(x.ReceptionDate));
+        var receptionQuery = _context.Receptions.FilterCenter(centerInfo).Where(x => query.Contains(x.ReceptionDate.Year * 10000 + x.ReceptionDate.Month * 100 + x.ReceptionDate.Day));
 
         var reportSetting = await _context.DynamicReportSettings.FilterCenter(centerInfo).FirstOrDefaultAsync(x => x.Id == settingId);
         if (reportSetting == null) throw new Exception(CustomExceptions.DynamicReportSettingNotFoundException);
@@ -497,8 +497,8 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                     ReceptionId = r.Id,
                     ReceptionDate = r.ReceptionDate,
                     PatientId = r.Patient.Id,
-                    PatientName = r.Patient.FirstName + " " + r.Patient.LastName,
-                    NationalCode = r.Patient.NationalCode.GetValueOrDefault()
+                    PatientName = r.Patient.User.FirstName + " " + r.Patient.User.LastName,
+                    NationalCode = r.Patient.User.NationalCode
                 })
                 .ToList();
 
@@ -566,7 +566,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                     ?.Select(x => new DynamicReportRowResponse
                     {
                         Id = x.Id,
-                        Title = x.Title,
+                        Title = x.Text,
                         Value = x.CalculationType switch
                         {
                             CalculationType.TotalPatientCount => TotalPatientCount().SeparateMoneySections(),
@@ -595,7 +595,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
 
         // Unlike the yearly reports, this filter uses an inclusive integer range rather than set
         // membership.
-        var receptionQuery = _context.Receptions.FilterCenter(centerInfo).Where(x => start <= x.ReceptionDate && x.ReceptionDate <= end);
+        var receptionQuery = _context.Receptions.FilterCenter(centerInfo).Where(x => start <= x.ReceptionDate.Year * 10000 + x.ReceptionDate.Month * 100 + x.ReceptionDate.Day && x.ReceptionDate.Year * 10000 + x.ReceptionDate.Month * 100 + x.ReceptionDate.Day <= end);
 
         var dependencyQuery = await _context.PatientServiceDependents
             .FilterCenter(centerInfo)
@@ -614,8 +614,8 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                     ReceptionId = r.Id,
                     ReceptionDate = r.ReceptionDate,
                     PatientId = r.Patient.Id,
-                    PatientName = r.Patient.FirstName + " " + r.Patient.LastName,
-                    NationalCode = r.Patient.NationalCode.GetValueOrDefault()
+                    PatientName = r.Patient.User.FirstName + " " + r.Patient.User.LastName,
+                    NationalCode = r.Patient.User.NationalCode
                 })
                 .ToList();
 
@@ -627,14 +627,14 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
             // This keeps only receptions whose Discount equals TotalPrice, that is, fully
             // discounted ones, and deduplicates them in the same way as TotalPatientCount.
             var receptions = receptionQuery
-            .Where(x => x.Discount == x.TotalPrice)
+            .Where(x => x.CenterDiscount + x.DoctorDiscount + x.ServiceDiscount == x.ServicesCost)
             .Select(r => new UniqueReceptionListDto
             {
                 ReceptionId = r.Id,
                 ReceptionDate = r.ReceptionDate,
                 PatientId = r.Patient.Id,
-                PatientName = r.Patient.FirstName + " " + r.Patient.LastName,
-                NationalCode = r.Patient.NationalCode.GetValueOrDefault()
+                PatientName = r.Patient.User.FirstName + " " + r.Patient.User.LastName,
+                NationalCode = r.Patient.User.NationalCode
             })
             .ToList();
 
@@ -697,7 +697,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                     ?.Select(c => new DynamicReportRowResponse
                     {
                         Id = c.Id,
-                        Title = c.Title,
+                        Title = c.Text,
                         Value = c.CalculationType switch
                         {
                             CalculationType.TotalPatientCount => TotalPatientCount().SeparateMoneySections(),
@@ -724,7 +724,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
 
         var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 29)));
 
-        var receptionQuery = _context.Receptions.FilterCenter(centerInfo).Where(x => query.Contains(x.ReceptionDate));
+        var receptionQuery = _context.Receptions.FilterCenter(centerInfo).Where(x => query.Contains(x.ReceptionDate.Year * 10000 + x.ReceptionDate.Month * 100 + x.ReceptionDate.Day));
 
         var reportSetting = await _context.DynamicReportSettings.FilterCenter(centerInfo).FirstOrDefaultAsync(x => x.Id == settingId);
         if (reportSetting == null) throw new Exception(CustomExceptions.DynamicReportSettingNotFoundException);
@@ -738,7 +738,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
 
         var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 29)));
 
-        var receptionQuery = _context.Receptions.FilterCenter(centerInfo).Where(x => query.Contains(x.ReceptionDate));
+        var receptionQuery = _context.Receptions.FilterCenter(centerInfo).Where(x => query.Contains(x.ReceptionDate.Year * 10000 + x.ReceptionDate.Month * 100 + x.ReceptionDate.Day));
 
         var reportSetting = await _context.DynamicReportSettings.FilterCenter(centerInfo).FirstOrDefaultAsync(x => x.Id == settingId);
         if (reportSetting == null) throw new Exception(CustomExceptions.DynamicReportSettingNotFoundException);
@@ -748,18 +748,18 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         // lines.
         var doneServices = _context.DoneServices
             .AsNoTracking()
-            .Include(x => x.Service)
+            .Include(x => x.CenterServiceDetail)
             .Include(x => x.Reception)
                 .ThenInclude(x => x.Doctor)
             .Include(x => x.Reception)
                 .ThenInclude(x => x.ReferenceDoctor)
             .FilterCenter(centerInfo)
             .Where(x => receptionQuery.Any(r => r.Id == x.ReceptionId))
-            .Where(x => x.Reception.Status != ReceptionStatus.Removed)
+            .Where(x => x.Reception.StatusId != ReceptionStatus.Cancel)
             .AsEnumerable()
-            .Where(x => x.Reception.Status != ReceptionStatus.Removed)
-            .Where(x => x.Reception.PaymentType != PaymentType.Insurance)
-            .Where(x => x.Reception.InsuranceBurden == 0);
+            .Where(x => x.Reception.StatusId != ReceptionStatus.Cancel)
+            .Where(x => x.Reception.InsuranceId == null)
+            .Where(x => x.Reception.InsuranceShare == 0);
 
         HashSet<int>? dentalServicePriceIds = null;
 
@@ -776,23 +776,23 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         // per-reception sums include them.
         var serviceResult = doneServices
             .Where(x => !x.IsPackage)
-            .Where(x => x.ServiceId.HasValue)
+            .Where(x => x.CenterServiceDetailId != 0)
             .ToList();
 
         // کل بیمار بیمه باشه
-        var primaryInsuranceMaterialResult = await _context.DoneMaterials
+        var primaryInsuranceMaterialResult = await _context.UsedMaterials
             .FilterCenter(centerInfo)
-            .Include(x => x.Material).ThenInclude(m => m.MaterialGroup)
+            .Include(x => x.MaterialInsuranceAmount.Material).ThenInclude(m => m.MaterialGroup)
             .Where(x => receptionQuery.Any(r => r.Id == x.ReceptionId))
-            .Where(x => x.Reception.Status != ReceptionStatus.Removed)
-            .Where(x => x.Reception.PaymentType == PaymentType.Insurance)
+            .Where(x => x.Reception.StatusId != ReceptionStatus.Cancel)
+            .Where(x => x.Reception.InsuranceId != null)
             .ToListAsync();
 
         decimal services(Reception r)
         {
             var result = serviceResult
                 .Where(x => x.Reception.Id == r.Id)
-                .Sum(x => x.Quantity * x.FinalPrice);
+                .Sum(x => x.Count * x.UnitCost);
 
             return result;
         }
@@ -801,8 +801,8 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         decimal laboratory(Reception r)
         {
             var result = serviceResult.Where(x => x.Reception.Id == r.Id)
-                .Where(x => x.Service.Type == ServiceType.ClinicalService)
-                .Sum(x => x.Quantity * x.FinalPrice);
+                .Where(x => (ServiceType)x.ServiceTypeId == ServiceType.ClinicalService)
+                .Sum(x => x.Count * x.UnitCost);
 
             return result;
         }
@@ -810,8 +810,8 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         decimal radiology(Reception r)
         {
             var result = serviceResult.Where(x => x.Reception.Id == r.Id)
-                .Where(x => x.Service.Type == ServiceType.ParaclinicService)
-                .Sum(x => x.Quantity * x.FinalPrice);
+                .Where(x => (ServiceType)x.ServiceTypeId == ServiceType.ParaclinicService)
+                .Sum(x => x.Count * x.UnitCost);
 
             return result;
         }
@@ -820,7 +820,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         {
             var result = serviceResult.Where(x => x.Reception.Id == r.Id)
                 .Where(x => x.ServicePriceChartId.HasValue)
-                .Sum(x => x.Quantity * x.FinalPrice);
+                .Sum(x => x.Count * x.UnitCost);
 
             return result;
         }
@@ -829,7 +829,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         {
             var result = serviceResult.Where(x => x.Reception.Id == r.Id)
                 .Where(x => x.PharmacyDrugId.HasValue)
-                .Sum(x => x.Quantity * x.FinalPrice);
+                .Sum(x => x.Count * x.UnitCost);
 
             return result;
         }
@@ -837,8 +837,8 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         decimal secondLevelDocStateServices(Reception r)
         {
             var result = serviceResult.Where(x => x.Reception.Id == r.Id)
-                .Where(x => x.Reception.PaymentType == PaymentType.Insurance)
-                .Sum(x => x.PlusInsurance);
+                .Where(x => x.Reception.InsuranceId != null)
+                .Sum(x => x.SupplementInsuranceShareAmount);
 
             return result;
         }
@@ -846,7 +846,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         decimal secondLevelDocStateMaterials(Reception r)
         {
             var result = primaryInsuranceMaterialResult.Where(x => x.Reception.Id == r.Id)
-                .Sum(x => x.PlusInsurance);
+                .Sum(x => x.SupplementInsuranceShareAmount);
 
             return result;
         }
@@ -860,9 +860,9 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
             {
                 result += serviceResult
                         .Where(x => x.Reception.Id == r.Id)
-                        .Where(x => x.Reception.PaymentType == PaymentType.Insurance)
+                        .Where(x => x.Reception.InsuranceId != null)
                         .Where(x => x.ServicePriceChartId.HasValue)
-                        .Sum(x => x.Quantity * x.FinalPrice);
+                        .Sum(x => x.Count * x.UnitCost);
             }
 
             return result;
@@ -873,7 +873,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         // offsets another's discount.
         decimal discounts(Reception r)
         {
-            var result = r.Discount - secondLevelDocState(r);
+            var result = r.CenterDiscount + r.DoctorDiscount + r.ServiceDiscount - secondLevelDocState(r);
 
             return result < 0 ? 0 : result;
         }
@@ -940,7 +940,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                     ?.Select(x => new DynamicReportRowResponse
                     {
                         Id = x.Id,
-                        Title = x.Title,
+                        Title = x.Text,
                         Value = x.CalculationType switch
                         {
                             CalculationType.Services => sumServices().SeparateMoneySections(),
@@ -969,13 +969,14 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 29)));
 
         // AsEnumerable comes before the date filter, so every done service of the centre is loaded
-        // and filtered in memory. Reception is read without an Include here.
+        // and filtered in memory.
         var doneServices = _context.DoneServices
             .AsNoTracking()
+            .Include(x => x.Reception).Include(x => x.DoneServiceUsers)
             .FilterCenter(centerInfo)
             .AsEnumerable()
-            .Where(x => query.Contains(x.FinalReceptionDate))
-            .Where(x => x.Reception.Status != ReceptionStatus.Removed)
+            .Where(x => query.Contains(DateTimeToIntProvider.ConvertToInt(x.Reception.ReceptionDate)))
+            .Where(x => x.Reception.StatusId != ReceptionStatus.Cancel)
             .ToList();
 
         var reportSetting = await _context.DynamicReportSettings.FilterCenter(centerInfo).FirstOrDefaultAsync(x => x.Id == settingId);
@@ -1006,7 +1007,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                     .Select(async x => new DynamicReportRowResponse
                     {
                         Id = x.Id,
-                        Title = x.Title,
+                        Title = x.Text,
                         Value = (await CalculateDoctorSalaryLeafSum(x, null, doneServices, 1155)).SeparateMoneySections()
                     }).Select(t => t.Result).ToList()
                     ?? new List<DynamicReportRowResponse>(),
@@ -1028,19 +1029,19 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         // Receptions in clinics listed in filter are left out.
         decimal sumDoctorCost(List<DoneService> serviceResult)
         {
-            var filter = new List<long>() {
+            var filter = new List<int?>() {
                  9 //بودجه بندی
             };
 
             var referenceDoctorSum = serviceResult
                 .Where(x => x.Reception.ReferenceDocId == doctorId)
-                .Where(x => x.Reception.PaymentType != PaymentType.Insurance)
+                .Where(x => x.Reception.InsuranceId == null)
                 .Where(x => !filter.Contains(x.Reception.ClinicId))
                 .Sum(x => x.CalculateDoctorCost());
 
             var doctorSum = serviceResult
                 .Where(x => x.Reception.DoctorId == doctorId)
-                .Where(x => x.Reception.PaymentType != PaymentType.Insurance)
+                .Where(x => x.Reception.InsuranceId == null)
                 .Where(x => !filter.Contains(x.Reception.ClinicId))
                 .Sum(x => x.CalculateDoctorCost());
 
@@ -1052,7 +1053,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
             CalculationType.Services => (long)serviceResult.Where(x => !x.IsPackage && x.ProductOrServiceRequestId == null).Sum(x => x.CalculateDoctorCost()),
             CalculationType.SpecialServices => (long)serviceResult.Where(x => !x.IsPackage).Where(x => x.ProductOrServiceRequestId != null).Sum(x => x.CalculateDoctorCost()),
             CalculationType.Package => (long)serviceResult.Where(x => x.IsPackage).Sum(x => x.CalculateDoctorCost()),
-            CalculationType.DeductedPackage => (long)serviceResult.Where(x => x.IsPackage).Sum(x => x.Quantity * x.FinalPrice),
+            CalculationType.DeductedPackage => (long)serviceResult.Where(x => x.IsPackage).Sum(x => x.Count * x.UnitCost),
             CalculationType.Selective => 0,
             CalculationType.DoctorTax => (long)sumDoctorCost(serviceResult.ToList()),
 

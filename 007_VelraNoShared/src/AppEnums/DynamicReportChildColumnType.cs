@@ -48,5 +48,6 @@ public enum DynamicReportChildColumnType
     [Display(Name = "کسورات تعرفه")] TariffDeductibles = 38,
     [Display(Name = "سهم بیمه از تعرفه")] TariffInsuranceShare = 39,
     [Display(Name = "پرداخت نشده توسط بیمار")] UnpaidByPatient = 40,
-    [Display(Name = "مقدماتی")] Preliminary = 41
+    [Display(Name = "مقدماتی")] Preliminary = 41,
+    [Display(Name = "تکمیلی")] Supplement = 42
 }

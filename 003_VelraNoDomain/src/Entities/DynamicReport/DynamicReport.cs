@@ -85,6 +85,37 @@ public class DynamicReportSetting : BaseCenterEntity
     public AppEnums.DynamicReportType ReportType { get; set; }
 
     public List<DynamicReportSettingDataHeadType> Columns { get; set; } = new();
+
+    /// <summary>
+    /// The text printed above and below the yearly and monthly reports, which of their sections
+    /// are hidden, the computed head cells per report type and the rows the user writes in.
+    /// </summary>
+    public string Header { get; set; }
+    public string Footer { get; set; }
+    public bool HideCosts { get; set; }
+    public bool HideIncomes { get; set; }
+    public bool HideRemaining { get; set; }
+    public List<DynamicReportSettingData> Settings { get; set; } = new();
+    public List<DynamicReportAdditionalRow> Additional_Rows { get; set; } = new();
+}
+
+/// <summary>
+/// The computed head cells of one report type (Type holds the DynamicReportType's name).
+/// </summary>
+public class DynamicReportSettingData
+{
+    public string Type { get; set; }
+    public List<DynamicReportSettingDataChildType> Head { get; set; } = new();
+}
+
+/// <summary>
+/// A row of cells the user writes in for one section of one report type; shown as it stands.
+/// </summary>
+public class DynamicReportAdditionalRow
+{
+    public string Type { get; set; }
+    public DynamicReportSection Section { get; set; }
+    public List<VelraNo.Application.DTOs.Requests.DynamicReport.DynamicReportRowResponse> Cells { get; set; } = new();
 }
 
 /// <summary>
@@ -125,4 +156,47 @@ public class DynamicReportSettingDataChildType
     public bool HasChildren => Children?.Any() == true;
 
     public List<DynamicReportSettingDataChildType> Children { get; set; } = new();
+
+    /// <summary>
+    /// As a computed head cell: the figure it shows, whether it is switched off and its section.
+    /// </summary>
+    public CalculationType CalculationType { get; set; }
+    public bool? Disable { get; set; }
+    public DynamicReportSection? Section { get; set; }
+}
+
+/// <summary>
+/// Which figure a computed head cell of a yearly or monthly dynamic report shows.
+/// </summary>
+public enum CalculationType
+{
+    Services = 1,
+    Laboratory = 2,
+    Radiology = 3,
+    Dentistry = 4,
+    Medicines = 5,
+    SecondLevelDocState = 6,
+    Costs = 7,
+    Discounts = 8,
+    TotalDocInput = 9,
+    NonCostInput = 10,
+    TotalPatientCount = 11,
+    TotalAbsencePatientCount = 12,
+    PatientCountWithoutDependency = 13,
+    PatientCountWithDependency = 14,
+    SpecialServices = 15,
+    Package = 16,
+    DeductedPackage = 17,
+    Selective = 18,
+    DoctorTax = 19
+}
+
+/// <summary>
+/// The part of a dynamic report a row or head cell belongs to.
+/// </summary>
+public enum DynamicReportSection
+{
+    Matters = 1,
+    Income = 2,
+    Remaining = 3
 }

@@ -336,6 +336,9 @@ public partial class ApplicationDbContext : DbContext
     public DbSet<ServiceDetailClassification> ServiceDetailClassifications { get; set; }
     public DbSet<Domain.Entities.DynamicReport.DynamicReport> DynamicReports { get; set; }
     public DbSet<Domain.Entities.DynamicReport.DynamicReportSetting> DynamicReportSettings { get; set; }
+    public DbSet<Cost> Costs { get; set; }
+    public DbSet<DentalServicePrice> DentalServicePrices { get; set; }
+    public DbSet<PatientServiceDependent> PatientServiceDependents { get; set; }
     public DbSet<Domain.Entities.Sepas.SepasPackage> SepasPackages { get; set; }
     public DbSet<DoctorCenterInfo> DoctorCenterInfos { get; set; }
     public DbSet<MaterialCustomId> MaterialCustomIds { get; set; }

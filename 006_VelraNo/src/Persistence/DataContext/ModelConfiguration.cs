@@ -262,6 +262,19 @@ namespace VelraNo.Persistence.DataContext
                     _ = cb.OwnsMany(ch => ch.Children);
                 });
             });
+            _ = modelBuilder.Entity<DynamicReportSetting>().OwnsMany(b => b.Settings, b =>
+            {
+                b.ToJson();
+                b.OwnsMany(x => x.Head, hb =>
+                {
+                    _ = hb.OwnsMany(h => h.Children, cb => cb.OwnsMany(ch => ch.Children));
+                });
+            });
+            _ = modelBuilder.Entity<DynamicReportSetting>().OwnsMany(b => b.Additional_Rows, b =>
+            {
+                b.ToJson();
+                b.OwnsMany(x => x.Cells);
+            });
 
             // One formula owns an ordered list of nodes. Deleting a formula deletes its nodes in
             // the database.

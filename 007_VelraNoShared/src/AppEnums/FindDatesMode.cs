@@ -1,0 +1,9 @@
+namespace VelraNo.Shared.AppEnums;
+
+/// <summary>
+/// How FindDatesInRangeService lists the days of a range.
+/// </summary>
+public enum FindDatesMode
+{
+    Year = 1
+}
