@@ -495,7 +495,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                 .Select(r => new UniqueReceptionListDto
                 {
                     ReceptionId = r.Id,
-                    ReceptionDate = r.ReceptionDate,
+                    ReceptionDate = r.ReceptionDate.Date,
                     PatientId = r.Patient.Id,
                     PatientName = r.Patient.User.FirstName + " " + r.Patient.User.LastName,
                     NationalCode = r.Patient.User.NationalCode
@@ -519,7 +519,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         // counts as 1.
         double DependencyPatientCount()
         {
-            return Math.Ceiling(receptionQuery.Join(dependencyQuery,
+            return Math.Ceiling(receptionQuery.AsEnumerable().Join(dependencyQuery,
                     reception => reception.PatientId,
                     dependency => dependency.PatientId,
                     (reception, dependency) => new
@@ -612,7 +612,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                 .Select(r => new UniqueReceptionListDto
                 {
                     ReceptionId = r.Id,
-                    ReceptionDate = r.ReceptionDate,
+                    ReceptionDate = r.ReceptionDate.Date,
                     PatientId = r.Patient.Id,
                     PatientName = r.Patient.User.FirstName + " " + r.Patient.User.LastName,
                     NationalCode = r.Patient.User.NationalCode
@@ -631,7 +631,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
             .Select(r => new UniqueReceptionListDto
             {
                 ReceptionId = r.Id,
-                ReceptionDate = r.ReceptionDate,
+                ReceptionDate = r.ReceptionDate.Date,
                 PatientId = r.Patient.Id,
                 PatientName = r.Patient.User.FirstName + " " + r.Patient.User.LastName,
                 NationalCode = r.Patient.User.NationalCode
@@ -650,7 +650,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
 
         int DependencyPatientCount()
         {
-            return (int)Math.Ceiling(receptionQuery.Join(dependencyQuery,
+            return (int)Math.Ceiling(receptionQuery.AsEnumerable().Join(dependencyQuery,
                     reception => reception.PatientId,
                     dependency => dependency.PatientId,
                     (reception, dependency) => new

@@ -10,6 +10,11 @@ public interface IDynamicReportService
 {
     Task<DynamicReportResponse> CenterIncomeStatementAsync(int year, int settingId);
     Task<DynamicReportResponse> SubsidyBreakdownReportAsync(int year, int settingId);
+    /// <summary>
+    /// The centre income table of a Jalali year: one row per service with the setting's leaf sums,
+    /// then a total row.
+    /// </summary>
+    Task<DynamicReportResponse> DynamicReportCenterIncomeAsync(int settingId, int year);
     Task CreateAsync(UpdateDynamicReportDto request);
     /// <summary>
     /// Reads by DynamicReportType rather than by an id, while CreateAsync takes the update DTO.
