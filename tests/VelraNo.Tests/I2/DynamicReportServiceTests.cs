@@ -81,7 +81,7 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
 
     /// <summary>
     /// 2024: a cash reception (a service line 2 x 5000, a laboratory line 3000, discount 1000, a
-    /// cost of 700) and an insured one (supplement share 400); a 2023 reception stays out.
+    /// cost of 700) and an insured one (supplement share 400); a 2023 and a cancelled reception stay out.
     /// </summary>
     private async Task<Clinic> SaveIncomeYearAsync(string name, DynamicReportSetting setting)
     {
@@ -97,8 +97,11 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
         insured.Insurance = new Insurance { Name = name, CenterCode = name };
         var before = DynamicReportFixture.Reception(clinic, creator, DynamicReportFixture.NewPatient("c"), new DateTime(2023, 6, 1),
             new DoneService { CenterServiceDetail = service, Count = 1, UnitCost = 99999 });
+        var cancelled = DynamicReportFixture.Reception(clinic, creator, DynamicReportFixture.NewPatient("d"), new DateTime(2024, 7, 1),
+            new DoneService { CenterServiceDetail = service, Count = 1, UnitCost = 88888 });
+        cancelled.StatusId = ReceptionStatus.Cancel;
         setting.Clinic = clinic;
-        await fx.SaveAllAsync(new Cost { Clinic = clinic, Reception = cash, Price = 700 }, insured, before, setting);
+        await fx.SaveAllAsync(new Cost { Clinic = clinic, Reception = cash, Price = 700 }, insured, before, cancelled, setting);
         return clinic;
     }
 
