@@ -1,7 +1,6 @@
 using AutoMapper;
 using DNTPersianUtils.Core;
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.DynamicReport;
@@ -9,7 +8,6 @@ using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.DynamicReport;
 using VelraNo.Domain.Enums;
-using VelraNo.Services.Contracts;
 using VelraNo.Shared.AppEnums;
 using Dapper;
 using VelraNo.Services.Dto.Requests;
@@ -26,9 +24,9 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
     /// </summary>
     public async Task<DynamicReportResponse> DoctorSalaryReportAsync(int year, int settingId)
     {
-        var centerInfo = _userContext.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
 
-        var report = await _dbContext.DynamicReports.AsNoTracking()
+        var report = await _context.DynamicReports.AsNoTracking()
             .Include(x => x.Columns)
             .ThenInclude(c => c.Children)
             .FirstOrDefaultAsync(x => (int)x.ReportType == (int)DynamicReportType.CalculateDoctorSalaryV2);
@@ -37,7 +35,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         if (report == null)
             return new DynamicReportResponse();
 
-        var setting = await _dbContext.DynamicReportSettings.AsNoTracking()
+        var setting = await _context.DynamicReportSettings.AsNoTracking()
             .Include(x => x.Columns)
             .ThenInclude(c => c.Children)
             .FirstOrDefaultAsync(x => x.Id == settingId && (int)x.ReportType == (int)DynamicReportType.CalculateDoctorSalaryV2);
@@ -53,9 +51,9 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         };
         foreach (var head in report.Columns)
         {
-            // Setting columns are matched to template columns by ColumnId, and an unmatched column
+            // Setting columns are matched to template columns by Id, and an unmatched column
             // leaves head2 null.
-            var head2 = setting.Columns.FirstOrDefault(x => x.ColumnId == head.Id);
+            var head2 = setting.Columns.FirstOrDefault(x => x.Id == head.Id);
 
             // A preliminary column keeps the template text. A setting with more than one value
             // uses the setting's own text. Otherwise the title is derived from the column type and
@@ -76,7 +74,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
             {
                 foreach (var child in head.Children)
                 {
-                    var child2 = head2?.Children.FirstOrDefault(x => x.ColumnId == child.Id);
+                    var child2 = head2?.Children.FirstOrDefault(x => x.Id == child.Id);
 
                     var childTitle = child2.ColumnType == DynamicReportChildColumnType.Preliminary
                             ? child2.Text
@@ -96,7 +94,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                     {
                         foreach (var nested in child.Children)
                         {
-                            var child3 = child2?.Children.FirstOrDefault(x => x.ColumnId == nested.Id);
+                            var child3 = child2?.Children.FirstOrDefault(x => x.Id == nested.Id);
 
                             var nestedChildHeadRow = new DynamicReportChildHeaderResponse
                             {
@@ -127,7 +125,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
 
         // Services are loaded once for the current office and clinic, and each doctor's services
         // are filtered from this list in memory.
-        var doneServices = await _dbContext.DoneServices
+        var doneServices = await _context.DoneServices
             .AsNoTracking()
             .OrderByDescending(x => x.CreateDate)
             .Include(x => x.CenterServiceDetail.InsuranceContract)
@@ -184,7 +182,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                     foreach (var ch in targetChildren)
                     {
                         var sum = await CalculateDoctorSalaryLeafSum(ch, head, doneServices.Where(doneService =>
-                                    doneService.Performer.Any(x => x.DoctorId == doctor.Id)), doctor.Id);
+                                    doneService.DoneServiceUsers.Any(x => x.DoctorId == doctor.Id)), doctor.Id);
 
                         // The row total adds the raw long amounts before formatting, so the
                         // Persian digit strings are never parsed back.

@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Http.Features;
 using Microsoft.EntityFrameworkCore;
 using OfficeOpenXml;
 using OfficeOpenXml.Style;
-using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.DynamicReport;
@@ -22,17 +21,14 @@ using System.Threading.Tasks;
 
 namespace VelraNo.Infrastructure.Services;
 
-public partial class DynamicReportService(
-    IUnitOfWork unitOfWork,
-    ICenterService centerService
-) : IDynamicReportService, IScopedDependency
+public partial class DynamicReportService : IDynamicReportService, IScopedDependency
 {
     public async Task<DynamicReportResponse> GetDynamicSalaryReportAsync(byte settingId, int year = 1404)
     {
         // Services are filtered to the office and clinic of the current center.
-        var centerInfo = centerService.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
 
-        var dynamicReport = await unitOfWork.DynamicReports
+        var dynamicReport = await _context.DynamicReports
             .AsNoTracking()
             .Include(x => x.Columns)
             .ThenInclude(c => c.Children)
@@ -44,7 +40,7 @@ public partial class DynamicReportService(
             return new DynamicReportResponse();
 
         // انتخاب الگوی گزارش موردنظر از جدول DynamicReportSetting
-        var dynamicReportSetting = await unitOfWork.DynamicReportSettings
+        var dynamicReportSetting = await _context.DynamicReportSettings
             .AsNoTracking()
             .Include(x => x.Columns)
             .ThenInclude(c => c.Children)
@@ -64,7 +60,7 @@ public partial class DynamicReportService(
         foreach (var head in dynamicReport.Columns)
         {
             // پیدا کردن ستون مربوط به سطر اول سربرگ
-            var settingDataHead = dynamicReportSetting.Columns.FirstOrDefault(x => x.Order == head.Order);
+            var settingDataHead = dynamicReportSetting.Columns.FirstOrDefault(x => x.Id == head.Id);
 
             var headerResponse = new DynamicReportHeaderResponse
             {
@@ -81,7 +77,7 @@ public partial class DynamicReportService(
             if (head.Children?.Any() is true)
                 foreach (var c in head.Children)
                 {
-                    var settingDataChild = settingDataHead?.Children.FirstOrDefault(x => x.Order == c.Order);
+                    var settingDataChild = settingDataHead?.Children.FirstOrDefault(x => x.Id == c.Id);
 
                     var childHeaderResponse = new DynamicReportChildHeaderResponse()
                     {
@@ -101,7 +97,7 @@ public partial class DynamicReportService(
                         foreach (var nested in c.Children)
                         {
                             var settingDataNestedChild =
-                                settingDataChild?.Children.FirstOrDefault(x => x.Order == nested.Order);
+                                settingDataChild?.Children.FirstOrDefault(x => x.Id == nested.Id);
 
                             var nestedHeaderResponse = new DynamicReportChildHeaderResponse()
                             {
@@ -126,7 +122,7 @@ public partial class DynamicReportService(
         var esfandEndDate = months[11].EndDate;
 
         // دریافت لیست ارائه خدمت‌ها در بازه زمانی سال مالی
-        var doneServices = await unitOfWork
+        var doneServices = await _context
             .DoneServices
             .Include(x => x.CenterServiceDetail.InsuranceContract)
             .Include(x => x.CenterServiceDetail.ServiceDetail)

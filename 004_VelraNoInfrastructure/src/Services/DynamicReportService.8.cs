@@ -1,7 +1,6 @@
 using DNTPersianUtils.Core;
 using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services;
-using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.DTOs.Requests.DynamicReport;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
@@ -20,21 +19,21 @@ public partial class DynamicReportService : IDynamicReportService
 {
     public async Task<DynamicReportResponse> SecondServiceSendToQuadruple(int settingId,int year, int month)
     {
-        var centerId = _centerInfo.GetCenterId();
+        var centerId = _centerService.GetCenterId();
 
-        var report = await _unitOfWork.DynamicReports
+        var report = await _context.DynamicReports
             .AsNoTracking()
             .Include(x => x.Columns).ThenInclude(c => c.Children)
-            .FirstOrDefaultAsync(x => x.ReportType == ReportType.SecondServiceSendToQuadruple);
+            .FirstOrDefaultAsync(x => x.ReportType == DynamicReportType.SecondServiceSendToQuadruple);
 
         // A missing layout or setting gives an empty response instead of an error.
         if (report is null)
             return new DynamicReportResponse();
 
-        var setting = await _unitOfWork.DynamicReportSettings
+        var setting = await _context.DynamicReportSettings
             .AsNoTracking()
             .Include(x => x.Columns).ThenInclude(c => c.Children)
-            .FirstOrDefaultAsync(x => x.Id == settingId && x.ReportType == ReportType.SecondServiceSendToQuadruple);
+            .FirstOrDefaultAsync(x => x.Id == settingId && x.ReportType == DynamicReportType.SecondServiceSendToQuadruple);
 
         if (setting is null)
             return new DynamicReportResponse();
@@ -48,9 +47,9 @@ public partial class DynamicReportService : IDynamicReportService
 
         foreach (var head in report.Columns)
         {
-            // Setting columns are matched to layout columns by comparing the setting Id as text
-            // with the layout Key.
-            var matchHead = setting.Columns.FirstOrDefault(x => x.Id.ToString() == head.Key);
+            // Setting columns are matched to layout columns by Id, the 1-based position both are
+            // saved with.
+            var matchHead = setting.Columns.FirstOrDefault(x => x.Id == head.Id);
 
             var headerResponse = new DynamicReportHeaderResponse
             {
@@ -63,7 +62,7 @@ public partial class DynamicReportService : IDynamicReportService
 
             foreach (var c in head.Children)
             {
-                var ddd = matchHead?.Children.FirstOrDefault(x => x.Id.ToString() == c.Key);
+                var ddd = matchHead?.Children.FirstOrDefault(x => x.Id == c.Id);
 
                 var childResponse = new DynamicReportChildHeaderResponse
                 {
@@ -84,12 +83,12 @@ public partial class DynamicReportService : IDynamicReportService
         var jalalCalender = new JalaliCalender();
 
         // First throws if the month is not one of that Persian year's months.
-        var targetMonth = jalalCalender.GetPersianMonths(year).First(x => x.Month == month);
+        var targetMonth = jalalCalender.GetPersianMonths(year).First(x => x.MonthNumber == month);
 
         // This is a query that is not yet run. It is narrowed per doctor and column below, and
         // each sum runs its own database query. Both month ends are inclusive because only the
         // date part is compared.
-        var currentTime = _unitOfWork
+        var currentTime = _context
             .Receptions.FilterCenter(centerId)
             .Where(x =>
                 x.ReceptionDate.Date >= targetMonth.StartDate &&
@@ -106,7 +105,7 @@ public partial class DynamicReportService : IDynamicReportService
             long sum = 0;
 
             // If no doctor is found, the cell shows the raw id instead of a name.
-            row.Add($"c-{d}", await _unitOfWork.Doctors.Where(x => x.Id == id).Select(x => x.User.FirstName + " " + x.User.LastName).FirstOrDefaultAsync() ?? id.ToString());
+            row.Add($"c-{d}", await _context.Doctors.Where(x => x.Id == id).Select(x => x.User.FirstName + " " + x.User.LastName).FirstOrDefaultAsync() ?? id.ToString());
 
             d++;
 
@@ -132,7 +131,7 @@ public partial class DynamicReportService : IDynamicReportService
                             monthDoctorData.Where(x => x.InsuranceShare > 0 && x.InsuranceId.HasValue && column.Values.Contains(x.InsuranceId.Value)),
                             c),
 
-                        DynamicReportHeadColumnType.SupplementryInsurance =>
+                        DynamicReportHeadColumnType.SupplementInsurance =>
                             await CalculateChildSumAsync(
                             monthDoctorData.Where(x => x.SupplemetInuranceShareAmount > 0 && x.SupplementInsuranceId.HasValue &&
                             column.Values.Contains(x.SupplementInsuranceId.Value)),

@@ -22,5 +22,6 @@ public enum DynamicReportHeadColumnType
     [Display(Name = "گزارش")] Report = 13,
     [Display(Name = "خدمات درآمد مرکز")] CenterIncomeService = 14,
     [Display(Name = "مقدماتی")] Preliminary = 15,
-    [Display(Name = "عنوان")] Title = 16
+    [Display(Name = "عنوان")] Title = 16,
+    [Display(Name = "نوع خدمت سوا")] SewaServiceType = 17
 }

@@ -13,5 +13,7 @@ public enum DynamicReportType
     [Display(Name = "گزارش حقوق پزشکان")] DoctorSalariesReport = 4,
     [Display(Name = "صورت وضعیت ریز پذیرش")] ReceptionBreakdownStatement = 5,
     [Display(Name = "حقوق پویا")] DynamicSalary = 6,
-    [Display(Name = "مالی")] Financial = 7
+    [Display(Name = "مالی")] Financial = 7,
+    [Display(Name = "ارسال خدمات سطح دو به چهارگانه")] SecondServiceSendToQuadruple = 8,
+    [Display(Name = "محاسبه حقوق پزشکان نسخه ۲")] CalculateDoctorSalaryV2 = 9
 }
