@@ -20,4 +20,11 @@ public interface IDynamicReportService
     Task<DynamicReportResponse> DoctorSalariesReportAsync(int year, int settingId);
     Task<DynamicReportResponse> CenterIncomeDetailStatementAsync(int year, int settingId);
     Task<DynamicReportResponse> ParamedicDoctorSalariesReportAsync(int year, int settingId);
+    /// <summary>
+    /// One row per doctor of the setting, the month's receptions summed per setting column, then
+    /// a total row.
+    /// </summary>
+    Task<DynamicReportResponse> SecondServiceSendToQuadruple(int settingId, int year, int month);
+    Task<DynamicReportResponse> DoctorSalaryReportAsync(int year, int settingId);
+    Task<DynamicReportResponse> GetDynamicSalaryReportAsync(byte settingId, int year = 1404);
 }
