@@ -1,4 +1,5 @@
 using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.DynamicReport;
 using VelraNo.Shared.AppEnums;
 using VelraNo.Tests.I1;
@@ -17,24 +18,31 @@ public class DynamicReportPiecesQuadrupleTests(DynamicReportPiecesFixture fx)
         var clinic = I1Fixture.NewClinic("quad");
         var doctor = new Doctor { User = ReportScenario.NewUser("Dr", "Amini"), MedicalSystemCode = "1", Expertise = new Expertise { Title = "G" } };
         var insurance = new Insurance { Name = "Tamin", CenterCode = "T" };
+        var visit = new ServiceDetail { Title = "Visit", NationalCode = "97" };
         Reception Reception(DateTime date, long share) => new()
         {
             Clinic = clinic, Doctor = doctor, Insurance = insurance, ReceptionDate = date, InsuranceShare = share,
             Creator = ReportScenario.NewUser("S", "K"), Patient = new Patient { User = ReportScenario.NewUser("P", "N") }
         };
         // Khordad 1403 runs from 2024-05-21 to 2024-06-20; the Tir reception stays out.
-        await fx.SaveAllAsync(Reception(new DateTime(2024, 6, 1), 7000), Reception(new DateTime(2024, 6, 20, 18, 0, 0), 500), Reception(new DateTime(2024, 7, 1), 1000));
+        var withVisit = Reception(new DateTime(2024, 6, 1), 7000);
+        withVisit.DoneServices = [new DoneService { CenterServiceDetail = new CenterServiceDetail { Clinic = clinic, ServiceDetail = visit }, Count = 1 }];
+        await fx.SaveAllAsync(withVisit, Reception(new DateTime(2024, 6, 20, 18, 0, 0), 500), Reception(new DateTime(2024, 7, 1), 1000));
         await fx.SaveAsync(new DynamicReport
         {
             ClinicId = clinic.Id, Title = "layout", ReportType = DynamicReportType.SecondServiceSendToQuadruple,
             Columns = [new() { Id = 1, ColumnType = DynamicReportHeadColumnType.Title, Text = "Doctor" },
-                       new() { Id = 2, ColumnType = DynamicReportHeadColumnType.Insurance, Children = [new() { Id = 1, Width = 80 }] }]
+                       new() { Id = 2, ColumnType = DynamicReportHeadColumnType.Insurance, Children = [new() { Id = 1, Width = 80 }] },
+                       new() { Id = 3, ColumnType = DynamicReportHeadColumnType.SewaServiceType, Text = "Sewa", Children = [new() { Id = 1 }] }]
         });
         var setting = await fx.SaveAsync(new DynamicReportSetting
         {
             ClinicId = clinic.Id, Title = "s", ReportType = DynamicReportType.SecondServiceSendToQuadruple, DoctorIds = [doctor.Id, 999999],
             Columns = [new() { Id = 1, ColumnType = DynamicReportHeadColumnType.Title },
                        new() { Id = 2, ColumnType = DynamicReportHeadColumnType.Insurance, Values = [insurance.Id],
+                               Children = [new() { Id = 1, ColumnType = DynamicReportChildColumnType.PatientInsuranceShare, Values = [] }] },
+                       // Only receptions with a done service of the chosen service count here.
+                       new() { Id = 3, ColumnType = DynamicReportHeadColumnType.SewaServiceType, Values = [visit.Id, 0], Text = "Visits",
                                Children = [new() { Id = 1, ColumnType = DynamicReportChildColumnType.PatientInsuranceShare, Values = [] }] }]
         });
 
@@ -44,11 +52,11 @@ public class DynamicReportPiecesQuadrupleTests(DynamicReportPiecesFixture fx)
             var report = await reports.SecondServiceSendToQuadruple(setting.Id, 1403, 3);
 
             Assert.Equal("layout", report.Title);
-            Assert.Equal(["Doctor", "Tamin"], report.Headers.Select(h => h.Title));
+            Assert.Equal(["Doctor", "Tamin", "Visits"], report.Headers.Select(h => h.Title));
             Assert.Equal(80, report.Headers[1].Children.Single().Width);
             Assert.Equal(3, report.List.Count);
-            Assert.Equal(["Dr Amini", "۷,۵۰۰", "۷,۵۰۰"], report.List[0].Values);
-            Assert.Equal(["999999", "۰", "۰"], report.List[1].Values);
+            Assert.Equal(["Dr Amini", "۷,۵۰۰", "۷,۰۰۰", "۱۴,۵۰۰"], report.List[0].Values);
+            Assert.Equal(["999999", "۰", "۰", "۰"], report.List[1].Values);
             Assert.Equal("۷,۵۰۰", report.List[2]["c-2"]);
             Assert.Equal("جمع کل", report.List[2]["c-1"]);
 
