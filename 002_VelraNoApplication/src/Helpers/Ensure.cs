@@ -13,4 +13,13 @@ public static class Ensure
         if (argument is null)
             throw new ArgumentNullException(argumentName);
     }
+
+    /// <summary>
+    /// Throws NotFoundException when the id names no entity of type T (zero or less).
+    /// </summary>
+    public static void EntityExist<T>(int id)
+    {
+        if (id <= 0)
+            throw new VelraNo.Application.Exceptions.NotFoundException($"{typeof(T).Name} {id} not found");
+    }
 }

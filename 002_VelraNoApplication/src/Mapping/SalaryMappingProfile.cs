@@ -69,6 +69,9 @@ public class SalaryMappingProfile : Profile
         CreateMap<MonthSalarySetting, MonthlySalaryItemResponseDto>()
             .ForMember(d => d.Title, o => o.MapFrom(s => s.MonthlySalaryItem.Title));
         CreateMap<WorkedShiftModel, WorkedShiftAmountDto>();
+        // A doctor's month deductions and surplusages, both ways (DoctorSalarySettingService.5/.12).
+        CreateMap<DoctorDeduction, GetAssistantDeductionResponse>().ReverseMap();
+        CreateMap<DoctorSurplusage, GetAssistantSurplusageResponse>().ReverseMap();
         // A doctor found by personnel number: the doctor's own members (SalaryService.2).
         CreateMap<DoctorCenterInfo, VelraNo.Application.DTOs.Responses.Doctor.SingleDoctorResponse>().IncludeMembers(x => x.Doctor);
     }

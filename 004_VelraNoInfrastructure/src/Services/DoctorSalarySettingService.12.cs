@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 using AutoMapper;
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.DoctorCenterService;
@@ -9,8 +8,6 @@ using VelraNo.Application.DTOs.Requests.DoctorDeductions;
 using VelraNo.Application.DTOs.Requests.DoctorSalary;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Helpers;
-using VelraNo.Application.Models.Common;
-using VelraNo.Domain.Entities.DoctorSalary;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Shared.AppEnums;
 using VelraNo.Application.DTOs.Requests.Salary;
@@ -34,115 +31,6 @@ public partial class DoctorSalarySettingService
         // Every query and new row below is limited to this center's clinic and office.
         var centerInfo = currentUser.GetCenterId();
 
-        // A null service list counts as empty. Each item costs two queries, and a failure on any
-        // item throws before anything is written.
-        foreach (DoctorCenterServiceDto item in request.CenterServices ?? [])
-        {
-
-
-            //Check ServiceDetailId
-            var serviceCost = await myContext.CenterServiceDetails.FilterCenter(centerInfo)
-                .Where(x => x.ServiceDetailId == item.ServiceDetailId)
-                .Select(x => new { x.Id, x.ServiceCost }).FirstOrDefaultAsync();
-
-            // The service must exist within the current center. FilterCenter scopes the lookup, so
-            // an id from another center fails here.
-            if (serviceCost == null)
-                throw new BadRequestException($"کد خدمت مرکز {item.ServiceDetailId} صحیح نمی باشد");
-
-
-            if (item.PaymentMethod == CenterServicePaymentMethodForProvider.Percentage)
-            {
-                if (item.DoctorFinancialPercent == null)
-                    throw new BadRequestException("درصد سهم پزشک مشخص نشده است");
-                // Only the field that matches the payment method is kept. The other one is cleared
-                // so a stale value cannot be read later.
-                item.DoctorFinancialAmount = null;
-            }
-            else
-            {
-                if (item.DoctorFinancialAmount == null)
-                    throw new BadRequestException("مبلغ سهم پزشک مشخص نشده است");
-
-                item.DoctorFinancialPercent = null;
-
-                // Only a fixed amount is checked against the center's service cost. A percentage
-                // share is not bounded here.
-                if (item.DoctorFinancialAmount > serviceCost.ServiceCost)
-                    throw new BadRequestException("مبلغ سهم پزشک نمی تواند بیشتر از هزینه خدمت باشد");
-            }
-
-
-            var currentDoctorCenterService = await myContext.DoctorCenterServices.FilterCenter(centerInfo)
-                .Where(x => x.DoctorId == request.DoctorId && x.ServiceDetailId == item.ServiceDetailId)
-                .FirstOrDefaultAsync();
-
-            if (currentDoctorCenterService != null)
-            {
-                // The shift and holiday percents are checked against the basis already stored,
-                // before line 103 overwrites it, and only when a record exists. A null percent
-                // compares as false and passes.
-                if (item.HolidayDoctorFinancialPercent > currentDoctorCenterService.CalculationBasisPercent)
-                    throw new BadRequestException(
-                        $"درصد روز تعطیل نمیتواند از {currentDoctorCenterService.CalculationBasisPercent} بیشتر باشد ");
-
-                if (item.MorningDoctorFinancialPercent > currentDoctorCenterService.CalculationBasisPercent)
-                    throw new BadRequestException(
-                        $"درصد شیفت صبح نمیتواند از {currentDoctorCenterService.CalculationBasisPercent} بیشتر باشد ");
-
-                if (item.EveningDoctorFinancialPercent > currentDoctorCenterService.CalculationBasisPercent)
-                    throw new BadRequestException(
-                        $"درصد شیفت عصر نمیتواند از {currentDoctorCenterService.CalculationBasisPercent} بیشتر باشد ");
-
-                if (item.NightDoctorFinancialPercent > currentDoctorCenterService.CalculationBasisPercent)
-                    throw new BadRequestException(
-                        $"درصد شیفت شب نمیتواند از {currentDoctorCenterService.CalculationBasisPercent} بیشتر باشد ");
-
-                currentDoctorCenterService.PaymentMethod = item.PaymentMethod;
-                currentDoctorCenterService.DoctorFinancialPercent = item.DoctorFinancialPercent;
-                currentDoctorCenterService.DoctorFinancialAmount = item.DoctorFinancialAmount;
-                currentDoctorCenterService.HolidayDoctorFinancialAmount = item.HolidayDoctorFinancialAmount;
-                currentDoctorCenterService.HolidayDoctorFinancialPercent = item.HolidayDoctorFinancialPercent;
-
-                currentDoctorCenterService.MorningDoctorFinancialPercent = item.MorningDoctorFinancialPercent;
-                currentDoctorCenterService.MorningDoctorFinancialAmount = item.MorningDoctorFinancialAmount;
-                currentDoctorCenterService.EveningDoctorFinancialPercent = item.EveningDoctorFinancialPercent;
-                currentDoctorCenterService.EveningDoctorFinancialAmount = item.EveningDoctorFinancialAmount;
-                currentDoctorCenterService.NightDoctorFinancialPercent = item.NightDoctorFinancialPercent;
-                currentDoctorCenterService.NightDoctorFinancialAmount = item.NightDoctorFinancialAmount;
-
-                // A missing basis is stored as 100.
-                currentDoctorCenterService.CalculationBasisPercent = item.CalculationBasisPercent ?? 100;
-            }
-            else
-            {
-                myContext.DoctorCenterServices.Add(new DoctorCenterService()
-                {
-                    ClinicId = centerInfo.ClinicId,
-                    OfficeId = centerInfo.OfficeId,
-                    DoctorId = request.DoctorId,
-
-                    ServiceDetailId = item.ServiceDetailId,
-                    PaymentMethod = item.PaymentMethod,
-                    DoctorFinancialPercent = item.DoctorFinancialPercent,
-                    DoctorFinancialAmount = item.DoctorFinancialAmount,
-                    HolidayDoctorFinancialAmount = item.HolidayDoctorFinancialAmount,
-                    HolidayDoctorFinancialPercent = item.HolidayDoctorFinancialPercent,
-
-
-                    MorningDoctorFinancialPercent = item.MorningDoctorFinancialPercent,
-                    MorningDoctorFinancialAmount = item.MorningDoctorFinancialAmount,
-                    EveningDoctorFinancialPercent = item.EveningDoctorFinancialPercent,
-                    EveningDoctorFinancialAmount = item.EveningDoctorFinancialAmount,
-                    NightDoctorFinancialPercent = item.NightDoctorFinancialPercent,
-                    NightDoctorFinancialAmount = item.NightDoctorFinancialAmount,
-
-                    CalculationBasisPercent = item.CalculationBasisPercent ?? 100
-                });
-            }
-
-
-        }
 
 
         // MonthSalary and WorkedShift are loaded so the list can be replaced as a whole and the
@@ -274,7 +162,7 @@ public partial class DoctorSalarySettingService
         // with no deductions rather than keeping the old ones.
         if (request.Deductions?.Any() == true)
         {
-            var mappedDeduction = mapper.Map<List<DoctorDeduction>>(request.Deductions);
+            var mappedDeduction = _mapper.Map<List<DoctorDeduction>>(request.Deductions);
             mappedDeduction.ForEach(x =>
             {
                 // Center and doctor are always taken from the current user and the request,
@@ -283,6 +171,7 @@ public partial class DoctorSalarySettingService
                 x.ClinicId = centerInfo.ClinicId;
                 x.OfficeId = centerInfo.OfficeId;
                 x.DoctorId = request.DoctorId;
+                x.Year = request.Year; x.Month = request.Month;
                 Ensure.EntityExist<Doctor>(x.DoctorId);
             });
             myContext.DoctorDeductions.AddRange(mappedDeduction);
@@ -298,19 +187,20 @@ public partial class DoctorSalarySettingService
         // empty list clears the month.
         if (request.Surplusages?.Any() == true)
         {
-            var mappedSurplusage = mapper.Map<List<DoctorSurplusage>>(request.Surplusages);
+            var mappedSurplusage = _mapper.Map<List<DoctorSurplusage>>(request.Surplusages);
             mappedSurplusage.ForEach(x =>
             {
                 x.ClinicId = centerInfo.ClinicId;
                 x.OfficeId = centerInfo.OfficeId;
                 x.DoctorId = request.DoctorId;
+                x.Year = request.Year; x.Month = request.Month;
                 Ensure.EntityExist<Doctor>(x.DoctorId);
             });
             myContext.DoctorSurplusages.AddRange(mappedSurplusage);
         }
 
 
-        // One save writes the service shares, the salary setting and the new deductions and extra
+        // One save writes the salary setting and the new deductions and extra
         // payments together. The two month deletes above have already run in the database by this
         // point.
         await myContext.SaveChangesAsync();

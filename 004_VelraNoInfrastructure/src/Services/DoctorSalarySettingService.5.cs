@@ -5,9 +5,8 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.DoctorSalary;
 using VelraNo.Application.DTOs.Requests.Salary;
-using VelraNo.Application.DTOs.Responses.DoctorDeductions;
+using VelraNo.Application.DTOs.Responses.AssistantSalary;
 using VelraNo.Application.DTOs.Responses.DoctorSalary;
-using VelraNo.Application.DTOs.Responses.DoctorSurplusage;
 using VelraNo.Application.DTOs.Responses.Report;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
@@ -24,7 +23,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
         // A null request throws before anything is queried.
         Ensure.ArgumentNotNull(request, nameof(request));
 
-        var centerId = _centerProvider.GetCenterId();
+        var centerId = _centerService.GetCenterId();
 
         var salarySetting = await _context.DoctorSalarySettings.AsNoTracking()
                                           .Include(x => x.MonthSalary)
@@ -33,11 +32,11 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
                                           .FilterCenter(centerId)
                                           .FirstOrDefaultAsync(x => x.DoctorId == request.DoctorId && x.Year == request.Year && x.Month == request.Month);
 
-        // Unlike deductions, extra payments are kept for the whole year and are not narrowed to
-        // the requested month.
+        // Extra payments are kept per month, as the update saves them, so only the requested
+        // month's rows are read.
         var surplusages = await _context.DoctorSurplusages.AsNoTracking().Include(x => x.Surplusage)
                                         .FilterCenter(centerId)
-                                        .Where(x => x.DoctorId == request.DoctorId && !x.IsDelete && x.Year == request.Year)
+                                        .Where(x => x.DoctorId == request.DoctorId && !x.IsDelete && x.Year == request.Year && x.Month == request.Month)
                                         .ToListAsync();
 
         var deductions = await _context.DoctorDeductions.AsNoTracking().Include(x => x.Deduction)
@@ -46,17 +45,15 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
                                        .ToListAsync();
 
         // فیلتر کردن جریمه‌های مربوط به ماه در حافظه
-        var month = _generalService.GetPersianMonth(request.Year, request.Month);
-        // Deductions are loaded for the whole year and narrowed to one month in memory, because
-        // the stored Month is compared against a name from PersianMonthConverter.PersianMonths
-        // rather than the request's month number. A month the general service returns that is not
-        // a key of that dictionary throws here.
-        var persianMonth = deductions.Where(d => d.Month == PersianMonthConverter.PersianMonths[month])
+        var month = _jalaliCalender.GetPersianMonth(request.Year, request.Month);
+        // Deductions are loaded for the whole year and narrowed to one month in memory, by the
+        // number of the Persian month. A month outside 1..12 throws in GetPersianMonth above.
+        var persianMonth = deductions.Where(d => d.Month == month.MonthNumber)
                                      .ToList();
 
 
-        var surplusageResult = _mapper.Map<List<GetDoctorSurplusageResponse>>(surplusages);
-        var deductionsResult = _mapper.Map<List<GetDoctorDeductionResponse>>(persianMonth);
+        var surplusageResult = _mapper.Map<List<GetAssistantSurplusageResponse>>(surplusages);
+        var deductionsResult = _mapper.Map<List<GetAssistantDeductionResponse>>(persianMonth);
         // This query has no FilterCenter, so the pay item titles are shared across all centers.
         var monthlySalaryItem = await _context.MonthlySalaryItems
                                               .Select(x => new MonthlySalaryItemResponseDto()
@@ -102,7 +99,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
                   MonthlySalary = monthlySalaryItem,
                   OvertimeAmountPerHour = salarySetting.OvertimeAmountPerHour,
                   AmountPerHour = salarySetting.AmountPerHour,
-                  ShareParticipation = _mapper.Map<SalaryShareParticipationDto>(salarySetting.ShareParticipation),
+                  ShareParticipation = salarySetting.ShareParticipation,
                   WorkedShift = new WorkedShiftAmountDto()
                                 {
                                     MorningAmount = salarySetting.WorkedShift?.MorningAmount ?? 0,
@@ -112,40 +109,5 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
                                     HolidaysAmountPerHour = salarySetting.WorkedShift?.HolidaysAmountPerHour ?? 0
                                 }
               };
-    }
-
-    public async Task<GetDoctorSalarySummary> GetDoctorSalarySummary(GetDoctorSalarySummaryRequest request)
-    {
-        // Only executive doctors are summarised, and this query is not filtered by center.
-        var doctors = await _context.Doctors.Where(x => x.DoctorType == EmployeeStatus.Executive)
-                                    .Select(x => new { x.Id, Name = x.FirstName + " " + x.LastName })
-                                    .ToListAsync();
-
-        // Each doctor makes two awaited calls one after another, so the time grows with the number
-        // of executive doctors.
-        foreach (var doc in doctors)
-        {
-            var summary = new GetDoctorSalarySummary
-                          {
-                              DoctorName = doc.Name,
-                          };
-
-            // The receipt and the service amount are computed per doctor, but neither they nor the
-            // summary are put into the result.
-            var salaryReceiptResponse = await GetSalaryReceipt(request, doc.Id);
-
-            var doctorDoneServiceAmount = await GetDoctorDoneServiceAmount(new Application.DTOs.Requests.Doctor.PagingRecurrenceUserRequest()
-                                                                           {
-                                                                               CenterId = request.CenterId,
-                                                                               DoctorId = doc.Id,
-                                                                               PersianDate = new global::VelraNo.Application.DTOs.Requests.Doctor.PersianDateRequest()
-                                                                                             {
-                                                                                                 ShamsiMonth = request.ShamsiMonth,
-                                                                                                 ShamsiYear = request.ShamsiYear
-                                                                                             }
-                                                                           });
-        }
-        // Whatever the loop does, the caller always receives a new, empty summary.
-        return new GetDoctorSalarySummary();
     }
 }

@@ -36,5 +36,13 @@ namespace VelraNo.Application.Contracts.Services
         Task<GetDoctorSalarySummary> GetDoctorSalarySummaryAsync(GetDoctorSalarySummaryRequest request);
         Task<MemoryStream> GetDoctorSalarySummaryExportToExcelAsync(GetDoctorSalarySummaryRequest request);
         Task ChangeDoctorShareAmountAsync(ChangeDoctorShareAmountDto request);
+        /// <summary>
+        /// The month's setting with the doctor's deductions, surplusages and every salary item (0 when unset), also when no setting is saved.
+        /// </summary>
+        Task<GetDoctorSalarySettingResponse> GetDoctorSalarySetting(GetDoctorSalarySettingParams request);
+        /// <summary>
+        /// Saves the month's setting, creating it when missing, and replaces the month's deductions and surplusages.
+        /// </summary>
+        Task AddOrUpdate(UpdateDoctorSalarySettingDto request);
     }
 }
