@@ -27,12 +27,9 @@ using Dapper;
 using System.Text.Json;
 using System.Threading;
 using VelraNo.Infrastructure.Services;
-using Stimulsoft.Base.Events;
-using Stimulsoft.Base;
 using System.Diagnostics.CodeAnalysis;
 using System.Reflection.Metadata;
 using DocumentFormat.OpenXml;
-using Group = VelraNo.Application.DTOs.Requests.Report.CreditPatientFinancial.Group;
 
 namespace VelraNo.Infrastructure.Services;
 
@@ -78,44 +75,5 @@ public partial class ReportService : IReportService, IScopedDependency
         {
             List = result
         };
-    }
-
-    /// <summary>
-    /// This method runs synchronously inside an async signature, because the stored procedure call
-    /// is not awaited.
-    /// </summary>
-    public async Task<AssistantDeliveredServicesReportResponse> GetAssistantDeliveredServicesReport(
-        GetAssistantDeliveredServicesReportParams request)
-    {
-        // Parameters are passed by position, so their order must match the stored procedure's
-        // parameter list. Reordering, adding or removing one without changing the procedure shifts
-        // every value after it.
-        var spResult = _sqlRepository.ExecStoredProcedure<AssistantDeliveredServiceReportSpResult>(
-            "AssistantDeliveredServicesReport",
-            new(request.FromDate),
-            new(request.ToDate),
-            new(request.AssistantId),
-            new(request.InsuranceId.HasValue ? request.InsuranceId.Value : 0),
-            new(request.DepartmentId),
-            new (request.Formol),
-            new(request.OnlyFormol),
-            new(request.WidthDate),
-            new(request.WidthPartyDate)
-            );
-
-        // Every row is labelled "Insurance" whatever its insurance id. The numeric id and code are
-        // turned into strings for the response DTO.
-        var result = spResult.Select(x => new GetAssistantDeliveredServicesReportDto()
-        {
-            Id = x.Id.ToString(),
-            AssistantCode = x.AssistantCode.ToString(),
-            AssistantName = x.AssistantName,
-            Total = x.Total,
-            InsuranceIds = x.InsuranceId,
-            Type = "Insurance",
-            Amount = x.Amount,
-        }).ToArray();
-
-        return new AssistantDeliveredServicesReportResponse() { Data = result };
     }
 }

@@ -15,38 +15,9 @@ using User = VelraNo.Domain.Entities.User;
 
 namespace VelraNo.Infrastructure.Services;
 
-public partial class ReportService(IUnitOfWork uow, ICurrentUser currentUser, ICenterProviderService centerProviderService) : IReportService, IScopedDependency
+public partial class ReportService : IReportService, IScopedDependency
 {
     
-    public async Task<GetSecretaryRollCallReportResponse> GetSecretaryRollCallAsync(int secretaryId, GetSecretaryWorkTimeParams request)
-    {
-        Ensure.ArgumentNotNull(request, nameof(request));
-
-        var centerId = centerProviderService.GetCenterId();
-
-        request.From ??= DateTime.Now;
-        request.UpTo ??= DateTime.Now;
-        var daysDifference = (request.UpTo.Value - request.From.Value).TotalDays;
-
-        //دریافت ورود و خروج منشی
-        var secLog = await uow.History.FilterCenter(centerId)
-            .Where(x => ((int)x.LogType == 1 || (int)x.LogType == 2) && x.SecretaryId == secretaryId)
-            .OrderBy(x => x.CreateDate).AsNoTracking().ToListAsync();
-
-        var days = Enumerable.Range(0, (int)Math.Round(daysDifference + 1))
-            .Select(day => new GetSecretaryRollCallDaysReport
-            {
-                WorkDurationPerDay = 0,
-                AttendanceReports = new List<GetSecretaryRollCallAttendanceReports>()
-            }).ToList();
-
-        return new GetSecretaryRollCallReportResponse
-        {
-            Days = days,
-            DailyWorkingHours = 0
-        };
-    }
-
     public async Task<GetSecretaryWorkTimeResponse> GetSecretaryWorkTimeAsync(GetSecretaryWorkTimeParams request)
     {
         Ensure.ArgumentNotNull(request, nameof(request));

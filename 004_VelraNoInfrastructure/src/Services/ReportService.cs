@@ -60,6 +60,9 @@ public partial class ReportService : IReportService, IScopedDependency
     private ICenterService identityFacadeService => _centerService;
     private ApplicationDbContext dbContext => _context;
     private ICenterService currentUserInfo => _centerService;
+    private ApplicationDbContext uow => _context;
+    private IUserService currentUser => _userService;
+    private ICenterService centerProviderService => _centerService;
 
 
     #region Reception

@@ -169,4 +169,15 @@ public interface IReportService
     public Task<List<GetCenterBankAccountRulesReportResponse>> GetCenterBankAccountRulesReport(GetCenterBankAccountRulesReportRequest request, BaseCenterDto centerInfo);
 
     public Task<List<GetCenterBankAccountRulesReportResponse>> GetCenterBankCardRulesReport(GetCenterBankCardRulesReportRequest request, BaseCenterDto centerInfo);
+
+    /// <summary>
+    /// Receptions counted and their payments summed per doctor and the user who registered them.
+    /// </summary>
+    public Task<GetReceptionDailyReportResponseDto> GetReceptionDailyReport(GetReceptionReportParams request);
+
+    /// <summary>
+    /// The logged-in user's shift: the totals of the receptions they registered, their new patients,
+    /// receptions per doctor, services done and the time between their start and end logs.
+    /// </summary>
+    public Task<GetSecretaryWorkTimeResponse> GetSecretaryWorkTimeAsync(GetSecretaryWorkTimeParams request);
 }

@@ -5,7 +5,7 @@ public class GetReceptionDailyReportResponseDto
     public string ReceptionState { get; set; }
     public int ReceptionStateCount { get; set; }
     public List<ReceptionDailyReportGetResponseDto> ReceptionRecords { get; set; }
-    public string List { get; set; }
+    public List<GetReceptionDailyReportResponseDetailDto> List { get; set; }
 
     public class GetReceptionDailyReportResponseDetailDto
     {

@@ -10,10 +10,10 @@ public class GetSecretaryWorkTimeResponse
     public int NewPatientRegisteredCount { get; set; }
     public long CenterDiscountAmount { get; set; }
     public long DoctorDiscountAmount { get; set; }
-    public int PatientAmount { get; set; }
+    public long PatientAmount { get; set; }
     public long TotalPaidAmount { get; set; }
     public long InsuranceSharedAmount { get; set; }
-    public DateTime WorkTime { get; set; }
+    public string WorkTime { get; set; }
     public int Id { get; set; }
     public string FullName { get; set; }
     public VelraNo.Application.DTOs.Responses.Doctor.WorkTimeSettingDto WorkTimeSetting { get; set; }
@@ -31,6 +31,8 @@ public class GetSecretaryWorkTimeResponse
     public decimal TotalWorkedHours { get; set; }
     public decimal TotalOvertimeWorkedHours { get; set; }
     public WorkedShiftCountDto WorkedShift { get; set; }
+    public List<GetSecretaryWorkTimeReceptionsResponse> Receptions { get; set; } = new();
+    public List<GetSecretaryWorkShiftServices> Services { get; set; } = new();
 
     public class WorkTimeDto
     {
@@ -61,4 +63,24 @@ public class GetSecretaryWorkTimeInfoResponse
     public TimeSpan Time { get; set; }
     public int SecretaryId { get; set; }
     public string SecretaryName { get; set; }
+}
+
+/// <summary>
+/// The receptions a secretary registered for one doctor, and how many of them were revoked.
+/// </summary>
+public class GetSecretaryWorkTimeReceptionsResponse
+{
+    public int DoctorId { get; set; }
+    public string DoctorFullName { get; set; }
+    public int ReceptionCount { get; set; }
+    public int RevokedReceptionCount { get; set; }
+}
+
+/// <summary>
+/// How many times one service was done in the receptions a secretary registered.
+/// </summary>
+public class GetSecretaryWorkShiftServices
+{
+    public string ServiceName { get; set; }
+    public int Count { get; set; }
 }
