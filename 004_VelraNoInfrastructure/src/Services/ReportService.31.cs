@@ -46,7 +46,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
         var secLogs = await uow.History
             .FilterByDateTime(request, s => s.CreateDate)
-            .Where(x => ((int)x.LogType == 1 || (int)x.LogType == 2) && x.SecretaryId == userId)
+            .Where(x => ((int)x.LogType == 51 || (int)x.LogType == 52) && x.SecretaryId == userId)
             .OrderBy(x => x.CreateDate)
             .AsNoTracking()
             .ToListAsync();
