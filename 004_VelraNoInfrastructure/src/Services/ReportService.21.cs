@@ -8,6 +8,7 @@ using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Report;
+using VelraNo.Application.DTOs.Responses.Report;
 using VelraNo.Application.DTOs.Requests.SmsApi;
 using VelraNo.Application.Extensions;
 using VelraNo.Domain.Entities;
@@ -16,19 +17,7 @@ using VelraNo.Services.Dto.Requests;
 
 namespace VelraNo.Infrastructure.Services;
 
-public partial class ReportService(
-    IUserContextService userContextService,
-    IDoctorRepository doctorRepository,
-    IMapper mapper,
-    ITavanaMedRepository tavanaMedRepository,
-    IApplicationDbContext applicationDbContext,
-    ILicenseService licenseService,
-    IUserService userService,
-    IQuickAccessRepository quickAccessRepository,
-    IRegionService regionService,
-    IReceptionListRepository receptionListRepository,
-    ISmsService smsService)
-    : IReportService, IScopedDependency
+public partial class ReportService : IReportService, IScopedDependency
 {
     #region Dashboard Admin Real Time
 
@@ -65,6 +54,7 @@ public partial class ReportService(
             .Where(x => x.Department.ClinicId == centerInfo.ClinicId && x.Department.OfficeId == centerInfo.OfficeId)
             .Include(x => x.Assistant)
             .Include(x => x.Assistant.UserDetail)
+            .Include(x => x.Assistant.AssistantDetails)
             .Select(x => new { x.Assistant, x.IsDelete })
             .AsNoTracking()
             .ToListAsync();
@@ -118,7 +108,7 @@ public partial class ReportService(
         {
             LicenseUsers = resultLicense.NumberOfUsers,
         };
-        var getActiveUserCount = await userService.GetCenterUserActiveCountAsync(centerInfo.ClinicId, centerInfo.OfficeId);
+        var getActiveUserCount = await _licenseService.GetCenterUserActiveCountAsync(centerInfo.ClinicId, centerInfo.OfficeId);
         getLoginUsersInfo.ActiveUsers = getActiveUserCount;
         // Counted after deduplication, so a user with several departments or roles adds at most
         // one; the list still includes users whose department link is deleted.

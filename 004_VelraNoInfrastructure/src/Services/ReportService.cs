@@ -63,6 +63,8 @@ public partial class ReportService : IReportService, IScopedDependency
     private ApplicationDbContext uow => _context;
     private IUserService currentUser => _userService;
     private ICenterService centerProviderService => _centerService;
+    private ICenterService userContextService => _centerService;
+    private ISmsService smsService => _smsService;
 
 
     #region Reception

@@ -180,4 +180,10 @@ public interface IReportService
     /// receptions per doctor, services done and the time between their start and end logs.
     /// </summary>
     public Task<GetSecretaryWorkTimeResponse> GetSecretaryWorkTimeAsync(GetSecretaryWorkTimeParams request);
+
+    /// <summary>
+    /// The admin's dashboard of the center's SMS credit and its users: licensed, active and with
+    /// login access.
+    /// </summary>
+    public Task<GetDashboardAdminStatsDto> GetDashboardAdminStatsAsync(GetDashboardAdminSmsCreditRequestDto request, CancellationToken cancellationToken);
 }

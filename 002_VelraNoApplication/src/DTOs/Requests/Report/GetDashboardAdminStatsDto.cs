@@ -14,4 +14,24 @@ public class GetDashboardAdminStatsDto
     public long PaidSalary { get; set; }
     public int NewPatients { get; set; }
     public int NotResultServices { get; set; }
+    public int SmsCredit { get; set; }
+    public GetDashboardAdminUserDto User { get; set; }
+}
+
+/// <summary>
+/// The center's users on the admin's dashboard: how many the licence allows, how many are active
+/// and how many may sign in.
+/// </summary>
+public class GetDashboardAdminUserDto
+{
+    public int LicenseUsers { get; set; }
+    public int ActiveUsers { get; set; }
+    public int UsersWithLoginAccess { get; set; }
+}
+
+/// <summary>
+/// The request of the dashboard with the SMS credit; the center comes from the current user.
+/// </summary>
+public class GetDashboardAdminSmsCreditRequestDto
+{
 }
