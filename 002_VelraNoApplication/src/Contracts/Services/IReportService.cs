@@ -200,4 +200,21 @@ public interface IReportService
     public Task<List<GetCenterBankAccountRulesReportResponse>> GetCenterBankAccountRulesReport(GetCenterBankAccountRulesReportRequest request, BaseCenterDto centerInfo);
 
     public Task<List<GetCenterBankAccountRulesReportResponse>> GetCenterBankCardRulesReport(GetCenterBankCardRulesReportRequest request, BaseCenterDto centerInfo);
+
+    /// <summary>
+    /// Receptions counted and their payments summed per doctor and the user who registered them.
+    /// </summary>
+    public Task<GetReceptionDailyReportResponseDto> GetReceptionDailyReport(GetReceptionReportParams request);
+
+    /// <summary>
+    /// The logged-in user's shift: the totals of the receptions they registered, their new patients,
+    /// receptions per doctor, services done and the time between their start and end logs.
+    /// </summary>
+    public Task<GetSecretaryWorkTimeResponse> GetSecretaryWorkTimeAsync(GetSecretaryWorkTimeParams request);
+
+    /// <summary>
+    /// The admin's dashboard of the center's SMS credit and its users: licensed, active and with
+    /// login access.
+    /// </summary>
+    public Task<GetDashboardAdminStatsDto> GetDashboardAdminStatsAsync(GetDashboardAdminSmsCreditRequestDto request, CancellationToken cancellationToken);
 }
