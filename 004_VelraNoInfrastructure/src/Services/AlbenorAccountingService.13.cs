@@ -7,10 +7,6 @@ using VelraNo.Application.DTOs.Requests.Accounting;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.AlbenorAccounting;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingGetAccountTransferDocumentModel;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingGetAccountingObjectBalance;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingGetAuxiliariesModel;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingGetDefaultAccountLinksModel;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities.Accounting;
 using VelraNo.Domain.Entities.MaterialBuy;
@@ -25,19 +21,10 @@ namespace VelraNo.Infrastructure.Services;
 
 public partial class AlbenorAccountingService : IAlbenorAccountingService, IScopedDependency
 {
-    public async Task<List<AccountingGetAccountTypes.Response>> GetAccountTypes()
-    {
-        var request = new AccountingGetAccountTypes.Request();
-
-        await SetAccessToken(request);
-
-        return await _accountingClient.GetAccountTypes(request);
-    }
-
     public async Task<PagedList<GetAccountingDocumentResponse>> GetDocumentAsync(
         AccountingGetAccountDocumentsModel.Request request)
     {
-        BaseCenterDto baseDto = _currentUserService.GetCenterId();
+        BaseCenterDto baseDto = _centerService.GetCenterId();
 
         // Ids starts as an empty list when null, so the lookups below can append without checks.
         request.Ids ??= [];
@@ -98,7 +85,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         // early return above skips the accounting service entirely.
         await SetAccessToken(request);
 
-        var result = await _accountingClient.GetAccountDocumentsAsync(request);
+        var result = await _accountingApi.GetAccountDocumentsAsync(request);
 
         // Pagination comes straight from the external response; only the list items are mapped to
         // the local response type.
@@ -107,95 +94,5 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             List = _mapper.Map<List<GetAccountingDocumentResponse>>(result.List),
             Pagination = result.Pagination
         };
-    }
-
-    public async Task<AccountingGetAccountingObjectBalanceModel.Response>
-        GetAccountingObjectBalanceAsync(AccountingGetAccountingObjectBalanceModel.Request request)
-    {
-        Ensure.ArgumentNotNull(request, nameof(request));
-        await SetAccessToken(request);
-        return await _accountingClient.GetAccountingObjectBalanceAsync(request);
-    }
-
-
-    /// <summary>
-    /// Collects the external object ids linked to local records of one party type; types without a
-    /// case return an empty list.
-    /// </summary>
-    private async Task<List<int>> GetAccountingObjectIds(AccountingObjectType type)
-    {
-        switch (type)
-        {
-            case AccountingObjectType.Customer:
-
-
-                var customerQuery = _context.Patients
-                    .Where(p => p.AccountingObject != null)
-                    .Select(x => x.AccountingObject!.ObjectId);
-
-
-                var companyQuery = _context.Customers
-                    .Where(p => p.AccountingObject != null)
-                    .Select(x => x.AccountingObject!.ObjectId);
-
-
-                // Union removes duplicates, so an object id linked to both a patient and a
-                // customer appears once.
-                var finalQuery = customerQuery.Union(companyQuery);
-
-                return await finalQuery.ToListAsync();
-
-
-            // Unlike the merged cases, single-table lists keep any duplicate object ids.
-            case AccountingObjectType.Owner:
-                return await _context.Owners
-                    .Where(p => p.AccountingObject != null)
-                    .Select(x => x.AccountingObject!.ObjectId)
-                    .ToListAsync();
-
-
-            case AccountingObjectType.Provider:
-
-
-                var providerQuery = _context.MaterialProviders
-                    .Where(p => p.AccountingObject != null)
-                    .Select(x => x.AccountingObject!.ObjectId);
-
-                var persons = _context.Persons
-                    .Where(p => p.AccountingObject != null)
-                    .Select(x => x.AccountingObject!.ObjectId);
-
-
-                // Material providers and persons together make up the provider party type, merged
-                // without duplicates.
-                var finalProviderUnion = providerQuery.Union(persons);
-
-                return await finalProviderUnion.ToListAsync();
-
-            case AccountingObjectType.Support:
-                return await _context.Supports
-                    .Where(p => p.AccountingObject != null)
-                    .Select(x => x.AccountingObject!.ObjectId)
-                    .ToListAsync();
-
-            case AccountingObjectType.Custom:
-                return await _context.CustomObjects
-                    .Where(p => p.AccountingObject != null)
-                    .Select(x => x.AccountingObject!.ObjectId)
-                    .ToListAsync();
-
-            case AccountingObjectType.Irrelevant:
-                return await _context.Irrelevants
-                    .Where(p => p.AccountingObject != null)
-                    .Select(x => x.AccountingObject!.ObjectId)
-                    .ToListAsync();
-            case AccountingObjectType.Employee:
-                return await _context.Users
-                    .Where(p => p.AccountingObject != null)
-                    .Select(x => x.AccountingObject!.ObjectId)
-                    .ToListAsync();
-            default:
-                return [];
-        }
     }
 }

@@ -1,13 +1,10 @@
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
-using VelraNo.Domain.Interfaces;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
-using static VelraNo.Shared.AppEnums;
 using AccountingObjectType = VelraNo.Shared.AppEnums.AccountingObjectType;
 
 namespace VelraNo.Infrastructure.Services;
@@ -15,9 +12,7 @@ namespace VelraNo.Infrastructure.Services;
 /// <summary>
 /// Lists accounting entry IDs for the clinic and office given by the center info.
 /// </summary>
-public partial class AlbenorAccountingService(
-    IUnitOfWork unitOfWork,
-    ICenterInfo centerInfo) : IAlbenorAccountingService, IScopedDependency
+public partial class AlbenorAccountingService : IAlbenorAccountingService, IScopedDependency
 {
     /// <summary>
     /// Returns the IDs of entries in the current clinic and office that belong to the given kind of
@@ -25,10 +20,10 @@ public partial class AlbenorAccountingService(
     /// </summary>
     public async Task<List<int>> GetAccountingObjectListByTypeAsync(AccountingObjectType type)
     {
-        var centerId = centerInfo.GetCenterId();
+        var centerId = _centerService.GetCenterId();
         // The query is not run here. Each case adds its own filter, so every result stays limited
         // to the current clinic and office.
-        var accounting = unitOfWork.AccountingObjects
+        var accounting = _context.AccountingObjects
             .Where(x => x.ClinicId == centerId.ClinicId
                         && x.OfficeId == centerId.OfficeId);
         // Insurer, bank, person, cost and supplementary cases match on their own foreign key being
@@ -46,7 +41,7 @@ public partial class AlbenorAccountingService(
                     .Where(x => x.BankId != null)
                     .Select(x => x.AccountingObjectId)
                     .ToListAsync();
-            case AccountingObjectType.AccountingPerson:
+            case AccountingObjectType.Other:
                 return await accounting
                     .Where(x => x.AccountingPersonId != null)
                     .Select(x => x.AccountingObjectId)
@@ -65,7 +60,7 @@ public partial class AlbenorAccountingService(
                 // Two round trips. The doctor user IDs are loaded first, and the second query's
                 // Contains on that list becomes an IN filter. An empty list yields no entries, and
                 // duplicate IDs from a doctor in several departments do not change the result.
-                var doctorUserIds =await unitOfWork.DoctorDepartments
+                var doctorUserIds =await _context.DoctorDepartments
                     .Where(x => x.Department.OfficeId == centerId.OfficeId
                                 && x.Department.ClinicId == centerId.ClinicId)
                     .Select(x => x.Doctor.UserId)
@@ -77,7 +72,7 @@ public partial class AlbenorAccountingService(
             // Patients are scoped through FilterCenter rather than through a department, so a
             // patient listed for this center counts even without any department link.
             case AccountingObjectType.Patient:
-                var patientUserIds = await unitOfWork.CenterPatients
+                var patientUserIds = await _context.CenterPatients
                     .FilterCenter(centerId)
                     .Select(x => x.Patient.UserId)
                     .ToListAsync();
@@ -86,7 +81,7 @@ public partial class AlbenorAccountingService(
                     .Select(x => x.AccountingObjectId)
                     .ToListAsync();
             case AccountingObjectType.Secretary:
-                var secretaryUserIds = await unitOfWork.SecretaryDepartments
+                var secretaryUserIds = await _context.SecretaryDepartments
                     .Where(x => x.Department.OfficeId == centerId.OfficeId
                                 && x.Department.ClinicId == centerId.ClinicId)
                     .Select(x => x.SecretaryId)
@@ -96,7 +91,7 @@ public partial class AlbenorAccountingService(
                     .Select(x => x.AccountingObjectId)
                     .ToListAsync();
             case AccountingObjectType.Assistant:
-                var assistantUserIds = await unitOfWork.AssistantDepartments
+                var assistantUserIds = await _context.AssistantDepartments
                     .Where(x => x.Department.OfficeId == centerId.OfficeId
                                 && x.Department.ClinicId == centerId.ClinicId)
                     .Select(x => x.AssistantId)
@@ -106,7 +101,7 @@ public partial class AlbenorAccountingService(
                     .Select(x => x.AccountingObjectId)
                     .ToListAsync();
             case AccountingObjectType.Employee:
-                var employeeUserIds = await unitOfWork.EmployeeCenters
+                var employeeUserIds = await _context.EmployeeCenters
                     .FilterCenter(centerId)
                     .Select(x => x.EmployeeId)
                     .ToListAsync();

@@ -401,7 +401,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         // A type filter becomes a list of object ids only when no single id was given.
         if (request.AccountingObjectType.HasValue)
             if (!request.AccountingObjectId.HasValue)
-                apiRequest.accObjIds = await GetAccountingObjectIdsByTypeAsync(request.AccountingObjectType.Value);
+                apiRequest.accObjIds = await GetAccountingObjectListByTypeAsync(request.AccountingObjectType.Value);
 
 
         // An explicit object id always wins. It replaces any list set from the type above.

@@ -2,35 +2,20 @@ using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Accounting;
-using VelraNo.Application.DTOs.Responses.Center;
-using VelraNo.Application.DTOs.Responses.Center.Admin;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.AlbenorAccounting;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.Common;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingGetAccountingObjectsModel;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.BaseEntityModel;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.FiscalYearModel;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.SubjectModel;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.SubjectModel.Request;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.Model;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Domain.Entities.RecentlyAdded;
-using VelraNo.Infrastructure.Exceptions;
-using VelraNo.Persistence.Context;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
-using VelraNo.Services.Services;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Shared.Resources;
 using AccountingObjectType = VelraNo.Shared.AppEnums.AccountingObjectType;
-using AdministrativeCostModel = VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AdministrativeCostModel;
-using SubjectBrowseModel = VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.SubjectModel.Common.SubjectBrowseModel;
 
 namespace VelraNo.Infrastructure.Services;
 
-public partial class AlbenorAccountingService(AlbenorCenterDbContext dbContext , AlbenorAccountingClient accountingClient , IGetHttpContextInfoService httpContextInfoService) : IAlbenorAccountingService, IScopedDependency
+public partial class AlbenorAccountingService : IAlbenorAccountingService, IScopedDependency
 {
     /// <summary>
     /// Returns the entities of the given type that have no accounting object yet. First it deletes
@@ -38,9 +23,9 @@ public partial class AlbenorAccountingService(AlbenorCenterDbContext dbContext ,
     /// </summary>
     public async Task<List<NoneGeneratedAccObjectResponseDto>> GetNoneAccObject(AccountingObjectType accType)
     {
-        var centerInfo = httpContextInfoService.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
         
-        var existAccObj = dbContext.AccountingObjects.FilterCenter(centerInfo);
+        var existAccObj = _context.AccountingObjects.FilterCenter(centerInfo);
 
         // Collects the existing links for this center as pairs of accounting object id and local
         // entity id. Doctor, patient, assistant, secretary and employee all read UserId, so they
@@ -48,11 +33,11 @@ public partial class AlbenorAccountingService(AlbenorCenterDbContext dbContext ,
         // counts as unlinked.
         var currentAccounts = accType switch
         {
-            AccountingObjectType.Administrative => (await existAccObj.Where(x => x.AdministrativeCostId != null).Select(x => new { x.AccountingObjectId , Id = x.AdministrativeCostId!.Value }).ToListAsync()),
+            AccountingObjectType.AdministrativeCost => (await existAccObj.Where(x => x.AdministrativeCostId != null).Select(x => new { x.AccountingObjectId , Id = x.AdministrativeCostId!.Value }).ToListAsync()),
             AccountingObjectType.Bank => (await existAccObj.Where(x => x.BankId != null).Select(x => new { x.AccountingObjectId , Id = x.BankId!.Value }).ToListAsync()),
             AccountingObjectType.Doctor or AccountingObjectType.Patient or AccountingObjectType.Assistant or AccountingObjectType.Secretary or AccountingObjectType.Employee => (await existAccObj.Where(x => x.UserId != null).Select(x => new { x.AccountingObjectId , Id = x.UserId!.Value }).ToListAsync()),
             AccountingObjectType.Insurance => (await existAccObj.Where(x => x.InsuranceId != null).Select(x => new { x.AccountingObjectId , Id = x.InsuranceId!.Value }).ToListAsync()),
-            AccountingObjectType.SupplementaryInsurance => (await existAccObj.Where(x => x.SupplementInsuranceId != null).Select(x => new { x.AccountingObjectId , Id = x.SupplementInsuranceId!.Value }).ToListAsync()),
+            AccountingObjectType.SupplementInsurance => (await existAccObj.Where(x => x.SupplementInsuranceId != null).Select(x => new { x.AccountingObjectId , Id = x.SupplementInsuranceId!.Value }).ToListAsync()),
             _ => []
         };
 
@@ -86,7 +71,7 @@ public partial class AlbenorAccountingService(AlbenorCenterDbContext dbContext ,
             {
                 // The delete is limited to the current center, so the same accounting object id
                 // linked in another center is left untouched.
-                await dbContext.AccountingObjects.FilterCenter(centerInfo).Where(x => accsShouldRemove.Contains(x.AccountingObjectId)).ExecuteDeleteAsync();
+                await _context.AccountingObjects.FilterCenter(centerInfo).Where(x => accsShouldRemove.Contains(x.AccountingObjectId)).ExecuteDeleteAsync();
             }
         }
         catch
@@ -104,15 +89,15 @@ public partial class AlbenorAccountingService(AlbenorCenterDbContext dbContext ,
         // departments.
         return accType switch
         {
-            AccountingObjectType.Insurance => await dbContext.Insurances.Where(x => currentAccountIds.All(a => a != x.Id)).Select(x => new NoneGeneratedAccObjectResponseDto(x.Id, x.Name, AccountingObjectType.Insurance)).ToListAsync(),
-            AccountingObjectType.SupplementaryInsurance => await dbContext.SupplementaryInsurances.Where(x => currentAccountIds.All(a => a != x.Id)).Select(x => new NoneGeneratedAccObjectResponseDto(x.Id, x.Title, AccountingObjectType.SupplementaryInsurance)).ToListAsync(),
-            AccountingObjectType.Bank => await dbContext.Banks.FilterCenter(centerInfo).Where(x => currentAccountIds.All(a => a != x.Id)).Select(x => new NoneGeneratedAccObjectResponseDto(x.Id, x.Name, AccountingObjectType.Bank)).ToListAsync(),
-            AccountingObjectType.Doctor => await dbContext.DoctorDepartments.Where(x => x.Department.ClinicId == centerInfo.ClinicId && x.Department.OfficeId == centerInfo.OfficeId && currentAccountIds.All(a => a != x.Doctor.UserId)).Select(x => new NoneGeneratedAccObjectResponseDto(x.DoctorId, x.Doctor.User.FirstName + " " + x.Doctor.User.LastName, AccountingObjectType.Doctor) { DoctorId = (int?)x.DoctorId }).Distinct().ToListAsync(),
-            AccountingObjectType.Patient => await dbContext.CenterPatients.FilterCenter(centerInfo).Where(x => currentAccountIds.All(a => a != x.Patient.UserId)).Select(x => new NoneGeneratedAccObjectResponseDto(x.PatientId, x.Patient.User.FirstName + " " + x.Patient.User.LastName, AccountingObjectType.Patient) { PatientId = (int?)x.PatientId }).Distinct().ToListAsync(),
-            AccountingObjectType.Assistant => await dbContext.AssistantDepartments.Where(x => x.Department.ClinicId == centerInfo.ClinicId && x.Department.OfficeId == centerInfo.OfficeId && currentAccountIds.All(a => a != x.AssistantId)).Select(x => new NoneGeneratedAccObjectResponseDto(x.AssistantId, x.Assistant.FirstName + " " + x.Assistant.LastName, AccountingObjectType.Assistant)).Distinct().ToListAsync(),
-            AccountingObjectType.Secretary => await dbContext.SecretaryDepartments.Where(x => x.Department.ClinicId == centerInfo.ClinicId && x.Department.OfficeId == centerInfo.OfficeId && currentAccountIds.All(a => a != x.SecretaryId)).Select(x => new NoneGeneratedAccObjectResponseDto(x.SecretaryId, x.Secretary.FirstName + " " + x.Secretary.LastName, AccountingObjectType.Secretary)).Distinct().ToListAsync(),
-            AccountingObjectType.Employee => await dbContext.EmployeeCenters.FilterCenter(centerInfo).Where(x => currentAccountIds.All(a => a != x.EmployeeId)).Select(x => new NoneGeneratedAccObjectResponseDto(x.EmployeeId, x.Employee.FirstName + " " + x.Employee.LastName, AccountingObjectType.Employee)).Distinct().ToListAsync(),
-            AccountingObjectType.Administrative => await dbContext.AdministrativeCosts.FilterCenter(centerInfo).Where(x => currentAccountIds.All(a => a != x.Id)).Select(x => new NoneGeneratedAccObjectResponseDto(x.Id, x.Title, AccountingObjectType.Administrative)).Distinct().ToListAsync(),
+            AccountingObjectType.Insurance => await _context.Insurances.Where(x => currentAccountIds.All(a => a != x.Id)).Select(x => new NoneGeneratedAccObjectResponseDto(x.Id, x.Name, AccountingObjectType.Insurance)).ToListAsync(),
+            AccountingObjectType.SupplementInsurance => await _context.SupplementaryInsurances.Where(x => currentAccountIds.All(a => a != x.Id)).Select(x => new NoneGeneratedAccObjectResponseDto(x.Id, x.Title, AccountingObjectType.SupplementInsurance)).ToListAsync(),
+            AccountingObjectType.Bank => await _context.Banks.FilterCenter(centerInfo).Where(x => currentAccountIds.All(a => a != x.Id)).Select(x => new NoneGeneratedAccObjectResponseDto(x.Id, x.Name, AccountingObjectType.Bank)).ToListAsync(),
+            AccountingObjectType.Doctor => await _context.DoctorDepartments.Where(x => x.Department.ClinicId == centerInfo.ClinicId && x.Department.OfficeId == centerInfo.OfficeId && currentAccountIds.All(a => a != x.Doctor.UserId)).Select(x => new NoneGeneratedAccObjectResponseDto(x.DoctorId, x.Doctor.User.FirstName + " " + x.Doctor.User.LastName, AccountingObjectType.Doctor) { DoctorId = (int?)x.DoctorId }).Distinct().ToListAsync(),
+            AccountingObjectType.Patient => await _context.CenterPatients.FilterCenter(centerInfo).Where(x => currentAccountIds.All(a => a != x.Patient.UserId)).Select(x => new NoneGeneratedAccObjectResponseDto(x.PatientId, x.Patient.User.FirstName + " " + x.Patient.User.LastName, AccountingObjectType.Patient) { PatientId = (int?)x.PatientId }).Distinct().ToListAsync(),
+            AccountingObjectType.Assistant => await _context.AssistantDepartments.Where(x => x.Department.ClinicId == centerInfo.ClinicId && x.Department.OfficeId == centerInfo.OfficeId && currentAccountIds.All(a => a != x.AssistantId)).Select(x => new NoneGeneratedAccObjectResponseDto(x.AssistantId, x.Assistant.FirstName + " " + x.Assistant.LastName, AccountingObjectType.Assistant)).Distinct().ToListAsync(),
+            AccountingObjectType.Secretary => await _context.SecretaryDepartments.Where(x => x.Department.ClinicId == centerInfo.ClinicId && x.Department.OfficeId == centerInfo.OfficeId && currentAccountIds.All(a => a != x.SecretaryId)).Select(x => new NoneGeneratedAccObjectResponseDto(x.SecretaryId, x.Secretary.FirstName + " " + x.Secretary.LastName, AccountingObjectType.Secretary)).Distinct().ToListAsync(),
+            AccountingObjectType.Employee => await _context.EmployeeCenters.FilterCenter(centerInfo).Where(x => currentAccountIds.All(a => a != x.EmployeeId)).Select(x => new NoneGeneratedAccObjectResponseDto(x.EmployeeId, x.Employee.FirstName + " " + x.Employee.LastName, AccountingObjectType.Employee)).Distinct().ToListAsync(),
+            AccountingObjectType.AdministrativeCost => await _context.AdministrativeCosts.FilterCenter(centerInfo).Where(x => currentAccountIds.All(a => a != x.Id)).Select(x => new NoneGeneratedAccObjectResponseDto(x.Id, x.Title, AccountingObjectType.AdministrativeCost)).Distinct().ToListAsync(),
             _ => new List<NoneGeneratedAccObjectResponseDto>()
         };
     }

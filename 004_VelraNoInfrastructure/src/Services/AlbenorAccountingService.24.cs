@@ -2,49 +2,17 @@ using Microsoft.EntityFrameworkCore;
 using VelraNo.Application;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Application.DTOs.AccountingAction10;
-using VelraNo.Application.DTOs.AccountingAction13;
-using VelraNo.Application.DTOs.AccountingAction19;
-using VelraNo.Application.DTOs.AccountingAction21;
-using VelraNo.Application.DTOs.AccountingAction22;
-using VelraNo.Application.DTOs.AccountingAction24;
-using VelraNo.Application.DTOs.AccountingAction25;
-using VelraNo.Application.DTOs.AccountingAction26;
-using VelraNo.Application.DTOs.AccountingAction27;
-using VelraNo.Application.DTOs.AccountingAction28;
-using VelraNo.Application.DTOs.AccountingAction3;
-using VelraNo.Application.DTOs.AccountingAction6;
-using VelraNo.Application.DTOs.AccountingAction9;
 using VelraNo.Application.DTOs.Requests.Accounting;
-using VelraNo.Application.DTOs.Requests.Blocking;
 using VelraNo.Application.DTOs.Requests.Wallet;
 using VelraNo.Application.DTOs.Responses;
-using VelraNo.Application.DTOs.Responses.File;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingAddAccountDocumentModel;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingAddWarehouseDocumentModel;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingSabtiModel;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingSearchSubsidiaryAccountModel;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingSetBankAccountModel;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingULM;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingULM.AccountingSaveTafzicPerson;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.Materials;
-using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.Product;
 using VelraNo.Application.Extensions;
 using VelraNo.Application.Helpers;
-using VelraNo.Application.Params.DeblockingProcessInformation;
-using VelraNo.Application.Params.ExtraCosts;
-using VelraNo.Application.Params.Invoice.Detail;
-using VelraNo.Application.Params.Invoice.List;
-using VelraNo.Application.Params.Invoice.PurchaseSalesReport;
-using VelraNo.Application.Params.Material.Value;
-using VelraNo.Application.Params.RequestInvoice;
-using VelraNo.Domain.Entities.Invoices.Request;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.License;
 using VelraNo.Shared.AppEnums;
-using AccountingEntityType = VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingEntityType;
 
 namespace VelraNo.Infrastructure.Services;
 
@@ -69,15 +37,15 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             FinancialYearId = request.FinancialYearId,
             Transactions = [],
             Type = AccountingDocumentType.Final,
-            Status = AccountDocumentStatus.Approved,
+            Status = AccountDocumentStatus.Confirmed,
             RegisterDate = request.RegisterDate,
             Description = request.PayToBank
                 ? $"اعلامیه دریافت از {pName} ,واریز به حساب {bName}"
                 : $"اعلامیه پرداخت به {pName} از حساب {bName}",
-            CreatorId = _currentUserHelper.CurrentUserId().ToString(),
+            CreatorId = _userService.CurrentUserId().ToString(),
             CustomType = request.PayToBank ? 2 : 8,
-            Checks = request.Checks
-                .Select(x => new AccountingAddAccountDocumentModel.Request.CheckDto(x.CheckId)).ToList(),
+            Checks = request.Cheques
+                .Select(x => new AccountingAddAccountDocumentModel.Request.CheckDto(x.ChequeId)).ToList(),
         };
 
         // Default subsidiary accounts: the income-bank one is always used for the bank line and
@@ -153,7 +121,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         // the request.
         await SetAccessToken(newRequest);
 
-        var saveResponse = await _albenorAccountingApi.AddAccountDocumentAsync(newRequest);
+        var saveResponse = await _accountingApi.AddAccountDocumentAsync(newRequest);
 
         // Only incoming money reaches the wallet; payments out of the bank leave the wallet
         // untouched.
@@ -189,7 +157,8 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
                     UserId = userId.UserId.Value,
                     Description = request.Reason,
                     Amount = request.Amount,
-                    Type = WalletTransactionType.Balance,
+                    TransactionDate = request.RegisterDate,
+                    Type = WalletTransactionType.Increase,
                     BankId = bankId,
                     AccountDocumentId = saveResponse.AccountDocumentId
                 });
@@ -201,16 +170,5 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         }
 
         return saveResponse.AccountDocumentId;
-    }
-
-    /// <summary>
-    /// Forwards order-limit updates unchanged, adding only the access token before the call.
-    /// </summary>
-    public async Task<List<AccountingUpdateOrderLimitModel.Response>> UpdateOrderLimit(
-        AccountingUpdateOrderLimitModel.Request request)
-    {
-        await SetAccessToken(request);
-
-        return await _albenorAccountingApi.UpdateOrderLimit(request);
     }
 }

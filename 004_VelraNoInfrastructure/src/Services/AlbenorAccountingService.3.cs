@@ -42,7 +42,7 @@ namespace VelraNo.Infrastructure.Services
             {
                 if (request.AccountingObjectId==null)
                 {
-                    apiRequest.accObjIds = await GetAccountingObjectIdsByTypeAsync(request.AccountingObjectType.Value);
+                    apiRequest.accObjIds = await GetAccountingObjectListByTypeAsync(request.AccountingObjectType.Value);
                 }
             }
             // A specific id always wins over the type filter, because it overwrites whatever list

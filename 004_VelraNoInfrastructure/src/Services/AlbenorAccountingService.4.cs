@@ -248,6 +248,7 @@ namespace VelraNo.Infrastructure.Services
             AccountingPayInstallmentModel.Request request)
         {
             await SetAccessToken(request);
+            request.CreatorId = _userService.CurrentUserId().ToString();
 
             return await _accountingApiService.PayInstallmentAsync(request);
         }

@@ -65,6 +65,8 @@ namespace VelraNo.Application.Contracts.Services
         public Task<IEnumerable<SelectListResponseDto>> GetAccountDocumentStatuses(AccountingGetAccountDocumentStatusModel.Request request);
         public Task<IEnumerable<SelectListResponseDto>> GetTransactionTypes(AccountingGetTransactionTypeModel.Request request);
         public Task<PagedList<GetAccountingDocumentResponse>> GetAccountingDocuments(AccountingGetAccountDocumentsModel.Request request);
+        /// <summary>The documents of a reception, purchase factor or sale factor given by its custom id.</summary>
+        public Task<PagedList<GetAccountingDocumentResponse>> GetDocumentAsync(AccountingGetAccountDocumentsModel.Request request);
         public Task<GetAccountDocumentByIdResponse> GetAccountDocumentByIdAsync(AccountingGetAccountDocumentByIdModel.Request request);
         public Task RevokeAccountingDocumentAsync(AccountingRevokeAccountDocumentModel.Request request);
 
@@ -106,6 +108,10 @@ namespace VelraNo.Application.Contracts.Services
         public Task<PagedList<GetCenterTransactionsResponse>> GetTransactionsAsync(GetCenterTransactionRequestDto request);
         public Task<AccountingGetAccountingObjectBalanceModel.Response> GetAccountingObjectBalanceAsync(AccountingGetAccountingObjectBalanceModel.Request request);
         public Task<int> ReceiptAndPaymentAsync(ReceiptAndPaymentRequestDto request);
+        /// <summary>A final two-line voucher between a bank and a person; a receipt credits the person's wallet.</summary>
+        public Task<int> AddAccountDocumentByReceiptAndPayment(ReceiptAndPaymentRequestDto request);
+        /// <summary>The accounting-object ids of the current center that belong to the given kind of party.</summary>
+        public Task<List<int>> GetAccountingObjectListByTypeAsync(AccountingObjectType type);
         #endregion
 
         #region Reports
@@ -190,6 +196,8 @@ namespace VelraNo.Application.Contracts.Services
         /// outside the defined members still compiles and reaches the implementation.
         /// </summary>
         public Task<List<NoneGeneratedAccObjectResponseDto>> GetNoneGeneratedAccountingObjectsAsync(AccountingObjectType accType);
+        /// <summary>The entities of the type without an accounting object, after dropping local links the server no longer has.</summary>
+        public Task<List<NoneGeneratedAccObjectResponseDto>> GetNoneAccObject(AccountingObjectType accType);
 
         public Task CreateNoneGeneratedAccountingObjectsAsync(
             CreateNoneGeneratedAccountingObjectRequestDto request);

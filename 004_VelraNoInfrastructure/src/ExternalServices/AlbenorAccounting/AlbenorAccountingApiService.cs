@@ -234,7 +234,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         Ensure.ArgumentNotNull(request, nameof(request));
 
         return await GetPagedListAsync<AccountingGetAccountDocumentsModel.Request,
-            AccountingGetAccountDocumentsModel.Response>(UriBuilder("AccountDocument/GetDocuments"),
+            AccountingGetAccountDocumentsModel.Response>(UriBuilder("AccountDocument/GetDocuments" + (request.Ids?.Any() == true ? "?ids=" + string.Join(',', request.Ids) : "")),
             request, GetHeaders(request));
     }
 

@@ -33,8 +33,8 @@ namespace VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs
             public int? SaleFactorCustomId { get; set; }
             
             /// <summary>
-            /// JsonIgnore keeps Ids out of the serialized request, so it never reaches the service
-            /// and is never filled from JSON.
+            /// JsonIgnore keeps Ids out of the serialized body and never fills it from JSON; the
+            /// client sends it as the "ids" query value.
             /// </summary>
             [JsonIgnore] public List<int>? Ids { get; set; }
         }

@@ -21,6 +21,10 @@ public class ReceiptAndPaymentRequestDto
     public int BankAccountingObjectId { get; set; }
     public int? ClinicId { get; set; }
     public int? OfficeId { get; set; }
+    /// <summary>Money received into the bank (true) or paid out of it (false), for the bank voucher.</summary>
+    public bool PayToBank { get; set; }
+    public long Amount { get; set; }
+    public string Reason { get; set; }
 
     public class ChequeDto
     {
