@@ -96,7 +96,7 @@ public class AccountingPiecesTests(I3Fixture fx)
     }
 
     [Fact]
-    public async Task Objects_the_server_no_longer_has_are_dropped_and_their_banks_offered_again_but_kept_when_the_server_fails()
+    public async Task Objects_the_server_no_longer_has_are_dropped_and_their_entities_offered_again_once_each_but_kept_when_the_server_fails()
     {
         var office = await fx.NewOfficeAsync();
         var kept = await SaveBankAsync("Kept", office.Id);
@@ -117,6 +117,12 @@ public class AccountingPiecesTests(I3Fixture fx)
         Assert.All(offered, x => Assert.Equal(AccountingObjectType.Bank, x.Type));
         Assert.Equal([811, 812], Field(JObject.Parse(fx.Api.Calls.Single().Body), "ids").Select(x => (int)x).Order());
         Assert.Equal([811], await context.AccountingObjects.Where(x => x.OfficeId == office.Id).Select(x => x.AccountingObjectId).ToListAsync());
+
+        var doctor = await fx.SaveAsync(new Doctor { User = NewUser("Dr"), MedicalSystemCode = "2", Expertise = new Expertise { Title = "General" } });
+        foreach (var ward in new[] { "A", "B" })
+            await fx.SaveAsync(new DoctorDepartment { DoctorId = doctor.Id, Department = new Department { Title = ward, OfficeId = office.Id } });
+        fx.Api.Answer(200, """{"data":[]}""");
+        Assert.Equal([(doctor.Id, (int?)doctor.Id)], (await Service(scope).GetNoneAccObject(AccountingObjectType.Doctor)).Select(x => (x.Id, x.DoctorId)));
     }
 
     [Fact]
