@@ -94,6 +94,37 @@ public interface IReportService
     public Task<DoctorReceptionSummaryReportResponse> GetDoctorReceptionSummaryReportAsync(GetDoctorWorkSummaryReportParams request);
     
     public Task<MemoryStream> GetDoctorReceptionSummaryReportExportToExcelAsync(GetDoctorWorkSummaryReportParams request);
+
+    /// <summary>
+    /// One row per doctor of the center's receptions (GetDoctorReportListResponse rows in Data),
+    /// unlike the one doctor's reception list above.
+    /// </summary>
+    public Task<DoctorReceptionSummaryReportResponse> GetDoctorReceptionSummaryReport(GetDoctorReportParams request);
+
+    /// <summary>
+    /// One row of totals per insurance (in Totals), unlike GetInsuranceReports' row per reception.
+    /// </summary>
+    public Task<InsuranceReportsListResponseDto> GetInsuranceReceptionSummaryReport(GetReceptionReportParams request);
+
+    /// <summary>
+    /// The users of the current center, each with the role held there.
+    /// </summary>
+    public Task<IList<GetUserReportResponse>> GetUserReport(GetUserReportParam request);
+
+    /// <summary>
+    /// Totals of the daily receipts over the receptions the filters select (payments net of
+    /// refunds).
+    /// </summary>
+    public Task<ReceptionReportMetaData> ReceiptsDailyReportMetaData(ReportFilterDto request);
+
+    public Task<ReceptionReportMetaData> BalanceSheetReportMetaData(ReportFilterDto request);
+
+    /// <summary>
+    /// When the daily report was last sent; a day before now when it never was.
+    /// </summary>
+    public Task<LastSendDailyReportResponse> GetLastSendDailyReportAsync();
+
+    public Task SetLastSendDailyReportAsync(LastSendDailyReportRequest req);
         
     public Task<AssisatntReceptionSummaryReportResponse> GetAssistantReceptionSummaryReportAsync(GetAssistantWorkSummaryReportParams request);
     
