@@ -37,7 +37,7 @@ public static class MoneyExtensions
 
     public static string SeparateMoneySections(this double amount) => ((decimal)amount).SeparateMoneySections();
 
-    public static string SeparateMoneySections(this int amount) => ((decimal)amount).SeparateMoneySections();
+    public static string SeparateMoneySections(this int amount) => ((long)amount).ToMoney();
 
-    public static string SeparateMoneySections(this long amount) => ((decimal)amount).SeparateMoneySections();
+    public static string SeparateMoneySections(this long amount) => amount.ToMoney();
 }

@@ -14,7 +14,7 @@ public static class AppConstants
     public const string AlbenorCardReaderAccountTitle = "کارتخوان";
 
     /// <summary>
-    /// The insurance that stands for "no insurance": a reception under it (or with none) counts as uninsured.
+    /// The insurance that stands for "no insurance": a reception under it counts as uninsured.
     /// </summary>
     public const int NoInsuranceId = 1;
 }

@@ -15,7 +15,7 @@ public static class Ensure
     }
 
     /// <summary>
-    /// Throws NotFoundException when the id names no entity of type T (zero or less).
+    /// Throws NotFoundException for an id of zero or less, which names no entity of type T.
     /// </summary>
     public static void EntityExist<T>(int id)
     {

@@ -624,7 +624,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
 
         int TotalAbsencePatientCount()
         {
-            // This keeps only receptions whose Discount equals TotalPrice, that is, fully
+            // This keeps only receptions whose three discounts add up to the services' cost, that is, fully
             // discounted ones, and deduplicates them in the same way as TotalPatientCount.
             var receptions = receptionQuery
             .Where(x => x.CenterDiscount + x.DoctorDiscount + x.ServiceDiscount == x.ServicesCost)

@@ -65,11 +65,10 @@ public partial class LaboratoryReportService : ILaboratoryReportService, IScoped
         // ReceptionId, the request that its results belong to.
         var rq = await _doneServiceRepository.GetWithReception(request.DoneServiceId);
         var dResult = await _doneServiceRepository.AnyDifferentialResultAsync(rq.ReceptionId);
-        // Runs only when the changed result's request is among the differential results for the
-        // same reception; otherwise the method returns without updating anything.
+        // Runs only when the reception has differential results; otherwise the method returns
+        // without updating anything.
         if (dResult.All(x=> x.ReceptionId != rq.ReceptionId)) return;
-        // Updates every differential request of the reception, not just the one that changed, so a
-        // change to one request refreshes all related requests.
+        // Recalculates every differential result of the reception, not just the one that changed.
         await this.UpdateDifferentialResultAsync(dResult.Select(x=>x.ReceptionId).ToList());
     }
     #endregion

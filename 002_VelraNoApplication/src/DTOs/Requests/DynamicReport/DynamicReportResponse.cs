@@ -35,14 +35,7 @@ public class DynamicReportRowResponse
 /// <summary>
 /// A head column of a built report, with the child columns under it.
 /// </summary>
-public class DynamicReportHeaderResponse
-{
-    public string Title { get; set; }
-    public int Width { get; set; }
-    public string BackgroundColor { get; set; }
-    public string Color { get; set; }
-    public List<DynamicReportChildHeaderResponse> Children { get; set; } = [];
-}
+public class DynamicReportHeaderResponse : DynamicReportChildHeaderResponse;
 
 /// <summary>
 /// A child column of a built report, with the columns nested under it.
