@@ -212,6 +212,17 @@ public static class DateTimeExtensions
             _ => "جمعه"
         };
     }
+
+    /// <summary>
+    /// The age on the given day in whole years ("35 سال"); under a year, in whole months ("4 ماه").
+    /// </summary>
+    public static string GetCustomAge(this DateTime? birthDate, DateTime at)
+    {
+        if (birthDate is null)
+            return string.Empty;
+        var months = (at.Year - birthDate.Value.Year) * 12 + at.Month - birthDate.Value.Month - (at.Day < birthDate.Value.Day ? 1 : 0);
+        return months >= 12 ? $"{months / 12} سال" : $"{Math.Max(months, 0)} ماه";
+    }
 }
 
 /// <summary>

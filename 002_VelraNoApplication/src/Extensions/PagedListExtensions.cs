@@ -54,6 +54,14 @@ public static class PagedListExtensions
     }
 
     /// <summary>
+    /// Pages a list already in memory, its rows as they are.
+    /// </summary>
+    public static PagedList<T> ToPagedList<T>(this IEnumerable<T> source, IMapper mapper, int? pageNumber, int? pageSize)
+    {
+        return source.ToPagedList<T, T>(mapper, pageNumber, pageSize);
+    }
+
+    /// <summary>
     /// Counts the query, then reads only the asked page, as it is.
     /// </summary>
     public static async Task<PagedList<T>> ToPagedListAsync<T>(this IQueryable<T> query, int? pageNumber, int? pageSize)

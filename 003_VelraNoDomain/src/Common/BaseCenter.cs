@@ -182,5 +182,7 @@ namespace VelraNo.Domain.Common
         protected BaseCenter()
         {
         }
+        public GeoPoint Location { get; set; }
+        public string UniCode { get; set; }
     }
 }

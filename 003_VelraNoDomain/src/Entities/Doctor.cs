@@ -120,4 +120,6 @@ public class Doctor : BaseEntity
         // For example, "Ali" and "Rezaei" give "Ali Rezaei".
         return this.User.FirstName + " " + this.User.LastName;
     }
+    public ICollection<ConsultReserveTime> ConsultReserveTimes { get; set; }
+    public ICollection<ServiceDoctor> ServiceDoctors { get; set; }
 }

@@ -142,4 +142,6 @@ public class DoctorReserveTime : BaseCenterEntity
         var name = Patient != null ? $"{Patient.User?.FirstName} {Patient.User?.LastName}" : $"{GuestFirstName} {GuestLastName}";
         return $"{name}-{Date.ToJalaliDate()}:{Time.To24Time()}";
     }
+    public int? InvoiceId { get; set; }
+    public Invoice Invoice { get; set; }
 }

@@ -174,4 +174,5 @@ public class User : BaseEntity
     public bool IsSuperAdmin() => HasUserType(AppUserType.SuperAdmin);
 
     private bool HasUserType(AppUserType type) => UserTypes?.Any(x => x.UserTypeId == type && !x.IsDelete) == true;
+    public DateTimeOffset? LastActivity { get; set; }
 }

@@ -5,6 +5,7 @@ using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.DTOs.Requests.IxlaLix;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.FileStore;
+using VelraNo.Application.ExternalServices.FileStore.DTOs;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.Extensions;
@@ -129,10 +130,10 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
             NationalCode = x.User.NationalCode,
             FirstName = x.User.FirstName,
             LastName = x.User.LastName,
-            PatientId = x.Id.ToString(),
-            PhoneNumber = x.User.MobileNumber,
+            PatientId = x.Id,
+            PhoneNumber = x.User.Mobile,
             Email = x.User.Email,
-        }).FirstOrDefaultAsync(x => x.PatientId == patientId.ToString());
+        }).FirstOrDefaultAsync(x => x.PatientId == patientId);
         return result;
     }
 
@@ -161,53 +162,6 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
         return result;
     }
 
-    public async Task<int> CratePatientAsync(IxlaLixCreatePatientDto request)
-    {
-        Patient patient = new()
-        {
-            User = new User
-            {
-                AcceptSms = true,
-                AccessFailedCount = 0,
-                Authenticated = false,
-                AuthorizationToken = null,
-                AuthorizationTokenRequestDate = null,
-                BirthDate = null,
-                ConcurrencyStamp = null,
-                DeleteDate = null,
-                Email = request.Email,
-                FirstName = request.FirstName.CorrectText(),
-                LastName = request.LastName.CorrectText(),
-                Gender = null,
-                ImageName = null,
-                IsProfileCompleted = true,
-                LockoutEnabled = false,
-                LockoutEnd = null,
-                MobileNumber = request.PhoneNumber,
-                UserName = Guid.NewGuid().ToString(),
-                NationalCode = request.NationalCode,
-                PasswordHash = "1111",
-                NormalizedUserName = request.NationalCode,
-                PhoneNumber = null,
-                PhoneNumberConfirmed = false,
-                RegisterDate = DateTime.Now,
-                SecurityStamp = Guid.NewGuid().ToString(),
-                TwoFactorEnabled = false,
-                UserType = 1
-            },
-            CertificateExist = false,
-            Nationality = request.Nationality,
-            CreateDate = DateTime.Now,
-            DeleteDate = null,
-            MajorDiseases = null,
-            Vip = false,
-        };
-        await _context.Patients.AddAsync(patient);
-        await _context.SaveChangesAsync();
-        return patient.Id;
-    }
-
-    
     private async Task<BaseCenterDto> GetCenterInfo(string centerId)
     {
         try

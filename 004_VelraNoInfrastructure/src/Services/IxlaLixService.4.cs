@@ -38,14 +38,14 @@ namespace VelraNo.Infrastructure.Services
             return await _context.DoctorReserveTimes
             .Where(r =>
                 r.Patient.User.NationalCode == request.NationalCode &&
-                r.Clinic.Doctors.Any(d => d.User.NationalCode == request.DoctorNationalCode) &&
-                r.ReserveDate.Date >= DateTime.Now.Date &&
-                r.ReserveDate.Date <= DateTime.Now.Date.AddDays(5))
+                r.Clinic.Departments.SelectMany(d => d.DoctorDepartments).Select(d => d.Doctor).Any(d => d.User.NationalCode == request.DoctorNationalCode) &&
+                r.Date.Date >= DateTime.Now.Date &&
+                r.Date.Date <= DateTime.Now.Date.AddDays(5))
             .Select(r => new IxlaLixGetCenterSelectListResponse
             {
-                CenterName = r.Clinic != null ? r.Clinic.Name : r.Office.Name,
+                CenterName = r.Clinic != null ? r.Clinic.Name : r.Office.Title,
                 SecretKey = r.Clinic != null ? r.Clinic.AccountingSecretKey : r.Office.AccountingSecretKey,
-                CenterId = r.Clinic != null ? r.ClinicId.Value : r.OfficeId.Value,
+                CenterId = r.Clinic != null ? r.Clinic.UniqeId : r.Office.UniqeId,
                 GeoLocation = new IxlaLixGetCenterSelectListResponse.GeoLocationDto
                 {
                     Lat = r.Clinic != null ? r.Clinic.Location.Y : r.Office.Location.Y,
@@ -54,12 +54,12 @@ namespace VelraNo.Infrastructure.Services
                 Address = r.Clinic != null ?
                 new IxlaLixGetCenterSelectListResponse.AddressDto
                 {
-                    City = r.Clinic.City.Title,
+                    City = r.Clinic.City.Name,
                     Location = $"{r.Clinic.Address} {(r.Clinic.UniCode != null ? "-" + r.Clinic.UniCode : "")}"
                 } :
                 new IxlaLixGetCenterSelectListResponse.AddressDto
                 {
-                    City = r.Office.City.Title,
+                    City = r.Office.City.Name,
                     Location = $"{r.Office.Address} {(r.Office.UniCode != null ? "-" + r.Office.UniCode : "")}"
                 }
             }).ToListAsync();
@@ -70,26 +70,26 @@ namespace VelraNo.Infrastructure.Services
             .Where(r =>
                 r.Patient.User.NationalCode == request.NationalCode &&
                 r.Clinic != null &&
-                (r.ReserveDate.Subtract(DateTime.Now)).TotalMinutes >= -60 &&
-                r.Clinic.Doctors.Any(d => d.User.NationalCode == request.DoctorNationalCode)
+                (r.Date.Subtract(DateTime.Now)).TotalMinutes >= -60 &&
+                r.Clinic.Departments.SelectMany(d => d.DoctorDepartments).Select(d => d.Doctor).Any(d => d.User.NationalCode == request.DoctorNationalCode)
             )
                 .Select(r => new IxlaLixGetDoctorSelectListResponse
                 {
-                    DoctorName = r.Clinic.Doctors.Select(x => new { Name = $"دکتر {x.Sex.GetNamePrefix()} {x.User.FirstName} {x.User.LastName}" }).FirstOrDefault() != null ?
-                    r.Clinic.Doctors.Select(x => new { Name = $"دکتر {x.Sex.GetNamePrefix()} {x.User.FirstName} {x.User.LastName}" }).FirstOrDefault().Name :
-                    r.Clinic.DoctorWorkerSecretaries.Select(x => new { Name = $"دکتر {x.Sex.GetNamePrefix()} {x.User.FirstName} {x.User.LastName}" }).FirstOrDefault().Name,
-                    NationalCode = r.Clinic.Doctors.Select(x => new { x.User.NationalCode }).FirstOrDefault() != null ?
-                    r.Clinic.Doctors.Select(x => new { x.User.NationalCode }).FirstOrDefault().NationalCode :
-                    r.Clinic.DoctorWorkerSecretaries.Select(x => new { x.User.NationalCode }).FirstOrDefault().NationalCode,
-                    ConsultReserveTimeId = r.Clinic.Doctors.Select(x => new { x.ConsultReserveTimes.Where(x => x.WeekDay == (int)r.ReserveDate.DayOfWeek).FirstOrDefault().Id }).FirstOrDefault() != null ?
-                    r.Clinic.Doctors.Select(x => new { x.ConsultReserveTimes.Where(x => x.WeekDay == (int)r.ReserveDate.DayOfWeek).FirstOrDefault().Id }).FirstOrDefault().Id :
-                    r.Clinic.DoctorWorkerSecretaries.Select(x => new { x.ConsultReserveTimes.Where(x => x.WeekDay == (int)r.ReserveDate.DayOfWeek).FirstOrDefault().Id }).FirstOrDefault().Id,
-                    ReserveDateTime = r.ReserveDate,
+                    DoctorName = r.Clinic.Departments.SelectMany(d => d.DoctorDepartments).Select(d => d.Doctor).Select(x => new { Name = $"دکتر {x.User.Gender.GetNamePrefix()} {x.User.FirstName} {x.User.LastName}" }).FirstOrDefault() != null ?
+                    r.Clinic.Departments.SelectMany(d => d.DoctorDepartments).Select(d => d.Doctor).Select(x => new { Name = $"دکتر {x.User.Gender.GetNamePrefix()} {x.User.FirstName} {x.User.LastName}" }).FirstOrDefault().Name :
+                    r.Clinic.DoctorsSecretaries.Select(d => d.Doctor).Select(x => new { Name = $"دکتر {x.User.Gender.GetNamePrefix()} {x.User.FirstName} {x.User.LastName}" }).FirstOrDefault().Name,
+                    NationalCode = r.Clinic.Departments.SelectMany(d => d.DoctorDepartments).Select(d => d.Doctor).Select(x => new { x.User.NationalCode }).FirstOrDefault() != null ?
+                    r.Clinic.Departments.SelectMany(d => d.DoctorDepartments).Select(d => d.Doctor).Select(x => new { x.User.NationalCode }).FirstOrDefault().NationalCode :
+                    r.Clinic.DoctorsSecretaries.Select(d => d.Doctor).Select(x => new { x.User.NationalCode }).FirstOrDefault().NationalCode,
+                    ConsultReserveTimeId = r.Clinic.Departments.SelectMany(d => d.DoctorDepartments).Select(d => d.Doctor).Select(x => new { x.ConsultReserveTimes.Where(x => x.WeekDay == (int)r.Date.DayOfWeek).FirstOrDefault().Id }).FirstOrDefault() != null ?
+                    r.Clinic.Departments.SelectMany(d => d.DoctorDepartments).Select(d => d.Doctor).Select(x => new { x.ConsultReserveTimes.Where(x => x.WeekDay == (int)r.Date.DayOfWeek).FirstOrDefault().Id }).FirstOrDefault().Id :
+                    r.Clinic.DoctorsSecretaries.Select(d => d.Doctor).Select(x => new { x.ConsultReserveTimes.Where(x => x.WeekDay == (int)r.Date.DayOfWeek).FirstOrDefault().Id }).FirstOrDefault().Id,
+                    ReserveDateTime = r.Date,
                     ReserveTimeId = r.Id,
                     Invoice = new IxlaLixGetDoctorSelectListResponse.InvoiceDto
                     {
                         Id = r.Invoice.UniqeId,
-                        Date = r.Invoice.CreationDate,
+                        Date = r.Invoice.CreateDate,
                         Payments = r.Invoice.InvoiceInqueryResults != null ? new IxlaLixGetDoctorSelectListResponse.InvoiceDto.Payment
                         {
                             Date = r.Invoice.InvoiceInqueryResults.First().PaymentDate,
@@ -101,10 +101,10 @@ namespace VelraNo.Infrastructure.Services
                         } : null,
                         PaymentMethod = r.Invoice.PaymentMethod
                     },
-                    IsDone = r.IsDone,
-                    ServiceId = r.Clinic.Doctors.Select(x => new { x.ServiceDoctors.Where(x => x.ConsultationType == ConsultationType.First && x.Service.Enabled).FirstOrDefault().ServiceId }).FirstOrDefault() != null ?
-                    r.Clinic.Doctors.Select(x => new { x.ServiceDoctors.Where(x => x.ConsultationType == ConsultationType.First && x.Service.Enabled).FirstOrDefault().ServiceId }).FirstOrDefault().ServiceId :
-                    r.Clinic.DoctorWorkerSecretaries.Select(x => new { x.ServiceDoctors.Where(x => x.ConsultationType == ConsultationType.First && x.Service.Enabled).FirstOrDefault().ServiceId }).FirstOrDefault().ServiceId,
+                    IsDone = r.Visited == true,
+                    ServiceId = r.Clinic.Departments.SelectMany(d => d.DoctorDepartments).Select(d => d.Doctor).Select(x => new { x.ServiceDoctors.Where(x => x.ConsultationType == ConsultationType.First && x.Service.Enabled).FirstOrDefault().ServiceId }).FirstOrDefault() != null ?
+                    r.Clinic.Departments.SelectMany(d => d.DoctorDepartments).Select(d => d.Doctor).Select(x => new { x.ServiceDoctors.Where(x => x.ConsultationType == ConsultationType.First && x.Service.Enabled).FirstOrDefault().ServiceId }).FirstOrDefault().ServiceId :
+                    r.Clinic.DoctorsSecretaries.Select(d => d.Doctor).Select(x => new { x.ServiceDoctors.Where(x => x.ConsultationType == ConsultationType.First && x.Service.Enabled).FirstOrDefault().ServiceId }).FirstOrDefault().ServiceId,
                     CheckoutDetails = r.Invoice.CheckoutDetails.Select(x => new IxlaLixGetDoctorSelectListResponse.InvoiceDto.CheckoutDetail { ServiceId = x.Service.UniqeId, ServiceName = x.Service.Title, ServicePrice = x.Price }).ToList()
                 })
                 .ToListAsync();
@@ -121,9 +121,9 @@ namespace VelraNo.Infrastructure.Services
                 .Where(x => x.NationalCode == request.NationalCode)
                 .Select(r => new
                 {
-                    PersonnelIds = r.Secretaries.Where(x => isClinic ? x.Clinic.AccountingSecretKey == secretKey : x.Office.AccountingSecretKey == secretKey).Select(x => x.PersonnelCode).ToList(),
-                    ClinicIds = r.DoctorWorkerSecretaries.Any() ? new List<IxlaLixGetPatientSelectListResponse.SecretaryDto.SecretaryClinic> { new IxlaLixGetPatientSelectListResponse.SecretaryDto.SecretaryClinic { ClinicName = r.DoctorWorkerSecretaries.FirstOrDefault().Clinic.Name, DoctorName = $"دکتر {r.DoctorWorkerSecretaries.Where(x => x.Clinic.AccountingSecretKey == request.SecretKey).Select(x => x.Sex.GetNamePrefix()).FirstOrDefault() ?? ""} {r.DoctorWorkerSecretaries.Where(x => x.Clinic.AccountingSecretKey == request.SecretKey).Select(x => x.User.FirstName).FirstOrDefault() ?? ""} {r.DoctorWorkerSecretaries.Where(x => x.Clinic.AccountingSecretKey == request.SecretKey).Select(x => x.User.LastName).FirstOrDefault() ?? ""}" } } : null,
-                    IsDoctorWorkerSecretary = r.DoctorWorkerSecretaries.Any(x => x.Clinic.AccountingSecretKey == request.SecretKey)
+                    PersonnelIds = r.CustomSecretaryIds.Where(x => isClinic ? x.Clinic.AccountingSecretKey == secretKey : x.Office.AccountingSecretKey == secretKey).Select(x => x.CustomId).ToList(),
+                    ClinicIds = r.SecretaryDoctors.Any() ? new List<IxlaLixGetPatientSelectListResponse.SecretaryDto.SecretaryClinic> { new IxlaLixGetPatientSelectListResponse.SecretaryDto.SecretaryClinic { ClinicName = r.SecretaryDoctors.FirstOrDefault().Clinic.Name, DoctorName = $"دکتر {r.SecretaryDoctors.Where(x => x.Clinic.AccountingSecretKey == request.SecretKey).Select(x => x.Doctor.User.Gender.GetNamePrefix()).FirstOrDefault() ?? ""} {r.SecretaryDoctors.Where(x => x.Clinic.AccountingSecretKey == request.SecretKey).Select(x => x.Doctor.User.FirstName).FirstOrDefault() ?? ""} {r.SecretaryDoctors.Where(x => x.Clinic.AccountingSecretKey == request.SecretKey).Select(x => x.Doctor.User.LastName).FirstOrDefault() ?? ""}" } } : null,
+                    IsDoctorWorkerSecretary = r.SecretaryDoctors.Any(x => x.Clinic.AccountingSecretKey == request.SecretKey)
                 }).FirstOrDefaultAsync();
 
                 return await _context.CenterPatients
@@ -131,22 +131,22 @@ namespace VelraNo.Infrastructure.Services
                 .Where(r =>
                     x.IsDoctorWorkerSecretary && x.ClinicIds != null ? r.Clinic.AccountingSecretKey == request.SecretKey : x.PersonnelIds.Contains(r.RegistrarPersonnelCode) &&
                     r.Patient.User.NationalCode == request.SearchKey &&
-                    r.CreationDate.Date == DateTime.Now.Date
+                    r.CreateDate.Date == DateTime.Now.Date
                 )
                 .Select(r => new IxlaLixGetPatientSelectListResponse
                 {
                     PatientName = r.Patient.User.FirstName + " " + r.Patient.User.LastName,
                     FatherName = r.Patient.User.FatherName,
                     NationalCode = r.Patient.User.NationalCode,
-                    BirthDate = r.Patient.BirthDate,
-                    InsuranceType = r.InsuranceType,
-                    InsuranceName = r.InsuranceType.Title,
-                    InsuranceNumber = r.InsuranceNumber,
-                    Sex = r.Sex,
-                    Description = r.Description,
-                    IranianCitizen = r.IranianCitizen,
-                    MaritalStatus = r.MaritalStatus,
-                    Age = r.Patient.BirthDate != null ? r.Patient.BirthDate.GetCustomAge(r.CreationDate) : "",
+                    BirthDate = r.Patient.User.BirthDate,
+                    InsuranceType = r.Patient.InsuranceId,
+                    InsuranceName = r.Patient.Insurance.Name,
+                    InsuranceNumber = r.Patient.BookLetNumber,
+                    Sex = r.Patient.User.Gender,
+                    Description = r.Patient.Comment,
+                    IranianCitizen = r.Patient.IranianCitizen,
+                    MaritalStatus = r.Patient.MaritalStatus.Title,
+                    Age = r.Patient.User.BirthDate != null ? r.Patient.User.BirthDate.GetCustomAge(r.CreateDate) : "",
                     Mobile = r.Patient.User.PhoneNumber,
                     PhoneNumber = r.Patient.User.Mobile,
                     PatientId = r.Id,
@@ -154,10 +154,10 @@ namespace VelraNo.Infrastructure.Services
                     SecretaryData = x.ClinicIds != null ? x.ClinicIds :
                     new IxlaLixGetPatientSelectListResponse.SecretaryDto
                     {
-                        ClinicName = r.Office.Name,
-                        DoctorName = $"دکتر {r.Doctor.Sex.GetNamePrefix()} {r.Doctor.User.FirstName} {r.Doctor.User.LastName}"
+                        ClinicName = r.Office.Title,
+                        DoctorName = $"دکتر {r.Doctor.User.Gender.GetNamePrefix()} {r.Doctor.User.FirstName} {r.Doctor.User.LastName}"
                     },
-                    Id = r.IranianCitizen == false && r.Country != null ? r.Country.TafsiliId != null ? r.Country.TafsiliId.ToString() : r.Country.TightId.ToString() : r.Patient.User.NationalCode,
+                    Id = r.Patient.IranianCitizen == false && r.Patient.Country != null ? r.Patient.Country.TafsiliId != null ? r.Patient.Country.TafsiliId.ToString() : r.Patient.Country.TightId.ToString() : r.Patient.User.NationalCode,
                 })
                 .ToListAsync();
             }

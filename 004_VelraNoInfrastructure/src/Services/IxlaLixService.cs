@@ -60,7 +60,7 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
         
         foreach (var center in centers)
         {
-            var license = await _fileStoreService.GetCenterLicensesAsync(center.CenterId);
+            var license = await GetCenterLicensesAsync(center.CenterId);
             var telExt = ConvertTelephoneNumber(license.PhoneExt);
             var address = ConvertCityToAddress(license.CityProvince);
             var timeValue = await _context.ReserveTimeValue
@@ -171,7 +171,7 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
         var receptions = await query.OrderByDescending(x => x.ReceptionDate).ToListAsync();
 
         if (!receptions.Any())
-            return PagedList
+            return PagedList<IxlaLixGetPatientReceptionSummaryResponse>
                 .Empty(request);
 
         var result = new List<IxlaLixGetPatientReceptionSummaryResponse>(receptions.Count);
@@ -283,7 +283,7 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
             result.PrescribeLabs.AddRange(
                 reception.PrescribedLaboratories.Select(pl => new IxlaLixGetReceptionDetailResponse.PrescribeLabDto()
                 {
-                    Name = pl.Title
+                    Name = pl.LoincCode
                 }));
         }
 

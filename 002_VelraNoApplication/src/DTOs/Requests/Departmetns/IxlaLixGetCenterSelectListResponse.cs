@@ -9,7 +9,7 @@ public class IxlaLixGetCenterSelectListResponse
     public Guid CenterId { get; set; }
     public string? Name { get; set; }
     public string? Phone { get; set; }
-    public string? Address { get; set; }
+    public AddressDto? Address { get; set; }
     public string? Email { get; set; }
     public string? SecretKey { get; set; }
     public string? CityName { get; set; }
@@ -19,4 +19,24 @@ public class IxlaLixGetCenterSelectListResponse
     /// </summary>
     public IEnumerable<string?>? ServiceNames { get; set; }
     public IEnumerable<string?>? Departments { get; set; }
+    public string? CenterName { get; set; }
+    public GeoLocationDto? GeoLocation { get; set; }
+
+    /// <summary>
+    /// Where the center is on the map: Lat the latitude, Lon the longitude.
+    /// </summary>
+    public class GeoLocationDto
+    {
+        public double? Lat { get; set; }
+        public double? Lon { get; set; }
+    }
+
+    /// <summary>
+    /// The center's city and its address with the unit code after a dash.
+    /// </summary>
+    public class AddressDto
+    {
+        public string? City { get; set; }
+        public string? Location { get; set; }
+    }
 }

@@ -5,7 +5,7 @@ public class IxlaLixCreatePatientDto
     public string? Email { get; set; }
     public string FirstName { get; set; }
     public string? LastName { get; set; }
-    public int PhoneNumber { get; set; }
+    public string PhoneNumber { get; set; }
     public string? NationalCode { get; set; }
     public string Nationality { get; set; }
     public string Mobile { get; set; }

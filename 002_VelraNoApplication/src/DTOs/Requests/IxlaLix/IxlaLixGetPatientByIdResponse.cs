@@ -2,10 +2,10 @@ namespace VelraNo.Application.DTOs.Requests.IxlaLix;
 
 public class IxlaLixGetPatientByIdResponse
 {
-    public int CenterId { get; set; }
+    public IEnumerable<Guid> CenterId { get; set; }
     public string FirstName { get; set; }
     public string? LastName { get; set; }
-    public string PatientId { get; set; }
+    public int PatientId { get; set; }
     public string? NationalCode { get; set; }
     public string Mobile { get; set; }
     public DateTime? BirthDate { get; set; }
@@ -13,5 +13,5 @@ public class IxlaLixGetPatientByIdResponse
     public int Gender { get; set; }
     public string? CityName { get; set; }
     public string? StateName { get; set; }
-    public int PhoneNumber { get; set; }
+    public string PhoneNumber { get; set; }
 }

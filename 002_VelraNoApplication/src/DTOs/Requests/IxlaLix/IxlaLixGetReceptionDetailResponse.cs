@@ -2,10 +2,10 @@ namespace VelraNo.Application.DTOs.Requests.IxlaLix;
 
 public class IxlaLixGetReceptionDetailResponse
 {
-    public string TextLaboratories { get; set; }
-    public string VitalSign { get; set; }
-    public string PrescribeDrugs { get; set; }
-    public string PrescribeLabs { get; set; }
+    public List<TextLaboratoryDto> TextLaboratories { get; set; } = [];
+    public VitalSignDto VitalSign { get; set; }
+    public List<PrescribeDrugDto> PrescribeDrugs { get; set; } = [];
+    public List<PrescribeLabDto> PrescribeLabs { get; set; } = [];
 
     public class PrescribeDrugDto
     {
@@ -20,7 +20,7 @@ public class IxlaLixGetReceptionDetailResponse
     public class TextLaboratoryDto
     {
         public string Title { get; set; }
-        public int[] Values { get; set; }
+        public Dictionary<string, string> Values { get; set; }
     }
 
     public class VitalSignDto

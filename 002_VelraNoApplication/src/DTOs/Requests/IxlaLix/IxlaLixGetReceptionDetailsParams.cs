@@ -2,7 +2,7 @@ namespace VelraNo.Application.DTOs.Requests.IxlaLix;
 
 public class IxlaLixGetReceptionDetailsParams
 {
-    public int CenterId { get; set; }
+    public string CenterId { get; set; }
     public int ReceptionId { get; set; }
     public int PatientId { get; set; }
 }

@@ -100,4 +100,8 @@ public class BaseCenterDto : IValidatableObject
         OfficeId = centerDto.OfficeId;
         ClinicId = centerDto.ClinicId;
     }
+
+    public string Title { get; set; }
+    public string Address { get; set; }
+    public string Phone { get; set; }
 }

@@ -25,4 +25,9 @@ public static class CenterIdExtensions
         var value = centerId.IsOfficeId() || centerId.IsClinicId() ? centerId[OfficePrefix.Length..] : centerId;
         return Guid.Parse(value);
     }
+
+    /// <summary>
+    /// The public center id of a center's UniqeId: "c_" before a clinic's, "o_" before an office's.
+    /// </summary>
+    public static string DeNormalizeCenterId(this Guid centerId, bool isClinic) => (isClinic ? ClinicPrefix : OfficePrefix) + centerId;
 }

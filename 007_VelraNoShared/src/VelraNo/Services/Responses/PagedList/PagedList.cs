@@ -34,4 +34,9 @@ public class PagedList<T>
     public PaginationParams Pagination { get; set; }
 
     public object ExtraData { get; set; }
+
+    /// <summary>
+    /// A page with no items and no pages, for a request that matched nothing.
+    /// </summary>
+    public static PagedList<T> Empty(object request) => new([], 1, 0, 0);
 }
