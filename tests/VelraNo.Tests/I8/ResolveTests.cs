@@ -41,6 +41,7 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
     [InlineData(typeof(IAssistantCenterServiceService))]
     [InlineData(typeof(IAccountService))]
     [InlineData(typeof(IAssistantBankService))]
+    [InlineData(typeof(IIxlaLixService))]
     public void The_service_resolves_from_the_start_container(Type contract)
     {
         using var scope = factory.Services.CreateScope();
