@@ -25,5 +25,14 @@ public class IxlaLixGetReceptionDetailResponse
 
     public class VitalSignDto
     {
+        public float? Height { get; set; }
+        public float? Weight { get; set; }
+        public float? BMI { get; set; }
+        public float? SysBP { get; set; }
+        public float? DiasBP { get; set; }
+        public int? Pulse { get; set; }
+        public float? BodyTemperature { get; set; }
+        public int? BloodGlucose { get; set; }
+        public DateTime VitalSignDate { get; set; }
     }
 }
