@@ -37,7 +37,7 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
             NationalCode = x.User.NationalCode,
             ExpertiseName = x.Expertise.Title,
             NumberMedicalSystem = x.MedicalSystemCode,
-            Gender = (int)x.User.Gender,
+            Gender = (int)(x.User.Gender ?? 0),
             Mobile = x.User.Mobile,
             CityName = x.DoctorDepartments.Select(x =>x.Department.Office != null? x.Department.Office.City.Name: x.Department.Clinic.City.Name).FirstOrDefault(),
             StateName = x.DoctorDepartments.Select(x =>x.Department.Office != null ? x.Department.Office.City.State.Name : x.Department.Clinic.City.State.Name).FirstOrDefault(),

@@ -29,7 +29,7 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
             Mobile = x.User.Mobile,
             BirthDate = x.User.BirthDate,
             Email = x.User.Email,
-            Gender = (int)x.User.Gender,
+            Gender = (int)(x.User.Gender ?? 0),
             CityName = x.City.Name,
             StateName = x.Area.Name
         }).ToListAsync();
@@ -51,7 +51,7 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
             Mobile = x.User.Mobile,
             BirthDate = x.User.BirthDate,
             Email = x.User.Email,
-            Gender = (int)x.User.Gender,
+            Gender = (int)(x.User.Gender ?? 0),
             CityName = x.City.Name,
             StateName = x.Area.Name
         }).AsNoTracking().FirstOrDefaultAsync(p => p.CenterId.Contains(Guid.Parse(CenterId)) && p.PatientId == id);
