@@ -70,7 +70,7 @@ namespace VelraNo.Infrastructure.Services
             .Where(r =>
                 r.Patient.User.NationalCode == request.NationalCode &&
                 r.Clinic != null &&
-                (r.Date.Subtract(DateTime.Now)).TotalMinutes >= -60 &&
+                r.Date >= DateTime.Now.AddMinutes(-60) &&
                 r.Clinic.Departments.SelectMany(d => d.DoctorDepartments).Select(d => d.Doctor).Any(d => d.User.NationalCode == request.DoctorNationalCode)
             )
                 .Select(r => new IxlaLixGetDoctorSelectListResponse
