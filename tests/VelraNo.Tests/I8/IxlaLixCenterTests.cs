@@ -1,8 +1,10 @@
 using Microsoft.EntityFrameworkCore;
+using VelraNo.Application.DTOs.Requests.Departmetns;
 using VelraNo.Application.DTOs.Requests.IxlaLix;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
+using VelraNo.Domain.Entities.CustomId;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using static VelraNo.Tests.I8.IxlaLixPatientTests;
@@ -185,5 +187,65 @@ public class IxlaLixCenterTests(I8Fixture fixture)
         Assert.Equal((reserve.Id, "دکتر آقای Reza Kia", doctor.User.NationalCode, consult.Id, false), (row.ReserveTimeId, row.DoctorName, row.NationalCode, row.ServiceId, row.IsDone));
         Assert.Equal((invoice.UniqeId, "gateway", "T1", 1000L, 90L, "درگاه اینترنتی"), (row.Invoice.Id, row.Invoice.PaymentMethod, row.Invoice.Payments.TransactionNumber, row.Invoice.Payments.FinalPrice, row.Invoice.Payments.Tax, row.Invoice.Payments.PaymentTypeTitle));
         Assert.Equal((consult.UniqeId, "online visit", 1000L), (Assert.Single(row.CheckoutDetails).ServiceId, row.CheckoutDetails[0].ServiceName, row.CheckoutDetails[0].ServicePrice));
+    }
+
+    [Fact]
+    public async Task A_secretary_lists_the_patients_she_registered_today_by_code_and_a_doctors_secretary_all_of_the_clinics_patients()
+    {
+        var clinic = await ClinicAsync();
+        var secretary = await fixture.SaveAsync(new User { FirstName = "Mina", NationalCode = Code() });
+        await fixture.SaveAsync(new CustomSecretaryId { SecretaryId = secretary.Id, CustomId = 77, ClinicId = clinic.Id });
+        var patient = await fixture.SaveAsync(new Patient
+        {
+            Comment = "note", BookLetNumber = "B1", IranianCitizen = false, Country = new Country { Name = "Iraq", TafsiliId = 555 },
+            User = new User { FirstName = "Sara", LastName = "Ahmadi", FatherName = "Ali", NationalCode = Code(), BirthDate = DateTime.Today.AddYears(-30) }
+        });
+        await fixture.SaveAsync(new CenterPatient { PatientId = patient.Id, ClinicId = clinic.Id, RegistrarPersonnelCode = 77 });
+        var other = await fixture.SaveAsync(new CenterPatient { Patient = new Patient { User = new User { FirstName = "o", NationalCode = Code() } }, ClinicId = clinic.Id, RegistrarPersonnelCode = 78 });
+        using var scope = fixture.Scope();
+        var service = IxlaLixPatientTests.Service(scope);
+        var request = new IxlaLixGetPatientSelectListParams { SecretKey = clinic.AccountingSecretKey, NationalCode = secretary.NationalCode, SearchKey = patient.User.NationalCode };
+
+        var row = Assert.Single(await service.GetPatientSelectListAsync(request));
+        Assert.Equal(("Sara Ahmadi", "Ali", "B1", "note", false, "30 سال", "555", false), (row.PatientName, row.FatherName, row.InsuranceNumber, row.Description, row.IranianCitizen, row.Age, row.Id, row.IsDoctorWorkerSecretary));
+        Assert.IsType<IxlaLixGetPatientSelectListResponse.SecretaryDto>(row.SecretaryData);
+        Assert.Empty(await service.GetPatientSelectListAsync(new IxlaLixGetPatientSelectListParams { NationalCode = secretary.NationalCode }));
+
+        var doctor = await DoctorAsync();
+        await fixture.SaveAsync(new DoctorsSecretary { DoctorId = doctor.Id, SecretaryId = secretary.Id, ClinicId = clinic.Id });
+        var all = await service.GetPatientSelectListAsync(request);
+        Assert.Equal(new[] { patient.Id, other.Id }.Order(), all.Select(x => x.PatientId).Order());
+        Assert.All(all, x => Assert.True(x.IsDoctorWorkerSecretary));
+        var data = Assert.Single(Assert.IsType<List<IxlaLixGetPatientSelectListResponse.SecretaryDto.SecretaryClinic>>(all[0].SecretaryData));
+        Assert.Equal((clinic.Name, "دکتر آقای Reza Kia"), (data.ClinicName, data.DoctorName));
+    }
+
+    [Fact]
+    public async Task An_online_doctor_is_listed_with_the_clinics_and_departments_where_he_has_coming_shifts()
+    {
+        var clinic = await ClinicAsync();
+        var shifted = await fixture.SaveAsync(new Department { Title = "shifted", ClinicId = clinic.Id });
+        var idle = await fixture.SaveAsync(new Department { Title = "idle", ClinicId = clinic.Id });
+        var doctor = await DoctorAsync(shifted);
+        doctor.User.NationalCode = "1" + Code()[1..];
+        await fixture.SaveAsync(new DoctorDepartment { DoctorId = doctor.Id, DepartmentId = idle.Id });
+        using (var save = fixture.Scope())
+        {
+            var context = fixture.Context(save);
+            await context.Users.Where(x => x.Id == doctor.UserId).ExecuteUpdateAsync(x => x.SetProperty(u => u.NationalCode, doctor.User.NationalCode));
+        }
+        var tomorrow = DateTime.Today.AddDays(1);
+        await fixture.SaveAsync(new CenterDoctorShift
+        {
+            DepartmentId = shifted.Id, StartDate = tomorrow, EndDate = tomorrow,
+            Ranges = [new CenterDoctorShiftRange { Date = tomorrow, StartTime = new TimeSpan(8, 0, 0), EndTime = new TimeSpan(9, 0, 0), Persons = [new CenterDoctorShiftRangePeron { DoctorId = doctor.Id }] }]
+        });
+        using var scope = fixture.Scope();
+
+        var listed = (await IxlaLixPatientTests.Service(scope).GetDoctorConferenceAsync()).Single(x => x.CodeMeli == int.Parse(doctor.User.NationalCode));
+        Assert.Equal(("Reza Kia", "p"), (listed.FullName, listed.ApplicationsDictionariesCalendarType));
+        var center = Assert.Single(listed.ServiceCenters);
+        Assert.Equal((clinic.Id, clinic.Name), (center.CenterCode, center.CenterName));
+        Assert.Equal(shifted.Id, Assert.Single(center.Services).DepartmentCode);
     }
 }
