@@ -10,6 +10,7 @@ using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Infrastructure.Services;
+using VelraNo.Tests.I9;
 
 namespace VelraNo.Tests.I8;
 
@@ -142,5 +143,25 @@ public class IxlaLixPatientTests(I8Fixture fixture)
         Assert.Single((await service.GetPatientDiseaseAsync(new GetPatientDiseaseParams { PatientId = patient.Id, ClinicId = clinic.Id })).List);
         var signs = await service.GetVitalSignsAsync(new GetVitalSignsParams { PatientId = patient.Id, PageNumber = 1, PageSize = 1 });
         Assert.Equal((2, new DateTime(2030, 2, 1)), (signs.Pagination.TotalCount, Assert.Single(signs.List).VitalSignDate));
+    }
+
+    [Fact]
+    public async Task A_patients_medical_files_of_a_center_are_paged_and_filled_from_the_file_store_by_image_id()
+    {
+        var clinic = await fixture.ClinicAsync("ixla-files");
+        var patient = await PatientAsync();
+        var type = await fixture.SaveAsync(new GalleryImageType { Title = "x-ray" });
+        var gallery = await fixture.SaveAsync(new Gallery { PatientId = patient.Id, ClinicId = clinic.Id, ImageTypeId = type.Id, ImageId = 11 });
+        await fixture.SaveAsync(new Gallery { PatientId = patient.Id, ImageTypeId = type.Id, ImageId = 12 });
+        await using var api = new Loopback();
+        await api.StartAsync();
+        api.Answer(200, """{"data":{"list":[{"id":11,"file":"QQ=="}],"pagination":{"pageNumber":1,"pageSize":50,"totalCount":1}}}""");
+        await using var factory = fixture.Factory.WithWebHostBuilder(b => b.UseSetting("Setting:FileStoreBaseUrl", api.Url));
+        using var scope = factory.Services.CreateScope();
+
+        var files = await Service(scope).GetPatientMedicalFilesAsync(new GetPatientMedicalFileParams { PatientNationalCode = patient.User.NationalCode, CenterId = "c_" + clinic.UniqeId });
+        Assert.Equal((11, "QQ=="), (Assert.Single(files.List).Id, files.List[0].File));
+        Assert.Contains("Id=11", Uri.UnescapeDataString(api.Calls.Single().Query));
+        Assert.StartsWith("bearer ", api.Calls[0].Headers["Authorization"], StringComparison.OrdinalIgnoreCase);
     }
 }
