@@ -223,6 +223,14 @@ public static class DateTimeExtensions
         var months = (at.Year - birthDate.Value.Year) * 12 + at.Month - birthDate.Value.Month - (at.Day < birthDate.Value.Day ? 1 : 0);
         return months >= 12 ? $"{months / 12} سال" : $"{Math.Max(months, 0)} ماه";
     }
+
+    /// <summary>
+    /// The week day and the Jalali date, e.g. شنبه 1403/01/04.
+    /// </summary>
+    public static string ToJalaliDateLongWeekday(this DateTime date)
+    {
+        return $"{date.GetPersianDayOfWeekLong()} {date.ToJalaliDate()}";
+    }
 }
 
 /// <summary>

@@ -120,6 +120,12 @@ public class Doctor : BaseEntity
         // For example, "Ali" and "Rezaei" give "Ali Rezaei".
         return this.User.FirstName + " " + this.User.LastName;
     }
+
+    /// <summary>
+    /// The doctor's honorific and professional titles, as the SMS texts name them.
+    /// </summary>
+    public string? PageantTitle { get; set; }
+    public string? ProfessionalTitle { get; set; }
     public ICollection<ConsultReserveTime> ConsultReserveTimes { get; set; }
     public ICollection<ServiceDoctor> ServiceDoctors { get; set; }
 }
