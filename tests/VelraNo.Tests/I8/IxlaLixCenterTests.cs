@@ -34,7 +34,7 @@ public class IxlaLixCenterTests(I8Fixture fixture)
     public async Task The_ixlalix_centers_are_listed_with_their_licence_details_and_active_reserve_times()
     {
         var clinic = await ClinicAsync("dr.ixlalix.ir", "02133445566");
-        await ClinicAsync("other.ir");
+        var other = await ClinicAsync("other.ir");
         await fixture.SaveAsync(new IranProvince { Name = "QomState", Cities = [new IranCity { Name = "Qom" }] });
         await fixture.SaveAsync(new DoctorReserveTime { ClinicId = clinic.Id, Date = DateTime.Today, Time = new TimeSpan(8, 0, 0) });
         await fixture.SaveAsync(new DoctorReserveTime { ClinicId = clinic.Id, Date = DateTime.Today, Time = new TimeSpan(9, 0, 0), IsActive = false });
@@ -43,7 +43,7 @@ public class IxlaLixCenterTests(I8Fixture fixture)
 
         var centers = await IxlaLixPatientTests.Service(scope).GetDoctors();
         var center = Assert.Single(centers, x => x.sap_code == clinic.UniqeId.ToString());
-        Assert.DoesNotContain(centers, x => x.desc != null && x.desc != clinic.Name && !x.desc.StartsWith("center "));
+        Assert.DoesNotContain(centers, x => x.sap_code == other.UniqeId.ToString());
         Assert.Equal(("Dr Manager", clinic.Name, "021", "+9821", "02133445566", "QomState"), (center.DoctorName, center.desc, center.tel_ext, center.telext, center.phone, center.province_id));
         Assert.Equal(("ایران، استان QomState", "QomState,Qom,ایران"), (center.address, center.Location));
         Assert.NotEqual("0", center.city_id);
@@ -200,7 +200,7 @@ public class IxlaLixCenterTests(I8Fixture fixture)
             Comment = "note", BookLetNumber = "B1", IranianCitizen = false, Country = new Country { Name = "Iraq", TafsiliId = 555 },
             User = new User { FirstName = "Sara", LastName = "Ahmadi", FatherName = "Ali", NationalCode = Code(), BirthDate = DateTime.Today.AddYears(-30) }
         });
-        await fixture.SaveAsync(new CenterPatient { PatientId = patient.Id, ClinicId = clinic.Id, RegistrarPersonnelCode = 77 });
+        var registered = await fixture.SaveAsync(new CenterPatient { PatientId = patient.Id, ClinicId = clinic.Id, RegistrarPersonnelCode = 77 });
         var other = await fixture.SaveAsync(new CenterPatient { Patient = new Patient { User = new User { FirstName = "o", NationalCode = Code() } }, ClinicId = clinic.Id, RegistrarPersonnelCode = 78 });
         using var scope = fixture.Scope();
         var service = IxlaLixPatientTests.Service(scope);
@@ -214,7 +214,8 @@ public class IxlaLixCenterTests(I8Fixture fixture)
         var doctor = await DoctorAsync();
         await fixture.SaveAsync(new DoctorsSecretary { DoctorId = doctor.Id, SecretaryId = secretary.Id, ClinicId = clinic.Id });
         var all = await service.GetPatientSelectListAsync(request);
-        Assert.Equal(new[] { patient.Id, other.Id }.Order(), all.Select(x => x.PatientId).Order());
+        // PatientId here is the center patient's id.
+        Assert.Equal(new[] { registered.Id, other.Id }.Order(), all.Select(x => x.PatientId).Order());
         Assert.All(all, x => Assert.True(x.IsDoctorWorkerSecretary));
         var data = Assert.Single(Assert.IsType<List<IxlaLixGetPatientSelectListResponse.SecretaryDto.SecretaryClinic>>(all[0].SecretaryData));
         Assert.Equal((clinic.Name, "دکتر آقای Reza Kia"), (data.ClinicName, data.DoctorName));
