@@ -105,14 +105,19 @@ public partial class IxlaLixService
                     && (departmentCode == null || x.CenterDoctorShift.DepartmentId == departmentCode));
 
     /// <summary>
-    /// The services of the doctor with this national code whose type is a consultation ("conference").
+    /// The enabled consultation services of the doctor with this national code.
     /// </summary>
-    private Task<List<DoctorServiceDto>> GetDoctorConferenceServiceAsync(int codeMeli) => DoctorServices(codeMeli, true);
+    private Task<List<DoctorServiceDto>> GetDoctorConferenceServiceAsync(int codeMeli) => _context.Doctors
+        .Where(x => x.User.NationalCode == codeMeli.ToString())
+        .SelectMany(x => x.ServiceDoctors).Where(x => x.Service.Enabled)
+        .Select(x => new DoctorServiceDto { Id = x.ServiceId, Title = x.Service.Title })
+        .ToListAsync();
 
-    private Task<List<DoctorServiceDto>> GetDoctorNormalServiceAsync(int codeMeli) => DoctorServices(codeMeli, false);
-
-    private Task<List<DoctorServiceDto>> DoctorServices(int codeMeli, bool conference) => _context.DoctorCenterServices
-        .Where(x => x.Doctor.User.NationalCode == codeMeli.ToString() && (x.ServiceDetail.Type == "conference") == conference)
+    /// <summary>
+    /// The center services of the doctor with this national code.
+    /// </summary>
+    private Task<List<DoctorServiceDto>> GetDoctorNormalServiceAsync(int codeMeli) => _context.DoctorCenterServices
+        .Where(x => x.Doctor.User.NationalCode == codeMeli.ToString())
         .Select(x => new DoctorServiceDto { Id = x.ServiceDetailId, Title = x.ServiceDetail.Title })
         .ToListAsync();
 }
