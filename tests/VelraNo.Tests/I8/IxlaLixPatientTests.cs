@@ -102,7 +102,7 @@ public class IxlaLixPatientTests(I8Fixture fixture)
     }
 
     [Fact]
-    public async Task A_receptions_details_hold_its_drugs_labs_and_that_days_vital_sign_and_another_patients_reception_is_refused()
+    public async Task A_receptions_details_hold_its_drugs_labs_and_that_days_vital_sign_and_text_laboratory_and_another_patients_reception_is_refused()
     {
         var clinic = await fixture.ClinicAsync("ixla-details");
         var patient = await PatientAsync();
@@ -113,10 +113,14 @@ public class IxlaLixPatientTests(I8Fixture fixture)
             PrescribedDrugs = [new PrescribedDrug { DrugTitle = "Aspirin" }], PrescribedLaboratories = [new PrescribedLaboratory { LoincCode = "2345-7" }]
         });
         await fixture.SaveAsync(new VitalSign { PatientId = patient.Id, DoctorId = doctor.Id, Weight = 70, CreateDate = reception.CreateDate });
+        var group = await fixture.SaveAsync(new TextLaboratoryGroup { Title = "blood", DoctorId = doctor.Id, TextLaboratoryLabels = [new TextLaboratoryLabel { Parameter1Label = "Hb" }] });
+        await fixture.SaveAsync(new TextLaboratoryValue { LaboratoryGroupId = group.Id, PatientId = patient.Id, LaboratoryDate = reception.CreateDate, Parameter1Value = "13" });
         using var scope = fixture.Scope();
 
         var details = await Service(scope).GetReceptionDetails(new IxlaLixGetReceptionDetailsParams { CenterId = "c_" + clinic.UniqeId, ReceptionId = reception.Id, PatientId = patient.Id });
         Assert.Equal(("Aspirin", "2345-7", 70f), (Assert.Single(details.PrescribeDrugs).Name, Assert.Single(details.PrescribeLabs).Name, details.VitalSign.Weight));
+        var lab = Assert.Single(details.TextLaboratories);
+        Assert.Equal(("blood", "13"), (lab.Title, Assert.Single(lab.Values, x => x.Key == "Hb").Value));
         await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).GetReceptionDetails(new IxlaLixGetReceptionDetailsParams { ReceptionId = reception.Id, PatientId = patient.Id + 1 }));
     }
 
