@@ -126,4 +126,6 @@ public class Doctor : BaseEntity
     /// </summary>
     public string? PageantTitle { get; set; }
     public string? ProfessionalTitle { get; set; }
+    public ICollection<ConsultReserveTime> ConsultReserveTimes { get; set; }
+    public ICollection<ServiceDoctor> ServiceDoctors { get; set; }
 }

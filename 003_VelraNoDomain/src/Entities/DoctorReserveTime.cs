@@ -150,4 +150,6 @@ public class DoctorReserveTime : BaseCenterEntity
     public int? GroupCreatorUserId { get; set; }
     public string? GroupName { get; set; }
     public VelraNo.Domain.Enums.ReceptionType ReceptionType { get; set; }
+    public int? InvoiceId { get; set; }
+    public Invoice Invoice { get; set; }
 }
