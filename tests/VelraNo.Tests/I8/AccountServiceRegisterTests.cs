@@ -1,0 +1,51 @@
+using System.Net;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.Departments;
+using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Persistence.DataContext;
+using VelraNo.Shared.AppEnums;
+using VelraNo.Tests.I9;
+
+namespace VelraNo.Tests.I8;
+
+/// <summary>A person known to the municipality's login service is registered on first sign-in (RegisterDoctorAssistantSecretary).</summary>
+public class AccountServiceRegisterTests
+{
+    /// <summary>The job takes the first clinic and department it finds, so it runs on a database holding only this test's center.</summary>
+    private sealed class OwnDatabase() : GroupFixture("velrano_i8_register");
+
+    [Fact]
+    public async Task A_secretary_is_registered_from_the_bus_profile_as_a_secretary_of_the_first_department_with_every_role()
+    {
+        var fixture = new OwnDatabase();
+        await fixture.InitializeAsync();
+        await using var _ = fixture.Factory;
+        var clinic = await fixture.SaveAsync(new Clinic { Name = "register", UniqeId = Guid.NewGuid(), City = new City { Name = "c", State = new State { Name = "s", Organization = new Organization { Name = "o" } } } });
+        await fixture.SaveAsync(new Department { Title = "register", ClinicId = clinic.Id });
+        await fixture.SaveAsync(new Role { Id = 880101, Name = "register", DisplayName = "register" });
+        await using var esb = new Loopback();
+        await esb.StartAsync();
+        esb.Fixed["/API/AM/Public/v1/Token/Login"] = (200, """{"Token":"t"}""");
+        esb.Answer(200, """{"NationalCode":"0012345678","FirstName":"Ali","LastName":"Rad","MobileNumber":"+989121234567","BirthDate":"1990-01-02"}""");
+        using var factory = fixture.Factory.WithWebHostBuilder(b => b.UseSetting("EvraFen:EsbBaseUrl", esb.Url));
+        using var scope = factory.Services.CreateScope();
+        var request = new DefaultHttpContext();
+        request.Connection.RemoteIpAddress = IPAddress.Loopback;
+        scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = request;
+
+        await scope.ServiceProvider.GetRequiredService<IAccountService>().LoginAsync(" Reg-Ali ", AppUserType.Secretary);
+
+        var context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
+        var user = await context.Users.AsNoTracking().SingleAsync(x => x.UserName == "reg-ali");
+        var userId = user.Id;
+        Assert.Equal(("reg-ali", "09121234567", "Ali", new DateTime(1990, 1, 2)), (user.UserName, user.Mobile, user.FirstName, user.BirthDate));
+        Assert.True(await context.SecretaryDepartments.AnyAsync(x => x.SecretaryId == userId));
+        Assert.True(await context.UserRoles.AnyAsync(x => x.UserId == userId && x.RoleId == 880101));
+        Assert.Equal("/api/CAS/GetProfileByUsername", esb.Calls.Last().Path);
+    }
+}

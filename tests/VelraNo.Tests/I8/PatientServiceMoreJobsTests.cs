@@ -1,0 +1,56 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.Patient;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Shared.AppEnums;
+
+namespace VelraNo.Tests.I8;
+
+/// <summary>The patient jobs of PatientService.4/.6: merging duplicates and a patient's payments.</summary>
+[Collection("I8")]
+public class PatientServiceMoreJobsTests(I8Fixture fixture)
+{
+    [Fact]
+    public async Task Duplicates_of_clinic_25_are_merged_into_one_patient_that_keeps_what_either_held()
+    {
+        using (var setup = fixture.Scope())
+            if (await fixture.Context(setup).Clinics.FindAsync(25) == null)
+            {
+                // The job works on clinic 25 only: made with that id, the id sequence then moved past it.
+                fixture.Context(setup).Add(new Clinic { Id = 25, Name = "25", UniqeId = Guid.NewGuid(), City = new City { Name = "c", State = new State { Name = "s", Organization = new Organization { Name = "o" } } } });
+                await fixture.Context(setup).SaveChangesAsync();
+                await fixture.Context(setup).Database.ExecuteSqlRawAsync("SELECT setval(pg_get_serial_sequence('\"Clinics\"', 'Id'), (SELECT MAX(\"Id\") FROM \"Clinics\"))");
+            }
+        var code = Guid.NewGuid().ToString("N")[..10];
+        var first = await fixture.SaveAsync(new Patient { User = new User { NationalCode = code, FirstName = "Sara" }, Height = 170, DisableSmsNotifications = true });
+        var second = await fixture.SaveAsync(new Patient { User = new User { NationalCode = code, LastName = "Karimi" }, SmsPhone = "09120000001" });
+        foreach (var patient in new[] { first, second })
+            await fixture.SaveAsync(new CenterPatient { PatientId = patient.Id, ClinicId = 25 });
+        using var scope = fixture.Scope();
+
+        Assert.True(await scope.ServiceProvider.GetRequiredService<IPatientService>().FixDupplicatePatientAsync());
+
+        var saved = await fixture.Context(scope).Patients.AsNoTracking().Include(x => x.User).Where(x => x.User.NationalCode == code).ToListAsync();
+        var kept = Assert.Single(saved, x => !x.IsDelete);
+        Assert.True(saved.Single(x => x.IsDelete).User.IsDelete);
+        Assert.Equal((170d, "09120000001", "Sara", "Karimi", false), (kept.Height, kept.SmsPhone, kept.User.FirstName, kept.User.LastName, kept.DisableSmsNotifications));
+    }
+
+    [Fact]
+    public async Task A_patients_financial_history_holds_nothing_from_another_centers_receptions()
+    {
+        var clinic = await fixture.ClinicAsync("history");
+        var other = await fixture.ClinicAsync("history elsewhere");
+        var bank = await fixture.SaveAsync(new Bank { Name = "Melli", AccountNumber = "1", Sheba = "IR1", Branch = "b", ClinicId = other.Id });
+        var patient = await fixture.SaveAsync(new Patient { User = new User { FirstName = "Nima" } });
+        var reception = await fixture.SaveAsync(new Reception { PatientId = patient.Id, CreatorId = patient.UserId, ClinicId = other.Id });
+        await fixture.SaveAsync(new BankTransaction { BankId = bank.Id, Amount = 300, Type = BankTransactionType.Deposit, ClinicId = other.Id, TransactionDate = DateTime.Today, ReceptionIds = [new BankTransactionReceptionId { ReceptionId = reception.Id }] });
+        using var scope = fixture.Scope(patient.UserId, clinic.Id);
+
+        var page = await scope.ServiceProvider.GetRequiredService<IPatientService>().GetPatientFinancialHistoryAsync(new GetPatientFinancialHistoryRequest { PatientId = patient.Id, PageNumber = 1, PageSize = 10 });
+
+        Assert.Empty(page.List ?? []);
+    }
+}
