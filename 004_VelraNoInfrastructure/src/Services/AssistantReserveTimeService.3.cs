@@ -4,28 +4,17 @@ using VelraNo.Application.Extensions;
 using VelraNo.Shared.AppEnums;
 using LicenseManager.Services.Services;
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Helpers;
-using VelraNo.Application.Contracts.Logging;
-using VelraNo.Application.Contracts.Persistence;
-using VelraNo.Application.Contracts.Persistence.SeedWorks;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Application.DTOs.Logs;
 using VelraNo.Application.DTOs.Requests.AlbenorLog;
 using VelraNo.Application.DTOs.Requests.Sms;
-using VelraNo.Application.DTOs.Responses.Common;
 using VelraNo.Application.DTOs.Responses.Patient;
-using VelraNo.Application.DTOs.Responses.Reservation;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Common;
 using VelraNo.Domain.Entities;
-using VelraNo.Domain.Entities.DigitalSignature;
 using VelraNo.Persistence;
 using VelraNo.Persistence.Extensions;
-using VelraNo.Persistence.Helpers;
-using VelraNo.Persistence.Services;
 using VelraNo.Services.Dto.Requests;
-using VelraNo.Services.Dto.Responses.Common;
 using DNTPersianUtils.Core;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,13 +23,12 @@ using System.Threading.Tasks;
 
 namespace VelraNo.Infrastructure.Services;
 
-public partial class AssistantReserveTimeService(AlbenorDbContext albenorDbContext, IDapperContext context, IAlbenorLogService albenorLogService, ISmsService smsService, IHttpContextAccessorWrapper contextAccessorWrapper) : IAssistantReserveTimeService, IScopedDependency
+public partial class AssistantReserveTimeService : IAssistantReserveTimeService, IScopedDependency
 {
-    private readonly AlbenorDbContext _dbContext = albenorDbContext;
+    private readonly ApplicationDbContext _dbContext = context;
     private readonly IAlbenorLogService _albenorLogService = albenorLogService;
-    private readonly IDapperContext _context = context;
     private readonly ISmsService _smsService = smsService;
-    private readonly IHttpContextAccessorWrapper _contextAccessorWrapper = contextAccessorWrapper;
+    private readonly ICenterService _contextAccessorWrapper = centerService;
     /// <summary>
     /// Deletes every assistant-booked reservation of the current center on the calendar day of
     /// requestDate. The time part of requestDate is ignored. Either the whole day is removed or, if
@@ -57,6 +45,7 @@ public partial class AssistantReserveTimeService(AlbenorDbContext albenorDbConte
         var assistantReserves = await _dbContext.DoctorReserveTimes.FilterCenter(centerId)
             .Include(x => x.Receptions)
             .Include(x => x.Patient).ThenInclude(x => x.User)
+            .Include(x => x.Assistant)
             .Where(x => x.AssistantId != null && x.Date.Date == requestDate.Date).ToListAsync();
         // An empty day is rejected with an error rather than treated as a no-op.
         if (!assistantReserves.Any())
@@ -66,9 +55,9 @@ public partial class AssistantReserveTimeService(AlbenorDbContext albenorDbConte
         if (assistantReserves.SelectMany(x => x.Receptions).Any())
             throw new BadRequestException("نوبت هایی که منجر به پذیرش شده اند قابل حذف نمی باشند");
 
-        // Reservations carrying a ReceptionId are rejected here and must be handled where they
+        // Reservations carrying a TreatmentPeriodId are rejected here and must be handled where they
         // were created.
-        if (assistantReserves.Any(x => x.ReceptionId.HasValue))
+        if (assistantReserves.Any(x => x.TreatmentPeriodId.HasValue))
             throw new BadRequestException("  نوبت هایی که از طریق طول درمان ایجاد شده اند تنها از همان بخش قابل حذف و یا ویرایش می باشند");
 
         _dbContext.DoctorReserveTimes.RemoveRange(assistantReserves);
@@ -83,18 +72,18 @@ public partial class AssistantReserveTimeService(AlbenorDbContext albenorDbConte
 
         // Grouping uses both id and name, so one id stored under two names yields two log entries.
         // For example, three reservations for two assistants give two entries.
-        var groupedAssistants = assistantReserves.GroupBy(x => new { x.AssistantId, x.AssistantName }).ToList();
+        var groupedAssistants = assistantReserves.GroupBy(x => new { x.AssistantId, AssistantName = x.Assistant.GetFullName() }).ToList();
 
         var logDetail = new List<string>(groupedAssistants.Count);
 
         foreach (var assistant in groupedAssistants)
         {
-            logDetail.Add("[\r\n دستیار " + assistant.Key.AssistantName + " :\r\n , نوبت ها : " + string.Join(",\r\n", assistant.Select(x => @$"{x.Date.ToGeorgianDateTimeStringWithoutSecond(centerId)} - {x.Patient.User.Name}")) + "\r\n]");
+            logDetail.Add("[\r\n دستیار " + assistant.Key.AssistantName + " :\r\n , نوبت ها : " + string.Join(",\r\n", assistant.Select(x => @$"{x.Date.ToString("yyyy/MM/dd HH:mm")} - {x.Patient?.User?.GetFullName()}")) + "\r\n]");
         }
 
         await _albenorLogService.AddLogsAsync(new AddLogDto
         {
-            LogType = PrilalorLogType.DeleteAssistantReserves,
+            LogType = PrilalorLogType.AssistantDeleteAllReserveTime,
             Description = string.Join(',', logDetail),
             ObjectCreationDate = requestDate
         });
@@ -106,14 +95,14 @@ public partial class AssistantReserveTimeService(AlbenorDbContext albenorDbConte
         if (centerSetting.SendSmsCancelQueue)
         {
             var centerName = centerSetting.GetCenterName();
-            foreach (var reserveTime in assistantReserves.Where(x => x.Patient.SmsPhone != null).ToList())
+            foreach (var reserveTime in assistantReserves.Where(x => x.Patient?.SmsPhone != null).ToList())
             {
                 await _smsService.SendWithPatternAsync(new SendSmsWithPatternDto
                 {
                     ClinicId = centerSetting.ClinicId,
                     OfficeId = centerSetting.OfficeId,
                     Mobile = reserveTime.Patient.SmsPhone,
-                    PatternType = SmsPatternType.CancelReservationClinic,
+                    PatternType = SmsPatternType.CancelAllReserveTime,
                     PatternValues = [requestDate.ToJalaliDate(), centerName]
                 });
             }
@@ -126,12 +115,12 @@ public partial class AssistantReserveTimeService(AlbenorDbContext albenorDbConte
                     ClinicId = centerSetting.ClinicId,
                     OfficeId = centerSetting.OfficeId,
                     Mobile = doctorReserveTime.Patient.SmsPhone,
-                    PatternType = SmsPatternType.CancelReservationClinic,
+                    PatternType = SmsPatternType.CancelAllReserveTime,
                     PatternValues = [requestDate.ToJalaliDate(), centerName]
                 });
             }
             //delete sms queue
-            foreach (var reserveTime in assistantReserves.Where(x => x.Patient.SmsPhone != null).ToList())
+            foreach (var reserveTime in assistantReserves.Where(x => x.Patient?.SmsPhone != null).ToList())
             {
                 // Any failure here is swallowed so the remaining reminders are still processed.
                 // That includes ReminderSmsId having no value, since .Value then throws.

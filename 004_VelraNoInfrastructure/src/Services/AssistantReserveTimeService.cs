@@ -442,7 +442,7 @@ public partial class AssistantReserveTimeService(ApplicationDbContext context, I
         var centerInfo = centerService.GetCenterId();
         var reserveItem =
             await context.DoctorReserveTimes.FilterCenter(centerInfo)
-                .Where(x => x.Date.Date == requestDate.Date).ToListAsync();
+                .Where(x => x.AssistantId != null && x.Date.Date == requestDate.Date).ToListAsync();
         if (reserveItem != null)
         {
             context.DoctorReserveTimes.RemoveRange(reserveItem);

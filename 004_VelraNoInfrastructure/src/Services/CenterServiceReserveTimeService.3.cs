@@ -7,6 +7,7 @@ using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.DTOs.Requests.AlbenorLog;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Extensions;
+using VelraNo.Persistence.Extensions;
 using VelraNo.Shared.AppEnums;
 using LicenseManager.Services.Services;
 using VelraNo.Application.DTOs.Requests.Sms;
@@ -21,7 +22,7 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
     {
         // Only visits with a ServiceDetailId are found here; any other id is reported as not
         // found, the same as a missing one.
-        var queue = await context.DoctorReserveTimes
+        var queue = await context.DoctorReserveTimes.FilterCenter(centerService.GetCenterId())
             .Include(x => x.Receptions)
             .Include(x => x.Patient.User)
             .Include(x => x.Clinic)

@@ -330,7 +330,7 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
     public async Task DeleteAllReservedTimeAsync(DateTime requestDate)
     {
         var centerInfo = centerService.GetCenterId();
-        var reservedTimes = context.DoctorReserveTimes.Where(x => x.Date == requestDate.Date).FilterCenter(centerInfo);
+        var reservedTimes = context.DoctorReserveTimes.Where(x => x.ServiceDetailId != null && x.Date == requestDate.Date).FilterCenter(centerInfo);
         context.DoctorReserveTimes.RemoveRange(reservedTimes);
         await context.SaveChangesAsync();
     }

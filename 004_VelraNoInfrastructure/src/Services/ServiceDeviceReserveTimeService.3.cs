@@ -1,15 +1,10 @@
 using LicenseManager.Services.Services;
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Persistence.Logs;
-using VelraNo.Application.Contracts.Persistence.override_server;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Application.Contracts.Services.Physiotherapy;
 using VelraNo.Application.DTOs.Requests.AlbenorLog;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Extensions;
-using VelraNo.Application.Specifications.ServiceDevice;
-using VelraNo.Domain.Constants;
 using VelraNo.Domain.Entities;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
@@ -30,7 +25,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
     /// </summary>
     public async Task DeleteReserveTime(DateTime requestDate)
     {
-        var centerDto = _currentUserService.GetCenterId();
+        var centerDto = _centerService.GetCenterId();
         var setting=await GetCenterSettingAsync();
         var freeReserveTime = await _context.DoctorReserveTimes
            .FilterCenter(centerDto)
@@ -53,9 +48,9 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
         if (reserveTimesWitReception.Any())
             throw new BadRequestException("نوبت هایی که منجر به پذیرش شده اند قابل حذف نمی باشند");
 
-        // A positive ReceptionId marks a slot created from a treatment plan; such slots are
+        // A positive TreatmentPeriodId marks a slot created from a treatment plan; such slots are
         // refused here.
-        var isCreateByReception=freeReserveTime.Any(x => x.ReceptionId > 0);
+        var isCreateByReception=freeReserveTime.Any(x => x.TreatmentPeriodId > 0);
         if(isCreateByReception)
             throw new BadRequestException("  نوبت هایی که از طریق طول درمان ایجاد شده اند تنها از همان بخش قابل حذف و یا ویرایش می باشند");
 
@@ -67,16 +62,16 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
 
         // One log entry per device, listing the Persian short time of each removed slot; two slots
         // on one device give one bracketed block with two times.
-        var groupedData=freeReserveTime.GroupBy(x=>new {x.ServiceDeviceId,x.ServiceDeviceName}).ToList();
+        var groupedData=freeReserveTime.GroupBy(x=>new {x.ServiceDeviceId,ServiceDeviceName=x.ServiceDevice.Name}).ToList();
         var description=new List<string>();
         foreach(var day in groupedData) 
         { 
-            description.Add($"[\r\n دستگاه {day.Key.ServiceDeviceName} :\r\n , نوبت ها : {string.Join(",\r\n",day.Select(x=>$"{x.Date.ToShortPersianTime()}" ))}\r\n]");
+            description.Add($"[\r\n دستگاه {day.Key.ServiceDeviceName} :\r\n , نوبت ها : {string.Join(",\r\n",day.Select(x=>$"{x.Time.To24Time()}" ))}\r\n]");
         }
     
-        await _logRepository.AddLogsAsync(new()
+        await _log.AddLogsAsync(new()
         {
-            LogType=Shared.AppEnums.PrilalorLogType.DeleteServiceDeviceReserveTime,
+            LogType=Shared.AppEnums.PrilalorLogType.ServiceDeviceDeleteAllReserveTime,
             Description = string.Join(',',description),
             ObjectCreationDate=requestDate.Date
         });
@@ -94,7 +89,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
                     ClinicId = setting.ClinicId,
                     OfficeId = setting.OfficeId,
                     Mobile =reserveTime.Patient.SmsPhone,
-                    PatternType = Shared.AppEnums.SmsPatternType.SendSmsCancelNobatPositive,
+                    PatternType = Shared.AppEnums.SmsPatternType.CancelAllReserveTime,
                     PatternValues = [requestDate.ToJalaliDate(), centerName]
                 });
             }

@@ -27,8 +27,8 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
     public async Task DeleteAsync(int id)
     {
         //check exist 
-        var queue = await gtx.DoctorReserveTimes
-            .FilterCenter(gub.GetCenterId())
+        var queue = await _context.DoctorReserveTimes
+            .FilterCenter(_centerService.GetCenterId())
             .Include(x => x.Receptions)
             .Include(x => x.Patient.User)
             .Include(x =>x.Clinic)
@@ -48,31 +48,31 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
         // this center is removed, not just the requested one.
         if (queue.GroupId != null)
         {
-            var entities = await gtx.DoctorReserveTimes
-                .FilterCenter(gub.GetCenterId())
+            var entities = await _context.DoctorReserveTimes
+                .FilterCenter(_centerService.GetCenterId())
                 .Where(x =>
                 x.GroupId == queue.GroupId).ToListAsync();
-            gtx.DoctorReserveTimes.RemoveRange(entities);
+            _context.DoctorReserveTimes.RemoveRange(entities);
         }
         else
         {
-            gtx.DoctorReserveTimes.Remove(queue);
+            _context.DoctorReserveTimes.Remove(queue);
         }
-        await gtx.SaveChangesAsync();
+        await _context.SaveChangesAsync();
         // The device name is read after SaveChanges; the queue entity stays in memory, so its
         // ServiceDeviceId, patient and date are still usable for the log and SMS.
-        var serviceDevice = await gtx.ServiceDevices.Where(x => x.Id == queue.ServiceDeviceId)
+        var serviceDevice = await _context.ServiceDevices.Where(x => x.Id == queue.ServiceDeviceId)
             .Select(x => x.Name).FirstOrDefaultAsync();
-        await gty.AddLogsAsync(new AddLogDto
+        await _log.AddLogsAsync(new AddLogDto
         {
-            LogType = PrilalorLogType.DeleteDoctorReserveTime,
+            LogType = PrilalorLogType.DeleteReserveTime,
             PatientId = queue.PatientId,
             DoctorId = queue.DoctorId,
         });
-        await gty.AddLogsAsync(new AddLogDto
+        await _log.AddLogsAsync(new AddLogDto
         {
             ObjectCreationDate = queue.Date,
-            LogType = PrilalorLogType.DeleteServiceDeviceReserveTime,
+            LogType = PrilalorLogType.ServiceDeviceDeleteReserveTime,
             PatientId = queue.PatientId,
             ServiceDeviceId = queue.ServiceDeviceId,
             Description =
@@ -86,12 +86,12 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
             var centerName = center.GetCenterName();
             if (!string.IsNullOrEmpty(queue?.Patient?.SmsPhone))
             {
-                await gtz.SendWithPatternAsync(new SendSmsWithPatternDto
+                await _smsService.SendWithPatternAsync(new SendSmsWithPatternDto
                 {
                     ClinicId = center.ClinicId,
                     OfficeId = center.OfficeId,
                     Mobile = queue.Patient.SmsPhone,
-                    PatternType = SmsPatternType.SendSmsDeleteQueue,
+                    PatternType = SmsPatternType.CancelReserveTime,
                     PatternValues = new string[] { queue.Date.ToJalaliDate(), centerName }
                 });
             }
@@ -103,7 +103,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
         {
             try
             {
-                await gtz.DeleteScheduledSmsAsync(queue.ReminderSmsId.Value);
+                await _smsService.DeleteScheduledSmsAsync(queue.ReminderSmsId.Value);
             }
             catch (Exception)
             {
@@ -114,8 +114,8 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
 
     public async Task<int> GetServiceDeviceDeliveryDurationInMinutesAsync(int deviceId)
     {
-        var deliveryDurationInMinutes = await gtx.ServiceDevices
-            .FilterCenter(gub.GetCenterId())
+        var deliveryDurationInMinutes = await _context.ServiceDevices
+            .FilterCenter(_centerService.GetCenterId())
             .Where(x => x.Id == deviceId)
             .Select(x => new
             {

@@ -388,7 +388,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
 
     public async Task DeleteReservedTimeAsync(int id)
     {
-        var reservedTime = await _context.DoctorReserveTimes.Where(x => x.Id == id).FirstOrDefaultAsync();
+        var reservedTime = await _context.DoctorReserveTimes.FilterCenter(_centerService.GetCenterId()).Where(x => x.Id == id).FirstOrDefaultAsync();
         
         if (reservedTime == null)
         {
@@ -423,7 +423,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
     public async Task DeleteAllReservedTimeAsync(DateTime requestDate)
     {
 
-        var reservedTimes = await _context.DoctorReserveTimes.Where(x => x.Date == requestDate ).ToListAsync();
+        var reservedTimes = await _context.DoctorReserveTimes.FilterCenter(_centerService.GetCenterId()).Where(x => x.ServiceDeviceId != null && x.Date == requestDate ).ToListAsync();
         
         
         if (reservedTimes.Count > 0)

@@ -32,4 +32,12 @@ public interface IAssistantReserveTimeService
     /// Checks by id and returns only a flag.
     /// </summary>
     Task<bool> IsExist(int assistantReserveTimeId);
+    /// <summary>
+    /// Deletes every assistant booking of the center on the day, unless one led to a reception or came from a treatment period.
+    /// </summary>
+    Task DeleteAssistantReserveTimes(DateTime requestDate);
+    /// <summary>
+    /// Deletes one assistant booking of the center (with its group) under the same rules.
+    /// </summary>
+    Task DeleteDoctorReserveTimeAsync(int id);
 }

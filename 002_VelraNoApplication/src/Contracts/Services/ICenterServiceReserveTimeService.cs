@@ -32,5 +32,13 @@ namespace VelraNo.Application.Contracts.Services
         /// </summary>
         Task<List<GetFreeTimesForReserveTimeDto>> GetServiceShiftTimesAsync(GetCenterServiceReserveTimesParams request);
         Task<List<GetFreeTimesForReserveTimeDto>> GetCenterServiceFreeTimesAsync(GetCenterServiceReserveTimesParams request);
+        /// <summary>
+        /// Deletes every service booking of the center on the day, unless one led to a reception or came from a treatment period.
+        /// </summary>
+        Task CancelReserveTimeAsync(DateTime requestDate);
+        /// <summary>
+        /// Deletes one booking of the center by id under the same rules.
+        /// </summary>
+        Task DeleteReserveTimeAsync(int id);
     }
 }

@@ -44,4 +44,12 @@ public interface IServiceDeviceReserveTimeService
     /// One page of the device bookings, ordered by the request's column.
     /// </summary>
     Task<GetServiceDeviceReserveTimeResponse> GetServiceDeviceReserveTimes(GetServiceDeviceReserveTimeRequest request);
+    /// <summary>
+    /// Deletes every device booking of the center on the day, unless one led to a reception or came from a treatment period.
+    /// </summary>
+    Task DeleteReserveTime(DateTime requestDate);
+    /// <summary>
+    /// Deletes one device booking of the center (with its group) under the same rules.
+    /// </summary>
+    Task DeleteAsync(int id);
 }
