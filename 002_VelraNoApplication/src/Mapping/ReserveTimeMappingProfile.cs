@@ -23,7 +23,7 @@ public class ReserveTimeMappingProfile : Profile
         CreateMap<Doctor, OnlineReserveTimeDoctorListWithPaginationResponse>();
 
         CreateMap<AddTreatmentPeriodDto, TreatmentPeriod>();
-        CreateMap<UpdateTreatmentPeriodDto, TreatmentPeriod>();
+        CreateMap<UpdateTreatmentPeriodDto, TreatmentPeriod>().ForMember(d => d.TreatmentPeriodTimes, o => o.Ignore());
         CreateMap<TreatmentPeriodTimesDto, DoctorReserveTime>();
         CreateMap<TreatmentPeriodTimeServiceDto, TreatmentPeriodTimeService>();
         CreateMap<TreatmentServiceBodyOrganDto, TreatmentServiceBodyOrgan>();

@@ -6,35 +6,22 @@ using System.Threading.Tasks;
 using AutoMapper;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
-using VelraNo.Application.Contracts.Persistence;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
-using VelraNo.Application.Contracts.Services.ServiceProvider;
-using VelraNo.Application.DTOs.Requests.SendSms;
-using VelraNo.Application.DTOs.Requests.UserReserveTime;
 using VelraNo.Application.DTOs.Responses;
-using VelraNo.Application.DTOs.Responses.Reserve;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
-using VelraNo.Domain.Entities.Center;
 using VelraNo.Domain.Entities.CenterService;
-using VelraNo.Domain.Entities.ConsultingService;
-using VelraNo.Domain.Entities.LorraVo;
-using VelraNo.Domain.Entities.UserEntities;
-using VelraNo.Domain.Entities.UserEntities.TreatmentCenter;
 using VelraNo.Domain.Enums;
 using VelraNo.Persistence.Extensions;
-using VelraNo.Infrastructure.Common;
 using Microsoft.EntityFrameworkCore.Storage;
 using Microsoft.Extensions.Configuration;
-using VelraNo.Domain.Consts;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Domain.Entities.Physiotherapy;
 using TreatmentPeriodTimeService = VelraNo.Domain.Entities.TreatmentPeriodTimeService;
 using VelraNo.Application.DTOs.Requests.TreatmentPeriod;
 using VelraNo.Application.DTOs.Requests.ReserveTime;
-using VelraNo.Application.Common;
 
 
 namespace VelraNo.Infrastructure.Services;
@@ -92,7 +79,7 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
             }
         }
         Ensure.ArgumentNotNull(request, nameof(request));
-        var centerId = _httpContextAccessor.GetCenterId();
+        var centerId = _centerService.GetCenterId();
 
         await ValidateTreatmentPeriod(request);
         var entity = await _context.TreatmentPeriods
@@ -169,7 +156,11 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
                     {
                         // The request values are mapped onto the tracked entity, so the existing
                         // row is updated rather than replaced.
+                        // The map would replace the stored services with copies of the sent ones; they are
+                        // merged one by one below instead.
+                        var dbServices = dbReserveTime.TreatmentPeriodTimeServices.ToList();
                         _mapper.Map(item, dbReserveTime);
+                        dbReserveTime.TreatmentPeriodTimeServices = dbServices;
                         var requestServiceIds = item.TreatmentPeriodTimeServices
                             .Select(x => x.CenterServiceDetailId)
                             .ToHashSet();
@@ -196,7 +187,7 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
                                 if (service.TreatmentPeriodTimeId == 0 && service.ServiceCost == 0)
                                 {
                                     var centrServiceDetatil = await _context.CenterServiceDetails.AsNoTracking().FirstOrDefaultAsync(x => x.Id == service.CenterServiceDetailId);
-                                    newService.ServiceCost = await _serviceCostService.GetCenterServiceCostAsync(centrServiceDetatil);
+                                    newService.ServiceCost = await _centerServiceDetailService.GetCenterServiceCostAsync(centrServiceDetatil);
                                 }
 
                                 dbReserveTime.TreatmentPeriodTimeServices.Add(newService);
@@ -211,15 +202,17 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
                     }
                     // insert time
                     var reserveTime = _mapper.Map<DoctorReserveTime>(item);
+                    // The map copies the sent services unpriced; the loop below adds them priced.
+                    reserveTime.TreatmentPeriodTimeServices.Clear();
                     // A new session with no services list is still inserted, just without
                     // services.
-                    foreach (var service in item.TreatmentPeriodTimeServices ?? Array.Empty<UpdateTreatmentPeriodTimeServiceDto>())
+                    foreach (var service in item.TreatmentPeriodTimeServices ?? new List<TreatmentPeriodTimeServiceDto>())
                     {
                         var newService = _mapper.Map<TreatmentPeriodTimeService>(service);
                         if (service.TreatmentPeriodTimeId == 0 && service.ServiceCost == 0)
                         {
                             var centrServiceDetatil = await _context.CenterServiceDetails.AsNoTracking().FirstOrDefaultAsync(x => x.Id == service.CenterServiceDetailId);
-                            newService.ServiceCost = await _serviceCostService.GetCenterServiceCostAsync(centrServiceDetatil);
+                            newService.ServiceCost = await _centerServiceDetailService.GetCenterServiceCostAsync(centrServiceDetatil);
                         }
                         reserveTime.TreatmentPeriodTimeServices.Add(newService);
                     }
