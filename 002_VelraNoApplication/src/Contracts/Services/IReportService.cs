@@ -94,6 +94,37 @@ public interface IReportService
     public Task<DoctorReceptionSummaryReportResponse> GetDoctorReceptionSummaryReportAsync(GetDoctorWorkSummaryReportParams request);
     
     public Task<MemoryStream> GetDoctorReceptionSummaryReportExportToExcelAsync(GetDoctorWorkSummaryReportParams request);
+
+    /// <summary>
+    /// One row per doctor of the center's receptions (GetDoctorReportListResponse rows in Data),
+    /// unlike the one doctor's reception list above.
+    /// </summary>
+    public Task<DoctorReceptionSummaryReportResponse> GetDoctorReceptionSummaryReport(GetDoctorReportParams request);
+
+    /// <summary>
+    /// One row of totals per insurance (in Totals), unlike GetInsuranceReports' row per reception.
+    /// </summary>
+    public Task<InsuranceReportsListResponseDto> GetInsuranceReceptionSummaryReport(GetReceptionReportParams request);
+
+    /// <summary>
+    /// The users of the current center, each with the role held there.
+    /// </summary>
+    public Task<IList<GetUserReportResponse>> GetUserReport(GetUserReportParam request);
+
+    /// <summary>
+    /// Totals of the daily receipts over the receptions the filters select (payments net of
+    /// refunds).
+    /// </summary>
+    public Task<ReceptionReportMetaData> ReceiptsDailyReportMetaData(ReportFilterDto request);
+
+    public Task<ReceptionReportMetaData> BalanceSheetReportMetaData(ReportFilterDto request);
+
+    /// <summary>
+    /// When the daily report was last sent; a day before now when it never was.
+    /// </summary>
+    public Task<LastSendDailyReportResponse> GetLastSendDailyReportAsync();
+
+    public Task SetLastSendDailyReportAsync(LastSendDailyReportRequest req);
         
     public Task<AssisatntReceptionSummaryReportResponse> GetAssistantReceptionSummaryReportAsync(GetAssistantWorkSummaryReportParams request);
     
@@ -169,4 +200,21 @@ public interface IReportService
     public Task<List<GetCenterBankAccountRulesReportResponse>> GetCenterBankAccountRulesReport(GetCenterBankAccountRulesReportRequest request, BaseCenterDto centerInfo);
 
     public Task<List<GetCenterBankAccountRulesReportResponse>> GetCenterBankCardRulesReport(GetCenterBankCardRulesReportRequest request, BaseCenterDto centerInfo);
+
+    /// <summary>
+    /// Receptions counted and their payments summed per doctor and the user who registered them.
+    /// </summary>
+    public Task<GetReceptionDailyReportResponseDto> GetReceptionDailyReport(GetReceptionReportParams request);
+
+    /// <summary>
+    /// The logged-in user's shift: the totals of the receptions they registered, their new patients,
+    /// receptions per doctor, services done and the time between their start and end logs.
+    /// </summary>
+    public Task<GetSecretaryWorkTimeResponse> GetSecretaryWorkTimeAsync(GetSecretaryWorkTimeParams request);
+
+    /// <summary>
+    /// The admin's dashboard of the center's SMS credit and its users: licensed, active and with
+    /// login access.
+    /// </summary>
+    public Task<GetDashboardAdminStatsDto> GetDashboardAdminStatsAsync(GetDashboardAdminSmsCreditRequestDto request, CancellationToken cancellationToken);
 }

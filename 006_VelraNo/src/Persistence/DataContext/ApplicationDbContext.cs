@@ -102,6 +102,8 @@ public partial class ApplicationDbContext : DbContext
     public DbSet<DoctorManualCommission> DoctorManualCommissions { get; set; }
     public virtual DbSet<ReasonForReference> ReasonForReferences { get; set; }
     public virtual DbSet<Reception> Receptions { get; set; }
+    public virtual DbSet<LastSendDailyReport> LastSendDailyReports { get; set; }
+    public virtual DbSet<ExRequest> ExRequests { get; set; }
     public DbSet<ReagentDiagnosisType> ReagentDiagnosisTypes { get; set; }
     public DbSet<ReceptionDoctor> ReceptionDoctors { get; set; }
     public DbSet<ReceptionAssistant> ReceptionAssistants { get; set; }
@@ -337,6 +339,9 @@ public partial class ApplicationDbContext : DbContext
     public DbSet<ServiceDetailClassification> ServiceDetailClassifications { get; set; }
     public DbSet<Domain.Entities.DynamicReport.DynamicReport> DynamicReports { get; set; }
     public DbSet<Domain.Entities.DynamicReport.DynamicReportSetting> DynamicReportSettings { get; set; }
+    public DbSet<Cost> Costs { get; set; }
+    public DbSet<DentalServicePrice> DentalServicePrices { get; set; }
+    public DbSet<PatientServiceDependent> PatientServiceDependents { get; set; }
     public DbSet<Domain.Entities.Sepas.SepasPackage> SepasPackages { get; set; }
     public DbSet<DoctorCenterInfo> DoctorCenterInfos { get; set; }
     public DbSet<MaterialCustomId> MaterialCustomIds { get; set; }
