@@ -1,5 +1,6 @@
 using System.Net;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Domain.Entities;
@@ -23,13 +24,13 @@ public sealed class ReserveTimeDeleteScenario(I7Fixture fx, Office office, Offic
     public ServiceDevice Device => device;
     public ServiceDetail Service => service;
 
-    private static Office NewOffice() => new() { Title = "Delete", City = new City { Name = "Sari", State = new State { Name = "Mazandaran", Organization = new Organization { Name = "Health" } } } };
+    private static Office NewOffice() => new() { Title = "Delete", SmsApiUsername = "u", SmsApiPassword = "p", City = new City { Name = "Sari", State = new State { Name = "Mazandaran", Organization = new Organization { Name = "Health" } } } };
 
     public static async Task<ReserveTimeDeleteScenario> SaveAsync(I7Fixture fx)
     {
         var office = await fx.SaveAsync(NewOffice());
         var other = await fx.SaveAsync(NewOffice());
-        var patient = await fx.SaveAsync(new Patient { User = new User { FirstName = "Leila", LastName = "Test", UniqueId = Guid.NewGuid() } });
+        var patient = await fx.SaveAsync(new Patient { SmsPhone = "09125550000", User = new User { FirstName = "Leila", LastName = "Test", UniqueId = Guid.NewGuid() } });
         var assistant = await fx.SaveAsync(new User { FirstName = "Mina", LastName = "Aide", UniqueId = Guid.NewGuid() });
         var device = await fx.SaveAsync(new ServiceDevice { Name = "laser", OfficeId = office.Id, Department = new Department { Title = "physio", OfficeId = office.Id } });
         var service = await fx.SaveAsync(new ServiceDetail { Title = "sono" });
@@ -58,9 +59,17 @@ public sealed class ReserveTimeDeleteScenario(I7Fixture fx, Office office, Offic
         InsuranceContract = new InsuranceContract { MainCenterTariff = new CenterTariff { Title = "Base" }, StartDate = Day, EndDate = Day.AddYears(1) }
     })).Id;
 
-    public IServiceScope Scope()
+    /// <summary>A request of the assistant in the office, on the group's start or on the given one.</summary>
+    public IServiceScope Scope(WebApplicationFactory<Program> start = null)
     {
         var scope = fx.Scope(assistant.Id, office.Id);
+        if (start != null)
+        {
+            var context = scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext;
+            scope.Dispose();
+            scope = start.Services.CreateScope();
+            scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = context;
+        }
         scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext!.Connection.RemoteIpAddress = IPAddress.Loopback;
         return scope;
     }

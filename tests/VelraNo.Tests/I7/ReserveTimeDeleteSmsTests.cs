@@ -1,0 +1,40 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Domain.Entities;
+using VelraNo.Shared.AppEnums;
+using VelraNo.Tests.I9;
+using static VelraNo.Tests.I7.ReserveTimeDeleteScenario;
+
+namespace VelraNo.Tests.I7;
+
+/// <summary>
+/// The cancel texts of the reserve-time deletes (texts go to a loopback SMS server and are kept in the Sms table).
+/// </summary>
+[Collection("I7")]
+public class ReserveTimeDeleteSmsTests(I7Fixture fx)
+{
+    [Fact]
+    public async Task The_deletes_text_the_patient_when_the_center_cancels_by_sms()
+    {
+        await using var sms = new Loopback();
+        await sms.StartAsync();
+        sms.Fixed["/api/Auth/Login"] = (200, """{"data":{"token":"t1"}}""");
+        sms.Answer(200, """{"statusCode":200}""");
+        await using var start = fx.Factory.WithWebHostBuilder(b => b.UseSetting("Setting:BaseSmsApiUrl", sms.Url));
+        var s = await ReserveTimeDeleteScenario.SaveAsync(fx);
+        await fx.SaveAsync(new CenterSetting { OfficeId = s.Office.Id, SendSmsCancelQueue = true });
+        await s.ReserveAsync(s.Assistants);
+        var device = await s.ReserveAsync(s.Devices);
+        var service = await s.ReserveAsync(s.Services);
+        using var scope = s.Scope(start);
+
+        await scope.ServiceProvider.GetRequiredService<IAssistantReserveTimeService>().DeleteAssistantReserveTimes(Day);
+        await scope.ServiceProvider.GetRequiredService<IServiceDeviceReserveTimeService>().DeleteAsync(device.Id);
+        await scope.ServiceProvider.GetRequiredService<ICenterServiceReserveTimeService>().DeleteReserveTimeAsync(service.Id);
+
+        var sent = await fx.Context(scope).Sms.AsNoTracking().Where(x => x.OfficeId == s.Office.Id).OrderBy(x => x.Id).Select(x => new { x.Type, x.Receiver }).ToListAsync();
+        Assert.Equal([SmsPatternType.CancelAllReserveTime, SmsPatternType.CancelReserveTime, SmsPatternType.CancelReserveTime], sent.Select(x => x.Type));
+        Assert.All(sent, x => Assert.Equal("09125550000", x.Receiver));
+    }
+}
