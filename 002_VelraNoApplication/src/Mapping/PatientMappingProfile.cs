@@ -1,7 +1,9 @@
 using AutoMapper;
 using VelraNo.Application.DTOs.Requests.Patient;
 using VelraNo.Application.DTOs.Responses.Patient;
+using VelraNo.Application.Extensions;
 using VelraNo.Domain.Entities;
+using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Application.Mapping;
 
@@ -30,6 +32,17 @@ public class PatientMappingProfile : Profile
             .ForMember(d => d.Mobile, o => o.MapFrom(s => s.Patient.User.Mobile))
             .ForMember(d => d.SmsPhone, o => o.MapFrom(s => s.Patient.SmsPhone))
             .ForMember(d => d.InsuranceId, o => o.MapFrom(s => s.Patient.InsuranceId));
+
+        // A patient's bank transaction in the financial history: a deposit is paid in cash, a
+        // withdrawal is a return; a transaction has no department.
+        CreateMap<BankTransaction, GetPatientFinancialHistoryResponse>()
+            .ForMember(d => d.BankTitle, o => o.MapFrom(s => s.Bank.Name))
+            .ForMember(d => d.ServiceTitle, o => o.MapFrom(s => s.Type.GetDisplayName()))
+            .ForMember(d => d.Type, o => o.MapFrom(s => s.Type == BankTransactionType.Deposit ? "Cash" : "Return"))
+            .ForMember(d => d.VoucherType, o => o.MapFrom(s => s.Type == BankTransactionType.Deposit ? "Cash" : "Return"))
+            .ForMember(d => d.VoucherTime, o => o.MapFrom(s => s.TransactionDate))
+            .ForMember(d => d.Pay, o => o.MapFrom(s => s.Amount.ToString()))
+            .ForMember(d => d.PaidPrice, o => o.MapFrom(s => s.Amount));
 
         CreateMap<PatientDbSelect, PatientExportToExcelResponse>()
             .ForMember(d => d.FirstName, o => o.MapFrom(s => s.Patient.User.FirstName))

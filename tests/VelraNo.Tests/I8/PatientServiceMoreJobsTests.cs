@@ -39,18 +39,24 @@ public class PatientServiceMoreJobsTests(I8Fixture fixture)
     }
 
     [Fact]
-    public async Task A_patients_financial_history_holds_nothing_from_another_centers_receptions()
+    public async Task A_patients_financial_history_lists_the_bank_transactions_of_their_receptions_in_this_center()
     {
         var clinic = await fixture.ClinicAsync("history");
         var other = await fixture.ClinicAsync("history elsewhere");
-        var bank = await fixture.SaveAsync(new Bank { Name = "Melli", AccountNumber = "1", Sheba = "IR1", Branch = "b", ClinicId = other.Id });
+        var bank = await fixture.SaveAsync(new Bank { Name = "Melli", AccountNumber = "1", Sheba = "IR1", Branch = "b", ClinicId = clinic.Id });
         var patient = await fixture.SaveAsync(new Patient { User = new User { FirstName = "Nima" } });
-        var reception = await fixture.SaveAsync(new Reception { PatientId = patient.Id, CreatorId = patient.UserId, ClinicId = other.Id });
-        await fixture.SaveAsync(new BankTransaction { BankId = bank.Id, Amount = 300, Type = BankTransactionType.Deposit, ClinicId = other.Id, TransactionDate = DateTime.Today, ReceptionIds = [new BankTransactionReceptionId { ReceptionId = reception.Id }] });
+        BankTransaction Paid(int receptionId, BankTransactionType type, long amount) => new() { BankId = bank.Id, Amount = amount, Type = type, ClinicId = clinic.Id, TransactionDate = DateTime.Today, ReceptionIds = [new BankTransactionReceptionId { ReceptionId = receptionId }] };
+        var here = await fixture.SaveAsync(new Reception { PatientId = patient.Id, CreatorId = patient.UserId, ClinicId = clinic.Id });
+        var elsewhere = await fixture.SaveAsync(new Reception { PatientId = patient.Id, CreatorId = patient.UserId, ClinicId = other.Id });
+        foreach (var paid in new[] { Paid(here.Id, BankTransactionType.Deposit, 300), Paid(here.Id, BankTransactionType.Withdraw, 50), Paid(elsewhere.Id, BankTransactionType.Deposit, 900) })
+            await fixture.SaveAsync(paid);
         using var scope = fixture.Scope(patient.UserId, clinic.Id);
+        var history = scope.ServiceProvider.GetRequiredService<IPatientService>();
 
-        var page = await scope.ServiceProvider.GetRequiredService<IPatientService>().GetPatientFinancialHistoryAsync(new GetPatientFinancialHistoryRequest { PatientId = patient.Id, PageNumber = 1, PageSize = 10 });
+        var page = await history.GetPatientFinancialHistoryAsync(new GetPatientFinancialHistoryRequest { PatientId = patient.Id, PageNumber = 1, PageSize = 10 });
 
-        Assert.Empty(page.List ?? []);
+        Assert.Equal([("300", "Cash", "Melli", "واریز"), ("50", "Return", "Melli", "برداشت")], page.List.Select(x => (x.Pay, x.VoucherType, x.BankTitle, x.ServiceTitle)).OrderByDescending(x => x.Item1.Length));
+        using var emptyScope = fixture.Scope(patient.UserId, (await fixture.ClinicAsync("no receptions")).Id);
+        Assert.Empty((await emptyScope.ServiceProvider.GetRequiredService<IPatientService>().GetPatientFinancialHistoryAsync(new GetPatientFinancialHistoryRequest { PatientId = patient.Id, PageNumber = 1, PageSize = 10 })).List ?? []);
     }
 }
