@@ -69,6 +69,8 @@ public class WareHouseMappingProfile : Profile
         CreateMap<CreateMaterialPackRequest, MaterialPack>();
         CreateMap<UpdateMaterialPackRequest, MaterialPack>();
         CreateMap<MaterialPack, GetMaterialPackByIdResponse>();
+        CreateMap<MaterialPack, GetMaterialPackResponse>();
+        CreateMap<MaterialPackMaterialDto, MaterialPackMaterial>();
 
         CreateMap<UpdateCenterServiceMaterialDto, CenterServiceMaterial>();
 
