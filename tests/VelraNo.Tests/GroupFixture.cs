@@ -14,7 +14,7 @@ namespace VelraNo.Tests;
 /// </summary>
 public abstract class GroupFixture(string databaseName) : IAsyncLifetime
 {
-    private readonly string Database = $"Host=127.0.0.1;Port=5432;Database={databaseName};Username=velrano;Password=velrano";
+    private readonly string Database = $"Host=127.0.0.1;Port=5432;Database={databaseName}{Environment.GetEnvironmentVariable("VELRANO_TEST_DB_SUFFIX")};Username=velrano;Password=velrano";
 
     public WebApplicationFactory<Program> Factory { get; private set; }
 

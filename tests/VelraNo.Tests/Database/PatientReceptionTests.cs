@@ -10,7 +10,7 @@ namespace VelraNo.Tests.Database;
 
 public class PatientReceptionTests
 {
-    private const string TestDatabase = "Host=127.0.0.1;Port=5432;Database=velrano_test;Username=velrano;Password=velrano";
+    private static readonly string TestDatabase = $"Host=127.0.0.1;Port=5432;Database=velrano_test{Environment.GetEnvironmentVariable("VELRANO_TEST_DB_SUFFIX")};Username=velrano;Password=velrano";
 
     [Fact]
     public async Task The_start_creates_the_schema_and_a_patient_and_a_reception_are_saved_and_read_back()

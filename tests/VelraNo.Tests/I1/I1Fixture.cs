@@ -17,7 +17,7 @@ namespace VelraNo.Tests.I1;
 /// </summary>
 public sealed class I1Fixture : IAsyncLifetime
 {
-    private const string Database = "Host=127.0.0.1;Port=5432;Database=velrano_i1;Username=velrano;Password=velrano";
+    private static readonly string Database = $"Host=127.0.0.1;Port=5432;Database=velrano_i1{Environment.GetEnvironmentVariable("VELRANO_TEST_DB_SUFFIX")};Username=velrano;Password=velrano";
 
     public Loopback SmsServer { get; } = new();
     public WebApplicationFactory<Program> Factory { get; private set; }

@@ -17,7 +17,7 @@ public sealed class AccountingApiFixture : IAsyncLifetime
     {
         await Api.StartAsync();
         Factory = I9Fixture.Start(b => b
-            .UseSetting("ConnectionStrings:VelraNoConnection", "Host=127.0.0.1;Port=5432;Database=velrano_i2;Username=velrano;Password=velrano")
+            .UseSetting("ConnectionStrings:VelraNoConnection", $"Host=127.0.0.1;Port=5432;Database=velrano_i2{Environment.GetEnvironmentVariable("VELRANO_TEST_DB_SUFFIX")};Username=velrano;Password=velrano")
             .UseSetting("Setting:AccountingBaseUrl", Api.Url));
     }
 

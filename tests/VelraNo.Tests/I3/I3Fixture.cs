@@ -18,7 +18,7 @@ namespace VelraNo.Tests.I3;
 /// </summary>
 public sealed class I3Fixture : IAsyncLifetime
 {
-    private const string Database = "Host=127.0.0.1;Port=5432;Database=velrano_i3;Username=velrano;Password=velrano";
+    private static readonly string Database = $"Host=127.0.0.1;Port=5432;Database=velrano_i3{Environment.GetEnvironmentVariable("VELRANO_TEST_DB_SUFFIX")};Username=velrano;Password=velrano";
     public Loopback Api { get; } = new();
     public WebApplicationFactory<Program> Factory { get; private set; }
     public Office Office { get; private set; }

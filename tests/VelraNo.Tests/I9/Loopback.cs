@@ -95,7 +95,7 @@ public sealed class I9Fixture : IAsyncLifetime
     public Loopback Backup { get; } = new();
     public WebApplicationFactory<Program> Factory { get; private set; }
     /// <summary>I9's own database on this machine's PostgreSQL, dropped first; the start creates its schema when it is empty.</summary>
-    public const string Database = "Host=127.0.0.1;Port=5432;Database=velrano_i9;Username=velrano;Password=velrano";
+    public static readonly string Database = $"Host=127.0.0.1;Port=5432;Database=velrano_i9{Environment.GetEnvironmentVariable("VELRANO_TEST_DB_SUFFIX")};Username=velrano;Password=velrano";
 
     public async Task InitializeAsync()
     {
