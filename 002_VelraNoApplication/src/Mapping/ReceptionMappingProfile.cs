@@ -1,8 +1,13 @@
 using AutoMapper;
+using VelraNo.Application.DTOs.Requests.CouponSettings;
 using VelraNo.Application.DTOs.Requests.LaboratoryReport;
+using VelraNo.Application.DTOs.Requests.PaymentType;
+using VelraNo.Application.DTOs.Requests.PosDevice;
 using VelraNo.Application.DTOs.Requests.Reception;
 using VelraNo.Application.DTOs.Requests.ReceptionFinancialConfirmations;
+using VelraNo.Application.DTOs.Requests.ReceptionGroup;
 using VelraNo.Application.DTOs.Requests.ReceptionResult;
+using VelraNo.Application.DTOs.Requests.ReceptionServiceGroup;
 using VelraNo.Application.DTOs.Requests.ReceptionServiceGroupService;
 using VelraNo.Application.DTOs.Responses.BankTransaction;
 using VelraNo.Application.DTOs.Responses.Doctor;
@@ -11,13 +16,14 @@ using VelraNo.Application.DTOs.Requests.Wallet;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Domain.Entities.CenterService;
+using VelraNo.Domain.Entities.CustomerClub;
 using VelraNo.Domain.Entities.RecentlyAdded;
 
 namespace VelraNo.Application.Mapping;
 
 /// <summary>
-/// The maps of the reception, bank transaction and reception service group services; members are
-/// matched by name unless a ForMember says otherwise.
+/// The maps of the reception, bank transaction, reception group, payment type, card device and
+/// coupon setting services; members are matched by name unless a ForMember says otherwise.
 /// </summary>
 public class ReceptionMappingProfile : Profile
 {
@@ -56,5 +62,18 @@ public class ReceptionMappingProfile : Profile
             .ForMember(d => d.UserFullName, o => o.MapFrom(s => s.Wallet.User.FirstName + " " + s.Wallet.User.LastName));
 
         CreateMap<ReceptionFinancialConfirmation, GetReceptionFinancialConfirmationDetailResponse>();
+
+        // The settings' requests; the services that keep a center set it after the map.
+        CreateMap<CreateReceptionGroupDto, ReceptionGroup>();
+        CreateMap<UpdateReceptionGroupDto, ReceptionGroup>();
+        CreateMap<CreateReceptionServiceGroupDto, ReceptionServiceGroup>();
+        CreateMap<UpdateReceptionServiceGroupDto, ReceptionServiceGroup>();
+        CreateMap<CreatePaymentTypeDto, PaymentType>();
+        CreateMap<UpdatePaymentTypeDto, PaymentType>();
+        CreateMap<AddPosDeviceDto, PosDevice>();
+        CreateMap<UpdatePosDeviceDto, PosDevice>();
+        CreateMap<CreateCouponSettingRequest, CouponSetting>();
+        CreateMap<UpdateCouponSettingRequest, CouponSetting>();
+        CreateMap<CouponSetting, GetCouponSettingByIdResponse>();
     }
 }

@@ -36,13 +36,16 @@ public class ReceptionBankServiceTests(I5Fixture fixture)
         var office = await fixture.SaveAsync(new Office { Title = "Clinic", City = new City { Name = "Yazd", State = new State { Name = "Yazd", Organization = new Organization { Name = "Health" } } } });
         var user = await fixture.SaveAsync(new User { FirstName = "Ali", LastName = "Nouri", UniqueId = Guid.NewGuid() });
         Bank Bank(string name, bool shown, int? assistantId = null) => new() { Name = name, AccountNumber = "1", Sheba = "IR1", Branch = "b", OfficeId = office.Id, ShowInReception = shown, AssistantId = assistantId };
-        await fixture.SaveAsync(Bank("Shown", true));
+        var shown = Bank("Shown", true);
+        shown.PosDevices = [new PosDevice { Ip = "10.0.0.1", Port = 1024, TerminalId = "T1", DeviceType = Shared.AppEnums.PosDeviceType.Sep }];
+        await fixture.SaveAsync(shown);
         await fixture.SaveAsync(Bank("Hidden", false));
         await fixture.SaveAsync(Bank("Assistant's", true, user.Id));
         using var scope = fixture.Scope(1, office.Id);
 
         var banks = await scope.ServiceProvider.GetRequiredService<IReceptionBankService>().GetReceptionBankAsync(new BaseCenterDto());
 
-        Assert.Equal("Shown", Assert.Single(banks).Name);
+        var bank = Assert.Single(banks);
+        Assert.Equal(("Shown", "T1"), (bank.Name, Assert.Single(bank.PosDevices).TerminalId));
     }
 }

@@ -1,6 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.CouponSettings;
 
-public class UpdateCouponSettingRequest
+public class UpdateCouponSettingRequest : CreateCouponSettingRequest
 {
     public int Id { get; set; }
 }

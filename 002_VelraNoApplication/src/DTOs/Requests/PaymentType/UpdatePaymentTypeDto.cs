@@ -1,6 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.PaymentType;
 
-public class UpdatePaymentTypeDto
+public class UpdatePaymentTypeDto : CreatePaymentTypeDto
 {
     public int Id { get; set; }
 }

@@ -1,8 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.PosDevice;
 
-public class UpdatePosDeviceDto
+public class UpdatePosDeviceDto : AddPosDeviceDto
 {
     public int Id { get; set; }
-    public int BankId { get; set; }
-    public string Ip { get; set; }
 }

@@ -1,6 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.ReceptionGroup;
 
-public class UpdateReceptionGroupDto
+public class UpdateReceptionGroupDto : CreateReceptionGroupDto
 {
     public int Id { get; set; }
 }
