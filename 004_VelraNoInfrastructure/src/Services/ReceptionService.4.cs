@@ -858,6 +858,11 @@ public partial class ReceptionService
         {
             PatientPayable = Math.Max(0, patientShare) + rentalShare,
             PatientRentalDeviceShareAmount = rentalShare,
+            RentalDeviceDetails = (request.RentalDevices ?? []).Select(x => new CalculateReceptionRentalDevicePriceResponse
+            {
+                RentalDeviceId = x.RentalDeviceId, RentalPeriod = x.RentalPeriod, Price = x.Price, Discount = x.Discount,
+                TotalPrice = x.Price * x.RentalPeriod, PatientShareAmount = x.Price * x.RentalPeriod - x.Discount
+            }).ToList(),
             ServicePrice = new ServiceInfo(
                 services.Sum(x => x.MainPrice),
                 discount,

@@ -189,6 +189,12 @@ public class ReceptionServiceTests(I5Fixture fixture)
         var receipt = await Service(scope).GetReceiptDataAsync(id);
         Assert.Equal(("Sara Karimi", 1000L, 400L), (receipt.Info.Patient.FullName, receipt.Info.Payable, receipt.Info.Paid));
         Assert.Equal("Visit", Assert.Single(receipt.List).ServiceName);
+
+        // Each rented device is priced for its period, less its discount.
+        request.RentalDevices = [new ReceptionRentalDeviceDto { RentalDeviceId = 1, Price = 300, RentalPeriod = 2, Discount = 100 }, new ReceptionRentalDeviceDto { RentalDeviceId = 2, Price = 50, RentalPeriod = 1 }];
+        var rented = await Service(scope).CalculateReceptionAmountAsync(request);
+        Assert.Equal([(1, 600L, 500L), (2, 50L, 50L)], rented.RentalDeviceDetails.Select(x => (x.RentalDeviceId, x.TotalPrice, x.PatientShareAmount)));
+        Assert.Equal(1550L, rented.PatientPayable);
     }
 
     private Task<Reception> SaveReceptionAsync(Center center, Reception reception)
