@@ -1,5 +1,9 @@
 using AutoMapper;
+using VelraNo.Application.DTOs.Requests.Interests;
 using VelraNo.Application.DTOs.Requests.Patient;
+using VelraNo.Application.DTOs.Requests.PatientGroup;
+using VelraNo.Application.DTOs.Requests.Reception;
+using VelraNo.Application.DTOs.Responses.Interests;
 using VelraNo.Application.DTOs.Responses.Patient;
 using VelraNo.Application.Extensions;
 using VelraNo.Domain.Entities;
@@ -18,7 +22,14 @@ public class PatientMappingProfile : Profile
         CreateMap<PatientForCreateDto, Patient>();
         CreateMap<PatientForEditDto, Patient>();
         CreateMap<Patient, SinglePatientResponse>()
-            .ForMember(d => d.NationalCode, o => o.MapFrom(s => s.User.NationalCode));
+            .ForMember(d => d.NationalCode, o => o.MapFrom(s => s.User.NationalCode))
+            .ForMember(d => d.FirstName, o => o.MapFrom(s => s.User.FirstName))
+            .ForMember(d => d.LastName, o => o.MapFrom(s => s.User.LastName))
+            .ForMember(d => d.FatherName, o => o.MapFrom(s => s.User.FatherName))
+            .ForMember(d => d.Mobile, o => o.MapFrom(s => s.User.Mobile))
+            .ForMember(d => d.BirthDate, o => o.MapFrom(s => s.User.BirthDate))
+            .ForMember(d => d.Gender, o => o.MapFrom(s => s.User.Gender))
+            .ForMember(d => d.InsuranceName, o => o.MapFrom(s => s.Insurance.Name));
 
         CreateMap<VitalSign, GetVisitSummaryResponse.VitalSignDto>();
 
@@ -54,5 +65,19 @@ public class PatientMappingProfile : Profile
             .ForMember(d => d.BirthDate, o => o.MapFrom(s => s.Patient.User.BirthDate))
             .ForMember(d => d.InsuranceName, o => o.MapFrom(s => s.Patient.Insurance.Name))
             .ForMember(d => d.HomeAddress, o => o.MapFrom(s => s.Patient.HomeAddress));
+
+        // The patient groups take the center from the service after the map.
+        CreateMap<CreatePatientGroupDto, PatientGroup>();
+        CreateMap<UpdatePatientGroupDto, PatientGroup>();
+
+        CreateMap<AddPatientInterestDto, PatientInterests>();
+        CreateMap<PatientInterests, GetPatientInterestResponse>()
+            .ForMember(d => d.InterestName, o => o.MapFrom(s => s.Interests.Title));
+
+        // A reception of the patient's record: the receptionist is the reception's creator.
+        CreateMap<Reception, ReceptionForPatientRecordResponse>()
+            .ForMember(d => d.InsuranceName, o => o.MapFrom(s => s.Insurance.Name))
+            .ForMember(d => d.ReceptionistName, o => o.MapFrom(s => s.Creator.FirstName + " " + s.Creator.LastName))
+            .ForMember(d => d.DoctorFullName, o => o.MapFrom(s => s.Doctor.User.FirstName + " " + s.Doctor.User.LastName));
     }
 }

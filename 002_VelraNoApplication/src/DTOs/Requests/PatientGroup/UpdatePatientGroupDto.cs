@@ -1,6 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.PatientGroup;
 
-public class UpdatePatientGroupDto
+public class UpdatePatientGroupDto : CreatePatientGroupDto
 {
     public int Id { get; set; }
 }

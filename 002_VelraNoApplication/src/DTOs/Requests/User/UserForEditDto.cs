@@ -7,6 +7,14 @@ public class UserForEditDto
     public int PatientId { get; set; }
     public string UserName { get; set; }
     public string? NationalCode { get; set; }
+    public string FirstName { get; set; }
+    public string? LastName { get; set; }
+    public string? FatherName { get; set; }
+    public string Mobile { get; set; }
+    public string PhoneNumber { get; set; }
+    public string? Email { get; set; }
+    public DateTime? BirthDate { get; set; }
+    public Gender? Gender { get; set; }
     public byte[] FingerPrintDataBytes { get; set; }
     public byte[] FingerPrintImageBytes { get; set; }
     public AppUserType? UserType { get; set; }
