@@ -1,5 +1,6 @@
 using AutoMapper;
 using VelraNo.Application.DTOs.Requests.Interests;
+using VelraNo.Application.DTOs.Responses.Disease;
 using VelraNo.Application.DTOs.Requests.Patient;
 using VelraNo.Application.DTOs.Requests.PatientGroup;
 using VelraNo.Application.DTOs.Requests.Reception;
@@ -69,6 +70,10 @@ public class PatientMappingProfile : Profile
         // The patient groups take the center from the service after the map.
         CreateMap<CreatePatientGroupDto, PatientGroup>();
         CreateMap<UpdatePatientGroupDto, PatientGroup>();
+
+        CreateMap<PatientDisease, PatientDiseaseForResponse>()
+            .ForMember(d => d.DiseaseName, o => o.MapFrom(s => s.Diseases.Name))
+            .ForMember(d => d.ParentName, o => o.MapFrom(s => s.Diseases.Parent.Name));
 
         CreateMap<AddPatientInterestDto, PatientInterests>();
         CreateMap<PatientInterests, GetPatientInterestResponse>()

@@ -11,6 +11,7 @@ using VelraNo.Application.DTOs.Requests.ReceptionServiceGroup;
 using VelraNo.Application.DTOs.Requests.ReceptionServiceGroupService;
 using VelraNo.Application.DTOs.Responses.BankTransaction;
 using VelraNo.Application.DTOs.Responses.Doctor;
+using VelraNo.Application.DTOs.Responses.PatientRentalDevice;
 using VelraNo.Application.DTOs.Responses.Reception;
 using VelraNo.Application.DTOs.Requests.Wallet;
 using VelraNo.Domain.Entities;
@@ -75,5 +76,9 @@ public class ReceptionMappingProfile : Profile
         CreateMap<CreateCouponSettingRequest, CouponSetting>();
         CreateMap<UpdateCouponSettingRequest, CouponSetting>();
         CreateMap<CouponSetting, GetCouponSettingByIdResponse>();
+
+        CreateMap<ReceptionRentalDevice, GetPatientRentalDeviceResponse>()
+            .ForMember(d => d.PatientFullName, o => o.MapFrom(s => s.Reception.Patient.User.FirstName + " " + s.Reception.Patient.User.LastName))
+            .ForMember(d => d.DeviceName, o => o.MapFrom(s => s.RentalDevice.Name));
     }
 }

@@ -27,9 +27,7 @@ public class ResponseMappingProfile : Profile
         CreateMap<global::VelraNo.Domain.Entities.ReceptionGroup, global::VelraNo.Application.DTOs.Requests.ReceptionGroup.GetReceptionGroupDto>();
         CreateMap<global::VelraNo.Domain.Entities.ReceptionGroup, global::VelraNo.Application.DTOs.Requests.ReceptionGroup.GetReceptionGroupSelectListDto>();
         CreateMap<global::VelraNo.Domain.Entities.CustomerClub.CouponSetting, global::VelraNo.Application.DTOs.Requests.CouponSettings.GetCouponSettingResponse>();
-        CreateMap<global::VelraNo.Domain.Entities.ReceptionRentalDevice, global::VelraNo.Application.DTOs.Responses.PatientRentalDevice.GetPatientRentalDeviceResponse>();
         CreateMap<global::VelraNo.Domain.Entities.MaterialUnitType, global::VelraNo.Application.DTOs.Requests.MaterialUnitType.GetMaterialUnitTypeSelectListResponse>();
         CreateMap<global::VelraNo.Domain.Entities.Bank, global::VelraNo.Application.DTOs.Responses.Bank.ReceptionBankForResponse>();
-        CreateMap<global::VelraNo.Domain.Entities.PatientDisease, global::VelraNo.Application.DTOs.Responses.Disease.PatientDiseaseForResponse>();
     }
 }

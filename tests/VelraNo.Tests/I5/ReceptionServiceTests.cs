@@ -349,7 +349,7 @@ public class ReceptionServiceTests(I5Fixture fixture)
         });
 
         var row = Assert.Single(page.List);
-        Assert.Equal((reception.Id, 300L), (row.ReceptionId, row.Price));
+        Assert.Equal((reception.Id, 300L, "Sara Karimi", "Brace"), (row.ReceptionId, row.Price, row.PatientFullName, row.DeviceName));
         var factor = await Service(scope).GetPhysioReceiptMetaDataAsync(new GetPhysioFactorRequestDto { ReceptionId = reception.Id });
         Assert.Equal(["Brace", "Brace"], factor.Devices.Select(x => x.DeviceName));
     }

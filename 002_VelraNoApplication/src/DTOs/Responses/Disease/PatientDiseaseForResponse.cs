@@ -1,7 +1,7 @@
 namespace VelraNo.Application.DTOs.Responses.Disease;
 
 /// <summary>
-/// The PatientDisease's own columns, matched by name.
+/// The PatientDisease's own columns, with the disease's name and its parent's.
 /// </summary>
 public class PatientDiseaseForResponse
 {
@@ -11,4 +11,7 @@ public class PatientDiseaseForResponse
     public int PatientId { get; set; }
     public int DiseaseId { get; set; }
     public int? ReceptionId { get; set; }
+    public string Description { get; set; }
+    public string DiseaseName { get; set; }
+    public string ParentName { get; set; }
 }

@@ -1,7 +1,7 @@
 namespace VelraNo.Application.DTOs.Responses.PatientRentalDevice;
 
 /// <summary>
-/// The ReceptionRentalDevice's own columns, matched by name.
+/// The ReceptionRentalDevice's own columns, with the patient's full name and the device's name.
 /// </summary>
 public class GetPatientRentalDeviceResponse
 {
@@ -19,4 +19,6 @@ public class GetPatientRentalDeviceResponse
     public string RecipientMobile { get; set; }
     public string Description { get; set; }
     public string IdentityDocument { get; set; }
+    public string PatientFullName { get; set; }
+    public string DeviceName { get; set; }
 }
