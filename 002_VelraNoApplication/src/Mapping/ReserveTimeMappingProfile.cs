@@ -80,5 +80,36 @@ public class ReserveTimeMappingProfile : Profile
 
         CreateMap<VelraNo.Application.DTOs.Requests.Calender.AddCalenderEventDto, CalenderEvent>();
         CreateMap<VelraNo.Application.DTOs.Requests.Calender.EditCalenderEventDto, CalenderEvent>();
+
+        // Devices and their shifts: a range's devices are named by their device; the center a
+        // device is read back with is its clinic's or office's name.
+        CreateMap<VelraNo.Application.DTOs.Requests.ServiceDevice.AddServiceDeviceDto, ServiceDevice>();
+        CreateMap<VelraNo.Application.DTOs.Requests.ServiceDevice.UpdateServiceDeviceDto, ServiceDevice>();
+        CreateMap<ServiceDevice, VelraNo.Application.DTOs.Responses.ServiceDevice.GetServiceDeviceResponse>()
+            .ForMember(d => d.DepartmentName, o => o.MapFrom(s => s.Department.Title));
+        CreateMap<VelraNo.Application.DTOs.Requests.ServiceDeviceShift.CreateServiceDeviceShiftDto, ServiceDeviceShift>();
+        CreateMap<VelraNo.Application.DTOs.Requests.ServiceDeviceShift.ServiceDeviceShiftRangeDto, ServiceDeviceShiftRange>();
+        CreateMap<VelraNo.Application.DTOs.Requests.ServiceDeviceShift.ServiceDeviceShiftRangeDeviceDto, ServiceDeviceShiftRangeDevice>();
+        CreateMap<ServiceDeviceShift, VelraNo.Application.DTOs.Responses.ServiceDeviceShift.ServiceDeviceShiftResponse>();
+        CreateMap<ServiceDeviceShiftRange, VelraNo.Application.DTOs.Responses.ServiceDeviceShift.ServiceDeviceShiftRangeResponse>();
+        CreateMap<ServiceDeviceShiftRangeDevice, VelraNo.Application.DTOs.Responses.ServiceDeviceShift.ServiceDeviceShiftRangeDeviceResponse>();
+
+        // Assistant and secretary shifts are saved with their ranges and the people of each range.
+        CreateMap<VelraNo.Application.DTOs.Requests.CenterAssistantShift.AddCenterAssistantShiftDto, CenterAssistantShift>();
+        CreateMap<VelraNo.Application.DTOs.Requests.CenterAssistantShift.CenterAssistantShiftRangeDto, CenterAssistantShiftRange>();
+        CreateMap<VelraNo.Application.DTOs.Requests.CenterAssistantShift.CenterAssistantShiftRangePeronDto, CenterAssistantShiftRangePerson>();
+        CreateMap<CenterAssistantShiftRange, VelraNo.Application.DTOs.Responses.CenterAssistantShift.GetCenterAssistantShiftRangeResponse>();
+        CreateMap<CenterAssistantShiftRangePerson, VelraNo.Application.DTOs.Responses.CenterAssistantShift.GetCenterAssistantShiftRangePersonResponse>()
+            .ForMember(d => d.AssistantFullName, o => o.MapFrom(s => s.Assistant.FirstName + " " + s.Assistant.LastName));
+        CreateMap<VelraNo.Application.DTOs.Requests.CenterSecretaryShift.AddCenterSecretaryShiftDto, CenterSecretaryShift>();
+        CreateMap<VelraNo.Application.DTOs.Requests.CenterSecretaryShift.UpdateSecretaryCenterShiftDto, CenterSecretaryShift>();
+        CreateMap<VelraNo.Application.DTOs.Requests.CenterSecretaryShift.CenterSecretaryShiftRangeDto, CenterSecretaryShiftRange>();
+        CreateMap<VelraNo.Application.DTOs.Requests.CenterSecretaryShift.CenterSecretaryShiftRangePeronDto, CenterSecretaryShiftRangePerson>();
+        CreateMap<CenterSecretaryShift, VelraNo.Application.DTOs.Responses.CenterSecretaryShift.GetCenterSecretaryShiftResponse>();
+        CreateMap<CenterSecretaryShiftRange, VelraNo.Application.DTOs.Responses.CenterSecretaryShift.GetCenterSecretaryShiftRangeResponse>();
+        CreateMap<CenterSecretaryShiftRangePerson, VelraNo.Application.DTOs.Responses.CenterSecretaryShift.GetCenterSecretaryShiftRangePersonResponse>()
+            .ForMember(d => d.SecretaryFullName, o => o.MapFrom(s => s.Secretary.FirstName + " " + s.Secretary.LastName));
+
+        CreateMap<Doctor, OnlineReserveTimeDoctorListResponse>();
     }
 }

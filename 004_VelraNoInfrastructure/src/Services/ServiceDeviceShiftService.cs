@@ -99,6 +99,8 @@ public class ServiceDeviceShiftService : IServiceDeviceShiftService, IScopedDepe
 
                     var Fdevice =
                         item.Devices.FirstOrDefault(x => x.ServiceDeviceId == serviceDeviceId);
+                    // The link row's key to its range is Restrict, so it is deleted, not only taken off the range.
+                    _context.ServiceDeviceShiftRangeDevices.Remove(Fdevice);
                     item.Devices.Remove(Fdevice);
                 }
             }
@@ -156,6 +158,7 @@ public class ServiceDeviceShiftService : IServiceDeviceShiftService, IScopedDepe
 
                     var Fdevice =
                         item.Devices.FirstOrDefault(x => x.ServiceDeviceId == deviceId);
+                    _context.ServiceDeviceShiftRangeDevices.Remove(Fdevice);
                     item.Devices.Remove(Fdevice);
                 }
             }
