@@ -89,5 +89,16 @@ public class UserMappingProfile : Profile
         CreateMap<VelraNo.Application.DTOs.Requests.Disease.AddPatientDiseaseDto, PatientDisease>()
             .ForMember(d => d.DiseaseId, o => o.MapFrom(s => s.DiseasesId));
         CreateMap<SharedFolder, VelraNo.Application.DTOs.Responses.Assitant.GetAssistantSharedFolderResponse>();
+
+        // A doctor's tests and the values a doctor records for a patient, read with the doctor's
+        // and the patient's full names and each test's title.
+        CreateMap<DoctorMedicalTest, VelraNo.Application.DTOs.Requests.DoctorMedicalTests.GetDoctorMedicalTestResponse>()
+            .ForMember(d => d.DoctorFullName, o => o.MapFrom(s => s.Doctor.User.FirstName + " " + s.Doctor.User.LastName));
+        CreateMap<VelraNo.Application.DTOs.Requests.DoctorMedicalTestPatients.AddDoctorMedicalTestPatientRequestDto, DoctorMedicalTestPatient>();
+        CreateMap<VelraNo.Application.DTOs.Requests.DoctorMedicalTestPatients.AddDoctorMedicalTestPatientItemRequestDto, DoctorMedicalTestPatientItem>();
+        CreateMap<DoctorMedicalTestPatient, VelraNo.Application.DTOs.Requests.DoctorMedicalTestPatients.GetDoctorMedicalTestPatientResponsDto>()
+            .ForMember(d => d.DoctorFullName, o => o.MapFrom(s => s.Doctor.User.FirstName + " " + s.Doctor.User.LastName))
+            .ForMember(d => d.PatientFullName, o => o.MapFrom(s => s.Patient.User.FirstName + " " + s.Patient.User.LastName));
+        CreateMap<DoctorMedicalTestPatientItem, VelraNo.Application.DTOs.Requests.DoctorMedicalTestPatients.GetMedicalTestPatientItemRequestDto>();
     }
 }
