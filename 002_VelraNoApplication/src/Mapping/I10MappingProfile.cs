@@ -130,7 +130,12 @@ public class I10MappingProfile : Profile
             .ForMember(d => d.PatientFullName, o => o.MapFrom(s => s.Reception.Patient.User.FirstName + " " + s.Reception.Patient.User.LastName));
         CreateMap<global::VelraNo.Application.DTOs.Requests.SupplementaryInsuranceContract.AddSupplementaryInsuranceContractDto, global::VelraNo.Domain.Entities.SupplementaryInsurances.SupplementaryInsuranceContract>();
         CreateMap<global::VelraNo.Domain.Entities.SupplementaryInsurances.SupplementaryInsuranceContract, global::VelraNo.Application.DTOs.Responses.SupplementaryInsuranceContract.GetSupplementaryInsuranceContractsByIdResponse>();
-        CreateMap<global::VelraNo.Domain.Entities.SupplementaryInsurances.SupplementaryInsuranceContract, global::VelraNo.Application.DTOs.Responses.SupplementaryInsuranceContract.GetSupplementaryInsuranceContractsResponse>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.SupplementaryInsuranceContract.SupplementaryInsuranceContractServiceDto, global::VelraNo.Domain.Entities.SupplementaryInsurances.SupplementaryInsuranceContractService>();
+        // The insurer and the tariff are named by their titles.
+        CreateMap<global::VelraNo.Domain.Entities.SupplementaryInsurances.SupplementaryInsuranceContract, global::VelraNo.Application.DTOs.Responses.SupplementaryInsuranceContract.GetSupplementaryInsuranceContractsResponse>()
+            .ForMember(d => d.SupplementaryInsuranceName, o => o.MapFrom(s => s.SupplementaryInsurance.Title))
+            .ForMember(d => d.MainCenterTariffName, o => o.MapFrom(s => s.MainCenterTariff.Title))
+            .ForMember(d => d.DiscountPercentForInsurance, o => o.MapFrom(s => s.DiscountPercentForSupplementInsurance));
         CreateMap<global::VelraNo.Application.DTOs.Requests.TextLaboratory.AddTextLaboratoryGroupDto, global::VelraNo.Domain.Entities.TextLaboratoryGroup>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.TextLaboratory.UpdateTextLaboratoryGroupDto, global::VelraNo.Domain.Entities.TextLaboratoryGroup>();
         CreateMap<global::VelraNo.Domain.Entities.TextLaboratoryGroup, global::VelraNo.Application.DTOs.Responses.TextLaboratory.TextLaboratoryGroupResponse>();

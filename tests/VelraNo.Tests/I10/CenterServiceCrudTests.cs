@@ -57,6 +57,7 @@ public class CenterServiceCrudTests(I10Fixture fx)
     public async Task A_supplementary_contract_needs_its_centers_tariff_and_is_read_edited_toggled_listed_and_deleted()
     {
         var office = await fx.Office();
+        var (scan, test) = (await fx.SaveAsync(new ServiceDetail { Title = "Scan" }), await fx.SaveAsync(new ServiceDetail { Title = "Test" }));
         var tariff = await fx.SaveAsync(new CenterTariff { Title = "Main", OfficeId = office.Id, EndDate = DateTime.Today.AddYears(1), IsActive = true });
         var foreign = await fx.SaveAsync(new CenterTariff { Title = "Other", EndDate = DateTime.Today.AddYears(1) });
         var insurer = await fx.SaveAsync(new SupplementaryInsurance { Title = "Dana" });
@@ -67,12 +68,19 @@ public class CenterServiceCrudTests(I10Fixture fx)
         await Assert.ThrowsAsync<BadRequestException>(() => contracts.AddInsuranceContractAsync(Add(foreign.Id, insurer.Id)));
         await Assert.ThrowsAsync<BadRequestException>(() => contracts.AddInsuranceContractAsync(Add(tariff.Id, int.MaxValue)));
 
-        var contract = await contracts.AddInsuranceContractAsync(Add(tariff.Id, insurer.Id));
+        var added = Add(tariff.Id, insurer.Id);
+        (added.Comment, added.DiscountPercent, added.Services) = ("Staff", 10, [new() { ServiceDetailId = scan.Id, SupplementInsurancePercent = 40, Price = 700 }, new() { ServiceDetailId = test.Id, SupplementInsuranceFixedAmount = 90, Price = 300 }]);
+        var contract = await contracts.AddInsuranceContractAsync(added);
+        var read = await contracts.GetInsuranceContractByIdAsync(contract.Id);
+        Assert.Equal(("Staff", 10), (read.Comment, read.DiscountPercent));
+        Assert.Equal([(scan.Id, (int?)40, (long?)null, 700L), (test.Id, null, 90L, 300L)], read.Services.OrderBy(x => x.Price).Reverse().Select(x => (x.ServiceDetailId, x.SupplementInsurancePercent, x.SupplementInsuranceFixedAmount, x.Price)));
         await contracts.UpdateInsuranceContractAsync(new UpdateSupplementaryInsuranceContractDto { Id = contract.Id, Title = "Platinum", MainCenterTariffId = tariff.Id,
-            SupplementaryInsuranceId = insurer.Id, StartDate = DateTime.Today, EndDate = DateTime.Today.AddYears(1), IsActive = true, Services = [] });
-        Assert.Equal("Platinum", (await contracts.GetInsuranceContractByIdAsync(contract.Id)).Title);
+            SupplementaryInsuranceId = insurer.Id, StartDate = DateTime.Today, EndDate = DateTime.Today.AddYears(1), IsActive = true, Services = [new() { ServiceDetailId = test.Id, Price = 350 }] });
+        read = await contracts.GetInsuranceContractByIdAsync(contract.Id);
+        Assert.Equal("Platinum", read.Title);
+        Assert.Equal([(test.Id, 350L)], read.Services.Select(x => (x.ServiceDetailId, x.Price)));
         await Assert.ThrowsAsync<BadRequestException>(() => contracts.GetInsuranceContractByIdAsync(int.MaxValue));
-        Assert.Equal(["Platinum"], (await contracts.GetInsuranceContractsAsync(new BaseCenterDto(null, office.Id) { IsActive = true })).Select(x => x.Title));
+        Assert.Equal([("Platinum", "Dana", "Main")], (await contracts.GetInsuranceContractsAsync(new BaseCenterDto(null, office.Id) { IsActive = true })).Select(x => (x.Title, x.SupplementaryInsuranceName, x.MainCenterTariffName)));
 
         await contracts.ToggleActiveAsync(contract.Id);
         Assert.Empty(await contracts.GetInsuranceContractsAsync(new BaseCenterDto(null, office.Id) { IsActive = true }));

@@ -74,9 +74,11 @@ public class CenterServiceTests(I10Fixture fx)
         Assert.Contains(await service.GetInsuranceContractsForReceptionAsync(), x => x.Id == contract.Id);
 
         request.Id = contract.Id;
-        request.Services = [new() { ServiceDetailId = other.Id, InsurancePercent = 70 }];
+        request.Services = [new() { ServiceDetailId = other.Id, InsurancePercent = 70, Teeth = [new() { Number = '3', Location = ToothLocation.TopLeft, Type = ToothType.Permanent }, new() { Location = ToothLocation.Bottom, Type = ToothType.Bayby }] }];
         await service.UpdateInsuranceContractAsync(request);
         Assert.Equal([(other.Id, false)], await Live());
+        Assert.Equal([((char?)'3', ToothLocation.TopLeft, ToothType.Permanent), (null, ToothLocation.Bottom, ToothType.Bayby)],
+            (await service.GetInsuranceContractByIdAsync(contract.Id)).Services.Single(x => x.ServiceDetailId == other.Id).Teeth.OrderBy(x => x.Location).Select(x => (x.Number, x.Location, x.Type)));
 
         request.Services = [new() { ServiceDetailId = child.Id }];
         await Assert.ThrowsAsync<BadRequestException>(() => service.UpdateInsuranceContractAsync(request));

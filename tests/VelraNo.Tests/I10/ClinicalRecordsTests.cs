@@ -38,16 +38,20 @@ public class ClinicalRecordsTests(I10Fixture fx)
     }
 
     [Fact]
-    public async Task A_consent_needs_a_known_patient_and_template_and_is_edited_and_deleted()
+    public async Task A_consent_needs_a_known_patient_and_template_and_is_listed_for_its_center_edited_and_deleted()
     {
+        var office = await fx.Office();
         var patient = await fx.Patient();
         var template = await fx.SaveAsync(new MedicalConsentTemplate { Name = "Surgery", Text = "I agree" });
-        using var scope = fx.Request(null);
+        using var scope = fx.Request(office.Id);
         var consents = scope.Get<IMedicalConsentsService>();
         await Assert.ThrowsAsync<BadRequestException>(() => consents.AddAsync(new AddMedicalConsentDto { PatientId = int.MaxValue, MedicalConsentTemplateId = template.Id }));
         await Assert.ThrowsAsync<BadRequestException>(() => consents.AddAsync(new AddMedicalConsentDto { PatientId = patient.Id, MedicalConsentTemplateId = int.MaxValue }));
 
-        var consent = await consents.AddAsync(new AddMedicalConsentDto { PatientId = patient.Id, MedicalConsentTemplateId = template.Id, Name = "Surgery", Text = "I agree" });
+        var consent = await consents.AddAsync(new AddMedicalConsentDto { PatientId = patient.Id, MedicalConsentTemplateId = template.Id, Name = "Surgery", Text = "I agree", OfficeId = office.Id });
+        await consents.AddAsync(new AddMedicalConsentDto { PatientId = patient.Id, MedicalConsentTemplateId = template.Id, Name = "Anesthesia", Text = "Informed" });
+        var listed = (await consents.GetAsync(new GetGetMedicalConsentParams { OfficeId = office.Id, PatientId = patient.Id, PageNumber = 1, PageSize = 10 })).List;
+        Assert.Equal([(consent.Id, "Surgery", "I agree", template.Id)], listed.Select(x => (x.Id, x.Name, x.Text, x.MedicalConsentTemplateId)));
         await consents.UpdateAsync(new UpdateMedicalConsentDto { Id = consent.Id, PatientId = patient.Id, MedicalConsentTemplateId = template.Id, Name = "Surgery", Text = "I agree, signed" });
         Assert.Equal("I agree, signed", (await fx.Context(scope).MedicalConsents.AsNoTracking().SingleAsync(x => x.Id == consent.Id)).Text);
         await Assert.ThrowsAsync<BadRequestException>(() => consents.UpdateAsync(new UpdateMedicalConsentDto { Id = int.MaxValue, PatientId = patient.Id, MedicalConsentTemplateId = template.Id }));

@@ -6,4 +6,6 @@ public class AddMedicalConsentDto
     public int MedicalConsentTemplateId { get; set; }
     public string Name { get; set; }
     public string Text { get; set; }
+    public int? ClinicId { get; set; }
+    public int? OfficeId { get; set; }
 }
