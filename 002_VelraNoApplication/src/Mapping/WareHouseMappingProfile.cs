@@ -12,6 +12,7 @@ using VelraNo.Application.DTOs.Requests.Pharmacy;
 using VelraNo.Application.DTOs.Requests.WareHouseTransfer;
 using VelraNo.Application.DTOs.Responses;
 using VelraNo.Application.DTOs.Responses.Material;
+using VelraNo.Application.DTOs.Responses.MaterialCustomCode;
 using VelraNo.Application.DTOs.Responses.MaterialInsuranceAmount;
 using VelraNo.Application.DTOs.Responses.WareHouse;
 using VelraNo.Application.DTOs.Requests.WareHouseRotation;
@@ -66,9 +67,13 @@ public class WareHouseMappingProfile : Profile
         CreateMap<MaterialUnitType, GetMaterialUnitTypeResponse>();
         CreateMap<AddMaterialCustomCodeDto, MaterialCustomCode>();
         CreateMap<UpdateMaterialCustomCodeDto, MaterialCustomCode>();
+        // InsuranceName flattens by name (Insurance.Name).
+        CreateMap<MaterialCustomCode, GetMaterialCustomCodeDto>();
         CreateMap<CreateMaterialPackRequest, MaterialPack>();
         CreateMap<UpdateMaterialPackRequest, MaterialPack>();
         CreateMap<MaterialPack, GetMaterialPackByIdResponse>();
+        CreateMap<MaterialPackMaterial, MaterialPackMaterialResponse>()
+            .ForMember(d => d.Title, o => o.MapFrom(s => s.MaterialInsuranceAmount.Material.Name));
         CreateMap<MaterialPack, GetMaterialPackResponse>();
         CreateMap<MaterialPackMaterialDto, MaterialPackMaterial>();
 
@@ -108,9 +113,21 @@ public class WareHouseMappingProfile : Profile
         CreateMap<SaleFactorDetail, SaleFactorDetailResponse>()
             .ForMember(d => d.MaterialId, o => o.MapFrom(s => s.MaterialInsuranceAmount.MaterialId))
             .ForMember(d => d.MaterialName, o => o.MapFrom(s => s.MaterialInsuranceAmount.Material.Name));
-        CreateMap<AddWarehouseTransferDto, WarehouseTransfer>();
-        CreateMap<UpdateWarehouseTransferDto, WarehouseTransfer>();
-        CreateMap<WarehouseTransfer, GetWarehouseTransferByIdResponse>();
+        // A transfer's Count is the sum of its materials' counts.
+        CreateMap<AddWarehouseTransferDto, WarehouseTransfer>()
+            .ForMember(d => d.Count, o => o.MapFrom(s => s.Materials.Sum(m => m.Count)));
+        CreateMap<UpdateWarehouseTransferDto, WarehouseTransfer>()
+            .IncludeBase<AddWarehouseTransferDto, WarehouseTransfer>();
+        // Warehouse titles flatten by name; the users' names are their first and last names, and the
+        // materials are the transfer's transactions (one a material once the service drops the pair's twin).
+        CreateMap<WarehouseTransfer, GetWarehouseTransferByIdResponse>()
+            .ForMember(d => d.TransfereeUserName, o => o.MapFrom(s => s.TransfereeUser.FirstName + " " + s.TransfereeUser.LastName))
+            .ForMember(d => d.DeliveryUserName, o => o.MapFrom(s => s.DeliveryUser.FirstName + " " + s.DeliveryUser.LastName))
+            .ForMember(d => d.Materials, o => o.MapFrom(s => s.WareHouseTransactions));
+        CreateMap<WarehouseTransaction, GetWarehouseTransferByIdResponse.MaterialItem>();
+        CreateMap<WarehouseTransfer, GetWarehouseTransferExportResponse>()
+            .ForMember(d => d.TransfereeUserName, o => o.MapFrom(s => s.TransfereeUser.FirstName + " " + s.TransfereeUser.LastName))
+            .ForMember(d => d.DeliveryUserName, o => o.MapFrom(s => s.DeliveryUser.FirstName + " " + s.DeliveryUser.LastName));
 
         // Warehouse, releaser/receiver names, material names and the factor's columns flatten by name.
         CreateMap<WareHouseRelease, GetWareHouseReleaseResponse>();

@@ -133,6 +133,7 @@ public class CenterServiceMaterialService : ICenterServiceMaterialService, IScop
         // list rather than an error.
         var query = _context.CenterServiceMaterials
                             .Include(x => x.MaterialInsuranceAmount.Material)
+                            .Include(x => x.MaterialInsuranceAmount.Insurance)
                             .Where(x => x.CenterServiceDetailId == centerServiceDetailId &&
                                         x.CenterServiceDetail.OfficeId == centerInfo.OfficeId &&
                                         x.CenterServiceDetail.ClinicId == centerInfo.ClinicId).AsQueryable();

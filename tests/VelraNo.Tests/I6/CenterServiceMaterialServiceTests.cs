@@ -40,7 +40,7 @@ public class CenterServiceMaterialServiceTests(I6Fixture fx)
         var rows = fx.Context(scope).CenterServiceMaterials.Where(x => x.MaterialInsuranceAmountId == amount.Id);
         Assert.Equal([entry.Id, sibling.Id], (await rows.Select(x => x.CenterServiceDetailId).OrderBy(x => x).ToListAsync()));
         var listed = Assert.Single(await materials.GetCenterServiceMaterialsAsync(entry.Id, "Sut"));
-        Assert.Equal(("Suture", 2, 700m), (listed.Name, listed.Count, listed.Price));
+        Assert.Equal(("Suture", "Armed forces", 2, 700m), (listed.Name, listed.InsuranceName, listed.Count, listed.Price));
         await Assert.ThrowsAsync<BadRequestException>(() =>
             materials.AddCenterServiceMaterialAsync(new AddCenterServiceMaterialDto { CenterServiceDetailId = entry.Id, MaterialInsuranceAmountId = amount.Id, Count = 1 }));
 

@@ -73,14 +73,15 @@ public class MaterialPackServiceTests(I6Fixture fx)
     }
 
     [Fact]
-    public async Task GetById_reads_a_pack_of_the_center()
+    public async Task GetById_reads_a_pack_of_the_center_with_its_materials()
     {
         var (office, amount) = await NewAmountAsync();
         using var scope = fx.Scope(officeId: office.Id);
         var service = scope.ServiceProvider.GetRequiredService<IMaterialPackService>();
         var pack = await service.CreateAsync(Pack("Dressing", amount.Id));
 
-        Assert.Equal("Dressing", (await service.GetByIdAsync(pack.Id)).Name);
+        var read = await service.GetByIdAsync(pack.Id);
+        Assert.Equal(("Dressing", amount.Id, "Gauze", 1.5m), (read.Name, read.Materials.Single().MaterialInsuranceAmountId, read.Materials.Single().Title, read.Materials.Single().Count));
         await Assert.ThrowsAsync<BadRequestException>(() => service.GetByIdAsync(pack.Id + 1000));
     }
 

@@ -29,7 +29,7 @@ public class WareHouseTransferServiceTests(I6Fixture fx)
     }
 
     [Fact]
-    public async Task A_transfer_moves_stock_from_one_warehouse_of_the_center_to_another_without_a_document()
+    public async Task A_transfer_moves_stock_from_one_warehouse_of_the_center_to_another_without_a_document_and_reads_back_its_materials()
     {
         var (office, source, target, material, user) = await NewStoresAsync();
         using var scope = fx.Scope(officeId: office.Id);
@@ -45,6 +45,9 @@ public class WareHouseTransferServiceTests(I6Fixture fx)
         var stock = await fx.Context(scope).WareHouseMaterials.AsNoTracking().Where(x => x.MaterialId == material.Id).ToDictionaryAsync(x => x.WarehouseId, x => x.InventoryCount);
         Assert.Equal((6m, 4m), (stock[source.Id], stock[target.Id]));
         Assert.Null(transfer.AccountDocumentId);
+        var read = await service.GetByIdAsync(transfer.Id);
+        Assert.Equal((4m, "Main", "Emergency", "Omid Fazel"), (read.Count, read.SourceWarehouseTitle, read.DestinationWareHouseTitle, read.DeliveryUserName));
+        Assert.Equal((material.Id, "Mask", 4m), (read.Materials.Single().MaterialId, read.Materials.Single().MaterialName, read.Materials.Single().Count));
         await Assert.ThrowsAsync<BadRequestException>(() => service.AddAsync(Move(7)));
     }
 

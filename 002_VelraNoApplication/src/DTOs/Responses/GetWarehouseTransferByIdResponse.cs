@@ -1,7 +1,8 @@
 namespace VelraNo.Application.DTOs.Responses;
 
 /// <summary>
-/// The WarehouseTransfer's own columns, matched by name.
+/// The WarehouseTransfer's own columns, matched by name, the titles of its warehouses, the names of
+/// its users and the materials it moved.
 /// </summary>
 public class GetWarehouseTransferByIdResponse
 {
@@ -15,4 +16,19 @@ public class GetWarehouseTransferByIdResponse
     public decimal Count { get; set; }
     public int? AccountDocumentId { get; set; }
     public DateTime TransferDate { get; set; }
+    public string SourceWarehouseTitle { get; set; }
+    public string DestinationWareHouseTitle { get; set; }
+    public string TransfereeUserName { get; set; }
+    public string DeliveryUserName { get; set; }
+    public List<MaterialItem> Materials { get; set; }
+
+    /// <summary>
+    /// One material of the transfer and its count.
+    /// </summary>
+    public class MaterialItem
+    {
+        public int MaterialId { get; set; }
+        public string MaterialName { get; set; }
+        public decimal Count { get; set; }
+    }
 }
