@@ -47,6 +47,11 @@ public class LaboratoryNormLabelService : ILaboratoryNormLabelService, IScopedDe
     public async Task UpdateAsync(UpdateLaboratoryNormLabelDto request)
     {
         ArgumentNullException.ThrowIfNull(request, nameof(request));
+        var normLabel = await _context.LaboratoryNormLabels
+            .FilterCenter(_centerService.GetCenterId())
+            .FirstOrDefaultAsync(x => x.Id == request.Id) ?? throw new BadRequestException("اطلاعات درخواستی یافت نشد");
+        normLabel.Title = request.Title;
+        await _context.SaveChangesAsync();
     }
 
     public async Task<PagedList<GetLaboratoryNormLabelResponse>> GetAsync(GetLaboratoryNormLabelParams request)

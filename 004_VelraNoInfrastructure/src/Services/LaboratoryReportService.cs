@@ -142,7 +142,10 @@ public partial class LaboratoryReportService : ILaboratoryReportService, IScoped
         if (!reception.IsLabTransfer)
             throw new ExceptionResult("نتیجه نمونه ها هنوز از ازمایشگاه وارد پذیرش نشده است");
 
-        var response = _mapper.Map<ReceptionResultForLabDto>(reception);
+        // The patient, doctor and date and the result groups are the lab result of the reception.
+        var response = await GetReceptionResultForLabAsync(receptionId);
+        response.IsPaid = reception.IsPaid;
+        response.IsLabTransfer = reception.IsLabTransfer;
 
         return response;
 

@@ -19,14 +19,15 @@ namespace VelraNo.Tests.I10;
 public class CenterSettingsTests(I10Fixture fx)
 {
     [Fact]
-    public async Task A_centers_norm_labels_are_listed_found_by_title_and_deleted()
+    public async Task A_centers_norm_labels_are_listed_found_by_title_renamed_and_deleted()
     {
         var office = await fx.Office();
         using var scope = fx.Request(office.Id);
         var labels = scope.Get<ILaboratoryNormLabelService>();
 
         var adult = await labels.CreateAsync(new CreateLaboratoryNormLabelDto { Title = "Adult" });
-        await labels.CreateAsync(new CreateLaboratoryNormLabelDto { Title = "Child" });
+        var child = await labels.CreateAsync(new CreateLaboratoryNormLabelDto { Title = "Kid" });
+        await labels.UpdateAsync(new UpdateLaboratoryNormLabelDto { Id = child.Id, Title = "Child" });
         Assert.Equal(2, (await labels.GetAsync(new GetLaboratoryNormLabelParams { PageNumber = 1, PageSize = 10 })).Pagination.TotalCount);
         Assert.Equal(["Adult"], (await labels.GetSelectListAsync("Adu")).Select(x => x.Title));
         await labels.DeleteAsync(adult.Id);
@@ -34,6 +35,7 @@ public class CenterSettingsTests(I10Fixture fx)
         await Assert.ThrowsAsync<BadRequestException>(() => labels.DeleteAsync(adult.Id));
         using var other = fx.Request((await fx.Office()).Id);
         Assert.Empty(await other.Get<ILaboratoryNormLabelService>().GetSelectListAsync(null));
+        await Assert.ThrowsAsync<BadRequestException>(() => other.Get<ILaboratoryNormLabelService>().UpdateAsync(new UpdateLaboratoryNormLabelDto { Id = child.Id, Title = "X" }));
     }
 
     [Fact]

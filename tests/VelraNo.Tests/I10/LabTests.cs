@@ -49,7 +49,7 @@ public class LabTests(I10Fixture fx)
     [Fact]
     public async Task The_report_of_a_settled_reception_lists_reads_prints_and_counts_its_prints()
     {
-        var reception = await NewReception(0, (new ServiceDetail { Title = "FBS", ShowInLabReport = true }, LabTestStatus.Answered, 95));
+        var reception = await NewReception(0, (new ServiceDetail { Title = "FBS", ShowInLabReport = true, ServiceDetailGroup = new() { Name = "Biochemistry" } }, LabTestStatus.Answered, 95));
         using var scope = fx.Scope(reception.CreatorId, reception.OfficeId);
         var service = scope.ServiceProvider.GetRequiredService<ILaboratoryReportService>();
 
@@ -57,7 +57,9 @@ public class LabTests(I10Fixture fx)
         Assert.Equal(reception.Id, Assert.Single(waiting.List).Id);
         var test = Assert.Single(Assert.Single((await service.GetDetailAsync(reception.Id)).Groups).Tests);
         Assert.Equal(("FBS", 95m, LabTestStatus.Answered), (test.Name, test.NumericResult.Value, test.StatusId.Value));
-        Assert.NotNull(await service.GetForPrintAsync(reception.Id));
+        var print = await service.GetForPrintAsync(reception.Id);
+        Assert.Equal(("Lab User", "Lab User", reception.ReceptionDate.Date), (print.Info.PatientFullName, print.Info.DoctorFullName, print.Info.ReceptionDate.Date));
+        Assert.Equal(("Biochemistry", "FBS", "95"), (Assert.Single(print.Groups).Name, Assert.Single(print.Groups[0].Tests).Name, print.Groups[0].Tests[0].Result));
         await service.PrintReportAsync(reception.Id);
         Assert.Equal(1, (await fx.Context(scope).Receptions.AsNoTracking().SingleAsync(x => x.Id == reception.Id)).LabReportPrintCount);
         Assert.NotEmpty(service.GetStatus());

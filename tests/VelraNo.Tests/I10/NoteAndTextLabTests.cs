@@ -37,18 +37,21 @@ public class NoteAndTextLabTests(I10Fixture fx)
         scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext.Connection.RemoteIpAddress = IPAddress.Loopback;
         var service = scope.ServiceProvider.GetRequiredService<ITextLaboratoryService>();
 
-        await service.AddTextLaboratoryGroupAsync(new AddTextLaboratoryGroupDto { Title = "CBC", DoctorId = doctor.Id, Labels = new() { Parameter1Label = "WBC" }, NormalRanges = new() });
+        await service.AddTextLaboratoryGroupAsync(new AddTextLaboratoryGroupDto { Title = "CBC", DoctorId = doctor.Id, Labels = new() { Parameter1Label = "WBC" }, NormalRanges = new() { Parameter30Min = "1", Parameter30Max = "9" } });
         var group = Assert.Single(await service.GetTextLaboratoriesAsync(doctor.Id));
-        await service.UpdateTextLaboratoryAsync(new UpdateTextLaboratoryGroupDto { Id = group.Id, Title = "Blood", Labels = new() { Parameter1Label = "RBC" } });
+        await service.UpdateTextLaboratoryAsync(new UpdateTextLaboratoryGroupDto { Id = group.Id, Title = "Blood", Labels = new() { Parameter1Label = "RBC", Parameter30Label = "PLT" } });
         Assert.Equal("Blood", Assert.Single(await service.GetTextLaboratoriesAsync(doctor.Id)).Title);
-        Assert.Equal("RBC", (await service.GetTextLaboratoryLabelsAsync(group.Id)).Parameter1Label);
-        Assert.Equal(group.Id, (await service.GetTextLaboratoryNormalValuesAsync(group.Id)).LaboratoryGroupId);
+        var labels = await service.GetTextLaboratoryLabelsAsync(group.Id);
+        Assert.Equal(("RBC", "PLT"), (labels.Parameter1Label, labels.Parameter30Label));
+        var ranges = await service.GetTextLaboratoryNormalValuesAsync(group.Id);
+        Assert.Equal((group.Id, "1", "9"), (ranges.LaboratoryGroupId, ranges.Parameter30Min, ranges.Parameter30Max));
 
-        await service.AddTextLaboratoryValuesAsync(new TextLaboratoryGroupValueDto { LaboratoryGroupId = group.Id, PatientId = patient.Id, DoctorId = doctor.Id, LaboratoryDate = DateTime.Today, Parameter1Value = "5" });
+        await service.AddTextLaboratoryValuesAsync(new TextLaboratoryGroupValueDto { LaboratoryGroupId = group.Id, PatientId = patient.Id, DoctorId = doctor.Id, LaboratoryDate = DateTime.Today, Parameter1Value = "5", Parameter30Value = "300" });
         var value = Assert.Single(await service.GetTextLaboratoryValuesAsync(patient.Id, null));
         value.Parameter1Value = "6";
         await service.UpdateTextLaboratoryValuesAsync(value);
-        Assert.Equal("6", (await service.GetTextLaboratoryValuesByIdAsync(value.Id)).Parameter1Value);
+        var read = await service.GetTextLaboratoryValuesByIdAsync(value.Id);
+        Assert.Equal(("6", "300"), (read.Parameter1Value, read.Parameter30Value));
 
         await Assert.ThrowsAsync<BadRequestException>(() => service.DeleteTextLaboratoryAsync(group.Id));
         await service.DeleteTextLaboratoryValueAsync(value.Id);
