@@ -2,6 +2,7 @@ using AutoMapper;
 using VelraNo.Application.DTOs.Requests.Deductions;
 using VelraNo.Application.DTOs.Requests.DoctorFee;
 using VelraNo.Application.DTOs.Requests.DoctorSalary;
+using VelraNo.Application.DTOs.Requests.EmployeeSalary;
 using VelraNo.Application.DTOs.Requests.Salary;
 using VelraNo.Application.DTOs.Requests.SecretarySalary;
 using VelraNo.Application.DTOs.Requests.ShiftTime;
@@ -72,6 +73,17 @@ public class SalaryMappingProfile : Profile
         // A doctor's month deductions and surplusages, both ways (DoctorSalarySettingService.5/.12).
         CreateMap<DoctorDeduction, GetAssistantDeductionResponse>().ReverseMap();
         CreateMap<DoctorSurplusage, GetAssistantSurplusageResponse>().ReverseMap();
+        // An employee's month setting (EmployeeSalaryService): the request's MonthlySalary fills
+        // MonthSalary; on the way back every month item the service passes under "MonthSalary"
+        // is listed with the amount saved for it, or zero.
+        CreateMap<UpdateEmployeeSalarySettingRequest, EmployeeSalarySetting>()
+            .ForMember(d => d.MonthSalary, o => o.MapFrom(s => s.MonthlySalary));
+        CreateMap<EmployeeSalarySetting, GetEmployeeSalarySettingResponse>()
+            .ForMember(d => d.MonthlySalary, o => o.MapFrom((s, d, m, c) => ((List<MonthlySalaryItemResponseDto>)c.Items["MonthSalary"])
+                .Select(i => new MonthlySalaryItemResponseDto { Title = i.Title, MonthlySalaryItemId = i.MonthlySalaryItemId,
+                    Amount = s.MonthSalary.FirstOrDefault(x => x.MonthlySalaryItemId == i.MonthlySalaryItemId)?.Amount ?? 0 }).ToList()));
+        CreateMap<EmployeeDeduction, GetAssistantDeductionResponse>().ReverseMap();
+        CreateMap<EmployeeSurplusage, GetAssistantSurplusageResponse>().ReverseMap();
         // A doctor found by personnel number: the doctor's own members (SalaryService.2).
         CreateMap<DoctorCenterInfo, VelraNo.Application.DTOs.Responses.Doctor.SingleDoctorResponse>().IncludeMembers(x => x.Doctor);
     }
