@@ -44,10 +44,11 @@ public class AccountingPiecesTests(I3Fixture fx)
         await fx.SaveAsync(new SaleFactor { OfficeId = office.Id, WareHouseId = store.Id, CustomId = 5, AccountDocumentId = 81 });
         await fx.SaveAsync(new PurchaseFactor { OfficeId = office.Id, WareHouseId = store.Id, CustomId = 6, PurchaseDate = DateTime.Now });
         using var scope = fx.Scope(office.Id);
-        fx.Api.Answer(200, """{"data":{"list":[{"id":71,"customId":3}]}}""");
+        fx.Api.Answer(200, """{"data":{"list":[{"id":71,"customId":3,"registerDate":"2024-03-01T00:00:00","description":"Visit","type":2,"totalAmount":500},{"id":72,"customId":4,"registerDate":"2024-03-02T00:00:00","description":"Stock","type":1,"totalAmount":80}]}}""");
 
         var page = await Service(scope).GetDocumentAsync(new AccountingGetAccountDocumentsModel.Request { ReceptionCustomId = 12 });
-        Assert.Single(page.List);
+        Assert.Equal([(71, 3, new DateTime(2024, 3, 1), "Visit", AccountingDocumentType.ReceptionAccountDocument, 500L), (72, 4, new DateTime(2024, 3, 2), "Stock", AccountingDocumentType.Daily, 80L)],
+            page.List.Select(x => (x.Id, x.CustomId, x.RegisterDate, x.Description, x.Type, x.TotalAmount)));
         Assert.Equal(("/api/AccountDocument/GetDocuments", "?ids=71,72"), (fx.Api.Calls.Single().Path, fx.Api.Calls.Single().Query));
         fx.Api.Calls.Clear();
         await Service(scope).GetDocumentAsync(new AccountingGetAccountDocumentsModel.Request { SaleFactorCustomId = 5 });

@@ -162,6 +162,18 @@ public class AlbenorAccountingServiceTests(I3Fixture fx)
     }
 
     [Fact]
+    public async Task A_page_of_documents_gives_each_documents_id_date_description_type_custom_id_and_total()
+    {
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, """{"data":{"list":[{"id":5,"customId":8,"registerDate":"2024-03-01T00:00:00","description":"Visit","type":2,"totalAmount":500},{"id":6,"customId":9,"registerDate":"2024-03-02T00:00:00","description":"Stock","type":1,"totalAmount":80}],"pagination":{"totalCount":2}}}""");
+
+        var page = await Service(scope).GetAccountingDocuments(new AccountingGetAccountDocumentsModel.Request());
+        Assert.Equal([(5, 8, new DateTime(2024, 3, 1), "Visit", AccountingDocumentType.ReceptionAccountDocument, 500L), (6, 9, new DateTime(2024, 3, 2), "Stock", AccountingDocumentType.Daily, 80L)],
+            page.List.Select(x => (x.Id, x.CustomId, x.RegisterDate, x.Description, x.Type, x.TotalAmount)));
+        Assert.Equal(2, page.Pagination.TotalCount);
+    }
+
+    [Fact]
     public async Task A_cost_payment_debits_the_cost_and_credits_the_bank_and_a_cost_of_another_center_is_refused()
     {
         await SaveBankAsync(101);
