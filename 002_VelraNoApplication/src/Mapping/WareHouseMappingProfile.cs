@@ -52,6 +52,13 @@ public class WareHouseMappingProfile : Profile
             .ForMember(d => d.SalePrice, o => o.MapFrom(s => s.Material.SalePrice ?? 0))
             .ForMember(d => d.ExpireDates, o => o.Ignore());
         CreateMap<WareHouseMaterials, GetDepartmentMaterialResponse>();
+        // The stock export's rows, with the unit names, ids and price of the material.
+        CreateMap<WareHouseMaterials, GetWareHouseMaterialExportResponse>()
+            .ForMember(d => d.MainUnitTypeName, o => o.MapFrom(s => s.Material.MaterialUnitType.Title))
+            .ForMember(d => d.SubUnitTypeName, o => o.MapFrom(s => s.Material.SubUnitType.Title))
+            .ForMember(d => d.MaterialUnitTypeId, o => o.MapFrom(s => s.Material.MaterialUnitTypeId))
+            .ForMember(d => d.MaterialGroupId, o => o.MapFrom(s => s.Material.MaterialGroupId))
+            .ForMember(d => d.SalePrice, o => o.MapFrom(s => (long?)s.Material.SalePrice));
 
         // A movement without a date keeps the entity's own (now).
         CreateMap<AddWareHouseTransactionDto, WarehouseTransaction>()

@@ -67,9 +67,9 @@ public class MaterialPackServiceTests(I6Fixture fx)
         await fx.SaveAsync(new MaterialPack { Name = "Elsewhere", OfficeId = other.Id, Materials = [] });
         using var scope = fx.Scope(officeId: office.Id);
         var service = scope.ServiceProvider.GetRequiredService<IMaterialPackService>();
-        await service.CreateAsync(Pack("Dressing", amount.Id));
+        var pack = await service.CreateAsync(Pack("Dressing", amount.Id));
 
-        Assert.Equal(["Dressing"], (await service.GetAsync()).Select(x => x.Name));
+        Assert.Equal([(pack.Id, "Dressing")], (await service.GetAsync()).Select(x => (x.Id, x.Name)));
     }
 
     [Fact]

@@ -122,7 +122,7 @@ public class MaterialServiceTests(I6Fixture fx)
     }
 
     [Fact]
-    public async Task A_stores_moved_materials_are_listed_with_price_and_expiry_and_a_departments_stock_is_summed_over_its_stores()
+    public async Task A_stores_moved_materials_are_listed_and_exported_with_price_and_expiry_and_a_departments_stock_is_summed_over_its_stores()
     {
         var (office, warehouse, material) = await NewStockAsync("Catheter");
         var second = await fx.SaveAsync(new Warehouse { Title = "Spare", DepartmentId = warehouse.DepartmentId });
@@ -141,6 +141,9 @@ public class MaterialServiceTests(I6Fixture fx)
         var listed = Assert.Single((await service.GetWareHouseMaterials(new GetWareHouseMaterialsParams { WareHouseId = warehouse.Id, PageNumber = 1, PageSize = 10 })).List);
         Assert.Equal((material.Id, 4m, 1000m, expiry), (listed.MaterialId, listed.InventoryCount, listed.SalePrice, Assert.Single(listed.ExpireDates)));
         Assert.Empty((await service.GetWareHouseMaterials(new GetWareHouseMaterialsParams { WareHouseId = second.Id, PageNumber = 1, PageSize = 10 })).List);
+        using var sheet = new OfficeOpenXml.ExcelPackage(await service.ExportToExcelAsync(new GetWareHouseMaterialsParams { WareHouseId = warehouse.Id }));
+        var cells = sheet.Workbook.Worksheets.First().Cells;
+        Assert.Equal(("Catheter", "Box", material.Id, 4m, 1000L), (cells[3, 2].Text, cells[3, 3].Text, Convert.ToInt32(cells[3, 7].Value), Convert.ToDecimal(cells[3, 10].Value), Convert.ToInt64(cells[3, 11].Value)));
 
         var department = Assert.Single(await service.GetDepartmentMaterials(warehouse.DepartmentId, "Cath"));
         Assert.Equal((material.Id, 7m), (department.MaterialId, department.InventoryCount));

@@ -48,6 +48,9 @@ public class WareHouseTransferServiceTests(I6Fixture fx)
         var read = await service.GetByIdAsync(transfer.Id);
         Assert.Equal((4m, "Main", "Emergency", "Omid Fazel"), (read.Count, read.SourceWarehouseTitle, read.DestinationWareHouseTitle, read.DeliveryUserName));
         Assert.Equal((material.Id, "Mask", 4m), (read.Materials.Single().MaterialId, read.Materials.Single().MaterialName, read.Materials.Single().Count));
+        using var sheet = new OfficeOpenXml.ExcelPackage(await service.ExportToExcelAsync(new GetWareHouseTransferParams { DepartmentId = source.DepartmentId }));
+        var cells = sheet.Workbook.Worksheets.First().Cells;
+        Assert.Equal(("Main", "Emergency", "Omid Fazel"), (cells[3, 2].Text, cells[3, 3].Text, cells[3, 4].Text));
         await Assert.ThrowsAsync<BadRequestException>(() => service.AddAsync(Move(7)));
     }
 
