@@ -12,7 +12,6 @@ using VelraNo.Application.DTOs.Responses.Deductions;
 using VelraNo.Application.DTOs.Responses.DoctorSalary;
 using VelraNo.Application.DTOs.Responses.Attendance;
 using VelraNo.Application.DTOs.Responses.DoctorFee;
-using VelraNo.Application.DTOs.Responses.InsuranceContract;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.SalarySetting;
 
@@ -54,9 +53,12 @@ public class SalaryMappingProfile : Profile
         CreateMap<UpdateSecretarySalarySettingRequest, SecretarySalarySetting>()
             .ForMember(d => d.MonthSalary, o => o.MapFrom(s => s.MonthlySalary));
         CreateMap<MonthlySalaryItemResponseDto, MonthSalarySetting>();
-        CreateMap<GetAssistantDeductionResponse, SecretaryDeduction>();
-        CreateMap<GetAssistantSurplusageResponse, SecretarySurplusage>();
-        CreateMap<InsuranceContractServiceResponse, SecretaryCenterService>();
+        CreateMap<GetAssistantDeductionResponse, SecretaryDeduction>().ReverseMap();
+        CreateMap<GetAssistantSurplusageResponse, SecretarySurplusage>().ReverseMap();
+        // A paid service's title is the service's title.
+        CreateMap<SecretarySalaryServiceResponse, SecretaryCenterService>();
+        CreateMap<SecretaryCenterService, SecretarySalaryServiceResponse>()
+            .ForMember(d => d.Title, o => o.MapFrom(s => s.ServiceDetail.Title));
         CreateMap<SecretarySalarySetting, GetSecretarySalarySettingResponse>()
             .ForMember(d => d.MonthlySalary, o => o.Ignore());
 

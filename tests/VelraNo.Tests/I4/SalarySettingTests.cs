@@ -44,6 +44,16 @@ public class SalarySettingTests(I4Fixture fx)
 
         Assert.Equal(500_000, await SecretaryItemAmountAsync(scope, secretary.Id, item.Id));
         Assert.Equal(1, await scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().SecretarySalarySettings.CountAsync(x => x.SecretaryId == secretary.Id));
+        var tax = await fx.SaveAsync(new Deduction { Name = "tax" });
+        var service2 = await fx.SaveAsync(new ServiceDetail { Title = "Dressing" });
+        var month = SecretaryMonth(secretary.Id, item.Id, 500_000);
+        month.Deductions = [new() { DeductionId = tax.Id, DeductionAmount = 30 }];
+        month.Services = [new() { ServiceDetailId = service2.Id, FixedAmount = 40, Percentage = 5 }];
+        month.WorkedShift = new WorkedShiftModel { NightShiftCount = 2 };
+        await service.UpdateSettingAsync(month);
+        var read = await scope.ServiceProvider.GetRequiredService<ISecretarySalaryService>().GetSettingAsync(new() { SecretaryId = secretary.Id, Year = 1403, Month = 7 });
+        Assert.Equal((100_000L, 10, 30L, 2), (read.FixedDailyAmount, read.TotalWorkedDays, read.Deductions.Single().DeductionAmount, read.WorkedShift.NightShiftCount));
+        Assert.Equal((service2.Id, 40L, 5f, "Dressing"), (read.Services.Single().ServiceDetailId, read.Services[0].FixedAmount, read.Services[0].Percentage, read.Services[0].Title));
     }
 
     [Fact]

@@ -1,6 +1,5 @@
 using VelraNo.Application.DTOs.Requests.Salary;
 using VelraNo.Application.DTOs.Responses.AssistantSalary;
-using VelraNo.Application.DTOs.Responses.InsuranceContract;
 using VelraNo.Domain.Entities.SalarySetting;
 
 namespace VelraNo.Application.DTOs.Requests.SecretarySalary;
@@ -18,7 +17,7 @@ public class UpdateSecretarySalarySettingRequest
     public long AmountPerHour { get; set; }
     public IEnumerable<GetAssistantDeductionResponse> Deductions { get; set; }
     public IEnumerable<GetAssistantSurplusageResponse> Surplusages { get; set; }
-    public ICollection<InsuranceContractServiceResponse>? Services { get; set; }
+    public ICollection<SecretarySalaryServiceResponse>? Services { get; set; }
     public List<MonthlySalaryItemResponseDto> MonthlySalary { get; set; }
     public WorkedShiftModel? WorkedShift { get; set; }
 }
