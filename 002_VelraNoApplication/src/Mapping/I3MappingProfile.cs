@@ -24,6 +24,10 @@ public class I3MappingProfile : Profile
         CreateMap<AccountingGetTransactionsModel.Response, GetCenterTransactionsResponse>();
         CreateMap<AccountingGetAccountDocumentByIdModel.Response, GetAccountDocumentByIdResponse>();
         CreateMap<AccountingAddAccountDocumentModel.Request.TransactionDto, GetAccountDocumentByIdResponse.TransactionDto>();
+        // The document types, statuses and transaction types as select-list entries (id and title).
+        CreateMap<AccountingGetAccountDocumentTypeModel.Response, VelraNo.Application.DTOs.Responses.SelectListResponseDto>();
+        CreateMap<AccountingGetAccountDocumentStatusModel.Response, VelraNo.Application.DTOs.Responses.SelectListResponseDto>();
+        CreateMap<AccountingGetTransactionTypeModel.Response, VelraNo.Application.DTOs.Responses.SelectListResponseDto>();
         // The accounting service's exports, edits and document pages (AlbenorAccountingService .cs, .3, .6, .7, _Accounting).
         CreateMap<VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.WareHouseTransfers.AccountingGetWareHouseTransfersModel.Response, VelraNo.Application.DTOs.Responses.GetWarehouseTransferExportResponse>();
         CreateMap<VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.WareHouseRotations.AccountingGetWareHouseRotationsModel.Response, VelraNo.Application.DTOs.Requests.WareHouseRotation.GetWarehouseRotationListExportResponse>();

@@ -174,6 +174,16 @@ public class AlbenorAccountingServiceTests(I3Fixture fx)
     }
 
     [Fact]
+    public async Task Document_types_statuses_and_transaction_types_come_back_as_ids_and_titles()
+    {
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, """{"data":[{"id":1,"title":"One"},{"id":2,"title":"Two"}]}""");
+
+        foreach (var list in new[] { await Service(scope).GetAccountDocumentTypes(new()), await Service(scope).GetAccountDocumentStatuses(new()), await Service(scope).GetTransactionTypes(new()) })
+            Assert.Equal([(1, "One"), (2, "Two")], list.Select(x => (x.Id, x.Title)));
+    }
+
+    [Fact]
     public async Task A_cost_payment_debits_the_cost_and_credits_the_bank_and_a_cost_of_another_center_is_refused()
     {
         await SaveBankAsync(101);

@@ -205,6 +205,20 @@ public class AlbenorAccountingWarehouseTests(I3Fixture fx)
     }
 
     [Fact]
+    public async Task The_transfer_and_rotation_workbooks_hold_the_columns_of_the_servers_rows()
+    {
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, """{"data":[{"id":1,"sourceWarehouseTitle":"Main","destinationWareHouseTitle":"Ward","deliveryUserName":"Ali","warehouseTitle":"Main","deductionCount":2},{"id":2,"sourceWarehouseTitle":"Ward","warehouseTitle":"Spare","additionCount":3}]}""");
+
+        using var transfers = new ExcelPackage(await Service(scope).ExportWareHouseTransferToExcelAsync(new GetWareHouseTransferParams()));
+        var t = transfers.Workbook.Worksheets.First().Cells;
+        Assert.Equal(("1", "Main", "Ward", "Ali", "2", "Ward"), (t[3, 1].Text, t[3, 2].Text, t[3, 3].Text, t[3, 4].Text, t[4, 1].Text, t[4, 2].Text));
+        using var rotations = new ExcelPackage(await Service(scope).ExportWareHouseRotationToExcelAsync(new GetWarehouseRotationParams()));
+        var r = rotations.Workbook.Worksheets.First().Cells;
+        Assert.Equal(("Main", 2m, "Spare", 3m), (r[3, 2].Text, Convert.ToDecimal(r[3, 5].Value), r[4, 2].Text, Convert.ToDecimal(r[4, 6].Value)));
+    }
+
+    [Fact]
     public async Task Tax_invoices_carry_the_center_economy_code_and_each_reception_totals_and_a_blank_code_stops_them()
     {
         var office = await fx.NewOfficeAsync();

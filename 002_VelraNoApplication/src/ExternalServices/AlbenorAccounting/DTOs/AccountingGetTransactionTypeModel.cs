@@ -7,7 +7,12 @@ public record AccountingGetTransactionTypeModel
         public int TransactionGroupId { get; set; }
     }
 
+    /// <summary>
+    /// A transaction type: its id and title.
+    /// </summary>
     public record Response
     {
+        public int Id { get; set; }
+        public string? Title { get; set; }
     }
 }

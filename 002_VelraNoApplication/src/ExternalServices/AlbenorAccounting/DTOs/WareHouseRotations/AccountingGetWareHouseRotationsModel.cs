@@ -22,7 +22,16 @@ public record AccountingGetWareHouseRotationsModel
         public DateTime EndDate { get; set; }
     }
 
+    /// <summary>
+    /// A warehouse rotation as the accounting server lists it: the columns of its export.
+    /// </summary>
     public record Response
     {
+        public int Id { get; set; }
+        public string WarehouseTitle { get; set; }
+        public DateTime Date { get; set; }
+        public string? Description { get; set; }
+        public decimal DeductionCount { get; set; }
+        public decimal AdditionCount { get; set; }
     }
 }

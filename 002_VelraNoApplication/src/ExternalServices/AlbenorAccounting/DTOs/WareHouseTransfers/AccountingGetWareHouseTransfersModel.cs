@@ -24,7 +24,17 @@ public record AccountingGetWareHouseTransfersModel
         public string? ToDate { get; set; }
     }
 
+    /// <summary>
+    /// A transfer as the accounting server lists it: the columns of its export.
+    /// </summary>
     public record Response
     {
+        public int Id { get; set; }
+        public string SourceWarehouseTitle { get; set; }
+        public string DestinationWareHouseTitle { get; set; }
+        public string DeliveryUserName { get; set; }
+        public string TransfereeUserName { get; set; }
+        public DateTime TransferDate { get; set; }
+        public int? AccountDocumentId { get; set; }
     }
 }
