@@ -88,7 +88,9 @@ public class WareHouseMappingProfile : Profile
 
         CreateMap<AddMaterialInsuranceAmountDto, MaterialInsuranceAmount>();
         CreateMap<UpdateMaterialInsuranceAmountDto, MaterialInsuranceAmount>();
-        CreateMap<MaterialInsuranceAmount, MaterialInsuranceAmountForResponse>();
+        CreateMap<MaterialInsuranceAmount, MaterialInsuranceAmountForResponse>()
+            .ForMember(d => d.MaterialGroupName, o => o.MapFrom(s => s.Material.MaterialGroup.Title))
+            .ForMember(d => d.SupplementInsuranceName, o => o.MapFrom(s => s.SupplementInsurance.Title));
 
         CreateMap<SaleFactorDetailDto, SaleFactorDetail>();
         CreateMap<FactorPayments, SaleFactorPayment>();

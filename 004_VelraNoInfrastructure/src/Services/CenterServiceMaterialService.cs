@@ -183,6 +183,7 @@ public class CenterServiceMaterialService : ICenterServiceMaterialService, IScop
 
         var centerServiceExist = await _context.CenterServiceMaterials
                                                .Include(x => x.MaterialInsuranceAmount.Material)
+                                               .Include(x => x.MaterialInsuranceAmount.Insurance)
                                                .FirstOrDefaultAsync(x => x.Id == id &&
                                                                          x.CenterServiceDetail.OfficeId == centerInfo.OfficeId &&
                                                                          x.CenterServiceDetail.ClinicId == centerInfo.ClinicId);

@@ -74,7 +74,7 @@ public class MaterialInsuranceAmountService(ApplicationDbContext context, IMappe
     {
         var centerInfo = _centerService.GetCenterId();
         MaterialInsuranceAmount? materialInsuranceAmount = await _context.MaterialInsuranceAmount.FilterCenter(centerInfo)
-             .Include(x => x.Material).Include(x => x.Insurance).Include(x => x.SupplementInsurance)
+             .Include(x => x.Material.MaterialGroup).Include(x => x.Insurance).Include(x => x.SupplementInsurance)
              .FirstOrDefaultAsync(x => x.Id == id);
         if (materialInsuranceAmount == null)
         {

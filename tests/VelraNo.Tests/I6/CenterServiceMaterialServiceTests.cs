@@ -45,7 +45,8 @@ public class CenterServiceMaterialServiceTests(I6Fixture fx)
             materials.AddCenterServiceMaterialAsync(new AddCenterServiceMaterialDto { CenterServiceDetailId = entry.Id, MaterialInsuranceAmountId = amount.Id, Count = 1 }));
 
         await materials.UpdateCenterServiceMaterialAsync(new UpdateCenterServiceMaterialDto { Id = listed.Id, Count = 5 });
-        Assert.Equal(5, (await materials.GetCenterServiceMaterialsAsync(listed.Id)).Count);
+        var one = await materials.GetCenterServiceMaterialsAsync(listed.Id);
+        Assert.Equal((5, "Armed forces"), (one.Count, one.InsuranceName));
         await Assert.ThrowsAsync<BadRequestException>(() => materials.UpdateCenterServiceMaterialAsync(new UpdateCenterServiceMaterialDto { Id = listed.Id + 100000, Count = 1 }));
 
         await materials.DeleteCenterServiceMaterialAsync(listed.Id);

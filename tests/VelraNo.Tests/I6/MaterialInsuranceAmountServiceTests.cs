@@ -22,7 +22,7 @@ public class MaterialInsuranceAmountServiceTests(I6Fixture fx)
         var unit = await fx.SaveAsync(new MaterialUnitType { Title = "Vial", OfficeId = office.Id });
         var amount = await fx.SaveAsync(new MaterialInsuranceAmount
         {
-            Material = new Material { Name = "Serum", MaterialUnitTypeId = unit.Id, SalePrice = salePrice, OfficeId = office.Id },
+            Material = new Material { Name = "Serum", MaterialUnitTypeId = unit.Id, SalePrice = salePrice, OfficeId = office.Id, MaterialGroup = new MaterialGroup { Title = "Fluids" } },
             Insurance = new Insurance { Name = "Health", CenterCode = "I-3" }, OfficeId = office.Id
         });
         return (office, amount);
@@ -33,6 +33,7 @@ public class MaterialInsuranceAmountServiceTests(I6Fixture fx)
     {
         var (office, existing) = await NewAmountAsync(300);
         var insurer = await fx.SaveAsync(new Insurance { Name = "Salamat", CenterCode = "I-4" });
+        var supplement = await fx.SaveAsync(new VelraNo.Domain.Entities.SupplementaryInsurances.SupplementaryInsurance { Title = "Dana" });
         using var scope = fx.Scope(officeId: office.Id);
         var service = scope.ServiceProvider.GetRequiredService<IMaterialInsuranceAmountService>();
         AddMaterialInsuranceAmountDto Tariff(int insuranceId) => new()
@@ -41,10 +42,11 @@ public class MaterialInsuranceAmountServiceTests(I6Fixture fx)
         };
 
         var added = await service.AddAsync(Tariff(insurer.Id));
-        await service.UpdateAsync(new UpdateMaterialInsuranceAmountDto { Id = added.Id, MaterialId = existing.MaterialId, InsuranceId = insurer.Id, PaymentMethod = ComputingDoctorServiceAmountType.FixedAmount, InsuranceFixedAmount = 120 });
+        await service.UpdateAsync(new UpdateMaterialInsuranceAmountDto { Id = added.Id, MaterialId = existing.MaterialId, InsuranceId = insurer.Id, PaymentMethod = ComputingDoctorServiceAmountType.FixedAmount, InsuranceFixedAmount = 120, SupplementInsuranceId = supplement.Id });
 
         var read = await service.GetByIdAsync(added.Id);
         Assert.Equal((office.Id, "Serum", "Salamat", 300m, 120L), (added.OfficeId, read.MaterialName, read.InsuranceName, read.Price, read.InsuranceFixedAmount));
+        Assert.Equal(("Fluids", "Dana"), (read.MaterialGroupName, read.SupplementInsuranceName));
         Assert.Equal([existing.Id, added.Id], (await service.GetAsync(new GetMaterialInsuranceAmountDto { Name = "Ser" })).Select(x => x.Id).Order());
         await Assert.ThrowsAsync<BadRequestException>(() => service.AddAsync(Tariff(insurer.Id)));
         await Assert.ThrowsAsync<BadRequestException>(() => service.AddAsync(Tariff(insurer.Id + 1000)));
