@@ -219,5 +219,24 @@ public class I10MappingProfile : Profile
         CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.Office, global::VelraNo.Application.DTOs.Responses.Organiaztion.OrganizationTreeResponse.OfficeNode>();
         CreateMap<global::VelraNo.Domain.Entities.RecentlyAdded.Clinic, global::VelraNo.Application.DTOs.Responses.Organiaztion.OrganizationTreeResponse.ClinicNode>();
         CreateMap<global::VelraNo.Domain.Entities.Departments.Department, global::VelraNo.Application.DTOs.Responses.Organiaztion.OrganizationTreeResponse.DepartmentNode>();
+
+        // Holidays, lab kits, the municipality report setting and hot keys. A hot key is stored as
+        // its key codes joined by "+" ("17+65") and read back into its one or two keys.
+        CreateMap<global::VelraNo.Application.DTOs.Requests.Holiday.AddHolidayDto, global::VelraNo.Domain.Entities.Holiday>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.Holiday.UpdateHolidayDto, global::VelraNo.Domain.Entities.Holiday>();
+        CreateMap<global::VelraNo.Domain.Entities.Holiday, global::VelraNo.Application.DTOs.Responses.Holiday.GetHolidayResponse>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.LabKit.CreateLabKitRequest, global::VelraNo.Domain.Entities.LabKit>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.LabKit.UpdateLabKitRequest, global::VelraNo.Domain.Entities.LabKit>();
+        CreateMap<global::VelraNo.Domain.Entities.LabKit, global::VelraNo.Application.DTOs.Requests.LabKit.GetLabKitByIdResponse>();
+        CreateMap<global::VelraNo.Domain.Entities.LabKit, global::VelraNo.Application.DTOs.Requests.LabKit.GetLabKitResponse>();
+        CreateMap<global::VelraNo.Domain.Entities.LabKit, global::VelraNo.Application.DTOs.Requests.LabKit.GetLabKitSelectList>();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.MunicipalityReportSetting.MunicipalityReportSettingDto, global::VelraNo.Domain.Entities.MunicipalityReportSetting>().ReverseMap();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.HotKey.HotKeyDto, global::VelraNo.Domain.Entities.RecentlyAdded.HotKey>().ReverseMap();
+        CreateMap<global::VelraNo.Application.DTOs.Requests.HotKey.HotKeyValue, string>().ConvertUsing((s, _) => s == null ? null : s.FinalKey);
+        CreateMap<string, global::VelraNo.Application.DTOs.Requests.HotKey.HotKeyValue>().ConvertUsing((s, _) => string.IsNullOrEmpty(s) ? null : new global::VelraNo.Application.DTOs.Requests.HotKey.HotKeyValue
+        {
+            Key1 = (global::VelraNo.Shared.AppEnums.KeyBoardKeys.Keys)int.Parse(s.Split('+')[0]),
+            Key2 = s.Contains('+') ? (global::VelraNo.Shared.AppEnums.KeyBoardKeys.Keys)int.Parse(s.Split('+')[1]) : null
+        });
     }
 }

@@ -118,20 +118,23 @@ public class ShiftCopyAndEventTests(I7Fixture fx)
     }
 
     [Fact]
-    public async Task A_service_shift_month_is_copied_and_saved_into_other_months_on_the_same_days()
+    public async Task A_service_shift_month_is_copied_and_saved_into_other_months_on_the_same_days_with_its_services()
     {
         var office = await SavedOfficeAsync();
         var shift = await fx.SaveAsync(new CenterServiceShift
         {
             Name = "laser", Department = new Department { Title = "laser", OfficeId = office.Id }, StartDate = Jalali(1, 1), EndDate = Jalali(1, 31),
-            Ranges = [new CenterServiceShiftRange { Date = Jalali(1, 5), StartTime = new TimeSpan(8, 0, 0), EndTime = new TimeSpan(12, 0, 0), ShiftType = ShiftType.Evening }]
+            Ranges = [new CenterServiceShiftRange { Date = Jalali(1, 5), StartTime = new TimeSpan(8, 0, 0), EndTime = new TimeSpan(12, 0, 0), ShiftType = ShiftType.Evening,
+                Services = [new CenterServiceShiftRangeService { ServiceDetail = new ServiceDetail { Title = "laser" } }] }]
         });
         using var scope = fx.Scope(0, office.Id);
 
         await scope.ServiceProvider.GetRequiredService<IServiceDeviceService>().CopyAsync(new CopyCenterServiceShiftRequestDto { SourceShiftId = shift.Id, PersianYear = 1412, DestinationMonths = [2, 3] });
 
-        var copies = await fx.Context(scope).CenterServiceShifts.Include(x => x.Ranges).Where(x => x.DepartmentId == shift.DepartmentId && x.Id != shift.Id).OrderBy(x => x.StartDate).ToListAsync();
+        var copies = await fx.Context(scope).CenterServiceShifts.Include(x => x.Ranges).ThenInclude(x => x.Services).Where(x => x.DepartmentId == shift.DepartmentId && x.Id != shift.Id).OrderBy(x => x.StartDate).ToListAsync();
         Assert.Equal([(Jalali(2, 1), "laser"), (Jalali(3, 1), "laser")], copies.Select(x => (x.StartDate, x.Name)));
-        Assert.Equal([(Jalali(2, 5), ShiftType.Evening), (Jalali(3, 5), ShiftType.Evening)], copies.Select(x => (x.Ranges.Single().Date, x.Ranges.Single().ShiftType)));
+        var service = shift.Ranges[0].Services[0].ServiceDetailId;
+        Assert.Equal([(Jalali(2, 5), ShiftType.Evening, service), (Jalali(3, 5), ShiftType.Evening, service)],
+            copies.Select(x => (x.Ranges.Single().Date, x.Ranges.Single().ShiftType, x.Ranges.Single().Services.Single().ServiceDetailId)));
     }
 }

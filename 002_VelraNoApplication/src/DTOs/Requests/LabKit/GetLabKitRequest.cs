@@ -1,5 +1,10 @@
+using VelraNo.Services.Responses.PagedList;
+
 namespace VelraNo.Application.DTOs.Requests.LabKit;
 
-public class GetLabKitRequest
+/// <summary>
+/// The page of the current center's kits.
+/// </summary>
+public class GetLabKitRequest : PagedParamData
 {
 }

@@ -1,5 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.LabKit;
 
-public class UpdateLabKitRequest
+public class UpdateLabKitRequest : CreateLabKitRequest
 {
+    public int Id { get; set; }
 }
