@@ -20,6 +20,25 @@ public class ReserveTimeMappingProfile : Profile
         CreateMap<CenterServiceShift, CreateCenterServiceShiftDto>().ReverseMap();
         CreateMap<CenterServiceShiftRange, CenterServiceShiftRangeDto>().ReverseMap();
 
+        // Doctor shifts (CenterDoctorShiftService): a request's ranges and doctors become new rows;
+        // a shift is read with its ranges and their doctors by full name, a doctor's ranges by day
+        // and hours.
+        CreateMap<VelraNo.Application.DTOs.Requests.CenterDoctorShift.AddCenterDoctorShiftDto, CenterDoctorShift>();
+        CreateMap<VelraNo.Application.DTOs.Requests.CenterDoctorShift.CenterDoctorShiftRangeDto, CenterDoctorShiftRange>();
+        CreateMap<VelraNo.Application.DTOs.Requests.CenterDoctorShift.CenterDoctorShiftRangePeronDto, CenterDoctorShiftRangePeron>();
+        CreateMap<CenterDoctorShift, VelraNo.Application.DTOs.Responses.CenterDoctorShift.GetCenterDoctorShiftResponse>();
+        CreateMap<CenterDoctorShiftRange, VelraNo.Application.DTOs.Responses.CenterDoctorShift.GetCenterDoctorShiftRangeResponse>();
+        CreateMap<CenterDoctorShiftRangePeron, VelraNo.Application.DTOs.Responses.CenterDoctorShift.GetCenterDoctorShiftRangePersonResponse>()
+            .ForMember(d => d.DoctorFullName, o => o.MapFrom(s => s.Doctor.User.FirstName + " " + s.Doctor.User.LastName));
+        CreateMap<CenterDoctorShiftRange, VelraNo.Application.DTOs.Responses.Doctor.GetDoctorShiftResponse>();
+
+        // Service shifts (CenterServiceShiftService): a range's services both ways; a shift is read
+        // with its ranges and their services by the service's title and the device's name.
+        CreateMap<CenterServiceShiftRangeService, CenterServiceShiftRangeServiceDto>().ReverseMap();
+        CreateMap<CenterServiceShift, VelraNo.Application.DTOs.Responses.CenterServiceShift.CenterServiceShiftResponse>();
+        CreateMap<CenterServiceShiftRange, VelraNo.Application.DTOs.Responses.CenterServiceShift.CenterServiceShiftRangeResponse>();
+        CreateMap<CenterServiceShiftRangeService, VelraNo.Application.DTOs.Responses.CenterServiceShift.CenterServiceShiftRangeServiceResponse>();
+
         CreateMap<Doctor, OnlineReserveTimeDoctorListWithPaginationResponse>();
 
         CreateMap<AddTreatmentPeriodDto, TreatmentPeriod>();
@@ -80,24 +99,5 @@ public class ReserveTimeMappingProfile : Profile
 
         CreateMap<VelraNo.Application.DTOs.Requests.Calender.AddCalenderEventDto, CalenderEvent>();
         CreateMap<VelraNo.Application.DTOs.Requests.Calender.EditCalenderEventDto, CalenderEvent>();
-
-        // Doctor shifts (CenterDoctorShiftService): a request's ranges and doctors become new rows;
-        // a shift is read with its ranges and their doctors by full name, a doctor's ranges by day
-        // and hours.
-        CreateMap<VelraNo.Application.DTOs.Requests.CenterDoctorShift.AddCenterDoctorShiftDto, CenterDoctorShift>();
-        CreateMap<VelraNo.Application.DTOs.Requests.CenterDoctorShift.CenterDoctorShiftRangeDto, CenterDoctorShiftRange>();
-        CreateMap<VelraNo.Application.DTOs.Requests.CenterDoctorShift.CenterDoctorShiftRangePeronDto, CenterDoctorShiftRangePeron>();
-        CreateMap<CenterDoctorShift, VelraNo.Application.DTOs.Responses.CenterDoctorShift.GetCenterDoctorShiftResponse>();
-        CreateMap<CenterDoctorShiftRange, VelraNo.Application.DTOs.Responses.CenterDoctorShift.GetCenterDoctorShiftRangeResponse>();
-        CreateMap<CenterDoctorShiftRangePeron, VelraNo.Application.DTOs.Responses.CenterDoctorShift.GetCenterDoctorShiftRangePersonResponse>()
-            .ForMember(d => d.DoctorFullName, o => o.MapFrom(s => s.Doctor.User.FirstName + " " + s.Doctor.User.LastName));
-        CreateMap<CenterDoctorShiftRange, VelraNo.Application.DTOs.Responses.Doctor.GetDoctorShiftResponse>();
-
-        // Service shifts (CenterServiceShiftService): a range's services both ways; a shift is read
-        // with its ranges and their services by the service's title and the device's name.
-        CreateMap<CenterServiceShiftRangeService, CenterServiceShiftRangeServiceDto>().ReverseMap();
-        CreateMap<CenterServiceShift, VelraNo.Application.DTOs.Responses.CenterServiceShift.CenterServiceShiftResponse>();
-        CreateMap<CenterServiceShiftRange, VelraNo.Application.DTOs.Responses.CenterServiceShift.CenterServiceShiftRangeResponse>();
-        CreateMap<CenterServiceShiftRangeService, VelraNo.Application.DTOs.Responses.CenterServiceShift.CenterServiceShiftRangeServiceResponse>();
     }
 }
