@@ -62,13 +62,15 @@ public class ReceptionServiceTests(I5Fixture fixture)
         using var scope = Scope(center.Office);
 
         var response = await Service(scope).CreateReceptionAsync(Request(center, 400));
+        var next = await Service(scope).CreateReceptionAsync(Request(center, 0));
 
+        Assert.Equal((1, 2), (response.CustomId, next.CustomId));
         var saved = await fixture.Context(scope).Receptions.AsNoTracking().Include(x => x.DoneServices).Include(x => x.ReceptionPayments)
             .SingleAsync(x => x.Id == response.ReceptionId);
         Assert.Equal((1000L, 400L, 600L), (saved.PayAble, saved.Paid, saved.Balance));
         Assert.Equal(center.Service.Id, Assert.Single(saved.DoneServices).CenterServiceDetailId);
         Assert.Equal(400, Assert.Single(saved.ReceptionPayments).Amount);
-        Assert.Equal(600, saved.CalculatePatientDebt());
+        Assert.Equal((600, 1), (saved.CalculatePatientDebt(), saved.CustomId));
     }
 
     [Fact]

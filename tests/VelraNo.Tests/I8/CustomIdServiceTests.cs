@@ -75,22 +75,21 @@ public class CustomIdServiceTests(I8Fixture fixture)
         var center = new BaseCenterDto(clinic.Id, null);
         var patient = await fixture.SaveAsync(new Patient { User = new User() });
         await fixture.SaveAsync(new Reception { PatientId = patient.Id, CreatorId = patient.UserId, ClinicId = clinic.Id, CustomId = 4 });
-        var reception = await fixture.SaveAsync(new Reception { PatientId = patient.Id, CreatorId = patient.UserId, ClinicId = clinic.Id, CustomId = 0 });
+        var reception = await fixture.SaveAsync(new Reception { PatientId = patient.Id, CreatorId = patient.UserId, ClinicId = clinic.Id });
         var group = await fixture.SaveAsync(new ContactGroup { Title = "g", ClinicId = clinic.Id });
         await fixture.SaveAsync(new Contact { Name = "c1", GroupId = group.Id, CustomId = 2 });
-        var contact = await fixture.SaveAsync(new Contact { Name = "c2", GroupId = group.Id, CustomId = 0 });
+        var contact = await fixture.SaveAsync(new Contact { Name = "c2", GroupId = group.Id });
         var warehouse = await fixture.SaveAsync(new Warehouse { Title = "w", Department = new Department { Title = "d", ClinicId = clinic.Id } });
         await fixture.SaveAsync(new PurchaseFactor { WareHouseId = warehouse.Id, ClinicId = clinic.Id, CustomId = 7 });
         var purchase = await fixture.SaveAsync(new PurchaseFactor { WareHouseId = warehouse.Id, ClinicId = clinic.Id });
         await fixture.SaveAsync(new SaleFactor { WareHouseId = warehouse.Id, ClinicId = clinic.Id, CustomId = 9 });
-        var sale = await fixture.SaveAsync(new SaleFactor { WareHouseId = warehouse.Id, ClinicId = clinic.Id, CustomId = 0 });
+        var sale = await fixture.SaveAsync(new SaleFactor { WareHouseId = warehouse.Id, ClinicId = clinic.Id });
         await fixture.SaveAsync(new ReasonForReference { Title = "r1", ClinicId = clinic.Id, CustomId = 2 });
-        var reason = await fixture.SaveAsync(new ReasonForReference { Title = "r2", ClinicId = clinic.Id, CustomId = 0 });
+        var reason = await fixture.SaveAsync(new ReasonForReference { Title = "r2", ClinicId = clinic.Id });
         using var scope = fixture.Scope();
         var service = scope.ServiceProvider.GetRequiredService<ICustomIdService>();
         GetCustomIdObj Of(int id) => new(id) { CenterInfo = center };
 
-        // The rows to number hold 0 (no number yet, like null): PostgreSQL sorts nulls first in a descending order.
         Assert.Equal((5, 5, 6), (await service.AddNewReceptionIdAsync(Of(reception.Id)), await service.AddNewReceptionIdAsync(Of(reception.Id)), await service.GetNewReceptionIdAsync(Of(0))));
         Assert.Equal((3, 3, 4), (await service.AddNewContactIdAsync(Of(contact.Id)), await service.AddNewContactIdAsync(Of(contact.Id)), await service.GetNewContactIdAsync(Of(0))));
         Assert.Equal((8, 8, 9), (await service.AddNewPurchaseFactorIdAsync(Of(purchase.Id)), await service.AddNewPurchaseFactorIdAsync(Of(purchase.Id)), await service.GetNewPurchaseFactorIdAsync(Of(0))));
