@@ -1,10 +1,7 @@
-using System.Security.Claims;
-using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Persistence.DataContext;
-using VelraNo.Shared.Common;
 using VelraNo.Stubs.PostgreSql;
 
 namespace VelraNo.Tests;
@@ -32,17 +29,7 @@ public abstract class GroupFixture(string databaseName) : IAsyncLifetime
     /// <summary>
     /// A scope whose request is made by the given user, of the given office (none by default).
     /// </summary>
-    public IServiceScope Scope(int userId = 0, int? officeId = null)
-    {
-        var scope = Factory.Services.CreateScope();
-        scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = new DefaultHttpContext
-        {
-            User = new ClaimsPrincipal(new ClaimsIdentity(officeId is null
-                ? [new Claim(ClaimTypes.NameIdentifier, userId.ToString())]
-                : [new Claim(ClaimTypes.NameIdentifier, userId.ToString()), new Claim(CustomClaimTypes.OfficeId, officeId.ToString())], "Bearer"))
-        };
-        return scope;
-    }
+    public IServiceScope Scope(int userId = 0, int? officeId = null) => Factory.Scope(userId, officeId);
 
     /// <summary>
     /// Saves the entities with a context of its own and returns them with their ids.

@@ -15,7 +15,7 @@ namespace VelraNo.Tests.I3;
 
 /// <summary>The accounting service's jobs, through the start's container, against a loopback accounting server.</summary>
 [Collection("I3")]
-public class AlbenorAccountingServiceTests(I3Fixture fx)
+public class AlbenorAccountingServiceTests(I3Fixture fx, OutsideApis outside) : IClassFixture<OutsideApis>
 {
     private static IAlbenorAccountingService Service(IServiceScope scope) => scope.ServiceProvider.GetRequiredService<IAlbenorAccountingService>();
 
@@ -135,18 +135,26 @@ public class AlbenorAccountingServiceTests(I3Fixture fx)
     }
 
     [Fact]
-    public async Task An_account_document_is_sent_with_its_lines_and_its_id_returned()
+    public async Task Account_documents_and_accounting_objects_added_on_the_stand_in_get_ids_of_their_own_and_are_read_back_by_them()
     {
-        using var scope = fx.Scope();
-        fx.Api.Answer(200, """{"data":{"accountDocumentId":31}}""");
-
-        Assert.Equal(31, await Service(scope).AddAccountDocumentAsync(new AddAccountDocumentDto
+        var bank = await SaveBankAsync(null);
+        await using var factory = fx.Factory.WithWebHostBuilder(outside.Point);
+        using var scope = factory.Scope(1, fx.Office.Id);
+        AddAccountDocumentDto Document(long amount) => new()
         {
-            Type = AccountingDocumentType.Accountant,
-            Transactions = [new AddAccountDocumentDto.TransactionDto { SubsidiaryAccountId = 4, Amount = 250, TransactionType = AccountTransactionType.Creditor }]
-        }));
-        var line = Field(JObject.Parse(fx.Api.Calls.Single().Body), "transactions").Single();
-        Assert.Equal((4, 250L), ((int)Field(line, "subsidiaryAccountId"), (long)Field(line, "amount")));
+            Type = AccountingDocumentType.Accountant, CreatorId = "1",
+            Transactions = [new AddAccountDocumentDto.TransactionDto { SubsidiaryAccountId = 4, Amount = amount, TransactionType = AccountTransactionType.Creditor }]
+        };
+
+        var first = await Service(scope).AddAccountDocumentAsync(Document(250));
+        var second = await Service(scope).AddAccountDocumentAsync(Document(300));
+
+        Assert.Equal(first + 1, second);
+        var read = await Service(scope).GetAccountDocumentByIdAsync(new AccountingGetAccountDocumentByIdModel.Request { AccountDocumentId = first });
+        Assert.Equal((first, 4, 250L), (read.Id, read.Transactions.Single().SubsidiaryAccountId, read.Transactions.Single().Amount));
+        var bankObject = (await Service(scope).GetAccountingObjectForAccountDocumentAsync(new AddReceptionAccountingObjectDto { Banks = [bank.Id] })).BanksAcc.Single().AccountingObjectId;
+        Assert.Equal(second + 1, bankObject);
+        Assert.Contains("Melli", (await Service(scope).GetAccountingObjectsListAsync(new GetAccountingObjectsDto { Ids = [bankObject] })).Single().Name);
     }
 
     [Fact]

@@ -15,7 +15,7 @@ namespace VelraNo.Tests.I6;
 /// Releases, purchase receipts and warehouse counts: the three ways stock is corrected by hand.
 /// </summary>
 [Collection("I6")]
-public class WarehouseCountTests(I6Fixture fx)
+public class WarehouseCountTests(I6Fixture fx, OutsideApis outside) : IClassFixture<OutsideApis>
 {
     private async Task<(Office Office, Warehouse Store, Material Material, User User)> NewStoreAsync()
     {
@@ -80,19 +80,30 @@ public class WarehouseCountTests(I6Fixture fx)
     }
 
     [Fact]
-    public async Task A_count_that_matches_the_stock_is_saved_with_the_stock_on_record_and_a_material_not_in_the_store_is_refused()
+    public async Task A_count_saves_the_stock_on_record_a_surplus_comes_in_and_a_shortage_goes_out_each_with_its_document_and_a_material_not_in_the_store_is_refused()
     {
         var (office, store, material, user) = await NewStoreAsync();
-        using var scope = fx.Scope(officeId: office.Id);
+        var other = await fx.SaveAsync(new Material { Name = "Tape", MaterialUnitTypeId = material.MaterialUnitTypeId, OfficeId = office.Id });
+        await fx.SaveAsync(new WareHouseMaterials { WarehouseId = store.Id, MaterialId = other.Id, InventoryCount = 10 });
+        await using var factory = fx.Factory.WithWebHostBuilder(outside.Point);
+        using var scope = factory.Scope(officeId: office.Id);
         var service = scope.ServiceProvider.GetRequiredService<IWareHouseRotationService>();
 
         var count = await service.CreateAsync(new CreateWareHouseRotationDto
         {
-            WarehouseId = store.Id, UserId = user.Id, Date = DateTime.Today, Materials = [new() { MaterialId = material.Id, CountedNumber = 10 }]
+            WarehouseId = store.Id, UserId = user.Id, Date = DateTime.Today,
+            Materials = [new() { MaterialId = material.Id, CountedNumber = 13, UnitPrice = 300 }, new() { MaterialId = other.Id, CountedNumber = 6, UnitPrice = 200 }]
         });
 
         var saved = await service.GetAsync(count.Id);
-        Assert.Equal((10m, 0m, 0m), (saved.Materials.Single().CountInApp, saved.DeductionCount, saved.AdditionCount));
+        Assert.Equal([10m, 10m], saved.Materials.OrderBy(x => x.MaterialId).Select(x => x.CountInApp));
+        Assert.Equal((4m, 3m), (saved.DeductionCount, saved.AdditionCount));
+        Assert.Equal((13m, 6m), (await StockAsync(scope, store, material), await StockAsync(scope, store, other)));
+        var context = fx.Context(scope);
+        var purchase = await context.PurchaseFactors.AsNoTracking().SingleAsync(x => x.WarehouseRotationId == count.Id);
+        var release = await context.WareHouseReleases.AsNoTracking().SingleAsync(x => x.WarehouseRotationId == count.Id);
+        Assert.True(purchase.AccountDocumentId > 0 && release.AccountDocumentId > purchase.AccountDocumentId);
+        Assert.NotNull((await context.Offices.AsNoTracking().SingleAsync(x => x.Id == office.Id)).AccountingSecretKey);
         await Assert.ThrowsAsync<BadRequestException>(() => service.CreateAsync(new CreateWareHouseRotationDto
         {
             WarehouseId = store.Id, UserId = user.Id, Materials = [new() { MaterialId = material.Id + 1000, CountedNumber = 1 }]

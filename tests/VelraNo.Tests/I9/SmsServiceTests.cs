@@ -3,6 +3,7 @@ using System.Text;
 using LicenseManager.Services.Services;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.DTOs.Requests.Sms;
 using VelraNo.Application.DTOs.Requests.SmsApi;
 using VelraNo.Application.DTOs.Responses.Sms;
@@ -18,7 +19,7 @@ namespace VelraNo.Tests.I9;
 
 /// <summary>The SMS jobs: a center's messages through its own login on the SMS server, confirmation codes, numbers read from a file.</summary>
 [Collection("I9")]
-public class SmsServiceTests(I9Fixture fx)
+public class SmsServiceTests(I9Fixture fx, OutsideApis outside) : IClassFixture<OutsideApis>
 {
     private async Task<Office> OfficeAsync(string smsUsername)
     {
@@ -151,25 +152,32 @@ public class SmsServiceTests(I9Fixture fx)
     }
 
     [Fact]
-    public async Task Received_messages_get_a_local_mobile_their_patients_name_and_their_latest_note()
+    public async Task A_center_registered_on_the_sms_server_finds_the_answers_to_its_messages_by_text_with_a_local_mobile_their_patients_name_and_latest_note()
     {
-        var office = await OfficeAsync("inbox");
+        var office = await OfficeAsync(null);
         var context = fx.Get<ApplicationDbContext>();
         var writer = new User { FirstName = "Ali", LastName = "Nik", NationalCode = Guid.NewGuid().ToString("N")[..10], UniqueId = Guid.NewGuid() };
-        var patient = new Patient { SmsPhone = "09121230000", User = new User { FirstName = "Sara", LastName = "Ra", NationalCode = Guid.NewGuid().ToString("N")[..10], UniqueId = Guid.NewGuid() } };
+        var patient = new Patient { SmsPhone = $"0912{office.Id:D7}", User = new User { FirstName = "Sara", LastName = "Ra", NationalCode = Guid.NewGuid().ToString("N")[..10], UniqueId = Guid.NewGuid() } };
         context.AddRange(writer, patient);
         await context.SaveChangesAsync();
-        context.Add(new SmsLog { OfficeId = office.Id, MessageId = 41, Text = "answered", CreatorId = writer.Id });
-        await context.SaveChangesAsync();
-        var sms = AsOffice(office, "t5");
-        fx.Api.Answer(200, """{"data":{"list":[{"id":41,"mobile":"989121230000"},{"id":42,"mobile":"09350000000"}],"pagination":{"totalCount":2}}}""");
+        await using var factory = I9Fixture.Start(b =>
+        {
+            b.UseSetting("ConnectionStrings:VelraNoConnection", I9Fixture.Database);
+            outside.Point(b);
+        });
+        using var scope = factory.Scope(0, office.Id);
+        var sms = scope.ServiceProvider.GetRequiredService<ISmsService>();
 
-        var page = await sms.GetReceivedMessagesAsync(new GetReceiveMessgesParams { From = new DateTime(2025, 1, 2), UpTo = new DateTime(2025, 1, 3), PageNumber = 1, PageSize = 20, Text = "hi" });
-        Assert.Equal(("/api/sms/GetReceiveMessages", "Bearer t5"), (Sent.Path, Sent.Headers["Authorization"]));
-        Assert.Contains("PageSize=20", Sent.Query);
-        Assert.Contains("Text=hi", Sent.Query);
-        Assert.Equal(("09121230000", "Sara Ra", "answered"), (page.List[0].Mobile, page.List[0].Sender, page.List[0].LatestLog.Text));
-        Assert.Equal(("در سامانه به ثبت نرسیده", null), (page.List[1].Sender, page.List[1].LatestLog));
+        await sms.RegisterOnSmsServerAsync(new BaseCenterDto { OfficeId = office.Id });
+        await sms.SendSimpleAsync(new SimpleSmsDto { OfficeId = office.Id, Mobiles = [patient.SmsPhone, "09350000000"], Text = "hi there" });
+        await sms.SendSimpleAsync(new SimpleSmsDto { OfficeId = office.Id, Mobiles = ["09350000001"], Text = "other" });
+        var request = new GetReceiveMessgesParams { From = DateTime.Today, UpTo = DateTime.Today, PageNumber = 1, PageSize = 20, Text = "hi" };
+        context.Add(new SmsLog { OfficeId = office.Id, MessageId = (await sms.GetReceivedMessagesAsync(request)).List[1].Id, Text = "answered", CreatorId = writer.Id });
+        await context.SaveChangesAsync();
+
+        var page = await sms.GetReceivedMessagesAsync(request);
+        Assert.Equal([("09350000000", "در سامانه به ثبت نرسیده", null), (patient.SmsPhone, "Sara Ra", "answered")], page.List.Select(x => (x.Mobile, x.Sender, x.LatestLog?.Text)));
+        Assert.NotNull((await fx.Get<ApplicationDbContext>().Offices.SingleAsync(x => x.Id == office.Id)).SmsApiPassword);
     }
 
     [Fact]
