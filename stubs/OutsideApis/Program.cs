@@ -53,7 +53,8 @@ static List<int> Ids(JsonObject fields) => Node(fields, "ids") switch
 // key; a login gives the token of the secret key it carries. Each account document and accounting
 // object added gets an id of its own (numbered per add) and is kept in memory, so that a read of its
 // id, or of the documents or objects by ids (the objects with their balances from the documents'
-// lines), answers what was added; an update or delete changes or drops it. A tax invoice batch gets one answer per invoice.
+// lines), answers what was added (a document of an unknown id is not found); an update or delete
+// changes or drops it. A tax invoice batch gets one answer per invoice.
 // Any other list route gets a list of one item made of the request's fields, a paged route a page
 // of it (also at the top, for the calls that read the page itself), an inventory inquiry a zero
 // stock, and any other call its own fields back.
@@ -98,16 +99,20 @@ app.Use(async (context, next) =>
         documents[bodyId] = fields;
         answer["data"] = new JsonObject();
     }
-    else if (path.Contains("/AccountDocument/GetDocumentById/") || (path.StartsWith("/api/AccountDocument/") && method == "DELETE"))
+    else if (path.Contains("/AccountDocument/GetDocumentById/"))
     {
         if (!documents.TryGetValue(pathId, out var document))
         {
             context.Response.StatusCode = 404;
             return;
         }
-        if (method == "DELETE")
-            documents.TryRemove(pathId, out _);
         answer["data"] = document.DeepClone();
+    }
+    else if ((path.StartsWith("/api/AccountDocument/") || path.StartsWith("/api/AccountingObject/")) && method == "DELETE")
+    {
+        documents.TryRemove(path.Contains("/AccountDocument/") ? pathId : 0, out _);
+        objects.TryRemove(path.Contains("/AccountingObject/") ? pathId : 0, out _);
+        answer["data"] = new JsonObject { ["id"] = pathId };
     }
     else if (path.EndsWith("/api/AccountingObject") && method == "POST")
     {
@@ -121,13 +126,10 @@ app.Use(async (context, next) =>
         }
         answer["data"] = new JsonObject { ["accounts"] = added };
     }
-    else if (path.StartsWith("/api/AccountingObject/") && method is "PUT" or "DELETE" && objects.TryGetValue(pathId, out var accountingObject))
+    else if (path.StartsWith("/api/AccountingObject/") && method == "PUT" && objects.TryGetValue(pathId, out var accountingObject))
     {
-        if (method == "DELETE")
-            objects.TryRemove(pathId, out _);
-        else
-            foreach (var (key, value) in fields.Where(x => x.Key != "accessToken"))
-                accountingObject[key] = value?.DeepClone();
+        foreach (var (key, value) in fields.Where(x => x.Key != "accessToken"))
+            accountingObject[key] = value?.DeepClone();
         answer["data"] = new JsonObject { ["id"] = pathId };
     }
     else if (path.EndsWith("GetAccountingObjects"))
