@@ -1,5 +1,6 @@
 -- MedicalFiles.sql in the form of the stand-in engine (SQLite, stubs/FileStoreSql), for this
--- machine without SQL Server. The start runs it when Database:Provider is Sqlite.
+-- machine without SQL Server. The start runs it when Database:Provider is Sqlite. CenterId is a Guid,
+-- which the SQLite client keeps as its 16 bytes.
 CREATE TABLE IF NOT EXISTS MedicalFiles
 (
     [Id]         INTEGER PRIMARY KEY AUTOINCREMENT,
@@ -8,6 +9,6 @@ CREATE TABLE IF NOT EXISTS MedicalFiles
     [Name]       TEXT    NULL,
     [ClinicId]   INTEGER NULL,
     [OfficeId]   INTEGER NULL,
-    [CenterId]   INTEGER NOT NULL,
+    [CenterId]   BLOB    NOT NULL,
     [CreateDate] TEXT    NOT NULL
 );

@@ -9,6 +9,6 @@ CREATE TABLE dbo.MedicalFiles
     [Name]       NVARCHAR(500)       NULL,
     [ClinicId]   INT                 NULL,
     [OfficeId]   INT                 NULL,
-    [CenterId]   INT                 NOT NULL,
+    [CenterId]   UNIQUEIDENTIFIER    NOT NULL,
     [CreateDate] DATETIME2           NOT NULL
 );

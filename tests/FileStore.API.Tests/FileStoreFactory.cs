@@ -26,13 +26,14 @@ public class FileStoreFactory : WebApplicationFactory<Program>
         }));
 
     /// <summary>
-    /// A client whose bearer token, signed with the program's Jwt settings, names the center.
+    /// A client whose bearer token, signed with the program's Jwt settings, names the center (its
+    /// unique id, a Guid as VelraNo writes it, made of the number).
     /// </summary>
     public HttpClient ClientOf(int centerId)
     {
         var settings = Services.GetRequiredService<IConfiguration>();
         var token = new JwtSecurityToken(settings["Jwt:Issuer"], null,
-            [new Claim("CenterId", centerId.ToString()), new Claim("ClinicId", "3")], null, DateTime.UtcNow.AddMinutes(5),
+            [new Claim("CenterId", new Guid(centerId, 0, 0, new byte[8]).ToString()), new Claim("ClinicId", "3")], null, DateTime.UtcNow.AddMinutes(5),
             new SigningCredentials(new SymmetricSecurityKey(Encoding.UTF8.GetBytes(settings["Jwt:Key"])), SecurityAlgorithms.HmacSha256));
         var client = CreateClient();
         client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", new JwtSecurityTokenHandler().WriteToken(token));

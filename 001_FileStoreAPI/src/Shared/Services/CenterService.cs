@@ -14,7 +14,7 @@ public class CenterService(IHttpContextAccessor httpContextAccessor, IJwtService
         var token = httpContextAccessor.HttpContext!.GetBearerToken();
         return new CenterInfo
         {
-            CenterId = int.Parse(jwtService.GetClaim(token, nameof(CenterInfo.CenterId))),
+            CenterId = Guid.Parse(jwtService.GetClaim(token, nameof(CenterInfo.CenterId))),
             ClinicId = int.TryParse(jwtService.GetClaim(token, nameof(CenterInfo.ClinicId)), out var clinicId) ? clinicId : null,
             OfficeId = int.TryParse(jwtService.GetClaim(token, nameof(CenterInfo.OfficeId)), out var officeId) ? officeId : null
         };
