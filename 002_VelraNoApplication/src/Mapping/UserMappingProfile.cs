@@ -1,13 +1,19 @@
 using AutoMapper;
 using VelraNo.Application.DTOs.Requests.Departmetns;
 using VelraNo.Application.DTOs.Requests.DoctorBank;
+using VelraNo.Application.DTOs.Requests.DoctorMedicalTestPatients;
+using VelraNo.Application.DTOs.Requests.DoctorMedicalTests;
 using VelraNo.Application.DTOs.Requests.DoctorSetting;
 using VelraNo.Application.DTOs.Requests.ExternalDoctor;
 using VelraNo.Application.DTOs.Responses.ExternalDoctor;
+using VelraNo.Application.DTOs.Requests.RoleGroups;
 using VelraNo.Application.DTOs.Requests.User;
 using VelraNo.Application.DTOs.Responses.Clinic;
 using VelraNo.Application.DTOs.Responses.Doctor;
 using VelraNo.Application.DTOs.Responses.DoctorSetting;
+using VelraNo.Application.DTOs.Responses.Assitant;
+using VelraNo.Application.DTOs.Responses.AssistantDepartment;
+using VelraNo.Application.DTOs.Responses.SecretaryDepartment;
 using VelraNo.Application.DTOs.Responses.Secretary;
 using VelraNo.Application.DTOs.Responses.User;
 using VelraNo.Application.Extensions;
@@ -32,12 +38,28 @@ public class UserMappingProfile : Profile
         CreateMap<UserForEditDto, User>()
             .ForMember(d => d.Picture, o => o.Ignore())
             .ForMember(d => d.Password, o => o.Ignore());
-        CreateMap<User, SecretaryListResponse>();
+        // A staff member's list row: the user's fields, with an assistant's settings of the center
+        // where its details are loaded, and the link's own id, deleted mark and list fields where
+        // the list reads a link or a query row.
+        CreateMap<User, SecretaryListResponse>()
+            .ForMember(d => d.WithoutLogin, o => o.MapFrom(s => s.AssistantDetails.Select(a => a.WithoutLogin).FirstOrDefault()))
+            .ForMember(d => d.ServiceDeliveryDurationInMinutes, o => o.MapFrom(s => s.AssistantDetails.Select(a => a.ServiceDeliveryDurationInMinutes ?? 0).FirstOrDefault()));
+        CreateMap<AssistantDbSelect, SecretaryListResponse>().IncludeMembers(s => s.User);
+        CreateMap<SecretaryDbSelect, SecretaryListResponse>().IncludeMembers(s => s.User);
+        CreateMap<DoctorAssistant, SecretaryListResponse>().IncludeMembers(s => s.Assistant);
+        CreateMap<EmployeeCenter, SecretaryListResponse>().IncludeMembers(s => s.Employee);
 
         // One item per distinct user type, each with an empty center list that the login fills.
         CreateMap<User, UserInfoForLoginResponse>()
             .ForMember(d => d.UserTypes, o => o.MapFrom(s => s.UserTypes.Select(t => t.UserTypeId).Distinct()
                 .Select(t => new UserTypeForLoginResponse { Id = t, Name = t.GetDisplayName() }).ToList()));
+
+        // A role group's roles are replaced by the request's on update.
+        CreateMap<RoleGroupRoleRequest, RoleGroupRole>();
+        CreateMap<CreateRoleGroupRequest, RoleGroup>();
+        CreateMap<UpdateRoleGroupRequest, RoleGroup>();
+        CreateMap<RoleGroup, GetRoleGroupsResponse>();
+        CreateMap<RoleGroup, GetRoleGroupSelectListResponse>();
 
         CreateMap<Clinic, CenterResponse>()
             .ForMember(d => d.IsClinic, o => o.MapFrom(s => true));
@@ -58,6 +80,22 @@ public class UserMappingProfile : Profile
             .ForMember(d => d.CustomId, o => o.MapFrom(s => s.CustomDoctorId == null ? (int?)null : s.CustomDoctorId.CustomId))
             .ForMember(d => d.FullName, o => o.MapFrom(s => s.Doctor.User.FirstName + " " + s.Doctor.User.LastName))
             .ForMember(d => d.ExpertiseId, o => o.MapFrom(s => s.Doctor.ExpertiseId));
+        // A staff member's department links; the department's name is its title.
+        CreateMap<AssistantDepartment, GetAssistantDepartmentDto>()
+            .ForMember(d => d.DepartmentName, o => o.MapFrom(s => s.Department.Title));
+        CreateMap<SecretaryDepartment, GetSecretaryDepartmentDto>()
+            .ForMember(d => d.DepartmentName, o => o.MapFrom(s => s.Department.Title));
+        // A doctor's medical tests, and the results a doctor records for a patient; the full names
+        // are the users' first and last names.
+        CreateMap<DoctorMedicalTest, GetDoctorMedicalTestResponse>()
+            .ForMember(d => d.DoctorFullName, o => o.MapFrom(s => s.Doctor.User.FirstName + " " + s.Doctor.User.LastName));
+        CreateMap<AddDoctorMedicalTestPatientItemRequestDto, DoctorMedicalTestPatientItem>()
+            .ForMember(d => d.Id, o => o.Ignore());
+        CreateMap<AddDoctorMedicalTestPatientRequestDto, DoctorMedicalTestPatient>();
+        CreateMap<DoctorMedicalTestPatient, GetDoctorMedicalTestPatientResponsDto>()
+            .ForMember(d => d.DoctorFullName, o => o.MapFrom(s => s.Doctor.User.FirstName + " " + s.Doctor.User.LastName))
+            .ForMember(d => d.PatientFullName, o => o.MapFrom(s => s.Patient.User.FirstName + " " + s.Patient.User.LastName));
+        CreateMap<DoctorMedicalTestPatientItem, GetMedicalTestPatientItemRequestDto>();
         CreateMap<DoctorVitalSignSetting, DoctorVitalSignSettingForResponse>().ReverseMap();
         CreateMap<UpdateDoctorSettingDto, DoctorSetting>();
         CreateMap<DoctorSetting, DoctorSettingForResponse>();
@@ -85,7 +123,7 @@ public class UserMappingProfile : Profile
         CreateMap<VelraNo.Application.DTOs.Requests.PatientReminderTracking.AddPatientReminderTrackingDto, PatientReminderTracking>();
         CreateMap<VelraNo.Application.DTOs.Requests.PatientReminderTracking.EditPatientReminderTrackingDto, PatientReminderTracking>();
         CreateMap<PatientReminderTracking, VelraNo.Application.DTOs.Responses.PatientReminderTracking.GetPatientReminderTrackingResponse>();
-        CreateMap<DoctorsSecretary, SecretaryListResponse>();
+        CreateMap<DoctorsSecretary, SecretaryListResponse>().IncludeMembers(s => s.Secretary);
         CreateMap<VelraNo.Application.DTOs.Requests.Disease.AddPatientDiseaseDto, PatientDisease>()
             .ForMember(d => d.DiseaseId, o => o.MapFrom(s => s.DiseasesId));
         CreateMap<SharedFolder, VelraNo.Application.DTOs.Responses.Assitant.GetAssistantSharedFolderResponse>();

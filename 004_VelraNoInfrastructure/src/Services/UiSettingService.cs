@@ -10,8 +10,7 @@ using VelraNo.Persistence.DataContext;
 namespace VelraNo.Infrastructure.Services;
 
 /// <summary>
-/// Per-user UI preferences, at most one row looked up per UserId; only the appearance setting is
-/// returned on read.
+/// Per-user UI preferences, at most one row looked up per UserId.
 /// </summary>
 public class UiSettingService : IUiSettingService, IScopedDependency
 {
@@ -77,6 +76,6 @@ public class UiSettingService : IUiSettingService, IScopedDependency
             .UiSettings.AsNoTracking()
             .FirstOrDefaultAsync(x => x.UserId == userId);
 
-        return new GetUiSettingResponse { BrowserAppearanceSetting = uiSetting?.BrowserAppearanceSetting };
+        return new GetUiSettingResponse { BrowserAppearanceSetting = uiSetting?.BrowserAppearanceSetting, QuickAccessLinks = uiSetting?.QuickAccessLinks };
     }
 }

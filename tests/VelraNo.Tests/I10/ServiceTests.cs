@@ -133,10 +133,11 @@ public class ServiceTests(I10Fixture fx)
         using var scope = fx.Scope(user.Id);
         var service = scope.ServiceProvider.GetRequiredService<IUiSettingService>();
 
-        await service.UpdateAsync(new UpdateUiSettingDto { UserId = user.Id, BrowserAppearanceSetting = "{\"theme\":\"dark\"}" });
+        await service.UpdateAsync(new UpdateUiSettingDto { UserId = user.Id, BrowserAppearanceSetting = "{\"theme\":\"dark\"}", QuickAccessLinks = "[\"/receptions\"]" });
         await service.UpdateAsync(new UpdateUiSettingDto { UserId = user.Id, BrowserAppearanceSetting = " ", QuickAccessLinks = "" });
 
-        Assert.Equal("{\"theme\":\"dark\"}", (await service.GetAsync(user.Id)).BrowserAppearanceSetting);
+        var read = await service.GetAsync(user.Id);
+        Assert.Equal(("{\"theme\":\"dark\"}", "[\"/receptions\"]"), (read.BrowserAppearanceSetting, read.QuickAccessLinks));
         Assert.Null((await service.GetAsync(user.Id + 100000)).BrowserAppearanceSetting);
     }
 

@@ -10,6 +10,7 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.EvraFen;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.AppEnums;
@@ -37,6 +38,26 @@ public class AccountServiceTests(I8Fixture fixture)
         var login = await service.LoginAsync(new LoginDto { Username = "ACC1", Password = "new" });
         Assert.False(string.IsNullOrEmpty(login.Token.Token));
         Assert.NotNull((await fixture.Context(scope).Users.AsNoTracking().SingleAsync(x => x.Id == user.Id)).LastLogin);
+    }
+
+    [Fact]
+    public async Task A_secretary_logs_in_with_the_doctors_it_works_for_by_name_and_expertise()
+    {
+        var department = await fixture.SaveAsync(new Department { Title = "login" });
+        var user = await fixture.SaveAsync(new User { UserName = "acc-sec", Password = "p".CreateSha256Hash(), UserTypes = [new UserType { UserTypeId = AppUserType.Secretary }] });
+        await fixture.SaveAsync(new SecretaryDepartment { SecretaryId = user.Id, DepartmentId = department.Id });
+        foreach (var (first, code) in new[] { ("Reza", "ls1"), ("Nima", "ls2") })
+        {
+            var doctor = await fixture.SaveAsync(new Doctor { MedicalSystemCode = code, User = new User { FirstName = first, LastName = "Kia" }, Expertise = new Expertise { Title = "heart" } });
+            await fixture.SaveAsync(new DoctorDepartment { DoctorId = doctor.Id, DepartmentId = department.Id });
+            await fixture.SaveAsync(new DoctorsSecretary { DoctorId = doctor.Id, SecretaryId = user.Id });
+        }
+        using var scope = fixture.Scope(user.Id);
+
+        var login = await scope.ServiceProvider.GetRequiredService<IAccountService>().LoginAsync(new LoginDto { Username = "acc-sec", Password = "p" });
+
+        Assert.Equal([("Nima", "Kia", "ls2", "heart"), ("Reza", "Kia", "ls1", "heart")], login.AvailableDoctors.OrderBy(x => x.UserFirstName)
+            .Select(x => (x.UserFirstName, x.UserLastName, x.MedicalSystemCode, x.ExpertiseTitle)));
     }
 
     [Fact]

@@ -28,7 +28,8 @@ public class AssistantServiceTests(I8Fixture fixture)
         var detail = await scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().AssistantDetails.AsNoTracking()
             .SingleAsync(x => x.AssistantId == user.Id);
         Assert.Equal((25, true, clinic.Id), (detail.ServiceDeliveryDurationInMinutes, detail.WithoutLogin, detail.ClinicId));
-        Assert.Equal(user.Id, (await service.GetAsync(user.Id)).Id);
+        var read = await service.GetAsync(user.Id);
+        Assert.Equal((user.Id, "a", 25, true), (read.Id, read.FirstName, read.ServiceDeliveryDurationInMinutes, read.WithoutLogin));
         await Assert.ThrowsAsync<BadRequestException>(() => service.AddAsync(request, false));
     }
 

@@ -24,8 +24,9 @@ public class DoctorSecretaryServiceTests(I8Fixture fixture)
 
         await service.AddDoctorSecretaryAsync(new AddDoctorSecretaryDto { DoctorId = doctor.Id, SecretaryIds = [first.Id, second.Id] });
         await service.AddDoctorSecretaryAsync(new AddDoctorSecretaryDto { DoctorId = doctor.Id, SecretaryIds = [first.Id, third.Id] });
-        var links = (await service.GetDoctorSecretariesAsync(new GetDoctorSecretariesDto { DrId = doctor.Id })).Select(x => x.Id).ToList();
-        Assert.Equal(3, links.Count);
+        var listed = (await service.GetDoctorSecretariesAsync(new GetDoctorSecretariesDto { DrId = doctor.Id })).OrderBy(x => x.FirstName).ToList();
+        Assert.Equal(["s1", "s2", "s3"], listed.Select(x => x.FirstName));
+        var links = listed.Select(x => x.Id).ToList();
         using (var other = fixture.Scope(clinicId: (await fixture.ClinicAsync("doctor-secretaries-other")).Id))
             Assert.Empty(await other.ServiceProvider.GetRequiredService<IDoctorSecretaryService>().GetDoctorSecretariesAsync(new GetDoctorSecretariesDto { DrId = doctor.Id }));
         using var again = fixture.Scope(clinicId: clinic.Id);

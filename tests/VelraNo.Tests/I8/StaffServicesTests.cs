@@ -219,7 +219,7 @@ public class StaffServicesTests(I8Fixture fixture)
 
         await service.ImportRolesFromExcel();
         var roots = await service.GetRoles();
-        Assert.Contains(roots, x => x.Id == 880201 && x.Name == "root-role");
+        Assert.Equal("child-role", Assert.Single(roots.Single(x => x.Id == 880201).Children).Name);
         Assert.DoesNotContain(roots, x => x.Id == 880202);
         using var sheet = new OfficeOpenXml.ExcelPackage(await service.ExportFlatExcelAsync());
         var cells = sheet.Workbook.Worksheets.First().Cells;

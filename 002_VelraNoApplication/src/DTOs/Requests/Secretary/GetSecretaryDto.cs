@@ -2,5 +2,5 @@ namespace VelraNo.Application.DTOs.Requests.Secretary;
 
 public class GetSecretaryDto
 {
-    public bool IsDelete { get; set; }
+    public bool? IsDelete { get; set; }
 }

@@ -9,7 +9,7 @@ public class AssistantDbSelect
     public global::VelraNo.Domain.Entities.User User { get; set; }
     public int? DefaultRoomId { get; set; }
     public bool WithoutLogin { get; set; }
-    public int CustomId { get; set; }
+    public int? CustomId { get; set; }
     public int ServiceDeliveryDurationInMinutes { get; set; }
     public bool IsDelete { get; set; }
 }

@@ -1,7 +1,7 @@
 namespace VelraNo.Application.DTOs.Responses.Roles;
 
 /// <summary>
-/// The Role's own columns, matched by name.
+/// The Role's own columns, matched by name, and its loaded children.
 /// </summary>
 public class RoleResponse
 {
@@ -12,4 +12,5 @@ public class RoleResponse
     public string DisplayName { get; set; }
     public int? ParentId { get; set; }
     public int? Order { get; set; }
+    public List<RoleResponse> Children { get; set; }
 }

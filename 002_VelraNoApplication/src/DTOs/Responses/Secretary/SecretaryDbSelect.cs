@@ -7,6 +7,6 @@ namespace VelraNo.Application.DTOs.Responses.Secretary;
 public class SecretaryDbSelect
 {
     public global::VelraNo.Domain.Entities.User User { get; set; }
-    public int CustomId { get; set; }
+    public int? CustomId { get; set; }
     public bool IsDelete { get; set; }
 }
