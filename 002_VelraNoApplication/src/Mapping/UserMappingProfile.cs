@@ -111,7 +111,8 @@ public class UserMappingProfile : Profile
             .ForMember(d => d.Signature, o => { o.AllowNull(); o.MapFrom(s => s.Signature.GetBytesFromBase64()); });
         CreateMap<UpdateExternalDoctorDto, ExternalDoctor>()
             .ForMember(d => d.Signature, o => { o.AllowNull(); o.MapFrom(s => s.Signature.GetBytesFromBase64()); });
-        CreateMap<ExternalDoctor, GetExternalDoctorByIdResponse>();
+        CreateMap<ExternalDoctor, GetExternalDoctorByIdResponse>()
+            .ForMember(d => d.Signature, o => o.MapFrom(s => s.Signature == null ? null : Convert.ToBase64String(s.Signature)));
         CreateMap<ExternalDoctor, GetExternalDoctorListResponse>();
 
         // The patient's reminders and their trackings; the list shows the patient's name.

@@ -103,9 +103,23 @@ public class StaffServicesTests(I8Fixture fixture)
     }
 
     [Fact]
-    public async Task An_external_doctor_needs_a_known_expertise_and_a_doctor_setting_a_known_doctor()
+    public async Task External_doctors_are_saved_read_back_and_listed_and_need_a_known_expertise_and_a_doctor_setting_a_known_doctor()
     {
-        using var scope = fixture.Scope();
+        var clinic = await fixture.ClinicAsync("external-doctors");
+        var expertise = await fixture.SaveAsync(new Expertise { Title = "skin" });
+        using var scope = fixture.Scope(clinicId: clinic.Id);
+        var doctors = Get<IExternalDoctorService>(scope);
+        var first = await doctors.CreateAsync(new CreateExternalDoctorDto
+        {
+            FirstName = "Ali", LastName = "Ahmadi", Gender = Gender.Male, MedicalCode = "m1", Mobile = "0912", ExpertiseId = expertise.Id,
+            Signature = Convert.ToBase64String([1, 2]), Address = new ExternalDoctorAddress { Address = "Qom" }
+        });
+        await doctors.CreateAsync(new CreateExternalDoctorDto { FirstName = "Mina", LastName = "Kia", Gender = Gender.Female, ExpertiseId = expertise.Id });
+
+        var read = await doctors.GetByIdAsync(first.Id);
+        Assert.Equal(("Ali", "Ahmadi", Gender.Male, "m1", "0912", "AQI=", "Qom"), (read.FirstName, read.LastName, read.Gender, read.MedicalCode, read.Mobile, read.Signature, read.Address.Address));
+        var listed = (await doctors.GetAsync(new GetExternalDoctorListParams { PageNumber = 1, PageSize = 10 })).List.OrderBy(x => x.Id);
+        Assert.Equal([("Ali", "Ahmadi"), ("Mina", "Kia")], listed.Select(x => (x.FirstName, x.LastName)));
 
         await Assert.ThrowsAsync<BadRequestException>(() =>
             Get<IExternalDoctorService>(scope).CreateAsync(new CreateExternalDoctorDto { ExpertiseId = int.MaxValue }));

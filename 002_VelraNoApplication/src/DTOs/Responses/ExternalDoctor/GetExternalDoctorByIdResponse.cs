@@ -1,7 +1,7 @@
 namespace VelraNo.Application.DTOs.Responses.ExternalDoctor;
 
 /// <summary>
-/// The ExternalDoctor's own columns, matched by name.
+/// The ExternalDoctor's own columns, matched by name; the signature as Base64 text.
 /// </summary>
 public class GetExternalDoctorByIdResponse
 {
@@ -17,4 +17,6 @@ public class GetExternalDoctorByIdResponse
     public int ExpertiseId { get; set; }
     public string Mobile { get; set; }
     public int CustomId { get; set; }
+    public ExternalDoctorAddress Address { get; set; }
+    public string Signature { get; set; }
 }
