@@ -597,6 +597,11 @@ public partial class ReceptionService
             PatientPayable = reception.PayAble,
             PatientRentalDeviceShareAmount = reception.RentalDeviceCost - reception.RentalDeviceDiscount,
             AnswerDate = reception.AnswerDate,
+            MaterialPrice = new MaterialInfo
+            {
+                Cost = reception.UsedMaterialCost, PatientShareAmount = reception.UsedMaterialPatientShareAmount,
+                InsuranceShareAmount = reception.UsedMaterialInsuranceShareAmount, SupplementInsuranceShareAmount = reception.UsedMaterialSupplementInsuranceShareAmount
+            },
             ServicePrice = new ServiceInfo(
                 services.Sum(x => x.ServiceCost),
                 services.Sum(x => x.Discount),

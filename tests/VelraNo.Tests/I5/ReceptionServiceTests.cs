@@ -267,8 +267,11 @@ public class ReceptionServiceTests(I5Fixture fixture)
         Assert.Equal(((int?)doctor.Id, "Reza Amini"), (provider.DoctorId, provider.FullName));
         var common = Assert.Single(await Service(scope).GetCommonCenterServicesAsync(new GetCommonCenterRequestParams { DoctorId = doctor.Id }));
         Assert.Equal((center.Service.Id, "Visit", 1), (common.CenterServiceDetailId, common.Title, common.UsageCount));
-        var amount = await Service(scope).GetReceptionAmountAsync(id);
+        await fixture.Context(scope).Receptions.Where(x => x.Id == id).ExecuteUpdateAsync(x => x.SetProperty(r => r.UsedMaterialCost, 90).SetProperty(r => r.UsedMaterialPatientShareAmount, 30).SetProperty(r => r.UsedMaterialInsuranceShareAmount, 60));
+        using var readScope = Scope(center.Office);
+        var amount = await Service(readScope).GetReceptionAmountAsync(id);
         Assert.Equal((1000L, 1000L), (amount.PatientPayable, amount.ServicePrice.Cost));
+        Assert.Equal((90L, 30L, 60L), (amount.MaterialPrice.Cost, amount.MaterialPrice.PatientShareAmount, amount.MaterialPrice.InsuranceShareAmount));
     }
 
     [Fact]
