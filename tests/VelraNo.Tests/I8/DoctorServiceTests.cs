@@ -34,7 +34,7 @@ public class DoctorServiceTests(I8Fixture fixture)
         {
             DepartmentId = department.Id,
             User = new UserForCreateDto { UserName = "drnew", NationalCode = "8880001111", FirstName = "Ali", Mobile = "0912", Password = "p" },
-            Doctor = new DoctorForCreateDto { ExpertiseId = expertiseId, MedicalSystemCode = "m-1", PersonnelNumber = "P7" }
+            Doctor = new DoctorForCreateDto { ExpertiseId = expertiseId, MedicalSystemCode = "m-1", PersonnelNumber = "P7", DoctorColor = "#f00", Bio = "b", PageantTitle = "Dr", ProfessionalTitle = "MD", OverFifteenYearsExperience = true }
         };
 
         await Assert.ThrowsAsync<BadRequestException>(() => service.AddAsync(Request(int.MaxValue), useTransaction: false));
@@ -43,7 +43,7 @@ public class DoctorServiceTests(I8Fixture fixture)
         var listed = Assert.Single(await service.GetDoctorsAsync(new GetDoctorsDto()));
         Assert.Equal((doctor.Id, false), (listed.Id, listed.IsDelete));
         var read = await service.GetDoctorAsync(doctor.Id);
-        Assert.Equal(("m-1", "P7"), (read.MedicalSystemCode, read.PersonnelNumber));
+        Assert.Equal(("m-1", "P7", "#f00", "b", "Dr", "MD", true), (read.MedicalSystemCode, read.PersonnelNumber, read.DoctorColor, read.Bio, read.PageantTitle, read.ProfessionalTitle, read.OverFifteenYearsExperience));
         Assert.Equal(doctor.Id, (await service.GetDoctorByNationalCodeAsync("8880001111")).Id);
         await Assert.ThrowsAsync<BadRequestException>(() => service.GetDoctorAsync(int.MaxValue));
     }

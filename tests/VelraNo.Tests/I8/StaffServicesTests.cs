@@ -214,6 +214,13 @@ public class StaffServicesTests(I8Fixture fixture)
 
         var setting = await Get<IDoctorSettingService>(scope).GetDoctorSettingAsync(doctor.Id);
         Assert.Equal((doctor.Id, true), (setting.DoctorId, setting.ElectronicPrescribe));
+        await Get<IDoctorSettingService>(scope).UpdateDoctorSettingAsync(new UpdateDoctorSettingDto
+        {
+            DoctorId = doctor.Id, LoadPatientPicturesInVisit = true, ShowPatientSummaryBeforeVisit = true, UseLightPenForVisit = true,
+            DoctorVitalSign = new VelraNo.Application.DTOs.Responses.DoctorSetting.DoctorVitalSignSettingForResponse { ShowBMI = true }
+        });
+        setting = await Get<IDoctorSettingService>(scope).GetDoctorSettingAsync(doctor.Id);
+        Assert.Equal((false, true, true, true, true), (setting.ElectronicPrescribe, setting.LoadPatientPicturesInVisit, setting.ShowPatientSummaryBeforeVisit, setting.UseLightPenForVisit, setting.DoctorVitalSign.ShowBMI));
         Assert.Equal(AppUserType.Secretary, (AppUserType)Assert.Single(Get<IEmployeeService>(scope).GetEmployeeTypes()).Id);
         Assert.Equal(7, await ((VelraNo.Infrastructure.Services.ExternalDoctorService)Get<IExternalDoctorService>(scope)).GetNewCustomtIdAsync());
         var protector = Get<VelraNo.Infrastructure.Services.DataProtectionService>(scope);

@@ -10,6 +10,11 @@ public class SingleDoctorResponse
     public string MedicalSystemCode { get; set; }
     public float PersentOfCooperation { get; set; }
     public string DoctorColor { get; set; }
+    public string Bio { get; set; }
+    public string Comment { get; set; }
+    public bool OverFifteenYearsExperience { get; set; }
+    public string PageantTitle { get; set; }
+    public string ProfessionalTitle { get; set; }
     public string AutomationUsername { get; set; }
     public string AutomationPassword { get; set; }
     public bool ShowInOnlineReserveTime { get; set; }
