@@ -72,6 +72,26 @@ public class ReceptionServiceTests(I5Fixture fixture)
     }
 
     [Fact]
+    public async Task The_first_reception_of_a_rooms_doctor_opens_the_queue_at_1_and_the_next_takes_2()
+    {
+        var center = await SaveCenterAsync();
+        var room = await fixture.SaveAsync(new Room { Name = "r1", DepartmentId = center.Department.Id });
+        var doctor = await SaveDoctorAsync();
+        using var scope = Scope(center.Office);
+        var ids = new List<int>();
+
+        foreach (var _ in new[] { 1, 2 })
+        {
+            var request = Request(center, 0);
+            (request.ReceptionInfo.RoomId, request.ReceptionInfo.DoctorId, request.DoneServices[0].DoctorIds) = (room.Id, doctor.Id, [doctor.Id]);
+            ids.Add((await Service(scope).CreateReceptionAsync(request)).ReceptionId);
+        }
+
+        var queue = await fixture.Context(scope).WaitingVisits.AsNoTracking().Where(x => ids.Contains(x.ReceptionId)).OrderBy(x => x.QueueNumber).ToListAsync();
+        Assert.Equal([(ids[0], 1), (ids[1], 2)], queue.Select(x => (x.ReceptionId, x.QueueNumber)));
+    }
+
+    [Fact]
     public async Task A_reception_without_a_service_or_with_a_bankless_payment_is_refused_and_nothing_is_kept()
     {
         var center = await SaveCenterAsync();

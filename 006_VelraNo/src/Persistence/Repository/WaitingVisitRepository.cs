@@ -42,8 +42,8 @@ public class WaitingVisitRepository : IWaitingVisitRepository
     /// The maximum covers visited and unvisited entries alike for this room and doctor.
     /// </summary>
     public async Task<int?> GetMaxDoctorQueueNumberAsync(int roomId, int doctorId, BaseCenterDto centerInfo) =>
-        await _context.WaitingVisits.FilterCenter(centerInfo).Where(x => x.Reception.RoomId == roomId && x.DoctorId == doctorId).MaxAsync(x => x.QueueNumber);
+        await _context.WaitingVisits.FilterCenter(centerInfo).Where(x => x.Reception.RoomId == roomId && x.DoctorId == doctorId).MaxAsync(x => (int?)x.QueueNumber);
 
     public async Task<int?> GetMaxAssistantQueueNumberAsync(int roomId, int assistantId, BaseCenterDto centerInfo) =>
-        await _context.WaitingVisits.FilterCenter(centerInfo).Where(x => x.Reception.RoomId == roomId && x.AssistantId == assistantId).MaxAsync(x => x.QueueNumber);
+        await _context.WaitingVisits.FilterCenter(centerInfo).Where(x => x.Reception.RoomId == roomId && x.AssistantId == assistantId).MaxAsync(x => (int?)x.QueueNumber);
 }
