@@ -33,6 +33,7 @@ namespace VelraNo.Infrastructure.Services
             var data = new TreatmentPeriodLog
             {
                 Text = addTreatmentPeriodLogDto.Text,
+                TreatmentPeriodId = addTreatmentPeriodLogDto.TreatmentPeriodId,
                 CreatorId = _contextAccessor.HttpContext.User.Identity.GetUserId(),
             };
             await _context.TreatmentPeriodLogs.AddAsync(data);

@@ -202,6 +202,8 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
                     }
                     // insert time
                     var reserveTime = _mapper.Map<DoctorReserveTime>(item);
+                    // As AddAsync does, the session takes clinic, office and patient from the center and request.
+                    (reserveTime.ClinicId, reserveTime.OfficeId, reserveTime.PatientId) = (centerId.ClinicId, centerId.OfficeId, request.PatientId);
                     // The map copies the sent services unpriced; the loop below adds them priced.
                     reserveTime.TreatmentPeriodTimeServices.Clear();
                     // A new session with no services list is still inserted, just without

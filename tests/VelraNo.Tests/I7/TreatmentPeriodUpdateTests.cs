@@ -68,6 +68,9 @@ public class TreatmentPeriodUpdateTests(I7Fixture fx)
         Assert.Equal([100_000, 250_000], sessions.Select(x => x.TreatmentPeriodTimeServices.Single().ServiceCost));
         var drafts = await context.TreatmentPeriodTempTimes.AsNoTracking().Where(x => x.TreatmentPeriodId == s.Period.Id).ToListAsync();
         Assert.Equal([s.Assistant.Id], drafts.Select(x => x.AssistantId));
+        Assert.Equal((s.Office.Id, s.Period.PatientId), (sessions[1].OfficeId, sessions[1].PatientId));
+        await scope.ServiceProvider.GetRequiredService<ITreatmentPeriodService>().DeleteTreatmentPeriodTimeAsync(sessions[1].Id);
+        Assert.False(await context.DoctorReserveTimes.AnyAsync(x => x.Id == sessions[1].Id));
     }
 
     [Fact]

@@ -262,14 +262,6 @@ namespace VelraNo.Persistence.DataContext
                     _ = cb.OwnsMany(ch => ch.Children);
                 });
             });
-            _ = modelBuilder.Entity<DynamicReportSetting>().OwnsMany(b => b.Settings, b =>
-            {
-                b.ToJson();
-                b.OwnsMany(x => x.Head, hb =>
-                {
-                    _ = hb.OwnsMany(h => h.Children, cb => cb.OwnsMany(ch => ch.Children));
-                });
-            });
             _ = modelBuilder.Entity<DynamicReportSetting>().OwnsMany(b => b.Additional_Rows, b =>
             {
                 b.ToJson();
@@ -493,7 +485,7 @@ namespace VelraNo.Persistence.DataContext
             _ = modelBuilder.Entity<TreatmentPeriodLog>(entity =>
             {
                 entity.HasOne(p => p.User).WithMany(p => p.TreatmentPeriodLogs).HasForeignKey(p => p.CreatorId).OnDelete(DeleteBehavior.Restrict);
-                entity.HasOne(p => p.TreatmentPeriod).WithMany(p => p.Logs).HasForeignKey(p => p.CreatorId).OnDelete(DeleteBehavior.Restrict);
+                entity.HasOne(p => p.TreatmentPeriod).WithMany(p => p.Logs).HasForeignKey(p => p.TreatmentPeriodId).OnDelete(DeleteBehavior.Restrict);
             });
 
             _ = modelBuilder.Entity<AutoAddDoctorCenterService>(entity =>
