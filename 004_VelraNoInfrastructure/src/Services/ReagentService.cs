@@ -78,6 +78,7 @@ namespace VelraNo.Infrastructure.Services;
                 if (existingReagent == null)
                 {
                     data.CustomId = await GetNewCustomtIdAsync();
+                    data.UserId = ExistingUser.Id;
                     _context.Reagents.Add(data);
                     await _context.SaveChangesAsync();
                 }

@@ -20,21 +20,23 @@ public class ReagentServiceTests(I6Fixture fx)
     });
 
     [Fact]
-    public async Task A_reagent_of_a_known_user_is_saved_in_the_center_with_the_next_custom_id_and_listed_there()
+    public async Task A_reagent_of_a_known_user_is_saved_in_the_center_with_the_next_custom_id_and_the_users_names_and_a_second_of_the_same_code_refused()
     {
         var office = await NewOfficeAsync();
-        var code = Code();
+        var (code, code2) = (Code(), Code());
         await fx.SaveAsync(new User { FirstName = "Sara", LastName = "Amini", NationalCode = code, UniqueId = Guid.NewGuid() });
+        await fx.SaveAsync(new User { FirstName = "Ali", LastName = "Rad", NationalCode = code2, UniqueId = Guid.NewGuid() });
         using var scope = fx.Scope(officeId: office.Id);
         var service = scope.ServiceProvider.GetRequiredService<IReagentService>();
 
         var first = await service.AddAsync(new AddReagentDto { OfficeId = office.Id, NationalCode = code, PhoneNumber = "0912" });
-        var second = await service.AddAsync(new AddReagentDto { OfficeId = office.Id, NationalCode = code, PhoneNumber = "0913" });
+        var second = await service.AddAsync(new AddReagentDto { OfficeId = office.Id, NationalCode = code2, PhoneNumber = "0913" });
 
         Assert.Equal([1, 2], new[] { first.CustomId, second.CustomId });
         Assert.True(await service.IsExistsAsync(first.Id));
+        await Assert.ThrowsAsync<BadRequestException>(() => service.AddAsync(new AddReagentDto { OfficeId = office.Id, NationalCode = code, PhoneNumber = "0914" }));
         var listed = await service.GetAsync(new BaseCenterDto(null, office.Id));
-        Assert.Equal([code, code], listed.Select(x => x.NationalCode));
+        Assert.Equal([(code, "Sara", "Amini"), (code2, "Ali", "Rad")], listed.OrderBy(x => x.Id).Select(x => (x.NationalCode, x.FirstName, x.LastName)));
     }
 
     [Fact]
