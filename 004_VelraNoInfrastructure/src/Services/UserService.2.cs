@@ -55,7 +55,7 @@ namespace VelraNo.Infrastructure.Services
         public async Task ValidateUserIsDoctor()
         {
             int userId = _httpContextAccessor.HttpContext.User.Identity.GetUserId();
-            bool hasAccess = await _context.UserType.AnyAsync(x => x.UserId == userId && x.UserTypeId == AppUserType.SuperAdmin);
+            bool hasAccess = await _context.UserType.AnyAsync(x => x.UserId == userId && x.UserTypeId == AppUserType.Doctor);
             if (!hasAccess)
             {
                 throw new BadRequestException("دسترسی به این بخش برای شما مقدور نمی باشد");

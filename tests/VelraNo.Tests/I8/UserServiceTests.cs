@@ -211,7 +211,7 @@ public class UserServiceTests(I8Fixture fixture)
             await service.ValidateUserIsSuperAdmin();
             await service.ValidateUserIsAdmin();
             await service.ValidateUserIsAdmin_Doctor();
-            await service.ValidateUserIsDoctor();
+            await Assert.ThrowsAsync<BadRequestException>(() => service.ValidateUserIsDoctor());
             Assert.Equal((admin.Id, true), (service.CurrentUserId(), service.IsAuthenticated()));
             Assert.True(await service.IsAdminAsync(admin.Id, center));
             Assert.False(await service.IsAdminAsync(doctor.Id, center));
@@ -222,6 +222,7 @@ public class UserServiceTests(I8Fixture fixture)
         {
             var service = scope.ServiceProvider.GetRequiredService<IUserService>();
             await service.ValidateUserIsAdmin_Doctor();
+            await service.ValidateUserIsDoctor();
             Assert.Equal("only admins", (await Assert.ThrowsAsync<BadRequestException>(() => service.ValidateUserIsSuperAdmin("only admins"))).Message);
             await Assert.ThrowsAsync<BadRequestException>(() => service.ValidateUserIsAdmin());
         }
