@@ -41,7 +41,7 @@ public partial class AccountService : IAccountService, IScopedDependency
         var mobileNumber = infoGovermant.MobileNumber.Replace("+98", "0").Trim();
         DateTime.TryParse(infoGovermant.BirthDate, out DateTime birthDate);
 
-        var userCreateDto = new UserForCreateDto
+        var userCreateDto = new CreateAssistantDto
         {
             NationalCode = infoGovermant.NationalCode,
             Mobile = mobileNumber,
@@ -63,22 +63,18 @@ public partial class AccountService : IAccountService, IScopedDependency
                 // ایجاد پزشک
                 var expertiseId = await _context.Expertise.Select(x => x.Id).FirstOrDefaultAsync();
 
+                // The doctor is added, with the department, inside this method's transaction, whose commit checks the licence below.
                 var createdDoctor = await _doctorService.AddAsync(new CreateDoctorDto()
                 {
                     ClinicId = clinicId,
+                    DepartmentId = departmentId,
                     User = userCreateDto,
                     Doctor = new DoctorForCreateDto()
                     {
                         ExpertiseId = expertiseId,
                         MedicalSystemCode = infoGovermant.NationalCode
                     }
-                });
-
-                await _doctorDepartmentService.CreateAsync(new CreateDoctorDepartmentDto()
-                {
-                    DoctorId = createdDoctor.Id,
-                    DepartmentId = departmentId.Value
-                });
+                }, useTransaction: false);
 
                 var serviceDetailsD = await _context.CenterServiceDetails.Where(x => x.ClinicId == clinicId).Select(x => new DoctorCenterServiceDto()
                 {
@@ -126,7 +122,7 @@ public partial class AccountService : IAccountService, IScopedDependency
 
             case AppUserType.Assistant:
                 // ایجاد دستیار
-                var createdAssistant = await _assistantService.AddAsync((CreateAssistantDto)(object)userCreateDto);
+                var createdAssistant = await _assistantService.AddAsync(userCreateDto, useTransaction: false);
 
                 await _assistantDepartmentService.CreateAsync(new UpdateAssistantDepartmentDto
                 {
@@ -134,12 +130,12 @@ public partial class AccountService : IAccountService, IScopedDependency
                     DepartmentId = departmentId.Value
                 });
 
-                var serviceDetailsA = await _context.CenterServiceDetails.Where(x => x.ClinicId == clinicId).Select(x => new AssistantCenterServiceDto()
+                var serviceDetailsA = (await _context.CenterServiceDetails.Where(x => x.ClinicId == clinicId).Select(x => new AssistantCenterServiceDto()
                 {
                     ServiceDetailId = x.ServiceDetailId,
                     PaymentMethod = CenterServicePaymentMethodForProvider.Irregular, // مقدار دهی زمان دریافت خدمت
                     AssistantFinancialPercent = 0,
-                }).DistinctBy(x => x.ServiceDetailId).ToArrayAsync();
+                }).ToListAsync()).DistinctBy(x => x.ServiceDetailId).ToArray();
                 if (serviceDetailsA.Any())
                 {
                     await _assistantCenterServiceService.AddAssistantCenterServiceAsync(new AddAssistantCenterServiceDto()
@@ -169,6 +165,10 @@ public partial class AccountService : IAccountService, IScopedDependency
         // افزودن نقش به کاربر
         _context.UserRoles.AddRange(roleIds.Select(roleId => new UserRole { RoleId = roleId, UserId = userId }));
         await _context.SaveChangesAsync();
+
+        // The added services leave the licence check of a new doctor or assistant to this transaction's owner.
+        if (userType is AppUserType.Doctor or AppUserType.Assistant)
+            await _licenseService.CenterCanAddUserAsync(new BaseCenterDto(clinicId, null), userType == AppUserType.Doctor);
 
         // ثبت و تأیید تراکنش
         await transaction.CommitAsync();

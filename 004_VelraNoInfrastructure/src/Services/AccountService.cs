@@ -47,6 +47,7 @@ public partial class AccountService : IAccountService, IScopedDependency
     private readonly IAssistantCenterServiceService _assistantCenterServiceService;
     private readonly IEmployeeService _employeeService;
     private readonly ICacheService _cacheService;
+    private readonly ILicenseService _licenseService;
 
     public AccountService(ApplicationDbContext context,
                           IJwtService jwtService,
@@ -69,7 +70,8 @@ public partial class AccountService : IAccountService, IScopedDependency
                           IDoctorCenterService doctorCenterService,
                           IAssistantCenterServiceService assistantCenterServiceService,
                           IEmployeeService employeeService,
-                          ICacheService cacheService)
+                          ICacheService cacheService,
+                          ILicenseService licenseService)
     {
         _context = context;
         _jwtService = jwtService;
@@ -92,6 +94,7 @@ public partial class AccountService : IAccountService, IScopedDependency
         _assistantCenterServiceService = assistantCenterServiceService;
         _employeeService = employeeService;
         _cacheService = cacheService;
+        _licenseService = licenseService;
         _configuration = options.Value;
     }
 

@@ -4,6 +4,7 @@ using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
@@ -47,5 +48,32 @@ public class AccountServiceRegisterTests
         Assert.True(await context.SecretaryDepartments.AnyAsync(x => x.SecretaryId == userId));
         Assert.True(await context.UserRoles.AnyAsync(x => x.UserId == userId && x.RoleId == 880101));
         Assert.Equal("/api/CAS/GetProfileByUsername", esb.Calls.Last().Path);
+    }
+
+    [Theory]
+    [InlineData(AppUserType.Doctor)]
+    [InlineData(AppUserType.Assistant)]
+    public async Task A_doctor_or_assistant_is_registered_in_one_transaction_whose_licence_check_refuses_them_here_and_keeps_nothing(AppUserType type)
+    {
+        var fixture = new OwnDatabase();
+        await fixture.InitializeAsync();
+        await using var _ = fixture.Factory;
+        var clinic = await fixture.SaveAsync(new Clinic { Name = "register", UniqeId = Guid.NewGuid(), City = new City { Name = "c", State = new State { Name = "s", Organization = new Organization { Name = "o" } } } });
+        await fixture.SaveAsync(new Department { Title = "register", ClinicId = clinic.Id });
+        await fixture.SaveAsync(new Expertise { Title = "General" });
+        await using var esb = new Loopback();
+        await esb.StartAsync();
+        esb.Fixed["/API/AM/Public/v1/Token/Login"] = (200, """{"Token":"t"}""");
+        esb.Answer(200, """{"NationalCode":"0012345679","FirstName":"Reza","LastName":"Amini","MobileNumber":"+989121234568","BirthDate":"1990-01-02"}""");
+        using var factory = fixture.Factory.WithWebHostBuilder(b => b.UseSetting("EvraFen:EsbBaseUrl", esb.Url));
+        using var scope = factory.Services.CreateScope();
+        var request = new DefaultHttpContext();
+        request.Connection.RemoteIpAddress = IPAddress.Loopback;
+        scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = request;
+
+        var refused = await Assert.ThrowsAsync<BadRequestException>(() => scope.ServiceProvider.GetRequiredService<IAccountService>().LoginAsync("reg-reza", type));
+
+        Assert.Contains("لایسنس", refused.Message);
+        Assert.False(await scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().Users.AnyAsync(x => x.UserName == "reg-reza"));
     }
 }
