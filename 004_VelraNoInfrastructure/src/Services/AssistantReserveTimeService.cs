@@ -143,28 +143,6 @@ public partial class AssistantReserveTimeService(ApplicationDbContext context, I
                     workTimes.Add(workTime);
                     time = time.Add(serviceDeliveryDuration.Minutes().Period);
                 }
-
-                // اگر کاربر مورد نظر در آن ساعت اصلی شیفت حضور داشت
-                {
-                    var starFrom = (TimeSpan?)shiftRange.StartTime ??
-                                   throw new BadRequestException("ازساعت باید مشخص باشد");
-                    var startTo = (TimeSpan?)shiftRange.EndTime ?? throw new BadRequestException("تاساعت باید مشخص باشد");
-                    time = starFrom;
-                    while (time.Add(serviceDeliveryDuration.Minutes().Period) <= startTo)
-                    {
-                        workTime = new GetFreeTimesForReserveTimeDto
-                        {
-                            CenterAssistantShiftRangeId = shiftRange.Id,
-                            Time = time.Add(serviceDeliveryDuration.Minutes().Period),
-                            IsHoliday = shiftRange.IsHoliday,
-                            Title = shiftRange.Title,
-                            IsReserved = reservedTime.Any(x =>
-                                x.Time == time.Add(serviceDeliveryDuration.Minutes().Period))
-                        };
-                        workTimes.Add(workTime);
-                        time = time.Add(serviceDeliveryDuration.Minutes().Period);
-                    }
-                }
             }
         }
         else

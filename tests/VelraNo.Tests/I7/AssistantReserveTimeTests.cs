@@ -113,6 +113,13 @@ public class AssistantReserveTimeTests(I7Fixture fx)
         var times = await reserves.GetShiftTimesAsync(new GetCenterFreeTimesParams { AssistantId = s.Assistant.Id, CenterAssistantShiftRangeId = s.Range.Id, InputDate = Day });
         Assert.Equal([(480, false), (500, true), (520, false), (540, false)], times.Select(x => ((int)x.Time.TotalMinutes, x.IsReserved)));
         await Assert.ThrowsAsync<NotFoundException>(() => reserves.GetShiftTimesAsync(new GetCenterFreeTimesParams { AssistantId = s.Assistant.Id, CenterAssistantShiftRangeId = -1, InputDate = Day }));
+        var timed = await fx.SaveAsync(new CenterAssistantShift
+        {
+            DepartmentId = s.Department.Id, StartDate = Day, EndDate = Day,
+            Ranges = [new CenterAssistantShiftRange { Date = Day, StartTime = new TimeSpan(10, 0, 0), EndTime = new TimeSpan(11, 0, 0), Persons = [new CenterAssistantShiftRangePerson { AssistantId = s.Assistant.Id }] }]
+        });
+        var once = (await reserves.GetReserveTimesAsync(new GetAssistantReserveTimeParams { AssistantId = s.Assistant.Id, CenterAssistantShiftRangeId = timed.Ranges[0].Id, InputDate = Day })).Days.Single().ReserveTimes;
+        Assert.Equal([600, 620, 640, 660], once.Select(x => (int)x.Time.TotalMinutes));
 
         Assert.True(await reserves.IsExist(reserve.Id));
         Assert.False(await reserves.IsExist(-1));
