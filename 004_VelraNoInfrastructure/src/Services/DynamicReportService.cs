@@ -418,7 +418,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         var matterRow = reportSetting.Additional_Rows.FirstOrDefault(r => r.Type == DynamicReportType.CenterIncome.ToString() && r.Section == DynamicReportSection.Matters);
         var incomeRow = reportSetting.Additional_Rows.FirstOrDefault(r => r.Type == DynamicReportType.CenterIncome.ToString() && r.Section == DynamicReportSection.Income);
         var remainingRow = reportSetting.Additional_Rows.FirstOrDefault(r => r.Type == DynamicReportType.CenterIncome.ToString() && r.Section == DynamicReportSection.Remaining);
-        var report = reportSetting.Settings.FirstOrDefault(s => s.Type == DynamicReportType.CenterIncome.ToString());
+        var report = reportSetting.Columns.SelectMany(c => c.Children ?? []);
 
         // Rows always holds four lists in a fixed order: matters, income, computed head cells,
         // remaining. A hidden or missing part is an empty list rather than being dropped, so
@@ -436,7 +436,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                 !shouldHide(DynamicReportSection.Income)
                 ? incomeRow?.Cells.Cast<DynamicReportRowResponse>().ToList() ?? []
                 : [],
-                report?.Head
+                report
                     ?.Where(h => !h.Disable.GetValueOrDefault()) //might happen
                     .Where(h => !shouldHide(h.Section.GetValueOrDefault()))
                     ?.Select(c => new DynamicReportRowResponse
@@ -544,7 +544,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         var matterRow = reportSetting.Additional_Rows.FirstOrDefault(r => r.Type == DynamicReportType.ReceptionBreakdownStatement.ToString() && r.Section == DynamicReportSection.Matters);
         var incomeRow = reportSetting.Additional_Rows.FirstOrDefault(r => r.Type == DynamicReportType.ReceptionBreakdownStatement.ToString() && r.Section == DynamicReportSection.Income);
         var remainingRow = reportSetting.Additional_Rows.FirstOrDefault(r => r.Type == DynamicReportType.ReceptionBreakdownStatement.ToString() && r.Section == DynamicReportSection.Remaining);
-        var report = reportSetting.Settings.FirstOrDefault(s => s.Type == DynamicReportType.ReceptionBreakdownStatement.ToString());
+        var report = reportSetting.Columns.SelectMany(c => c.Children ?? []);
 
 
         return new DynamicReportResponse
@@ -560,7 +560,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                 !shouldHide(DynamicReportSection.Income)
                 ? incomeRow?.Cells.Cast<DynamicReportRowResponse>().ToList() ?? new List<DynamicReportRowResponse>()
                 : [],
-                report?.Head
+                report
                     ?.Where(h => !h.Disable.GetValueOrDefault()) //might happen
                     ?.Where(h => !shouldHide(h.Section.GetValueOrDefault()))
                     ?.Select(x => new DynamicReportRowResponse
@@ -676,7 +676,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         var matterRow = reportSetting.Additional_Rows.FirstOrDefault(r => r.Type == DynamicReportType.DoctorMonthlyStatement.ToString() && r.Section == DynamicReportSection.Matters);
         var incomeRow = reportSetting.Additional_Rows.FirstOrDefault(r => r.Type == DynamicReportType.DoctorMonthlyStatement.ToString() && r.Section == DynamicReportSection.Income);
         var remainingRow = reportSetting.Additional_Rows.FirstOrDefault(r => r.Type == DynamicReportType.DoctorMonthlyStatement.ToString() && r.Section == DynamicReportSection.Remaining);
-        var report = reportSetting.Settings.FirstOrDefault(s => s.Type == DynamicReportType.DoctorMonthlyStatement.ToString());
+        var report = reportSetting.Columns.SelectMany(c => c.Children ?? []);
 
         return new DynamicReportResponse
         {
@@ -691,7 +691,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                 !shouldHide(DynamicReportSection.Income)
                 ? incomeRow?.Cells.Cast<DynamicReportRowResponse>().ToList() ?? new List<DynamicReportRowResponse>()
                 : [],
-                report?.Head
+                report
                     ?.Where(h => !h.Disable.GetValueOrDefault()) //might happen
                     .Where(h => !shouldHide(h.Section.GetValueOrDefault()))
                     ?.Select(c => new DynamicReportRowResponse
@@ -920,7 +920,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         var matterRow = reportSetting.Additional_Rows.FirstOrDefault(r => r.Type == DynamicReportType.CenterIncomeDetailStatement.ToString() && r.Section == DynamicReportSection.Matters);
         var incomeRow = reportSetting.Additional_Rows.FirstOrDefault(r => r.Type == DynamicReportType.CenterIncomeDetailStatement.ToString() && r.Section == DynamicReportSection.Income);
         var remainingRow = reportSetting.Additional_Rows.FirstOrDefault(r => r.Type == DynamicReportType.CenterIncomeDetailStatement.ToString() && r.Section == DynamicReportSection.Remaining);
-        var report = reportSetting.Settings.FirstOrDefault(s => s.Type == DynamicReportType.CenterIncomeDetailStatement.ToString());
+        var report = reportSetting.Columns.SelectMany(c => c.Children ?? []);
 
         return new DynamicReportResponse
         {
@@ -935,7 +935,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                 incomeRow?.Cells.Any(x => x is not null && !string.IsNullOrWhiteSpace(x.Value)) == true
                 ? incomeRow?.Cells.Cast<DynamicReportRowResponse>().ToList() ?? new List<DynamicReportRowResponse>()
                 : [],
-                report?.Head
+                report
                     ?.Where(h => !h.Disable.GetValueOrDefault()) //might happen
                     ?.Select(x => new DynamicReportRowResponse
                     {
@@ -985,7 +985,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         var matterRow = reportSetting.Additional_Rows.FirstOrDefault(r => r.Type == DynamicReportType.DoctorSalariesReport.ToString() && r.Section == DynamicReportSection.Matters);
         var incomeRow = reportSetting.Additional_Rows.FirstOrDefault(r => r.Type == DynamicReportType.DoctorSalariesReport.ToString() && r.Section == DynamicReportSection.Income);
         var remainingRow = reportSetting.Additional_Rows.FirstOrDefault(r => r.Type == DynamicReportType.DoctorSalariesReport.ToString() && r.Section == DynamicReportSection.Remaining);
-        var report = reportSetting.Settings.FirstOrDefault(s => s.Type == DynamicReportType.DoctorSalariesReport.ToString());
+        var report = reportSetting.Columns.SelectMany(c => c.Children ?? []);
 
         return new()
         {
@@ -1002,7 +1002,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                 incomeRow?.Cells.Any(x => x is not null && !string.IsNullOrWhiteSpace(x.Value)) == true
                 ? incomeRow?.Cells.Cast<DynamicReportRowResponse>().ToList() ?? new List<DynamicReportRowResponse>()
                 : [],
-                report?.Head
+                report
                     ?.Where(x => !x.Disable.GetValueOrDefault()) //might happen
                     .Select(async x => new DynamicReportRowResponse
                     {

@@ -53,6 +53,9 @@ namespace VelraNo.Infrastructure.Services
                         ColumnType = c.ColumnType,
                         Values = c.Values,
                         Text = c.Text,
+                        CalculationType = c.CalculationType,
+                        Disable = c.Disable,
+                        Section = c.Section,
                         Children = c.Children.Select((ch,cIndex)=> new DynamicReportSettingDataChildType
                         {
                             Id = cIndex + 1,
@@ -100,6 +103,9 @@ namespace VelraNo.Infrastructure.Services
                     ColumnType = c.ColumnType,
                     Values = c.Values,
                     Text = c.Text,
+                    CalculationType = c.CalculationType,
+                    Disable = c.Disable,
+                    Section = c.Section,
                     Children = c.Children.Select((ch,cIndex) => new DynamicReportSettingDataChildType
                     {
                         Id = cIndex + 1,
@@ -143,6 +149,9 @@ namespace VelraNo.Infrastructure.Services
                         ColumnType = c.ColumnType,
                         Values = c.Values,
                         Text = c.Text,
+                        CalculationType = c.CalculationType,
+                        Disable = c.Disable,
+                        Section = c.Section,
                         Children = c.Children?.Select(ch => new CreateDynamicReportSettingDto.DynamicReportSettingDataChildType
                         {
                             ColumnType = ch.ColumnType,

@@ -4,6 +4,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.DynamicReport;
+using VelraNo.Application.DTOs.Requests.DynamicReportSetting;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.DynamicReport;
@@ -112,7 +113,7 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
         var setting = new DynamicReportSetting
         {
             Title = "income", Header = "head", HideIncomes = true,
-            Settings = [new() { Type = type, Head = [
+            Columns = [new() { Children = [
                 DynamicReportFixture.Cell(1, CalculationType.Services), DynamicReportFixture.Cell(2, CalculationType.Laboratory),
                 DynamicReportFixture.Cell(3, CalculationType.SecondLevelDocState), DynamicReportFixture.Cell(4, CalculationType.Discounts),
                 DynamicReportFixture.Cell(5, CalculationType.TotalDocInput), DynamicReportFixture.Cell(6, CalculationType.Costs),
@@ -138,6 +139,16 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
         Assert.Equal(report.Rows[2].Select(x => x.Value), (await service.SubsidyBreakdownReportAsync(2024, setting.Id)).Rows[2].Select(x => x.Value));
         Assert.Equal(report.Rows[2].Select(x => x.Value), (await service.CenterIncomeDetailStatementAsync(2024, setting.Id)).Rows[2].Select(x => x.Value));
         Assert.Equal("تنظیمات گزارش پیدا نشد", (await Assert.ThrowsAsync<Exception>(() => service.CenterIncomeStatementAsync(2024, -1))).Message);
+
+        // A layout written by the setting service is read by the report: its cells are its columns' children.
+        CreateDynamicReportSettingDto.DynamicReportSettingDataChildType Written(CalculationType type, bool? disable = null) => new() { Text = type.ToString(), CalculationType = type, Disable = disable };
+        await scope.ServiceProvider.GetRequiredService<IDynamicReportSettingService>().CreateAsync(new CreateDynamicReportSettingDto
+        {
+            Title = "written", ReportType = DynamicReportType.CenterIncome,
+            Columns = [new() { Text = "h", Children = [Written(CalculationType.Services), Written(CalculationType.Costs), Written(CalculationType.Radiology, disable: true)] }]
+        });
+        var written = fx.Context(scope).DynamicReportSettings.Single(x => x.ClinicId == clinic.Id && x.Title == "written");
+        Assert.Equal(["10,000", "700"], (await service.SubsidyBreakdownReportAsync(2024, written.Id)).Rows[2].Select(x => x.Value));
     }
 
     [Fact]
@@ -145,7 +156,7 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
     {
         var setting = new DynamicReportSetting
         {
-            Settings = [new() { Type = DynamicReportType.CenterIncomeDetailStatement.ToString(), Head = [
+            Columns = [new() { Children = [
                 DynamicReportFixture.Cell(1, CalculationType.Services), DynamicReportFixture.Cell(2, CalculationType.Laboratory),
                 DynamicReportFixture.Cell(3, CalculationType.Discounts), DynamicReportFixture.Cell(4, CalculationType.TotalDocInput)] }]
         };
@@ -170,7 +181,7 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
         var setting = new DynamicReportSetting
         {
             Clinic = clinic,
-            Settings = [new() { Type = DynamicReportType.DoctorSalariesReport.ToString(), Head = [
+            Columns = [new() { Children = [
                 DynamicReportFixture.Cell(1, CalculationType.Services), DynamicReportFixture.Cell(2, CalculationType.Package)] }]
         };
         await fx.SaveAllAsync(setting,
@@ -196,15 +207,11 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
             (r.ServicesCost, r.CenterDiscount) = (cost, discount);
             return r;
         }
-        DynamicReportSettingData Counts(DynamicReportType type) => new()
-        {
-            Type = type.ToString(), Head = [
-                DynamicReportFixture.Cell(1, CalculationType.TotalPatientCount), DynamicReportFixture.Cell(2, CalculationType.TotalAbsencePatientCount),
-                DynamicReportFixture.Cell(3, CalculationType.PatientCountWithoutDependency), DynamicReportFixture.Cell(4, CalculationType.PatientCountWithDependency)]
-        };
         var setting = new DynamicReportSetting
         {
-            Clinic = clinic, Settings = [Counts(DynamicReportType.ReceptionBreakdownStatement), Counts(DynamicReportType.DoctorMonthlyStatement)]
+            Clinic = clinic, Columns = [new() { Children = [
+                DynamicReportFixture.Cell(1, CalculationType.TotalPatientCount), DynamicReportFixture.Cell(2, CalculationType.TotalAbsencePatientCount),
+                DynamicReportFixture.Cell(3, CalculationType.PatientCountWithoutDependency), DynamicReportFixture.Cell(4, CalculationType.PatientCountWithDependency)] }]
         };
         await fx.SaveAllAsync(setting, new PatientServiceDependent { Clinic = clinic, Patient = b },
             At(a, new DateTime(2024, 3, 5, 9, 0, 0), 1000, 0), At(a, new DateTime(2024, 3, 5, 17, 0, 0), 1000, 0),

@@ -88,24 +88,14 @@ public class DynamicReportSetting : BaseCenterEntity
 
     /// <summary>
     /// The text printed above and below the yearly and monthly reports, which of their sections
-    /// are hidden, the computed head cells per report type and the rows the user writes in.
+    /// are hidden and the rows the user writes in; their computed head cells are the children of Columns.
     /// </summary>
     public string Header { get; set; }
     public string Footer { get; set; }
     public bool HideCosts { get; set; }
     public bool HideIncomes { get; set; }
     public bool HideRemaining { get; set; }
-    public List<DynamicReportSettingData> Settings { get; set; } = new();
     public List<DynamicReportAdditionalRow> Additional_Rows { get; set; } = new();
-}
-
-/// <summary>
-/// The computed head cells of one report type (Type holds the DynamicReportType's name).
-/// </summary>
-public class DynamicReportSettingData
-{
-    public string Type { get; set; }
-    public List<DynamicReportSettingDataChildType> Head { get; set; } = new();
 }
 
 /// <summary>

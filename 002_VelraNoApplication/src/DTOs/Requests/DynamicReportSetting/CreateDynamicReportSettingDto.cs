@@ -22,13 +22,17 @@ public class CreateDynamicReportSettingDto
     }
 
     /// <summary>
-    /// A child column of the layout, with its own children.
+    /// A child column of the layout, with its own children; as a computed cell of the yearly and
+    /// monthly reports, the figure it shows, whether it is switched off and its section.
     /// </summary>
     public class DynamicReportSettingDataChildType
     {
         public AppEnums.DynamicReportChildColumnType ColumnType { get; set; }
         public string Text { get; set; }
         public int[] Values { get; set; }
+        public VelraNo.Domain.Entities.DynamicReport.CalculationType CalculationType { get; set; }
+        public bool? Disable { get; set; }
+        public VelraNo.Domain.Entities.DynamicReport.DynamicReportSection? Section { get; set; }
         public List<DynamicReportSettingDataChildType> Children { get; set; } = [];
     }
 }
