@@ -58,7 +58,6 @@ namespace VelraNo.Domain.Entities
         public long PayAble { get; set; }
         public long Paid { get; set; }
         public bool IsActivated { get; set; }
-        public int ReceptionNumber { get; set; }
         /// <summary>
         /// On a confirmed reception the sale of its materials sets the delivered state (100, fully delivered).
         /// </summary>
@@ -124,12 +123,8 @@ namespace VelraNo.Domain.Entities
         public virtual ICollection<Consultation> Consultations { get; set; }
         public virtual ICollection<ToothDetail> ToothDetails { get; set; } = new List<ToothDetail>();
         public string ServiceInfo { get; set; }
-        public ReceptionStatus ReceptionStatus { get; set; }
-        public bool IsFinal { get; set; }
-        public bool IsPaid { get; set; }
         public virtual ICollection<ReceptionDoctor> ReceptionDoctors { get; set; } = new List<ReceptionDoctor>();
         public virtual ICollection<Invoice> Invoices { get; set; } = new List<Invoice>();
-        public virtual ICollection<InsuranceReceptionDoneService> InsuranceReceptionDoneServices { get; set; } = new List<InsuranceReceptionDoneService>();
         public virtual ICollection<ReceptionServiceLine> ReceptionServices { get; set; } = new List<ReceptionServiceLine>();
         public ShamsiDate CreatedOnShamsi { get; set; } = new();
         [NotMapped] public bool HasInsurance => InsuranceId != null;

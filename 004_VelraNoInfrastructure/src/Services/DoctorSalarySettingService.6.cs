@@ -56,7 +56,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
 		AssistantDoctorId = x.AssistantId.Value,
 		ReceptionType = x.ReceptionType,
 		ReceptionId = x.DoneService.ReceptionId,
-		ReceptionNumber = x.DoneService.Reception.ReceptionNumber,
+		ReceptionNumber = x.DoneService.Reception.CustomId ?? 0,
 		ReceptionDate = x.DoneService.Reception.ReceptionDate.ToPersianDateTextify(),
 		ServiceId = x.DoneService.CenterServiceDetail.ServiceDetailId,
 		ServiceName = x.DoneService.CenterServiceDetail.ServiceDetail.Title,

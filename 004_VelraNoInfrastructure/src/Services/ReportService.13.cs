@@ -150,7 +150,8 @@ public partial class ReportService : IReportService, IScopedDependency
             {
                 x.Id,
                 x.ReceptionDate,
-                x.ReceptionStatus,
+                x.StatusId,
+                x.IsVisited,
                 x.IsDelete
             });
 
@@ -169,10 +170,10 @@ public partial class ReportService : IReportService, IScopedDependency
                 x.DeliveryStatus
             });
 
-        // Only services of receptions that are live and Active today are counted, so cancelled,
-        // occupied or deleted receptions add nothing to service or salary figures.
+        // Only services of receptions that are live and visited today are counted, so cancelled,
+        // waiting or deleted receptions add nothing to service or salary figures.
         var queryDoneServicesTodayJoin = queryDoneServiceUsersToday.Join(
-            queryReceptionToday.Where(x => !x.IsDelete && x.ReceptionStatus == ReceptionStatus.Active),
+            queryReceptionToday.Where(x => !x.IsDelete && x.IsVisited),
             userService => userService.ReceptionId,
             reception => reception.Id,
             (userService, reception) => new
@@ -200,9 +201,9 @@ public partial class ReportService : IReportService, IScopedDependency
         var queryReceptionAggregation = queryReceptionToday.GroupBy(x => 1).Select(x => new
         {
             receptions = x.Count(),
-            notVisited = x.Count(r => r.ReceptionStatus == ReceptionStatus.Occupied && !r.IsDelete),
-            visited = x.Count(r => r.ReceptionStatus == ReceptionStatus.Active && !r.IsDelete),
-            cancel = x.Count(r => r.ReceptionStatus == ReceptionStatus.Cancel || r.IsDelete)
+            notVisited = x.Count(r => !r.IsVisited && !r.IsDelete),
+            visited = x.Count(r => r.IsVisited && !r.IsDelete),
+            cancel = x.Count(r => r.StatusId == ReceptionStatus.Cancel || r.IsDelete)
         });
 
         var queryServicesAggregation = queryDoneServicesTodayJoin.GroupBy(x => 1).Select(x => new

@@ -77,15 +77,15 @@ public partial class ReportService : IReportService, IScopedDependency
     {
         var result = new ReceptionReportPagedList(new List<ReceptionReportResponse>(), 0, request.CurrentPage, request.PageSize);
         var query = _context.Receptions
-            .Where(r => r.CreateDate >= request.From && r.CreateDate <= request.To && r.IsFinal)
+            .Where(r => r.CreateDate >= request.From && r.CreateDate <= request.UpTo && !r.IsTemporary)
             .WhereIf(request.PatientId > 0, r => r.PatientId == request.PatientId)
             .WhereIf(request.DoctorId > 0, r => r.ReceptionDoctors.Select(q => q.DoctorId).Any(q => q == request.DoctorId))
             .WhereIf(request.InsuranceId > 0, r => r.InsuranceId == request.InsuranceId)
             .WhereIf(request.SupplementaryInsuranceId > 0, r => r.DoneServices.Select(ds => ds.Reception.SupplementInsuranceId).Any(q => q == request.SupplementaryInsuranceId))
             .WhereIf(!string.IsNullOrWhiteSpace(request.DoctorUserName), r => r.ReceptionDoctors.Select(q => q.Doctor.User.UserName).Any(q => q == request.DoctorUserName))
             .WhereIf(!string.IsNullOrWhiteSpace(request.DoctorType), r => r.ReceptionDoctors.Select(q => q.DoctorType).Any(q => q == request.DoctorType))
-            .WhereIf(request.PaymentType == "0", r => r.IsPaid == false)
-            .WhereIf(request.PaymentType == "1", r => r.IsPaid == true)
+            .WhereIf(request.PaymentType == "0", r => r.Balance > 0)
+            .WhereIf(request.PaymentType == "1", r => r.Balance <= 0)
             .WhereIf(request.DoctorId == 0, r => r.ReceptionDoctors.Any(rd => rd.DoctorType == DoctorType.Referrer));
 
         // default data
@@ -236,26 +236,25 @@ public partial class ReportService : IReportService, IScopedDependency
 
     public async Task<InsuranceReportsListResponseDto> GetInsuranceReports(GetReceptionReportParams request)
     {
+        // The figures are those of the insured reception's done services.
         var query = _context.Receptions
-            .Where(r => r.CreateDate >= request.From && r.CreateDate <= request.To && r.IsFinal && r.InsuranceReceptionDoneServices.Any(q => !q.IsDeleted))
+            .Where(r => r.CreateDate >= request.From && r.CreateDate <= request.UpTo && !r.IsTemporary && r.InsuranceId != null && r.DoneServices.Any())
             .WhereIf(request.PatientId > 0, r => r.PatientId == request.PatientId)
-            .WhereIf(request.DoctorId > 0, r => r.ReceptionDoctors.Select(q => q.DoctorId).Any(q => q == request.DoctorId))
-            .WhereIf(!string.IsNullOrWhiteSpace(request.DoctorUserName), r => r.ReceptionDoctors.Select(q => q.Doctor.User.UserName).Any(q => q == request.DoctorUserName))
+            .WhereIf(request.DoctorId > 0, r => r.DoctorId == request.DoctorId)
+            .WhereIf(!string.IsNullOrWhiteSpace(request.DoctorUserName), r => r.Doctor.User.UserName == request.DoctorUserName)
             .WhereIf(!string.IsNullOrWhiteSpace(request.DoctorType), r => r.ReceptionDoctors.Select(q => q.DoctorType).Any(q => q == request.DoctorType))
-            .WhereIf(request.PaymentType == "0", r => r.IsPaid == false)
-            .WhereIf(request.PaymentType == "1", r => r.IsPaid == true)
+            .WhereIf(request.PaymentType == "0", r => r.Balance > 0)
+            .WhereIf(request.PaymentType == "1", r => r.Balance <= 0)
             .WhereIf(request.DoctorId == 0, r => !r.ReceptionDoctors.Any(rd => rd.DoctorType == DoctorType.Referrer));
 
         if (request.InsuranceId > 0)
         {
-            // The lambda parameter r is shadowed inside Any, so the inner r is the done-service
-            // row and not the reception.
-            query = query.Where(r => r.InsuranceReceptionDoneServices.Any(r => r.Insurance.Id == request.InsuranceId));
+            query = query.Where(r => r.InsuranceId == request.InsuranceId);
         }
 
         if (request.CompanyId > 0)
         {
-            query = query.Where(r => r.InsuranceReceptionDoneServices.Any(r => r.Insurance.CompanyId == request.CompanyId));
+            query = query.Where(r => r.Insurance.CompanyId == request.CompanyId);
         }
 
 
@@ -263,21 +262,19 @@ public partial class ReportService : IReportService, IScopedDependency
                 .Select(r => new InsuranceReportsListResponseDto.InsuranceReportResponseDto
                 {
                     Id = r.Id,
-                    ReceptionNo = r.ReceptionNumber,
+                    ReceptionNo = r.CustomId ?? 0,
                     CreationDate = r.CreateDate,
                     PatientName = r.Patient.User.FirstName + " " + r.Patient.User.LastName,
                     NationalNo = r.Patient.User.NationalCode ?? r.Patient.PassportNo,
-                    InsuranceService = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.ServiceCount * (a.ServiceCost)),
-                    InsuranceBaseRate = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.ServiceCount * (a.InsuranceTariff ?? 0)),
-                    InsuranceContractRate = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.ServiceCount * ((a.ServiceCost * a.CenterServiceDetail.InsuranceRate / 100) ?? 0)),
-                    CenterDiscount = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.ServiceCount * (((a.ServiceCost - (a.ServiceCost * a.CenterServiceDetail.InsuranceRate / 100)) * a.CenterDiscount / 100) ?? 0)),
-                    VatAmount = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.VatAmount),
-                    InsuranceShare = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.InsuranceShareAmount),
-                    PatientShare = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.PatientShare),
-                    SupplementaryInsuranceBaseRate = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.ServiceCount * (a.SupplementaryInsuranceTariff ?? 0)),
-                    SupplementaryInsuranceContractRate = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.ServiceCount * ((a.ServiceCost * ((a.CenterServiceDetail.SupplementaryInsuranceRate - a.CenterServiceDetail.InsuranceRate) / 100)) ?? 0)),
-                    SupplementaryInsuranceShare = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.SupplementaryInsuranceShareAmount),
-                    SupplementaryInsuranceVatAmount = r.InsuranceReceptionDoneServices.Where(r => !r.IsDeleted).Sum(a => a.VatAmount),
+                    InsuranceService = r.DoneServices.Sum(a => a.ServiceCost),
+                    InsuranceBaseRate = r.DoneServices.Sum(a => a.Count * a.UnitCost),
+                    InsuranceContractRate = r.DoneServices.Sum(a => a.InsuranceShareAmount + a.InsuranceContractDiscount),
+                    CenterDiscount = r.DoneServices.Sum(a => a.CenterDiscount),
+                    InsuranceShare = r.DoneServices.Sum(a => a.InsuranceShareAmount),
+                    PatientShare = r.DoneServices.Sum(a => a.PatientShare),
+                    SupplementaryInsuranceBaseRate = r.SupplementInsuranceId == null ? 0 : r.DoneServices.Sum(a => a.Count * a.UnitCost),
+                    SupplementaryInsuranceContractRate = r.DoneServices.Sum(a => a.SupplementInsuranceShareAmount + a.SupplementInsuranceContractDiscount),
+                    SupplementaryInsuranceShare = r.DoneServices.Sum(a => a.SupplementInsuranceShareAmount),
                 })
             .ToListAsync();
 

@@ -100,7 +100,7 @@ public class ReportServiceReceptionTests(I1Fixture fx)
 
         var report = await ReportScenario.Reports(scope).GetReceptionReportsAsync(new GetReceptionReportParams
         {
-            From = DateTime.Today, To = DateTime.Today.AddDays(1), PatientId = s.Reception.PatientId, CurrentPage = 1, PageSize = 10
+            From = DateTime.Today, UpTo = DateTime.Today.AddDays(1), PatientId = s.Reception.PatientId, CurrentPage = 1, PageSize = 10
         });
 
         Assert.Equal(1, report.TotalCount);
@@ -113,26 +113,22 @@ public class ReportServiceReceptionTests(I1Fixture fx)
     }
 
     [Fact]
-    public async Task The_insurance_report_sums_the_insured_services_of_the_final_receptions()
+    public async Task The_insurance_report_sums_the_done_services_of_the_insured_receptions()
     {
-        var s = await ReportScenario.SaveAsync(fx, "RepInsurance", r => r.InsuranceReceptionDoneServices =
-        [
-            new InsuranceReceptionDoneService
-            {
-                Insurance = r.Insurance, CenterServiceDetail = r.DoneServices[0].CenterServiceDetail, ServiceCount = 2, ServiceCost = 1000,
-                InsuranceTariff = 800, VatAmount = 10, InsuranceShareAmount = 700, PatientShare = 300
-            },
-            new InsuranceReceptionDoneService { Insurance = r.Insurance, CenterServiceDetail = r.DoneServices[0].CenterServiceDetail, IsDeleted = true, ServiceCount = 1, ServiceCost = 9000 }
-        ]);
+        var s = await ReportScenario.SaveAsync(fx, "RepInsurance", r =>
+        {
+            r.DoneServices[0].UnitCost = 5000;
+            r.DoneServices.Add(new DoneService { CenterServiceDetail = r.DoneServices[0].CenterServiceDetail, Count = 1, UnitCost = 2000, ServiceCost = 2000, PatientShare = 600, InsuranceShareAmount = 1400 });
+        });
         using var scope = fx.Scope(s.Clinic.Id);
 
         var report = await ReportScenario.Reports(scope).GetInsuranceReports(new GetReceptionReportParams
         {
-            From = DateTime.Today, To = DateTime.Today.AddDays(1), PatientId = s.Reception.PatientId, DoctorId = s.Doctor.Id, InsuranceId = s.Insurance.Id
+            From = DateTime.Today, UpTo = DateTime.Today.AddDays(1), PatientId = s.Reception.PatientId, DoctorId = s.Doctor.Id, InsuranceId = s.Insurance.Id
         });
 
         var item = Assert.Single(report.Items);
-        Assert.Equal((2000L, 1600L, 10L, 700L, 300L, "Reza Nazari"), (item.InsuranceService, item.InsuranceBaseRate, item.VatAmount, item.InsuranceShare, item.PatientShare, item.PatientName));
+        Assert.Equal((12000L, 12000L, 8400L, 3600L, 100m, "Reza Nazari"), (item.InsuranceService, item.InsuranceBaseRate, item.InsuranceShare, item.PatientShare, item.CenterDiscount, item.PatientName));
     }
 
     [Fact]

@@ -176,7 +176,8 @@ public class ReportServiceSummaryTests(I1Fixture fx)
     [Fact]
     public async Task The_dashboard_counts_today_s_receptions_services_and_new_patients_of_the_center()
     {
-        var s = await ReportScenario.SaveAsync(fx, "Dashboard", r => r.ReceptionStatus = ReceptionStatus.Active);
+        var s = await ReportScenario.SaveAsync(fx, "Dashboard", r => r.IsVisited = true);
+        await fx.SaveAsync(new Reception { ClinicId = s.Clinic.Id, PatientId = s.Reception.PatientId, CreatorId = s.Creator.Id });
         using (var setup = fx.Factory.Services.CreateScope())
         {
             var context = setup.ServiceProvider.GetRequiredService<ApplicationDbContext>();
@@ -189,7 +190,7 @@ public class ReportServiceSummaryTests(I1Fixture fx)
 
         var stats = await ReportScenario.Reports(scope).GetDashboardAdminStatsAsync();
 
-        Assert.Equal((1, 1, 0, 0), (stats.Receptions, stats.VisitedReceptions, stats.NotVisitedReceptions, stats.CancelledReceptions));
+        Assert.Equal((2, 1, 1, 0), (stats.Receptions, stats.VisitedReceptions, stats.NotVisitedReceptions, stats.CancelledReceptions));
         Assert.Equal((1, 1, 4000L, 0L, 1), (stats.Services, stats.NotResultServices, stats.NotPaidSalary, stats.PaidSalary, stats.NewPatients));
     }
 

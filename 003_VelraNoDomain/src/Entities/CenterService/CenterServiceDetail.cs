@@ -15,8 +15,6 @@ public class CenterServiceDetail : BaseCenterEntity
     public ServiceDetail ServiceDetail { get; set; }
     [ForeignKey(nameof(ServiceDetail))]
     public int ServiceDetailId { get; set; }
-    public decimal? InsuranceRate { get; set; }
-    public decimal? SupplementaryInsuranceRate { get; set; }
 
     public InsuranceFunds InsuranceFunds { get; set; }
     [ForeignKey(nameof(InsuranceFunds))]

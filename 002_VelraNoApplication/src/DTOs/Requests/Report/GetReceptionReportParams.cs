@@ -50,7 +50,6 @@ public class GetReceptionReportParams : VelraNo.Application.Contracts.IDateTimeF
     public int ReceptionTypeId { get; set; }
     public int CurrentPage { get; set; }
     public int PageSize { get; set; }
-    public DateTime To { get; set; }
     public int DoctorId { get; set; }
     public int InsuranceId { get; set; }
     public int SupplementaryInsuranceId { get; set; }
