@@ -1,6 +1,3 @@
-using System.Diagnostics;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
@@ -14,7 +11,7 @@ namespace VelraNo.Tests.I9;
 
 /// <summary>
 /// VelraNo's file store client, with the center tokens VelraNo makes, against FileStore.API itself:
-/// the program the solution built, started on a free port with its own settings on a new SQLite file.
+/// the program the solution built, started on a free port.
 /// </summary>
 [Collection("I9")]
 public class FileStoreRoundTripTests
@@ -22,9 +19,11 @@ public class FileStoreRoundTripTests
     [Fact]
     public async Task VelraNos_client_keeps_a_centers_files_in_FileStore_and_another_centers_token_is_refused()
     {
-        var port = FreePort();
+        var port = BuiltProgram.FreePort();
         var database = Path.Combine(Path.GetTempPath(), $"filestore-{Guid.NewGuid():N}.db");
-        using var fileStore = await StartFileStoreAsync(port, database);
+        // FileStore.API as the README starts it, with its own settings, on the stand-in provider and a new file.
+        using var fileStore = await BuiltProgram.StartAsync("001_FileStoreAPI", "FileStore.API.dll", port,
+            "--Database:Provider=Sqlite", $"--ConnectionStrings:FileStoreConnection=Data Source={database}");
         try
         {
             await using var velraNo = I9Fixture.Start(b =>
@@ -73,42 +72,4 @@ public class FileStoreRoundTripTests
     }
 
     private static string Base64(string text) => Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
-
-    private static int FreePort()
-    {
-        using var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        return ((IPEndPoint)listener.LocalEndpoint).Port;
-    }
-
-    /// <summary>
-    /// Runs the FileStore.API that the solution built beside this test (same configuration) as the
-    /// README starts it, on the stand-in SQLite provider and the given file, and waits until it listens.
-    /// </summary>
-    private static async Task<Process> StartFileStoreAsync(int port, string database)
-    {
-        var testDir = new DirectoryInfo(AppContext.BaseDirectory);
-        var root = testDir;
-        while (!System.IO.File.Exists(Path.Combine(root.FullName, "VelraNo.sln")))
-            root = root.Parent;
-        var process = Process.Start(new ProcessStartInfo("dotnet", ["FileStore.API.dll", "--urls", $"http://127.0.0.1:{port}",
-            "--Database:Provider=Sqlite", $"--ConnectionStrings:FileStoreConnection=Data Source={database}", "--Logging:LogLevel:Default=Warning"])
-        {
-            WorkingDirectory = Path.Combine(root.FullName, "001_FileStoreAPI", "bin", testDir.Parent.Name, testDir.Name)
-        });
-        for (var i = 0; i < 100; i++)
-        {
-            try
-            {
-                using var client = new TcpClient();
-                await client.ConnectAsync(IPAddress.Loopback, port);
-                return process;
-            }
-            catch (SocketException)
-            {
-                await Task.Delay(100);
-            }
-        }
-        return process;
-    }
 }

@@ -1,6 +1,3 @@
-using System.Diagnostics;
-using System.Net;
-using System.Net.Sockets;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.Configuration;
@@ -15,8 +12,8 @@ public class LicenseCheckTests
     [Fact]
     public async Task The_check_against_the_stand_in_finds_no_valid_licence()
     {
-        var port = FreePort();
-        using var standIn = await StartStandInAsync(port);
+        var port = BuiltProgram.FreePort();
+        using var standIn = await BuiltProgram.StartAsync(Path.Combine("stubs", "LicenseServer"), "LicenseServer.dll", port);
         try
         {
             await using var factory = new WebApplicationFactory<Program>().WithWebHostBuilder(b => b.ConfigureAppConfiguration((_, c) =>
@@ -52,43 +49,5 @@ public class LicenseCheckTests
         Assert.False(moduleAccess);
         Assert.Equal("لایسنس معتبری برای این مرکز یافت نشد", message);
         Assert.True(otherAccess);
-    }
-
-    private static int FreePort()
-    {
-        using var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        return ((IPEndPoint)listener.LocalEndpoint).Port;
-    }
-
-    /// <summary>
-    /// Runs the stand-in that the solution built beside this test (same configuration), on the
-    /// given loopback port, and waits until it listens.
-    /// </summary>
-    private static async Task<Process> StartStandInAsync(int port)
-    {
-        var testDir = new DirectoryInfo(AppContext.BaseDirectory);
-        var root = testDir;
-        while (!File.Exists(Path.Combine(root.FullName, "VelraNo.sln")))
-            root = root.Parent;
-        var dllDir = Path.Combine(root.FullName, "stubs", "LicenseServer", "bin", testDir.Parent.Name, testDir.Name);
-        var process = Process.Start(new ProcessStartInfo("dotnet", ["LicenseServer.dll", "--urls", $"http://127.0.0.1:{port}", "--Logging:LogLevel:Default=Warning"])
-        {
-            WorkingDirectory = dllDir
-        });
-        for (var i = 0; i < 100; i++)
-        {
-            try
-            {
-                using var client = new TcpClient();
-                await client.ConnectAsync(IPAddress.Loopback, port);
-                return process;
-            }
-            catch (SocketException)
-            {
-                await Task.Delay(100);
-            }
-        }
-        return process;
     }
 }
