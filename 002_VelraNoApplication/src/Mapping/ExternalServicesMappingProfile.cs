@@ -2,6 +2,7 @@ using AutoMapper;
 using VelraNo.Application.DTOs.Requests.CenterNotification;
 using VelraNo.Application.DTOs.Requests.DoctorReasonForReference;
 using VelraNo.Application.DTOs.Requests.Message;
+using VelraNo.Application.DTOs.Requests.Notification;
 using VelraNo.Application.DTOs.Responses.CenterNotification;
 using VelraNo.Application.DTOs.Responses.Message;
 using VelraNo.Application.DTOs.Responses.Sms;
@@ -20,6 +21,11 @@ public class ExternalServicesMappingProfile : Profile
         CreateMap<AddCenterNotificationRequestDto, CenterNotification>();
         CreateMap<UpdateCenterNotificationDto, CenterNotification>();
         CreateMap<CenterNotification, GetCenterNotificationResponseDto>();
+        CreateMap<AddNotificationDto, AddCenterNotificationRequestDto>();
+        CreateMap<EditNotificationDto, UpdateCenterNotificationDto>();
+        CreateMap<GetCenterNotificationResponseDto, GetNotificationListResponse>();
+        CreateMap<CenterNotification, GetNotificationListResponse>();
+        CreateMap<CenterNotification, GetSingleNotificationResponse>();
 
         CreateMap<SalamatDrugRepoDto, SalamatDrugsRepository>().ForMember(x => x.Id, o => o.Ignore());
         CreateMap<TaminParaClinicRepoDto, TaminParaClinicRepository>().ForMember(x => x.Id, o => o.Ignore());

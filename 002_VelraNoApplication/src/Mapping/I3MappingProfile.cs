@@ -34,6 +34,7 @@ public class I3MappingProfile : Profile
         CreateMap<VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.SaleFactor.AccountingGetSaleFactorsModel.Response, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.SaleFactor.AccountingGetSaleFactorsModel.Response>();
         CreateMap<VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingGetAccountDocumentsModel.Response, VelraNo.Application.DTOs.Requests.Accounting.GetAccountingDocumentResponse>();
         CreateMap<VelraNo.Application.DTOs.Requests.AccountingFinancialYear.UpdateAccountingFinancialYearDto, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.AccountingFinancialYearUpdateModel.Request>();
+        CreateMap<AccountingFinancialYearGetModel.Response, VelraNo.Application.DTOs.Responses.AccountingFinancialYear.AccountingFinancialYearResponse>();
         CreateMap<VelraNo.Application.DTOs.Requests.Material.EditMaterialDto, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.Materials.AccountingUpdateMaterialModel.Request>();
         CreateMap<VelraNo.Application.DTOs.Requests.MaterialUnitType.UpdateMaterialUnitTypeRequest, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialUnitTypes.AccountingUpdateMaterialUnitTypeModel.Request>();
         CreateMap<VelraNo.Application.DTOs.Requests.MaterialGroup.AddMaterialGroupDto, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialGroups.AccountingAddMaterialGroupModel.Request>();

@@ -8,6 +8,9 @@ using VelraNo.Application.DTOs.Responses.BankTransaction;
 using VelraNo.Application.DTOs.Responses.Doctor;
 using VelraNo.Application.DTOs.Responses.Reception;
 using VelraNo.Application.DTOs.Requests.Wallet;
+using VelraNo.Application.DTOs.Requests.Installment;
+using VelraNo.Application.DTOs.Responses.Installment;
+using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Domain.Entities.CenterService;
@@ -56,5 +59,12 @@ public class ReceptionMappingProfile : Profile
             .ForMember(d => d.UserFullName, o => o.MapFrom(s => s.Wallet.User.FirstName + " " + s.Wallet.User.LastName));
 
         CreateMap<ReceptionFinancialConfirmation, GetReceptionFinancialConfirmationDetailResponse>();
+
+        // The installments (InstallmentService), kept by the accounting server.
+        CreateMap<UpdateInstallmentDto, AccountingUpdateInstallmentModel.Request>();
+        CreateMap<UpdateInstallmentDto.InstallmentPartDto, AccountingUpdateInstallmentModel.Part>();
+        CreateMap<GetInstallmentParams, AccountingGetInstallmentModel.Request>();
+        CreateMap<AccountingGetInstallmentModel.Response, GetInstallmentResponse>();
+        CreateMap<AccountingGetInstallmentModel.Part, GetInstallmentPartResponse>();
     }
 }

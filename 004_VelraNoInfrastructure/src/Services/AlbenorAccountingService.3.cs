@@ -6,6 +6,7 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Accounting;
 using VelraNo.Application.DTOs.Requests.AccountingFinancialYear;
+using VelraNo.Application.DTOs.Responses.AccountingFinancialYear;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.AlbenorAccounting;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
@@ -23,7 +24,7 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Infrastructure.Services
 {
-    public partial class AlbenorAccountingService:IAlbenorAccountingService ,IScopedDependency
+    public partial class AlbenorAccountingService:IAlbenorAccountingService ,IScopedDependency, IAccountingFinancialYearService
     {
         /// <summary>
         /// Builds the transaction list for the current filter and returns it as an Excel stream.
@@ -469,6 +470,22 @@ namespace VelraNo.Infrastructure.Services
         {
             await this.SetAccessToken(request);
             return await ghd.GetFinancialYearAsync(request);
+        }
+
+        // IAccountingFinancialYearService: the jobs above under the contract's names.
+        async Task IAccountingFinancialYearService.AddAsync(AddAccountingFinancialYearDto request) => await CreateFinancialYearAsync(request);
+
+        Task IAccountingFinancialYearService.UpdateAsync(UpdateAccountingFinancialYearDto request) => UpdateFinancialYearAsync(request);
+
+        Task IAccountingFinancialYearService.DeleteAsync(int id) => DeleteFinancialYearAsync(new() { Id = id });
+
+        /// <summary>
+        /// The given center's years, read with that center's accounting token.
+        /// </summary>
+        async Task<IEnumerable<AccountingFinancialYearResponse>> IAccountingFinancialYearService.GetAsync(BaseCenterDto baseCenterDto)
+        {
+            var request = new AccountingFinancialYearGetModel.Request { AccessToken = (await _accountingTokenService.GetTokenAsync(baseCenterDto)).Token, Page = 1 };
+            return ghf.Map<IEnumerable<AccountingFinancialYearResponse>>(await ghd.GetFinancialYearAsync(request));
         }
 
         /// <summary>

@@ -9,15 +9,24 @@ using VelraNo.Persistence.DataContext;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Application.Helpers;
 using VelraNo.Application.DTOs.Requests.Sms;
+using VelraNo.Application.DTOs.Requests.Installment;
+using VelraNo.Application.DTOs.Responses.Installment;
+using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
+using VelraNo.Services.Responses.PagedList;
 
 namespace VelraNo.Infrastructure.Services;
 
-public class InstallmentService : IScopedDependency
+/// <summary>
+/// The installment SMS jobs, and the installments themselves, which the accounting server keeps
+/// (through the accounting service) under the persons' accounting objects.
+/// </summary>
+public class InstallmentService : IInstallmentService, IScopedDependency
 {
     private readonly ApplicationDbContext _context;
     private readonly IAlbenorAccountingService _accountingService;
     private readonly ICenterService _centerService;
     private readonly ISmsService _smsService;
+    private readonly IMapper _mapper;
 
     /// <summary>
     /// Look-ahead window in days for upcoming installments, passed to the accounting service query.
@@ -26,14 +35,44 @@ public class InstallmentService : IScopedDependency
     public InstallmentService(ApplicationDbContext context, 
         IAlbenorAccountingService accountingService,
         ISmsService smsService,
-        ICenterService centerService)
+        ICenterService centerService,
+        IMapper mapper)
     {
+        _mapper = mapper;
         _context = context;
         _accountingService = accountingService;
         _centerService = centerService;
         _smsService = smsService;
     }
 
+    public async Task UpdateAsync(UpdateInstallmentDto updateInstallmentDto) =>
+        await _accountingService.UpdateInstallmentAsync(_mapper.Map<AccountingUpdateInstallmentModel.Request>(updateInstallmentDto));
+
+    public async Task DeleteAsync(int id) => await _accountingService.DeleteInstallmentAsync(new() { Id = id });
+
+    /// <summary>
+    /// A patient is asked for by the accounting object of its person in the current center; each
+    /// installment comes back with the patient and the name of its accounting object's person.
+    /// </summary>
+    public async Task<PagedList<GetInstallmentResponse>> GetAsync(GetInstallmentParams getInstallmentParams)
+    {
+        var request = _mapper.Map<AccountingGetInstallmentModel.Request>(getInstallmentParams);
+        var centerId = _centerService.GetCenterId();
+        var objects = _context.AccountingObjects.FilterCenter(centerId).AsNoTracking();
+        if (getInstallmentParams.PatientId.HasValue)
+            request.AccountingObjectId = await objects.Where(x => x.User.Patients.Any(p => p.Id == getInstallmentParams.PatientId))
+                .Select(x => x.AccountingObjectId).FirstOrDefaultAsync();
+        var page = await _accountingService.GetInstallmentsAsync(request);
+        var ids = page.List.Select(x => x.AccountingObjectId).ToArray();
+        var persons = await objects.Where(x => ids.Contains(x.AccountingObjectId) && x.User != null)
+            .Select(x => new { x.AccountingObjectId, PatientId = x.User.Patients.Select(p => p.Id).FirstOrDefault(), x.User.FirstName, x.User.LastName })
+            .ToDictionaryAsync(x => x.AccountingObjectId);
+        var result = _mapper.Map<PagedList<GetInstallmentResponse>>(page);
+        for (var i = 0; i < page.List.Count; i++)
+            if (persons.TryGetValue(page.List[i].AccountingObjectId, out var person))
+                (result.List[i].PatientId, result.List[i].PatientFullName) = (person.PatientId, $"{person.FirstName} {person.LastName}");
+        return result;
+    }
 
     public async Task SendFeaturesSmsAsync()
     {

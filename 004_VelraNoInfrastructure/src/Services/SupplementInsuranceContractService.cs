@@ -19,7 +19,7 @@ using VelraNo.Application.DTOs.Responses.SupplementInsurance;
 
 namespace VelraNo.Infrastructure.Services;
 
-public class SupplementInsuranceContractService : ISupplementInsuranceContractService, IScopedDependency
+public class SupplementInsuranceContractService : ISupplementInsuranceContractService, ISupplementaryInsuranceContractService, IScopedDependency
 {
     private readonly ApplicationDbContext _context;
     private readonly IMapper _mapper;
@@ -178,6 +178,12 @@ public class SupplementInsuranceContractService : ISupplementInsuranceContractSe
 
         return insuranceContracts;
     }
+
+    public async Task<bool> IsExist(int supplemetInuranceContractId) =>
+        await _context.SupplementaryInsuranceContracts.AnyAsync(x => x.Id == supplemetInuranceContractId);
+
+    public async Task<bool> IsUnlimitedPayment(int supplementInsuranceContractId) =>
+        await _context.SupplementaryInsuranceContracts.AnyAsync(x => x.Id == supplementInsuranceContractId && x.UnlimitedPayment);
 
     public async Task DeleteInsuranceContractAsync(int id)
     {

@@ -4,7 +4,9 @@ using System.Security.Claims;
 using Microsoft.AspNetCore.Http;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Exceptions;
+using VelraNo.Application.ExternalServices.Ditas;
 using VelraNo.Application.ExternalServices.Ditas.Dtos;
+using Newtonsoft.Json.Linq;
 using VelraNo.Application.ExternalServices.EPresServiceApi;
 using VelraNo.Application.ExternalServices.Salamat.SalamatModels.dto;
 using VelraNo.Application.ExternalServices.Tamin.TaminModels.dto;
@@ -133,6 +135,13 @@ public class SepasClientsTests(I9Fixture fx)
             var call = fx.Api.Calls.Single();
             Assert.Equal(($"/api/Ditas/{job.Name}", "pid-" + service, "auth-2"), (call.Path, call.Headers["x-pid"], call.Headers["x-authCode"]));
         }
+
+        // IDitasService's laboratory save sends a request of any shape as it is, under the laboratory package.
+        fx.Api.Answer(200, """{"data":{}}""");
+        await fx.Get<IDitasService>().LISSaveLaboratoryResult(new { Results = new[] { new { Code = "HB", Value = "13.5" }, new { Code = "WBC", Value = "6800" } } });
+        var lis = fx.Api.Calls.Single();
+        Assert.Equal(("/api/Ditas/ListSaveLaboratoryResult", "pid-LISSaveOperation"), (lis.Path, lis.Headers["x-pid"]));
+        Assert.Equal(["HB:13.5", "WBC:6800"], JObject.Parse(lis.Body)["Results"]!.Select(x => $"{x["Code"]}:{x["Value"]}"));
     }
 
     [Fact]

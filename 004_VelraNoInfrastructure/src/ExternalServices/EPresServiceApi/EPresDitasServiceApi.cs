@@ -5,6 +5,7 @@ using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.ExternalServices.Ditas.Dtos;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.EPresServiceApi;
+using VelraNo.Application.ExternalServices.Ditas;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Common;
 using VelraNo.Persistence.DataContext;
@@ -25,7 +26,7 @@ namespace VelraNo.Infrastructure.ExternalServices.EPresServiceApi;
 /// Client for the Ditas health-record endpoints. Every call goes through PostAsync, so each request
 /// carries the current centre's Sepas credentials and the package ID for its service.
 /// </summary>
-public class EPresDitasServiceApi : BaseEpresApiService, IScopedDependency, IEPresDitasServiceApi
+public class EPresDitasServiceApi : BaseEpresApiService, IScopedDependency, IEPresDitasServiceApi, IDitasService
 {
     private readonly IHttpService _httpService;
     private readonly ICenterService _centerService;
@@ -72,6 +73,16 @@ public class EPresDitasServiceApi : BaseEpresApiService, IScopedDependency, IEPr
     {
         Ensure.ArgumentNotNull(request, nameof(request));
         return await PostAsync<object>("/ListSaveLaboratoryResult", request);
+    }
+
+    /// <summary>
+    /// IDitasService's form of ListSaveLaboratoryResult: the request, of any type, is sent as it is,
+    /// under the laboratory save's package.
+    /// </summary>
+    public async Task<object> LISSaveLaboratoryResult(object request)
+    {
+        Ensure.ArgumentNotNull(request, nameof(request));
+        return await PostAsync<object>("/ListSaveLaboratoryResult", new DitasListSaveLaboratoryResultRequestDto(), request);
     }
 
     public async Task<DitasGetProviderSchedulingResponse> GetProviderScheduling(DitasGetProviderSchedulingRequest request)
@@ -138,13 +149,13 @@ public class EPresDitasServiceApi : BaseEpresApiService, IScopedDependency, IEPr
     /// <summary>
     /// Shared path for every Ditas call: serialises the request, posts it to "/api/Ditas" plus the
     /// given suffix, checks the status, and unwraps the Data field. For example, "/HasMetric"
-    /// becomes "/api/Ditas/HasMetric".
+    /// becomes "/api/Ditas/HasMetric". Content given apart is sent in the request's place.
     /// </summary>
-    private async Task<TResponse> PostAsync<TResponse>(string url, IDitasServiceIdentifier request)
+    private async Task<TResponse> PostAsync<TResponse>(string url, IDitasServiceIdentifier request, object content = null)
     {
         var serviceUrl = "/api/Ditas";
         Ensure.ArgumentNotNull(request, nameof(request));
-        var body = JsonConvert.SerializeObject(request);
+        var body = JsonConvert.SerializeObject(content ?? request);
 
         // The headers are built per request, so a centre with missing settings or no package fails
         // here before anything is sent.

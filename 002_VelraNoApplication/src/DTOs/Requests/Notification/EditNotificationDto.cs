@@ -1,5 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.Notification;
 
-public class EditNotificationDto
+public class EditNotificationDto : AddNotificationDto
 {
+    public int Id { get; set; }
 }

@@ -12,5 +12,11 @@ public record AccountingFinancialYearGetModel
 
     public record Response
     {
+        public int Id { get; set; }
+        public string Title { get; set; }
+        public DateTime StartDate { get; set; }
+        public DateTime EndDate { get; set; }
+        public bool IsActive { get; set; }
+        public DateTime CreateDate { get; set; }
     }
 }

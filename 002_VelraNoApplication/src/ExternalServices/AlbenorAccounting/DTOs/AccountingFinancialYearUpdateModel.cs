@@ -8,5 +8,8 @@ public record AccountingFinancialYearUpdateModel
     public record Request : BaseAlbenorAccountingRequest
     {
         public int Id { get; set; }
+        public int IsHalfYear { get; set; }
+        public DateTime StartDate { get; set; }
+        public DateTime EndDate { get; set; }
     }
 }

@@ -23,5 +23,20 @@ public record AccountingGetInstallmentModel
 
     public record Response
     {
+        public int Id { get; set; }
+        public string Title { get; set; }
+        public int AccountingObjectId { get; set; }
+        public int? ClinicId { get; set; }
+        public int? OfficeId { get; set; }
+        public DateTime CreateDate { get; set; }
+        public List<Part> Parts { get; set; }
+    }
+
+    /// <summary>
+    /// A part as the server gives it back, with whether it is paid.
+    /// </summary>
+    public record Part : AccountingUpdateInstallmentModel.Part
+    {
+        public bool IsPaid { get; set; }
     }
 }
