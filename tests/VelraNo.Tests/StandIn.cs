@@ -23,8 +23,11 @@ public sealed class StandIn : IDisposable
 
     public string Url(int port = 0) => $"http://127.0.0.1:{Ports[port]}";
 
-    /// <summary>Starts the project's stand-in on this many ports, with the arguments made of them, and waits until it listens.</summary>
-    public static async Task<StandIn> StartAsync(string project, int ports = 1, Func<int[], string[]> arguments = null)
+    /// <summary>
+    /// Starts the project's stand-in (or, with a folder, another program of the solution) on this many
+    /// ports, with the arguments made of them, and waits until it listens.
+    /// </summary>
+    public static async Task<StandIn> StartAsync(string project, int ports = 1, Func<int[], string[]> arguments = null, string folder = null)
     {
         var free = Enumerable.Range(0, ports).Select(_ => FreePort()).ToArray();
         var testDir = new DirectoryInfo(AppContext.BaseDirectory);
@@ -34,7 +37,7 @@ public sealed class StandIn : IDisposable
         var urls = string.Join(';', free.Select(p => $"http://127.0.0.1:{p}"));
         var standIn = new StandIn(Process.Start(new ProcessStartInfo("dotnet", [$"{project}.dll", "--urls", urls, "--Logging:LogLevel:Default=Warning", .. arguments?.Invoke(free) ?? []])
         {
-            WorkingDirectory = Path.Combine(root.FullName, "stubs", project, "bin", testDir.Parent.Name, testDir.Name)
+            WorkingDirectory = Path.Combine(root.FullName, folder ?? Path.Combine("stubs", project), "bin", testDir.Parent.Name, testDir.Name)
         }), free);
         for (var i = 0; i < 100; i++)
         {
@@ -59,7 +62,11 @@ public sealed class StandIn : IDisposable
         return ((IPEndPoint)listener.LocalEndpoint).Port;
     }
 
-    public void Dispose() => _process.Kill(entireProcessTree: true);
+    public void Dispose()
+    {
+        _process.Kill(entireProcessTree: true);
+        _process.WaitForExit();
+    }
 }
 
 /// <summary>

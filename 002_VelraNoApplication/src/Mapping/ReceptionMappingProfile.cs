@@ -14,6 +14,9 @@ using VelraNo.Application.DTOs.Responses.Doctor;
 using VelraNo.Application.DTOs.Responses.PatientRentalDevice;
 using VelraNo.Application.DTOs.Responses.Reception;
 using VelraNo.Application.DTOs.Requests.Wallet;
+using VelraNo.Application.DTOs.Requests.Installment;
+using VelraNo.Application.DTOs.Responses.Installment;
+using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Domain.Entities.CenterService;
@@ -80,5 +83,12 @@ public class ReceptionMappingProfile : Profile
         CreateMap<ReceptionRentalDevice, GetPatientRentalDeviceResponse>()
             .ForMember(d => d.PatientFullName, o => o.MapFrom(s => s.Reception.Patient.User.FirstName + " " + s.Reception.Patient.User.LastName))
             .ForMember(d => d.DeviceName, o => o.MapFrom(s => s.RentalDevice.Name));
+
+        // The installments (InstallmentService), kept by the accounting server.
+        CreateMap<UpdateInstallmentDto, AccountingUpdateInstallmentModel.Request>();
+        CreateMap<UpdateInstallmentDto.InstallmentPartDto, AccountingUpdateInstallmentModel.Part>();
+        CreateMap<GetInstallmentParams, AccountingGetInstallmentModel.Request>();
+        CreateMap<AccountingGetInstallmentModel.Response, GetInstallmentResponse>();
+        CreateMap<AccountingGetInstallmentModel.Part, GetInstallmentPartResponse>();
     }
 }
