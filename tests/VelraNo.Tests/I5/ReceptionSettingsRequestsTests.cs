@@ -18,15 +18,16 @@ namespace VelraNo.Tests.I5;
 [Collection("I5")]
 public class ReceptionSettingsRequestsTests(I5Fixture fixture)
 {
-    private async Task<IServiceScope> OfficeScopeAsync() =>
-        fixture.Scope(1, (await fixture.SaveAsync(new Office { Title = "Clinic", City = new City { Name = "Yazd", State = new State { Name = "Yazd", Organization = new Organization { Name = "Health" } } } })).Id);
+    private Task<Office> OfficeAsync() =>
+        fixture.SaveAsync(new Office { Title = "Clinic", City = new City { Name = "Yazd", State = new State { Name = "Yazd", Organization = new Organization { Name = "Health" } } } });
 
     private T Get<T>(IServiceScope scope) => scope.ServiceProvider.GetRequiredService<T>();
 
     [Fact]
     public async Task Reception_groups_are_created_and_edited_in_the_center()
     {
-        using var scope = await OfficeScopeAsync();
+        var office = await OfficeAsync();
+        using var scope = fixture.Scope(1, office.Id);
         var service = Get<IReceptionGroupService>(scope);
 
         var vip = await service.CreateAsync(new CreateReceptionGroupDto { Name = "VIP", Color = "#fff", Icon = "star" });
@@ -34,13 +35,15 @@ public class ReceptionSettingsRequestsTests(I5Fixture fixture)
         await service.UpdateAsync(new UpdateReceptionGroupDto { Id = vip.Id, Name = "Gold", Color = "#ff0", Icon = "crown" });
 
         Assert.Equal([("Gold", "#ff0", "crown"), ("Staff", "#000", "user")], (await service.GetAsync()).Select(x => (x.Name, x.Color, x.Icon)).Order());
-        Assert.Equal("Gold", (await service.GetByIdAsync(vip.Id)).Name);
+        var read = await service.GetByIdAsync(vip.Id);
+        Assert.Equal(("Gold", (int?)office.Id), (read.Name, read.OfficeId));
     }
 
     [Fact]
     public async Task Reception_service_groups_are_created_and_edited_in_the_center()
     {
-        using var scope = await OfficeScopeAsync();
+        var office = await OfficeAsync();
+        using var scope = fixture.Scope(1, office.Id);
         var service = Get<IReceptionServiceGroupService>(scope);
 
         var first = await service.CreateAsync(new CreateReceptionServiceGroupDto { Name = "Labs" });
@@ -53,7 +56,8 @@ public class ReceptionSettingsRequestsTests(I5Fixture fixture)
     [Fact]
     public async Task Payment_types_are_created_and_edited_in_the_center()
     {
-        using var scope = await OfficeScopeAsync();
+        var office = await OfficeAsync();
+        using var scope = fixture.Scope(1, office.Id);
         var service = Get<IPaymentTypeService>(scope);
 
         var card = await service.CreateAsync(new CreatePaymentTypeDto { Name = "Card" });
@@ -81,7 +85,8 @@ public class ReceptionSettingsRequestsTests(I5Fixture fixture)
     [Fact]
     public async Task Coupon_settings_are_created_and_edited_in_the_center()
     {
-        using var scope = await OfficeScopeAsync();
+        var office = await OfficeAsync();
+        using var scope = fixture.Scope(1, office.Id);
         var service = Get<ICouponSettingService>(scope);
 
         var gold = await service.CreateAsync(new CreateCouponSettingRequest { Title = "Gold", ScoresNeeded = 100, DiscountPercent = 10 });
