@@ -88,9 +88,14 @@ public class CenterServiceTests(I10Fixture fx)
         using var scope = Scope((await NewOffice()).Id);
         var service = scope.ServiceProvider.GetRequiredService<ICenterSettingService>();
 
-        await service.UpdateCenterSettingAsync(new CenterSettingDto { ReceptionNeedApproval = true, ElectronicPrescribe = new ElectronicPrescribe() });
+        await service.UpdateCenterSettingAsync(new CenterSettingDto
+        {
+            ReceptionNeedApproval = true, ElectronicPrescribe = new ElectronicPrescribe(), SendSmsGetQueue = true, HoursLimitRequest = 2,
+            TimeBetweenTwoVisit = TimeSpan.FromMinutes(15), SendReserveTimeReminderSmsHowManyHoursBefore = 24, CenterNationalCode = "1234"
+        });
         var setting = await service.GetCenterSettingAsync();
         Assert.True(setting.ReceptionNeedApproval && setting.ElectronicPrescribe.UseSiamCode);
+        Assert.Equal((true, 2, TimeSpan.FromMinutes(15), 24, "1234"), (setting.SendSmsGetQueue, setting.HoursLimitRequest, setting.TimeBetweenTwoVisit, setting.SendReserveTimeReminderSmsHowManyHoursBefore, setting.CenterNationalCode));
 
         setting.ReceptionNeedApproval = false;
         await service.UpdateCenterSettingAsync(setting);
