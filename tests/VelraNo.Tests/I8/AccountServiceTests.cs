@@ -41,10 +41,10 @@ public class AccountServiceTests(I8Fixture fixture)
     }
 
     [Fact]
-    public async Task A_secretary_logs_in_with_the_doctors_it_works_for_by_name_and_expertise()
+    public async Task A_secretary_logs_in_with_its_name_and_the_doctors_it_works_for_by_name_and_expertise()
     {
         var department = await fixture.SaveAsync(new Department { Title = "login" });
-        var user = await fixture.SaveAsync(new User { UserName = "acc-sec", Password = "p".CreateSha256Hash(), UserTypes = [new UserType { UserTypeId = AppUserType.Secretary }] });
+        var user = await fixture.SaveAsync(new User { UserName = "acc-sec", FirstName = "Sima", LastName = "Rad", Password = "p".CreateSha256Hash(), UserTypes = [new UserType { UserTypeId = AppUserType.Secretary }] });
         await fixture.SaveAsync(new SecretaryDepartment { SecretaryId = user.Id, DepartmentId = department.Id });
         foreach (var (first, code) in new[] { ("Reza", "ls1"), ("Nima", "ls2") })
         {
@@ -56,6 +56,7 @@ public class AccountServiceTests(I8Fixture fixture)
 
         var login = await scope.ServiceProvider.GetRequiredService<IAccountService>().LoginAsync(new LoginDto { Username = "acc-sec", Password = "p" });
 
+        Assert.Equal(("Sima", "Rad"), (login.UserInfo.FirstName, login.UserInfo.LastName));
         Assert.Equal([("Nima", "Kia", "ls2", "heart"), ("Reza", "Kia", "ls1", "heart")], login.AvailableDoctors.OrderBy(x => x.UserFirstName)
             .Select(x => (x.UserFirstName, x.UserLastName, x.MedicalSystemCode, x.ExpertiseTitle)));
     }

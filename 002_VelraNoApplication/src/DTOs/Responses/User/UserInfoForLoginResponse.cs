@@ -6,6 +6,8 @@ public class UserInfoForLoginResponse
 {
     public int Id { get; set; }
     public string UserName { get; set; }
+    public string FirstName { get; set; }
+    public string LastName { get; set; }
     public string SmsPanelUserName { get; set; }
     public string SmsPanelPassWord { get; set; }
     public bool IsFirstLogin { get; set; }
