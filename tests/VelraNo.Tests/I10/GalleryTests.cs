@@ -45,9 +45,9 @@ public class GalleryTests(I10Fixture fx)
 
         await Assert.ThrowsAsync<BadRequestException>(() => service.AddGalleryAsync(new AddGalleryImageDto { ImageTypeId = type.Id, PatientId = int.MaxValue, Files = [file] }));
         api.Answer(200, """{"data":[41]}""");
-        await service.AddGalleryAsync(new AddGalleryImageDto { ImageTypeId = type.Id, PatientId = patient.Id, DoctorId = doctor.Id, Files = [file] });
+        await service.AddGalleryAsync(new AddGalleryImageDto { ImageTypeId = type.Id, PatientId = patient.Id, DoctorId = doctor.Id, Files = [file], TakePictureDate = new DateTime(2031, 2, 3), TakePicturePlace = "room 2", Comment = "front" });
         var gallery = await fx.Context(scope).Galleries.AsNoTracking().SingleAsync(x => x.PatientId == patient.Id);
-        Assert.Equal((41, "scan.txt", office.Id), (gallery.ImageId, gallery.FileName, gallery.OfficeId.Value));
+        Assert.Equal((41, "scan.txt", office.Id, new DateTime(2031, 2, 3), "room 2", "front"), (gallery.ImageId, gallery.FileName, gallery.OfficeId.Value, gallery.TakePictureDate, gallery.TakePicturePlace, gallery.Comment));
 
         api.Answer(200, """{"data":{"list":[{"id":41,"file":"c2Nhbg=="}],"pagination":{"pageNumber":1,"pageSize":10,"totalCount":1}}}""");
         var listed = Assert.Single((await service.GetGalleriesAsync(new GetGalleriesPrams { PatientId = patient.Id, PageNumber = 1, PageSize = 10 })).List);
@@ -57,8 +57,8 @@ public class GalleryTests(I10Fixture fx)
         Assert.Equal([gallery.CreateDate.Date], await service.GetGalleryDates(new GetGalleryDatesParams { DoctorId = doctor.Id, PatientId = patient.Id }));
 
         var other = await fx.SaveAsync(new GalleryImageType { Title = "Hair" });
-        await service.UpdateGalleryAsync(new UpdateGalleryDto { Id = gallery.Id, ImageTypeId = other.Id, PatientId = patient.Id, DoctorId = doctor.Id });
-        Assert.Equal(other.Id, (await fx.Context(scope).Galleries.AsNoTracking().SingleAsync(x => x.Id == gallery.Id)).ImageTypeId);
+        await service.UpdateGalleryAsync(new UpdateGalleryDto { Id = gallery.Id, ImageTypeId = other.Id, PatientId = patient.Id, DoctorId = doctor.Id, TakePictureDate = new DateTime(2031, 2, 4), TakePicturePlace = "room 3", Comment = "side" });
+        Assert.Equal((other.Id, "room 3", "side"), (await fx.Context(scope).Galleries.AsNoTracking().SingleAsync(x => x.Id == gallery.Id)) is var g ? (g.ImageTypeId, g.TakePicturePlace, g.Comment) : default);
         await Assert.ThrowsAsync<BadRequestException>(() => service.UpdateGalleryAsync(new UpdateGalleryDto { Id = int.MaxValue, ImageTypeId = other.Id, PatientId = patient.Id }));
 
         api.Answer(200, """{"data":null}""");

@@ -99,7 +99,9 @@ public class NoteAndTextLabTests(I10Fixture fx)
 
         await service.AddVisitNoteTemplateAsync(new AddVisitNoteTemplateDto { Text = "shared " + tag, Type = VisitNoteType.History });
         var own = await service.AddVisitNoteTemplateAsync(new AddVisitNoteTemplateDto { Text = "own " + tag, Type = VisitNoteType.History, DoctorId = doctor.Id });
-        await service.UpdateVisitNoteTemplateAsync(new UpdateVisitNoteTemplateDto { Id = own.Id, Text = "mine " + tag });
+        await service.UpdateVisitNoteTemplateAsync(new UpdateVisitNoteTemplateDto { Id = own.Id, Text = "mine " + tag, Text2 = "second", Code = "c" + tag, Type = VisitNoteType.History });
+        var edited = (await service.GetVisitNoteTemplatesAsync(new VisitNoteTemplateForRequestDto { Text = "mine " + tag, DoctorId = doctor.Id, PageNumber = 1, PageSize = 10 })).List.Single();
+        Assert.Equal(("second", "c" + tag, doctor.Id), (edited.Text2, edited.Code, edited.DoctorId.Value));
         Task<List<string>> List(int doctorId) => service.GetVisitNoteTemplatesAsync(new VisitNoteTemplateForRequestDto { Text = tag, DoctorId = doctorId, PageNumber = 1, PageSize = 10 })
             .ContinueWith(t => t.Result.List.Select(x => x.Text).Order().ToList());
         Assert.Equal(["mine " + tag, "shared " + tag], await List(doctor.Id));
@@ -109,8 +111,9 @@ public class NoteAndTextLabTests(I10Fixture fx)
 
         await Assert.ThrowsAsync<BadRequestException>(() => service.GetVisitNoteSettingAsync(doctor.Id));
         await service.UpdateVisitNoteSettingAsync(new UpdateVisitNotSettingDto { DoctorId = doctor.Id, Text1ForeColor = "red" });
-        await service.UpdateVisitNoteSettingAsync(new UpdateVisitNotSettingDto { DoctorId = doctor.Id, Text1ForeColor = "blue" });
-        Assert.Equal("blue", (await service.GetVisitNoteSettingAsync(doctor.Id)).Text1ForeColor);
+        await service.UpdateVisitNoteSettingAsync(new UpdateVisitNotSettingDto { DoctorId = doctor.Id, Text1ForeColor = "blue", Text1BackColor = "white", Text4BackColor = "grey" });
+        var colours = await service.GetVisitNoteSettingAsync(doctor.Id);
+        Assert.Equal(("blue", "white", "grey"), (colours.Text1ForeColor, colours.Text1BackColor, colours.Text4BackColor));
     }
 
     [Fact]

@@ -118,10 +118,12 @@ public class ServiceTests(I10Fixture fx)
         using var scope = fx.Scope(officeId: office.Id);
         var service = scope.ServiceProvider.GetRequiredService<IMedicalTestService>();
 
-        var own = await service.CreateAsync(new AddMedicalTestDto { Title = "Own " + Guid.NewGuid() });
+        var own = await service.CreateAsync(new AddMedicalTestDto { Title = "Own " + Guid.NewGuid(), MinNormalValue = 70, MaxNormalValue = 100 });
         await Assert.ThrowsAsync<BadRequestException>(() => service.CreateAsync(new AddMedicalTestDto { Title = own.Title }));
+        Assert.Equal((own.Title, 70m, 100m), (await service.GetByIdAsync(own.Id)) is var a ? (a.Title, a.MinNormalValue, a.MaxNormalValue) : default);
 
-        Assert.NotNull(await service.GetByIdAsync(own.Id));
+        await service.UpdateAsync(new UpdateMedicalTestDto { Id = own.Id, Title = "Sugar " + own.Id, MinNormalValue = 60, MaxNormalValue = 110 });
+        Assert.Equal(("Sugar " + own.Id, 60m, 110m), (await service.GetByIdAsync(own.Id)) is var u ? (u.Title, u.MinNormalValue, u.MaxNormalValue) : default);
         Assert.Single((await service.GetAsync(new GetMedicalTestsParams { FilterCenter = true, PageNumber = 1, PageSize = 50 })).List);
         Assert.Equal(2, (await service.GetAsync(new GetMedicalTestsParams { PageNumber = 1, PageSize = 50 })).List.Count());
     }

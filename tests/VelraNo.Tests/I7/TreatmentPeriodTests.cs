@@ -43,8 +43,13 @@ public class TreatmentPeriodTests(I7Fixture fx)
 
         var period = await periods.AddAsync(new AddTreatmentPeriodDto
         {
-            InsuranceContractId = contract.Id, PatientId = s.Patient.Id, TreatmentPeriodTimes = [new TreatmentPeriodTimesDto { DoctorId = s.Doctor.Id }]
+            InsuranceContractId = contract.Id, PatientId = s.Patient.Id, TreatmentPeriodTimes = [new TreatmentPeriodTimesDto { DoctorId = s.Doctor.Id }],
+            Title = "Knee", PeriodontiumStatus = TreatmentGrade.One, OcclusionStatus = OcclusionType.ClassOne, DiseaseHistoryAndMedication = "none", PhysicalExamination = "swelling", MedicalDiagnosis = "sprain",
+            TreatmentPeriodTempTimes = [new TreatmentPeriodTempTimeDto { ActionStatus = "DoctorShift", DoctorId = s.Doctor.Id, Number = 2, Comment = "later" }]
         });
+        var read = Assert.Single(await periods.GetAsync(new GetTreatmentPeriodParameters { PatientId = s.Patient.Id }));
+        Assert.Equal(("Knee", TreatmentGrade.One, OcclusionType.ClassOne, "none", "swelling", "sprain"), (read.Title, read.PeriodontiumStatus, read.OcclusionStatus, read.DiseaseHistoryAndMedication, read.PhysicalExamination, read.MedicalDiagnosis));
+        Assert.Equal((2, "later"), (Assert.Single(read.TreatmentPeriodTempTimes).Number, read.TreatmentPeriodTempTimes[0].Comment));
 
         var session = await fx.Context(scope).DoctorReserveTimes.AsNoTracking().SingleAsync(x => x.TreatmentPeriodId == period.Id);
         Assert.Equal((s.Range.Id, DateTime.Today, new TimeSpan(23, 58, 0), s.Patient.Id), (session.CenterDoctorShiftRangeId.Value, session.Date, session.Time.Value, session.PatientId.Value));

@@ -1,6 +1,6 @@
 namespace VelraNo.Application.DTOs.Requests.MedicalTests;
 
-public class UpdateMedicalTestDto
+public class UpdateMedicalTestDto : AddMedicalTestDto
 {
     public int Id { get; set; }
 }

@@ -6,6 +6,8 @@ namespace VelraNo.Application.DTOs.Requests.TreatmentPeriod;
 public class TreatmentPeriodTempTimeDto
 {
     public string ActionStatus { get; set; }
+    public int Number { get; set; }
+    public string? Comment { get; set; }
     public int? DoctorId { get; set; }
     public int? AssistantId { get; set; }
     public List<TreatmentTempServiceDto> TreatmentTempServices { get; set; }
