@@ -71,7 +71,8 @@ public class I10MappingProfile : Profile
         CreateMap<global::VelraNo.Domain.Entities.MedicalConsentTemplate, global::VelraNo.Application.DTOs.Responses.MedicalConsentTemplate.GetMedicalConsentTemplateResponse>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.MedicalConsent.AddMedicalConsentDto, global::VelraNo.Domain.Entities.MedicalConsent>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.MedicalConsent.UpdateMedicalConsentDto, global::VelraNo.Domain.Entities.MedicalConsent>();
-        CreateMap<global::VelraNo.Domain.Entities.MedicalConsent, global::VelraNo.Application.DTOs.Responses.MedicalConsent.GetMedicalConsentResponse>();
+        CreateMap<global::VelraNo.Domain.Entities.MedicalConsent, global::VelraNo.Application.DTOs.Responses.MedicalConsent.GetMedicalConsentResponse>()
+            .ForMember(d => d.PatientFullName, o => o.MapFrom(s => s.Patient.User.FirstName + " " + s.Patient.User.LastName));
         CreateMap<global::VelraNo.Application.DTOs.Requests.MedicalTests.AddMedicalTestDto, global::VelraNo.Domain.Entities.MedicalTest>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.MedicalTests.UpdateMedicalTestDto, global::VelraNo.Domain.Entities.MedicalTest>();
         CreateMap<global::VelraNo.Domain.Entities.MedicalTest, global::VelraNo.Application.DTOs.Requests.MedicalTests.GetMedicalTestResponse>();
@@ -179,8 +180,17 @@ public class I10MappingProfile : Profile
         CreateMap<global::VelraNo.Domain.Entities.CenterService.CenterTariff, global::VelraNo.Application.DTOs.Responses.CenterTariff.CenterTariffListResponse>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.ParaClinicReport.AddParaClinicReportDto, global::VelraNo.Domain.Entities.ParaClinicReport>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.ParaClinicReport.UpdateParaClinicReportDto, global::VelraNo.Domain.Entities.ParaClinicReport>();
-        CreateMap<global::VelraNo.Domain.Entities.ParaClinicReport, global::VelraNo.Application.DTOs.Responses.ParaClinicReport.GetParaClinicReportResponse>();
-        CreateMap<global::VelraNo.Domain.Entities.DoneService, global::VelraNo.Application.DTOs.Responses.CenterParaClinicReportSetting.GetWaitingForReportPatientsResponse>();
+        CreateMap<global::VelraNo.Domain.Entities.ParaClinicReport, global::VelraNo.Application.DTOs.Responses.ParaClinicReport.GetParaClinicReportResponse>()
+            .ForMember(d => d.CreatorFullName, o => o.MapFrom(s => s.Creator.FirstName + " " + s.Creator.LastName))
+            .ForMember(d => d.PatientFullName, o => o.MapFrom(s => s.DoneService.Reception.Patient.User.FirstName + " " + s.DoneService.Reception.Patient.User.LastName))
+            .ForMember(d => d.DoctorFullName, o => o.MapFrom(s => s.DoneService.Reception.Doctor.User.FirstName + " " + s.DoneService.Reception.Doctor.User.LastName));
+        CreateMap<global::VelraNo.Domain.Entities.DoneService, global::VelraNo.Application.DTOs.Responses.CenterParaClinicReportSetting.GetWaitingForReportPatientsResponse>()
+            .ForMember(d => d.ReceptionDate, o => o.MapFrom(s => s.Reception.ReceptionDate))
+            .ForMember(d => d.PatientId, o => o.MapFrom(s => s.Reception.PatientId))
+            .ForMember(d => d.PatientFullName, o => o.MapFrom(s => s.Reception.Patient.User.FirstName + " " + s.Reception.Patient.User.LastName))
+            .ForMember(d => d.DoctorFullName, o => o.MapFrom(s => s.Reception.Doctor.User.FirstName + " " + s.Reception.Doctor.User.LastName))
+            .ForMember(d => d.ServiceTitle, o => o.MapFrom(s => s.CenterServiceDetail.ServiceDetail.Title))
+            .ForMember(d => d.ParaClinicReportId, o => o.MapFrom(s => s.ParaClinicReports.Select(p => (int?)p.Id).FirstOrDefault()));
         CreateMap<global::VelraNo.Application.DTOs.Requests.InsuranceContract.AddInsuranceContractDto, global::VelraNo.Domain.Entities.CenterService.InsuranceContract>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.InsuranceContract.InsuranceContractServiceDto, global::VelraNo.Domain.Entities.CenterService.CenterServiceDetail>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.CenterService.CenterServiceDetailTeethDto, global::VelraNo.Domain.Entities.CenterService.CenterServiceDetailTeeth>();

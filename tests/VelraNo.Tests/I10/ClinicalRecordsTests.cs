@@ -51,7 +51,7 @@ public class ClinicalRecordsTests(I10Fixture fx)
         var consent = await consents.AddAsync(new AddMedicalConsentDto { PatientId = patient.Id, MedicalConsentTemplateId = template.Id, Name = "Surgery", Text = "I agree", OfficeId = office.Id });
         await consents.AddAsync(new AddMedicalConsentDto { PatientId = patient.Id, MedicalConsentTemplateId = template.Id, Name = "Anesthesia", Text = "Informed" });
         var listed = (await consents.GetAsync(new GetGetMedicalConsentParams { OfficeId = office.Id, PatientId = patient.Id, PageNumber = 1, PageSize = 10 })).List;
-        Assert.Equal([(consent.Id, "Surgery", "I agree", template.Id)], listed.Select(x => (x.Id, x.Name, x.Text, x.MedicalConsentTemplateId)));
+        Assert.Equal([(consent.Id, "Surgery", "I agree", template.Id, patient.User.FirstName + " " + patient.User.LastName)], listed.Select(x => (x.Id, x.Name, x.Text, x.MedicalConsentTemplateId, x.PatientFullName)));
         await consents.UpdateAsync(new UpdateMedicalConsentDto { Id = consent.Id, PatientId = patient.Id, MedicalConsentTemplateId = template.Id, Name = "Surgery", Text = "I agree, signed" });
         Assert.Equal("I agree, signed", (await fx.Context(scope).MedicalConsents.AsNoTracking().SingleAsync(x => x.Id == consent.Id)).Text);
         await Assert.ThrowsAsync<BadRequestException>(() => consents.UpdateAsync(new UpdateMedicalConsentDto { Id = int.MaxValue, PatientId = patient.Id, MedicalConsentTemplateId = template.Id }));

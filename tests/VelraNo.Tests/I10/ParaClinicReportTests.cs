@@ -49,7 +49,8 @@ public class ParaClinicReportTests(I10Fixture fx)
         var service = scope.Get<IParaClinicReportService>();
         GetPatientsWaitingForReportParams Waiting() => new() { PageNumber = 1, PageSize = 10, CreatorIds = [], InsuranceIds = [], SupplementInsuranceIds = [], DepartmentIds = [] };
 
-        Assert.Single((await service.GetPatientsWaitingForReportAsync(Waiting())).List);
+        var waiting = Assert.Single((await service.GetPatientsWaitingForReportAsync(Waiting())).List);
+        Assert.Equal((reception.Id, reception.Patient.Id, "Sara " + user.LastName, "Sono", report.Id), (waiting.ReceptionId, waiting.PatientId, waiting.PatientFullName, waiting.ServiceTitle, waiting.ParaClinicReportId.Value));
         await service.RemoveFromWaitingReportAsync(new RemoveFromWaitingFoReportDto { ReportIds = [report.Id, report.Id] });
         Assert.Empty((await service.GetPatientsWaitingForReportAsync(Waiting())).List);
         await Assert.ThrowsAsync<BadRequestException>(() => service.RemoveFromWaitingReportAsync(new RemoveFromWaitingFoReportDto { ReportIds = [] }));

@@ -43,7 +43,8 @@ public class RemainingJobsTests(I10Fixture fx)
         Assert.Equal(user.Id, report.CreatorId);
         await Assert.ThrowsAsync<BadRequestException>(() => reports.AddAsync(new AddParaClinicReportDto { DoneServiceId = doneService, ReportType = type.Id }));
         await reports.UpdateAsync(new UpdateParaClinicReportDto { Id = report.Id, ReportType = type.Id, Text = "final" });
-        Assert.Equal("final", Assert.Single((await reports.GetAsync(new GetParaClinicReportParams { PatientId = patient.Id, PageNumber = 1, PageSize = 10 })).List).Text);
+        var listed = Assert.Single((await reports.GetAsync(new GetParaClinicReportParams { PatientId = patient.Id, PageNumber = 1, PageSize = 10 })).List);
+        Assert.Equal(("final", reception.Id, patient.User.FirstName + " " + patient.User.LastName, "Sono", user.FirstName + " " + user.LastName), (listed.Text, listed.DoneServiceReceptionId, listed.PatientFullName, listed.ParaClinicReportTypeName, listed.CreatorFullName));
         Assert.Empty((await reports.GetAsync(new GetParaClinicReportParams { ReceptionId = reception.Id + 1, PageNumber = 1, PageSize = 10 })).List);
         await Assert.ThrowsAsync<BadRequestException>(() => reports.UpdateAsync(new UpdateParaClinicReportDto { Id = int.MaxValue, ReportType = type.Id }));
 

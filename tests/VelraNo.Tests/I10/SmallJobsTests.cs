@@ -1,3 +1,4 @@
+using VelraNo.Application.DTOs.Requests.ParaClinicReportTemplate;
 using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Exceptions;
@@ -63,6 +64,8 @@ public class SmallJobsTests(I10Fixture fx)
 
         Assert.NotNull(await scope.Get<IWiseTextService>().GetRandomAsync());
         Assert.Equal("<p>normal</p>", await scope.Get<IParaClinicReportTemplateService>().GetTextAsync(template.Id));
+        var listed = Assert.Single(await scope.Get<IParaClinicReportTemplateService>().GetAsync(new GetParaClinicReportTemplateParams()));
+        Assert.Equal(("Liver", "Sono"), (listed.Title, listed.ParaClinicReportTypeName));
         using var other = fx.Request((await fx.Office()).Id);
         Assert.Null(await other.Get<IParaClinicReportTemplateService>().GetTextAsync(template.Id));
 

@@ -1,7 +1,7 @@
 namespace VelraNo.Application.DTOs.Responses.MedicalConsent;
 
 /// <summary>
-/// The MedicalConsent's own columns, matched by name.
+/// The MedicalConsent's own columns, matched by name, and the full name of its patient.
 /// </summary>
 public class GetMedicalConsentResponse
 {
@@ -14,4 +14,5 @@ public class GetMedicalConsentResponse
     public string Name { get; set; }
     public string Text { get; set; }
     public int MedicalConsentTemplateId { get; set; }
+    public string PatientFullName { get; set; }
 }

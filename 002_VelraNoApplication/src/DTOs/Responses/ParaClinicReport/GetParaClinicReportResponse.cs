@@ -18,4 +18,10 @@ public class GetParaClinicReportResponse
     public bool DoNotShowInWaitingVisit { get; set; }
     public int? TemplateId { get; set; }
     public int CreatorId { get; set; }
+    public string CreatorFullName { get; set; }
+    public string ParaClinicReportTypeName { get; set; }
+    public string? TemplateTitle { get; set; }
+    public int DoneServiceReceptionId { get; set; }
+    public string PatientFullName { get; set; }
+    public string DoctorFullName { get; set; }
 }

@@ -14,4 +14,5 @@ public class GetParaClinicReportTemplateResponse
     public int ReportType { get; set; }
     public string Text { get; set; }
     public string CustomCode { get; set; }
+    public string ParaClinicReportTypeName { get; set; }
 }
