@@ -162,7 +162,8 @@ public class I10MappingProfile : Profile
         CreateMap<global::VelraNo.Domain.Entities.VisitNoteSetting, global::VelraNo.Application.DTOs.Responses.VisitNote.VisitNotSettingForResponse>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.VitalSign.AddVitalSignDto, global::VelraNo.Domain.Entities.VitalSign>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.VitalSign.UpdateVitalSignDto, global::VelraNo.Domain.Entities.VitalSign>();
-        CreateMap<global::VelraNo.Domain.Entities.VitalSign, global::VelraNo.Application.DTOs.Responses.VitalSign.VitalSignForResponse>();
+        CreateMap<global::VelraNo.Domain.Entities.VitalSign, global::VelraNo.Application.DTOs.Responses.VitalSign.VitalSignForResponse>()
+            .ForMember(d => d.DoctorFullName, o => o.MapFrom(s => s.Doctor.User.FirstName + " " + s.Doctor.User.LastName));
         CreateMap<global::VelraNo.Application.DTOs.Requests.ServiceDetailCustomNationalCode.UpdateServiceDetailCustomCodeDto, global::VelraNo.Domain.Entities.ServiceDetailCustomCode>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.ServiceDetailGroup.UpdateServiceDetailGroupDto, global::VelraNo.Domain.Entities.ServiceDetailGroup>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.ServiceDetailSteps.UpdateServiceDetailStepDto, global::VelraNo.Domain.Entities.ServiceDetailStep>();

@@ -94,7 +94,7 @@ public class TemplatesAndVisitTests(I10Fixture fx)
         var today = await signs.AddAsync(new AddVitalSignDto { PatientId = patient.Id, DoctorId = doctor.Id, OfficeId = office.Id, Pulse = 80 });
         Assert.Equal(DateTime.Today, today.VitalSignDate.Date);
         await signs.UpdateAsync(new UpdateVitalSignDto { Id = older.Id, PatientId = patient.Id, DrId = doctor.Id, OfficeId = office.Id, Pulse = 75, VitalSignDate = older.VitalSignDate });
-        Assert.Equal(75, (await signs.GetByIdAsync(older.Id)).Pulse);
+        Assert.Equal((75, doctor.User.FirstName + " " + doctor.User.LastName), (await signs.GetByIdAsync(older.Id)) is var v ? (v.Pulse, v.DoctorFullName) : default);
         Assert.Equal([today.Id, older.Id], (await signs.GetAsync(patient.Id)).Select(x => x.Id));
         Assert.Empty(await signs.GetAsync(patient.Id, doctor.Id + 1));
         await Assert.ThrowsAsync<BadRequestException>(() => signs.UpdateAsync(new UpdateVitalSignDto { Id = int.MaxValue }));

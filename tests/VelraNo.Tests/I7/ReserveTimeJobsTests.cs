@@ -125,7 +125,7 @@ public class ReserveTimeJobsTests(I7Fixture fx)
         var online = scope.ServiceProvider.GetRequiredService<IOnlineReserveTimeService>();
 
         var page = await online.GetDoctorsWithPaginationAsync(new GetDoctorsWithPaginationParameters { SearchParameter = s.Doctor.User.LastName, PageNumber = 1, PageSize = 10 });
-        Assert.Equal([s.Doctor.Id], page.List.Select(x => x.Id));
+        Assert.Equal([(s.Doctor.Id, s.Doctor.User.LastName, "e")], page.List.Select(x => (x.Id, x.UserLastName, x.ExpertiseTitle)));
         Assert.Empty((await online.GetDoctorsWithPaginationAsync(new GetDoctorsWithPaginationParameters { SearchParameter = s.Doctor.User.LastName, CityName = "Tabriz", PageNumber = 1, PageSize = 10 })).List);
 
         var mobile = "0935" + Random.Shared.Next(1_000_000, 9_999_999);

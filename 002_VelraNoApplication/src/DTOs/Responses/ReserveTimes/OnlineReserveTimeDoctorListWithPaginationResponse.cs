@@ -7,6 +7,7 @@ public class OnlineReserveTimeDoctorListWithPaginationResponse
 {
     public int Id { get; set; }
     public int ExpertiseId { get; set; }
+    public string ExpertiseTitle { get; set; }
     public string UserFirstName { get; set; }
     public string UserLastName { get; set; }
     public string MedicalSystemCode { get; set; }

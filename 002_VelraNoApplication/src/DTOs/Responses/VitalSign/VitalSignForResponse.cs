@@ -25,4 +25,5 @@ public class VitalSignForResponse
     public DateTime VitalSignDate { get; set; }
     public string Comment { get; set; }
     public int DoctorId { get; set; }
+    public string DoctorFullName { get; set; }
 }
