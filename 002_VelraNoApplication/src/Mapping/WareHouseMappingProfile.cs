@@ -69,8 +69,11 @@ public class WareHouseMappingProfile : Profile
         CreateMap<AddMaterialGroupDto, MaterialGroup>();
         CreateMap<EditMaterialGroupDto, MaterialGroup>();
         CreateMap<MaterialGroup, GetMaterialGroupResponse>();
-        CreateMap<CreateMaterialUnitTypeRequest, MaterialUnitType>();
-        CreateMap<UpdateMaterialUnitTypeRequest, MaterialUnitType>();
+        // A unit's Description is its Comment.
+        CreateMap<CreateMaterialUnitTypeRequest, MaterialUnitType>()
+            .ForMember(d => d.Comment, o => o.MapFrom(s => s.Description));
+        CreateMap<UpdateMaterialUnitTypeRequest, MaterialUnitType>()
+            .IncludeBase<CreateMaterialUnitTypeRequest, MaterialUnitType>();
         CreateMap<MaterialUnitType, GetMaterialUnitTypeResponse>();
         CreateMap<AddMaterialCustomCodeDto, MaterialCustomCode>();
         CreateMap<UpdateMaterialCustomCodeDto, MaterialCustomCode>();

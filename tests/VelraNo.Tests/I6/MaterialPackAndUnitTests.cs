@@ -147,10 +147,10 @@ public class MaterialUnitServiceTests(I6Fixture fx)
         var service = scope.ServiceProvider.GetRequiredService<IMaterialUnitService>();
 
         var box = await service.CreateAsync(new CreateMaterialUnitTypeRequest { Title = "Box" });
-        var strip = await service.CreateAsync(new CreateMaterialUnitTypeRequest { Title = "Strip", ParentId = box.Id });
+        var strip = await service.CreateAsync(new CreateMaterialUnitTypeRequest { Title = "Strip", ParentId = box.Id, Description = "Ten a box", DefaultConversionRate = 10 });
 
-        var saved = await fx.Context(scope).MaterialUnitType.AsNoTracking().SingleAsync(x => x.Id == strip.Id);
-        Assert.Equal((office.Id, box.Id), (saved.OfficeId, saved.ParentId));
+        var saved = await service.GetByIdAsync(strip.Id);
+        Assert.Equal((office.Id, box.Id, "Ten a box", 10m), (saved.OfficeId, saved.ParentId, saved.Comment, saved.DefaultConversionRate));
         await Assert.ThrowsAsync<BadRequestException>(() => service.CreateAsync(new CreateMaterialUnitTypeRequest { Title = "X", ParentId = box.Id + 1000 }));
     }
 

@@ -6,4 +6,5 @@ public class CreateMaterialUnitTypeRequest
     public string Description { get; set; }
     public bool IsEditable { get; set; }
     public int? ParentId { get; set; }
+    public decimal? DefaultConversionRate { get; set; }
 }
