@@ -174,13 +174,18 @@ public class AlbenorAccountingServiceTests(I3Fixture fx)
     }
 
     [Fact]
-    public async Task Document_types_statuses_and_transaction_types_come_back_as_ids_and_titles()
+    public async Task The_type_and_status_lists_come_back_as_ids_and_titles()
     {
         using var scope = fx.Scope();
         fx.Api.Answer(200, """{"data":[{"id":1,"title":"One"},{"id":2,"title":"Two"}]}""");
 
         foreach (var list in new[] { await Service(scope).GetAccountDocumentTypes(new()), await Service(scope).GetAccountDocumentStatuses(new()), await Service(scope).GetTransactionTypes(new()) })
             Assert.Equal([(1, "One"), (2, "Two")], list.Select(x => (x.Id, x.Title)));
+        var service = Service(scope);
+        foreach (var list in new[] { (await service.GetCheckStatusAsync()).Select(x => (x.Id, x.Title)), (await service.GetAccountTypes()).Select(x => (x.Id, x.Title)),
+                     (await service.GetGeneralAccountGroupTypes()).Select(x => (x.Id, x.Title)), (await service.GetGetAccountingPersonBaseTypesAsync()).Select(x => (x.Id, x.Title)),
+                     (await service.GetGetAccountingPersonSubTypesAsync()).Select(x => (x.Id, x.Title)) })
+            Assert.Equal([(1, "One"), (2, "Two")], list);
     }
 
     [Fact]
