@@ -2,6 +2,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.TreatmentPeriod;
+using VelraNo.Application.DTOs.Requests.TreatmentPeriodLog;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
@@ -88,5 +89,19 @@ public class TreatmentPeriodUpdateTests(I7Fixture fx)
         await Assert.ThrowsAsync<BadRequestException>(() => periods.UpdateAsync(Update(s.Period, Kept(s.Visited.Id), new TreatmentPeriodTimesDto { Date = Day, DoctorId = 1, AssistantId = 1 })));
 
         Assert.Equal(2, await fx.Context(scope).DoctorReserveTimes.CountAsync(x => x.TreatmentPeriodId == s.Period.Id));
+    }
+
+    [Fact]
+    public async Task A_log_is_added_to_its_treatment_period_by_the_current_user()
+    {
+        var s = await SavedPeriodAsync();
+        using var scope = fx.Scope(s.Assistant.Id, s.Office.Id);
+        var logs = scope.ServiceProvider.GetRequiredService<ITreatmentPeriodLogService>();
+
+        await logs.AddAsync(new AddTreatmentPeriodLogDto { Text = "first", TreatmentPeriodId = s.Period.Id });
+        await logs.AddAsync(new AddTreatmentPeriodLogDto { Text = "second", TreatmentPeriodId = s.Period.Id });
+
+        var saved = await fx.Context(scope).TreatmentPeriodLogs.AsNoTracking().Where(x => x.TreatmentPeriodId == s.Period.Id).OrderBy(x => x.Id).ToListAsync();
+        Assert.Equal([("first", s.Assistant.Id), ("second", s.Assistant.Id)], saved.Select(x => (x.Text, x.CreatorId)));
     }
 }
