@@ -19,12 +19,6 @@ public class DoneServiceUsers : BaseEntity
     /// Null means no share has been computed, as distinct from a share of zero.
     /// </summary>
     public long? UserShareAmount { get; set; }
-    public int? ClinicId { get; set; }
-    public int? OfficeId { get; set; }
-    public int ReceptionId { get; set; }
-    public DoneServiceUserType Type { get; set; }
-    public long Share { get; set; }
-    public DoneServiceUserDeliveryStatus DeliveryStatus { get; set; }
     public long? CenterShareAmount { get; set; }
     public long PaidToUserAmount { get; set; }
     public bool IsSettledWithUser { get; set; }

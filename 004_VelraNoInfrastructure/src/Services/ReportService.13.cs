@@ -159,15 +159,15 @@ public partial class ReportService : IReportService, IScopedDependency
             .AsNoTracking()
             .FilterCenter(_centerService.GetCenterId())
             .Include(x => x.DoneService).ThenInclude(x => x.Reception)
-            .Where(x => x.ClinicId == currentCenter.ClinicId && x.OfficeId == currentCenter.OfficeId)
+            .Where(x => x.DoneService.Reception.ClinicId == currentCenter.ClinicId && x.DoneService.Reception.OfficeId == currentCenter.OfficeId)
             .Where(x => x.DoneService.Reception.ReceptionDate.Date == DateTime.Today.Date)
             .Select(x => new
             {
                 x.Id,
-                x.ReceptionId,
-                x.Type,
-                x.Share,
-                x.DeliveryStatus
+                x.DoneService.ReceptionId,
+                Type = x.DoctorId != null ? DoneServiceUserType.Doctor : DoneServiceUserType.Assistant,
+                Share = x.UserShareAmount ?? 0,
+                DeliveryStatus = x.DoneService.DeliveredAt != null ? DoneServiceUserDeliveryStatus.Delivery : DoneServiceUserDeliveryStatus.InComplete
             });
 
         // Only services of receptions that are live and visited today are counted, so cancelled,

@@ -181,9 +181,6 @@ public class ReportServiceSummaryTests(I1Fixture fx)
         using (var setup = fx.Factory.Services.CreateScope())
         {
             var context = setup.ServiceProvider.GetRequiredService<ApplicationDbContext>();
-            await context.DoneServiceUsers.Where(x => x.DoneService.ReceptionId == s.Reception.Id).ExecuteUpdateAsync(x => x
-                .SetProperty(u => u.ClinicId, s.Clinic.Id).SetProperty(u => u.ReceptionId, s.Reception.Id).SetProperty(u => u.Type, DoneServiceUserType.Doctor)
-                .SetProperty(u => u.Share, 4000).SetProperty(u => u.DeliveryStatus, DoneServiceUserDeliveryStatus.InComplete));
             await context.Patients.Where(x => x.Id == s.Reception.PatientId).ExecuteUpdateAsync(x => x.SetProperty(p => p.ClinicId, s.Clinic.Id));
         }
         using var scope = fx.Scope(s.Clinic.Id);

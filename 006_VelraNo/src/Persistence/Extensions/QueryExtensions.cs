@@ -200,7 +200,7 @@ public static class QueryExtensions
     /// </summary>
     public static IQueryable<DoneServiceUsers> FilterCenter(this IQueryable<DoneServiceUsers> source, BaseCenterDto centerDto)
     {
-        return source.Where(x => x.ClinicId == centerDto.ClinicId && x.OfficeId == centerDto.OfficeId);
+        return source.Where(x => x.DoneService.Reception.ClinicId == centerDto.ClinicId && x.DoneService.Reception.OfficeId == centerDto.OfficeId);
     }
 
     /// <summary>
