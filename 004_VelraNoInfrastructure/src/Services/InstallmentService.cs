@@ -64,9 +64,9 @@ public class InstallmentService : IInstallmentService, IScopedDependency
                 .Select(x => x.AccountingObjectId).FirstOrDefaultAsync();
         var page = await _accountingService.GetInstallmentsAsync(request);
         var ids = page.List.Select(x => x.AccountingObjectId).ToArray();
-        var persons = await objects.Where(x => ids.Contains(x.AccountingObjectId) && x.User != null)
+        var persons = (await objects.Where(x => ids.Contains(x.AccountingObjectId) && x.User != null)
             .Select(x => new { x.AccountingObjectId, PatientId = x.User.Patients.Select(p => p.Id).FirstOrDefault(), x.User.FirstName, x.User.LastName })
-            .ToDictionaryAsync(x => x.AccountingObjectId);
+            .ToListAsync()).DistinctBy(x => x.AccountingObjectId).ToDictionary(x => x.AccountingObjectId);
         var result = _mapper.Map<PagedList<GetInstallmentResponse>>(page);
         for (var i = 0; i < page.List.Count; i++)
             if (persons.TryGetValue(page.List[i].AccountingObjectId, out var person))
