@@ -21,7 +21,7 @@ public class LookupTests(I10Fixture fx)
         var state = await fx.SaveAsync(new State { Name = "State " + tag, OrganizationId = organization.Id });
         var city = await fx.SaveAsync(new City { Name = "City " + tag, StateId = state.Id });
         var office = await fx.SaveAsync(new Office { Title = "Office " + tag, CityId = city.Id, UniqeId = Guid.NewGuid(), Departments = [new Department { Title = "Lab", Type = DepartmentType.Laboratory }] });
-        var clinic = await fx.SaveAsync(new Clinic { Name = "Clinic " + tag, CityId = city.Id, UniqeId = Guid.NewGuid() });
+        var clinic = await fx.SaveAsync(new Clinic { Name = "Clinic " + tag, CityId = city.Id, UniqeId = Guid.NewGuid(), Departments = [new Department { Title = "Ward", Type = DepartmentType.General }] });
         using var scope = fx.Request(null, (await fx.User(AppUserType.SuperAdmin)).Id);
 
         Assert.Equal(("City " + tag, "State " + tag), Assert.Single(await scope.Get<ICityService>().GetCitiesAsync(tag)) is var c ? (c.Name, c.StateName) : default);
@@ -36,8 +36,8 @@ public class LookupTests(I10Fixture fx)
         var branch = tree.States.Single().Cities.Single();
         Assert.Equal(("Office " + tag, "Lab", "Clinic " + tag), (branch.Offices.Single().Title, branch.Offices[0].Departments.Single().Title, branch.Clinics.Single().Name));
 
-        Assert.Equal(("Office " + tag, "City " + tag), Assert.Single(await scope.Get<IOfficeService>().GetOfficesAsync(tag)) is var o ? (o.Title, o.CityName) : default);
-        Assert.Equal([clinic.Id], (await scope.Get<IClinicService>().GetClinicsAsync(tag)).Select(x => x.Id));
+        Assert.Equal(("Office " + tag, "City " + tag, "Lab"), Assert.Single(await scope.Get<IOfficeService>().GetOfficesAsync(tag)) is var o ? (o.Title, o.CityName, o.Departments.Single().Title) : default);
+        Assert.Equal([(clinic.Id, "Ward")], (await scope.Get<IClinicService>().GetClinicsAsync(tag)).Select(x => (x.Id, x.Departments.Single().Title)));
         Assert.Equal(office.UniqeId.ToString(), (await scope.Get<IOfficeService>().GetUniqueId(office.Id)).UniqueId);
         Assert.Equal(clinic.UniqeId.ToString(), (await scope.Get<IClinicService>().GetUniqueId(clinic.Id)).UniqueId);
         await Assert.ThrowsAsync<BadRequestException>(() => scope.Get<IOfficeService>().GetUniqueId(int.MaxValue));

@@ -9,4 +9,5 @@ public class ClinicListForResponse
     public string PrimaryPhoneNumber { get; set; }
     public string SecondaryPhoneNumber { get; set; }
     public string Address { get; set; }
+    public List<VelraNo.Application.DTOs.Requests.Departmetns.GetDepartmentResponse> Departments { get; set; }
 }

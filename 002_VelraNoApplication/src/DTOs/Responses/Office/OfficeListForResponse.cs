@@ -10,4 +10,5 @@ public class OfficeListForResponse
     public string PrimaryPhoneNumber { get; set; }
     public string SecondaryPhoneNumber { get; set; }
     public string Address { get; set; }
+    public List<VelraNo.Application.DTOs.Requests.Departmetns.GetDepartmentResponse> Departments { get; set; }
 }
