@@ -425,7 +425,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         // position keeps its meaning for the caller.
         return new DynamicReportResponse
         {
-            Header = reportSetting.Header,
+            Header = reportSetting.ReportTitle,
             Footer = reportSetting.Footer,
             Title = reportSetting.Title,
             Rows = new List<List<DynamicReportRowResponse>>
@@ -549,7 +549,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
 
         return new DynamicReportResponse
         {
-            Header = reportSetting.Header,
+            Header = reportSetting.ReportTitle,
             Footer = reportSetting.Footer,
             Title = reportSetting.Title,
             Rows = new List<List<DynamicReportRowResponse>>
@@ -680,7 +680,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
 
         return new DynamicReportResponse
         {
-            Header = reportSetting.Header,
+            Header = reportSetting.ReportTitle,
             Footer = reportSetting.Footer,
             Title = reportSetting.Title,
             Rows = new List<List<DynamicReportRowResponse>>
@@ -924,7 +924,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
 
         return new DynamicReportResponse
         {
-            Header = reportSetting.Header,
+            Header = reportSetting.ReportTitle,
             Footer = reportSetting.Footer,
             Title = reportSetting.Title,
             Rows = new List<List<DynamicReportRowResponse>>
@@ -989,7 +989,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
 
         return new()
         {
-            Header = reportSetting.Header,
+            Header = reportSetting.ReportTitle,
             Footer = reportSetting.Footer,
             Title = reportSetting.Title,
             Rows = new()

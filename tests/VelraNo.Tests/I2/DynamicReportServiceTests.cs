@@ -112,7 +112,7 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
         var type = DynamicReportType.CenterIncome.ToString();
         var setting = new DynamicReportSetting
         {
-            Title = "income", Header = "head", HideIncomes = true,
+            Title = "income", ReportTitle = "head", HideIncomes = true,
             Columns = [new() { Children = [
                 DynamicReportFixture.Cell(1, CalculationType.Services), DynamicReportFixture.Cell(2, CalculationType.Laboratory),
                 DynamicReportFixture.Cell(3, CalculationType.SecondLevelDocState), DynamicReportFixture.Cell(4, CalculationType.Discounts),
@@ -144,11 +144,13 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
         CreateDynamicReportSettingDto.DynamicReportSettingDataChildType Written(CalculationType type, bool? disable = null) => new() { Text = type.ToString(), CalculationType = type, Disable = disable };
         await scope.ServiceProvider.GetRequiredService<IDynamicReportSettingService>().CreateAsync(new CreateDynamicReportSettingDto
         {
-            Title = "written", ReportType = DynamicReportType.CenterIncome,
+            Title = "written", ReportTitle = "written head", ReportType = DynamicReportType.CenterIncome,
             Columns = [new() { Text = "h", Children = [Written(CalculationType.Services), Written(CalculationType.Costs), Written(CalculationType.Radiology, disable: true)] }]
         });
         var written = fx.Context(scope).DynamicReportSettings.Single(x => x.ClinicId == clinic.Id && x.Title == "written");
-        Assert.Equal(["10,000", "700"], (await service.SubsidyBreakdownReportAsync(2024, written.Id)).Rows[2].Select(x => x.Value));
+        var subsidy = await service.SubsidyBreakdownReportAsync(2024, written.Id);
+        Assert.Equal(["10,000", "700"], subsidy.Rows[2].Select(x => x.Value));
+        Assert.Equal("written head", subsidy.Header);
     }
 
     [Fact]

@@ -87,10 +87,9 @@ public class DynamicReportSetting : BaseCenterEntity
     public List<DynamicReportSettingDataHeadType> Columns { get; set; } = new();
 
     /// <summary>
-    /// The text printed above and below the yearly and monthly reports, which of their sections
+    /// The text printed below the yearly and monthly reports (ReportTitle is printed above them), which of their sections
     /// are hidden and the rows the user writes in; their computed head cells are the children of Columns.
     /// </summary>
-    public string Header { get; set; }
     public string Footer { get; set; }
     public bool HideCosts { get; set; }
     public bool HideIncomes { get; set; }
