@@ -123,7 +123,6 @@ namespace VelraNo.Domain.Entities
         public virtual ICollection<Consultation> Consultations { get; set; }
         public virtual ICollection<ToothDetail> ToothDetails { get; set; } = new List<ToothDetail>();
         public string ServiceInfo { get; set; }
-        public virtual ICollection<ReceptionDoctor> ReceptionDoctors { get; set; } = new List<ReceptionDoctor>();
         public virtual ICollection<Invoice> Invoices { get; set; } = new List<Invoice>();
         public virtual ICollection<ReceptionServiceLine> ReceptionServices { get; set; } = new List<ReceptionServiceLine>();
         public ShamsiDate CreatedOnShamsi { get; set; } = new();

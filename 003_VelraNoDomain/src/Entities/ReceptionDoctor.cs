@@ -11,22 +11,6 @@ public interface IReceptionPart
 }
 
 /// <summary>
-/// A doctor who took part in a reception.
-/// </summary>
-public class ReceptionDoctor : BaseCenterEntity, IReceptionPart
-{
-    public int ReceptionId { get; set; }
-    public Reception Reception { get; set; }
-    public int DoctorId { get; set; }
-    public Doctor Doctor { get; set; }
-    /// <summary>
-    /// The doctor's part in the reception; DoctorType.Referrer for the referring doctor.
-    /// </summary>
-    public string DoctorType { get; set; }
-    public long Total { get; set; }
-}
-
-/// <summary>
 /// An assistant who took part in a reception.
 /// </summary>
 public class ReceptionAssistant : BaseCenterEntity, IReceptionPart

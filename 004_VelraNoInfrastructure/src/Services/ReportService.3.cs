@@ -213,14 +213,14 @@ public partial class ReportService : IReportService, IScopedDependency
 
         return new DoctorReceptionSummaryReportResponse
         {
-            Data = (await _dbContext.ReceptionDoctors.Include(x => x.Reception)
+            Data = (await _dbContext.Receptions
                  .FilterCenter(centerInfo)
-                 .FilterSecretary<ReceptionDoctor>(request.SecretaryId)
-                 .Where(x => x.DoctorId == request.DoctorId).Include(r => r.Reception).ThenInclude(r => r.Patient)
-                .FilterByDateTime(request, s => s.Reception.ReceptionDate)
-                .OrderByDescending(s => s.Reception.ReceptionDate.Date)
+                 .FilterSecretary(request.SecretaryId)
+                 .Where(x => x.DoctorId == request.DoctorId).Include(r => r.Patient)
+                .FilterByDateTime(request, s => s.ReceptionDate)
+                .OrderByDescending(s => s.ReceptionDate.Date)
                 .AsNoTracking().AsSplitQuery()
-                .ToListAsync()).GroupBy(x => new DoctorReceptionSummaryReportDetails(x.Reception))
+                .ToListAsync()).GroupBy(x => new DoctorReceptionSummaryReportDetails(x))
                 .Select(x=> x.Key).ToList()
         };
     }

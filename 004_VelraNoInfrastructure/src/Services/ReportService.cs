@@ -79,14 +79,14 @@ public partial class ReportService : IReportService, IScopedDependency
         var query = _context.Receptions
             .Where(r => r.CreateDate >= request.From && r.CreateDate <= request.UpTo && !r.IsTemporary)
             .WhereIf(request.PatientId > 0, r => r.PatientId == request.PatientId)
-            .WhereIf(request.DoctorId > 0, r => r.ReceptionDoctors.Select(q => q.DoctorId).Any(q => q == request.DoctorId))
+            .WhereIf(request.DoctorId > 0, r => r.DoctorId == request.DoctorId)
             .WhereIf(request.InsuranceId > 0, r => r.InsuranceId == request.InsuranceId)
             .WhereIf(request.SupplementaryInsuranceId > 0, r => r.DoneServices.Select(ds => ds.Reception.SupplementInsuranceId).Any(q => q == request.SupplementaryInsuranceId))
-            .WhereIf(!string.IsNullOrWhiteSpace(request.DoctorUserName), r => r.ReceptionDoctors.Select(q => q.Doctor.User.UserName).Any(q => q == request.DoctorUserName))
-            .WhereIf(!string.IsNullOrWhiteSpace(request.DoctorType), r => r.ReceptionDoctors.Select(q => q.DoctorType).Any(q => q == request.DoctorType))
+            .WhereIf(!string.IsNullOrWhiteSpace(request.DoctorUserName), r => r.Doctor.User.UserName == request.DoctorUserName)
+            .WhereIf(!string.IsNullOrWhiteSpace(request.DoctorType), r => request.DoctorType == DoctorType.Referrer ? r.ExternalDoctorId != null : r.DoctorId != null)
             .WhereIf(request.PaymentType == "0", r => r.Balance > 0)
             .WhereIf(request.PaymentType == "1", r => r.Balance <= 0)
-            .WhereIf(request.DoctorId == 0, r => r.ReceptionDoctors.Any(rd => rd.DoctorType == DoctorType.Referrer));
+            .WhereIf(request.DoctorId == 0, r => r.ExternalDoctorId != null);
 
         // default data
         var patientsTypes = query.Select(r => r.Patient.PatientType).Distinct().ToList();
@@ -138,15 +138,12 @@ public partial class ReportService : IReportService, IScopedDependency
             .Include(r => r.DoneServices)
             .ThenInclude(r => r.CenterServiceDetail)
             .ThenInclude(r => r.ServiceDetail)
-            .Include(r => r.ReceptionDoctors)
-            .ThenInclude(r => r.Doctor)
-            .ThenInclude(r => r.User)
             .Select(r => new
             {
                 r.Id,
                 r.Patient.PatientType,
                 r.InsuranceId,
-                PayableAmounts = r.DoneServices.Sum(q => q.PatientShare) + r.ReceptionDoctors.Where(rd => rd.DoctorType != DoctorType.Referrer).Sum(q => q.Total),
+                PayableAmounts = r.DoneServices.Sum(q => q.PatientShare),
                 Payments = r.ReceptionPayments.Where(q => !q.IsDelete).Select(p => new
                 {
                     p.Amount,
@@ -242,10 +239,10 @@ public partial class ReportService : IReportService, IScopedDependency
             .WhereIf(request.PatientId > 0, r => r.PatientId == request.PatientId)
             .WhereIf(request.DoctorId > 0, r => r.DoctorId == request.DoctorId)
             .WhereIf(!string.IsNullOrWhiteSpace(request.DoctorUserName), r => r.Doctor.User.UserName == request.DoctorUserName)
-            .WhereIf(!string.IsNullOrWhiteSpace(request.DoctorType), r => r.ReceptionDoctors.Select(q => q.DoctorType).Any(q => q == request.DoctorType))
+            .WhereIf(!string.IsNullOrWhiteSpace(request.DoctorType), r => request.DoctorType == DoctorType.Referrer ? r.ExternalDoctorId != null : r.DoctorId != null)
             .WhereIf(request.PaymentType == "0", r => r.Balance > 0)
             .WhereIf(request.PaymentType == "1", r => r.Balance <= 0)
-            .WhereIf(request.DoctorId == 0, r => !r.ReceptionDoctors.Any(rd => rd.DoctorType == DoctorType.Referrer));
+            .WhereIf(request.DoctorId == 0, r => r.ExternalDoctorId == null);
 
         if (request.InsuranceId > 0)
         {

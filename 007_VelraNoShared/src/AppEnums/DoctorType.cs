@@ -1,7 +1,7 @@
 namespace VelraNo.Shared.AppEnums;
 
 /// <summary>
-/// A doctor's part in a reception, as the reception's doctor rows store it.
+/// A doctor's part in a reception; a reception's referrer is its ExternalDoctor.
 /// </summary>
 public static class DoctorType
 {

@@ -44,7 +44,7 @@ public sealed class ReportScenario
             Patient = new Patient { User = NewUser("Reza", "Nazari"), PatientType = "بیمه X" },
             ServicesCost = 10000, InsuranceShare = 7000, PatientShare = 3000, SupplemetInuranceShareAmount = 500, UsedMaterialCost = 200,
             PayAble = 3000, Paid = 1000, CenterDiscount = 100, DoctorDiscount = 50,
-            ReceptionDoctors = [new ReceptionDoctor { Clinic = clinic, Doctor = doctor, DoctorType = DoctorType.Referrer, Total = 400 }],
+            ExternalDoctor = new ExternalDoctor { Clinic = clinic, FirstName = "Ali", LastName = "Referrer", Expertise = doctor.Expertise, Address = new ExternalDoctorAddress() },
             ReceptionPayments = [new ReceptionPayment { Bank = bank, Amount = 1000, Creator = creator }],
             DoneServices =
             [

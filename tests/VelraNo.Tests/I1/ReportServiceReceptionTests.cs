@@ -96,13 +96,17 @@ public class ReportServiceReceptionTests(I1Fixture fx)
     public async Task The_paged_reception_report_counts_the_final_receptions_with_a_referrer_and_totals_their_payments()
     {
         var s = await ReportScenario.SaveAsync(fx, "RepPaged");
+        await fx.SaveAsync(new Reception { ClinicId = s.Clinic.Id, PatientId = s.Reception.PatientId, CreatorId = s.Creator.Id, DoctorId = s.Doctor.Id });
         using var scope = fx.Scope(s.Clinic.Id);
-
-        var report = await ReportScenario.Reports(scope).GetReceptionReportsAsync(new GetReceptionReportParams
+        GetReceptionReportParams Request(int doctorId) => new()
         {
-            From = DateTime.Today, UpTo = DateTime.Today.AddDays(1), PatientId = s.Reception.PatientId, CurrentPage = 1, PageSize = 10
-        });
+            From = DateTime.Today, UpTo = DateTime.Today.AddDays(1), PatientId = s.Reception.PatientId, DoctorId = doctorId, CurrentPage = 1, PageSize = 10
+        };
 
+        var report = await ReportScenario.Reports(scope).GetReceptionReportsAsync(Request(0));
+
+        // Without a doctor only the reception with a referrer (its external doctor) is listed; with one, the doctor's receptions.
+        Assert.Equal(2, (await ReportScenario.Reports(scope).GetReceptionReportsAsync(Request(s.Doctor.Id))).TotalCount);
         Assert.Equal(1, report.TotalCount);
         Assert.Equal([s.Reception.Id], report.Items.Select(x => x.Id));
         Assert.Equal(1000, report.MetaData.TotalPayments);

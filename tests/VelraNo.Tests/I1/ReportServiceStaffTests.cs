@@ -87,7 +87,7 @@ public class ReportServiceStaffTests(I1Fixture fx)
     public async Task The_reception_summaries_list_each_reception_of_the_doctor_or_assistant_once()
     {
         var assistant = ReportScenario.NewUser("Mina", "Assistant");
-        var s = await ReportScenario.SaveAsync(fx, "Summary", r => r.ReceptionDoctors.Add(new ReceptionDoctor { Clinic = r.Clinic, Doctor = r.Doctor, DoctorType = "Main" }));
+        var s = await ReportScenario.SaveAsync(fx, "Summary");
         await fx.SaveAsync(new ReceptionAssistant { ClinicId = s.Clinic.Id, ReceptionId = s.Reception.Id, Assistant = assistant });
         using var scope = fx.Scope(s.Clinic.Id);
         var reports = ReportScenario.Reports(scope);
