@@ -294,10 +294,6 @@ namespace VelraNo.Domain.Entities
         public long DiscountAloneRefund { get; set; }
         public long CollectableFromPatients { get; set; }
         public long CollectableFromPatientsRefund { get; set; }
-        /// <summary>
-        /// Below zero the patient owes (a debtor), above zero the patient is owed (a creditor).
-        /// </summary>
-        public long RemainedValue { get; set; }
         public long TotalPendingAmount { get; set; }
         public ReceptionSourceTypeEnum SourceType { get; set; }
         public ReceptionCashOptionEnum? ReceptionCashOption { get; set; }

@@ -61,7 +61,7 @@ TotalTransactionTotalPrice =
 receptionData.Sum(x => x.TransactionTotalPrice - x.TransactionTotalPriceRefund),
 TotalImprestee = receptionData.Sum(x => x.Imprestee - x.ImprestRefund),
 TotalRoundingPrice = receptionData.Sum(x => x.RoundingPrice - x.RoundingPriceRefund),
-TotalOfficeShare = receptionData.Sum(x => x.RemainedValue),
+TotalOfficeShare = receptionData.Sum(x => -x.Balance),
 TotalPendingAmount = receptionData.Sum(x => x.TotalPendingAmount),
 };
 }
@@ -244,13 +244,13 @@ query = query.Where(x => x.Hospitalization != null && x.SourceType == ReceptionS
 }
 else if (filters.ReportFilterType == ReportFilterTypeEnum.UnPaidOrDebtor)
 {
-// A reception with no payment record counts as unpaid even if RemainedValue is zero.
-query = query.Where(x => !x.ReceptionPayments.Any() || x.RemainedValue < 0);
+// A reception with no payment record counts as unpaid even if its balance is zero.
+query = query.Where(x => !x.ReceptionPayments.Any() || x.Balance > 0);
 }
 
 else if (filters.ReportFilterType == ReportFilterTypeEnum.Creditor)
 {
-query = query.Where(x => x.ReceptionPayments.Any() && x.RemainedValue > 0);
+query = query.Where(x => x.ReceptionPayments.Any() && x.Balance < 0);
 }
 else if (filters.UserId != 0)
 {

@@ -39,7 +39,7 @@ public class ReportService34Tests(I1Fixture fx)
                 r.CashPayment = 1000; r.CashRefund = 100; r.PosTrackingNumber1 = "5000"; r.PosTrackingNumber2 = "5000"; r.PosPayment1 = 300; r.PosPayment2 = 300;
                 r.CardPayment = 50; r.ChequeNumber = 2; r.ChequePayment = 400; r.ChequeRefund = 40; r.TotalOtherPriceReceived = 20; r.TotalDollar = 5;
                 r.OnlineVisitPrice = 7; r.TotalOnlinePayment = 8; r.TransactionTotalPrice = 2000; r.TransactionTotalPriceRefund = 200; r.Imprestee = 10;
-                r.ImprestRefund = 1; r.RoundingPrice = 3; r.RemainedValue = 4; r.TotalPendingAmount = 6; r.CenterDiscount = 100; r.CenterDiscountRefund = 10;
+                r.ImprestRefund = 1; r.RoundingPrice = 3; r.Balance = -4; r.TotalPendingAmount = 6; r.CenterDiscount = 100; r.CenterDiscountRefund = 10;
                 r.PrescriptionDiscount = 30; r.OffDiscount = 20; r.DiscountAlone = 15; r.CollectableFromPatients = 900; r.CollectableFromPatientsRefund = 90;
             }),
             Another(s, r =>
@@ -95,14 +95,14 @@ public class ReportService34Tests(I1Fixture fx)
         var tenDaysAgo = DateTime.Today.AddDays(-10).AddHours(10);
         var hospital = Another(s, r =>
         {
-            r.ReceptionDate = tenDaysAgo; r.SourceType = ReceptionSourceTypeEnum.HospitalDailyServices; r.RemainedValue = -5;
+            r.ReceptionDate = tenDaysAgo; r.SourceType = ReceptionSourceTypeEnum.HospitalDailyServices; r.Balance = 5;
             r.Hospitalization = new Hospitalization { SaveDate = tenDaysAgo };
             r.Visit = new Visit { TreatmentPlan = new TreatmentPlan { Day = 2, ClinicId = s.Clinic.Id }, Laboratories = [new VisitLaboratory { ServiceDetailId = 1 }] };
         });
         var other = Another(s, r => r.Hospitalization = new Hospitalization { SaveDate = tenDaysAgo });
         var closed = Another(s, r =>
         {
-            r.RemainedValue = 5; r.DiagnosticStatusType = DiagnosticStatusTypeEnum.Closed; r.ReceptionCashOption = ReceptionCashOptionEnum.Returned4ClinicAndHospital;
+            r.Balance = -5; r.DiagnosticStatusType = DiagnosticStatusTypeEnum.Closed; r.ReceptionCashOption = ReceptionCashOptionEnum.Returned4ClinicAndHospital;
             r.Comment = "تزریق هزینه تشخیصی از آزمایشگاه"; r.ReceptionPayments = [new ReceptionPayment { Amount = 10 }];
         });
         await fx.SaveAsync(hospital);
