@@ -258,8 +258,6 @@ namespace VelraNo.Domain.Entities
         /// payment minus the refund), read by the daily receipts report and the balance sheet.
         /// </summary>
         public PatientAccountTypeEnum? PatientAccountType { get; set; }
-        public long CashPayment { get; set; }
-        public long CashRefund { get; set; }
         [MaxLength(100)]
         public string PosTrackingNumber1 { get; set; }
         [MaxLength(100)]
@@ -277,8 +275,6 @@ namespace VelraNo.Domain.Entities
         public long TotalOtherPriceReceivedRefund { get; set; }
         public long TotalDollar { get; set; }
         public long TotalDollarRefund { get; set; }
-        public long OnlineVisitPrice { get; set; }
-        public long TotalOnlinePayment { get; set; }
         public long TransactionTotalPrice { get; set; }
         public long TransactionTotalPriceRefund { get; set; }
         public long Imprestee { get; set; }

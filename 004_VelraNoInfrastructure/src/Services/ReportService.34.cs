@@ -35,7 +35,7 @@ PatientAccountTypeEnum
 .ChildrenAdditionalPatient),
 TotalPureAdditionalPatient =
 receptionData.Count(x => x.PatientAccountType == PatientAccountTypeEnum.PureAdditionalPatient),
-TotalCash = receptionData.Sum(x => x.CashPayment - x.CashRefund),
+TotalCash = receptionData.Sum(Cash),
 TotalPos =
 receptionData.Sum(x => (
 ((x.PosTrackingNumber1 != null && x.PosTrackingNumber1 == x.PosTrackingNumber2)
@@ -56,7 +56,7 @@ receptionData.Sum(x => (
 TotalOtherPriceReceived =
 receptionData.Sum(x => x.TotalOtherPriceReceived - x.TotalOtherPriceReceivedRefund),
 TotalDollar = receptionData.Sum(x => x.TotalDollar - x.TotalDollarRefund),
-TotalOnlinePayment = receptionData.Sum(x => x.OnlineVisitPrice),
+TotalOnlinePayment = receptionData.Sum(Online),
 TotalTransactionTotalPrice =
 receptionData.Sum(x => x.TransactionTotalPrice - x.TransactionTotalPriceRefund),
 TotalImprestee = receptionData.Sum(x => x.Imprestee - x.ImprestRefund),
@@ -84,8 +84,8 @@ TotalOffDiscount = receptionData.Sum(x => x.OffDiscount - x.OffDiscountRefund),
 TotalDiscountAlone = receptionData.Sum(x => x.DiscountAlone - x.DiscountAloneRefund),
 TotalCollectableFromPatients = receptionData.Sum(x => x.CollectableFromPatients - x.CollectableFromPatientsRefund),
 TotalImprestee = receptionData.Where(x => x.PatientAccountType == PatientAccountTypeEnum.AdditionalPatient).Sum(x => x.Imprestee),
-TotalOnlinePayment = receptionData.Sum(x => x.TotalOnlinePayment),
-TotalCash = receptionData.Sum(x => x.CashPayment - x.CashRefund),
+TotalOnlinePayment = receptionData.Sum(Online),
+TotalCash = receptionData.Sum(Cash),
 TotalPosPayment1 = receptionData.Sum(x => x.PosPayment1),
 TotalPosRefund1 = receptionData.Sum(x => x.PosRefund1),
 TotalPosPayment2 = receptionData.Sum(x => x.PosPayment2),
@@ -97,7 +97,7 @@ TotalChequePayment = receptionData.Sum(x => x.ChequePayment - x.ChequeRefund),
 TotalOtherPriceReceived = receptionData.Sum(x => x.TotalOtherPriceReceived - x.TotalOtherPriceReceivedRefund),
 TotalDollar = receptionData.Sum(x => x.TotalDollar - x.TotalDollarRefund),
 TotalPriceReceived =
-receptionData.Sum(x => x.CashPayment - x.CashRefund) +
+receptionData.Sum(Cash) +
 receptionData.Sum(x => x.CardPayment - x.CardPaymentRefund) +
 receptionData.Sum(x => x.PosPayment1 + x.PosPayment2 - x.PosRefund1 - x.PosRefund2) +
 receptionData.Sum(x => x.ChequePayment - x.ChequeRefund) +
@@ -146,6 +146,13 @@ await dbContext.SaveChangesAsync();
 
 
 /// <summary>
+/// The cash a reception took: its payments into cash accounts less what was paid back from one.
+/// </summary>
+private static long Cash(Reception x) => x.ReceptionPayments.Where(p => p.Bank?.IsCash == true).Sum(p => p.Amount) - (x.MoneyBackBank?.IsCash == true ? x.MoneyBackToPatient : 0);
+
+private static long Online(Reception x) => x.ReceptionPayments.Where(p => p.Bank?.IsOnlinePayment == true).Sum(p => p.Amount);
+
+/// <summary>
 /// Loads the whole filtered set into memory, because the callers run several aggregates over the
 /// same list.
 /// </summary>
@@ -155,7 +162,7 @@ BaseCenterDto? centerInfo = centerService.GetCenterId();
 
 IQueryable<Reception> filteredQuery = ApplyCommonFilters(centerInfo, filters);
 
-return await filteredQuery.ToListAsync();
+return await filteredQuery.Include(x => x.ReceptionPayments).ThenInclude(x => x.Bank).Include(x => x.MoneyBackBank).ToListAsync();
 }
 
 private async Task<List<int>> GetExRequests(ReportFilterDto filters)
