@@ -275,11 +275,9 @@ namespace VelraNo.Domain.Entities
         public long TotalOtherPriceReceivedRefund { get; set; }
         public long TotalDollar { get; set; }
         public long TotalDollarRefund { get; set; }
-        public long TransactionTotalPrice { get; set; }
         public long TransactionTotalPriceRefund { get; set; }
         public long Imprestee { get; set; }
         public long ImprestRefund { get; set; }
-        public long RoundingPrice { get; set; }
         public long RoundingPriceRefund { get; set; }
         public long CenterDiscountRefund { get; set; }
         public long PrescriptionDiscount { get; set; }
@@ -288,7 +286,6 @@ namespace VelraNo.Domain.Entities
         public long OffDiscountRefund { get; set; }
         public long DiscountAlone { get; set; }
         public long DiscountAloneRefund { get; set; }
-        public long CollectableFromPatients { get; set; }
         public long CollectableFromPatientsRefund { get; set; }
         public long TotalPendingAmount { get; set; }
         public ReceptionSourceTypeEnum SourceType { get; set; }

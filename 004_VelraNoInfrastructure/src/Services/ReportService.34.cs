@@ -58,9 +58,9 @@ receptionData.Sum(x => x.TotalOtherPriceReceived - x.TotalOtherPriceReceivedRefu
 TotalDollar = receptionData.Sum(x => x.TotalDollar - x.TotalDollarRefund),
 TotalOnlinePayment = receptionData.Sum(Online),
 TotalTransactionTotalPrice =
-receptionData.Sum(x => x.TransactionTotalPrice - x.TransactionTotalPriceRefund),
+receptionData.Sum(x => x.ServicesCost - x.TransactionTotalPriceRefund),
 TotalImprestee = receptionData.Sum(x => x.Imprestee - x.ImprestRefund),
-TotalRoundingPrice = receptionData.Sum(x => x.RoundingPrice - x.RoundingPriceRefund),
+TotalRoundingPrice = receptionData.Sum(x => x.ServicesRoundingOffset - x.RoundingPriceRefund),
 TotalOfficeShare = receptionData.Sum(x => -x.Balance),
 TotalPendingAmount = receptionData.Sum(x => x.TotalPendingAmount),
 };
@@ -76,13 +76,13 @@ List<Reception> receptionData = await GetReceptions(request);
 return new ReceptionReportMetaData
 {
 //=================== Sum
-TotalServicePrice = receptionData.Sum(x => x.TransactionTotalPrice - x.TransactionTotalPriceRefund),
+TotalServicePrice = receptionData.Sum(x => x.ServicesCost - x.TransactionTotalPriceRefund),
 TotalCenterDiscount = receptionData.Sum(x => x.CenterDiscount - x.CenterDiscountRefund),
 TotalPrescriptionDiscount = receptionData.Sum(x => x.PrescriptionDiscount - x.PrescriptionDiscountRefund),
-TotalRoundingPrice = receptionData.Sum(x => x.RoundingPrice - x.RoundingPriceRefund),
+TotalRoundingPrice = receptionData.Sum(x => x.ServicesRoundingOffset - x.RoundingPriceRefund),
 TotalOffDiscount = receptionData.Sum(x => x.OffDiscount - x.OffDiscountRefund),
 TotalDiscountAlone = receptionData.Sum(x => x.DiscountAlone - x.DiscountAloneRefund),
-TotalCollectableFromPatients = receptionData.Sum(x => x.CollectableFromPatients - x.CollectableFromPatientsRefund),
+TotalCollectableFromPatients = receptionData.Sum(x => x.PayAble - x.CollectableFromPatientsRefund),
 TotalImprestee = receptionData.Where(x => x.PatientAccountType == PatientAccountTypeEnum.AdditionalPatient).Sum(x => x.Imprestee),
 TotalOnlinePayment = receptionData.Sum(Online),
 TotalCash = receptionData.Sum(Cash),

@@ -24,7 +24,7 @@ public class ReportService34Tests(I1Fixture fx)
     }
 
     /// <summary>
-    /// Beside the scenario's reception (no receipt amounts, paid into a bank account): an additional patient's receipt paid into
+    /// Beside the scenario's reception (services of 10000, 3000 payable, paid into a bank account): an additional patient's receipt paid into
     /// the cash account (part paid back from it) and online, and one POS payment entered twice under one tracking number, and a pure additional
     /// patient's receipt whose first POS tracking number is below 1400, so its card payment counts
     /// as POS.
@@ -40,9 +40,9 @@ public class ReportService34Tests(I1Fixture fx)
                 r.ReceptionPayments = [new ReceptionPayment { Bank = cash, Amount = 1000 }, new ReceptionPayment { Bank = new Bank { IsOnlinePayment = true }, Amount = 7 }];
                 r.MoneyBackBank = cash; r.MoneyBackToPatient = 100; r.PosTrackingNumber1 = "5000"; r.PosTrackingNumber2 = "5000"; r.PosPayment1 = 300; r.PosPayment2 = 300;
                 r.CardPayment = 50; r.ChequeNumber = 2; r.ChequePayment = 400; r.ChequeRefund = 40; r.TotalOtherPriceReceived = 20; r.TotalDollar = 5;
-                r.TransactionTotalPrice = 2000; r.TransactionTotalPriceRefund = 200; r.Imprestee = 10;
-                r.ImprestRefund = 1; r.RoundingPrice = 3; r.Balance = -4; r.TotalPendingAmount = 6; r.CenterDiscount = 100; r.CenterDiscountRefund = 10;
-                r.PrescriptionDiscount = 30; r.OffDiscount = 20; r.DiscountAlone = 15; r.CollectableFromPatients = 900; r.CollectableFromPatientsRefund = 90;
+                r.ServicesCost = 2000; r.TransactionTotalPriceRefund = 200; r.Imprestee = 10;
+                r.ImprestRefund = 1; r.ServicesRoundingOffset = 3; r.Balance = -4; r.TotalPendingAmount = 6; r.CenterDiscount = 100; r.CenterDiscountRefund = 10;
+                r.PrescriptionDiscount = 30; r.OffDiscount = 20; r.DiscountAlone = 15; r.PayAble = 900; r.CollectableFromPatientsRefund = 90;
             }),
             Another(s, r =>
             {
@@ -61,7 +61,7 @@ public class ReportService34Tests(I1Fixture fx)
 
         var totals = await ReportScenario.Reports(scope).ReceiptsDailyReportMetaData(new ReportFilterDto());
 
-        Assert.Equal((3, 1, 1, 900L, 300L + 100 + 35 + 50, 50L, 20L, 5L, 7L, 1800L, 59L, 3L, 4L, 6L),
+        Assert.Equal((3, 1, 1, 900L, 300L + 100 + 35 + 50, 50L, 20L, 5L, 7L, 10000L + 1800, 59L, 3L, 4L, 6L),
             (totals.TotalPatient, totals.TotalAdditionalPatient, totals.TotalPureAdditionalPatient, totals.TotalCash, totals.TotalPos, totals.TotalCard,
                 totals.TotalOtherPriceReceived, totals.TotalDollar, totals.TotalOnlinePayment, totals.TotalTransactionTotalPrice, totals.TotalImprestee,
                 totals.TotalRoundingPrice, totals.TotalOfficeShare, totals.TotalPendingAmount));
@@ -75,7 +75,7 @@ public class ReportService34Tests(I1Fixture fx)
 
         var totals = await ReportScenario.Reports(scope).BalanceSheetReportMetaData(new ReportFilterDto());
 
-        Assert.Equal((1800L, 100L + 90, 30L, 20L, 15L, 810L, 10L, 7L, 900L),
+        Assert.Equal((10000L + 1800, 100L + 90, 30L, 20L, 15L, 3000L + 810, 10L, 7L, 900L),
             (totals.TotalServicePrice, totals.TotalCenterDiscount, totals.TotalPrescriptionDiscount, totals.TotalOffDiscount, totals.TotalDiscountAlone,
                 totals.TotalCollectableFromPatients, totals.TotalImprestee, totals.TotalOnlinePayment, totals.TotalCash));
         Assert.Equal((400L, 0L, 340L, 5L, 735L, 100L, 2, 360L),
