@@ -285,14 +285,14 @@ public partial class ReportService : IReportService, IScopedDependency
 
         return new AssisatntReceptionSummaryReportResponse
         {
-            Data = (await _dbContext.ReceptionAssistants.Include(x => x.Reception)
+            Data = (await _dbContext.Receptions
                  .FilterCenter(centerInfo)
-                 .FilterSecretary<ReceptionAssistant>(request.SecretaryId)
-                 .Where(x => x.AssistantId == request.AssistantId).Include(r => r.Reception).ThenInclude(r => r.Patient)
-                .FilterByDateTime(request, s => s.Reception.ReceptionDate.Date)
-                .OrderByDescending(s => s.Reception.ReceptionDate.Date)
+                 .FilterSecretary(request.SecretaryId)
+                 .Where(x => x.AssistantId == request.AssistantId || x.ReceptionAssistantSelected.Any(a => a.AssistantId == request.AssistantId)).Include(r => r.Patient)
+                .FilterByDateTime(request, s => s.ReceptionDate.Date)
+                .OrderByDescending(s => s.ReceptionDate.Date)
                 .AsNoTracking().AsSplitQuery()
-                .ToListAsync()).GroupBy(x => new AssistantReceptionSummaryReportDetailsResponse(x.Reception))
+                .ToListAsync()).GroupBy(x => new AssistantReceptionSummaryReportDetailsResponse(x))
                 .Select(x => x.Key).ToList()
         };
     }

@@ -88,7 +88,7 @@ public class ReportServiceStaffTests(I1Fixture fx)
     {
         var assistant = ReportScenario.NewUser("Mina", "Assistant");
         var s = await ReportScenario.SaveAsync(fx, "Summary");
-        await fx.SaveAsync(new ReceptionAssistant { ClinicId = s.Clinic.Id, ReceptionId = s.Reception.Id, Assistant = assistant });
+        await fx.SaveAsync(new ReceptionAssistantSelected { ReceptionId = s.Reception.Id, Assistant = assistant });
         using var scope = fx.Scope(s.Clinic.Id);
         var reports = ReportScenario.Reports(scope);
         var doctorRequest = new GetDoctorWorkSummaryReportParams { DoctorId = s.Doctor.Id, SecretaryId = s.Creator.Id, From = DateTime.Today, UpTo = DateTime.Today };

@@ -105,7 +105,6 @@ public partial class ApplicationDbContext : DbContext
     public virtual DbSet<LastSendDailyReport> LastSendDailyReports { get; set; }
     public virtual DbSet<ExRequest> ExRequests { get; set; }
     public DbSet<ReagentDiagnosisType> ReagentDiagnosisTypes { get; set; }
-    public DbSet<ReceptionAssistant> ReceptionAssistants { get; set; }
     public DbSet<Assistant> Assistants { get; set; }
     public DbSet<PatientType> PatientTypes { get; set; }
     public virtual DbSet<ReceptionAssistantSelected> ReceptionAssistantSelecteds { get; set; }

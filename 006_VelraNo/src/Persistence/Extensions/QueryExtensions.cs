@@ -180,14 +180,6 @@ public static class QueryExtensions
     }
 
     /// <summary>
-    /// The parts of the receptions the secretary made; all of them when no secretary is given.
-    /// </summary>
-    public static IQueryable<T> FilterSecretary<T>(this IQueryable<T> query, int? secretaryId) where T : IReceptionPart
-    {
-        return secretaryId is null ? query : query.Where(x => x.Reception.CreatorId == secretaryId);
-    }
-
-    /// <summary>
     /// The receptions of the doctor; all of them when no doctor is given.
     /// </summary>
     public static IQueryable<Reception> FilterDoctors(this IQueryable<Reception> query, int? doctorId)
