@@ -123,7 +123,6 @@ namespace VelraNo.Domain.Entities
         public virtual ICollection<Consultation> Consultations { get; set; }
         public virtual ICollection<ToothDetail> ToothDetails { get; set; } = new List<ToothDetail>();
         public string ServiceInfo { get; set; }
-        public virtual ICollection<ReceptionDoctor> ReceptionDoctors { get; set; } = new List<ReceptionDoctor>();
         public virtual ICollection<Invoice> Invoices { get; set; } = new List<Invoice>();
         public virtual ICollection<ReceptionServiceLine> ReceptionServices { get; set; } = new List<ReceptionServiceLine>();
         public ShamsiDate CreatedOnShamsi { get; set; } = new();
@@ -259,8 +258,6 @@ namespace VelraNo.Domain.Entities
         /// payment minus the refund), read by the daily receipts report and the balance sheet.
         /// </summary>
         public PatientAccountTypeEnum? PatientAccountType { get; set; }
-        public long CashPayment { get; set; }
-        public long CashRefund { get; set; }
         [MaxLength(100)]
         public string PosTrackingNumber1 { get; set; }
         [MaxLength(100)]
@@ -278,13 +275,9 @@ namespace VelraNo.Domain.Entities
         public long TotalOtherPriceReceivedRefund { get; set; }
         public long TotalDollar { get; set; }
         public long TotalDollarRefund { get; set; }
-        public long OnlineVisitPrice { get; set; }
-        public long TotalOnlinePayment { get; set; }
-        public long TransactionTotalPrice { get; set; }
         public long TransactionTotalPriceRefund { get; set; }
         public long Imprestee { get; set; }
         public long ImprestRefund { get; set; }
-        public long RoundingPrice { get; set; }
         public long RoundingPriceRefund { get; set; }
         public long CenterDiscountRefund { get; set; }
         public long PrescriptionDiscount { get; set; }
@@ -293,12 +286,7 @@ namespace VelraNo.Domain.Entities
         public long OffDiscountRefund { get; set; }
         public long DiscountAlone { get; set; }
         public long DiscountAloneRefund { get; set; }
-        public long CollectableFromPatients { get; set; }
         public long CollectableFromPatientsRefund { get; set; }
-        /// <summary>
-        /// Below zero the patient owes (a debtor), above zero the patient is owed (a creditor).
-        /// </summary>
-        public long RemainedValue { get; set; }
         public long TotalPendingAmount { get; set; }
         public ReceptionSourceTypeEnum SourceType { get; set; }
         public ReceptionCashOptionEnum? ReceptionCashOption { get; set; }
