@@ -186,9 +186,9 @@ GetLatestAccountDocumentInfoAsync(AccountingGetLatestAccountDocumentInfoModel.Re
 
         // Matches today's row by local date (DateTime.Now), so the sequence restarts each local
         // day, per center, document type, apartment and complete code.
-        var result = _context.AccountDocumentTrackingNumbers.Where(a => a.CreateDateDay == DateTime.Now.Day &&
-                                                                        a.CreateDateMonth == DateTime.Now.Month &&
-                                                                        a.CreateDateYear == DateTime.Now.Year &&
+        var result = _context.AccountDocumentTrackingNumbers.Where(a => a.CreateDate.Day == DateTime.Now.Day &&
+                                                                        a.CreateDate.Month == DateTime.Now.Month &&
+                                                                        a.CreateDate.Year == DateTime.Now.Year &&
                                                                         a.CenterId == request.CenterId &&
                                                                         a.DocumentType == request.DocumentType &&
                                                                         a.ApartmentCode == request.ApartmentId &&
@@ -225,9 +225,9 @@ GetLatestAccountDocumentInfoAsync(AccountingGetLatestAccountDocumentInfoModel.Re
         // the two stay identical only when both are changed together.
         var completeCode = await _centerSettingService.GetCarearDocumentCompleteCodeAsync(request);
 
-        var result = _context.AccountDocumentTrackingNumbers.Where(a => a.CreateDateDay == DateTime.Now.Day &&
-                                                                        a.CreateDateMonth == DateTime.Now.Month &&
-                                                                        a.CreateDateYear == DateTime.Now.Year &&
+        var result = _context.AccountDocumentTrackingNumbers.Where(a => a.CreateDate.Day == DateTime.Now.Day &&
+                                                                        a.CreateDate.Month == DateTime.Now.Month &&
+                                                                        a.CreateDate.Year == DateTime.Now.Year &&
                                                                         a.CenterId == request.CenterId &&
                                                                         a.DocumentType == request.DocumentType &&
                                                                         a.ApartmentCode == request.ApartmentId &&

@@ -82,13 +82,12 @@ public class AlbenorAccountingServiceTests(I3Fixture fx, OutsideApis outside) : 
     }
 
     [Fact]
-    public async Task The_tracking_number_of_the_day_advances_from_the_stored_one_and_a_new_key_starts_at_one()
+    public async Task The_tracking_number_of_the_day_advances_from_the_stored_one_and_a_key_of_yesterday_starts_at_one()
     {
-        var now = DateTime.Now;
+        await fx.SaveAsync(new AccountDocumentTrackingNumber { CenterId = 3, DocumentType = 5, ApartmentCode = 2, CompleteCode = "", TrackingNumber = 4 });
         await fx.SaveAsync(new AccountDocumentTrackingNumber
         {
-            CreateDateDay = now.Day, CreateDateMonth = now.Month, CreateDateYear = now.Year, CenterId = 3, DocumentType = 5, ApartmentCode = 2,
-            CompleteCode = "", TrackingNumber = 4
+            CreateDate = DateTime.Now.AddDays(-1), CenterId = 3, DocumentType = 5, ApartmentCode = 9, CompleteCode = "", TrackingNumber = 40
         });
         using var scope = fx.Scope();
         var request = new AccountingGetLatestAccountDocumentInfoModel.Request { CenterId = 3, DocumentType = 5, ApartmentId = 2 };
