@@ -4,9 +4,8 @@ namespace VelraNo.Domain.Entities;
 
 /// <summary>
 /// A patient's hospitalization that a reception belongs to; the receipts reports date such
-/// receptions by its save date.
+/// receptions by the date it was saved (its CreateDate).
 /// </summary>
 public class Hospitalization : BaseEntity
 {
-    public DateTime SaveDate { get; set; }
 }

@@ -177,16 +177,16 @@ if (filters.UserId != 0)
 User userData = await dbContext.Users.QueryObject().FirstAsync(x => x.Id == filters.UserId);
 if (userData.Center == UserCenterEnum.Center)
 filteredQuery = filteredQuery.Where(x =>
-x.Reception.Hospitalization != null && x.Reception.Hospitalization.SaveDate >= startDate &&
-x.Reception.Hospitalization.SaveDate <= endDate.AddHours(23));
+x.Reception.Hospitalization != null && x.Reception.Hospitalization.CreateDate >= startDate &&
+x.Reception.Hospitalization.CreateDate <= endDate.AddHours(23));
 else
 filteredQuery = filteredQuery.Where(x => x.Reception.ReceptionDate >= startDate && x.Reception.ReceptionDate <= endDate);
 }
 else
 {
 filteredQuery = filteredQuery.Where(x =>
-x.Reception.Hospitalization != null && x.Reception.Hospitalization.SaveDate >= startDate &&
-x.Reception.Hospitalization.SaveDate <= endDate.AddHours(23));
+x.Reception.Hospitalization != null && x.Reception.Hospitalization.CreateDate >= startDate &&
+x.Reception.Hospitalization.CreateDate <= endDate.AddHours(23));
 }
 
 // Returns service detail ids only for items with an other-price payment or refund; an id can
@@ -240,7 +240,7 @@ DateTime endDate = filters.ToDate.ToMiladiDateTime();
 
 if (filters.ReportFilterType == ReportFilterTypeEnum.HospitalDailyCalculations)
 {
-query = query.Where(x => x.Hospitalization != null && x.SourceType == ReceptionSourceTypeEnum.HospitalDailyServices && x.Hospitalization.SaveDate >= startDate && x.Hospitalization.SaveDate <= endDate.AddHours(23));
+query = query.Where(x => x.Hospitalization != null && x.SourceType == ReceptionSourceTypeEnum.HospitalDailyServices && x.Hospitalization.CreateDate >= startDate && x.Hospitalization.CreateDate <= endDate.AddHours(23));
 }
 else if (filters.ReportFilterType == ReportFilterTypeEnum.UnPaidOrDebtor)
 {
@@ -258,8 +258,8 @@ else if (filters.UserId != 0)
 var userData = dbContext.Users.QueryObject().First(x=>x.Id == filters.UserId);
 if (userData.Center == UserCenterEnum.Center)
 query = query.Where(x =>
-x.Hospitalization != null && x.Hospitalization.SaveDate >= startDate &&
-x.Hospitalization.SaveDate <= endDate.AddHours(23));
+x.Hospitalization != null && x.Hospitalization.CreateDate >= startDate &&
+x.Hospitalization.CreateDate <= endDate.AddHours(23));
 else
 query = query.Where(x =>
 x.ReceptionDate >= startDate && x.ReceptionDate <= endDate);
@@ -268,7 +268,7 @@ else
 {
 query = query.Where(x =>
 x.Hospitalization != null &&
-x.Hospitalization.SaveDate >= startDate && x.Hospitalization.SaveDate <= endDate.AddHours(23));
+x.Hospitalization.CreateDate >= startDate && x.Hospitalization.CreateDate <= endDate.AddHours(23));
 }
 }
 

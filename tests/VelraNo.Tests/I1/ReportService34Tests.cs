@@ -96,10 +96,10 @@ public class ReportService34Tests(I1Fixture fx)
         var hospital = Another(s, r =>
         {
             r.ReceptionDate = tenDaysAgo; r.SourceType = ReceptionSourceTypeEnum.HospitalDailyServices; r.RemainedValue = -5;
-            r.Hospitalization = new Hospitalization { SaveDate = tenDaysAgo };
+            r.Hospitalization = new Hospitalization { CreateDate = tenDaysAgo };
             r.Visit = new Visit { TreatmentPlan = new TreatmentPlan { Day = 2, ClinicId = s.Clinic.Id }, Laboratories = [new VisitLaboratory { ServiceDetailId = 1 }] };
         });
-        var other = Another(s, r => r.Hospitalization = new Hospitalization { SaveDate = tenDaysAgo });
+        var other = Another(s, r => r.Hospitalization = new Hospitalization { CreateDate = tenDaysAgo });
         var closed = Another(s, r =>
         {
             r.RemainedValue = 5; r.DiagnosticStatusType = DiagnosticStatusTypeEnum.Closed; r.ReceptionCashOption = ReceptionCashOptionEnum.Returned4ClinicAndHospital;
