@@ -10,8 +10,6 @@ public class ReceptionMaterial : BaseEntity
 {
     public int ReceptionId { get; set; }
     public Reception Reception { get; set; }
-    public int MaterialId { get; set; }
-    public Material Material { get; set; }
     public int MaterialInsuranceAmountId { get; set; }
     public decimal Count { get; set; }
 }

@@ -236,8 +236,8 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
     }
 
     /// <summary>
-    /// Totals sales per material, using the same FinalPayable-or-recompute rule as the invoice
-    /// pricing.
+    /// Totals sales per material, each line's payable computed from its price, shares, count and
+    /// discount.
     /// </summary>
     public async Task<SaleOverviewByMaterialResponse> SalesOverviewByMaterialAsync(SalesOverviewRequest request)
     {
@@ -251,9 +251,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
            .Select(x => new
            {
                merterialId = x.Key,
-               factorSum = x.Sum(c => c.FinalPayable != 0
-                   ? c.FinalPayable
-                   : MathExtentions.Calculate(c.UnitPrice, c.InsuranceShareAmount, c.SupplementInsuranceShareAmount,
+               factorSum = x.Sum(c => MathExtentions.Calculate(c.UnitPrice, c.InsuranceShareAmount, c.SupplementInsuranceShareAmount,
                        c.UserShareAmount, c.Count, c.Discount))
            }).ToList();
 

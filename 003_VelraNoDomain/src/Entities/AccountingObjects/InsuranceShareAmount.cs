@@ -9,8 +9,6 @@ public class InsuranceShareAmount : BaseCenterEntity
 {
     public int InsuranceId { get; set; }
     public int MaterialInsuranceAmountId { get; set; }
-    public int MaterialId { get; set; }
-    public Material Material { get; set; }
     public DateTime EffectiveDate { get; set; }
     public long UnitPrice { get; set; }
     public long UserShareAmount { get; set; }

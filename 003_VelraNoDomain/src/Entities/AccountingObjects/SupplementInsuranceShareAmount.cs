@@ -10,8 +10,6 @@ public class SupplementInsuranceShareAmount : BaseCenterEntity
 {
     public int SupplementInsuranceId { get; set; }
     public int MaterialInsuranceAmountId { get; set; }
-    public int MaterialId { get; set; }
-    public Material Material { get; set; }
     public DateTime EffectiveDate { get; set; }
     public long UnitPrice { get; set; }
     public long ActualAmount { get; set; }

@@ -82,10 +82,9 @@ public class SaleFactor : BaseCenterEntity
     public bool Pharmacy { get; set; }
 
     /// <summary>
-    /// Who bought: a patient (CustomerId is the patient's number), a doctor (the doctor's id) or others.
+    /// Who bought: a patient (PatientId), a doctor (DoctorId) or others.
     /// </summary>
     public SaleCustomerType CustomerType { get; set; }
-    public int CustomerId { get; set; }
     /// <summary>
     /// A SaleFactorStatusEnum value.
     /// </summary>

@@ -22,17 +22,11 @@ public class SaleFactorDetail : BaseEntity
     public long InsuranceShareAmount { get; set; }
     public long UserShareAmount { get; set; }
     /// <summary>
-    /// The line's payable after the coverage coefficient; 0 means it is recomputed from the price and the shares.
-    /// </summary>
-    public decimal FinalPayable { get; set; }
-    /// <summary>
     /// Set when the line sells a material recorded on a reception (ReceptionMaterial).
     /// </summary>
     public int? ReceptionMaterialId { get; set; }
     public string? Description { get; set; }
-    public int? MaterialId { get; set; }
     public string? NationalCode { get; set; }
-    public Material? Material { get; set; }
 
     public int FactorId { get; set; }
     public SaleFactor Factor { get; set; }
