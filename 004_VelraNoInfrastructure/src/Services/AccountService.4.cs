@@ -152,7 +152,7 @@ public partial class AccountService : IAccountService, IScopedDependency
             case AppUserType.PreReceptionist :
             case AppUserType.Employee:
 
-                var createdAppUser = await _employeeService.AddAsync(userCreateDto);
+                var createdAppUser = await _employeeService.AddAsync(userCreateDto, useTransaction: false);
 
                 userId = createdAppUser.Id;
 

@@ -51,9 +51,10 @@ public class AccountServiceRegisterTests
     }
 
     [Theory]
-    [InlineData(AppUserType.Doctor)]
-    [InlineData(AppUserType.Assistant)]
-    public async Task A_doctor_or_assistant_is_registered_in_one_transaction_whose_licence_check_refuses_them_here_and_keeps_nothing(AppUserType type)
+    [InlineData(AppUserType.Doctor, "لایسنس")]
+    [InlineData(AppUserType.Assistant, "لایسنس")]
+    [InlineData(AppUserType.Employee, "مجاز نمی باشد")] // the employee service takes secretaries only
+    public async Task A_doctor_assistant_or_employee_is_registered_in_one_transaction_that_refuses_them_here_and_keeps_nothing(AppUserType type, string refusal)
     {
         var fixture = new OwnDatabase();
         await fixture.InitializeAsync();
@@ -73,7 +74,7 @@ public class AccountServiceRegisterTests
 
         var refused = await Assert.ThrowsAsync<BadRequestException>(() => scope.ServiceProvider.GetRequiredService<IAccountService>().LoginAsync("reg-reza", type));
 
-        Assert.Contains("لایسنس", refused.Message);
+        Assert.Contains(refusal, refused.Message);
         Assert.False(await scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().Users.AnyAsync(x => x.UserName == "reg-reza"));
     }
 }
