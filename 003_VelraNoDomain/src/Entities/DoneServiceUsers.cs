@@ -26,8 +26,6 @@ public class DoneServiceUsers : BaseEntity
     public decimal? UserPercent { get; set; }
     public bool HasShareParticipation { get; set; }
     public string? DoctorAmountDescription { get; set; }
-    public string? CreatedBy { get; set; }
-    public int? CreatedById { get; set; }
 
     #region Relations
     public Doctor? Doctor { get; set; }

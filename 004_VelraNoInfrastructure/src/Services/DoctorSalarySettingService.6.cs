@@ -66,8 +66,8 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
 		CenterFee = x.CenterShareAmount,
 		DoctorShareAmount = x.UserShareAmount,
 		DoctorShareAmountDescription = x.DoctorAmountDescription,
-		CreatedBy = x.CreatedBy,
-		CreatedById = x.CreatedById,
+		CreatedBy = x.DoneService.Reception.Creator.FirstName + " " + x.DoneService.Reception.Creator.LastName,
+		CreatedById = x.DoneService.Reception.CreatorId,
 		CreatedDateTime = x.CreateDate.ToPersianDateTextify(),
 		IsActivated = x.DoneService.Reception.IsActivated,
 	}).ToListAsync();

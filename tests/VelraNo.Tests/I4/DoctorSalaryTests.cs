@@ -114,7 +114,8 @@ public class DoctorSalaryTests(I4Fixture fx)
         Assert.True((await service.GetDoctorShareOfAssistantServicesGroupExportToExcelAsync(group)).Length > 0);
 
         var rows = await service.GetDoctorShareOfAssistantServicesAsync(new() { DoctorId = assistant.Id, From = InMehr1403.Date, UpTo = InMehr1403.Date, Page = 1, PageSize = 10 });
-        Assert.Equal(("Yas Test", 50_000L), (Assert.Single(rows.List).AssistantDoctorName, rows.List[0].DoctorShareAmount));
+        Assert.Equal(("Yas Test", 50_000L, "Kaveh Test"), (Assert.Single(rows.List).AssistantDoctorName, rows.List[0].DoctorShareAmount, rows.List[0].CreatedBy));
+        Assert.Equal(await fx.Context(scope).Receptions.Where(x => x.DoctorId == doctor.Id).Select(x => (int?)x.CreatorId).SingleAsync(), rows.List[0].CreatedById);
     }
     [Fact]
     public async Task Doctor_month_V2_pays_the_service_percentage_plus_the_holiday_percentage_on_a_holiday()
