@@ -106,16 +106,13 @@ public class DoctorReserveTime : BaseCenterEntity
     public DateTime? PrepaidAmountExpireDate { get; set; }
     public bool IsPrepaidAmountPaid { get; set; }
     public string? UniqueId { get; set; }
-    /// <summary>
-    /// Arrival and receive times stay null until the patient comes; DeleterId is the user who
-    /// deleted the booking.
-    /// </summary>
-    public DateTime? ReceiveTime { get; set; }
-    public DateTime? ArrivalTime { get; set; }
     public bool? IsSentRequestReceiveMessage { get; set; }
     public bool? IsConfirmSelfReferral { get; set; }
     public bool? IsRequestToPrintSelfReferral { get; set; }
     public DateTime? WhenImagingReserveDelayCancel { get; set; }
+    /// <summary>
+    /// The user who deleted the booking.
+    /// </summary>
     public int? DeleterId { get; set; }
     public CenterDoctorShiftRange CenterDoctorShiftRange { get; set; }
     public CenterAssistantShiftRange CenterAssistantShiftRange { get; set; }

@@ -38,6 +38,7 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
         var reservedTimes = await context.DoctorReserveTimes.AsNoTracking()
             .Include(x => x.ServiceDetail)
             .Include(x => x.Patient)
+            .Include(x => x.Receptions)
             .Where(x => x.Date == request.InputDate.Date)
             .FilterCenter(center)
             .ToListAsync();
@@ -86,7 +87,7 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
                     IsReserved = reservedTime != null,
                     ShiftRangeId = shift.Id,
                     GroupId = reservedTime?.GroupId,
-                    ReceiveTime = reservedTime?.ReceiveTime,
+                    ReceiveTime = reservedTime?.Receptions.Select(r => (DateTime?)r.ReceptionDate).FirstOrDefault(),
                     IsSentRequestReceiveMessage = reservedTime?.IsSentRequestReceiveMessage,
                     IsConfirmSelfReferral = reservedTime?.IsConfirmSelfReferral,
                     IsRequestToPrintSelfReferral = reservedTime?.IsRequestToPrintSelfReferral,
@@ -95,7 +96,7 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
                     GuestMobile = reservedTime?.GuestMobile,
                     GuestNationalCode = reservedTime?.GuestNationalCode,
                     IsImagingDelayed = reservedTime?.WhenImagingReserveDelayCancel <= DateTime.Now,
-                    IsArrived = reservedTime?.ArrivalTime != null,
+                    IsArrived = reservedTime?.Receptions.Any() == true,
                     IsConfirmed = reservedTime?.IsConfirmed,
                 });
             }
@@ -472,6 +473,7 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
         var reservedTimes = await context.DoctorReserveTimes.AsNoTracking()
             .Include(x => x.ServiceDetail)
             .Include(x => x.Patient)
+            .Include(x => x.Receptions)
             .Where(x => x.Date == request.InputDate.Date)
             .FilterCenter(center)
             .ToListAsync();
@@ -510,7 +512,7 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
                     PatientId = reservedTime?.PatientId,
                     IsReserved = reservedTime != null,
                     GroupId = reservedTime?.GroupId,
-                    ReceiveTime = reservedTime?.ReceiveTime,
+                    ReceiveTime = reservedTime?.Receptions.Select(r => (DateTime?)r.ReceptionDate).FirstOrDefault(),
                     IsSentRequestReceiveMessage = reservedTime?.IsSentRequestReceiveMessage,
                     IsConfirmSelfReferral = reservedTime?.IsConfirmSelfReferral,
                     IsRequestToPrintSelfReferral = reservedTime?.IsRequestToPrintSelfReferral,
@@ -519,7 +521,7 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
                     GuestMobile = reservedTime?.GuestMobile,
                     GuestNationalCode = reservedTime?.GuestNationalCode,
                     IsImagingDelayed = reservedTime?.WhenImagingReserveDelayCancel <= DateTime.Now,
-                    IsArrived = reservedTime?.ArrivalTime != null,
+                    IsArrived = reservedTime?.Receptions.Any() == true,
                     IsConfirmed = reservedTime?.IsConfirmed
                 });
             }
@@ -569,6 +571,7 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
         var reservedTimes = await context.DoctorReserveTimes.AsNoTracking()
             .Include(x => x.ServiceDetail)
             .Include(x => x.Patient)
+            .Include(x => x.Receptions)
             .Where(x => x.Date == request.InputDate.Date)
             .FilterCenter(center)
             .ToListAsync();
@@ -610,7 +613,7 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
                         PatientId = 0,
                         IsReserved = reservedTime != null,
                         GroupId = reservedTime?.GroupId,
-                        ReceiveTime = reservedTime?.ReceiveTime,
+                        ReceiveTime = reservedTime?.Receptions.Select(r => (DateTime?)r.ReceptionDate).FirstOrDefault(),
                         IsSentRequestReceiveMessage = reservedTime?.IsSentRequestReceiveMessage,
                         IsConfirmSelfReferral = reservedTime?.IsConfirmSelfReferral,
                         IsRequestToPrintSelfReferral = reservedTime?.IsRequestToPrintSelfReferral,
@@ -619,7 +622,7 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
                         GuestMobile = reservedTime?.GuestMobile,
                         GuestNationalCode = reservedTime?.GuestNationalCode,
                         IsImagingDelayed = reservedTime?.WhenImagingReserveDelayCancel <= DateTime.Now,
-                        IsArrived = reservedTime?.ArrivalTime != null,
+                        IsArrived = reservedTime?.Receptions.Any() == true,
                         IsConfirmed = reservedTime?.IsConfirmed
                     });
                 }

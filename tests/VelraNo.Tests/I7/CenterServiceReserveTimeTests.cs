@@ -67,6 +67,12 @@ public class CenterServiceReserveTimeTests(I7Fixture fx)
         var day = (await reserves.GetReserveTimesAsync(new GetCenterServiceReserveTimeParams { DepartmentId = s.Department.Id, ServiceDetailId = s.Service.ServiceDetailId, InputDate = Day })).Days.Single();
         Assert.Equal([new TimeSpan(9, 0, 0), new TimeSpan(9, 30, 0), new TimeSpan(10, 0, 0)], day.ReserveTimes.Select(x => x.Time));
         Assert.Equal([false, true, false], day.ReserveTimes.Select(x => x.IsReserved));
+        Assert.Equal([false, false, false], day.ReserveTimes.Select(x => x.IsArrived));
+        var reserveId = await fx.Context(scope).DoctorReserveTimes.Where(x => x.OfficeId == s.Office.Id).Select(x => x.Id).SingleAsync();
+        await fx.SaveAsync(new Reception { QueueId = reserveId, ReceptionDate = Day.AddHours(9.5), Patient = new Patient { UserId = s.User.Id }, CreatorId = s.User.Id, OfficeId = s.Office.Id });
+        day = (await reserves.GetReserveTimesAsync(new GetCenterServiceReserveTimeParams { DepartmentId = s.Department.Id, ServiceDetailId = s.Service.ServiceDetailId, InputDate = Day })).Days.Single();
+        Assert.Equal([false, true, false], day.ReserveTimes.Select(x => x.IsArrived)); // a reception of the reserve is its arrival
+        Assert.Equal([null, Day.AddHours(9.5), null], day.ReserveTimes.Select(x => x.ReceiveTime));
         var free = await reserves.GetCenterServiceFreeTimesAsync(new GetCenterServiceReserveTimesParams { ServiceDetailId = s.Service.ServiceDetailId, InputDate = Day });
         Assert.Equal([new TimeSpan(9, 0, 0), new TimeSpan(10, 0, 0)], free.Select(x => x.Time));
     }
