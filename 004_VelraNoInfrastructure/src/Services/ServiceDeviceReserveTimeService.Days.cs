@@ -17,7 +17,7 @@ public partial class ServiceDeviceReserveTimeService
 
     /// <summary>
     /// One entry per day from the input date (not before fromDate) up to toDate. Each day holds a
-    /// visit time every spaceTimeBetweenVisits minutes (10 when unset) over the pre-schedule's
+    /// visit time every spaceTimeBetweenVisits minutes (the device's delivery duration) over the pre-schedule's
     /// hours, or the whole day without a pre-schedule. On the requested date, when its reservations
     /// were read, each reservation is listed at its time and a time keeps its free entry only while
     /// it holds fewer reservations than maxConcurrentCapacity (at least one).

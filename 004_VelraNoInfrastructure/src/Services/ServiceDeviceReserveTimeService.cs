@@ -51,7 +51,6 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
                 x.HasPreSchedule,
                 x.FromPreScheduleDate,
                 x.ToPreScheduleDate,
-                x.SpaceTimeBetweenVisits,
                 x.MaxConcurrentCapacity,
                 x.VisitCountPerInterval,
                 x.VisitIntervalType,
@@ -165,7 +164,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
         return new GetServiceDeviceReserveTimeResponse()
         {
             Days = await GetDays( fromAllowedPreReserveDate, toAllowedPreReserveDate,inputDate , serviceTime.VisitIntervalType, serviceTime.VisitCountPerInterval,
-                serviceTime.MaxConcurrentCapacity, serviceTime.FromPreScheduleDate, serviceTime.ToPreScheduleDate, serviceTime.SpaceTimeBetweenVisits,
+                serviceTime.MaxConcurrentCapacity, serviceTime.FromPreScheduleDate, serviceTime.ToPreScheduleDate, visitTime,
                 request.Date, isAllDayReserved, reservedTimes,serviceTime.HasPreSchedule,request.ServiceDeviceShiftRangeId)
         };
     }

@@ -29,7 +29,7 @@ public class ServiceDeviceReserveTimeTests(I7Fixture fx)
         var device = await fx.SaveAsync(new ServiceDevice
         {
             Name = "laser " + office.Id, OfficeId = office.Id, DeliveryDurationInMinutes = 20, Department = new Department { Title = "physio", OfficeId = office.Id },
-            HasPreSchedule = true, FromPreScheduleDate = day.AddHours(8), ToPreScheduleDate = day.AddDays(1).AddHours(9), SpaceTimeBetweenVisits = 20, MaxConcurrentCapacity = 1
+            HasPreSchedule = true, FromPreScheduleDate = day.AddHours(8), ToPreScheduleDate = day.AddDays(1).AddHours(9), MaxConcurrentCapacity = 1
         });
         var shift = await fx.SaveAsync(new ServiceDeviceShift
         {
@@ -156,7 +156,7 @@ public class ServiceDeviceReserveTimeTests(I7Fixture fx)
     {
         var day = new DateTime(2032, 2, 16);
         var s = await SavedDeviceAsync(day);
-        var allDay = await fx.SaveAsync(new ServiceDevice { Name = "tens", OfficeId = s.Office.Id, DepartmentId = s.Device.DepartmentId, FromPreScheduleDate = day, ToPreScheduleDate = day, SpaceTimeBetweenVisits = 360 });
+        var allDay = await fx.SaveAsync(new ServiceDevice { Name = "tens", OfficeId = s.Office.Id, DepartmentId = s.Device.DepartmentId, FromPreScheduleDate = day, ToPreScheduleDate = day, DeliveryDurationInMinutes = 360 });
         using var scope = Scope(s.Office, s.Patient.UserId);
         var reserves = scope.ServiceProvider.GetRequiredService<IServiceDeviceReserveTimeService>();
 

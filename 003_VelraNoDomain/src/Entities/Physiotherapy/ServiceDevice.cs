@@ -65,10 +65,6 @@ public class ServiceDevice : BaseCenterEntity
     public DateTime FromPreScheduleDate { get; set; }
     public DateTime ToPreScheduleDate { get; set; }
     /// <summary>
-    /// Minutes from one visit's start to the next.
-    /// </summary>
-    public int SpaceTimeBetweenVisits { get; set; }
-    /// <summary>
     /// Reservations one visit time may hold at once.
     /// </summary>
     public int MaxConcurrentCapacity { get; set; }
