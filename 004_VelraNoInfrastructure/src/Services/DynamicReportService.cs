@@ -206,6 +206,8 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                 .ThenInclude(x => x.Doctor)
             .Include(x => x.Reception)
                 .ThenInclude(x => x.ReferenceDoctor)
+            .Include(x => x.Reception)
+                .ThenInclude(x => x.Department)
             .FilterCenter(centerInfo)
             .Where(x => receptionQuery.Any(r => r.Id == x.ReceptionId))
             .Where(x => x.Reception.StatusId != ReceptionStatus.Cancel)
@@ -251,8 +253,8 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                 .Where(x => x.Reception.InsuranceId == null)
                 .Where(x => x.Reception.InsuranceShare == 0)
                 .Where(x => x.CenterServiceDetailId != 0)
-                .Where(x => (ServiceType)x.ServiceTypeId != ServiceType.ClinicalService)
-                .Where(x => (ServiceType)x.ServiceTypeId != ServiceType.ParaclinicService)
+                .Where(x => x.Reception.Department?.Type != DepartmentType.Laboratory)
+                .Where(x => x.Reception.Department?.Type != DepartmentType.ParaClinic)
                 .Sum(x => x.Count * x.UnitCost);
 
             return result;
@@ -265,7 +267,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                 .Where(x => x.Reception.InsuranceId == null)
                 .Where(x => x.Reception.InsuranceShare == 0)
                 .Where(x => x.CenterServiceDetailId != 0)
-                .Where(x => (ServiceType)x.ServiceTypeId == ServiceType.ClinicalService)
+                .Where(x => x.Reception.Department?.Type == DepartmentType.Laboratory)
                 .Sum(x => x.Count * x.UnitCost);
 
             return result;
@@ -278,7 +280,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                 .Where(x => x.Reception.InsuranceId == null)
                 .Where(x => x.Reception.InsuranceShare == 0)
                 .Where(x => x.CenterServiceDetailId != 0)
-                .Where(x => (ServiceType)x.ServiceTypeId == ServiceType.ParaclinicService)
+                .Where(x => x.Reception.Department?.Type == DepartmentType.ParaClinic)
                 .Sum(x => x.Count * x.UnitCost);
 
             return result;
@@ -361,8 +363,8 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                 .Where(x => x.ServicePriceChartId == null
                          || x.CenterServiceDetail == null
                          || (
-                                (ServiceType)x.ServiceTypeId != ServiceType.ClinicalService
-                             && (ServiceType)x.ServiceTypeId != ServiceType.ParaclinicService
+                                x.Reception.Department?.Type != DepartmentType.Laboratory
+                             && x.Reception.Department?.Type != DepartmentType.ParaClinic
                             )
                 )
                 .Sum(x => x.Count * x.UnitCost);
@@ -753,6 +755,8 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                 .ThenInclude(x => x.Doctor)
             .Include(x => x.Reception)
                 .ThenInclude(x => x.ReferenceDoctor)
+            .Include(x => x.Reception)
+                .ThenInclude(x => x.Department)
             .FilterCenter(centerInfo)
             .Where(x => receptionQuery.Any(r => r.Id == x.ReceptionId))
             .Where(x => x.Reception.StatusId != ReceptionStatus.Cancel)
@@ -801,7 +805,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         decimal laboratory(Reception r)
         {
             var result = serviceResult.Where(x => x.Reception.Id == r.Id)
-                .Where(x => (ServiceType)x.ServiceTypeId == ServiceType.ClinicalService)
+                .Where(x => x.Reception.Department?.Type == DepartmentType.Laboratory)
                 .Sum(x => x.Count * x.UnitCost);
 
             return result;
@@ -810,7 +814,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         decimal radiology(Reception r)
         {
             var result = serviceResult.Where(x => x.Reception.Id == r.Id)
-                .Where(x => (ServiceType)x.ServiceTypeId == ServiceType.ParaclinicService)
+                .Where(x => x.Reception.Department?.Type == DepartmentType.ParaClinic)
                 .Sum(x => x.Count * x.UnitCost);
 
             return result;

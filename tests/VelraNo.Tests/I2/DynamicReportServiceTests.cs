@@ -7,6 +7,7 @@ using VelraNo.Application.DTOs.Requests.DynamicReport;
 using VelraNo.Application.DTOs.Requests.DynamicReportSetting;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
+using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.DynamicReport;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
@@ -81,8 +82,8 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
     }
 
     /// <summary>
-    /// 2024: a cash reception (a service line 2 x 5000, a laboratory line 3000, discount 1000, a
-    /// cost of 700) and an insured one (supplement share 400); a 2023 and a cancelled reception stay out.
+    /// 2024: a cash reception (a service line 2 x 5000, discount 1000, a cost of 700), a cash one of the
+    /// laboratory (a line 3000) and an insured one (supplement share 400); a 2023 and a cancelled reception stay out.
     /// </summary>
     private async Task<Clinic> SaveIncomeYearAsync(string name, DynamicReportSetting setting)
     {
@@ -90,9 +91,11 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
         var creator = ReportScenario.NewUser("C", name);
         var service = new CenterServiceDetail { Clinic = clinic, ServiceDetail = new ServiceDetail { Title = name } };
         var cash = DynamicReportFixture.Reception(clinic, creator, DynamicReportFixture.NewPatient("a"), new DateTime(2024, 3, 10),
-            new DoneService { CenterServiceDetail = service, Count = 2, UnitCost = 5000 },
-            new DoneService { CenterServiceDetail = service, Count = 1, UnitCost = 3000, ServiceTypeId = (int)ServiceType.ClinicalService });
+            new DoneService { CenterServiceDetail = service, Count = 2, UnitCost = 5000 });
         cash.CenterDiscount = 1000;
+        var laboratory = DynamicReportFixture.Reception(clinic, creator, DynamicReportFixture.NewPatient("e"), new DateTime(2024, 4, 1),
+            new DoneService { CenterServiceDetail = service, Count = 1, UnitCost = 3000 });
+        laboratory.Department = new Department { Title = name, Clinic = clinic, Type = DepartmentType.Laboratory };
         var insured = DynamicReportFixture.Reception(clinic, creator, DynamicReportFixture.NewPatient("b"), new DateTime(2024, 5, 1),
             new DoneService { CenterServiceDetail = service, Count = 1, UnitCost = 2000, SupplementInsuranceShareAmount = 400 });
         insured.Insurance = new Insurance { Name = name, CenterCode = name };
@@ -102,7 +105,7 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
             new DoneService { CenterServiceDetail = service, Count = 1, UnitCost = 88888 });
         cancelled.StatusId = ReceptionStatus.Cancel;
         setting.Clinic = clinic;
-        await fx.SaveAllAsync(new Cost { Clinic = clinic, Reception = cash, Price = 700 }, insured, before, cancelled, setting);
+        await fx.SaveAllAsync(new Cost { Clinic = clinic, Reception = cash, Price = 700 }, laboratory, insured, before, cancelled, setting);
         return clinic;
     }
 
@@ -166,7 +169,7 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
 
         var report = await service.DoctorSalariesReportAsync(2024, setting.Id);
 
-        // Only the cash reception counts: 13000 of lines, 3000 of them laboratory, its discount 1000.
+        // Only the cash receptions count: 13000 of lines, 3000 of them laboratory, the discount 1000.
         Assert.Equal(["13,000", "3,000", "1,000", "15,000"], report.Rows[2].Select(x => x.Value));
     }
 
