@@ -19,10 +19,6 @@ public class CenterPatient : BaseCenterEntity
     public Patient Patient { get; set; }
     public PatientGroup PatientGroup { get; set; }
 
-    /// <summary>
-    /// The personnel code (custom secretary id) of the secretary who registered the patient.
-    /// </summary>
-    public int RegistrarPersonnelCode { get; set; }
     public int? DoctorId { get; set; }
     public Doctor Doctor { get; set; }
 }

@@ -129,7 +129,7 @@ namespace VelraNo.Infrastructure.Services
                 return await _context.CenterPatients
                 .AsSplitQuery()
                 .Where(r =>
-                    x.IsDoctorWorkerSecretary && x.ClinicIds != null ? r.Clinic.AccountingSecretKey == request.SecretKey : x.PersonnelIds.Contains(r.RegistrarPersonnelCode) &&
+                    x.IsDoctorWorkerSecretary && x.ClinicIds != null ? r.Clinic.AccountingSecretKey == request.SecretKey : r.Creator.CustomSecretaryIds.Any(c => c.ClinicId == r.ClinicId && c.OfficeId == r.OfficeId && x.PersonnelIds.Contains(c.CustomId)) &&
                     r.Patient.User.NationalCode == request.SearchKey &&
                     r.CreateDate.Date == DateTime.Now.Date
                 )

@@ -200,8 +200,8 @@ public class IxlaLixCenterTests(I8Fixture fixture)
             Comment = "note", BookLetNumber = "B1", IranianCitizen = false, Country = new Country { Name = "Iraq", TafsiliId = 555 },
             User = new User { FirstName = "Sara", LastName = "Ahmadi", FatherName = "Ali", NationalCode = Code(), BirthDate = DateTime.Today.AddYears(-30) }
         });
-        var registered = await fixture.SaveAsync(new CenterPatient { PatientId = patient.Id, ClinicId = clinic.Id, RegistrarPersonnelCode = 77 });
-        var other = await fixture.SaveAsync(new CenterPatient { Patient = new Patient { User = new User { FirstName = "o", NationalCode = Code() } }, ClinicId = clinic.Id, RegistrarPersonnelCode = 78 });
+        var registered = await fixture.SaveAsync(new CenterPatient { PatientId = patient.Id, ClinicId = clinic.Id, CreatorId = secretary.Id });
+        var other = await fixture.SaveAsync(new CenterPatient { Patient = new Patient { User = new User { FirstName = "o", NationalCode = Code() } }, ClinicId = clinic.Id, Creator = new User { FirstName = "r", NationalCode = Code() } });
         using var scope = fixture.Scope();
         var service = IxlaLixPatientTests.Service(scope);
         var request = new IxlaLixGetPatientSelectListParams { SecretKey = clinic.AccountingSecretKey, NationalCode = secretary.NationalCode, SearchKey = patient.User.NationalCode };
