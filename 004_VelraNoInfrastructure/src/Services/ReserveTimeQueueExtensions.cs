@@ -1,7 +1,4 @@
 using VelraNo.Domain.Common;
-using VelraNo.Domain.Entities;
-using VelraNo.Persistence.Extensions;
-using VelraNo.Services.Dto.Requests;
 
 namespace VelraNo.Infrastructure.Services;
 
@@ -19,10 +16,4 @@ public static class ReserveTimeQueueExtensions
     /// The rows not deleted.
     /// </summary>
     public static IQueryable<T> Refine<T>(this IQueryable<T> source) where T : BaseEntity => source.Where(x => !x.IsDelete);
-
-    /// <summary>
-    /// The doctor's queues in the center.
-    /// </summary>
-    public static IQueryable<DoctorQueue> FilterCenterDoctor(this IQueryable<DoctorQueue> source, BaseCenterDto centerInfo, int doctorId) =>
-        source.FilterCenter(centerInfo).Where(x => x.DoctorId == doctorId && !x.IsDelete);
 }

@@ -234,30 +234,16 @@ namespace VelraNo.Infrastructure.Services
                         endPerDt = new PersianDateTime(dtMin.Date + lastShiftRange.EndTime);
                     }
 
-                    var doctorQueue =
-                        _context.DoctorQueues.AsNoTracking().FilterCenterDoctor(centerInfo, request.DoctorId).FirstOrDefault(x => x.Date.Date == dtMin.Date);
+                    // The doctor takes reserve times on a date of his shift ranges there, while his
+                    // active bookings of that date stay under the day's capacity.
+                    var doctorQueue = centerDayOfWeek.ShiftRanges.Count > 0 ? centerDayOfWeek.CenterDoctorShiftRange : null;
                     exsitDtq = doctorQueue != null;
                     //پزشک در آن تاریخ تمایل به نوبت دهی داشته باشد 
-                    if (doctorQueue != null && (doctorQueue.RemainingDayCapacity == null || doctorQueue.FreeCapacityCountFilled < doctorQueue.RemainingDayCapacity))
+                    if (doctorQueue != null && _context.DoctorReserveTimes.Refine().FilterCenter(centerInfo).Where(x =>
+                            x.Date == dtMin.Date && x.DoctorId == request.DoctorId && x.IsActive == true).Count() < doctorQueue.DailyCapacity)
                     {
-                        // With FullBookAfterCapacityFinished set, the day opens only while the
-                        // number of already-listed enabled days for this date stays under the
-                        // fillable queue count.
-                        if (doctorQueue != null && doctorQueue.FullBookAfterCapacityFinished)
-                        {
-                            //محاسبه ظرفیت پزشک هنوز تکمیل نشده باشد
-                            if (response.Days.Count(x =>
-                                    x.Date.Date == dtMin.Date &&
-                                    x.ReserveTimes.Count > 0 &&
-                                    x.ReserveTimes.First().EnableReserve == true) <
-                                (doctorQueue != null ? doctorQueue.CalculatedCountFillableQueue() : 0))
-                            {
-                                isAvall = true;
-                            }
-                        }
-                        else
-                            isAvall = true;
-                        eachVisitTime = (doctorQueue != null) ? doctorQueue.EachVisitTime.TotalMinutes : centerDayOfWeek.Day.TimeBetweenTwoVisit.TotalMinutes;
+                        isAvall = true;
+                        eachVisitTime = (doctorQueue != null) ? doctorQueue.TimeBetweenTwoAppointments.TotalMinutes : centerDayOfWeek.Day.TimeBetweenTwoVisit.TotalMinutes;
                     }
                     else
                     {
@@ -287,20 +273,17 @@ namespace VelraNo.Infrastructure.Services
                     shiftRange = centerDayOfWeek.ShiftRanges.FirstOrDefault(x => x.CenterDoctorShiftRangeId == request.CenterDoctorShiftRangeId);
                     if (request.CenterDoctorShiftRangeId != null)
                     {
-                        var doctorQueue =
-                            _context.DoctorQueues.AsNoTracking().FilterCenterDoctor(centerInfo, request.DoctorId).FirstOrDefault(x => x.Date.Date == dtMin.Date);
-
-                        exsitDtq = doctorQueue != null;
+                        exsitDtq = shiftRange != null;
                         //پزشک در آن تاریخ تمایل به نوبت دهی داشته باشد 
-                        if (doctorQueue != null && (doctorQueue.RemainingDayCapacity == null || doctorQueue.FreeCapacityCountFilled < doctorQueue.RemainingDayCapacity))
+                        if (shiftRange != null)
                         {
                             // In shift-range mode, active and not-deleted bookings for this date
-                            // and shift range are counted against the queue's fillable count. The
+                            // and shift range are counted against the range's capacity. The
                             // day is open only while that count is below the limit.
                             if (_context.DoctorReserveTimes.Refine().Where(x =>
                                     x.Date == dtMin.Date && x.CenterDoctorShiftRangeId == request.CenterDoctorShiftRangeId &&
                                     x.IsActive == true && (x.IsDelete == null || x.IsDelete == false)).Count() <
-                                (doctorQueue != null ? doctorQueue.CalculatedCountFillableQueue() : shiftRange.CapacityPerShift))
+                                shiftRange.CapacityPerShift)
                             {
                                 isAvall = true;
                             }
@@ -318,8 +301,6 @@ namespace VelraNo.Infrastructure.Services
                             });
                             continue;
                         }
-                        // shiftRange is used here without a null check, so the shift range must
-                        // appear among the day's ShiftRanges for this date.
                         startPerDt = new PersianDateTime(dtMin.Date + shiftRange.StartTime);
                         endPerDt = new PersianDateTime(dtMin.Date + shiftRange.EndTime);
 

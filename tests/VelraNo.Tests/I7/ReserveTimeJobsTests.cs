@@ -19,7 +19,7 @@ public class ReserveTimeJobsTests(I7Fixture fx)
     private static readonly DateTime Day = new(2031, 10, 6);
 
     /// <summary>
-    /// An office whose doctor (20-minute visits, shown online) is shifted 08:00-09:00 on Day and takes a queue that day, and a patient.
+    /// An office whose doctor (20-minute visits, shown online) is shifted 08:00-09:00 on Day, and a patient.
     /// </summary>
     private async Task<(Office Office, Department Department, Doctor Doctor, CenterDoctorShiftRange Range, Patient Patient)> SavedDoctorDayAsync(string lastName)
     {
@@ -33,7 +33,6 @@ public class ReserveTimeJobsTests(I7Fixture fx)
             DepartmentId = department.Id, StartDate = Day, EndDate = Day,
             Ranges = [new CenterDoctorShiftRange { Date = Day, StartTime = new TimeSpan(8, 0, 0), EndTime = new TimeSpan(9, 0, 0), Persons = [new CenterDoctorShiftRangePeron { DoctorId = doctor.Id }] }]
         });
-        await fx.SaveAsync(new DoctorQueue { OfficeId = office.Id, DoctorId = doctor.Id, Date = Day, EachVisitTime = TimeSpan.FromMinutes(20) });
         var patient = await fx.SaveAsync(new Patient { SmsPhone = "09121111111", User = new User { FirstName = "Omid", LastName = "Test", UniqueId = Guid.NewGuid() } });
         return (office, department, doctor, shift.Ranges[0], patient);
     }

@@ -18,7 +18,7 @@ public class ReserveTimeTests(I7Fixture fx)
     private static readonly DateTime Day = new(2031, 9, 1);
 
     /// <summary>
-    /// An office with 20-minute visits, a doctor shifted 08:00-09:00 on Day who takes a queue that day, and a patient.
+    /// An office with 20-minute visits, a doctor shifted 08:00-09:00 on Day, and a patient.
     /// </summary>
     private async Task<(Office Office, Department Department, Doctor Doctor, CenterDoctorShiftRange Range, Patient Patient)> SavedDoctorDayAsync()
     {
@@ -31,7 +31,6 @@ public class ReserveTimeTests(I7Fixture fx)
             DepartmentId = department.Id, StartDate = Day, EndDate = Day,
             Ranges = [new CenterDoctorShiftRange { Date = Day, StartTime = new TimeSpan(8, 0, 0), EndTime = new TimeSpan(9, 0, 0), Persons = [new CenterDoctorShiftRangePeron { DoctorId = doctor.Id }] }]
         });
-        await fx.SaveAsync(new DoctorQueue { OfficeId = office.Id, DoctorId = doctor.Id, Date = Day, EachVisitTime = TimeSpan.FromMinutes(20) });
         var patient = await fx.SaveAsync(new Patient { User = new User { FirstName = "Reza", LastName = "Test", UniqueId = Guid.NewGuid() } });
         return (office, department, doctor, shift.Ranges[0], patient);
     }
@@ -76,6 +75,24 @@ public class ReserveTimeTests(I7Fixture fx)
         await reserves.DeleteAllReservedTimeAsync(deleteAll);
         Assert.Empty(await reserves.GetPatientReserveTimesAsync(new GetPatientReserveTimesPrams { PatientId = s.Patient.Id }));
         await Assert.ThrowsAsync<BadRequestException>(() => reserves.DeleteAllReservedTimeAsync(deleteAll));
+    }
+
+    [Fact]
+    public async Task A_doctor_takes_times_on_his_shift_days_until_the_day_is_booked_full_and_a_range_is_cut_at_its_own_visit_length()
+    {
+        var s = await SavedDoctorDayAsync();
+        var range = await fx.SaveAsync(new CenterDoctorShiftRange { CenterDoctorShiftId = s.Range.CenterDoctorShiftId, Date = Day.AddDays(-1), StartTime = new TimeSpan(10, 0, 0), EndTime = new TimeSpan(11, 0, 0), TimeBetweenTwoAppointments = TimeSpan.FromMinutes(30), Persons = [new CenterDoctorShiftRangePeron { DoctorId = s.Doctor.Id }] });
+        using var scope = Scope(s.Office, s.Doctor.UserId);
+        var reserves = scope.ServiceProvider.GetRequiredService<IReserveTimeService>();
+        var center = new BaseCenterDto(null, s.Office.Id);
+
+        Assert.Equal([false, true, true], (await reserves.GetDoctorReserveTimeV2Async(DayOf(s), center)).Days.Select(x => x.ReserveTimes.Any(t => t.EnableReserve)));
+        var ranged = (await reserves.GetDoctorReserveTimeV2Async(new() { DoctorId = s.Doctor.Id, DepartmentId = s.Department.Id, CenterDoctorShiftRangeId = range.Id }, center)).Days;
+        Assert.Equal([600, 630], ranged.Single(x => x.Date == Day.AddDays(-1)).ReserveTimes.Where(x => x.EnableReserve).Select(x => (int)x.DateTime.TimeOfDay.TotalMinutes));
+
+        foreach (var minute in new[] { 0, 20, 40 })
+            await fx.SaveAsync(new DoctorReserveTime { OfficeId = s.Office.Id, DoctorId = s.Doctor.Id, PatientId = s.Patient.Id, Date = Day, Time = new TimeSpan(8, minute, 0) });
+        Assert.Equal([false, true, false], (await reserves.GetDoctorReserveTimeV2Async(DayOf(s), center)).Days.Select(x => x.ReserveTimes.Any(t => t.EnableReserve)));
     }
 
     [Fact]

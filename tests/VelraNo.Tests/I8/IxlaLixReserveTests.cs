@@ -18,7 +18,7 @@ public class IxlaLixReserveTests(I8Fixture fixture)
     private static readonly DateTime Day = new(2031, 11, 3);
 
     /// <summary>
-    /// An office with a secret key whose doctor (20-minute visits) is shifted 08:00-09:00 on Day and takes a queue that day, and a patient.
+    /// An office with a secret key whose doctor (20-minute visits) is shifted 08:00-09:00 on Day, and a patient.
     /// </summary>
     private async Task<(Office Office, Department Department, Doctor Doctor, CenterDoctorShiftRange Range, Patient Patient)> SavedDoctorDayAsync()
     {
@@ -31,7 +31,6 @@ public class IxlaLixReserveTests(I8Fixture fixture)
             DepartmentId = department.Id, StartDate = Day, EndDate = Day,
             Ranges = [new CenterDoctorShiftRange { Date = Day, StartTime = new TimeSpan(8, 0, 0), EndTime = new TimeSpan(9, 0, 0), Persons = [new CenterDoctorShiftRangePeron { DoctorId = doctor.Id }] }]
         });
-        await fixture.SaveAsync(new DoctorQueue { OfficeId = office.Id, DoctorId = doctor.Id, Date = Day, EachVisitTime = TimeSpan.FromMinutes(20) });
         var patient = await fixture.SaveAsync(new Patient { User = new User { FirstName = "Reza", LastName = "Test", NationalCode = Code(), UniqueId = Guid.NewGuid() } });
         return (office, department, doctor, shift.Ranges[0], patient);
     }

@@ -96,7 +96,6 @@ public partial class ApplicationDbContext : DbContext
     public virtual DbSet<PrescribedDrug> PrescribedDrugs { get; set; }
     public virtual DbSet<PrescribedLaboratory> PrescribedLaboratories { get; set; }
     public virtual DbSet<DoctorReserveTime> DoctorReserveTimes { get; set; }
-    public DbSet<DoctorQueue> DoctorQueues { get; set; }
     public DbSet<CenterDayOfWeek> CenterDayOfWeeks { get; set; }
     public DbSet<CenterSpecialDate> CenterSpecialDates { get; set; }
     public DbSet<DoctorManualCommission> DoctorManualCommissions { get; set; }
