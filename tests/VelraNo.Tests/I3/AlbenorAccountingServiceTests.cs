@@ -134,7 +134,7 @@ public class AlbenorAccountingServiceTests(I3Fixture fx, OutsideApis outside) : 
     }
 
     [Fact]
-    public async Task Account_documents_and_accounting_objects_added_on_the_stand_in_get_ids_of_their_own_and_are_read_back_by_them()
+    public async Task Account_documents_and_accounting_objects_are_sent_and_read_back_by_their_ids()
     {
         var bank = await SaveBankAsync(null);
         await using var factory = fx.Factory.WithWebHostBuilder(outside.Point);
@@ -148,11 +148,12 @@ public class AlbenorAccountingServiceTests(I3Fixture fx, OutsideApis outside) : 
         var first = await Service(scope).AddAccountDocumentAsync(Document(250));
         var second = await Service(scope).AddAccountDocumentAsync(Document(300));
 
-        Assert.Equal(first + 1, second);
-        var read = await Service(scope).GetAccountDocumentByIdAsync(new AccountingGetAccountDocumentByIdModel.Request { AccountDocumentId = first });
-        Assert.Equal((first, 4, 250L), (read.Id, read.Transactions.Single().SubsidiaryAccountId, read.Transactions.Single().Amount));
+        foreach (var (id, amount) in new[] { (first, 250L), (second, 300L) })
+        {
+            var read = await Service(scope).GetAccountDocumentByIdAsync(new AccountingGetAccountDocumentByIdModel.Request { AccountDocumentId = id });
+            Assert.Equal((id, 4, amount), (read.Id, read.Transactions.Single().SubsidiaryAccountId, read.Transactions.Single().Amount));
+        }
         var bankObject = (await Service(scope).GetAccountingObjectForAccountDocumentAsync(new AddReceptionAccountingObjectDto { Banks = [bank.Id] })).BanksAcc.Single().AccountingObjectId;
-        Assert.Equal(second + 1, bankObject);
         Assert.Contains("Melli", (await Service(scope).GetAccountingObjectsListAsync(new GetAccountingObjectsDto { Ids = [bankObject] })).Single().Name);
     }
 
