@@ -3,8 +3,8 @@ using System.ComponentModel.DataAnnotations;
 namespace VelraNo.Shared.AppEnums;
 
 /// <summary>
-/// Who bought on a sale factor: a patient (CustomerId is the patient's number), a doctor
-/// (CustomerId is the doctor's id) or anyone else.
+/// Who bought on a sale factor: a patient (the factor's PatientId), a doctor (its DoctorId) or
+/// anyone else.
 /// </summary>
 public enum SaleCustomerType
 {
