@@ -32,6 +32,8 @@ public partial class ReceptionService(
     IAssistantDepartmentService assistantDepartmentService,
     IDoctorDepartmentService doctorDepartmentService,
     IReceptionAccountDocumentService accountDocumentService,
+    IBankTransactionService bankTransactionService,
+    IWalletService walletService,
     IPatientRepository patientRepository,
     LicenseManager.Services.Services.ISmsService smsService,
     Microsoft.Extensions.Options.IOptions<VelraNo.Shared.Common.AppConfiguration> siteSettings,

@@ -4,11 +4,13 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Options;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
+using VelraNo.Application.DTOs.Requests.BankTransaction;
 using VelraNo.Application.DTOs.Requests.CenterSetting;
 using VelraNo.Application.DTOs.Requests.CustomId;
 using VelraNo.Application.DTOs.Requests.DoctorService;
 using VelraNo.Application.DTOs.Requests.Patient;
 using VelraNo.Application.DTOs.Requests.Reception;
+using VelraNo.Application.DTOs.Requests.Wallet;
 using VelraNo.Application.DTOs.Responses.DoctorService;
 using VelraNo.Application.DTOs.Responses.Reception;
 using VelraNo.Application.Exceptions;
@@ -77,8 +79,9 @@ public partial class ReceptionService
     }
 
     /// <summary>
-    /// Marks the reception revoked (soft delete), keeps who revoked it and why, and takes its
-    /// patients out of the waiting list. A visited reception cannot be revoked.
+    /// Marks the reception revoked (soft delete), keeps who revoked it and why, rolls back what it
+    /// put into banks and the patient's wallet, and takes its patients out of the waiting list. A
+    /// visited reception cannot be revoked.
     /// </summary>
     public async Task RevokeReceptionAsync(RevokeReceptionDto revokeReceptionDto)
     {
@@ -92,6 +95,8 @@ public partial class ReceptionService
         reception.IsDelete = true;
         reception.RevokerId = _httpContextAccessor.CurrentUserId();
         reception.RevokeDescription = revokeReceptionDto.Description;
+        await bankTransactionService.RollBackReceptionTransactionAsync(reception.Id);
+        await walletService.RollBackReceptionTransactionAsync(reception.Id);
 
         foreach (var waiting in await genWaitingVisitRepository.GetAllNotVisitedByReceptionAsync([reception.Id]))
             genWaitingVisitRepository.Remove(waiting);
@@ -226,6 +231,7 @@ public partial class ReceptionService
             context.ReceptionPayments.RemoveRange(oldPayments);
             // Out of the reception's list too, or saving the reception finds them again and keeps them.
             reception.ReceptionPayments?.RemoveAll(oldPayments.Contains);
+            await RollBackPaymentsAsync(reception);
             reception.Paid = updateReceptionDto.CalcPaid
                              + await context.ReceptionPayments.Where(x => x.ReceptionId == reception.Id && x.DebtSettlement).SumAsync(x => x.Amount);
             await AddReceptionPaymentsAsync(updateReceptionDto.Payments, reception);
@@ -446,8 +452,11 @@ public partial class ReceptionService
             throw new BadRequestException("مبلغ پرداختی نمی تواند بیشتر از بدهی پذیرش باشد");
 
         var group = Guid.NewGuid();
-        foreach (var payment in debtSettlementDto.Payments)
-            context.ReceptionPayments.Add(ToPayment(payment, reception.Id, true));
+        foreach (var row in debtSettlementDto.Payments.Select(x => ToPayment(x, reception.Id, true)))
+        {
+            context.ReceptionPayments.Add(row);
+            await PostPaymentAsync(row, reception);
+        }
 
         reception.Paid += amount;
         reception.Balance = reception.PayAble - reception.Paid;
@@ -716,6 +725,7 @@ public partial class ReceptionService
         var reception = await GetTrackedAsync(request.ReceptionId, _centerService.GetCenterId());
         var oldPayments = await context.ReceptionPayments.Where(x => x.ReceptionId == reception.Id && !x.DebtSettlement).ToListAsync();
         context.ReceptionPayments.RemoveRange(oldPayments);
+        await RollBackPaymentsAsync(reception);
         reception.Paid += (request.Payments ?? []).Sum(x => x.Amount) - oldPayments.Sum(x => x.Amount);
         await AddReceptionPaymentsAsync(request.Payments, reception);
         await ProcessReceptionBalanceAsync(reception, false);
@@ -979,7 +989,7 @@ public partial class ReceptionService
             item.AnswerDate = answerDate;
     }
 
-    /// <summary>Stages the payment rows; the callers keep the reception's paid amount.</summary>
+    /// <summary>Stages the payment rows and takes each from where it was paid; the callers keep the reception's paid amount.</summary>
     private async Task AddReceptionPaymentsAsync(List<ReceptionPaymentDto> payments, Reception reception)
     {
         foreach (var payment in payments ?? [])
@@ -992,9 +1002,45 @@ public partial class ReceptionService
             var row = ToPayment(payment, reception.Id, false);
             context.ReceptionPayments.Add(row);
             reception.ReceptionPayments.Add(row);
+            await PostPaymentAsync(row, reception);
         }
+    }
 
-        await Task.CompletedTask;
+    /// <summary>
+    /// A payment from the patient's account decreases the wallet with the reception's id; one from a
+    /// bank deposits into it for the reception (a debt settlement as one), staged for the
+    /// reception's own save.
+    /// </summary>
+    private async Task PostPaymentAsync(ReceptionPayment row, Reception reception)
+    {
+        if (row.PaidFromPatientAccount)
+            await walletService.UpdateBalanceByUserIdAsync(new ChangeWalletBalanceByUserId
+            {
+                UserId = await context.Patients.Where(x => x.Id == reception.PatientId).Select(x => x.UserId).FirstAsync(),
+                Type = WalletTransactionType.Decrease,
+                Amount = row.Amount,
+                ReceptionId = reception.Id,
+                TransactionDate = row.PayDate,
+                Description = "پرداخت بابت پذیرش"
+            });
+        else if (row.BankId is not int bankId)
+            return;
+        else if (row.DebtSettlement)
+            await bankTransactionService.DepositForReceptionDebtSettlementAsync(new() { BankId = bankId, ReceptionIds = [reception.Id], Amount = row.Amount, TransactionDate = row.PayDate });
+        else
+            await bankTransactionService.DepositForReceptionAsync(new() { BankId = bankId, ReceptionId = reception.Id, Amount = row.Amount, TransactionDate = row.PayDate });
+    }
+
+    /// <summary>
+    /// Rolls back what the reception put into banks and the patient's wallet before its payments
+    /// are replaced; the debt settlements it keeps are posted again.
+    /// </summary>
+    private async Task RollBackPaymentsAsync(Reception reception)
+    {
+        await bankTransactionService.RollBackReceptionTransactionAsync(reception.Id);
+        await walletService.RollBackReceptionTransactionAsync(reception.Id);
+        foreach (var row in await context.ReceptionPayments.Where(x => x.ReceptionId == reception.Id && x.DebtSettlement).ToListAsync())
+            await PostPaymentAsync(row, reception);
     }
 
     private ReceptionPayment ToPayment(ReceptionPaymentDto payment, int receptionId, bool debtSettlement) => new()
@@ -1023,7 +1069,7 @@ public partial class ReceptionService
 
     /// <summary>
     /// What is paid from the patient's account must be covered by the patient's wallet in this
-    /// center.
+    /// center: taken from it already, the wallet may not be left below zero.
     /// </summary>
     private async Task ValidationWalletBalance(Reception reception)
     {
@@ -1034,7 +1080,7 @@ public partial class ReceptionService
         var userId = await context.Patients.Where(x => x.Id == reception.PatientId).Select(x => x.UserId).FirstAsync();
         var centerInfo = _centerService.GetCenterId();
         var walletBalance = await context.Wallets.FilterCenter(centerInfo).Where(x => x.UserId == userId).SumAsync(x => x.Balance);
-        if (walletBalance < fromAccount)
+        if (walletBalance < 0)
             throw new BadRequestException("موجودی کیف پول بیمار کافی نیست");
     }
 

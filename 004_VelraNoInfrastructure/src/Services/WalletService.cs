@@ -577,7 +577,7 @@ namespace VelraNo.Infrastructure.Services
         public async Task RollBackReceptionTransactionAsync(int receptionId, bool fixReceptionBalance = false, bool saveNowWallet = false)
         {
             var transactions = await _context.WalletTransactions
-                .Where(x => x.ReceptionId == receptionId && x.FixReceptionBalance == fixReceptionBalance)
+                .Where(x => x.ReceptionId == receptionId && x.FixReceptionBalance == fixReceptionBalance && !x.IsDelete)
                 .Select(x => x.Id)
                 .ToListAsync();
             foreach (var transactionId in transactions)
