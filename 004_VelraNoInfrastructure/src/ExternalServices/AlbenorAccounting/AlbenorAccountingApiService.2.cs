@@ -107,9 +107,9 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     public async Task<PagedList<AccountingGetInstallmentModel.Response>> GetInstallmentsAsync(
         AccountingGetInstallmentModel.Request request)
     {
-        // No query parameters are sent here, so any paging or filter values on the request are not
-        // forwarded. Only the headers come from the request.
-        var uri = UriBuilder($"Installment");
+        // The filters the caller sets (the accounting object and whether overdue) and the page go
+        // as the query, as the financial years' list sends its own.
+        var uri = UriBuilder($"Installment?AccountingObjectId={request.AccountingObjectId}&Overdue={request.Overdue}&PageNumber={request.PageNumber}&PageSize={request.PageSize}");
         var headers = GetHeaders(request);
         var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
