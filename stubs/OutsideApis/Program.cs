@@ -8,6 +8,7 @@
 // search returns one hit made of the searched values, a session or code is derived from the
 // values it is opened for, and any other call gets its own fields back inside the envelope.
 using System.Collections.Concurrent;
+using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json.Nodes;
@@ -54,7 +55,10 @@ static List<int> Ids(JsonObject fields) => Node(fields, "ids") switch
 // object added gets an id of its own (numbered per add) and is kept in memory, so that a read of its
 // id, or of the documents or objects by ids (the objects with their balances from the documents'
 // lines), answers what was added (a document of an unknown id is not found); an update or delete
-// changes or drops it. A tax invoice batch gets one answer per invoice.
+// changes or drops it. A receipt and payment document is kept as the other account documents are.
+// Financial years, installments, general account groups and account types added are kept the same
+// way, each route its own, and the route's list answers those kept (an empty list where none were
+// added). A tax invoice batch gets one answer per invoice.
 // Any other list route gets a list of one item made of the request's fields, a paged route a page
 // of it (also at the top, for the calls that read the page itself), an inventory inquiry a zero
 // stock, and any other call its own fields back.
@@ -62,6 +66,7 @@ var accountingPort = app.Configuration.GetValue("AccountingPort", 5097);
 var documents = new ConcurrentDictionary<int, JsonObject>();
 var objects = new ConcurrentDictionary<int, JsonObject>();
 var lastId = 0;
+var kept = new Dictionary<string, ConcurrentDictionary<int, JsonObject>> { ["FinancialYear"] = new(), ["Installment"] = new(), ["generalAccountGroup"] = new(), ["AccountType"] = new() };
 string[] pagedRoutes = ["GetAll", "GetDocuments", "GetNewsPaperReport", "GeneralLedger", "AccountBookReport", "WareHouse/list", "Installment", "AccountingPerson"];
 string[] listRoutes = ["list", "List", "table", "Types", "Status", "Tree", "Transactions/Get", "OrderLimit", "WidelyUsed", "GetAccountingObjects"];
 app.Use(async (context, next) =>
@@ -76,6 +81,7 @@ app.Use(async (context, next) =>
     var method = context.Request.Method;
     var pathId = int.TryParse(path.Split('/')[^1], out var n) ? n : 0;
     var bodyId = Node(fields, "id") is JsonValue idValue && idValue.TryGetValue<int>(out var i) ? i : 0;
+    var keptRoute = path.Split('/') is ["", "api", var name, ..] && kept.ContainsKey(name) ? name : null;
     var paged = pagedRoutes.Any(path.EndsWith) || (path.EndsWith("GetAccountingObjects") && Text(fields, "pageSize") is not ("" or "0"));
     var answer = new JsonObject { ["message"] = "", ["errors"] = new JsonArray() };
     if (path.EndsWith("/Accounting/RegisterCenter"))
@@ -85,7 +91,7 @@ app.Use(async (context, next) =>
     }
     else if (path.EndsWith("/Accounting/Login"))
         answer["data"] = new JsonObject { ["token"] = "accounting-" + Text(fields, "secretKey"), ["expireDate"] = DateTime.Now.AddHours(1) };
-    else if (path.EndsWith("/api/AccountDocument") && method == "POST")
+    else if ((path.EndsWith("/api/AccountDocument") || path.EndsWith("/AccountDocument/ReceiptAndPayment")) && method == "POST")
     {
         var id = Interlocked.Increment(ref lastId);
         fields["id"] = id;
@@ -131,6 +137,54 @@ app.Use(async (context, next) =>
         foreach (var (key, value) in fields.Where(x => x.Key != "accessToken"))
             accountingObject[key] = value?.DeepClone();
         answer["data"] = new JsonObject { ["id"] = pathId };
+    }
+    else if (keptRoute != null && path == $"/api/{keptRoute}" && method == "POST")
+    {
+        var id = Interlocked.Increment(ref lastId);
+        fields.Remove("accessToken");
+        fields["id"] = id;
+        fields["createDate"] = DateTime.Now;
+        if (keptRoute == "FinancialYear")
+            fields["isActive"] = true;
+        kept[keptRoute][id] = fields;
+        answer["data"] = new JsonObject { ["id"] = id };
+    }
+    else if (keptRoute != null && path == $"/api/{keptRoute}/{pathId}" && method is "PUT" or "DELETE")
+    {
+        if (method == "DELETE")
+            kept[keptRoute].TryRemove(pathId, out _);
+        else if (kept[keptRoute].TryGetValue(pathId, out var item))
+            foreach (var (key, value) in fields.Where(x => x.Key is not ("accessToken" or "id")))
+                item[key] = value?.DeepClone();
+        answer["data"] = new JsonObject { ["id"] = pathId };
+    }
+    else if (keptRoute != null && path == $"/api/{keptRoute}" && method == "GET")
+    {
+        // Those kept of the accounting object asked for (all for none), overdue or not where asked
+        // (overdue: a part unpaid and already due), and whose title holds the search; a page of
+        // them where a page is asked for. A part is paid once it has a paid date; a financial year
+        // (kept active from its adding) is titled by the Persian year it starts in.
+        var found = kept[keptRoute].Values.OrderBy(x => (int)x["id"]!).Select(x => x.DeepClone().AsObject()).ToList();
+        foreach (var item in found)
+        {
+            foreach (var part in (Node(item, "parts") as JsonArray ?? []).OfType<JsonObject>())
+                part["isPaid"] = Node(part, "paidDate") is not null;
+            if (keptRoute == "FinancialYear")
+                item["title"] = new PersianCalendar().GetYear((DateTime)item["startDate"]!).ToString();
+        }
+        var objectId = Text(fields, "accountingObjectId");
+        found = found.Where(x => objectId is "" or "0" || objectId == Text(x, "accountingObjectId"))
+            .Where(x => !bool.TryParse(Text(fields, "overdue"), out var overdue) || overdue ==
+                (Node(x, "parts") as JsonArray ?? []).OfType<JsonObject>().Any(p => !(bool)p["isPaid"]! && (DateTime)Node(p, "dueDate")! < DateTime.Now))
+            .Where(x => Text(x, "title").Contains(Text(fields, "search"), StringComparison.OrdinalIgnoreCase)).ToList();
+        static int Number(JsonObject fields, string name, int otherwise) => int.TryParse(Text(fields, name), out var n) && n > 0 ? n : otherwise;
+        var size = Number(fields, "pageSize", Number(fields, "size", Math.Max(found.Count, 1)));
+        var number = Number(fields, "pageNumber", Number(fields, "page", 1));
+        var shown = new JsonArray([.. found.Skip((number - 1) * size).Take(size)]);
+        answer["data"] = keptRoute != "Installment" ? shown
+            : new JsonObject { ["list"] = shown, ["pagination"] = new JsonObject { ["totalCount"] = found.Count, ["pageNumber"] = number, ["pageSize"] = size } };
+        if (keptRoute == "Installment")
+            foreach (var (key, value) in answer["data"]!.AsObject()) answer[key] = value?.DeepClone();
     }
     else if (path.EndsWith("GetAccountingObjects"))
     {
