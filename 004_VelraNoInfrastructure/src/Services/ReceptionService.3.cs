@@ -37,7 +37,8 @@ public partial class ReceptionService(
     Microsoft.Extensions.Options.IOptions<VelraNo.Shared.Common.AppConfiguration> siteSettings,
     ICenterServiceDetailService centerServiceDetailService,
     IAutoAddDoctorCenterServiceRepository autoAddDoctorCenterServiceRepository,
-    IDocumentService documentService) : IReceptionService, IScopedDependency
+    IDocumentService documentService,
+    IServiceDetailSettingRepository serviceDetailSettingRepository) : IReceptionService, IScopedDependency
 {
     /// <summary>
     /// Builds the printable receipt for one reception of the current center. GetService only

@@ -825,7 +825,11 @@ public partial class ReceptionService
         request.CalcRentalDeviceDiscount = (request.RentalDevices ?? []).Sum(x => x.Discount);
         request.CalcDiscounts = price.Discount + price.CenterDiscount + price.ServiceDiscount + request.CalcRentalDeviceDiscount;
         request.CalcPaid = (request.Payments ?? []).Sum(x => x.Amount);
-        request.CalcScore = 0;
+        // The score is the sum of the services' scores set for the center (ServiceDetailSettingService).
+        var scores = await serviceDetailSettingRepository.GetByCenter(_centerService.GetCenterId());
+        var serviceIds = (request.DoneServices ?? []).Select(x => x.CenterServiceDetailId).ToList();
+        var serviceDetailIds = await context.CenterServiceDetails.Where(x => serviceIds.Contains(x.Id)).ToDictionaryAsync(x => x.Id, x => x.ServiceDetailId);
+        request.CalcScore = (request.DoneServices ?? []).Sum(x => scores.GetValueOrDefault(serviceDetailIds.GetValueOrDefault(x.CenterServiceDetailId)) * x.Count);
 
         request.ReceptionInfo.ServicesCost = price.Cost;
         request.ReceptionInfo.PatientShare = price.PatientShareAmount;
