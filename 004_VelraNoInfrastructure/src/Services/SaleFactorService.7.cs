@@ -116,6 +116,8 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
                 }
             }
 
+            // SaveMaterialsAsync leaves its used-material rows for the caller to save.
+            await _context.SaveChangesAsync();
             await dbContextTransaction.CommitAsync();
         }
         catch (Exception)
