@@ -34,7 +34,7 @@ namespace VelraNo.Infrastructure.Services
         {
             Ensure.ArgumentNotNull(materials, nameof(materials));
 
-            var reception = await _context.Receptions.AsNoTracking().FirstOrDefaultAsync(x => x.Id == receptionId);
+            var reception = await _context.Receptions.FirstOrDefaultAsync(x => x.Id == receptionId);
             if (reception is null)
             {
                 throw new BadRequestException($"اطلاعات  پذیرش  یافت نشد");
@@ -115,6 +115,14 @@ namespace VelraNo.Infrastructure.Services
                     PatientShareAmount = response.PatientShareAmount,
                 });
             }
+
+            // The reception carries the totals of its used materials (kept and added rows).
+            await _context.UsedMaterials.Where(x => x.ReceptionId == receptionId).LoadAsync();
+            var used = _context.UsedMaterials.Local.Where(x => x.ReceptionId == receptionId).ToList();
+            reception.UsedMaterialCost = used.Sum(x => x.MaterialCost);
+            reception.UsedMaterialPatientShareAmount = used.Sum(x => x.PatientShareAmount);
+            reception.UsedMaterialInsuranceShareAmount = used.Sum(x => x.InsuranceShareAmount);
+            reception.UsedMaterialSupplementInsuranceShareAmount = used.Sum(x => x.SupplementInsuranceShareAmount);
         }
     }
 }
