@@ -10,4 +10,7 @@ public class CreateCouponSettingRequest
     /// </summary>
     public decimal ScoresNeeded { get; set; }
     public decimal DiscountPercent { get; set; }
+    public decimal MinScore { get; set; }
+    public decimal MaxScore { get; set; }
+    public int CouponCount { get; set; }
 }

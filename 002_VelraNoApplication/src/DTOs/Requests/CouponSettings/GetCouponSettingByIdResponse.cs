@@ -8,4 +8,7 @@ public class GetCouponSettingByIdResponse
     public string Title { get; set; }
     public decimal ScoresNeeded { get; set; }
     public decimal DiscountPercent { get; set; }
+    public decimal MinScore { get; set; }
+    public decimal MaxScore { get; set; }
+    public int CouponCount { get; set; }
 }
