@@ -68,7 +68,7 @@ public class HttpService : IHttpService, ISingletonDependency
     {
         request.AlwaysMultipartFormData = true;
         foreach (var (name, file) in files ?? [])
-            request.AddFile(name, file.OpenReadStream, file.FileName, file.ContentType);
+            request.AddFile(name, file.OpenReadStream, file.FileName, file.Headers == null ? null : file.ContentType);
         foreach (var (name, value) in data ?? [])
             request.AddParameter(name, value);
         return request;

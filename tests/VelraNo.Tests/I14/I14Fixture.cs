@@ -1,0 +1,6 @@
+namespace VelraNo.Tests.I14;
+
+public sealed class I14Fixture() : GroupFixture("velrano_i14");
+
+[CollectionDefinition("I14")]
+public class I14Collection : ICollectionFixture<I14Fixture>;
