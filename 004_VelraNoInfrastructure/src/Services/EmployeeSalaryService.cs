@@ -52,15 +52,15 @@ public class EmployeeSalaryService : IEmployeeSalaryService, IScopedDependency
             query = query.Where(x => x.Employee.UserTypes.Any(ut => (int)ut.UserTypeId == (int)request.EmployeeType.Value));
         }
 
-        var result = await query
+        var result = (await query
             .Select(x => new GetEmployeeSalarySummaryResponse.Detail
             {
                 EmployeeId = x.EmployeeId,
                 EmployeeFullName = x.Employee.FirstName + " " + x.Employee.LastName,
                 EmployeeTypes = x.Employee.UserTypes.Select(ut => ut.UserTypeId)
             })
-            .Distinct()
-            .ToListAsync();
+            .ToListAsync())
+            .DistinctBy(x => x.EmployeeId).ToList();
 
         // One receipt is built for each listed employee, one after another, because they all share
         // the same scoped context. Each call runs its own queries.
