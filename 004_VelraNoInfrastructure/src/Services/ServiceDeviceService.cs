@@ -276,7 +276,7 @@ public class ServiceDeviceService : IServiceDeviceService, IScopedDependency
 				if (existingDestinationRange == null)
 				{
 					// The new range stays under the source range's shift, with a fresh UniqueId
-					// and new service rows that carry only the device id.
+					// and new service rows that carry the device and service detail ids.
 					rangesToInsert.Add(new CenterServiceShiftRange()
 					{
 						CenterServiceShiftId = range.CenterServiceShiftId,
@@ -288,7 +288,8 @@ public class ServiceDeviceService : IServiceDeviceService, IScopedDependency
 						UniqueId = Guid.NewGuid(),
 						Services = range.Services.Select(p => new CenterServiceShiftRangeService()
 						{
-							ServiceDeviceId = p.ServiceDeviceId
+							ServiceDeviceId = p.ServiceDeviceId,
+							ServiceDetailId = p.ServiceDetailId
 						}).ToList()
 					});
 				}
@@ -299,7 +300,8 @@ public class ServiceDeviceService : IServiceDeviceService, IScopedDependency
 					// devices again.
 					existingDestinationRange.Services.AddRange(range.Services.Select(p => new CenterServiceShiftRangeService()
 					{
-						ServiceDeviceId = p.ServiceDeviceId
+						ServiceDeviceId = p.ServiceDeviceId,
+						ServiceDetailId = p.ServiceDetailId
 					}));
 				}
 			}
