@@ -32,6 +32,7 @@ namespace VelraNo.Infrastructure.Services
                 .Include(x => x.TreatmentPeriodTempTimes)
                 .ThenInclude(x => x.TreatmentPeriodTempServices)
                 .ThenInclude(x => x.TreatmentTempServiceBodyOrgans)
+                .Include(x => x.Logs)
                 .FilterCenter(centerId).FirstOrDefaultAsync(x => x.Id == id);
             if (data == null)
             {
@@ -44,8 +45,8 @@ namespace VelraNo.Infrastructure.Services
             if (ss)
                 throw new BadRequestException("طول درمان هایی که برای آن ها پذیرش ثبت شده است قابل حذف نمی باشند");
 
-            // Children go before parents: body areas, then services, then sessions, then the
-            // period, so that removal order matches the foreign-key chain within the one save.
+            // Children go before parents: body areas, then services, then sessions and logs, then
+            // the period, so that removal order matches the foreign-key chain within the one save.
             _context.TreatmentTempServiceBodyOrgans.RemoveRange(data.TreatmentPeriodTempTimes.Where(x => x.TreatmentPeriodTempServices != null)
                 .SelectMany(x => x.TreatmentPeriodTempServices).Where(x => x.TreatmentTempServiceBodyOrgans != null).SelectMany(x => x.TreatmentTempServiceBodyOrgans));
 
@@ -62,6 +63,7 @@ namespace VelraNo.Infrastructure.Services
             // Scheduled sessions are DoctorReserveTime rows; only those linked to this period were
             // loaded through the include.
             _context.DoctorReserveTimes.RemoveRange(data.TreatmentPeriodTimes);
+            _context.TreatmentPeriodLogs.RemoveRange(data.Logs);
             _context.TreatmentPeriods.Remove(data);
 
             await _context.SaveChangesAsync();
