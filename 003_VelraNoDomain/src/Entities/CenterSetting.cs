@@ -54,6 +54,12 @@ public class CenterSetting : BaseCenterEntity
     public bool UseNewVisitPage { get; set; }
     public AppEnums.VisitPageVersion? VisitPageVersion { get; set; }
     public AccountingSetting Accounting { get; set; }
+    /// <summary>
+    /// The accounts the reception vouchers post the patient's debt and credit, and the money paid
+    /// back to patients, to.
+    /// </summary>
+    public int PatientAccId { get; set; }
+    public int MoneyBackToPatientsAccId { get; set; }
     public LabSetting Lab { get; set; }
     /// <summary>
     /// One receipt layout per entry, each tagged with a DepartmentType. Nothing here stops two
@@ -89,6 +95,13 @@ public class CenterSetting : BaseCenterEntity
     /// The center's default length of one visit slot.
     /// </summary>
     public TimeSpan TimeBetweenTwoVisit { get; set; }
+    /// <summary>
+    /// Minutes before a device's pre-schedule ends from which its first day takes no more bookings
+    /// (30 when unset), and the visit lengths of a center's service for patients and for others.
+    /// </summary>
+    public int? DisableOperationBeforeEndOperationInMinute { get; set; }
+    public int? HowManyMinutesToVisitForPatientService { get; set; }
+    public int? HowManyMinutesToVisitFortNonPatientService { get; set; }
     /// <summary>
     /// Uses Office when ClinicId has no value, otherwise Clinic. Returns null if that navigation is
     /// not loaded.
