@@ -114,9 +114,9 @@ namespace VelraNo.Infrastructure.Services
 
             var setting = await _context.CenterSettings.AsNoTracking().FilterCenter(centerInfo).FirstOrDefaultAsync();
 
-            // With no stored setting the mapper gets null; the fallback returns a default DTO so
-            // callers never receive null.
-            return _mapper.Map<CenterSettingDto>(setting) ?? new CenterSettingDto();
+            // With no stored setting the mapper gets null; the fallback returns a default DTO, with
+            // empty accounting options, so callers never receive null.
+            return _mapper.Map<CenterSettingDto>(setting) ?? new CenterSettingDto { Accounting = new AccountingSettingDto() };
         }
 
         public CenterSettingDto GetCenterSetting(BaseCenterDto? centerInfo = null)
@@ -130,7 +130,7 @@ namespace VelraNo.Infrastructure.Services
             // default result.
             var setting = _context.CenterSettings.AsNoTracking().FilterCenter(centerInfo).FirstOrDefault();
 
-            return _mapper.Map<CenterSettingDto>(setting) ?? new CenterSettingDto();
+            return _mapper.Map<CenterSettingDto>(setting) ?? new CenterSettingDto { Accounting = new AccountingSettingDto() };
         }
 
         public async Task ValidateIsCenterUseTariffAsync()
