@@ -97,7 +97,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
         
         if (centerSetting != null)
         {
-            if (request.Date == fromAllowedPreReserveDate && DateTime.Now.ToLocalTime().TimeOfDay.ToMinutes() >= serviceTime.FromPreScheduleDate.ToMinutes() )
+            if (inputDate == fromAllowedPreReserveDate && DateTime.Now.ToLocalTime().TimeOfDay.ToMinutes() >= serviceTime.FromPreScheduleDate.ToMinutes() )
             {
                 if ( Convert.ToInt32(DateTime.Now.ToLocalTime().TimeOfDay.ToMinutes()) > 
                      (serviceTime.ToPreScheduleDate.ToTimeOfDay().ToMinutes() - TimeConfiguration.ConvertMinuteToTime(centerSetting.DisableOperationBeforeEndOperationInMinute ?? 30).ToMinutes())
@@ -107,14 +107,14 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
                     reservedTimes = new List<ServiceDeviceReserveTimeDetailResponse>();
                 }
             }
-            else if (request.Date > fromAllowedPreReserveDate && request.Date < toAllowedPreReserveDate )
+            else if (inputDate > fromAllowedPreReserveDate && inputDate < toAllowedPreReserveDate )
             {
                 isAllDayReserved = false;
                 reservedTimes = new List<ServiceDeviceReserveTimeDetailResponse>();
             }
-            else if (request.Date == toAllowedPreReserveDate)
+            else if (inputDate == toAllowedPreReserveDate)
             {
-                if (request.Date.TimeOfDay.GetSpacesInDay(visitTime)
+                if (inputDate.TimeOfDay.GetSpacesInDay(visitTime)
                         .Count > systemTime)
                 {
                     isAllDayReserved = false;
@@ -133,7 +133,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
         if (isAllDayReserved)
         {
             var reserveTimes = await _context.DoctorReserveTimes
-                .Where(x => x.Date.Date == request.Date.Date && x.IsDelete == false && x.ServiceDeviceId == request.ServiceDeviceId && (!request.ServiceDeviceShiftRangeId.HasValue || x.ServiceDeviceShiftRangeId == request.ServiceDeviceShiftRangeId))
+                .Where(x => x.Date.Date == inputDate.Date && x.IsDelete == false && x.ServiceDeviceId == request.ServiceDeviceId && (!request.ServiceDeviceShiftRangeId.HasValue || x.ServiceDeviceShiftRangeId == request.ServiceDeviceShiftRangeId))
                 .Select(x => new
                 {
                     x.Id,
@@ -165,7 +165,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
         {
             Days = await GetDays( fromAllowedPreReserveDate, toAllowedPreReserveDate,inputDate , serviceTime.VisitIntervalType, serviceTime.VisitCountPerInterval,
                 serviceTime.MaxConcurrentCapacity, serviceTime.FromPreScheduleDate, serviceTime.ToPreScheduleDate, visitTime,
-                request.Date, isAllDayReserved, reservedTimes,serviceTime.HasPreSchedule,request.ServiceDeviceShiftRangeId)
+                inputDate, isAllDayReserved, reservedTimes,serviceTime.HasPreSchedule,request.ServiceDeviceShiftRangeId)
         };
     }
 

@@ -58,7 +58,7 @@ public class ServiceDeviceReserveTimeTests(I7Fixture fx)
         using var scope = Scope(s.Office, s.Patient.UserId);
         var reserves = scope.ServiceProvider.GetRequiredService<IServiceDeviceReserveTimeService>();
 
-        var days = (await reserves.GetReserveTimesAsync(new GetServiceDeviceReserveTimeParams { ServiceDeviceId = s.Device.Id, InputDate = day.AddDays(-3), Date = day.AddDays(-3) })).Days;
+        var days = (await reserves.GetReserveTimesAsync(new GetServiceDeviceReserveTimeParams { ServiceDeviceId = s.Device.Id, InputDate = day.AddDays(-3) })).Days;
         Assert.Equal([day, day.AddDays(1)], days.Select(x => x.DateTime));
         Assert.All(days, d => Assert.Equal([480, 500, 520, 540], d.ReserveTimes.Select(x => (int)x.Time.TotalMinutes)));
 
@@ -160,7 +160,7 @@ public class ServiceDeviceReserveTimeTests(I7Fixture fx)
         using var scope = Scope(s.Office, s.Patient.UserId);
         var reserves = scope.ServiceProvider.GetRequiredService<IServiceDeviceReserveTimeService>();
 
-        var days = (await reserves.GetReserveTimesAsync(new GetServiceDeviceReserveTimeParams { ServiceDeviceId = allDay.Id, InputDate = day, Date = day.AddDays(-1) })).Days;
+        var days = (await reserves.GetReserveTimesAsync(new GetServiceDeviceReserveTimeParams { ServiceDeviceId = allDay.Id, InputDate = day })).Days;
         Assert.Equal([0, 6, 12, 18], days.Single().ReserveTimes.Select(x => x.Time.Hours));
         await Assert.ThrowsAsync<BadRequestException>(() => reserves.GetReserveTimesAsync(new GetServiceDeviceReserveTimeParams { ServiceDeviceId = -1 }));
     }

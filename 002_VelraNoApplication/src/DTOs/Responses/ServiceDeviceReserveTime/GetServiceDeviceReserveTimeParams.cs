@@ -6,6 +6,5 @@ public class GetServiceDeviceReserveTimeParams
     public int DepartmentId { get; set; }
     public DateTime? InputDate { get; set; }
     public int NextDays { get; set; }
-    public DateTime Date { get; set; }
     public int? ServiceDeviceShiftRangeId { get; set; }
 }
