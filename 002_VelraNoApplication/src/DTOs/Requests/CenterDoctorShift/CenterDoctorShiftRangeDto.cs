@@ -13,6 +13,7 @@ namespace VelraNo.Application.DTOs.Requests.CenterDoctorShift
         [Required(ErrorMessage = "وارد کردن نوع شیفت الزامی می باشد")]
         [Range(1, 4)]
         public ShiftType ShiftType { get; set; }
+        public TimeSpan? TimeBetweenTwoAppointments { get; set; }
         public List<CenterDoctorShiftRangePeronDto> Persons
         {
             // Each read builds a new list keeping the first entry per DoctorId, e.g. 5, 7, 5 gives
