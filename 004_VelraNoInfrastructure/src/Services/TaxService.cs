@@ -55,7 +55,7 @@ public class TaxService : ITaxService, IScopedDependency
             receptionsList.Add(receptionInvoice);
         }
         var requestObject = new Request(receptionsList);
-
+        await SetAccessToken(requestObject);
 
         // All invoices go in a single request, so a failure affects the whole batch.
         await _accountingApiService.SendTaxInvoiceAsync(requestObject);
@@ -79,7 +79,7 @@ public class TaxService : ITaxService, IScopedDependency
             factoresList.Add(saleFactorInvoice);
         }
         var requestObject = new Request(factoresList);
-
+        await SetAccessToken(requestObject);
 
         await _accountingApiService.SendTaxInvoiceAsync(requestObject);
     }
@@ -110,6 +110,11 @@ public class TaxService : ITaxService, IScopedDependency
     {
         var invoice = new InvoiceDto
         {
+            Header = new InvoiceHeaderDto
+            {
+                indatim = new DateTimeOffset(reception.ReceptionDate).ToUnixTimeMilliseconds(), tins = economyCode, tprdis = reception.ServicesCost,
+                tadis = reception.ServicesCost - reception.CouponDiscount - reception.ServiceDiscount - reception.DoctorDiscount - reception.CenterDiscount, tbill = reception.PayAble
+            }
         };
 
         // Relies on ReceptionPayments being loaded by the Include in SendReceptionInvoicesAsync.
@@ -117,6 +122,7 @@ public class TaxService : ITaxService, IScopedDependency
         {
             var paymentDto = new PaymentDto
             {
+                pdt = new DateTimeOffset(payment.PayDate).ToUnixTimeMilliseconds(), pv = payment.Amount
             };
 
             invoice.Payments.Add(paymentDto);
@@ -128,14 +134,18 @@ public class TaxService : ITaxService, IScopedDependency
     {
         var invoice = new InvoiceDto
         {
-
+            Header = new InvoiceHeaderDto
+            {
+                indatim = new DateTimeOffset(factor.SaleDate).ToUnixTimeMilliseconds(), tins = economyCode, tprdis = factor.FactorSum,
+                tadis = factor.FactorSum - factor.Discount, tbill = factor.Payable
+            }
         };
 
         foreach (var payment in factor.Payments)
         {
             var paymentDto = new PaymentDto
             {
-
+                pdt = new DateTimeOffset(payment.CreateDate).ToUnixTimeMilliseconds(), pv = payment.Amount
             };
 
             invoice.Payments.Add(paymentDto);
