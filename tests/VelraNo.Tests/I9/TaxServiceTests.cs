@@ -1,9 +1,9 @@
-using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.CenterSetting;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
 
 namespace VelraNo.Tests.I9;
@@ -19,8 +19,11 @@ public class TaxServiceTests(I9Fixture fx, OutsideApis outside) : IClassFixture<
             b.UseSetting("ConnectionStrings:VelraNoConnection", I9Fixture.Database);
             b.UseSetting("Setting:AccountingBaseUrl", fx.Api.Url);
         });
-        using var scope = factory.Services.CreateScope();
-        scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = new DefaultHttpContext();
+        // An office with its accounting key and a live token, which the batch is sent with.
+        using var setup = factory.Services.CreateScope();
+        var office = await SaveAsync(setup, new Office { Title = "Tax", AccountingSecretKey = "key", City = new City { Name = "Qom", State = new State { Name = "Qom", Organization = new Organization { Name = "Health" } } } });
+        await SaveAsync(setup, new CenterAccountingToken { OfficeId = office.Id, AccessToken = "tok", ExpireDate = DateTime.Now.AddDays(1) });
+        using var scope = factory.Scope(0, office.Id);
         var settings = scope.ServiceProvider.GetRequiredService<ICenterSettingService>();
         var tax = scope.ServiceProvider.GetRequiredService<ITaxService>();
         var setting = await settings.GetCenterSettingAsync();
@@ -39,13 +42,13 @@ public class TaxServiceTests(I9Fixture fx, OutsideApis outside) : IClassFixture<
         Assert.Equal(("POST", "/api/tax"), (fx.Api.Calls[0].Method, fx.Api.Calls[0].Path));
 
         var patient = await SaveAsync(scope, new Patient { User = new User { UniqueId = Guid.NewGuid() } });
-        var receptions = new[] { await SaveAsync(scope, new Reception { PatientId = patient.Id, CreatorId = patient.UserId }), await SaveAsync(scope, new Reception { PatientId = patient.Id, CreatorId = patient.UserId }) };
+        var receptions = new[] { await SaveAsync(scope, new Reception { PatientId = patient.Id, CreatorId = patient.UserId, OfficeId = office.Id }), await SaveAsync(scope, new Reception { PatientId = patient.Id, CreatorId = patient.UserId, OfficeId = office.Id }) };
         await using var onStandIn = I9Fixture.Start(b =>
         {
             b.UseSetting("ConnectionStrings:VelraNoConnection", I9Fixture.Database);
             outside.Point(b);
         });
-        using var standInScope = onStandIn.Services.CreateScope();
+        using var standInScope = onStandIn.Scope(0, office.Id);
         await standInScope.ServiceProvider.GetRequiredService<ITaxService>().SendReceptionInvoicesAsync(receptions.Select(x => x.Id).ToArray());
     }
 
