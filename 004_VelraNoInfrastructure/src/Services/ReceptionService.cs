@@ -163,11 +163,11 @@ namespace VelraNo.Infrastructure.Services;
                 {
                     // Accounting auto create document by reception
                     var documentId = await _accountDocumentService.AddAccountDocumentAsync(receptionModel);
-                    // The document link is set after the last SaveChangesAsync in this method, so
-                    // this method itself does not persist it.
+                    // The document link is saved before the commit.
                     receptionModel.AccountDocuments = new List<ReceptionAccountDocument>(1){
                            new(){AccountDocumentId =  documentId}
                         };
+                    await _unitOfWork.SaveChangesAsync();
                 }
 
                 await _unitOfWork.CommitTransactionAsync();

@@ -1,0 +1,6 @@
+namespace VelraNo.Tests.I16;
+
+public sealed class I16Fixture() : GroupFixture("velrano_i16");
+
+[CollectionDefinition("I16")]
+public class I16Collection : ICollectionFixture<I16Fixture>;

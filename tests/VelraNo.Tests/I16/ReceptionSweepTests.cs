@@ -1,0 +1,79 @@
+using System.Net;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.Reception;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.Accounting;
+using VelraNo.Domain.Entities.CenterService;
+using VelraNo.Domain.Entities.Departments;
+using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Shared.AppEnums;
+
+namespace VelraNo.Tests.I16;
+
+/// <summary>
+/// Daily reception jobs through the start's container on I16's own database, each test in an office
+/// of its own, its accounting server the outside servers' stand-in.
+/// </summary>
+[Collection("I16")]
+public class ReceptionSweepTests(I16Fixture fixture, OutsideApis outside) : IClassFixture<OutsideApis>, IAsyncLifetime
+{
+    private WebApplicationFactory<Program> _factory;
+
+    public Task InitializeAsync()
+    {
+        _factory = fixture.Factory.WithWebHostBuilder(outside.Point);
+        return Task.CompletedTask;
+    }
+
+    public async Task DisposeAsync() => await _factory.DisposeAsync();
+
+    private record Center(Office Office, Patient Patient, Department Department, CenterServiceDetail Service, Bank Bank);
+
+    private async Task<Center> SaveCenterAsync(AccountingSetting accounting)
+    {
+        var office = await fixture.SaveAsync(new Office { Title = "Clinic", AccountingSecretKey = "key", City = new City { Name = "Yazd", State = new State { Name = "Yazd", Organization = new Organization { Name = "Health" } } } });
+        await fixture.SaveAsync(new CenterAccountingToken { OfficeId = office.Id, AccessToken = "tok", ExpireDate = DateTime.Now.AddDays(1) });
+        await fixture.SaveAsync(new CenterSetting { OfficeId = office.Id, Accounting = accounting });
+        var patient = await fixture.SaveAsync(new Patient { User = new User { FirstName = "Sara", LastName = "Karimi", UniqueId = Guid.NewGuid() } });
+        var department = await fixture.SaveAsync(new Department { Title = "General", Type = DepartmentType.General, OfficeId = office.Id });
+        var contract = await fixture.SaveAsync(new InsuranceContract { MainCenterTariff = new CenterTariff { Title = "Free" }, StartDate = DateTime.Today, EndDate = DateTime.Today.AddYears(1), OfficeId = office.Id });
+        var service = await fixture.SaveAsync(new CenterServiceDetail { ServiceDetail = new ServiceDetail { Title = "Visit" }, ServiceCost = 1000, InsuranceContractId = contract.Id, OfficeId = office.Id });
+        var bank = await fixture.SaveAsync(new Bank { Name = "Melli", AccountNumber = "1", Sheba = "IR1", Branch = "b", OfficeId = office.Id });
+        return new Center(office, patient, department, service, bank);
+    }
+
+    /// <summary>A request of user 1 in the office, from a known address (the reception log records it).</summary>
+    private IServiceScope Scope(Office office)
+    {
+        var scope = _factory.Scope(1, office.Id);
+        scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext!.Connection.RemoteIpAddress = IPAddress.Loopback;
+        return scope;
+    }
+
+    [Fact]
+    public async Task Two_paid_receptions_of_a_center_that_posts_vouchers_are_each_linked_to_their_own_voucher()
+    {
+        var center = await SaveCenterAsync(new AccountingSetting { AutoAddReceptionAccountDocument = true });
+        AddReceptionDto Request(long paid) => new()
+        {
+            ReceptionInfo = new ReceptionDto { PatientId = center.Patient.Id, DepartmentId = center.Department.Id, Paid = paid },
+            DoneServices = [new ReceptionServiceDto { CenterServiceDetailId = center.Service.Id, Count = 1 }],
+            Payments = [new ReceptionPaymentDto { BankId = center.Bank.Id, Amount = paid }]
+        };
+        using var scope = Scope(center.Office);
+        var service = scope.ServiceProvider.GetRequiredService<IReceptionService>();
+
+        var first = await service.CreateReceptionAsync(Request(400));
+        var second = await service.CreateReceptionAsync(Request(1000));
+
+        var links = await fixture.Context(scope).ReceptionAccountDocuments.AsNoTracking()
+            .Where(x => x.ReceptionId == first.ReceptionId || x.ReceptionId == second.ReceptionId).ToListAsync();
+        Assert.Equal([first.ReceptionId, second.ReceptionId], links.Select(x => x.ReceptionId).Order());
+        Assert.All(links, x => Assert.True(x.AccountDocumentId > 0));
+        Assert.NotEqual(links[0].AccountDocumentId, links[1].AccountDocumentId);
+    }
+}
