@@ -100,6 +100,7 @@ namespace VelraNo.Infrastructure.Services
             var entity = new ReceptionFinancialConfirmation()
             {
                 ForDate = request.ForDate,
+                Banks = request.Banks.ToList(),
                 Receptions = receptionResult.Select(x => new CreatorReceptionConfirmationDetail()
                 {
                     ReceptionId = x.Id

@@ -5,6 +5,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.Reception;
+using VelraNo.Application.DTOs.Requests.ReceptionFinancialConfirmations;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Accounting;
 using VelraNo.Domain.Entities.CenterService;
@@ -75,5 +76,28 @@ public class ReceptionSweepTests(I16Fixture fixture, OutsideApis outside) : ICla
         Assert.Equal([first.ReceptionId, second.ReceptionId], links.Select(x => x.ReceptionId).Order());
         Assert.All(links, x => Assert.True(x.AccountDocumentId > 0));
         Assert.NotEqual(links[0].AccountDocumentId, links[1].AccountDocumentId);
+    }
+
+    [Fact]
+    public async Task A_creators_day_confirmation_keeps_the_totals_of_each_bank_she_counted()
+    {
+        var center = await SaveCenterAsync(new AccountingSetting());
+        var cash = await fixture.SaveAsync(new Bank { Name = "Cash", AccountNumber = "2", Sheba = "IR2", Branch = "b", OfficeId = center.Office.Id, IsCash = true });
+        var reception = await fixture.SaveAsync(new Reception { PatientId = center.Patient.Id, CreatorId = 1, OfficeId = center.Office.Id, DepartmentId = center.Department.Id, ReceptionDate = DateTime.Now });
+        using var scope = Scope(center.Office);
+        var service = scope.ServiceProvider.GetRequiredService<IReceptionFinancialConfirmationService>();
+        var day = DateOnly.FromDateTime(reception.ReceptionDate);
+
+        await service.CreatorConfirmationAsync(new ReceptionFinancialConfirmationByCreatorRequest
+        {
+            ForDate = day,
+            Banks = [new CreatorReceptionConfirmationBank { BankId = center.Bank.Id, TotalDeposit = 5000, TotalWithdraw = 200 }, new CreatorReceptionConfirmationBank { BankId = cash.Id, TotalDeposit = 700 }],
+            Receptions = [new CreatorReceptionConfirmationDetail { ReceptionId = reception.Id }]
+        });
+
+        var details = await service.GetConfirmationDetailsAsync(day, 1);
+        Assert.Equal([(center.Bank.Id, 5000L, 200L), (cash.Id, 700L, 0L)],
+            details.Banks.Select(x => (x.BankId, x.TotalDeposit, x.TotalWithdraw)).OrderBy(x => x.BankId));
+        Assert.Equal(reception.Id, Assert.Single(details.Receptions).ReceptionId);
     }
 }
