@@ -80,8 +80,8 @@ public partial class ReceptionService
 
     /// <summary>
     /// Marks the reception revoked (soft delete), keeps who revoked it and why, rolls back what it
-    /// put into banks and the patient's wallet, and takes its patients out of the waiting list. A
-    /// visited reception cannot be revoked.
+    /// put into banks and the patient's wallet, deletes its own (not consolidated) vouchers, and
+    /// takes its patients out of the waiting list. A visited reception cannot be revoked.
     /// </summary>
     public async Task RevokeReceptionAsync(RevokeReceptionDto revokeReceptionDto)
     {
@@ -97,6 +97,8 @@ public partial class ReceptionService
         reception.RevokeDescription = revokeReceptionDto.Description;
         await bankTransactionService.RollBackReceptionTransactionAsync(reception.Id);
         await walletService.RollBackReceptionTransactionAsync(reception.Id);
+        await context.Entry(reception).Collection(x => x.AccountDocuments).LoadAsync();
+        await _accountDocumentService.RevokeNoneConsolidatedReceptionAsync(reception, null);
 
         foreach (var waiting in await genWaitingVisitRepository.GetAllNotVisitedByReceptionAsync([reception.Id]))
             genWaitingVisitRepository.Remove(waiting);

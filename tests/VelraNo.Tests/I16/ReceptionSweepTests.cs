@@ -5,6 +5,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.Reception;
+using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 using VelraNo.Application.DTOs.Requests.ReceptionFinancialConfirmations;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Accounting;
@@ -76,6 +77,35 @@ public class ReceptionSweepTests(I16Fixture fixture, OutsideApis outside) : ICla
         Assert.Equal([first.ReceptionId, second.ReceptionId], links.Select(x => x.ReceptionId).Order());
         Assert.All(links, x => Assert.True(x.AccountDocumentId > 0));
         Assert.NotEqual(links[0].AccountDocumentId, links[1].AccountDocumentId);
+    }
+
+    [Fact]
+    public async Task A_revoke_deletes_the_receptions_own_voucher_and_leaves_the_other_receptions_one()
+    {
+        var center = await SaveCenterAsync(new AccountingSetting { AutoAddReceptionAccountDocument = true });
+        var request = new AddReceptionDto
+        {
+            ReceptionInfo = new ReceptionDto { PatientId = center.Patient.Id, DepartmentId = center.Department.Id, Paid = 1000 },
+            DoneServices = [new ReceptionServiceDto { CenterServiceDetailId = center.Service.Id, Count = 1 }],
+            Payments = [new ReceptionPaymentDto { BankId = center.Bank.Id, Amount = 1000 }]
+        };
+        int revoked, kept, revokedVoucher;
+        using (var scope = Scope(center.Office))
+        {
+            revoked = (await scope.ServiceProvider.GetRequiredService<IReceptionService>().CreateReceptionAsync(request)).ReceptionId;
+            kept = (await scope.ServiceProvider.GetRequiredService<IReceptionService>().CreateReceptionAsync(request)).ReceptionId;
+            revokedVoucher = await fixture.Context(scope).ReceptionAccountDocuments.Where(x => x.ReceptionId == revoked).Select(x => x.AccountDocumentId).SingleAsync();
+        }
+        using (var scope = Scope(center.Office))
+            await scope.ServiceProvider.GetRequiredService<IReceptionService>().RevokeReceptionAsync(new RevokeReceptionDto { ReceptionId = revoked, Description = "wrong patient" });
+
+        using var read = Scope(center.Office);
+        var links = await fixture.Context(read).ReceptionAccountDocuments.AsNoTracking().Where(x => x.ReceptionId == revoked || x.ReceptionId == kept).ToListAsync();
+        var voucher = Assert.Single(links);
+        Assert.Equal(kept, voucher.ReceptionId);
+        var accounting = read.ServiceProvider.GetRequiredService<IAlbenorAccountingService>();
+        Assert.NotNull(await accounting.GetAccountDocumentByIdAsync(new AccountingGetAccountDocumentByIdModel.Request { AccountDocumentId = voucher.AccountDocumentId }));
+        await Assert.ThrowsAnyAsync<Exception>(() => accounting.GetAccountDocumentByIdAsync(new AccountingGetAccountDocumentByIdModel.Request { AccountDocumentId = revokedVoucher }));
     }
 
     [Fact]
