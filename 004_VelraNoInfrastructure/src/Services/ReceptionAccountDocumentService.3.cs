@@ -22,10 +22,8 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
                 AutoAddReceptionDebtSettlementAccountDocument = x.Accounting!.AutoAddReceptionDebtSettlementAccountDocument,
             }).FirstOrDefaultAsync();
 
-        // Assumes the center has a settings row; if none matches the filter, FirstOrDefaultAsync
-        // yields null and this line throws a NullReferenceException rather than returning
-        // defaults.
-        return (centerSetting!.AutoAddReceptionCredAccountDocument, centerSetting.AutoAddReceptionDebtAccountDocument, centerSetting.AutoAddReceptionDebtSettlementAccountDocument);
+        // A center without a settings row has every switch off, as the default center setting.
+        return (centerSetting?.AutoAddReceptionCredAccountDocument ?? false, centerSetting?.AutoAddReceptionDebtAccountDocument ?? false, centerSetting?.AutoAddReceptionDebtSettlementAccountDocument ?? false);
     }
 
     #endregion

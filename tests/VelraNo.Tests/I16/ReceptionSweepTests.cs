@@ -109,6 +109,27 @@ public class ReceptionSweepTests(I16Fixture fixture, OutsideApis outside) : ICla
     }
 
     [Fact]
+    public async Task A_center_without_settings_gathers_two_paid_receptions_in_one_consolidated_voucher()
+    {
+        var office = await fixture.SaveAsync(new Office { Title = "Clinic", AccountingSecretKey = "key", City = new City { Name = "Yazd", State = new State { Name = "Yazd", Organization = new Organization { Name = "Health" } } } });
+        await fixture.SaveAsync(new CenterAccountingToken { OfficeId = office.Id, AccessToken = "tok", ExpireDate = DateTime.Now.AddDays(1) });
+        var patient = await fixture.SaveAsync(new Patient { User = new User { FirstName = "Sara", LastName = "Karimi", UniqueId = Guid.NewGuid() } });
+        var bank = await fixture.SaveAsync(new Bank { Name = "Melli", AccountNumber = "1", Sheba = "IR1", Branch = "b", OfficeId = office.Id });
+        Reception Paid() => new() { PatientId = patient.Id, CreatorId = 1, OfficeId = office.Id, ServicesCost = 1000, PayAble = 1000, Paid = 1000, ReceptionPayments = [new ReceptionPayment { BankId = bank.Id, Amount = 1000 }] };
+        var first = await fixture.SaveAsync(Paid());
+        var second = await fixture.SaveAsync(Paid());
+        using var scope = Scope(office);
+
+        await scope.ServiceProvider.GetRequiredService<IReceptionAccountDocumentService>()
+            .CreateConsolidatedAccountDocumentAsync(new() { ReceptionIds = [first.Id, second.Id] });
+
+        var links = await fixture.Context(scope).ReceptionAccountDocuments.AsNoTracking().Where(x => x.ReceptionId == first.Id || x.ReceptionId == second.Id).ToListAsync();
+        Assert.Equal([first.Id, second.Id], links.Select(x => x.ReceptionId).Order());
+        Assert.Single(links.Select(x => (x.AccountDocumentId, x.IsConsolidated)).Distinct());
+        Assert.True(links[0].IsConsolidated);
+    }
+
+    [Fact]
     public async Task A_creators_day_confirmation_keeps_the_totals_of_each_bank_she_counted()
     {
         var center = await SaveCenterAsync(new AccountingSetting());
