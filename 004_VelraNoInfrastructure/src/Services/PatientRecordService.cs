@@ -154,7 +154,7 @@ public class PatientRecordService(ApplicationDbContext context, ICenterService c
                     {"parameter1Value", x.Parameter1Label},
                     {"parameter2Value", x.Parameter2Label},
                     {"parameter3Value", x.Parameter3Label},
-                    {"parameter41Value", x.Parameter4Label},
+                    {"parameter4Value", x.Parameter4Label},
                     {"parameter5Value", x.Parameter5Label},
                     {"parameter6Value", x.Parameter6Label},
                     {"parameter7Value", x.Parameter7Label},
