@@ -217,8 +217,8 @@ public class AssistantSalarySettingService : IAssistantSalaryService, IScopedDep
                 Deductions = assistantSalarySettingDto.Deductions,
                 Surplusages = assistantSalarySettingDto.Surplusages,
                 MonthlySalary = assistantSalarySettingDto.MonthlySalary,
-                WorkedShift = assistantSalarySettingDto.WorkedShift
-
+                WorkedShift = assistantSalarySettingDto.WorkedShift,
+                ShareParticipation = assistantSalarySettingDto.ShareParticipation
             };
             await UpdateAssistantSalarySettingAsync(date);
         }

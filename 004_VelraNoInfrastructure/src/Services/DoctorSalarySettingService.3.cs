@@ -61,6 +61,8 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
                 Year = request.Year,
                 Month = x,
                 DoctorId = request.DoctorId,
+                ClinicId = centerInfo.ClinicId,
+                OfficeId = centerInfo.OfficeId,
                 TotalWorkedDays = salarySetting.TotalWorkedDays,
                 TotalOvertimeWorkedHours = salarySetting.TotalOvertimeWorkedHours,
                 OvertimeAmountPerHour = salarySetting.OvertimeAmountPerHour,

@@ -1,0 +1,19 @@
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.RecentlyAdded;
+
+namespace VelraNo.Tests.I18;
+
+public sealed class I18Fixture() : GroupFixture("velrano_i18")
+{
+    public static User NewUser(string name) =>
+        new() { FirstName = name, LastName = "Test", NationalCode = Guid.NewGuid().ToString("N")[..10], UniqueId = Guid.NewGuid() };
+
+    /// <summary>
+    /// An office of its own, so a test's center holds only the rows it saves.
+    /// </summary>
+    public Task<Office> NewOfficeAsync() =>
+        SaveAsync(new Office { Title = "Sweep " + Guid.NewGuid(), City = new City { Name = "Yazd", State = new State { Name = "Yazd", Organization = new Organization { Name = "Health" } } } });
+}
+
+[CollectionDefinition("I18")]
+public class I18Collection : ICollectionFixture<I18Fixture>;
