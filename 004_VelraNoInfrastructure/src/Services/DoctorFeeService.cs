@@ -84,6 +84,7 @@ public class DoctorFeeService : IDoctorFeeService, IScopedDependency
         foreach (var payment in request.Payments.Where(x => x.PayDate == null))
             payment.PayDate = now;
 
+        _mapper.Map<CreateDoctorFeeDto, DoctorFee>(request, doctorFee);
         doctorFee.SetCenter(centerInfo);
         // CreateDate is reset to the moment of editing, which moves the fee within the GetAsync
         // date filters.
@@ -221,10 +222,11 @@ public class DoctorFeeService : IDoctorFeeService, IScopedDependency
         if (doctorFee == null) throw new BadRequestException("اطلاعات پرداخت یافت نشد");
 
         // The payments, surplusages and deductions that were loaded are removed explicitly along
-        // with the fee in one save.
+        // with the fee in one save; its settlements are taken off the shares they paid and deleted.
         _context.DoctorFeePayments.RemoveRange(doctorFee.Payments);
         _context.DoctorFeeSurplusages.RemoveRange(doctorFee.Surplusages);
         _context.DoctorFeeDeductions.RemoveRange(doctorFee.Deductions);
+        await GetDoneServiceUserSettlement([], doctorFee.DoctorId, doctorFee.Id);
         _context.DoctorFees.Remove(doctorFee);
         await _context.SaveChangesAsync();
     }
@@ -362,7 +364,16 @@ public class DoctorFeeService : IDoctorFeeService, IScopedDependency
         int doctorId, int? doctorFeeId = null)
     {
         if (doctorFeeId is not null)
+        {
+            // The fee's earlier settlements are taken off the shares they paid before they go.
+            foreach (var old in await _context.DoneServiceUserSettlements.AsNoTracking().Where(x => x.DoctorFeeId == doctorFeeId).ToListAsync())
+            {
+                var user = await _context.DoneServiceUsers.FirstAsync(x => x.DoneServiceId == old.DoneServiceId && x.DoctorId == doctorId);
+                user.PaidToUserAmount -= old.PaidAmount;
+                user.IsSettledWithUser = false;
+            }
             await _context.DoneServiceUserSettlements.Where(x => x.DoctorFeeId == doctorFeeId).ExecuteDeleteAsync();
+        }
 
         var centerInfo = _centerService.GetCenterId();
         // Duplicate ids are collapsed here, so each done service is loaded once even if the
