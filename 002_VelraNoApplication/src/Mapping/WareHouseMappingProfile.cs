@@ -97,8 +97,11 @@ public class WareHouseMappingProfile : Profile
 
         CreateMap<SaleFactorDetailDto, SaleFactorDetail>();
         CreateMap<FactorPayments, SaleFactorPayment>();
-        CreateMap<CreatePharmacyFactorDto, SaleFactor>();
-        CreateMap<UpdatePharmacyFactorDto, SaleFactor>();
+        // A factor's balance is what is left to pay of it, the debt its lists filter on.
+        CreateMap<CreatePharmacyFactorDto, SaleFactor>()
+            .ForMember(d => d.Balance, o => o.MapFrom(s => s.Payable - s.Paid));
+        CreateMap<UpdatePharmacyFactorDto, SaleFactor>()
+            .IncludeBase<CreatePharmacyFactorDto, SaleFactor>();
         // Names are the users' first and last names; InsuranceName, SupplementInsuranceTitle and
         // BankName flatten by name.
         CreateMap<SaleFactor, GetPharmacyFactorByIdDto>()
@@ -113,7 +116,8 @@ public class WareHouseMappingProfile : Profile
             .ForMember(d => d.PharmacyDoctorFullName, o => o.MapFrom(s => s.PharmacyDoctor.User.FirstName + " " + s.PharmacyDoctor.User.LastName));
         // A sale without a date keeps the factor's own; an edit takes the same rules.
         CreateMap<AddSaleFactorDto, SaleFactor>()
-            .ForMember(d => d.SaleDate, o => o.MapFrom((s, d) => s.SaleDate ?? d.SaleDate));
+            .ForMember(d => d.SaleDate, o => o.MapFrom((s, d) => s.SaleDate ?? d.SaleDate))
+            .ForMember(d => d.Balance, o => o.MapFrom(s => s.Payable - s.Paid));
         CreateMap<EditSaleFactorDto, SaleFactor>()
             .IncludeBase<AddSaleFactorDto, SaleFactor>();
         CreateMap<SaleFactor, SaleFactorResponse>()
