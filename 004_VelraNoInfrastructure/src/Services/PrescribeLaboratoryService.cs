@@ -77,7 +77,7 @@ public class PrescribeLaboratoryService(ApplicationDbContext context, IMapper ma
     public async Task DeleteAsync(DeleteCenterObject id)
     {
         Ensure.ArgumentNotNull(id, nameof(id));
-        var model = await context.PrescribedLaboratories.FindAsync(id);
+        var model = await context.PrescribedLaboratories.FindAsync(id.Id);
         if (model == null)
         {
             throw new BadRequestException("اطلاعات داروی تجویز شده یافت نشد");
