@@ -50,6 +50,7 @@ namespace VelraNo.Infrastructure.Services
             Ensure.ArgumentNotNull(reqImageGroupsParams, nameof(reqImageGroupsParams));
 
             var data = await _context.RelatedImageGroups
+                 .Where(x => x.DoctorId == reqImageGroupsParams.DoctorId && x.PatientId == reqImageGroupsParams.PatientId)
                  .ProjectTo<GetRelatedImageGroupsResponse>(_mapper.ConfigurationProvider)
                  .ToListAsync();
             return data;
