@@ -55,7 +55,7 @@ public class VitalSignService : IVitalSignService, IScopedDependency
             throw new BadRequestException("اطلاعات علائم حیاتی یافت نشد");
         }
 
-        updateVitalSignDto.VitalSignDate ??= vitalSign.CreateDate;
+        updateVitalSignDto.VitalSignDate ??= vitalSign.VitalSignDate;
         _mapper.Map(updateVitalSignDto, vitalSign);
         await _context.SaveChangesAsync();
         await _log.AddLogsAsync(new()
