@@ -79,6 +79,19 @@ public class MedicalFileTests(FileStoreFactory factory) : IClassFixture<FileStor
         Assert.Equal(HttpStatusCode.BadRequest, (await client.GetAsync($"{Url}/{id}")).StatusCode);
     }
 
+    [Fact]
+    public async Task List_counts_only_the_centers_files_it_returns()
+    {
+        var client = factory.ClientOf(3);
+        var ids = await Upload(client, "a", "b");
+        var other = (await Upload(factory.ClientOf(4), "c"))[0];
+
+        var page = await Data(await client.GetAsync($"{Url}?id={ids[0]},{ids[1]},{other}&Page=1&PageSize=10"));
+
+        Assert.Equal(2, page.GetProperty("list").GetArrayLength());
+        Assert.Equal(2, page.GetProperty("pagination").GetProperty("totalCount").GetInt32());
+    }
+
     [Theory]
     [InlineData(0, 50)]
     [InlineData(200, 50)]

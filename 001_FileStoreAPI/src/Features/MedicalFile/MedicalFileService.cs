@@ -124,7 +124,8 @@ public class MedicalFileService : IMedicalFileService
         builder.Where("[Id] IN @Ids", new { Ids = request.Ids });
 
         await using var connection = _dapperContext.CreateConnection();
-        var totalCount = await connection.QuerySingleAsync<int>("SELECT COUNT(*) FROM MedicalFiles");
+        var count = builder.AddTemplate("SELECT COUNT(*) FROM MedicalFiles /**where**/");
+        var totalCount = await connection.QuerySingleAsync<int>(count.RawSql, count.Parameters);
         // For example, 120 rows at page size 50 give Ceiling(2.4) = 3 pages. PageSize cannot be
         // zero because the Request setter keeps it within 1..50.
         var totalPages = (int)Math.Ceiling((double)totalCount / request.PageSize);
