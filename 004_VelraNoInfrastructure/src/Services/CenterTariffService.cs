@@ -44,6 +44,7 @@ public class CenterTariffService(
             EndDate = addCenterTriffDto.EndDate.ToMiladiStartOfDay(),
             IsActive = true
         };
+        dto.SetCenter(centerService.GetCenterId());
         var duplicates = addCenterTriffDto.Services
             .GroupBy(x => x.ServiceDetailId)
             .Where(g => g.Count() > 1)

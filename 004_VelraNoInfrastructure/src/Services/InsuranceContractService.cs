@@ -642,9 +642,10 @@ public class InsuranceContractService : IInsuranceContractService, IScopedDepend
 
         await using var transaction = await _context.Database.BeginTransactionAsync();
 
-        // Resetting the id on the untracked graph makes EF insert a new tariff for this center.
-        // Its loaded services are inserted along with it.
+        // Resetting the ids on the untracked graph makes EF insert a new tariff for this center.
+        // Its loaded services are inserted along with it, under their existing service details.
         data.Id = 0;
+        foreach (var service in data.Services) (service.Id, service.ServiceDetail) = (0, null);
         data.ClinicId = baseCenterDto.ClinicId;
         data.OfficeId = baseCenterDto.OfficeId;
 
