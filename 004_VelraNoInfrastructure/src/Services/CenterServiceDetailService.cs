@@ -390,7 +390,7 @@ public class CenterServiceDetailService : ICenterServiceDetailService, IScopedDe
                         }
 
                         centerService.Id = 0;
-                        centerService.OfficeId = officeId;
+                        (centerService.OfficeId, centerService.ClinicId) = (officeId, null);
 
                         await AddCenterService(centerService);
                     }
@@ -409,7 +409,7 @@ public class CenterServiceDetailService : ICenterServiceDetailService, IScopedDe
                         }
 
                         centerService.Id = 0;
-                        centerService.ClinicId = clinicId;
+                        (centerService.ClinicId, centerService.OfficeId) = (clinicId, null);
 
                         await AddCenterService(centerService);
                     }
