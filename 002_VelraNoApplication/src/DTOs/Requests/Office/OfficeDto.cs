@@ -6,6 +6,7 @@ public class OfficeDto
     public string Logo { get; set; }
     public int Id { get; set; }
     public string Title { get; set; }
+    public string EnglishName { get; set; }
     public string PrimaryPhoneNumber { get; set; }
     public string SecondaryPhoneNumber { get; set; }
     public string Summary { get; set; }
