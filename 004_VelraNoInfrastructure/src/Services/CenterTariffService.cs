@@ -579,6 +579,7 @@ public class CenterTariffService(
             var entity = context.CenterTariffs.Add(dto);
             await context.CenterTariffServices.Where(x => x.CenterTariffId == oldTariff.Id)
                 .ExecuteDeleteAsync();
+            await context.CenterTariffs.Where(x => x.Id == oldTariff.Id).ExecuteDeleteAsync();
             await context.SaveChangesAsync();
             await albenorLogService.AddLogsAsync(new AddLogDto()
             {

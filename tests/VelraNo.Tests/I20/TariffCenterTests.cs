@@ -21,16 +21,25 @@ public class TariffCenterTests(I20Fixture fx)
     private Task<Office> Office() => fx.SaveAsync(new Office { Title = "Center " + Guid.NewGuid(),
         City = new City { Name = "Qom", State = new State { Name = "Qom", Organization = new Organization { Name = "Health" } } } });
 
-    private Task<User> User() => fx.SaveAsync(new User { FirstName = "Test", LastName = "User", NationalCode = Guid.NewGuid().ToString("N")[..10],
-        UniqueId = Guid.NewGuid(), UserTypes = [new UserType { UserTypeId = AppUserType.Admin }] });
+    private Task<User> User(AppUserType type = AppUserType.Admin) => fx.SaveAsync(new User { FirstName = "Test", LastName = "User", NationalCode = Guid.NewGuid().ToString("N")[..10],
+        UniqueId = Guid.NewGuid(), UserTypes = [new UserType { UserTypeId = type }] });
+
+    /// <summary>
+    /// A request of the user in the office, from this machine (the tariff logs read the caller's address).
+    /// </summary>
+    private IServiceScope Request(int userId, int? officeId)
+    {
+        var scope = fx.Scope(userId, officeId);
+        scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext.Connection.RemoteIpAddress = IPAddress.Loopback;
+        return scope;
+    }
 
     [Fact]
     public async Task A_tariff_an_office_adds_is_listed_with_its_services_in_that_office()
     {
         var office = await Office();
         var (scan, test) = (await fx.SaveAsync(new ServiceDetail { Title = "Scan" }), await fx.SaveAsync(new ServiceDetail { Title = "Test" }));
-        using var scope = fx.Scope((await User()).Id, office.Id);
-        scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext.Connection.RemoteIpAddress = IPAddress.Loopback;
+        using var scope = Request((await User()).Id, office.Id);
         var tariffs = scope.ServiceProvider.GetRequiredService<ICenterTariffService>();
 
         var tariff = await tariffs.AddTariffAsync(new AddCenterTriffDto { Title = "Own", CenterTariffType = CenterTariffType.NonK, EndDate = DateTime.Today.AddYears(1),
@@ -42,18 +51,24 @@ public class TariffCenterTests(I20Fixture fx)
     }
 
     [Fact]
-    public async Task A_new_center_gets_a_copy_of_the_default_tariff_with_its_services()
+    public async Task The_default_tariff_is_replaced_and_read_with_its_services_and_a_new_center_gets_a_copy_of_them()
     {
+        var (scan, test) = (await fx.SaveAsync(new ServiceDetail { Title = "Scan", TechnicalKCoefficient = 2 }), await fx.SaveAsync(new ServiceDetail { Title = "Test", TechnicalKCoefficient = 3 }));
+        await fx.SaveAsync(new CenterTariff { Title = "Base", EndDate = DateTime.Today.AddYears(1), IsActive = true, Services = [new() { ServiceDetailId = scan.Id, Price = 700 }] });
+        var admin = await User(AppUserType.SuperAdmin);
+        using (var scope = Request(admin.Id, null))
+            await scope.ServiceProvider.GetRequiredService<ICenterTariffService>().UpdateDefaultTariffAsync(new AddDefaultTariffDto { EndDate = DateTime.Today.AddYears(1), IsActive = true,
+                Services = [new() { ServiceDetailId = scan.Id, TechnicalKPrice = 400 }, new() { ServiceDetailId = test.Id, TechnicalKPrice = 100 }] });
+
+        using (var scope = Request(admin.Id, null))
+            Assert.Equal([(scan.Id, 800L), (test.Id, 300L)], (await scope.ServiceProvider.GetRequiredService<ICenterTariffService>().GetDefaultTariffAsync()).Services.Select(x => (x.ServiceDetailId, x.Price)));
+
         var office = await Office();
-        var (scan, test) = (await fx.SaveAsync(new ServiceDetail { Title = "Scan" }), await fx.SaveAsync(new ServiceDetail { Title = "Test" }));
-        await fx.SaveAsync(new CenterTariff { Title = "Base", EndDate = DateTime.Today.AddYears(1), IsActive = true,
-            Services = [new() { ServiceDetailId = scan.Id, Price = 700 }, new() { ServiceDetailId = test.Id, Price = 300 }] });
-        using var scope = fx.Scope((await User()).Id, office.Id);
-        scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext.Connection.RemoteIpAddress = IPAddress.Loopback;
-
-        await scope.ServiceProvider.GetRequiredService<IInsuranceContractService>().CreateDefaultContractForCenterAsync(new BaseCenterDto(null, office.Id));
-
-        var copy = await fx.Context(scope).CenterTariffs.AsNoTracking().Include(x => x.Services).SingleAsync(x => x.OfficeId == office.Id);
-        Assert.Equal([(scan.Id, 700L), (test.Id, 300L)], copy.Services.OrderBy(x => x.ServiceDetailId).Select(x => (x.ServiceDetailId, x.Price)));
+        using (var scope = Request(admin.Id, office.Id))
+        {
+            await scope.ServiceProvider.GetRequiredService<IInsuranceContractService>().CreateDefaultContractForCenterAsync(new BaseCenterDto(null, office.Id));
+            var copy = await fx.Context(scope).CenterTariffs.AsNoTracking().Include(x => x.Services).SingleAsync(x => x.OfficeId == office.Id);
+            Assert.Equal([(scan.Id, 800L), (test.Id, 300L)], copy.Services.OrderBy(x => x.ServiceDetailId).Select(x => (x.ServiceDetailId, x.Price)));
+        }
     }
 }

@@ -16,4 +16,5 @@ public class CenterTariffResponse
     public DateTime EndDate { get; set; }
     public bool IsActive { get; set; }
     public string Title { get; set; }
+    public List<CenterTariffServiceResponse> Services { get; set; }
 }
