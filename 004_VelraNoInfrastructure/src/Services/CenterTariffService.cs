@@ -128,7 +128,8 @@ public class CenterTariffService(
                     TechnicalKCost = techniqueKPrice,
                     ProfessionalKCost = professionalKPrice,
                     AnesthesiologistKCost = anesthesiologistKPrice,
-                    DentalKCost = (long)dentalKPrice
+                    DentalKCost = (long)dentalKPrice,
+                    TechnicalKPrice = itemDto.TechnicalKPrice, ProfessionalKPrice = itemDto.ProfessionalKPrice, AnesthesiologistKPrice = itemDto.AnesthesiologistKPrice, DentalKPrice = itemDto.DentalKPrice
                 });
             }
         }
@@ -251,6 +252,7 @@ public class CenterTariffService(
                     currentService.ProfessionalKCost = professionalKPrice;
                     currentService.AnesthesiologistKCost = anesthesiologistKPrice;
                     currentService.DentalKCost = (long)dentalKPrice;
+                    (currentService.TechnicalKPrice, currentService.ProfessionalKPrice, currentService.AnesthesiologistKPrice, currentService.DentalKPrice) = (itemDto.TechnicalKPrice, itemDto.ProfessionalKPrice, itemDto.AnesthesiologistKPrice, itemDto.DentalKPrice);
                     currentService.ServiceDetailId = itemDto.ServiceDetailId;
                     currentService.Price = techniqueKPrice + professionalKPrice + anesthesiologistKPrice +
                                            dentalKPrice;
@@ -322,7 +324,8 @@ public class CenterTariffService(
                     TechnicalKCost = techniqueKPrice,
                     ProfessionalKCost = professionalKPrice,
                     AnesthesiologistKCost = anesthesiologistKPrice,
-                    DentalKCost = (long)dentalKPrice
+                    DentalKCost = (long)dentalKPrice,
+                    TechnicalKPrice = itemDto.TechnicalKPrice, ProfessionalKPrice = itemDto.ProfessionalKPrice, AnesthesiologistKPrice = itemDto.AnesthesiologistKPrice, DentalKPrice = itemDto.DentalKPrice
                 });
             }
         }
@@ -565,7 +568,8 @@ public class CenterTariffService(
                 TechnicalKCost = technicalKPrice,
                 ProfessionalKCost = professionalKPrice,
                 AnesthesiologistKCost = anesthesiologistKPrice,
-                DentalKCost = (long)dentalKPrice
+                DentalKCost = (long)dentalKPrice,
+                TechnicalKPrice = itemDto.TechnicalKPrice, ProfessionalKPrice = itemDto.ProfessionalKPrice, AnesthesiologistKPrice = itemDto.AnesthesiologistKPrice, DentalKPrice = itemDto.DentalKPrice
             };
 
             dto.Services.Add(entity);

@@ -4,6 +4,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.CenterTariff;
+using VelraNo.Application.DTOs.Responses.CenterTariff;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.RecentlyAdded;
@@ -13,7 +14,7 @@ using VelraNo.Shared.AppEnums;
 namespace VelraNo.Tests.I20;
 
 /// <summary>
-/// A center's tariffs: the ones it adds and the copy of the default tariff it gets when it is new.
+/// A center's tariffs: the ones it adds and edits, the default tariff and the copy of it a new center gets.
 /// </summary>
 [Collection("I20")]
 public class TariffCenterTests(I20Fixture fx)
@@ -35,19 +36,21 @@ public class TariffCenterTests(I20Fixture fx)
     }
 
     [Fact]
-    public async Task A_tariff_an_office_adds_is_listed_with_its_services_in_that_office()
+    public async Task A_k_tariff_an_office_adds_and_edits_is_listed_in_that_office_with_the_k_prices_it_was_given()
     {
         var office = await Office();
-        var (scan, test) = (await fx.SaveAsync(new ServiceDetail { Title = "Scan" }), await fx.SaveAsync(new ServiceDetail { Title = "Test" }));
+        var (scan, test) = (await fx.SaveAsync(new ServiceDetail { Title = "Scan", TechnicalKCoefficient = 2 }), await fx.SaveAsync(new ServiceDetail { Title = "Test", TechnicalKCoefficient = 3 }));
         using var scope = Request((await User()).Id, office.Id);
         var tariffs = scope.ServiceProvider.GetRequiredService<ICenterTariffService>();
+        Task<List<CenterTariffServiceResponse>> Services(int id) => tariffs.GetCenterTariffServicesWithoutPaginationAsync(new GetCenterTariffServicesRequest { CenterTriffId = id });
 
-        var tariff = await tariffs.AddTariffAsync(new AddCenterTriffDto { Title = "Own", CenterTariffType = CenterTariffType.NonK, EndDate = DateTime.Today.AddYears(1),
-            Services = [new() { ServiceDetailId = scan.Id, Price = 700 }, new() { ServiceDetailId = test.Id, Price = 300 }] });
-
+        var tariff = await tariffs.AddTariffAsync(new AddCenterTriffDto { Title = "Own", EndDate = DateTime.Today.AddYears(1), Services = [new() { ServiceDetailId = scan.Id, TechnicalKPrice = 400 }] });
         Assert.Equal(["Own"], (await tariffs.GetCenterTariffsAsync(new BaseCenterDto(null, office.Id))).Select(x => x.Title));
-        Assert.Equal([(scan.Id, 700L), (test.Id, 300L)], (await tariffs.GetCenterTariffServicesWithoutPaginationAsync(new GetCenterTariffServicesRequest { CenterTriffId = tariff.Id }))
-            .OrderBy(x => x.ServiceDetailId).Select(x => (x.ServiceDetailId, x.Price)));
+        Assert.Equal([(scan.Id, 800L, 400L)], (await Services(tariff.Id)).Select(x => (x.ServiceDetailId, x.Price, x.TechnicalKPrice)));
+
+        await tariffs.UpdateCenterTariffAsync(new UpdateCenterTraiffDto { Id = tariff.Id, Title = "Own", IsActive = true, EndDate = DateTime.Today.AddYears(1),
+            Services = [new() { Id = (await Services(tariff.Id)).Single().Id, ServiceDetailId = scan.Id, TechnicalKPrice = 500 }, new() { ServiceDetailId = test.Id, TechnicalKPrice = 100 }] });
+        Assert.Equal([(scan.Id, 1000L, 500L), (test.Id, 300L, 100L)], (await Services(tariff.Id)).OrderBy(x => x.ServiceDetailId).Select(x => (x.ServiceDetailId, x.Price, x.TechnicalKPrice)));
     }
 
     [Fact]
@@ -61,7 +64,7 @@ public class TariffCenterTests(I20Fixture fx)
                 Services = [new() { ServiceDetailId = scan.Id, TechnicalKPrice = 400 }, new() { ServiceDetailId = test.Id, TechnicalKPrice = 100 }] });
 
         using (var scope = Request(admin.Id, null))
-            Assert.Equal([(scan.Id, 800L), (test.Id, 300L)], (await scope.ServiceProvider.GetRequiredService<ICenterTariffService>().GetDefaultTariffAsync()).Services.Select(x => (x.ServiceDetailId, x.Price)));
+            Assert.Equal([(scan.Id, 800L, 400L), (test.Id, 300L, 100L)], (await scope.ServiceProvider.GetRequiredService<ICenterTariffService>().GetDefaultTariffAsync()).Services.Select(x => (x.ServiceDetailId, x.Price, x.TechnicalKPrice)));
 
         var office = await Office();
         using (var scope = Request(admin.Id, office.Id))
