@@ -67,11 +67,15 @@ public class TariffCenterTests(I20Fixture fx)
             Assert.Equal([(scan.Id, 800L, 400L), (test.Id, 300L, 100L)], (await scope.ServiceProvider.GetRequiredService<ICenterTariffService>().GetDefaultTariffAsync()).Services.Select(x => (x.ServiceDetailId, x.Price, x.TechnicalKPrice)));
 
         var office = await Office();
+        var fund = await fx.SaveAsync(new InsuranceFunds { Name = "Main", Insurance = new Insurance { Id = 1, Name = "Salamat", CenterCode = "1" } });
         using (var scope = Request(admin.Id, office.Id))
         {
             await scope.ServiceProvider.GetRequiredService<IInsuranceContractService>().CreateDefaultContractForCenterAsync(new BaseCenterDto(null, office.Id));
             var copy = await fx.Context(scope).CenterTariffs.AsNoTracking().Include(x => x.Services).SingleAsync(x => x.OfficeId == office.Id);
             Assert.Equal([(scan.Id, 800L), (test.Id, 300L)], copy.Services.OrderBy(x => x.ServiceDetailId).Select(x => (x.ServiceDetailId, x.Price)));
+            var contract = await fx.Context(scope).InsuranceContracts.AsNoTracking().Include(x => x.Services).SingleAsync(x => x.OfficeId == office.Id);
+            Assert.Equal((copy.Id, fund.Id), (contract.MainCenterTariffId, contract.InsuranceFundId));
+            Assert.Equal([(scan.Id, 800L), (test.Id, 300L)], contract.Services.OrderBy(x => x.ServiceDetailId).Select(x => (x.ServiceDetailId, x.ServiceCost)));
         }
     }
 }
