@@ -112,9 +112,23 @@ public partial class LaboratoryReportService : ILaboratoryReportService, IScoped
     /// <param name="request">شامل کد نمونه ی  گزارش از ازمایشگاه و نتیجه ی ازمایش</param>
     public async Task UpdateAsync(UpdateDoneServiceResultDto request)
     {
-        // The result is written through the done-service rule for paid samples, so this method
-        // adds no payment check of its own.
+        if (request.Results != null)
+            await ValidateDifferentialSumsAsync(request);
+        // The sample's verdict is written through the done-service rule for paid samples, which is
+        // also the payment check for the results below, so this method adds none of its own.
         await _doneServiceService.UpdateResultForPaid(request.SampleId,request.Result,request.IsAbnormal);
+        if (request.Results == null) return;
+
+        var doneServiceIds = request.Results.Select(x => x.DoneServiceId).ToList();
+        var doneServices = await _context.DoneServices.FilterCenter(_centerService.GetCenterId()).Where(x => doneServiceIds.Contains(x.Id)).ToListAsync();
+        foreach (var item in request.Results)
+            foreach (var doneService in doneServices.Where(x => x.Id == item.DoneServiceId))
+                (doneService.NumericResult, doneService.ResultText) = (item.NumericResult, item.ResultText);
+        await _context.SaveChangesAsync();
+
+        // The reception's formula results are worked out again from the saved results.
+        foreach (var receptionId in doneServices.Select(x => x.ReceptionId).Distinct())
+            await UpdateFormulaDoneServicesAsync(receptionId);
     }
  
     /// <summary>

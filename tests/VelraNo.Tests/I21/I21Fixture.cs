@@ -1,0 +1,6 @@
+namespace VelraNo.Tests.I21;
+
+public sealed class I21Fixture() : GroupFixture("velrano_i21");
+
+[CollectionDefinition("I21")]
+public class I21Collection : ICollectionFixture<I21Fixture>;
