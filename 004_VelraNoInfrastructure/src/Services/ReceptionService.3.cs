@@ -62,7 +62,7 @@ public partial class ReceptionService(
                 PatientNationalCode = r.Patient.User.NationalCode,
                 PatientWeight = r.Patient.Weight,
                 PatientSmsPhone = r.Patient.SmsPhone,
-                PatientBirthDate = r.Patient.BirthPlace,
+                PatientBirthDate = r.Patient.User.BirthDate,
                 InsuranceName = r.Insurance.Name,
                 DoctorFirstName = r.Doctor.User.FirstName,
                 DoctorLastName = r.Doctor.User.LastName,
@@ -169,7 +169,7 @@ public partial class ReceptionService(
                 Patient = new GetReceptionReceiptDto.InfoPatient
                 {
                     Weight = reception.PatientWeight,
-                    BirthDate = reception.PatientBirthDate,
+                    BirthDate = reception.PatientBirthDate.ToJalaliDate(),
                     SmsPhone = reception.PatientSmsPhone,
                     FullName = reception.PatientFirstName + " " + reception.PatientLastName,
                     NationalCode = reception.PatientNationalCode

@@ -130,6 +130,20 @@ public class ReceptionSweepTests(I16Fixture fixture, OutsideApis outside) : ICla
     }
 
     [Fact]
+    public async Task The_receipts_of_two_patients_show_each_ones_birth_date()
+    {
+        var center = await SaveCenterAsync(new AccountingSetting());
+        var born = await fixture.SaveAsync(new Patient { BirthPlace = "Yazd", User = new User { FirstName = "Ali", LastName = "Rad", UniqueId = Guid.NewGuid(), BirthDate = new DateTime(1990, 3, 21) } });
+        var first = await fixture.SaveAsync(new Reception { PatientId = born.Id, CreatorId = 1, OfficeId = center.Office.Id, DepartmentId = center.Department.Id });
+        var second = await fixture.SaveAsync(new Reception { PatientId = center.Patient.Id, CreatorId = 1, OfficeId = center.Office.Id, DepartmentId = center.Department.Id });
+        using var scope = Scope(center.Office);
+        var service = scope.ServiceProvider.GetRequiredService<IReceptionService>();
+
+        Assert.Equal("1369/01/01", (await service.GetReceiptDataAsync(first.Id)).Info.Patient.BirthDate);
+        Assert.Equal("", (await service.GetReceiptDataAsync(second.Id)).Info.Patient.BirthDate);
+    }
+
+    [Fact]
     public async Task A_creators_day_confirmation_keeps_the_totals_of_each_bank_she_counted()
     {
         var center = await SaveCenterAsync(new AccountingSetting());
