@@ -819,7 +819,7 @@ public partial class ReceptionService
 
     /// <summary>
     /// Prices the request through the center services' own pricing and fills its Calc* fields and
-    /// the reception's cost, shares and payable amount.
+    /// the reception's cost, shares, payable and paid amounts.
     /// </summary>
     private async Task CalculateReceptionPriceAsync(AddReceptionDto request)
     {
@@ -848,6 +848,7 @@ public partial class ReceptionService
         request.ReceptionInfo.InsuranceShare = price.InsuranceShareAmount;
         request.ReceptionInfo.SupplemetInuranceShareAmount = price.SupplementInsuranceShareAmount;
         request.ReceptionInfo.PayAble = response.PatientPayable;
+        request.ReceptionInfo.Paid = request.CalcPaid;
     }
 
     /// <summary>

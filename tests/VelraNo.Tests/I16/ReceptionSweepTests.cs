@@ -62,7 +62,7 @@ public class ReceptionSweepTests(I16Fixture fixture, OutsideApis outside) : ICla
         var center = await SaveCenterAsync(new AccountingSetting { AutoAddReceptionAccountDocument = true });
         AddReceptionDto Request(long paid) => new()
         {
-            ReceptionInfo = new ReceptionDto { PatientId = center.Patient.Id, DepartmentId = center.Department.Id, Paid = paid },
+            ReceptionInfo = new ReceptionDto { PatientId = center.Patient.Id, DepartmentId = center.Department.Id },
             DoneServices = [new ReceptionServiceDto { CenterServiceDetailId = center.Service.Id, Count = 1 }],
             Payments = [new ReceptionPaymentDto { BankId = center.Bank.Id, Amount = paid }]
         };
@@ -85,7 +85,7 @@ public class ReceptionSweepTests(I16Fixture fixture, OutsideApis outside) : ICla
         var center = await SaveCenterAsync(new AccountingSetting { AutoAddReceptionAccountDocument = true });
         var request = new AddReceptionDto
         {
-            ReceptionInfo = new ReceptionDto { PatientId = center.Patient.Id, DepartmentId = center.Department.Id, Paid = 1000 },
+            ReceptionInfo = new ReceptionDto { PatientId = center.Patient.Id, DepartmentId = center.Department.Id },
             DoneServices = [new ReceptionServiceDto { CenterServiceDetailId = center.Service.Id, Count = 1 }],
             Payments = [new ReceptionPaymentDto { BankId = center.Bank.Id, Amount = 1000 }]
         };
