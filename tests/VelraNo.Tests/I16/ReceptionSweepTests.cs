@@ -25,10 +25,14 @@ public class ReceptionSweepTests(I16Fixture fixture, OutsideApis outside) : ICla
 {
     private WebApplicationFactory<Program> _factory;
 
-    public Task InitializeAsync()
+    public async Task InitializeAsync()
     {
         _factory = fixture.Factory.WithWebHostBuilder(outside.Point);
-        return Task.CompletedTask;
+        // Under a full run the stand-in may take longer to listen than its start waits.
+        using var http = new HttpClient();
+        for (var i = 0; i < 300; i++)
+            try { await http.GetAsync(outside.Server.Url(1)); return; }
+            catch (HttpRequestException) { await Task.Delay(100); }
     }
 
     public async Task DisposeAsync() => await _factory.DisposeAsync();
