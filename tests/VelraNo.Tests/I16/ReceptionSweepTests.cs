@@ -25,10 +25,14 @@ public class ReceptionSweepTests(I16Fixture fixture, OutsideApis outside) : ICla
 {
     private WebApplicationFactory<Program> _factory;
 
-    public Task InitializeAsync()
+    public async Task InitializeAsync()
     {
         _factory = fixture.Factory.WithWebHostBuilder(outside.Point);
-        return Task.CompletedTask;
+        // Under a full run the stand-in may take longer to listen than its start waits.
+        using var http = new HttpClient();
+        for (var i = 0; i < 300; i++)
+            try { await http.GetAsync(outside.Server.Url(1)); return; }
+            catch (HttpRequestException) { await Task.Delay(100); }
     }
 
     public async Task DisposeAsync() => await _factory.DisposeAsync();
@@ -62,7 +66,7 @@ public class ReceptionSweepTests(I16Fixture fixture, OutsideApis outside) : ICla
         var center = await SaveCenterAsync(new AccountingSetting { AutoAddReceptionAccountDocument = true });
         AddReceptionDto Request(long paid) => new()
         {
-            ReceptionInfo = new ReceptionDto { PatientId = center.Patient.Id, DepartmentId = center.Department.Id, Paid = paid },
+            ReceptionInfo = new ReceptionDto { PatientId = center.Patient.Id, DepartmentId = center.Department.Id },
             DoneServices = [new ReceptionServiceDto { CenterServiceDetailId = center.Service.Id, Count = 1 }],
             Payments = [new ReceptionPaymentDto { BankId = center.Bank.Id, Amount = paid }]
         };
@@ -85,7 +89,7 @@ public class ReceptionSweepTests(I16Fixture fixture, OutsideApis outside) : ICla
         var center = await SaveCenterAsync(new AccountingSetting { AutoAddReceptionAccountDocument = true });
         var request = new AddReceptionDto
         {
-            ReceptionInfo = new ReceptionDto { PatientId = center.Patient.Id, DepartmentId = center.Department.Id, Paid = 1000 },
+            ReceptionInfo = new ReceptionDto { PatientId = center.Patient.Id, DepartmentId = center.Department.Id },
             DoneServices = [new ReceptionServiceDto { CenterServiceDetailId = center.Service.Id, Count = 1 }],
             Payments = [new ReceptionPaymentDto { BankId = center.Bank.Id, Amount = 1000 }]
         };
@@ -127,6 +131,20 @@ public class ReceptionSweepTests(I16Fixture fixture, OutsideApis outside) : ICla
         Assert.Equal([first.Id, second.Id], links.Select(x => x.ReceptionId).Order());
         Assert.Single(links.Select(x => (x.AccountDocumentId, x.IsConsolidated)).Distinct());
         Assert.True(links[0].IsConsolidated);
+    }
+
+    [Fact]
+    public async Task The_receipts_of_two_patients_show_each_ones_birth_date()
+    {
+        var center = await SaveCenterAsync(new AccountingSetting());
+        var born = await fixture.SaveAsync(new Patient { BirthPlace = "Yazd", User = new User { FirstName = "Ali", LastName = "Rad", UniqueId = Guid.NewGuid(), BirthDate = new DateTime(1990, 3, 21) } });
+        var first = await fixture.SaveAsync(new Reception { PatientId = born.Id, CreatorId = 1, OfficeId = center.Office.Id, DepartmentId = center.Department.Id });
+        var second = await fixture.SaveAsync(new Reception { PatientId = center.Patient.Id, CreatorId = 1, OfficeId = center.Office.Id, DepartmentId = center.Department.Id });
+        using var scope = Scope(center.Office);
+        var service = scope.ServiceProvider.GetRequiredService<IReceptionService>();
+
+        Assert.Equal("1369/01/01", (await service.GetReceiptDataAsync(first.Id)).Info.Patient.BirthDate);
+        Assert.Equal("", (await service.GetReceiptDataAsync(second.Id)).Info.Patient.BirthDate);
     }
 
     [Fact]
