@@ -39,7 +39,7 @@ public sealed class StandIn : IDisposable
         {
             WorkingDirectory = Path.Combine(root.FullName, folder ?? Path.Combine("stubs", project), "bin", testDir.Parent.Name, testDir.Name)
         }), free);
-        for (var i = 0; i < 100; i++)
+        for (var i = 0; i < 600; i++)
         {
             try
             {

@@ -25,14 +25,10 @@ public class ReceptionSweepTests(I16Fixture fixture, OutsideApis outside) : ICla
 {
     private WebApplicationFactory<Program> _factory;
 
-    public async Task InitializeAsync()
+    public Task InitializeAsync()
     {
         _factory = fixture.Factory.WithWebHostBuilder(outside.Point);
-        // Under a full run the stand-in may take longer to listen than its start waits.
-        using var http = new HttpClient();
-        for (var i = 0; i < 300; i++)
-            try { await http.GetAsync(outside.Server.Url(1)); return; }
-            catch (HttpRequestException) { await Task.Delay(100); }
+        return Task.CompletedTask;
     }
 
     public async Task DisposeAsync() => await _factory.DisposeAsync();
