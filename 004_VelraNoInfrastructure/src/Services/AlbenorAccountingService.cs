@@ -158,9 +158,9 @@ GetAccountDocumentByIdAsync(AccountingGetAccountDocumentByIdModel.Request reques
 
     var mappedResult = _mapper.Map<GetAccountDocumentByIdResponse>(response);
 
-    // CreatorId is a string parsed inside the query; a value that is not an integer throws here
-    // instead of giving an empty name. An unknown id gives a null name.
-    mappedResult.CreateorName = await _context.Users.Where(x => x.Id == int.Parse(mappedResult.CreatorId))
+    // CreatorId is a string matched against the user ids as text; a document with no creator, or
+    // one that is not a user id, gives a null name like an unknown id.
+    mappedResult.CreateorName = await _context.Users.Where(x => x.Id.ToString() == mappedResult.CreatorId)
                                               .Select(x => x.FirstName + " " + x.LastName).FirstOrDefaultAsync();
 
     // One awaited lookup per transaction that has an accounting object, run one after another;
