@@ -47,6 +47,7 @@ public class DoctorFeeTests(I18Fixture fx)
         var service = Service(scope);
         var read = await service.GetByIdAsync(fee.Id);
         Assert.Equal(("second", 500_000L), (read.Description, read.PaidAmount));
+        Assert.Equal(500_000, (await fx.Context(scope).DoctorFeePayments.SingleAsync(x => x.DoctorFeeId == fee.Id)).Amount);
         var paid = () => fx.Context(scope).DoneServiceUsers.AsNoTracking().Where(x => x.DoctorId == doctor.Id).OrderBy(x => x.UserShareAmount).Select(x => x.PaidToUserAmount).ToListAsync();
         Assert.Equal([200_000L, 300_000L], await paid());
 
