@@ -217,8 +217,7 @@ namespace VelraNo.Infrastructure.Services
                     assistantSalarySetting.TotalWorkedDays = item.TotalWorkedDays;
                     assistantSalarySetting.TotalOvertimeWorkedHours = item.TotalOvertimeWorkedHours;
                     assistantSalarySetting.TotalWorkedHours = item.TotalWorkedHours;
-                    // Same carry-over as the doctor update, except HolidaysAmountPerHour is not
-                    // copied here, so the replacement WorkedShift leaves it at its default value.
+                    // Same carry-over as the doctor update.
                     assistantSalarySetting.WorkedShift = new WorkedShiftModel()
                     {
                         MorningShiftCount = item.WorkedShift.MorningShiftCount,
@@ -230,6 +229,7 @@ namespace VelraNo.Infrastructure.Services
                         EveningAmount = assistantSalarySetting.WorkedShift?.EveningAmount ?? 0,
                         NightAmount = assistantSalarySetting.WorkedShift?.NightAmount ?? 0,
                         NightAmountPerHour = assistantSalarySetting.WorkedShift?.NightAmountPerHour ?? 0,
+                        HolidaysAmountPerHour = assistantSalarySetting.WorkedShift?.HolidaysAmountPerHour ?? 0,
                     };
                 }
                 else
@@ -275,8 +275,7 @@ namespace VelraNo.Infrastructure.Services
                     secretarySalarySetting.TotalWorkedDays = item.TotalWorkedDays;
                     secretarySalarySetting.TotalOvertimeWorkedHours = item.TotalOvertimeWorkedHours;
                     secretarySalarySetting.TotalWorkedHours = item.TotalWorkedHours;
-                    // Same carry-over as the doctor update, except HolidaysAmountPerHour is not
-                    // copied here, so the replacement WorkedShift leaves it at its default value.
+                    // Same carry-over as the doctor update.
                     secretarySalarySetting.WorkedShift = new WorkedShiftModel()
                     {
                         MorningShiftCount = item.WorkedShift.MorningShiftCount,
@@ -288,6 +287,7 @@ namespace VelraNo.Infrastructure.Services
                         EveningAmount = secretarySalarySetting.WorkedShift?.EveningAmount ?? 0,
                         NightAmount = secretarySalarySetting.WorkedShift?.NightAmount ?? 0,
                         NightAmountPerHour = secretarySalarySetting.WorkedShift?.NightAmountPerHour ?? 0,
+                        HolidaysAmountPerHour = secretarySalarySetting.WorkedShift?.HolidaysAmountPerHour ?? 0,
                     };
                 }
                 else

@@ -1,0 +1,40 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.Salary;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.Departments;
+using VelraNo.Domain.Entities.SalarySetting;
+
+namespace VelraNo.Tests.I18;
+
+[Collection("I18")]
+public class WorkTimesTests(I18Fixture fx)
+{
+    [Fact]
+    public async Task Registering_an_assistants_and_a_secretarys_work_times_keeps_their_holiday_hour_amount()
+    {
+        var office = await fx.NewOfficeAsync();
+        var department = await fx.SaveAsync(new Department { Title = "dental", OfficeId = office.Id });
+        var assistant = I18Fixture.NewUser("Aram");
+        await fx.SaveAsync(new AssistantDepartment { Assistant = assistant, DepartmentId = department.Id, PersonnelNumber = "A-" + office.Id });
+        var secretary = I18Fixture.NewUser("Mina");
+        await fx.SaveAsync(new SecretaryDepartment { Secretary = secretary, DepartmentId = department.Id, PersonnelNumber = "S-" + office.Id });
+        await fx.SaveAsync(new AssistantSalarySetting { AssistantId = assistant.Id, Year = 1403, Month = 7, OfficeId = office.Id, WorkedShift = new() { HolidaysAmountPerHour = 30_000 } });
+        await fx.SaveAsync(new SecretarySalarySetting { SecretaryId = secretary.Id, Year = 1403, Month = 7, OfficeId = office.Id, WorkedShift = new() { HolidaysAmountPerHour = 20_000 } });
+
+        using var scope = fx.Scope(officeId: office.Id);
+        await scope.ServiceProvider.GetRequiredService<ISalaryService>().RegisterWorkTimesAsync(new()
+        {
+            Year = 1403, Month = 7,
+            AssistantWorkTimes = [new(assistant.Id, 8, 64, 2, new() { MorningShiftCount = 2 })],
+            SecretaryWorkTimes = [new(secretary.Id, 6, 48, 1, new() { MorningShiftCount = 1 })]
+        });
+
+        var context = fx.Context(scope);
+        var assistantShift = await context.AssistantSalarySetting.AsNoTracking().Where(x => x.AssistantId == assistant.Id).Select(x => x.WorkedShift).SingleAsync();
+        var secretaryShift = await context.SecretarySalarySettings.AsNoTracking().Where(x => x.SecretaryId == secretary.Id).Select(x => x.WorkedShift).SingleAsync();
+        Assert.Equal((2, 30_000m), (assistantShift.MorningShiftCount, (decimal)assistantShift.HolidaysAmountPerHour));
+        Assert.Equal((1, 20_000m), (secretaryShift.MorningShiftCount, (decimal)secretaryShift.HolidaysAmountPerHour));
+    }
+}
