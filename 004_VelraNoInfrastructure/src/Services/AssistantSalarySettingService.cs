@@ -470,7 +470,7 @@ public class AssistantSalarySettingService : IAssistantSalaryService, IScopedDep
             monthSalarySetting.OvertimeAmountPerHour = request.OvertimeAmountPerHour;
             monthSalarySetting.AmountPerHour = request.AmountPerHour;
 
-            // Shift counts and night hours are carried over from the stored row, and only the
+            // Shift counts, night and holiday hours are carried over from the stored row, and only the
             // per-shift amounts come from the request. Counts recorded elsewhere therefore survive
             // a settings update.
             monthSalarySetting.WorkedShift = new WorkedShiftModel()
@@ -479,6 +479,7 @@ public class AssistantSalarySettingService : IAssistantSalaryService, IScopedDep
                 EveningShiftCount = monthSalarySetting.WorkedShift?.EveningShiftCount ?? 0,
                 NightShiftCount = monthSalarySetting.WorkedShift?.NightShiftCount ?? 0,
                 NightShiftHour = monthSalarySetting.WorkedShift?.NightShiftHour ?? 0,
+                HolidayHour = monthSalarySetting.WorkedShift?.HolidayHour ?? 0,
                 MorningAmount = request.WorkedShift.MorningAmount,
                 EveningAmount = request.WorkedShift.EveningAmount,
                 NightAmount = request.WorkedShift.NightAmount,

@@ -92,7 +92,7 @@ public partial class DoctorSalarySettingService
 
             currentDoctorSalary.OvertimeAmountPerHour = request.OvertimeAmountPerHour;
             currentDoctorSalary.AmountPerHour = request.AmountPerHour;
-            // The worked-shift counts and night hours are carried over from the stored record,
+            // The worked-shift counts, night and holiday hours are carried over from the stored record,
             // defaulting to 0. Only the rates come from the request, so a save never resets the
             // counts already recorded for the month.
             currentDoctorSalary.WorkedShift = new WorkedShiftModel()
@@ -101,6 +101,7 @@ public partial class DoctorSalarySettingService
                 EveningShiftCount = currentDoctorSalary.WorkedShift?.EveningShiftCount ?? 0,
                 NightShiftCount = currentDoctorSalary.WorkedShift?.NightShiftCount ?? 0,
                 NightShiftHour = currentDoctorSalary.WorkedShift?.NightShiftHour ?? 0,
+                HolidayHour = currentDoctorSalary.WorkedShift?.HolidayHour ?? 0,
                 MorningAmount = request.WorkedShift.MorningAmount,
                 EveningAmount = request.WorkedShift.EveningAmount,
                 NightAmount = request.WorkedShift.NightAmount,
