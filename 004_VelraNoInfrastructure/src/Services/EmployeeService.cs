@@ -38,7 +38,7 @@ public class EmployeeService : IEmployeeService, IScopedDependency
     /// </summary>
     private static readonly AppUserType[] ValidUserTypes =
     {
-        AppUserType.Secretary
+        AppUserType.Secretary, AppUserType.PreReceptionist, AppUserType.Employee
     };
 
     public EmployeeService(ApplicationDbContext context, IUserService userService, IMapper mapper,
@@ -298,8 +298,8 @@ public class EmployeeService : IEmployeeService, IScopedDependency
     }
 
     /// <summary>
-    /// Every enum value is listed, then narrowed to ValidUserTypes, so the result currently holds
-    /// only Secretary.
+    /// Every enum value is listed, then narrowed to ValidUserTypes (secretary, pre-receptionist and
+    /// employee).
     /// </summary>
     public IEnumerable<SelectListItemDto> GetEmployeeTypes()
     {

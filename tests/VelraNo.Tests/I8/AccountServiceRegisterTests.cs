@@ -63,8 +63,7 @@ public class AccountServiceRegisterTests
     [Theory]
     [InlineData(AppUserType.Doctor, "لایسنس")]
     [InlineData(AppUserType.Assistant, "لایسنس")]
-    [InlineData(AppUserType.Employee, "مجاز نمی باشد")] // the employee service takes secretaries only
-    public Task A_doctor_assistant_or_employee_is_registered_in_one_transaction_that_refuses_them_here_and_keeps_nothing(AppUserType type, string refusal) =>
+    public Task A_doctor_or_assistant_is_registered_in_one_transaction_that_refuses_them_here_and_keeps_nothing(AppUserType type, string refusal) =>
         SignInAsync("""{"NationalCode":"0012345679","FirstName":"Reza","LastName":"Amini","MobileNumber":"+989121234568","BirthDate":"1990-01-02"}""", async (scope, _) =>
         {
             var refused = await Assert.ThrowsAsync<BadRequestException>(() => scope.ServiceProvider.GetRequiredService<IAccountService>().LoginAsync("reg-reza", type));
