@@ -9,20 +9,22 @@ namespace VelraNo.Tests.I17;
 
 public sealed class I17Fixture() : GroupFixture("velrano_i17")
 {
-    /// <summary>A clinic of its own and a scope whose request is made by the given user in it.</summary>
-    public async Task<(Clinic Clinic, IServiceScope Scope)> ClinicScopeAsync(string name, int userId = 0)
+    /// <summary>A clinic of its own, with the city, state and organization it needs.</summary>
+    public Task<Clinic> ClinicAsync(string name) => SaveAsync(new Clinic
     {
-        var clinic = await SaveAsync(new Clinic
-        {
-            Name = name, UniqeId = Guid.NewGuid(),
-            City = new City { Name = "c", State = new State { Name = "s", Organization = new Organization { Name = "o" } } }
-        });
+        Name = name, UniqeId = Guid.NewGuid(),
+        City = new City { Name = "c", State = new State { Name = "s", Organization = new Organization { Name = "o" } } }
+    });
+
+    /// <summary>A scope whose request is made by the given user in the given clinic.</summary>
+    public IServiceScope ClinicScope(int clinicId, int userId = 0)
+    {
         var scope = Factory.Services.CreateScope();
         scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = new DefaultHttpContext
         {
-            User = new ClaimsPrincipal(new ClaimsIdentity([new Claim(ClaimTypes.NameIdentifier, userId.ToString()), new Claim(CustomClaimTypes.ClinicId, clinic.Id.ToString())], "Bearer"))
+            User = new ClaimsPrincipal(new ClaimsIdentity([new Claim(ClaimTypes.NameIdentifier, userId.ToString()), new Claim(CustomClaimTypes.ClinicId, clinicId.ToString())], "Bearer"))
         };
-        return (clinic, scope);
+        return scope;
     }
 }
 

@@ -11,8 +11,7 @@ public class StaffTests(I17Fixture fixture)
     [Fact]
     public async Task A_pre_receptionist_and_an_employee_are_added_as_the_centers_staff_and_listed()
     {
-        var (_, scope) = await fixture.ClinicScopeAsync("employees");
-        using var _ = scope;
+        using var scope = fixture.ClinicScope((await fixture.ClinicAsync("employees")).Id);
         var service = scope.ServiceProvider.GetRequiredService<IEmployeeService>();
 
         foreach (var (type, code) in new[] { (AppUserType.PreReceptionist, "1700000011"), (AppUserType.Employee, "1700000012") })

@@ -23,6 +23,19 @@ public class AddServiceDeviceDto : IValidatableObject
     public int DeliveryDurationInMinutes { get; set; }
 
     public RentalDeviceCalculationType? CalculationType { get; set; }
+    /// <summary>
+    /// The device's reservation settings its reserve times are listed by (the pre-schedule's days
+    /// and hours, the reservations one visit time holds).
+    /// </summary>
+    public bool HasPreSchedule { get; set; }
+    public DateTime FromPreScheduleDate { get; set; }
+    public DateTime ToPreScheduleDate { get; set; }
+    public int MaxConcurrentCapacity { get; set; }
+    public int VisitCountPerInterval { get; set; }
+    public VisitIntervalType VisitIntervalType { get; set; }
+    public int PreScheduleDays { get; set; }
+    public MaxFutureSchedulingType MaxFutureSchedulingType { get; set; }
+    public bool ShowTimeOnline { get; set; }
 
     /// <summary>
     /// The rules below apply only to leased devices; other types skip them.

@@ -16,6 +16,15 @@ public class GetServiceDeviceResponse
     public RentalDeviceCalculationType? CalculationType { get; set; }
     public string? CenterName { get; set; }
     public string? DepartmentName { get; set; }
+    public bool HasPreSchedule { get; set; }
+    public DateTime FromPreScheduleDate { get; set; }
+    public DateTime ToPreScheduleDate { get; set; }
+    public int MaxConcurrentCapacity { get; set; }
+    public int VisitCountPerInterval { get; set; }
+    public VisitIntervalType VisitIntervalType { get; set; }
+    public int PreScheduleDays { get; set; }
+    public MaxFutureSchedulingType MaxFutureSchedulingType { get; set; }
+    public bool ShowTimeOnline { get; set; }
     /// <summary>
     /// Settable, unlike DeviceTypeName, so it stays null unless filled.
     /// </summary>
