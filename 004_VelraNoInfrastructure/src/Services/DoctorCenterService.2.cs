@@ -103,7 +103,16 @@ public partial class DoctorCenterService : IDoctorCenterService, IScopedDependen
                 DoctorFinancialAmount = addDoctorCenterService.DoctorFinancialAmount,
                 DoctorFinancialPercent = addDoctorCenterService.DoctorFinancialPercent,
                 ShaffKharidCode = addDoctorCenterService.ShaffKharidCode,
-                PaymentMethod = addDoctorCenterService.PaymentMethod
+                PaymentMethod = addDoctorCenterService.PaymentMethod,
+                HolidayDoctorFinancialPercent = addDoctorCenterService.HolidayDoctorFinancialPercent,
+                HolidayDoctorFinancialAmount = addDoctorCenterService.HolidayDoctorFinancialAmount,
+                MorningDoctorFinancialPercent = addDoctorCenterService.MorningDoctorFinancialPercent,
+                MorningDoctorFinancialAmount = addDoctorCenterService.MorningDoctorFinancialAmount,
+                EveningDoctorFinancialPercent = addDoctorCenterService.EveningDoctorFinancialPercent,
+                EveningDoctorFinancialAmount = addDoctorCenterService.EveningDoctorFinancialAmount,
+                NightDoctorFinancialPercent = addDoctorCenterService.NightDoctorFinancialPercent,
+                NightDoctorFinancialAmount = addDoctorCenterService.NightDoctorFinancialAmount,
+                CalculationBasisPercent = addDoctorCenterService.CalculationBasisPercent ?? 100
             }));
         // A single save writes the whole batch at once.
         await ctx.SaveChangesAsync();
