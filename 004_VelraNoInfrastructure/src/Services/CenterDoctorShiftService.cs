@@ -50,8 +50,8 @@ public class CenterDoctorShiftService : ICenterDoctorShiftService, IScopedDepend
 
     /// <summary>
     /// Stored ranges are paired with the request's by day, start and end time: a pair takes the
-    /// request's doctors and shift type, a stored range with no pair loses its doctors, a request
-    /// range with no pair is added, and a range left without doctors is deleted.
+    /// request's doctors, shift type and visit length, a stored range with no pair loses its
+    /// doctors, a request range with no pair is added, and a range left without doctors is deleted.
     /// </summary>
     public async Task<CenterDoctorShift> UpdateAsync(UpdateCenterDoctorShiftDto request)
     {
@@ -89,6 +89,7 @@ public class CenterDoctorShiftService : ICenterDoctorShiftService, IScopedDepend
             item.Persons.AddRange(doctorIds.Except(item.Persons.Select(x => x.DoctorId))
                 .Select(doctorId => new CenterDoctorShiftRangePeron { DoctorId = doctorId }));
             item.ShiftType = r.ShiftType;
+            item.TimeBetweenTwoAppointments = r.TimeBetweenTwoAppointments;
         }
 
         data.Ranges.AddRange(_mapper.Map<List<CenterDoctorShiftRange>>(request.Ranges.Where(r =>

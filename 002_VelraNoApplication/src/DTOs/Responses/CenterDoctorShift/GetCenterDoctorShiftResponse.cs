@@ -21,6 +21,7 @@ public class GetCenterDoctorShiftRangeResponse
     public TimeSpan StartTime { get; set; }
     public TimeSpan EndTime { get; set; }
     public ShiftType ShiftType { get; set; }
+    public TimeSpan? TimeBetweenTwoAppointments { get; set; }
     public List<GetCenterDoctorShiftRangePersonResponse> Persons { get; set; } = [];
 }
 
