@@ -1,3 +1,4 @@
+using System.Net;
 using System.Security.Claims;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
@@ -16,14 +17,16 @@ public sealed class I17Fixture() : GroupFixture("velrano_i17")
         City = new City { Name = "c", State = new State { Name = "s", Organization = new Organization { Name = "o" } } }
     });
 
-    /// <summary>A scope whose request is made by the given user in the given clinic.</summary>
+    /// <summary>A scope whose request is made by the given user in the given clinic, from this machine.</summary>
     public IServiceScope ClinicScope(int clinicId, int userId = 0)
     {
         var scope = Factory.Services.CreateScope();
-        scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = new DefaultHttpContext
+        var context = new DefaultHttpContext
         {
             User = new ClaimsPrincipal(new ClaimsIdentity([new Claim(ClaimTypes.NameIdentifier, userId.ToString()), new Claim(CustomClaimTypes.ClinicId, clinicId.ToString())], "Bearer"))
         };
+        context.Connection.RemoteIpAddress = IPAddress.Loopback;
+        scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext = context;
         return scope;
     }
 }

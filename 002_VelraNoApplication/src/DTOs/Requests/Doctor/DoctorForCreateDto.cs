@@ -29,4 +29,5 @@ public class DoctorForCreateDto : IDoctorCenterInfo
     public string EmploymentType { get; set; }
     public string InsuranceNumber { get; set; }
     public string PersonnelNumber { get; set; }
+    public MunicipalityDoctorGroup? MunicipalityDoctorCode { get; set; } = MunicipalityDoctorGroup.Doctor;
 }

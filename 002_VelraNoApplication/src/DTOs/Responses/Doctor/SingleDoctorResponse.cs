@@ -23,4 +23,5 @@ public class SingleDoctorResponse
     public string EmploymentType { get; set; }
     public string PersonnelNumber { get; set; }
     public string InsuranceNumber { get; set; }
+    public MunicipalityDoctorGroup? MunicipalityDoctorCode { get; set; }
 }
