@@ -47,6 +47,7 @@ public partial class UserService : IUserService, IScopedDependency
         var assistants = await _context.AssistantDepartments
             .Include(x => x.Assistant)
             .Include(x => x.Assistant.UserDetail)
+            .Include(x => x.Assistant.AssistantDetails.Where(d => d.ClinicId == centerInfo.ClinicId && d.OfficeId == centerInfo.OfficeId))
             .Where(x => x.Department.ClinicId == centerInfo.ClinicId &&
                         x.Department.OfficeId == centerInfo.OfficeId)
             .Select(x => new { x.Assistant, x.IsDelete })

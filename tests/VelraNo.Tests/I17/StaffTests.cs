@@ -1,6 +1,8 @@
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.User;
+using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.Departments;
 using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.I17;
@@ -19,5 +21,22 @@ public class StaffTests(I17Fixture fixture)
 
         Assert.Equal(["Employee", "PreReceptionist"], (await service.GetAsync()).Select(x => x.FirstName).Order());
         Assert.Equal([AppUserType.Secretary, AppUserType.PreReceptionist, AppUserType.Employee], service.GetEmployeeTypes().Select(x => (AppUserType)x.Id));
+    }
+
+    [Fact]
+    public async Task The_centers_users_list_tells_an_assistant_who_signs_in_from_one_who_does_not()
+    {
+        var clinic = await fixture.ClinicAsync("center users");
+        var department = await fixture.SaveAsync(new Department { Title = "d", ClinicId = clinic.Id });
+        var (signsIn, noLogin) = (await fixture.SaveAsync(new User { UserName = "s2-in", FirstName = "in" }), await fixture.SaveAsync(new User { UserName = "s2-out", FirstName = "out" }));
+        await fixture.SaveAsync(new AssistantDetail { AssistantId = signsIn.Id, ClinicId = clinic.Id, WithoutLogin = false });
+        await fixture.SaveAsync(new AssistantDetail { AssistantId = noLogin.Id, ClinicId = clinic.Id, WithoutLogin = true });
+        foreach (var assistant in new[] { signsIn, noLogin })
+            await fixture.SaveAsync(new AssistantDepartment { AssistantId = assistant.Id, DepartmentId = department.Id });
+        using var scope = fixture.ClinicScope(clinic.Id);
+
+        var page = await scope.ServiceProvider.GetRequiredService<IUserService>().GetCenterUsersDetailAsync(new GetCenterUsersDetailPagedParamsRequestDto());
+
+        Assert.Equal([("in", false), ("out", true)], page.List.OrderBy(x => x.UserId).Select(x => (x.FullName.Trim(), x.WithoutLogin)));
     }
 }
