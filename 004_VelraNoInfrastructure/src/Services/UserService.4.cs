@@ -48,6 +48,7 @@ public partial class UserService : IUserService, IScopedDependency
             .Include(x => x.Assistant)
             .Include(x => x.Assistant.UserDetail)
             .Include(x => x.Assistant.AssistantDetails.Where(d => d.ClinicId == centerInfo.ClinicId && d.OfficeId == centerInfo.OfficeId))
+            .Include(x => x.Assistant.AssistantDepartments)
             .Where(x => x.Department.ClinicId == centerInfo.ClinicId &&
                         x.Department.OfficeId == centerInfo.OfficeId)
             .Select(x => new { x.Assistant, x.IsDelete })
@@ -58,6 +59,7 @@ public partial class UserService : IUserService, IScopedDependency
         var departmentSecretaries = await _context.SecretaryDepartments
             .Include(x => x.Secretary)
             .Include(x => x.Secretary.UserDetail)
+            .Include(x => x.Secretary.SecretaryDepartments)
             .Where(x => x.Department.ClinicId == centerInfo.ClinicId &&
                         x.Department.OfficeId == centerInfo.OfficeId)
             .Select(x => new { x.Secretary, x.IsDelete })

@@ -3,6 +3,7 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.User;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Departments;
+using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.I17;
@@ -24,7 +25,7 @@ public class StaffTests(I17Fixture fixture)
     }
 
     [Fact]
-    public async Task The_centers_users_list_tells_an_assistant_who_signs_in_from_one_who_does_not()
+    public async Task The_centers_users_list_tells_an_assistant_who_signs_in_from_one_who_does_not_and_gives_each_staff_id()
     {
         var clinic = await fixture.ClinicAsync("center users");
         var department = await fixture.SaveAsync(new Department { Title = "d", ClinicId = clinic.Id });
@@ -33,10 +34,15 @@ public class StaffTests(I17Fixture fixture)
         await fixture.SaveAsync(new AssistantDetail { AssistantId = noLogin.Id, ClinicId = clinic.Id, WithoutLogin = true });
         foreach (var assistant in new[] { signsIn, noLogin })
             await fixture.SaveAsync(new AssistantDepartment { AssistantId = assistant.Id, DepartmentId = department.Id });
+        var doctor = await fixture.SaveAsync(new Doctor { MedicalSystemCode = "s2-9", User = new User { FirstName = "zdoc" }, Expertise = new Expertise { Title = "e" } });
+        await fixture.SaveAsync(new DoctorDepartment { DoctorId = doctor.Id, DepartmentId = department.Id });
+        var secretary = await fixture.SaveAsync(new User { UserName = "s2-sec", FirstName = "zsec" });
+        await fixture.SaveAsync(new SecretaryDepartment { SecretaryId = secretary.Id, DepartmentId = department.Id });
         using var scope = fixture.ClinicScope(clinic.Id);
 
         var page = await scope.ServiceProvider.GetRequiredService<IUserService>().GetCenterUsersDetailAsync(new GetCenterUsersDetailPagedParamsRequestDto());
 
-        Assert.Equal([("in", false), ("out", true)], page.List.OrderBy(x => x.UserId).Select(x => (x.FullName.Trim(), x.WithoutLogin)));
+        Assert.Equal([("in", false, signsIn.Id), ("out", true, noLogin.Id), ("zdoc", false, doctor.Id), ("zsec", true, secretary.Id)],
+            page.List.OrderBy(x => x.UserId).Select(x => (x.FullName.Trim(), x.WithoutLogin, x.AssistantId ?? x.DoctorId ?? x.SecretaryId ?? 0)));
     }
 }
