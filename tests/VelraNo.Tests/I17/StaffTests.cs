@@ -21,7 +21,6 @@ public class StaffTests(I17Fixture fixture)
             await service.AddAsync(new UserForCreateDto { UserName = "s2-" + code, NationalCode = code, FirstName = type.ToString(), Password = "p", UserType = type });
 
         Assert.Equal(["Employee", "PreReceptionist"], (await service.GetAsync()).Select(x => x.FirstName).Order());
-        Assert.Equal([AppUserType.Secretary, AppUserType.PreReceptionist, AppUserType.Employee], service.GetEmployeeTypes().Select(x => (AppUserType)x.Id));
     }
 
     [Fact]

@@ -221,7 +221,7 @@ public class StaffServicesTests(I8Fixture fixture)
         });
         setting = await Get<IDoctorSettingService>(scope).GetDoctorSettingAsync(doctor.Id);
         Assert.Equal((false, true, true, true, true), (setting.ElectronicPrescribe, setting.LoadPatientPicturesInVisit, setting.ShowPatientSummaryBeforeVisit, setting.UseLightPenForVisit, setting.DoctorVitalSign.ShowBMI));
-        Assert.Equal(AppUserType.Secretary, (AppUserType)Assert.Single(Get<IEmployeeService>(scope).GetEmployeeTypes()).Id);
+        Assert.Equal([AppUserType.Secretary, AppUserType.PreReceptionist, AppUserType.Employee], Get<IEmployeeService>(scope).GetEmployeeTypes().Select(x => (AppUserType)x.Id));
         Assert.Equal(7, await ((VelraNo.Infrastructure.Services.ExternalDoctorService)Get<IExternalDoctorService>(scope)).GetNewCustomtIdAsync());
         var protector = Get<VelraNo.Infrastructure.Services.DataProtectionService>(scope);
         var secret = protector.Encrypt("نام کاربری");
