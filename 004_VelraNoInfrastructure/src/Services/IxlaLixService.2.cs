@@ -45,12 +45,12 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
 
         if (request.From!=null)
         {
-            query = query.Where(r => r.Date.Date<=DateTime.Now.Date);
+            query = query.Where(r => r.Date.Date>=request.From.Value.Date);
         }
         
         if (request.UpTo!=null)
         {
-            query = query.Where(r => r.Date.Date>=DateTime.Now.Date);
+            query = query.Where(r => r.Date.Date<=request.UpTo.Value.Date);
         }
         
         if (request.PatientId != null&&request.PatientId!=0)

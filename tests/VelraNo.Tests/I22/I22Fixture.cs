@@ -1,0 +1,6 @@
+namespace VelraNo.Tests.I22;
+
+public sealed class I22Fixture() : GroupFixture("velrano_i22");
+
+[CollectionDefinition("I22")]
+public class I22Collection : ICollectionFixture<I22Fixture>;
