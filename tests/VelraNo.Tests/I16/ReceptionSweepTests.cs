@@ -80,6 +80,26 @@ public class ReceptionSweepTests(I16Fixture fixture, OutsideApis outside) : ICla
     }
 
     [Fact]
+    public async Task Two_receptions_keep_the_Salamat_reference_code_each_was_given()
+    {
+        var center = await SaveCenterAsync(new AccountingSetting());
+        AddReceptionDto Request(string code) => new()
+        {
+            ReceptionInfo = new ReceptionDto { PatientId = center.Patient.Id, DepartmentId = center.Department.Id, SalamatReferenceCode = code },
+            DoneServices = [new ReceptionServiceDto { CenterServiceDetailId = center.Service.Id, Count = 1 }]
+        };
+        using var scope = Scope(center.Office);
+        var service = scope.ServiceProvider.GetRequiredService<IReceptionService>();
+
+        var first = await service.CreateReceptionAsync(Request("R-100"));
+        var second = await service.CreateReceptionAsync(Request("R-200"));
+
+        var codes = await fixture.Context(scope).Receptions.AsNoTracking().Where(x => x.Id == first.ReceptionId || x.Id == second.ReceptionId)
+            .OrderBy(x => x.Id).Select(x => x.SalamatReferenceCode).ToListAsync();
+        Assert.Equal(["R-100", "R-200"], codes);
+    }
+
+    [Fact]
     public async Task A_revoke_deletes_the_receptions_own_voucher_and_leaves_the_other_receptions_one()
     {
         var center = await SaveCenterAsync(new AccountingSetting { AutoAddReceptionAccountDocument = true });

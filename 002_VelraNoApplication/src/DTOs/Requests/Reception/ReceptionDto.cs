@@ -28,6 +28,7 @@ public class ReceptionDto
     public long InsuranceShare { get; set; }
     public long? SupplemetInuranceShareAmount { get; set; }
     public string Comment { get; set; }
+    public string SalamatReferenceCode { get; set; }
     public List<int> AssistantSelected { get; set; }
     public byte[] FingerPrintDataBytes { get; set; }
     public byte[] FingerPrintImageBytes { get; set; }
