@@ -49,8 +49,10 @@ public class I10MappingProfile : Profile
         CreateMap<global::VelraNo.Application.DTOs.Requests.GeneralHealthInfoGroup.CreateGeneralHealthInfoGroupDto, global::VelraNo.Domain.Entities.GeneralHealthInfoGroup>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.GeneralHealthInfoGroup.UpdateGeneralHealthInfoGroupDto, global::VelraNo.Domain.Entities.GeneralHealthInfoGroup>();
         CreateMap<global::VelraNo.Domain.Entities.GeneralHealthInfoGroup, global::VelraNo.Application.DTOs.Responses.GeneralHealthInfoGroup.GetGeneralHealthInfoGroupDto>();
-        CreateMap<global::VelraNo.Domain.Entities.GeneralHealthInformation, global::VelraNo.Application.DTOs.Requests.GeneralHealthInfo.GeneralHealthInfoBodyResponse>();
-        CreateMap<global::VelraNo.Domain.Entities.GeneralHealthInformation, global::VelraNo.Application.DTOs.Requests.GeneralHealthInfo.GeneralHealthInfoBodyFullDataResponse>();
+        CreateMap<global::VelraNo.Domain.Entities.GeneralHealthInformation, global::VelraNo.Application.DTOs.Requests.GeneralHealthInfo.GeneralHealthInfoBodyResponse>()
+            .ForMember(d => d.AttributeType, o => o.MapFrom(s => s.Attribute.AttributeType)).ForMember(d => d.GroupId, o => o.MapFrom(s => s.Attribute.GroupId)).ForMember(d => d.Options, o => o.MapFrom(s => s.Attribute.Options));
+        CreateMap<global::VelraNo.Domain.Entities.GeneralHealthInformation, global::VelraNo.Application.DTOs.Requests.GeneralHealthInfo.GeneralHealthInfoBodyFullDataResponse>()
+            .ForMember(d => d.AttributeType, o => o.MapFrom(s => s.Attribute.AttributeType)).ForMember(d => d.GroupId, o => o.MapFrom(s => s.Attribute.GroupId)).ForMember(d => d.Options, o => o.MapFrom(s => s.Attribute.Options));
         CreateMap<global::VelraNo.Application.DTOs.Requests.GeneralHealthInfo.GeneralHealthInfoBodyDto, global::VelraNo.Domain.Entities.GeneralHealthInformation>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.InsuranceFunds.AddInsuranceFundDto, global::VelraNo.Domain.Entities.InsuranceFunds>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.InsuranceFunds.UpdateInsuranceFundDto, global::VelraNo.Domain.Entities.InsuranceFunds>();
