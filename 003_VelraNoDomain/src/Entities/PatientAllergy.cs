@@ -11,6 +11,7 @@ public class PatientAllergy : BaseEntity
     public int? AllergiesGroupId { get; set; }
     public int? AllergiesSignId { get; set; }
     public int? ReceptionId { get; set; }
+    public string Comment { get; set; }
     public Patient Patient { get; set; }
     public AllergiesGroup AllergiesGroup { get; set; }
     public AllergiesSign AllergiesSign { get; set; }

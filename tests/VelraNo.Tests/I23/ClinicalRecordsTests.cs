@@ -1,5 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
+using VelraNo.Application.DTOs.Requests.Allergies;
 using VelraNo.Application.DTOs.Requests.GeneralHealthInfo;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
@@ -39,5 +40,18 @@ public class ClinicalRecordsTests(I23Fixture fx)
         Assert.All(answers, x => Assert.Equal(group.Id, x.GroupId));
         Assert.Equal([(smoke.AttributeType, group.Id, "No"), (note.AttributeType, group.Id, "No")],
             full.Select(x => (x.AttributeType, x.GroupId.Value, x.Options[1].Name)));
+    }
+
+    [Fact]
+    public async Task A_patients_allergies_read_back_with_their_comments()
+    {
+        var patient = await PatientAsync();
+        var group = await fx.SaveAsync(new AllergiesGroup { Title = "Drugs" });
+        using var scope = fx.Scope();
+        var service = scope.ServiceProvider.GetRequiredService<IAllergiesService>();
+        await service.AddPatientAllergyAsync(new AddPatientAllergyDto { PatientId = patient.Id, AllergiesGroupId = group.Id, Comment = "Penicillin: rash" });
+        await service.AddPatientAllergyAsync(new AddPatientAllergyDto { PatientId = patient.Id, AllergiesGroupId = group.Id, Comment = "Pollen" });
+
+        Assert.Equal(["Penicillin: rash", "Pollen"], (await service.GetPatientAllergiesAsync(patient.Id, null)).OrderBy(x => x.Id).Select(x => x.Comment));
     }
 }

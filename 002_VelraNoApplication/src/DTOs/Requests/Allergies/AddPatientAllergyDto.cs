@@ -6,4 +6,5 @@ public class AddPatientAllergyDto
     public int? AllergiesGroupId { get; set; }
     public int? AllergiesSignId { get; set; }
     public int? ReceptionId { get; set; }
+    public string Comment { get; set; }
 }
