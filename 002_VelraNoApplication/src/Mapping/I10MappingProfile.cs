@@ -37,7 +37,8 @@ public class I10MappingProfile : Profile
         CreateMap<global::VelraNo.Domain.Entities.CustomLabWorkList, global::VelraNo.Application.DTOs.Requests.CustomLabWorkLists.GetCustomLabWorkListSelectListResponseDto>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.DentalStatus.AddDentalStatusDto, global::VelraNo.Domain.Entities.DentalStatus>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.DentalStatus.UpdateDentalStatusDto, global::VelraNo.Domain.Entities.DentalStatus>();
-        CreateMap<global::VelraNo.Domain.Entities.DentalStatus, global::VelraNo.Application.DTOs.Responses.DentalStatus.DentalStatusResponse>();
+        CreateMap<global::VelraNo.Domain.Entities.DentalStatus, global::VelraNo.Application.DTOs.Responses.DentalStatus.DentalStatusResponse>()
+            .ForMember(d => d.PatientFullName, o => o.MapFrom(s => s.Patient.User.FirstName + " " + s.Patient.User.LastName));
         CreateMap<global::VelraNo.Application.DTOs.Requests.Disease.AddDiseaseDto, global::VelraNo.Domain.Entities.Disease>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.Disease.UpdateDiseaseDto, global::VelraNo.Domain.Entities.Disease>();
         CreateMap<global::VelraNo.Domain.Entities.Disease, global::VelraNo.Application.DTOs.Responses.SelectListResponseDto>().ForMember(d => d.Title, o => o.MapFrom(s => s.Name));
@@ -67,7 +68,8 @@ public class I10MappingProfile : Profile
         CreateMap<global::VelraNo.Domain.Entities.Laboratory.LaboratoryNormLabel, global::VelraNo.Application.DTOs.Requests.LaboratoryNormLabels.GetLaboratoryNormLabelResponse>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.MedicalCertificate.AddMedicalCertificateRequestDto, global::VelraNo.Domain.Entities.MedicalCertificate>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.MedicalCertificate.UpdateMedicalCertificateRequestDto, global::VelraNo.Domain.Entities.MedicalCertificate>();
-        CreateMap<global::VelraNo.Domain.Entities.MedicalCertificate, global::VelraNo.Application.DTOs.Responses.MedicalCertificate.MedicalCertificateResponse>();
+        CreateMap<global::VelraNo.Domain.Entities.MedicalCertificate, global::VelraNo.Application.DTOs.Responses.MedicalCertificate.MedicalCertificateResponse>()
+            .ForMember(d => d.PatientFullName, o => o.MapFrom(s => s.Patient.User.FirstName + " " + s.Patient.User.LastName));
         CreateMap<global::VelraNo.Application.DTOs.Requests.MedicalConsentTemplate.AddMedicalConsentTemplateDto, global::VelraNo.Domain.Entities.MedicalConsentTemplate>();
         CreateMap<global::VelraNo.Application.DTOs.Requests.MedicalConsentTemplate.UpdateMedicalConsentTemplateDto, global::VelraNo.Domain.Entities.MedicalConsentTemplate>();
         CreateMap<global::VelraNo.Domain.Entities.MedicalConsentTemplate, global::VelraNo.Application.DTOs.Responses.MedicalConsentTemplate.GetMedicalConsentTemplateResponse>();

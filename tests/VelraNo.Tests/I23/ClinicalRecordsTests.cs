@@ -1,7 +1,9 @@
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.Allergies;
+using VelraNo.Application.DTOs.Requests.DentalStatus;
 using VelraNo.Application.DTOs.Requests.GeneralHealthInfo;
+using VelraNo.Application.DTOs.Requests.MedicalCertificate;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
@@ -53,5 +55,24 @@ public class ClinicalRecordsTests(I23Fixture fx)
         await service.AddPatientAllergyAsync(new AddPatientAllergyDto { PatientId = patient.Id, AllergiesGroupId = group.Id, Comment = "Pollen" });
 
         Assert.Equal(["Penicillin: rash", "Pollen"], (await service.GetPatientAllergiesAsync(patient.Id, null)).OrderBy(x => x.Id).Select(x => x.Comment));
+    }
+
+    [Fact]
+    public async Task Certificates_and_tooth_statuses_are_listed_with_their_patients_names_and_a_certificates_days()
+    {
+        var office = await OfficeAsync();
+        var patient = await PatientAsync();
+        using var scope = fx.Scope(0, office.Id);
+        var certificates = scope.ServiceProvider.GetRequiredService<IMedicalCertificateService>();
+        var from = new DateTime(2026, 3, 1);
+        await certificates.AddAsync(new AddMedicalCertificateRequestDto { PatientId = patient.Id, OfficeId = office.Id, Disease = "Flu", From = from, UpTo = from.AddDays(3) });
+        await certificates.AddAsync(new AddMedicalCertificateRequestDto { PatientId = patient.Id, OfficeId = office.Id, Disease = "Cold", From = from, UpTo = from.AddDays(1) });
+        var teeth = scope.ServiceProvider.GetRequiredService<IDentalStatusService>();
+        await teeth.AdAsync(new AddDentalStatusDto { PatientId = patient.Id, ToothNumber = '6' });
+        await teeth.AdAsync(new AddDentalStatusDto { PatientId = patient.Id, ToothNumber = '7' });
+
+        var listed = (await certificates.GetAsync(new GetMedicalCertificateRequestParams { OfficeId = office.Id, PageNumber = 1, PageSize = 10 })).List;
+        Assert.Equal([("Cold", 1, "Sara Rad"), ("Flu", 3, "Sara Rad")], listed.Select(x => (x.Disease, x.DiffDay, x.PatientFullName)).OrderBy(x => x.Disease));
+        Assert.Equal(["Sara Rad", "Sara Rad"], (await teeth.GetAsync(new GetDentalStatusParams { PatientId = patient.Id })).Select(x => x.PatientFullName));
     }
 }

@@ -18,4 +18,5 @@ public class DentalStatusResponse
     public ToothLocation Location { get; set; }
     public char? ToothNumber { get; set; }
     public string Comment { get; set; }
+    public string PatientFullName { get; set; }
 }

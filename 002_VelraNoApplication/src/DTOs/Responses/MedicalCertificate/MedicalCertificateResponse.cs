@@ -1,7 +1,7 @@
 namespace VelraNo.Application.DTOs.Responses.MedicalCertificate;
 
 /// <summary>
-/// The MedicalCertificate's own columns, matched by name.
+/// The MedicalCertificate's own columns, matched by name, and its patient's name.
 /// </summary>
 public class MedicalCertificateResponse
 {
@@ -14,4 +14,6 @@ public class MedicalCertificateResponse
     public string Disease { get; set; }
     public DateTime From { get; set; }
     public DateTime UpTo { get; set; }
+    public int DiffDay { get; set; }
+    public string PatientFullName { get; set; }
 }
