@@ -1,7 +1,7 @@
 namespace VelraNo.Application.DTOs.Responses.Calender;
 
 /// <summary>
-/// The CalenderEvent's own columns, matched by name.
+/// The CalenderEvent's own columns, matched by name, and its group's colours.
 /// </summary>
 public class GetCalenderEventResponse
 {
@@ -15,6 +15,9 @@ public class GetCalenderEventResponse
     public DateTime? End { get; set; }
     public string Url { get; set; }
     public string ClassNames { get; set; }
+    public string BackgroundColor { get; set; }
+    public string BorderColor { get; set; }
+    public string TextColor { get; set; }
     public int SubmitterId { get; set; }
     public int ReceiverId { get; set; }
     public string Description { get; set; }
