@@ -17,7 +17,8 @@ public class ResponseMappingProfile : Profile
         CreateMap<global::VelraNo.Domain.Entities.PaymentType, global::VelraNo.Application.DTOs.Responses.PaymentType.GetPaymentTypeSelectListResponse>();
         CreateMap<global::VelraNo.Domain.Entities.CalenderEvent, global::VelraNo.Application.DTOs.Responses.Calender.GetCalenderEventResponse>()
             .ForMember(d => d.BackgroundColor, o => o.MapFrom(s => s.CalenderEventGroup.BackgroundColor)).ForMember(d => d.BorderColor, o => o.MapFrom(s => s.CalenderEventGroup.BorderColor))
-            .ForMember(d => d.TextColor, o => o.MapFrom(s => s.CalenderEventGroup.TextColor));
+            .ForMember(d => d.TextColor, o => o.MapFrom(s => s.CalenderEventGroup.TextColor))
+            .ForMember(d => d.SubmitterFullName, o => o.MapFrom(s => s.Submitter.FirstName + " " + s.Submitter.LastName));
         CreateMap<global::VelraNo.Domain.Entities.CalenderEventGroup, global::VelraNo.Application.DTOs.Responses.Calender.GetClaenerEventGroupResponse>();
         CreateMap<global::VelraNo.Domain.Entities.Role, global::VelraNo.Application.DTOs.Responses.Roles.RoleResponse>();
         CreateMap<global::VelraNo.Domain.Entities.CenterAssistantShift, global::VelraNo.Application.DTOs.Responses.CenterAssistantShift.GetCenterAssistantShiftResponse>();

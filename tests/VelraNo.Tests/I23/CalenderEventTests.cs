@@ -9,7 +9,7 @@ namespace VelraNo.Tests.I23;
 public class CalenderEventTests(I23Fixture fx)
 {
     [Fact]
-    public async Task Events_read_back_with_their_groups_colours()
+    public async Task Events_read_back_with_their_groups_colours_and_their_submitters_name()
     {
         var user = await fx.SaveAsync(new User { FirstName = "Sara", LastName = "Rad", NationalCode = Guid.NewGuid().ToString("N")[..10], UniqueId = Guid.NewGuid() });
         var work = await fx.SaveAsync(new CalenderEventGroup { Title = "work", BackgroundColor = "#f00", BorderColor = "#a00", TextColor = "#fff" });
@@ -21,5 +21,6 @@ public class CalenderEventTests(I23Fixture fx)
 
         Assert.Equal([("Meeting", "#f00", "#a00", "#fff"), ("Party", "#0f0", "#0a0", "#000")],
             (await service.GetCalenderEvents()).OrderBy(x => x.Title).Select(x => (x.Title, x.BackgroundColor, x.BorderColor, x.TextColor)));
+        Assert.All(await service.GetCalenderEvents(), x => Assert.Equal("Sara Rad", x.SubmitterFullName));
     }
 }

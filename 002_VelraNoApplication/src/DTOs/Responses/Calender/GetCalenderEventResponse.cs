@@ -1,7 +1,7 @@
 namespace VelraNo.Application.DTOs.Responses.Calender;
 
 /// <summary>
-/// The CalenderEvent's own columns, matched by name, and its group's colours.
+/// The CalenderEvent's own columns, matched by name, its group's colours and its submitter's name.
 /// </summary>
 public class GetCalenderEventResponse
 {
@@ -19,6 +19,7 @@ public class GetCalenderEventResponse
     public string BorderColor { get; set; }
     public string TextColor { get; set; }
     public int SubmitterId { get; set; }
+    public string SubmitterFullName { get; set; }
     public int ReceiverId { get; set; }
     public string Description { get; set; }
     public TimeSpan Time { get; set; }
