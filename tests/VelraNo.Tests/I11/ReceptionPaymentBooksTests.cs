@@ -21,21 +21,9 @@ namespace VelraNo.Tests.I11;
 [Collection("I11")]
 public class ReceptionPaymentBooksTests(I11Fixture fixture)
 {
-    private record Center(Office Office, Patient Patient, Department Department, CenterServiceDetail Service, Bank Bank);
+    private Task<ReceptionCenter> SaveCenterAsync() => ReceptionCenter.SaveAsync(fixture, 3000);
 
-    private async Task<Center> SaveCenterAsync()
-    {
-        var office = await fixture.SaveAsync(new Office { Title = "Clinic", City = new City { Name = "Yazd", State = new State { Name = "Yazd", Organization = new Organization { Name = "Health" } } } });
-        await fixture.SaveAsync(new CenterSetting { OfficeId = office.Id, Accounting = new AccountingSetting() });
-        var patient = await fixture.SaveAsync(new Patient { User = new User { FirstName = "Sara", LastName = "Karimi", UniqueId = Guid.NewGuid() } });
-        var department = await fixture.SaveAsync(new Department { Title = "General", Type = DepartmentType.General, OfficeId = office.Id });
-        var contract = await fixture.SaveAsync(new InsuranceContract { MainCenterTariff = new CenterTariff { Title = "Free" }, StartDate = DateTime.Today, EndDate = DateTime.Today.AddYears(1), OfficeId = office.Id });
-        var service = await fixture.SaveAsync(new CenterServiceDetail { ServiceDetail = new ServiceDetail { Title = "Visit" }, ServiceCost = 3000, InsuranceContractId = contract.Id, OfficeId = office.Id });
-        var bank = await fixture.SaveAsync(new Bank { Name = "Melli", AccountNumber = "1", Sheba = "IR1", Branch = "b", OfficeId = office.Id });
-        return new Center(office, patient, department, service, bank);
-    }
-
-    private static AddReceptionDto Request(Center center, ReceptionPaymentDto payment) => new()
+    private static AddReceptionDto Request(ReceptionCenter center, ReceptionPaymentDto payment) => new()
     {
         ReceptionInfo = new ReceptionDto { PatientId = center.Patient.Id, DepartmentId = center.Department.Id },
         DoneServices = [new ReceptionServiceDto { CenterServiceDetailId = center.Service.Id, Count = 1 }],

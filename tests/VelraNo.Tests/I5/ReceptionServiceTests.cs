@@ -24,21 +24,9 @@ namespace VelraNo.Tests.I5;
 [Collection("I5")]
 public class ReceptionServiceTests(I5Fixture fixture)
 {
-    private record Center(Office Office, Patient Patient, Department Department, CenterServiceDetail Service, Bank Bank);
+    private Task<ReceptionCenter> SaveCenterAsync() => ReceptionCenter.SaveAsync(fixture);
 
-    private async Task<Center> SaveCenterAsync()
-    {
-        var office = await fixture.SaveAsync(new Office { Title = "Clinic", City = new City { Name = "Yazd", State = new State { Name = "Yazd", Organization = new Organization { Name = "Health" } } } });
-        await fixture.SaveAsync(new CenterSetting { OfficeId = office.Id, Accounting = new AccountingSetting() });
-        var patient = await fixture.SaveAsync(new Patient { User = new User { FirstName = "Sara", LastName = "Karimi", UniqueId = Guid.NewGuid() } });
-        var department = await fixture.SaveAsync(new Department { Title = "General", Type = DepartmentType.General, OfficeId = office.Id });
-        var contract = await fixture.SaveAsync(new InsuranceContract { MainCenterTariff = new CenterTariff { Title = "Free" }, StartDate = DateTime.Today, EndDate = DateTime.Today.AddYears(1), OfficeId = office.Id });
-        var service = await fixture.SaveAsync(new CenterServiceDetail { ServiceDetail = new ServiceDetail { Title = "Visit" }, ServiceCost = 1000, InsuranceContractId = contract.Id, OfficeId = office.Id });
-        var bank = await fixture.SaveAsync(new Bank { Name = "Melli", AccountNumber = "1", Sheba = "IR1", Branch = "b", OfficeId = office.Id });
-        return new Center(office, patient, department, service, bank);
-    }
-
-    private static AddReceptionDto Request(Center center, long paid) => new()
+    private static AddReceptionDto Request(ReceptionCenter center, long paid) => new()
     {
         ReceptionInfo = new ReceptionDto { PatientId = center.Patient.Id, DepartmentId = center.Department.Id },
         DoneServices = [new ReceptionServiceDto { CenterServiceDetailId = center.Service.Id, Count = 1 }],
@@ -219,7 +207,7 @@ public class ReceptionServiceTests(I5Fixture fixture)
         Assert.Equal(1550L, rented.PatientPayable);
     }
 
-    private Task<Reception> SaveReceptionAsync(Center center, Reception reception)
+    private Task<Reception> SaveReceptionAsync(ReceptionCenter center, Reception reception)
     {
         (reception.PatientId, reception.CreatorId, reception.OfficeId) = (center.Patient.Id, center.Patient.UserId, center.Office.Id);
         return fixture.SaveAsync(reception);
