@@ -19,7 +19,18 @@ namespace VelraNo.Application.DTOs.Requests.Bank
         [MaxLength(100)]
         public string Branch { get; set; }
 
-        public int OwnerId { get; set; }
+        private int _ownerId;
+        private bool _ownerTypeSet;
+        public int OwnerId
+        {
+            get => _ownerId;
+            set
+            {
+                _ownerId = value;
+                if (_ownerTypeSet)
+                    SetOwnerId(_bankOwnerType);
+            }
+        }
 
         /// <summary>
         /// برای سازمان ها
@@ -33,8 +44,8 @@ namespace VelraNo.Application.DTOs.Requests.Bank
         [Range(1, 2)]
         public BankAccountClassification? AccountClassification { get; set; }
         /// <summary>
-        /// The setter copies the current OwnerId into the matching field, so OwnerId must be set
-        /// first: OwnerId 7 then City gives CityId 7, reversed gives 0.
+        /// The setter copies the current OwnerId into the matching field, and a later OwnerId
+        /// set copies again: OwnerId 7 and City in either order gives CityId 7.
         /// </summary>
         public BankOwnerType OwnerType
         {
@@ -42,13 +53,14 @@ namespace VelraNo.Application.DTOs.Requests.Bank
             set
             {
                 _bankOwnerType = value;
+                _ownerTypeSet = true;
                 SetOwnerId(_bankOwnerType);
             }
         }
 
 
         /// <summary>
-        /// Newtonsoft.Json skips these, so they are filled only through the OwnerType setter.
+        /// Newtonsoft.Json skips these, so they are filled only through the OwnerType and OwnerId setters.
         /// </summary>
         [JsonIgnore]
         public int? OrganizationId { get; set; }
