@@ -7,7 +7,7 @@ namespace VelraNo.Application.DTOs.Requests.DoctorCenterService;
 /// Query filter for a doctor's center services. Validate requires exactly one of
 /// InsuranceContractId and InsuranceId.
 /// </summary>
-public class GetDoctorCenterServicesParameters
+public class GetDoctorCenterServicesParameters : IValidatableObject
 {
     public string? Title { get; set; }
     public int? ServiceDetailId { get; set; }
