@@ -23,7 +23,7 @@ public class GeneralHealthInfoDto : IValidatableObject
                 yield return new ValidationResult("وجود شرح حال تکراری در لیست مجاز نمی باشد");
 
             if (Values.Any(x => !x.Checked && string.IsNullOrEmpty(x.Text) && !x.SelectedOptionId.HasValue &&
-                                x.MultipleSelectedOptionIds?.Any() == false))
+                                x.MultipleSelectedOptionIds?.Any() != true))
                 yield return new ValidationResult("مقادیر شرح حال خالی مجاز به ثبت نمی باشند");
 
             // Only one of DoneServiceId and PatientId may be set.
