@@ -21,10 +21,10 @@ namespace VelraNo.Application.DTOs.Responses.Attendance
         public DateTime? EndDateTime { get; set; }
         public DateTime CreateDate { get; set; }
         /// <summary>
-        /// Zero while EndDateTime is null; otherwise the hours part of the span, e.g. 3h45m gives
+        /// Zero while EndDateTime is null; otherwise the whole hours in the span, e.g. 3h45m gives
         /// 3.
         /// </summary>
-        public int TotalHour => (EndDateTime - StartDateTime)?.Hours ?? 0;
+        public int TotalHour => (int)((EndDateTime - StartDateTime)?.TotalHours ?? 0);
 
         public int[] DoctorIds { get; set; }
         public int[] AssistantIds { get; set; }
