@@ -4,8 +4,8 @@ namespace VelraNo.Application.ExternalServices.Tamin.DarmanApiModels
 	public abstract class TaminDarmanApiResponse<TData>
 	{
 		/// <summary>
-		/// The payload sits at response.data.data, beneath two separate status fields. Both classes
-		/// are abstract, and Newtonsoft cannot instantiate an abstract type.
+		/// The payload sits at response.data.data, beneath two separate status fields. The outer class
+		/// is abstract; the nested data class is concrete so Newtonsoft can instantiate it.
 		/// </summary>
 		public int status { get; set; }
 		public string? family { get; set; }
@@ -14,7 +14,7 @@ namespace VelraNo.Application.ExternalServices.Tamin.DarmanApiModels
 	}
 
 	// Common data structure with generic type
-	public abstract class TaminDarmanApiResponseData<TData>
+	public class TaminDarmanApiResponseData<TData>
 	{
 		public int status { get; set; }
 		public object statusDesc { get; set; }
