@@ -261,12 +261,12 @@ namespace VelraNo.Application.ExternalServices.Tamin.TaminModels.dto
 
     public class ISrvType
     {
-        string SrvType { get; set; }
-        string SrvTypeDes { get; set; }
-        string Status { get; set; }
-        string StatusstDate { get; set; }
-        string CustType { get; set; }
-        int PrescTypeId { get; set; }
+        public string SrvType { get; set; }
+        public string SrvTypeDes { get; set; }
+        public string Status { get; set; }
+        public string StatusstDate { get; set; }
+        public string CustType { get; set; }
+        public int PrescTypeId { get; set; }
     }
 
     /// <summary>
