@@ -339,7 +339,7 @@ public partial class MappingProfile : Profile
 		// ServiceDetails is filled using the CustomWorkListService map that follows.
 		CreateMap<CustomLabWorkList, GetCustomLabWorkListByIdResponseDto>()
 			.ForMember(u => u.DepartmentId, opt => opt.MapFrom(s => s.Department.Id))
-			.ForMember(u => u.DepartmentTitle, opt => opt.MapFrom(s => s.DepartmentId))
+			.ForMember(u => u.DepartmentTitle, opt => opt.MapFrom(s => s.Department.Title))
 			.ForMember(u => u.CenterId, opt => opt.MapFrom(s => s.CenterId))
 			.ForMember(u => u.ServiceDetails, opt => opt.MapFrom(s => s.CustomWorkListServices));
 
@@ -442,7 +442,8 @@ public partial class MappingProfile : Profile
 
 		CreateMap<Domain.Entities.Reception, GetReceptionResponse>()
 			.ForMember(u => u.DoctorRate, opt => opt.MapFrom(u => u.Rate))
-			.ForMember(u => u.NoteCount, opt => opt.MapFrom(u => u.DoctorNotes.Count));
+			.ForMember(u => u.NoteCount, opt => opt.MapFrom(u => u.DoctorNotes.Count))
+			.ForMember(u => u.HospitalizationStatus, opt => opt.MapFrom(m => m.State));
 
 		// TotalQty counts every DoneServices row, whatever its status.
 		CreateMap<Domain.Entities.Reception, PatientFullInfo>()
@@ -485,9 +486,6 @@ public partial class MappingProfile : Profile
 		CreateMap<InPatient, InpatientSearchInfo>()
 			.ForMember(u => u.ReferralDepartment, opt => opt.MapFrom(m => m.DoctorVisit.Department.Title))
 			.ForMember(u => u.InPatientCreationDate, opt => opt.MapFrom(m => m.CreatedAt));
-
-		CreateMap<Domain.Entities.Reception, GetReceptionResponse>()
-			.ForMember(u => u.HospitalizationStatus, opt => opt.MapFrom(m => m.State));
 
 		#endregion
 
