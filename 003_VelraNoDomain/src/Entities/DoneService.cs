@@ -185,10 +185,10 @@ public class DoneService : BaseEntity
         var saveTitle=CenterServiceDetail?.ServiceDetail?.Title;
         if (resultType == null)
             return (true, String.Empty);
-        if (resultType == ServiceDetailResultType.Text && !string.IsNullOrEmpty(resultText))
+        if (resultType == ServiceDetailResultType.Number && !string.IsNullOrEmpty(resultText))
             return (false, "ثبت جواب متنی برای خدمت " + saveTitle + " مجاز نمی باشد");
 
-        if (resultType == ServiceDetailResultType.Number && numericResult.HasValue)
+        if (resultType == ServiceDetailResultType.Text && numericResult.HasValue)
             return (false, "ثبت جواب عددی برای خدمت " + saveTitle + " مجاز نمی باشد");
 
         return (true, string.Empty);
@@ -202,10 +202,10 @@ public class DoneService : BaseEntity
     {
         if (resultType == null)
             return (true, String.Empty);
-        if (resultType == ServiceDetailResultType.Text && !string.IsNullOrEmpty(resultText))
+        if (resultType == ServiceDetailResultType.Number && !string.IsNullOrEmpty(resultText))
             return (false, "ثبت جواب متنی برای خدمت " +  title + " مجاز نمی باشد");
 
-        if (resultType == ServiceDetailResultType.Number && numericResult.HasValue)
+        if (resultType == ServiceDetailResultType.Text && numericResult.HasValue)
             return (false, "ثبت جواب عددی برای خدمت " + title + " مجاز نمی باشد");
 
         return (true, string.Empty);
