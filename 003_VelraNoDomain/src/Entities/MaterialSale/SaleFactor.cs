@@ -123,9 +123,9 @@ public class SaleFactor : BaseCenterEntity
         }
         else if (this.PatientId.HasValue)
         {
-            // Patient.User is dereferenced without a null check, so a loaded Patient with no
-            // loaded User throws.
-            return this.Patient?.User.FirstName + " " + this.Patient?.User.LastName;
+            // Navigation must be loaded; if Patient or its User is not loaded this yields a single
+            // space, not a name.
+            return this.Patient?.User?.FirstName + " " + this.Patient?.User?.LastName;
 
         }
         else if (this.AssistantId.HasValue)
