@@ -143,7 +143,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
 
     async Task<AccountingUpdateSubsidiaryAccount.Response?> IAlbenorAccountingApiService.AccountingUpdateSubsidiaryAccount(AccountingUpdateSubsidiaryAccount.Request request)
     {
-        var response = await _httpClient.PostAsync(UriBuilder($"AccountDocument/{request.Id}"), request, GetHeaders(request));
+        var response = await _httpClient.PostAsync(UriBuilder($"SubsidiaryAccount/{request.Id}"), request, GetHeaders(request));
         CheckResponseStatusCode(response);
         return Deserialize<BaseAlbenorAccountingResponseDto<AccountingUpdateSubsidiaryAccount.Response>>(response.Content!)!.Data;
     }
