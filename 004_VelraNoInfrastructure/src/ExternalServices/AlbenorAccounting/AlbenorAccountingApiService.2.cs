@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -186,7 +187,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         // All seven filters are always present in the query, even when null. The From and To dates
         // are formatted with the current culture's ToString.
         var uri = UriBuilder(
-            $"Check?Search={request.Search}&Page={request.Page}&Size={request.Size}&CenterId={request.CenterId}&From={request.From}&To={request.To}&PersonId={request.PersonId}");
+            $"Check?Search={Uri.EscapeDataString($"{request.Search}")}&Page={request.Page}&Size={request.Size}&CenterId={request.CenterId}&From={Uri.EscapeDataString($"{request.From}")}&To={Uri.EscapeDataString($"{request.To}")}&PersonId={request.PersonId}");
         var headers = GetHeaders(request);
         var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
@@ -339,7 +340,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
             throw new BadRequestException("MethodNotAllowed");
         }
 
-        // This check must stay ahead of JObject.Parse and Deserialize, because both fail on a null
+        // This check must stay ahead of JToken.Parse and Deserialize, because both fail on a null
         // or empty string. It also means a 2xx reply with an empty body is treated as an error, so
         // even Update and Delete calls expect some body back.
         if (string.IsNullOrWhiteSpace(response?.Content))
@@ -347,10 +348,10 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
             throw new BadRequestException("پاسخی از سرور حسابداری دریافت نشد");
         }
 
-        // The body is parsed as a JSON object and only its "errors" property is read. A missing
-        // property, or one with no children, yields null or empty and the call counts as
-        // successful.
-        var errors = JObject.Parse(response.Content)["errors"]?.ToList();
+        // The body is parsed as JSON and, when it is an object, only its "errors" property is read.
+        // A non-object body, a missing property, or one with no children, yields null or empty and
+        // the call counts as successful.
+        var errors = (JToken.Parse(response.Content) as JObject)?["errors"]?.ToList();
         if (errors?.Any() == true)
         {
             // Each child's values are converted to strings and joined with ',' into one message.
