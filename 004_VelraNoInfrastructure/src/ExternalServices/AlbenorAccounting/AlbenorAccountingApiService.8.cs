@@ -14,8 +14,8 @@ namespace VelraNo.Infrastructure.ExternalServices.AlbenorAccounting;
 
 public partial class AlbenorAccountingApiService(
     ISystemRestApiRequestBuilder request,
-    IOptionsSnapshot<ApiSettings> options,
-    IOptionsSnapshot<AlbenorAccountingSettings> albenorAccountingSettings)
+    IOptions<ApiSettings> options,
+    IOptions<AlbenorAccountingSettings> albenorAccountingSettings)
     : IAlbenorAccountingApiService, ISingletonDependency
 {
     /// <summary>
