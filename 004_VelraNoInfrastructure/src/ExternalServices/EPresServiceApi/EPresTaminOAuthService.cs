@@ -44,9 +44,13 @@ namespace VelraNo.Infrastructure.ExternalServices.EPresServiceApi
             // A new random key per sign-in attempt; the same key later fetches the token and
             // clears the cached entry.
             var key = Guid.NewGuid().ToString("N");
-            // Query values are inserted as given, without URL encoding.
-            return $"{ApiAddress}/TaminOAuth/Login?key={key}&redirectUri={uri}&source={referer}&isParaClinicDelivery={isParaClinicDelivery}";
+            // The redirect address and source are inserted as given, but for the characters that
+            // would end or split a query value, which are URL encoded.
+            return $"{ApiAddress}/TaminOAuth/Login?key={key}&redirectUri={QueryValue(uri)}&source={QueryValue(referer)}&isParaClinicDelivery={isParaClinicDelivery}";
         }
+
+        private static string QueryValue(string value) =>
+            value?.Replace("%", "%25").Replace("&", "%26").Replace("#", "%23").Replace("+", "%2B").Replace(" ", "%20");
 
         public string GetLogoutRedirectUri(string uri)
         {
