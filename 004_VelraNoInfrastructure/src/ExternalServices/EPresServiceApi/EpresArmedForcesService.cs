@@ -249,8 +249,8 @@ namespace VelraNo.Infrastructure.ExternalServices.EPresServiceApi
 
             if (responseResult.StatusCode == HttpStatusCode.TooManyRequests)
             {
-                JsonConvert.DeserializeObject<ErrorDetail>(
-                    (JsonConvert.DeserializeObject<ArmedForcesBaseErrorResponseDto>(responseResult.Content)).Errors[0]);
+                throw new BadRequestException(
+                    JsonConvert.SerializeObject(ParseTooManyRequests(responseResult.Content)));
             }
 
 
