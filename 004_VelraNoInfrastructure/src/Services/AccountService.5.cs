@@ -42,7 +42,8 @@ public partial class AccountService : IAccountService, IScopedDependency
                 $"کاربر  نقشی با عنوان  '{request.UserType.GetDisplayName()}' ندارد");
         }
 
-        // The clinic takes precedence. The office is only checked when no ClinicId is given.
+        // The clinic takes precedence. The office is only checked when no ClinicId is given, and
+        // is otherwise left out of the token.
         // Centre ids are compared with the ids of the centers in the user's login info.
         if (request.ClinicId.HasValue)
         {
@@ -51,6 +52,8 @@ public partial class AccountService : IAccountService, IScopedDependency
                 throw new BadRequestException(
                     $"کاربر مجوز ورود با نقش '{request.UserType.GetDisplayName()}' در این مرکز را ندارد");
             }
+
+            request.OfficeId = null;
         }
         else if (userType.Centers.Any(x => x.Id == request.OfficeId) == false)
         {
@@ -73,7 +76,7 @@ public partial class AccountService : IAccountService, IScopedDependency
 
 
         var centerUniqeId = Guid.Empty;
-        if (request.OfficeId != null)
+        if (request.ClinicId == null)
         {
             centerUniqeId = await _context.Offices.Where(x => x.Id == request.OfficeId)
                 .Select(x => x.UniqeId).FirstOrDefaultAsync();
