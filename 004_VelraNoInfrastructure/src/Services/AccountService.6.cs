@@ -75,6 +75,9 @@ public partial class AccountService : IAccountService, IScopedDependency
                 user.DoctorSalamatInfo.SessionToken = otpResult.Data?.SessionToken;
                 await _doctorSalamatInfoTempService!.UpdateEntityAsync(user.DoctorSalamatInfo);
                 await _unitOfWork.CompleteAsync();
+                await transaction.CommitAsync();
+
+                return (user, false);
             }
             else
             {
