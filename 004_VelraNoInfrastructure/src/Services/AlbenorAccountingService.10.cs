@@ -199,6 +199,8 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         // The returned invoice-return rows are reversed and paired with the sale rows by position.
         // The first sale row takes the serial of the last return row. `ElementAt` throws when
         // there are fewer return rows than sale rows.
+        if (!string.IsNullOrEmpty(result.ErrorMassage))
+            return result;
         var invoiceReturns = result.Rows.Where(mv => mv.Mod == MaterialTransferType.InvoiceReturn).Reverse().ToList();
         for (var i = 0; i < saleFactorDto.Rows.Count; i++)
         {
@@ -484,10 +486,13 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
                 && x.OfficeId == centerInfo.OfficeId
                 && x.ClinicId == centerInfo.ClinicId && x.BranchId == branchId && x.Type.Contains("112")).Select(x => x.AlbenorAccountingId).ToListAsync();
 
-        // `ExecuteDeleteAsync` runs immediately in the database. It filters only by accounting id
-        // and not by center or branch, so rows with those ids in other branches are deleted too.
+        // `ExecuteDeleteAsync` runs immediately in the database. It filters by accounting id,
+        // center and branch, so rows with those ids in other branches are kept.
         var accsShouldRemove = accToDelete.Except(currentAccounts).ToList();
-        await _unitOfWork.Query<AccountingObject>().Where(x => accsShouldRemove.Contains(x.AlbenorAccountingId)).ExecuteDeleteAsync();
+        await _unitOfWork.Query<AccountingObject>().Where(x => accsShouldRemove.Contains(x.AlbenorAccountingId)
+                && x.BaseCenterId == centerInfo.CenterId
+                && x.OfficeId == centerInfo.OfficeId
+                && x.ClinicId == centerInfo.ClinicId && x.BranchId == branchId && x.Type.Contains("112")).ExecuteDeleteAsync();
     }
 #endif
 }
