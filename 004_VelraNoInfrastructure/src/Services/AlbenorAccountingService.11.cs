@@ -145,8 +145,8 @@ namespace VelraNo.Infrastructure.Services
                 });
             }
 
-            // Unlike the other senders, this request goes out without SetAccessToken being called
-            // and without office or clinic.
+            // This request goes out without office or clinic.
+            await SetAccessToken(request);
             return await _albenorAccount.AddWareHouseTransferAsync(request);
         }
 
