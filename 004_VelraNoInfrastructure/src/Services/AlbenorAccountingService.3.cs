@@ -138,10 +138,9 @@ namespace VelraNo.Infrastructure.Services
             {
                 accountingRequest.Source = null;
             }
-            // The lookup matches the request's object id against the user id and is limited to the
-            // current center. Only the first match's type is checked, so a user with several
-            // accounting objects is judged by one of them.
-            var accountingObjects = await ghc.AccountingObjects.FilterCenter(ghi.GetCenterId()).Where(x=>x.UserId ==request.AccountingObjectId).FirstOrDefaultAsync();
+            // The lookup matches the request's object id against the accounting object id and is
+            // limited to the current center. The matched object's type is then checked.
+            var accountingObjects = await ghc.AccountingObjects.FilterCenter(ghi.GetCenterId()).Where(x=>x.AccountingObjectId ==request.AccountingObjectId).FirstOrDefaultAsync();
             // When no object matches, the type list is empty, so both the receipt and the payment
             // checks below reject the request.
             var objectTypes= accountingObjects!=null ? [accountingObjects.Type] : new List<AccountingObjectType>();

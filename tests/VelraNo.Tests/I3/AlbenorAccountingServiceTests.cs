@@ -74,11 +74,11 @@ public class AlbenorAccountingServiceTests(I3Fixture fx, OutsideApis outside) : 
         fx.Api.Answer(200, """{"data":{"accountDocumentId":12}}""");
 
         Assert.Equal(12, await Service(scope).ReceiptAndPaymentAsync(
-            new ReceiptAndPaymentRequestDto { Type = AccountingReceiptAndPaymentType.Receipt, AccountingObjectId = payer.Id, Total = 5 }));
+            new ReceiptAndPaymentRequestDto { Type = AccountingReceiptAndPaymentType.Receipt, AccountingObjectId = 60, Total = 5 }));
         Assert.Equal("/api/AccountDocument/ReceiptAndPayment", fx.Api.Calls.Single().Path);
 
         await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).ReceiptAndPaymentAsync(
-            new ReceiptAndPaymentRequestDto { Type = AccountingReceiptAndPaymentType.Payment, AccountingObjectId = payer.Id }));
+            new ReceiptAndPaymentRequestDto { Type = AccountingReceiptAndPaymentType.Payment, AccountingObjectId = 60 }));
     }
 
     [Fact]
