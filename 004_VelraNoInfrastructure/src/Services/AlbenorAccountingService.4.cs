@@ -191,7 +191,7 @@ namespace VelraNo.Infrastructure.Services
             {
                 MoneyTransferType.AccountingObjectToBank => AccountingHelper.GetDefaultActionSubId(AccountingAction.BankMoneyTransfer),
                 MoneyTransferType.BankToAccountingObject => isOrigin ? AccountingHelper.GetDefaultActionSubId(AccountingAction.BankMoneyTransfer) : AccountingHelper.GetDefaultActionSubId(AccountingAction.AccountingObjectMoneyTransfer),
-                MoneyTransferType.BankToBank => isOrigin ? AccountingHelper.GetDefaultActionSubId(AccountingAction.AccountingObjectMoneyTransfer) : AccountingHelper.GetDefaultActionSubId(AccountingAction.BankMoneyTransfer),
+                MoneyTransferType.BankToBank => AccountingHelper.GetDefaultActionSubId(AccountingAction.BankMoneyTransfer),
                 MoneyTransferType.AccountingObjectToAccountingObject => isOrigin ? AccountingHelper.GetDefaultActionSubId(AccountingAction.AccountingObjectMoneyTransfer) : AccountingHelper.GetDefaultActionSubId(AccountingAction.BankMoneyTransfer),
                 _ => AccountingHelper.GetDefaultActionSubId(AccountingAction.BankMoneyTransfer)
             };
