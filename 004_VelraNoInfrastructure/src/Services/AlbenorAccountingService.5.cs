@@ -108,11 +108,16 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
     /// <summary>
     /// Only banking, administration cost, secretary, doctor and assistance types are pushed to the
-    /// accounting service here. Any other type, including null, returns false without any database
-    /// or remote call.
+    /// accounting service here. Insurance, patient and supplementary insurance types return true
+    /// without a sync. Any other type, including null, returns false without any database or
+    /// remote call.
     /// </summary>
     private async Task<bool> CheckAccObjectCreation(AccountingObjectType? accType)
     {
+        if (accType == AccountingObjectType.Insurance
+            || accType == AccountingObjectType.Patient
+            || accType == AccountingObjectType.SupplementInsurance)
+            return true;
         if (accType != AccountingObjectType.Bank
             && accType != AccountingObjectType.AdministrativeCost
             && accType != AccountingObjectType.Secretary

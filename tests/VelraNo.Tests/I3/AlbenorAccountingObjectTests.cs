@@ -80,7 +80,7 @@ public class AlbenorAccountingObjectTests(I3Fixture fx)
     }
 
     [Fact]
-    public async Task Mismatched_accounts_are_asked_for_once_the_center_objects_are_registered_and_never_for_other_kinds()
+    public async Task Mismatched_accounts_are_asked_for_once_the_center_objects_are_registered_and_for_an_insurance_by_its_id()
     {
         var office = await fx.NewOfficeAsync();
         await SaveBankAsync("Tejarat", office.Id);
@@ -88,8 +88,9 @@ public class AlbenorAccountingObjectTests(I3Fixture fx)
         fx.Api.Answer(200, "{}");
         fx.Api.Respond = call => call.Path == "/api/AccountingObject" ? Register(call, _ => 610) : """{"data":[{"id":610,"title":"Tejarat"}]}""";
 
-        Assert.Empty(await Service(scope).GetFinancialMismatchAccountsAsync(new SearchAccountingFinancialMismatchRequestDto { AccType = AccountingObjectType.Insurance }));
-        Assert.Empty(fx.Api.Calls);
+        Assert.Single(await Service(scope).GetFinancialMismatchAccountsAsync(new SearchAccountingFinancialMismatchRequestDto { AccType = AccountingObjectType.Insurance, Id = 4 }));
+        Assert.Equal(4, (int)Field(JObject.Parse(fx.Api.Calls.Single().Body), "insuranceId"));
+        fx.Api.Calls.Clear();
 
         var list = await Service(scope).GetFinancialMismatchAccountsAsync(new SearchAccountingFinancialMismatchRequestDto { AccType = AccountingObjectType.Bank });
         Assert.Equal([610], list.Select(x => x.Id));
