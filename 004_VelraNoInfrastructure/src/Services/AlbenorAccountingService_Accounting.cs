@@ -241,6 +241,7 @@ namespace VelraNo.Infrastructure.Services
         {
             var request = new AccountingUpdateWareHouseTransferModel.Request
             {
+                Id = model.Id,
                 SourceWareHouseId = model.SourceWareHouseId,
                 DestinationWareHouseId = model.DestinationWareHouseId,
                 TransfereeUserId = model.TransfereeUserId.ToString(),
