@@ -144,6 +144,7 @@ var assistantCenterServiceDetails = await query.Select(p => new
                 ServiceCost = x.ServiceCost,
                 InsuranceName = x.InsuranceFunds?.Insurance?.Name,
                 CenterServiceId = x.Id,
+                DateTarafein = x.DateTarafein,
             })
             .ToList();
 
