@@ -36,19 +36,20 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
         // matching center service.
         foreach (var item in copyAssistantServiceDto.ServiceDetailIds.Where(x => x.Equals(1) == false))
         {
-            // This looks for the nurse row for this performance type dated today, and falls back
-            // to the general nurse row dated today. SingleOrDefaultAsync throws if more than one
-            // row matches either query.
+            // This looks for the latest nurse row for this performance type valid from today or
+            // earlier, and falls back to the latest general nurse row valid from today or earlier.
             var serviceType = await ftk.ServicesAssistantTypePerformanceTypes.AsNoTracking()
                 .Where(x => x.AssistantType == AssistantType.nurse)
                 .Where(x => x.PerformanceType == (PerformanceType4)item)
-                .Where(x => x.ValidFromTimeStamp.Date == DateTime.Now.Date)
+                .Where(x => x.ValidFromTimeStamp.Date <= DateTime.Now.Date)
+                .OrderByDescending(x => x.ValidFromTimeStamp)
                 .Select(x => x.ServicesAssistantType)
-                .SingleOrDefaultAsync() ??
+                .FirstOrDefaultAsync() ??
             await ftk.ServicesAssistantTypes.AsNoTracking()
                 .Where(x => x.AssistantType == AssistantType.nurse)
-                .Where(x => x.ValidFromTimeStamp.Date == DateTime.Now.Date)
-                .SingleOrDefaultAsync();
+                .Where(x => x.ValidFromTimeStamp.Date <= DateTime.Now.Date)
+                .OrderByDescending(x => x.ValidFromTimeStamp)
+                .FirstOrDefaultAsync();
 
 
             foreach (var centerService in await centerServices.ToListAsync())
