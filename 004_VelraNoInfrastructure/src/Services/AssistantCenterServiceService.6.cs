@@ -97,11 +97,10 @@ namespace VelraNo.Infrastructure.Services
             if (!string.IsNullOrWhiteSpace(parameters.Title))
                 data = data.Where(x => x.ServiceDetail.Title.Contains(parameters.Title));
 
-            // When the filtered include leaves no custom id for this clinic and office, a service
-            // still passes this filter if another office's custom id matches, because this Any
-            // runs in SQL over all the service detail's custom ids, not only the loaded ones.
+            // This Any runs in SQL over all the service detail's custom ids, not only the loaded
+            // ones, so it is limited to the custom ids of this clinic and office as well.
             if (parameters.CustomCenterServiceId is not null)
-                data = data.Where(x => x.ServiceDetail.ServiceDetailCustomIds.Any(c => c.CustomId == parameters.CustomCenterServiceId));
+                data = data.Where(x => x.ServiceDetail.ServiceDetailCustomIds.Any(c => c.CustomId == parameters.CustomCenterServiceId && c.ClinicId == parameters.ClinicId && c.OfficeId == parameters.OfficeId));
 
 
             // The query runs first and the response is then built in memory, so each shift lookup
