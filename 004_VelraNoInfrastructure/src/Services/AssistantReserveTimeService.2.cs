@@ -77,10 +77,9 @@ public partial class AssistantReserveTimeService : IAssistantReserveTimeService,
             throw new BadRequestException("کد شیفت ارسال شده معتبر نمی باشد");
         }
 
-        // Passes if at least one requested time matches an offered slot; other requested times are
-        // not checked here.
-        var serviceTime = centerServiceTimes
-            .Any(x => reserveTimeDto.RequestTimes.Any(n => n == x.Time));
+        // Passes only if every requested time matches an offered slot.
+        var serviceTime = reserveTimeDto.RequestTimes
+            .All(n => centerServiceTimes.Any(x => n == x.Time));
         if (!serviceTime)
         {
             throw new BadRequestException("زمان انتخاب شده معتبر نمی باشد");
