@@ -19,7 +19,7 @@ public partial class AssistantReserveTimeService : IAssistantReserveTimeService,
 
         // Used as padding: it is added to the end of every shift range and to the end of every
         // existing booking.
-        var t15sec = new TimeSpan((int)ServiceDurationTimes.T15, 0, 0);
+        var t15sec = new TimeSpan(0, 0, (int)ServiceDurationTimes.T15);
 
         var reserveTimes = await this.GetReserveTimesForAssistant(request.ReserveDate.Date, request.AssitantUserId);
 
