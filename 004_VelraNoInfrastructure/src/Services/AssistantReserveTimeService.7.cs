@@ -57,12 +57,14 @@ public partial class AssistantReserveTimeService : IAssistantReserveTimeService,
         var visitTime = await GetAssistantVisitTime(request.AssistantId);
 
         // نوبت‌های تخصیص‌یافته
+        var reservedFrom = request.Date?.Date ?? toDay;
+        var reservedTo = request.Date?.Date ?? upTo;
         var reserved = await context.DoctorReserveTimes
             .Where(x => x.AssistantId == request.AssistantId &&
                         x.ClinicId == centerInfo.ClinicId &&
                         x.OfficeId == centerInfo.OfficeId &&
-                        x.Date.Date >= toDay &&
-                        x.Date.Date <= upTo)
+                        x.Date.Date >= reservedFrom &&
+                        x.Date.Date <= reservedTo)
             .Select(x => new {x.Date, x.Time})
             .ToListAsync();
 
