@@ -820,7 +820,7 @@ public class AssistantSalarySettingService : IAssistantSalaryService, IScopedDep
                         x.Reception.ReceptionDate.Date <= month.EndDate && !x.Reception.IsDelete)
             .ToListAsync();
 
-        var jsons = doneServices.SelectMany(x => x.DoneServiceUsers).ToList();
+        var jsons = doneServices.SelectMany(x => x.DoneServiceUsers).Where(x => x.AssistantId == assistantId).ToList();
 
         return new AssistantDoneServiceAmount()
         {
