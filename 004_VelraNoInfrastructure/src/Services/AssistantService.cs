@@ -244,7 +244,7 @@ public class AssistantService : IAssistantService, IScopedDependency
                 .FirstOrDefaultAsync(x => x.Id == id)
             ?? throw new BadRequestException("اطلاعات دستیار یافت نشد");
         
-        _context.UserType.RemoveRange(result.UserTypes);
+        _context.UserType.RemoveRange(result.UserTypes.Where(x => x.UserTypeId == AppUserType.Assistant));
         await _context.SaveChangesAsync();
         
     }
