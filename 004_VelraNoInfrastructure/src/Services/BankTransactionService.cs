@@ -400,12 +400,12 @@ namespace VelraNo.Infrastructure.Services
             {
                 if (item.WalletId is not null)
                 {
-                    // The dictionary indexer throws KeyNotFoundException when the wallet is
-                    // missing from the lookup. That happens when the wallet no longer exists or
+                    // The wallet can be missing from the lookup when it no longer exists or
                     // belongs to another center, because the lookup is limited to the current
-                    // center. Receptions below use TryGetValue instead and fall back to a
-                    // placeholder name.
-                    item.PersonFullName = wallets[item.WalletId.Value];
+                    // center. A placeholder name is used then, as for receptions below.
+                    item.PersonFullName = wallets.TryGetValue(item.WalletId.Value, out var walletName)
+                        ? walletName
+                        : "نا مشخص";
                 }
                 else if (item.ReceptionIds?.Any() == true)
                 {
@@ -516,6 +516,7 @@ namespace VelraNo.Infrastructure.Services
 
             // Exports every filtered row with no paging.
             var list = await GetBankTransactionFilter(request)
+                .Include(x => x.Bank)
                 .ToListAsync()
                 .ConfigureAwait(false);
 
@@ -565,9 +566,11 @@ namespace VelraNo.Infrastructure.Services
             {
                 if (item.WalletId is not null)
                 {
-                    // Like the paged list, this indexer throws when a wallet id has no match in
-                    // the center-filtered lookup.
-                    item.PersonFullName = wMap[item.WalletId.Value];
+                    // Like the paged list, a wallet id with no match in the center-filtered
+                    // lookup gets a placeholder name.
+                    item.PersonFullName = wMap.TryGetValue(item.WalletId.Value, out var walletName)
+                        ? walletName
+                        : "نا مشخص";
                 }
                 else if (item.ReceptionIds?.Any() == true)
                 {
