@@ -63,14 +63,27 @@ using System.Security.Cryptography;
 
                 //ارسال اطلاعات به دستگاه برای شروع فرایند پرداخت 
              await  stream.WriteAsync(data, 0, data.Length);
-                stream.ReadTimeout = 60;
+                stream.ReadTimeout = 60000;
+                using var readTimeout = new CancellationTokenSource(stream.ReadTimeout);
 
                 // خواندن پاسخ از دستگاه
-                int bytesRead = await stream.ReadAsync(response, 0, response.Length);
-
-               // The reply is parsed only from the bytes this single read returned. The request
-               // was encoded as ASCII, but the reply is decoded as UTF-8.
-               var result= JsonSerializer.Deserialize<BuyBehPardakhtRequestResponseDto>(Encoding.UTF8.GetString(response, 0, bytesRead));
+                int bytesRead = 0;
+                BuyBehPardakhtRequestResponseDto? result = null;
+                while (true)
+                {
+                    int n = await stream.ReadAsync(response, bytesRead, response.Length - bytesRead, readTimeout.Token);
+                    bytesRead += n;
+                    // The reply is parsed from all bytes received so far. The request
+                    // was encoded as ASCII, but the reply is decoded as UTF-8.
+                    try
+                    {
+                        result = JsonSerializer.Deserialize<BuyBehPardakhtRequestResponseDto>(Encoding.UTF8.GetString(response, 0, bytesRead));
+                        break;
+                    }
+                    catch (JsonException) when (n > 0 && bytesRead < response.Length)
+                    {
+                    }
+                }
                 string message = string.Empty;
                 // Only reason code "109" gets a looked-up message. Any other code leaves Message
                 // empty.
