@@ -102,9 +102,9 @@ public class CenterAccountingTokenService(ApplicationDbContext context, IAlbenor
 
     private async Task<JwtToken> GetAccessToken(BaseCenterDto baseCenterDto, string secretKey)
     {
-        // The lookup matches on both ClinicId and OfficeId, so a clinic row must have a null
-        // OfficeId and an office row a null ClinicId, or no row is found.
-        var centerToken = await context.CenterAccountingTokens.FirstOrDefaultAsync(x => x.ClinicId == baseCenterDto.ClinicId && x.OfficeId == baseCenterDto.OfficeId);
+        // The lookup matches on ClinicId when one is given and on OfficeId otherwise, the same
+        // key the token row was written under.
+        var centerToken = await context.CenterAccountingTokens.FirstOrDefaultAsync(x => baseCenterDto.ClinicId != null ? x.ClinicId == baseCenterDto.ClinicId : x.OfficeId == baseCenterDto.OfficeId);
         // A center that already has a secret key is expected to have a token row, written when it
         // was registered; without one this throws instead of logging in.
         if (centerToken is null)
