@@ -194,7 +194,11 @@ public class CenterAssistantShiftService : ICenterAssistantShiftService, IScoped
 
         foreach (var item in persons)
             _context.AssistantShifts.RemoveRange(await _context.AssistantShifts
-                .Where(x => x.AssistantId == item.AssistantId)
+                .Where(x => x.AssistantId == item.AssistantId &&
+                            x.ClinicId == centerInfo.ClinicId &&
+                            x.OfficeId == centerInfo.OfficeId &&
+                            x.StartDate.Date == doctorShift.StartDate.Date &&
+                            x.EndDate.Date == doctorShift.EndDate.Date)
                 .ToListAsync());
 
 
@@ -320,6 +324,7 @@ public class CenterAssistantShiftService : ICenterAssistantShiftService, IScoped
             .ThenInclude(x => x.Persons)
             .Where(x => x.Department.ClinicId == centerInfo.ClinicId && 
                         x.Department.OfficeId == centerInfo.OfficeId &&
+                        x.DepartmentId == sourceShift.DepartmentId &&
                         destinationStartDates.Contains(x.StartDate.Date))
             .ToListAsync();
 
