@@ -163,11 +163,16 @@ public class CenterSecretaryShiftService : ICenterSecretaryShiftService, IScoped
             _context.SecretaryShifts.RemoveRange(secretaryShifts);
         }
 
+        var addedShifts = new List<SecretaryShift>();
+
         foreach (var item in ranges)
         {
             foreach (var person in item.Persons.DistinctBy(x => x.SecretaryId))
             {
-                await _context.SecretaryShifts.AddAsync(new SecretaryShift
+                if (addedShifts.Any(x => x.SecretaryId == person.SecretaryId && x.DayNumber == (int)item.Date.DayOfWeek && x.InputTime == item.StartTime && x.OutputTime == item.EndTime))
+                    continue;
+
+                var secretaryShift = new SecretaryShift
                 {
                     ClinicId = department.ClinicId,
                     DayNumber = (int)item.Date.DayOfWeek,
@@ -177,7 +182,9 @@ public class CenterSecretaryShiftService : ICenterSecretaryShiftService, IScoped
                     OutputTime = item.EndTime,
                     StartDate = startDate,
                     EndDate = endDate
-                });
+                };
+                addedShifts.Add(secretaryShift);
+                await _context.SecretaryShifts.AddAsync(secretaryShift);
             }
         }
     }
@@ -219,7 +226,7 @@ public class CenterSecretaryShiftService : ICenterSecretaryShiftService, IScoped
         var existingShifts = await _context.CenterSecretaryShifts
             .Include(x => x.Ranges)
                 .ThenInclude(x => x.Persons)
-            .Where(x => x.Department.ClinicId == centerInfo.ClinicId &&  x.Department.OfficeId == centerInfo.OfficeId && destinationStartDates.Contains(x.StartDate.Date))
+            .Where(x => x.Department.ClinicId == centerInfo.ClinicId &&  x.Department.OfficeId == centerInfo.OfficeId && x.DepartmentId == sourceShift.DepartmentId && destinationStartDates.Contains(x.StartDate.Date))
             .ToListAsync();
 
 
@@ -309,7 +316,7 @@ public class CenterSecretaryShiftService : ICenterSecretaryShiftService, IScoped
         {
             foreach (var destinationDate in destinationDates)
             {
-                var existingRange = existingRanges.FirstOrDefault(x => x.Date == destinationDate && x.StartTime == range.StartTime && x.EndTime == range.EndTime && x.ShiftType == range.ShiftType);
+                var existingRange = existingRanges.FirstOrDefault(x => x.CenterSecretaryShiftId == range.CenterSecretaryShiftId && x.Date == destinationDate && x.StartTime == range.StartTime && x.EndTime == range.EndTime && x.ShiftType == range.ShiftType);
 
                 if (existingRange == null)
                 {
