@@ -35,9 +35,8 @@ public class CenterServiceMaterialService : ICenterServiceMaterialService, IScop
     {
         Ensure.ArgumentNotNull(request, nameof(request));
 
-        // The duplicate check covers only the requested entry. Sibling entries that get the same
-        // material in the fan-out below are not checked, so any of them that already hold it will
-        // get a second row.
+        // This check covers the requested entry. Sibling entries that already hold the same
+        // material are skipped in the fan-out below.
         if (await _context.CenterServiceMaterials
             .AnyAsync(x => x.MaterialInsuranceAmountId == request.MaterialInsuranceAmountId &&
                             x.CenterServiceDetailId == request.CenterServiceDetailId))
@@ -73,6 +72,8 @@ public class CenterServiceMaterialService : ICenterServiceMaterialService, IScop
             var centerServiceMaterial = (await _context.CenterServiceDetails
                                                     .FilterCenter(centerInfo)
                                                     .Where(x => x.ServiceDetailId == serviceDetailId)
+                                                    .Where(x => !_context.CenterServiceMaterials.Any(m => m.CenterServiceDetailId == x.Id &&
+                                                                                                          m.MaterialInsuranceAmountId == request.MaterialInsuranceAmountId))
                                                     .Select(x => x.Id).ToListAsync())
                                                 .Select(centerServiceDetailId =>
                                                     new CenterServiceMaterial
@@ -90,6 +91,8 @@ public class CenterServiceMaterialService : ICenterServiceMaterialService, IScop
                                                         .FilterCenter(centerInfo)
                                                         .Where(x => x.ServiceDetailId == serviceDetailId
                                                                     && x.InsuranceFunds.InsuranceId == insuranceId)
+                                                        .Where(x => !_context.CenterServiceMaterials.Any(m => m.CenterServiceDetailId == x.Id &&
+                                                                                                              m.MaterialInsuranceAmountId == request.MaterialInsuranceAmountId))
                                                         .Select(x => x.Id).ToListAsync())
                                                     .Select(centerServiceDetailId =>
                                                                         new CenterServiceMaterial
