@@ -96,10 +96,17 @@ namespace VelraNo.Infrastructure.Services
 
 							timeRanges.Add(detailResponse);
 							// This changes StartTime on the shift range object itself, so the tail
-							// loop below resumes where this loop stopped instead of at the
+							// loop below resumes after this booking instead of at the
 							// original shift start.
 							shiftRange.StartTime = shiftRange.StartTime.Add(deliveryDuration.Minutes());
 							calculateTime = shiftRange.StartTime.Add(deliveryDuration.Minutes());
+						}
+
+						var reserveEnd = DateTime.Parse(reserveTime.ReserveTime).TimeOfDay +
+						                 reserveTime.DeliveryDurationInMinutes.Minutes();
+						if (reserveEnd > shiftRange.StartTime)
+						{
+							shiftRange.StartTime = reserveEnd;
 						}
 					}
 
