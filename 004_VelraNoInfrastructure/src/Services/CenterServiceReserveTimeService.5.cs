@@ -133,7 +133,7 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
                             // The first reservation at a time fills the empty slot already in the
                             // list; each later reservation at the same time gets its own new item,
                             // so one time can list several bookings.
-                            var exist = reserveTimes.Any(x => x.Id == queue.Id);
+                            var exist = reserveTimes.Any(x => x.Id != null);
 
                             if (exist)
                                 item = new CenterServiceReserveTimeDetailResponse()
@@ -181,9 +181,9 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
 
                     times = times.Add(new TimeSpan(0, maxVisitTime, 0));
                 }
-
-                day3.ReserveTimes.AddRange(reserveTimes2);
             }
+
+            day3.ReserveTimes.AddRange(reserveTimes2);
 
             // Overlapping shift ranges can produce the same reservation more than once; those
             // copies are reduced to one per Id, while empty slots, which have no Id, are all kept.
