@@ -40,7 +40,7 @@ public class CenterServiceReserveTimeService(IReserveTimeEmployeesRepository rep
             .Where(x => x.IsActive && x.CenterId == reserveTime.CenterId)
             .AsQueryable();
 
-        var result = await queryCenterServiceShiftRangeService.Select(x => new GetServicesForReserveTimeDto
+        var result = await queryCenterServiceShiftRangeService.Where(x => !x.ParentId.HasValue).Select(x => new GetServicesForReserveTimeDto
         {
             Id = x.Id,
             Title = x.Title,
@@ -94,9 +94,8 @@ public class CenterServiceReserveTimeService(IReserveTimeEmployeesRepository rep
                     Albums.Remove(existingItem);
             }
 
-            // These add-on rows are also in the first result list, because that query has no
-            // ParentId filter, so an add-on that was not removed appears twice in the combined
-            // output.
+            // The first result list excludes rows with a ParentId, so an add-on that was not
+            // removed appears once in the combined output.
             result.AddRange(Albums);
         }
 
