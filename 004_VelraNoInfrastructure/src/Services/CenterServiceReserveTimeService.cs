@@ -15,6 +15,7 @@ using VelraNo.Shared.AppEnums;
 using VelraNo.Shared.Constants;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.Helpers;
+using System.Runtime.ExceptionServices;
 
 namespace VelraNo.Infrastructure.Services;
 
@@ -250,14 +251,16 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
         }
 
         var resultSaveDoctorReserveTime = 0;
+        Exception? saveException = null;
 
         try
         {
             await context.SaveChangesAsync();
         }
-        catch
+        catch (Exception e)
         {
             resultSaveDoctorReserveTime = 1;
+            saveException = e;
         }
 
         if (resultSaveDoctorReserveTime == 1 && queueSmsId.HasValue)
@@ -270,6 +273,11 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
             {
                 // ignored
             }
+        }
+
+        if (saveException != null)
+        {
+            ExceptionDispatchInfo.Capture(saveException).Throw();
         }
 
         await log.AddLogsAsync(new AddLogDto
@@ -529,6 +537,7 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
             if (generateTimesFinalResult.Any())
             {
                 result.AddRange(generateTimesFinalResult);
+                generateTimesFinalResult.Clear();
             }
         }
 
