@@ -74,8 +74,8 @@ namespace VelraNo.Infrastructure.Services
                 })
                 .ToListAsync();
 
-            // The base query holds only the center, non-deleted and parent filters. It is reused
-            // for child services, so the doctor and request filters added to qry never narrow the
+            // The base query holds only the center and non-deleted filters. It is reused for child
+            // services, so the parent, doctor and request filters added to qry never narrow the
             // children.
             IQueryable<CenterServiceDetail> baseQry = ctx.CenterServiceDetails.FilterCenter(centerInfo)
                 .Include(x => x.ServiceDetail)
@@ -89,11 +89,13 @@ namespace VelraNo.Infrastructure.Services
                 .ThenInclude(x => x.MaterialInsuranceAmount.Insurance)
                 .Include(x => x.ServiceDetail)
                 .ThenInclude(x => x.Steps.Where(s => s.ClinicId == centerInfo.ClinicId && s.OfficeId == centerInfo.OfficeId))
-                .Where(x => !x.IsDelete && x.ServiceDetail.ParentId == request.ParentServiceDetailId)
+                .Include(x => x.ServiceDetail)
+                .ThenInclude(x => x.Child)
+                .Where(x => !x.IsDelete)
                 .AsNoTracking()
                 .AsSplitQuery();
 
-            IQueryable<CenterServiceDetail> qry = baseQry.AsQueryable();
+            IQueryable<CenterServiceDetail> qry = baseQry.Where(x => x.ServiceDetail.ParentId == request.ParentServiceDetailId);
 
             // The doctor's service ids become an IN list. A doctor with no center services gets an
             // empty result.
@@ -180,7 +182,7 @@ namespace VelraNo.Infrastructure.Services
             }
             foreach (var item in result)
             {
-                var childIds = list.Where(x => x.ServiceDetail.Parent != null && x.ServiceDetail.Parent.Id == item.ServiceDetailId).SelectMany(x => x.ServiceDetail.Child).Select(x => x.Id)
+                var childIds = list.Where(x => x.ServiceDetailId == item.ServiceDetailId).SelectMany(x => x.ServiceDetail.Child).Select(x => x.Id)
                     .Distinct()
                     .ToList();
 
