@@ -111,9 +111,9 @@ public partial class DoctorCenterService : IDoctorCenterService, IScopedDependen
             var drCenterServiceDetails =
             await unitOfWork.DoctorCenterServiceRepository.DrCenterServiceDetailsRepo.GetDrCenterServiceDetailsByCenterId(addDoctorCenterServiceDto.CenterId);
 
-            // Each pass appends the first detail row for the whole centre, mapped to a response;
-            // if the centre has no rows, a null entry is appended.
-            doctorCenterServices.Add(drCenterServiceDetails.Select(x => new GetDoctorCenterServiceResponse
+            // Each pass appends the centre's first detail row for the requested service, mapped to a
+            // response; if there is no such row, a null entry is appended.
+            doctorCenterServices.Add(drCenterServiceDetails.Where(x => x.ServiceDetailId == drCenterServiceDetail.ServiceDetail.Id).Select(x => new GetDoctorCenterServiceResponse
             {
                 ServiceName = x.ServiceDetail.Title,
                 ServiceDetailNationalCode = x.ServiceDetail.NationalCode
@@ -137,17 +137,15 @@ public partial class DoctorCenterService : IDoctorCenterService, IScopedDependen
                                                                              x.ServiceDetailId)
             }).FirstOrDefault());
 
-            // Only the first element of the result list is incremented, so the count written back
-            // on every loop pass comes from that first entry, not from the entry added in this
-            // pass.
-            doctorCenterServices.FirstOrDefault().ServiceCount++;
+            // Only the entry added in this pass is incremented, and its count is written back.
+            doctorCenterServices.LastOrDefault().ServiceCount++;
             // The new row is keyed by the custom id returned from AddAsync, so this update must
             // come after the insert.
             await unitOfWork.DoctorCenterServiceRepository.UpdateAsync(response.centerServiceCustomId,
                 new VelraNo.Domain.Entities.DoctorCenterService.DoctorCenterServiceInsertOrUpdate
                 {
                     CenterServiceDetailId = drCenterServiceDetail.Id,
-                    ServiceCount = doctorCenterServices.FirstOrDefault().ServiceCount,
+                    ServiceCount = doctorCenterServices.LastOrDefault().ServiceCount,
                     DoctorCenterServiceCustomId = response.centerServiceCustomId
                 });
         }
