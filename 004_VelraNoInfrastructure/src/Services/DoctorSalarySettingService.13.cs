@@ -97,6 +97,19 @@ public partial class DoctorSalarySettingService
         }
         else
         {
+            var doctor = await context.Doctors.Include(x => x.Office)
+                .FirstAsync(x => x.Id == request.DoctorId);
+            var doctorAccess =
+                (userCenter.ClinicId == null && userCenter.OfficeId != null &&
+                 doctor.Office?.MotherId == userCenter.OfficeId) ||
+                (userCenter.OfficeId == null && doctor.ClinicId == userCenter.ClinicId) ||
+                (userCenter.OfficeId != null && doctor.OfficeId == userCenter.OfficeId);
+
+            if (!doctorAccess)
+            {
+                throw new BadRequestException("کد پزشک صحیح نمی باشد");
+            }
+
             var entityRecord = new DoctorSalarySettings()
             {
                 DoctorId = request.DoctorId,
