@@ -113,9 +113,9 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
             }
             else
             {
-                // Without a setting, every user row on the service adds its stored shares,
-                // including rows for other users. A null share counts as 0.
-                var userShares = doneService.DoneServiceUsers.ToList();
+                // Without a setting, only this doctor's user rows on the service add their stored
+                // shares. A null share counts as 0.
+                var userShares = doneService.DoneServiceUsers.Where(x => x.DoctorId == doctorId).ToList();
                 result.DoctorShareAmount += userShares.Sum(x => x.UserShareAmount ?? 0);
                 result.CenterShareAmount += userShares.Sum(x => x.CenterShareAmount ?? 0);
             }
