@@ -90,15 +90,14 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
                         // used.
                         var response = service.FirstOrDefault();
                         var assistant = request.ChairAssistants.FirstOrDefault(a =>
-                            a.Id == doneService.AssistantDoctorId.Value);
+                            a.Id == doneService.AssistantDoctorId);
 
                         if (response != null && assistant != null)
                         {
                             response.AssistantId = Convert.ToInt32(doneService.AssistantDoctorId.Value);
-                            // The assistant name must contain at least one space. A single-word
-                            // name makes the index [1] on the next line throw.
+                            // A single-word assistant name leaves the last name empty.
                             response.FirstName = doneService.AssistantDoctorName.Split(' ')[0];
-                            response.LastName = doneService.AssistantDoctorName.Split(' ')[1];
+                            response.LastName = doneService.AssistantDoctorName.Split(' ').ElementAtOrDefault(1) ?? "";
                             response.ChairName = assistant.ChairName;
                             response.ShareTobePaid = assistant.ShareTobePaid;
                             response.ServiceCode = assistant.ServiceCode;
@@ -126,8 +125,8 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
                     lock (allAssistantsWithServicesLock)
                     {
                         // Assistant 43 is recorded whether or not a priced service matched. If the
-                        // pair was already added above, Add throws for the duplicate key.
-                        allAssistantsWithServices.Add(
+                        // pair was already added above, the existing entry is kept.
+                        allAssistantsWithServices.TryAdd(
                             new(Convert.ToInt32(doneService.AssistantDoctorId.Value), doneService.ServiceDoneCode),
                             doneServiceConcurrentDictionary[doneService]);
                     }
