@@ -110,11 +110,18 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
 
     public async Task<MemoryStream> GetDoctorSalarySummaryExportToExcelAsync(GetDoctorSalarySummaryRequest request)
     {
-        // The export reuses the summary query, so it carries the same paging and contains only the
-        // requested page, not every row in the period.
+        // The export reuses the summary query page by page, so it contains every row in the period.
+        request.Page = 1;
         var data = await GetDoctorSalarySummaryAsync(request);
+        var items = data.List.ToList();
+        while (items.Count < data.TotalRecords && data.List.Any())
+        {
+            request.Page++;
+            data = await GetDoctorSalarySummaryAsync(request);
+            items.AddRange(data.List);
+        }
         var exportSummaryResponse =
-            _mapper.Map<List<GetDoctorSalarySummaryExportResponse>>(data.List);
+            _mapper.Map<List<GetDoctorSalarySummaryExportResponse>>(items);
 
         return _documentService.ExportReportToExcel(new ExportToExcelModel<GetDoctorSalarySummaryExportResponse>
         {
@@ -366,7 +373,9 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
                         DoctorDiscount = doneService.Discount,
                         DoctorCalculatedServiceAmount = doctorCalculatedServiceAmount,
                         DoctorHolidayCalculatedAmount = doctorCalculatedHolidayAmount,
-                        DoctorFinalAmount = doneService.DoneServiceUsers.Sum(x => x.UserShareAmount) ?? 0,
+                        DoctorFinalAmount = doneService.DoneServiceUsers
+                            .Where(x => x.DoctorId != null && x.DoctorId == parameters.DoctorId)
+                            .Sum(x => x.UserShareAmount) ?? 0,
                         CenterShareAmount = doneService.DoneServiceUsers
                             .Sum(x => x.CenterShareAmount ?? 0)
                     });
