@@ -129,11 +129,14 @@ public class DoctorService : IDoctorService, IScopedDependency
         await UpdateDoctorCenterInfoAsync(doctor.Id, doctorDto.Doctor);
 
         // assign department to doctor
-        _context.DoctorDepartments.Add(new DoctorDepartment()
+        if (doctorDto.DepartmentId.HasValue)
         {
-            DoctorId = existingDoctor?.Id ?? doctor.Id,
-            DepartmentId = doctorDto.DepartmentId.Value
-        });
+            _context.DoctorDepartments.Add(new DoctorDepartment()
+            {
+                DoctorId = existingDoctor?.Id ?? doctor.Id,
+                DepartmentId = doctorDto.DepartmentId.Value
+            });
+        }
 
         await UpdateSalamatSettingAsync(doctor.Id, doctorDto.Doctor.SalamatUsername, doctorDto.Doctor.SalamatPassword, centerInfo);
         await UpdateTaminSettingAsync(doctor.Id, doctorDto.Doctor.TaminServiceDeliveryUsername, doctorDto.Doctor.TaminServiceDeliveryPassword, centerInfo);
