@@ -44,10 +44,10 @@ namespace VelraNo.Infrastructure.Services
                 // encyclopedia, so known words are searched as typed.
                 if (!await _context.EncyclopediaOfDrugWords.AnyAsync(x => x.Word.Contains(parameters.MagicParameter.ToUpper())))
                 {
-                    // Round-trips the term through the default code page; if the text changes, it
+                    // Round-trips the term through the Latin-1 encoding; if the text changes, it
                     // holds characters that encoding cannot represent, so it is treated as Persian
                     // and translated to English, otherwise translated to Persian.
-                    if (Encoding.GetEncoding(0).GetString(Encoding.GetEncoding(0).GetBytes(parameters.MagicParameter)) != parameters.MagicParameter)
+                    if (Encoding.Latin1.GetString(Encoding.Latin1.GetBytes(parameters.MagicParameter)) != parameters.MagicParameter)
                     {
                         parameters.MagicParameter = LanguageHelper.GetEnglishWord(parameters.MagicParameter);
                     }
