@@ -76,10 +76,10 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                 {
                     var child2 = head2?.Children.FirstOrDefault(x => x.Id == child.Id);
 
-                    var childTitle = child2.ColumnType == DynamicReportChildColumnType.Preliminary
+                    var childTitle = child2?.ColumnType == DynamicReportChildColumnType.Preliminary
                             ? child2.Text
                             : (child2?.Values?.Length > 1 ? child2?.Text ?? string.Empty
-                                : await GetChildColumnTitleAsync(child2.ColumnType, child2?.Values));
+                                : await GetChildColumnTitleAsync(child2?.ColumnType ?? child.ColumnType, child2?.Values));
 
                     var childHeadRow = new DynamicReportChildHeaderResponse
                     {
