@@ -82,10 +82,10 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                     var childHeaderResponse = new DynamicReportChildHeaderResponse()
                     {
                         // پیدا کردن عنوان ستون
-                        Title = settingDataChild.ColumnType == DynamicReportChildColumnType.Custom ? settingDataChild.Text :
+                        Title = settingDataChild?.ColumnType == DynamicReportChildColumnType.Custom ? settingDataChild.Text :
                             settingDataChild is { Values.Length: > 1 } ?
                                 settingDataChild?.Text ?? string.Empty :
-                                await GetChildColumnTitleAsync(settingDataChild.ColumnType, settingDataChild?.Values),
+                                await GetChildColumnTitleAsync(settingDataChild?.ColumnType ?? c.ColumnType, settingDataChild?.Values),
                         Width = c.Width,
                         BackgroundColor = c.BackgroundColor,
                         Color = c.Color
