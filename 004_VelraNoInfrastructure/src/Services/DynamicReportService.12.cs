@@ -43,10 +43,8 @@ namespace VelraNo.Infrastructure.Services
 
             var headerProperties = await _dynamicReportSettingDataHeadTypeRepository.GetBySettingId(settingId);
 
-            // Every header pair gets the same row, half the number of user columns with integer
-            // division, so 5 columns give row 2 for all ten cells.
-            var rowCount = headerUserColumnNumber
-                .Count;
+            // Each header pair gets its own row, numbered in the order of the user columns.
+            var headerRow = 0;
 
             foreach (var userColumn in headerUserColumnNumber)
             {
@@ -58,7 +56,7 @@ namespace VelraNo.Infrastructure.Services
                 var col1 = new DynamicReportHeaderResponse
                 {
                     Col = 1,
-                    Row = rowCount / 2,
+                    Row = headerRow,
                     IsNestedTable = false,
                     Data = headDataHeadType.Title
                 };
@@ -66,13 +64,14 @@ namespace VelraNo.Infrastructure.Services
                 var col2 = new DynamicReportHeaderResponse
                 {
                     Col = 2,
-                    Row = rowCount / 2,
+                    Row = headerRow,
                     IsNestedTable = false,
                     Data = userColumn.Value
                 };
 
                 reportHeaders.Add(col1);
                 reportHeaders.Add(col2);
+                headerRow++;
             }
 
             response.Header = reportHeaders;
@@ -308,24 +307,27 @@ namespace VelraNo.Infrastructure.Services
                     // the configured end date, not from the start date.
                     if (thereIsTheAppropriateMonthNumbersInThisYear.First().Equals(currentMonth))
                     {
-                        dateFrom = currentMonth.DateFirstOfMonth;
-
-                        // The first month starts on its first day but ends at the configured end
-                        // date for the last configured month, so a range that opens and closes on
-                        // configured days keeps both bounds.
-                        dateTo = settingDateRangeType.SettingEndDateOfTheMonthYouWantTheReport.SetJalaliTimeForDateTo(
-                            year,
-                            settingDateRangeType.SettingsOfTheMonthYouWantTheReport!.Last());
-                    }
-                    else if (thereIsTheAppropriateMonthNumbersInThisYear.Last().Equals(currentMonth))
-                    {
-                        // اگر از تاریخ و تا تاریخ برای برای ماه های یک سال داشته باشیم
                         dateFrom = settingDateRangeType.SettingStartDateOfTheMonthYouWantTheReport
                             .SetJalaliTimeForDateFrom(
                                 year,
                                 settingDateRangeType.SettingsOfTheMonthYouWantTheReport!.First());
 
-                        dateTo = currentMonth.DateEndOfMonth;
+                        // The first month starts at the configured start date and ends at its last
+                        // day, unless it is also the last month, which ends at the configured end date.
+                        dateTo = thereIsTheAppropriateMonthNumbersInThisYear.Last().Equals(currentMonth)
+                            ? settingDateRangeType.SettingEndDateOfTheMonthYouWantTheReport.SetJalaliTimeForDateTo(
+                                year,
+                                settingDateRangeType.SettingsOfTheMonthYouWantTheReport!.Last())
+                            : currentMonth.DateEndOfMonth;
+                    }
+                    else if (thereIsTheAppropriateMonthNumbersInThisYear.Last().Equals(currentMonth))
+                    {
+                        // اگر از تاریخ و تا تاریخ برای برای ماه های یک سال داشته باشیم
+                        dateFrom = currentMonth.DateFirstOfMonth;
+
+                        dateTo = settingDateRangeType.SettingEndDateOfTheMonthYouWantTheReport.SetJalaliTimeForDateTo(
+                            year,
+                            settingDateRangeType.SettingsOfTheMonthYouWantTheReport!.Last());
                     }
                     else
                     {
