@@ -17,8 +17,8 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
 {
     /// <summary>
     /// Sums one leaf column over in-memory done services. The parent column first narrows the rows
-    /// by its selected ids, then the leaf picks the measure. Any exception yields 0, so a missing
-    /// navigation such as a null Reception shows up as a zero cell, not an error.
+    /// by its selected ids, then the leaf picks the measure. Rows with a missing navigation such as
+    /// a null Reception are skipped; any other exception yields 0.
     /// </summary>
     private long CalculateCenterIncomeDetailLeafSum(DynamicReportSettingDataChildType leaf,
         DynamicReportSettingDataHeadType parentColumn,
@@ -51,7 +51,8 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                         x.Reception?.SupplemetInuranceContractId is int supplemetInsId &&
                         parentColumn.Values.Contains(supplemetInsId)),
                 DynamicReportHeadColumnType.DoneServiceTitle =>
-                    filteredResult.Where(x => parentColumn.Values.Contains(x.CenterServiceDetail.ServiceDetailId)),
+                    filteredResult.Where(x => x.CenterServiceDetail != null &&
+                                              parentColumn.Values.Contains(x.CenterServiceDetail.ServiceDetailId)),
                 _ => filteredResult
             };
             // This check runs even for leaf types that never read leaf.Values, so those types also
@@ -64,7 +65,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
             var calculatedSum = leaf.ColumnType switch
             {
                 DynamicReportChildColumnType.Insurance => filteredResult
-                    .Where(x => x.Reception.Patient.CenterPatients.Any(cp =>
+                    .Where(x => x.Reception?.Patient?.CenterPatients != null && x.Reception.Patient.CenterPatients.Any(cp =>
                         cp.GroupId != null && leaf.Values.Contains(cp.GroupId.Value))).Sum(x => x.InsuranceShareAmount),
                 DynamicReportChildColumnType.Discount => filteredResult.Sum(x =>
                     x.CenterDiscount + x.ServiceDiscount + x.Discount + x.InsuranceContractDiscount +
@@ -73,10 +74,11 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                     filteredResult.Sum(x => x.InsuranceShareAmount),
                 DynamicReportChildColumnType.PatientSupplementInsuranceShare =>
                     filteredResult.Sum(x => x.SupplementInsuranceShareAmount),
-                DynamicReportChildColumnType.Bank => filteredResult.SelectMany(x => x.Reception.ReceptionPayments
+                DynamicReportChildColumnType.Bank => filteredResult.Where(x => x.Reception?.ReceptionPayments != null)
+                    .SelectMany(x => x.Reception.ReceptionPayments
                     .Where(rp => rp.BankId != null && leaf.Values.Contains(rp.BankId.Value))).Sum(x => x.Amount),
                 DynamicReportChildColumnType.ServiceGroup => filteredResult
-                    .Where(x => x.CenterServiceDetail.ServiceDetail.GroupId != null &&
+                    .Where(x => x.CenterServiceDetail?.ServiceDetail?.GroupId != null &&
                                 leaf.Values.Contains(x.CenterServiceDetail.ServiceDetail.GroupId.Value))
                     .Sum(x => x.ServiceCost),
                 DynamicReportChildColumnType.PatientShare => filteredResult.Sum(x => x.PatientShare),
@@ -85,7 +87,8 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                 DynamicReportChildColumnType.Supplement =>
                     filteredResult.Sum(x => x.SupplementInsuranceShareAmount),
                 DynamicReportChildColumnType.DoneServiceTitle =>
-                    filteredResult.Where(x => leaf.Values.Contains(x.CenterServiceDetail.ServiceDetailId))
+                    filteredResult.Where(x => x.CenterServiceDetail != null &&
+                                              leaf.Values.Contains(x.CenterServiceDetail.ServiceDetailId))
                         .Sum(x => x.ServiceCost),
                 _ => 0
             };
