@@ -513,9 +513,7 @@ namespace VelraNo.Infrastructure.Services
 
                             foreach (var childColumn in column.ChildColumns.OrderBy(x => x.PriorityNumber))
                             {
-                                // The doctor id is passed, but this overload does not use it to
-                                // narrow the services. Each doctor row is filled from the same
-                                // center-wide data.
+                                // The doctor id narrows the services to that doctor's rows.
                                 value += await CalculateHeaderValue(
                                     column,
                                     childColumn,
@@ -945,8 +943,8 @@ namespace VelraNo.Infrastructure.Services
         /// <summary>
         /// Yearly overload, selected by a PersianDateTime argument. It uses that value's StartDate
         /// and EndDate, with EndOfDay applied so that records on the last day are included. Column
-        /// types other than Bimeh, Custom and Doctor load their data from GetReceptionPaymentNew
-        /// and then filter it. valueLength feeds only LastMoney.
+        /// types other than Bimeh and Custom load their data from GetReceptionPaymentNew and then
+        /// filter it. valueLength feeds only LastMoney.
         /// </summary>
         async Task<long> CalculateHeaderValue(
      DynamicReportSettingDataHeadType parentColumn,
@@ -969,6 +967,7 @@ namespace VelraNo.Infrastructure.Services
             else if(parentColumn.ColumnType== DynamicReportHeadColumnType.Doctor)
             {
                 var shiftTime = await _dbContext.ShiftTimes.Select(x => new { x.From, x.UpTo }).FirstOrDefaultAsync();
+                serviceResult = await _reservationService.GetReceptionPaymentNew(month.StartDate, month.EndDate.EndOfDay(), centerInfo);
 
                 serviceResult = serviceResult.Where(x => x.PaymentDoneDate != null || (x.ReceptionId != null && x.PaymentMethod != null && x.PaymentMethod != PaymentMethod.UnPayed && x.ManualSubmitReceptionDate != null))
                     .Where(x => {
@@ -1078,6 +1077,7 @@ namespace VelraNo.Infrastructure.Services
                 var shiftTime = await _dbContext.ShiftTimes.Select(x => new { x.From, x.UpTo }).FirstOrDefaultAsync();
                 
                 
+                serviceResult = await LoadReceptionServices(parentColumn, month, centerInfo);
                 serviceResult = serviceResult.Where(x => x.PaymentDoneDate != null || (x.ReceptionId != null && x.PaymentMethod != null && x.PaymentMethod != PaymentMethod.UnPayed && x.ManualSubmitReceptionDate != null))
                     .Where(x => {
                         // This check sits inside the Doctor branch, where the column type is
@@ -1092,6 +1092,8 @@ namespace VelraNo.Infrastructure.Services
                     return true;
                     });
             }
+            else
+                serviceResult = await LoadReceptionServices(parentColumn, month, centerInfo);
             
             return leaf.ColumnType switch
             {
@@ -1135,8 +1137,8 @@ namespace VelraNo.Infrastructure.Services
         }
 
         /// <summary>
-        /// Same loading and filtering as the five-argument month overload. doctorId is accepted but
-        /// never read.
+        /// Same loading and filtering as the five-argument month overload, then narrowed to the
+        /// services whose UserId is doctorId.
         /// </summary>
         async Task<long> CalculateHeaderValue(
      DynamicReportSettingDataHeadType parentColumn,
@@ -1162,6 +1164,7 @@ namespace VelraNo.Infrastructure.Services
                 var shiftTime = await _dbContext.ShiftTimes.Select(x => new { x.From, x.UpTo }).FirstOrDefaultAsync();
                 // A service passes if it has a payment date, or if it has a reception, a
                 // non-UnPayed payment method and a manual submit date.
+                serviceResult = await LoadReceptionServices(parentColumn, month, centerInfo);
                 serviceResult = serviceResult.Where(x => x.PaymentDoneDate != null || (x.ReceptionId != null && x.PaymentMethod != null && x.PaymentMethod != PaymentMethod.UnPayed && x.ManualSubmitReceptionDate != null))
                     .Where(x => {
                         if (parentColumn.ColumnType == DynamicReportHeadColumnType.InsuranceCenter)
@@ -1173,6 +1176,9 @@ namespace VelraNo.Infrastructure.Services
                     return true ;
                     });
             }
+            else
+                serviceResult = await LoadReceptionServices(parentColumn, month, centerInfo);
+            serviceResult = serviceResult.Where(x => x.UserId == doctorId);
 
             return leaf.ColumnType switch
             {
@@ -1279,6 +1285,20 @@ namespace VelraNo.Infrastructure.Services
             };
 
             
+        }
+        private async Task<IEnumerable<DoneService>> LoadReceptionServices(DynamicReportSettingDataHeadType parentColumn, JalaliMonthModel month, BaseCenterDto centerInfo)
+        {
+            IEnumerable<DoneService> serviceResult = await _reservationService.GetReceptionPaymentNew(month.StartDate, month.EndDate, centerInfo);
+            if (parentColumn.ColumnType == DynamicReportHeadColumnType.InsuranceCenter)
+                serviceResult = serviceResult.Where(x => x.InsuranceCenterId != null && (!centerInfo.CrossCenterAccess || x.CenterId == centerInfo.CenterId));
+            if (parentColumn.ColumnType == DynamicReportHeadColumnType.SectionHall)
+                serviceResult = serviceResult.Where(x => x.SectionHallId != null);
+            if (parentColumn.ColumnType == DynamicReportHeadColumnType.FreeDay)
+            {
+                var shiftTime = await _dbContext.ShiftTimes.Select(x => new { x.From, x.UpTo }).FirstOrDefaultAsync();
+                serviceResult = serviceResult.Where(x => TimeSpan.Parse(x.VisitEnterTime) >= shiftTime.From && TimeSpan.Parse(x.VisitEnterTime) <= shiftTime.UpTo);
+            }
+            return serviceResult;
         }
         /// <summary>
         /// Works on an already loaded sequence with no doctor filter. Only InsuranceCenter,
