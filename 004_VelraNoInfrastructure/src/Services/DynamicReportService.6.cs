@@ -153,10 +153,10 @@ public class DynamicReportService(
                             // empty.
                             decimal result = reportFecthData.Results.OrderBy(r => r.Key).Select(r => r.Value).LastOrDefault();
 
-                            // Every child data item of every child row is added under the same
-                            // key, month.CalcDateFrom, so a month can hold only one calculated
-                            // value; a second child data item throws on the duplicate key.
-                            monthList.Add(month.CalcDateFrom, result.ToString());
+                            // Each child data item of every child row is added under its own
+                            // key, month.CalcDateFrom offset by the number of values already
+                            // stored, so a month holds one calculated value per item in order.
+                            monthList.Add(month.CalcDateFrom + monthList.Count, result.ToString());
                         }
                     }
 
