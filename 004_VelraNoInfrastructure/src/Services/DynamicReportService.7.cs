@@ -12,7 +12,7 @@ using VelraNo.Domain.Entities.DynamicReport;
 using System.Text.Json;
 
 namespace VelraNo.Infrastructure.Services;
-public class DynamicReportService(
+public partial class DynamicReportService(
     IReceptionRepository _receptionRepository,
     IDynamicReportRepository _dynamicReportRepository,
     IDynamicReportSettingRepository _dynamicReportSettingRepository) : IDynamicReportService, IScopedDependency
