@@ -66,8 +66,8 @@ public partial class DynamicReportService : IDynamicReportService
 
                 var childResponse = new DynamicReportChildHeaderResponse
                 {
-                    Title = ddd.ColumnType == DynamicReportChildColumnType.Title ? ddd.Text : ddd?.Values?.Length > 1
-                    ? ddd?.Text ?? string.Empty : await GetChildColumnTitleAsync(ddd.ColumnType, ddd?.Values),
+                    Title = ddd?.ColumnType == DynamicReportChildColumnType.Title ? ddd.Text : ddd?.Values?.Length > 1
+                    ? ddd?.Text ?? string.Empty : await GetChildColumnTitleAsync(ddd?.ColumnType ?? c.ColumnType, ddd?.Values),
                     Width = c.Width,
                     BackgroundColor = c.BackgroundColor,
                     Color = c.Color,
