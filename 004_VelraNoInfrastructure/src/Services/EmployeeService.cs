@@ -185,10 +185,15 @@ public class EmployeeService : IEmployeeService, IScopedDependency
                 x.UserId == employeeId.Value && ValidUserTypes.Contains(x.UserTypeId) &&
                 x.UserTypeId != request.UserType)
             .ToListAsync());
-        var newUserType = new VelraNo.Domain.Entities.RecentlyAdded.UserType
-                { UserId = employeeId.Value, UserTypeId = request.UserType!.Value };
-        newUserType.SetCenter(centerInfo);
-        _context.UserType.Add(newUserType);
+        if (!await _context.UserType.AnyAsync(x =>
+                x.ClinicId == centerInfo.ClinicId && x.OfficeId == centerInfo.OfficeId &&
+                x.UserId == employeeId.Value && x.UserTypeId == request.UserType))
+        {
+            var newUserType = new VelraNo.Domain.Entities.RecentlyAdded.UserType
+                    { UserId = employeeId.Value, UserTypeId = request.UserType!.Value };
+            newUserType.SetCenter(centerInfo);
+            _context.UserType.Add(newUserType);
+        }
         // request.Id arrives as the EmployeeCenter id and is replaced with the user id before the
         // user service update.
         request.Id = employeeId.Value;
