@@ -426,6 +426,12 @@ public class GalleryService : IGalleryService, IScopedDependency
 
     private async Task UploadFileAsync(int id, IFormFile file)
     {
+        if (!file.ContentType.Contains("image", StringComparison.OrdinalIgnoreCase))
+        {
+            await _fileStoreService.UpdateAsync(new FileStoreUpdateMedicalFileModel.Request(id, file));
+            return;
+        }
+
         var fileByte = await ImageHelper.CompressImage(file);
 
         IFormFile formFile = new FormFile(new MemoryStream(fileByte), 0, fileByte.Length, file.FileName,
