@@ -83,7 +83,7 @@ public class GeneralHealthInfoAttributeService : IGeneralHealthInfoAttributeServ
         if (requestIdsForEdit.Any())
         {
             // در صورت غیر صحیح بودن آیدی های ارسال شده
-            if (!requestResponse.Select(x => x.Id).Any(x => requestIdsForEdit.Contains(x)))
+            if (!requestIdsForEdit.All(id => requestResponse.Any(r => r.Id == id)))
             {
                 throw new BadRequestException("کد تنظیمات ارسال شده صحیح نمی باشد");
             }
