@@ -82,10 +82,9 @@ public class GeneralHealthInfoService : IGeneralHealthInfoService, IScopedDepend
             {
                 foreach (var it in item.MultipleSelectedOptionIds)
                 {
-                    // Assumes every selected id exists among the attribute's options; an id that
-                    // has been removed makes FirstOrDefault null and this line throws.
-                    var name = list.FirstOrDefault(x => x.Id == it).Name;
-                    lstname.Add(name);
+                    // An id that is no longer among the attribute's options is skipped.
+                    var name = list.FirstOrDefault(x => x.Id == it)?.Name;
+                    if (name != null) lstname.Add(name);
                 }
                 item.MultipleSelectedOptionNames = lstname.ToArray();
             }
@@ -115,9 +114,15 @@ public class GeneralHealthInfoService : IGeneralHealthInfoService, IScopedDepend
             .Select(x => x.Id)
             .ToListAsync();
 
+        // Every answer must point at a question of the current center; for example, with questions
+        // 4 and 7 here, an answer for question 9 rejects the whole batch.
+        if (generalHealthInfoDto.Values?.Any(v => !centerAttributes.Any(a => a == v.AttributeId)) == true)
+        {
+            throw new BadRequestException("کد های شرح حال وارد شده صحیح نمی باشد");
+        }
+
         // Replace semantics: all answers of this category, patient and visit are deleted right
-        // away with ExecuteDeleteAsync, outside SaveChangesAsync. If the checks below throw, the
-        // old answers are already gone.
+        // away with ExecuteDeleteAsync, outside SaveChangesAsync.
         await _context.GeneralHealthInformation.FilterCenter(centerInfo)
             .Where(x =>
                 x.GeneralHealthInfoCategoryId == generalHealthInfoDto.CategoryId &&
@@ -129,13 +134,6 @@ public class GeneralHealthInfoService : IGeneralHealthInfoService, IScopedDepend
         if (generalHealthInfoDto.Values?.Any() != true)
         {
             return;
-        }
-
-        // Every answer must point at a question of the current center; for example, with questions
-        // 4 and 7 here, an answer for question 9 rejects the whole batch.
-        if (generalHealthInfoDto.Values.Any(v => !centerAttributes.Any(a => a == v.AttributeId)))
-        {
-            throw new BadRequestException("کد های شرح حال وارد شده صحیح نمی باشد");
         }
 
         var data = _mapper.Map<List<GeneralHealthInformation>>(generalHealthInfoDto.Values);
