@@ -42,6 +42,7 @@ public class LabNormValueService : ILabNormValueService, IScopedDependency
         // ExecuteDeleteAsync sends the delete straight to the database. It does not wait for
         // SaveChangesAsync and bypasses the change tracker. With EF Core's default null semantics,
         // a null id matches rows whose column is null.
+        await using var transaction = await _context.Database.BeginTransactionAsync();
         await _context.LabNormValues
             .FilterCenter(centerInfo)
             .Where(x => x.ServiceDetailId == request.ServiceDetailId && x.LabKitId == request.LabKitId)
@@ -71,6 +72,7 @@ public class LabNormValueService : ILabNormValueService, IScopedDependency
         });
         _context.LabNormValues.AddRange(newList);
         await _context.SaveChangesAsync();
+        await transaction.CommitAsync();
 
     }
     public async Task<IEnumerable<LabNormValueItem>> GetAsync(int? serviceDetailId, int? labKitId)
