@@ -114,11 +114,11 @@ namespace VelraNo.Infrastructure.Services
 
             foreach (var item in group)
             {
-                // Looks up the group entity among the loaded services; First throws if no loaded
-                // service carries this group id, which includes services with no group at all.
-                var ssss = myGroups.First(x => x.Id == item.Key.GroupId);
+                // Looks up the group entity among the loaded services; services with no group
+                // yield no entity and are treated as a group without classifications.
+                var ssss = myGroups.FirstOrDefault(x => x != null && x.Id == item.Key.GroupId);
 
-                var hasClassification = ssss.Classifications.Any();
+                var hasClassification = ssss?.Classifications.Any() ?? false;
 
                 // Classification order is taken from the classification id, so classifications
                 // appear in id order.
@@ -127,13 +127,13 @@ namespace VelraNo.Infrastructure.Services
                     Id = item.Key?.GroupId ?? 0,
                     Name = item.Key?.Name,
                     Order = item?.FirstOrDefault()?.CenterServiceDetail?.ServiceDetail?.ServiceDetailGroup?.Order ?? 1,
-                    Classifications = ssss.Classifications.Select(x => new ReceptionResultForLabDto.ClassificationTest
+                    Classifications = ssss?.Classifications.Select(x => new ReceptionResultForLabDto.ClassificationTest
                     {
                         Id = x.Classification.Id,
                         Name = x.Classification.Name,
                         Order = x.Classification.Id,
                         Tests = []
-                    }).ToList()
+                    }).ToList() ?? []
                 };
 
                 foreach (var test in item)
@@ -206,8 +206,8 @@ namespace VelraNo.Infrastructure.Services
                     else
                     {
                         // When the group has classifications, a test with no classification id, or
-                        // one naming a classification not in this group, is not added to any list
-                        // and does not appear in the report.
+                        // one naming a classification not in this group, is added to the
+                        // unclassified list.
                         if (hasClassification == false)
                         {
                             testGroup.Tests.Add(test2);
@@ -220,6 +220,10 @@ namespace VelraNo.Infrastructure.Services
 
                                 myClass?.Tests.Add(test2);
                             }
+
+                            if (test.CenterServiceDetail.ServiceDetail.ClassificationId == null ||
+                                !testGroup.Classifications.Any(c => c.Id == test.CenterServiceDetail.ServiceDetail.ClassificationId))
+                                testGroup.Tests.Add(test2);
 
                         }
                     }
