@@ -475,7 +475,7 @@ public class MaterialService(
         foreach (var item in result)
         {
             var previousItems = result
-                .Where(x => x.CreateDate < item.CreateDate).ToList();
+                .TakeWhile(x => !ReferenceEquals(x, item)).ToList();
 
             decimal currentInventoryForItem = default;
 
