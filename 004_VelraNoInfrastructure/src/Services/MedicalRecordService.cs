@@ -117,7 +117,7 @@ public class MedicalRecordService : IMedicalRecordService, IScopedDependency
         var changes = new List<MedicalRecordLog>();
 
         // Track Reception level changes
-        if (newDto.IsApproved != oldDto.IsApproved)
+        if (newDto.IsApproved && !oldDto.IsApproved)
         {
             changes.Add(new MedicalRecordLog
             {
