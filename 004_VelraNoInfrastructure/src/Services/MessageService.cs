@@ -86,7 +86,7 @@ public class MessageService : IMessageService, IScopedDependency
             .Where(x => x.Department.ClinicId == clinicId && x.Department.OfficeId == officeId && !x.IsDelete)
             .Select(x => x.Secretary).AsNoTracking().ToListAsync());
 
-        return users.Select(x => new GetChatUsersResponse()
+        return users.GroupBy(x => x.Id).Select(g => g.First()).Select(x => new GetChatUsersResponse()
         {
             Id = x.Id,
             FullName = x.FirstName + " " + x.LastName,
