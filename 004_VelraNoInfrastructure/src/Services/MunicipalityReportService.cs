@@ -129,7 +129,7 @@ public class MunicipalityReportService : IMunicipalityReportService, IScopedDepe
         var fromTime = request.FromTime;
         var upToTime = request.UpToTime.ToFixTime();
 
-        if (fromTime > upToTime)
+        if (fromTime != null && upToTime != null)
             if (request.From != null && request.UpTo != null && request.From.Value.Date != request.UpTo.Value.Date)
                 if (fromTime != null && upToTime != null && fromTime.Value != upToTime.Value)
                     if (fromTime <= upToTime)
