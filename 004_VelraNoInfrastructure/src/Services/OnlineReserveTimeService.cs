@@ -158,16 +158,17 @@ public class OnlineReserveTimeService : IOnlineReserveTimeService, IScopedDepend
                         }
                         else
                         {
-                            // For future days the first returned entry is taken as is, without the
-                            // patient or guest checks applied for today, and ShiftId is not set on
-                            // this path.
-                            var firstTime = doctortimes.FirstOrDefault();
+                            // For future days every slot time counts, but a slot still counts as
+                            // free only when it has neither a patient nor a guest name.
+                            var firstTime = doctortimes.FirstOrDefault(x =>
+                                !x.PatientId.HasValue && string.IsNullOrEmpty(x.GuestFirstName));
                             if (firstTime != null)
                             {
                                 getFirstFreeTime = new FirstFreeTime()
                                 {
                                     Date = new DateOnly(day.Year, day.Month, day.Day),
-                                    Time = firstTime.Time
+                                    Time = firstTime.Time,
+                                    ShiftId = firstTime.ShiftId!.Value
                                 };
                                 break;
                             }
@@ -343,12 +344,14 @@ public class OnlineReserveTimeService : IOnlineReserveTimeService, IScopedDepend
                     RequestDate = day
                 });
 
-                if (doctortimes != null && doctortimes.Any())
+                var freeTimes = doctortimes?.Where(x =>
+                    !x.PatientId.HasValue && string.IsNullOrEmpty(x.GuestFirstName)).ToList();
+                if (freeTimes != null && freeTimes.Any())
                 {
                     freeTimesRange.Add(new GetFreeTimesResponse()
                     {
                         Date = new DateOnly(day.Year, day.Month, day.Day),
-                        Times = doctortimes.Select(x => x.Time).ToList()
+                        Times = freeTimes.Select(x => x.Time).ToList()
                     });
                 }
             }
