@@ -257,8 +257,8 @@ public class PatientReminderService(
         }
 
 
-        // Both bounds are truncated to midnight, so an UpToRegisterDate of the 5th excludes
-        // records created later on the 5th.
+        // Both bounds are truncated to midnight, and the upper bound runs to the following
+        // midnight, so an UpToRegisterDate of the 5th includes all records created on the 5th.
         if (request.FromRegisterDate != null)
         {
             query = query.Where(x => x.CreateDate >= request.FromRegisterDate.Value.Date);
@@ -266,7 +266,8 @@ public class PatientReminderService(
 
         if (request.UpToRegisterDate != null)
         {
-            query = query.Where(x => x.CreateDate <= request.UpToRegisterDate.Value.Date);
+            var upToExclusive = request.UpToRegisterDate.Value.Date.AddDays(1);
+            query = query.Where(x => x.CreateDate < upToExclusive);
         }
 
         var res = await query.ToListAsync();
