@@ -247,7 +247,7 @@ public partial class PatientService : IPatientService, IScopedDependency
                 savedPatient.User.FingerPrintData = savedPatient.User.FingerPrintData == null ? duplicatePatient.User.FingerPrintData : savedPatient.User.FingerPrintData;
                 savedPatient.User.FingerPrintImage = savedPatient.User.FingerPrintImage == null ? duplicatePatient.User.FingerPrintImage : savedPatient.User.FingerPrintImage;
 
-                foreach (var generalHealthInformation in savedPatient.GeneralHealthInformations)
+                foreach (var generalHealthInformation in duplicatePatient.GeneralHealthInformations)
                 {
                     generalHealthInformation.PatientId = savedPatient.Id;
                 }
