@@ -126,10 +126,10 @@ public partial class PatientService : IPatientService, IScopedDependency
         if (request.ReceptionDepartmentIds?.Any() == true)
             query = query.Where(x => x.Patient.Receptions.Select(r => r).Any(r => r.DepartmentId != null && request.ReceptionDepartmentIds.Contains(r.DepartmentId.Value)));
 
-        // The From and UpTo bounds are checked separately with Any, so one reception may meet the
-        // lower bound and a different one the upper bound.
+        // When both bounds are given, the From filter requires one reception to meet both bounds.
         if (request.ReceptionDateFrom is not null)
-            query = query.Where(x => x.Patient.Receptions.Any(r => r.ReceptionDate.Date >= request.ReceptionDateFrom.Value.Date));
+            query = query.Where(x => x.Patient.Receptions.Any(r => r.ReceptionDate.Date >= request.ReceptionDateFrom.Value.Date
+                && (request.ReceptionDateUpTo == null || r.ReceptionDate.Date <= request.ReceptionDateUpTo.Value.Date)));
 
         if (request.ReceptionDateUpTo is not null)
             query = query.Where(x => x.Patient.Receptions.Any(r => r.ReceptionDate.Date <= request.ReceptionDateUpTo.Value.Date));
@@ -211,36 +211,35 @@ public partial class PatientService : IPatientService, IScopedDependency
             // so the sign is flipped. This writes back into the request, so calling this twice
             // with the same request object flips the value back to positive.
             request.DebtAmountFrom = -(request.DebtAmountFrom.Value);
-            // DebtAmountFrom = 100 becomes -100 and matches any wallet with a balance from -100 up
-            // to just below 0. In other words it is the upper limit of the debt size, not the
-            // lower one.
-            query = query.Where(x => x.Patient.User.Wallets.Any(w => w.Balance < 0 && w.Balance >= request.DebtAmountFrom));
+            // DebtAmountFrom = 100 becomes -100 and matches any wallet with a balance of -100 or
+            // lower, so debts of at least 100.
+            query = query.Where(x => x.Patient.User.Wallets.Any(w => w.Balance < 0 && w.Balance <= request.DebtAmountFrom));
         }
 
         if (request.DebtAmountUpTo.HasValue)
         {
             request.DebtAmountUpTo = -(request.DebtAmountUpTo.Value);
-            // DebtAmountUpTo = 500 becomes -500 and matches balances of -500 or lower, so debts of
-            // at least 500. From and UpTo are checked against any wallet separately, so they can
-            // be met by two different wallets.
-            query = query.Where(x => x.Patient.User.Wallets.Any(w => w.Balance < 0 && w.Balance <= request.DebtAmountUpTo));
+            // DebtAmountUpTo = 500 becomes -500 and matches balances from -500 up to just below 0,
+            // so debts of at most 500. From and UpTo are checked against any wallet separately, so
+            // they can be met by two different wallets.
+            query = query.Where(x => x.Patient.User.Wallets.Any(w => w.Balance < 0 && w.Balance >= request.DebtAmountUpTo));
         }
 
         if (request.GeneralHealthInfoAttributeId is not null)
         {
             if (request.GeneralHealthInfoValues is { Length: > 0 })
             {
-                // Only the first branch is limited to this clinic/office and this attribute. The
-                // second branch matches any answer that has a selected option whose attribute has
-                // an option name contained in one of the given values, whatever the attribute or
-                // center.
+                // Both branches are limited to this clinic/office and this attribute. The second
+                // branch matches an answer whose selected option has a name contained in one of
+                // the given values.
                 query = query.Where(x =>
                     x.Patient.GeneralHealthInformations.Any(g =>
                         (g.ClinicId == centerInfo.ClinicId && g.OfficeId == centerInfo.OfficeId &&
                           g.AttributeId == request.GeneralHealthInfoAttributeId &&
                          (g.Text != null && request.GeneralHealthInfoValues.Contains(g.Text)))
-                        || (g.SelectedOptionId != null &&
-                        g.Attribute.Options.Any(i =>
+                        || (g.ClinicId == centerInfo.ClinicId && g.OfficeId == centerInfo.OfficeId &&
+                        g.AttributeId == request.GeneralHealthInfoAttributeId && g.SelectedOptionId != null &&
+                        g.Attribute.Options.Any(i => i.Id == g.SelectedOptionId &&
                             request.GeneralHealthInfoValues.Any(gi => gi.Contains(i.Name))))));
             }
         }
