@@ -176,7 +176,7 @@ public class PharmacyFactorService : IPharmacyFactorService, IScopedDependency
             .Include(x => x.SaleFactorDetails)
             .ThenInclude(x => x.MaterialInsuranceAmount)
             .Include(x => x.Payments)
-            .FirstOrDefaultAsync(x => x.Id == request.Id);
+            .FirstOrDefaultAsync(x => x.Pharmacy && x.Id == request.Id);
 
         if (saleFactor == null)
             throw new BadRequestException("اطلاعات درخواستی یافت نشد");
