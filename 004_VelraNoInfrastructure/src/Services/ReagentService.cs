@@ -61,7 +61,7 @@ namespace VelraNo.Infrastructure.Services;
 
             if (ExistingUser == null)
             {
-                await _userService.AddAsync(new UserForCreateDto()
+                var user = await _userService.AddAsync(new UserForCreateDto()
                 {
                     FirstName = request.FirstName,
                     LastName = request.LastName,
@@ -72,6 +72,10 @@ namespace VelraNo.Infrastructure.Services;
                     Password = request.PhoneNumber,
                     Email = request.Email
                 });
+                data.CustomId = await GetNewCustomtIdAsync();
+                data.UserId = user.Id;
+                _context.Reagents.Add(data);
+                await _context.SaveChangesAsync();
             }
             else
             {
