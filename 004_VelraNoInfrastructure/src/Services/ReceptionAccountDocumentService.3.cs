@@ -96,7 +96,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
             ServiceDiscount = doneService.ServiceDiscount,
             ServiceCount = doneService.Count,
             DentalKCost = serviceDetail!.DentalKCost,
-            ProvidingDateTime = doctorCenterService.CreateDate
+            ProvidingDateTime = doneService.Reception?.ReceptionDate ?? doneService.CreateDate
         });
 
         return salaryResult.UserShareAmount ?? 0;
