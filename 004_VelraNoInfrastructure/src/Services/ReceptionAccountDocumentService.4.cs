@@ -188,9 +188,9 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
 
 
 
-                // Dictionary.Add throws if the same item id appears in two services or twice in
+                // Amounts are summed when the same item id appears in two services or twice in
                 // one list.
-                dic2.Add(item, price);
+                dic2[item] = dic2.GetValueOrDefault(item) + price;
             }
         }
 
@@ -230,8 +230,8 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
                     transaction.AccountingObjectCode = receptionPayment.AccountantCode;
                     result.Add(transaction);
 
-                    // These item credits are written inside the per-payment loop, so with several
-                    // payments each item is credited once per payment.
+                    // These item credits are written inside the per-payment loop; the map is
+                    // cleared afterwards so each item is credited only once.
                     foreach (var item in dic2.Keys)
                     {
                         var code = await context.Load<Domain.Entities.Definition>()
@@ -251,6 +251,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
                         result.Add(transactionForHealthCenter);
                     }
 
+                    dic2.Clear();
                     continue;
                 }
 
