@@ -50,8 +50,10 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
         {
             
             //اگر پرداخت تسویه بود
-            if (reception.DebtSettlementGroup!=null&&_debtSettlementGroups.All(x=>x!=reception.DebtSettlementGroup.Value))
+            if (reception.DebtSettlementGroup!=null)
             {
+                if (_debtSettlementGroups.Contains(reception.DebtSettlementGroup.Value))
+                    continue;
                 _debtSettlementGroups.Add(reception.DebtSettlementGroup.Value);
                 if (!_patientsInfo.TryGetValue(reception.PatientId, out var patientInfo))
                 {
@@ -65,15 +67,15 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
                     _patientsInfo.Add(reception.PatientId, patientInfo);
                 }
                 var settlementAmount = reception.ReceptionPayments.Where(x => x is { DebtSettlement: true }).Sum(x => x.Amount);
-                // This gathers the patient's other receptions in the batch that carry any
-                // non-empty settlement group, not only this group. Their settlement payments are
+                // This gathers the patient's other receptions in the batch that carry this same
+                // non-empty settlement group. Their settlement payments are
                 // added to this patient's settlement total.
-                var relatedReceptions = receptions.Where(x => x.PatientId == reception.PatientId && x.DebtSettlementGroup != null && x.DebtSettlementGroup != Guid.Empty && x.Id != reception.Id).ToList();
+                var relatedReceptions = receptions.Where(x => x.PatientId == reception.PatientId && x.DebtSettlementGroup == reception.DebtSettlementGroup && x.DebtSettlementGroup != Guid.Empty && x.Id != reception.Id).ToList();
                 settlementAmount += relatedReceptions.SelectMany(p => p.ReceptionPayments.Where(x => x is { DebtSettlement: true })).Sum(x=>x.Amount);
                 if(!debtSettlement.TryAdd(reception.PatientId,settlementAmount))
                     debtSettlement[reception.PatientId]+=settlementAmount;
-                var receptionPayments=reception.ReceptionPayments;
-                // This appends to the reception's own payment list, so the loop below also covers
+                var receptionPayments=reception.ReceptionPayments.ToList();
+                // This appends to a copy of the reception's payment list, so the loop below also covers
                 // the settlement payments of the related receptions. Every payment in that list
                 // goes to the overpayment totals, not to the regular bank and wallet totals.
                 receptionPayments.AddRange(relatedReceptions.SelectMany(p => p.ReceptionPayments.Where(rp => rp.DebtSettlement)));
@@ -307,10 +309,11 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
          patientIds.AddRange(overPaymentpaidFromPatientWallet.Select(x=>x.Key));
          patientIds.AddRange(patientMoneyBackToPatient.Select(x=>x.Key));
          patientIds = patientIds.Distinct().ToList();
-         // Overpayment banks are not added to this list. Their lines look up the bank account
+         // Overpayment banks are added to this list too. Their lines look up the bank account
          // among the returned bank accounts like the others.
          var banks = new List<int>();
          banks.AddRange(banksAmount.Select(x => x.Key));
+         banks.AddRange(overPaymentBanksAmount.Select(x => x.Key));
          banks.AddRange(moneyBackToPatientBanks.Select(x => x.Key));
          banks = banks.Distinct().ToList();
          
