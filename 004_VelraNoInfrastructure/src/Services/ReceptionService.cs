@@ -54,6 +54,7 @@ namespace VelraNo.Infrastructure.Services;
             await _unitOfWork.BeginTransactionAsync();
             // Any failure below rolls back to this savepoint and rethrows the original exception.
             await _unitOfWork.CreateSavepointAsync("FirstSavePoint");
+            var committed = false;
 
             try
             {
@@ -159,7 +160,7 @@ namespace VelraNo.Infrastructure.Services;
                 // amount is zero, unless an insurance share, a supplementary insurance share or a
                 // discount is present. For example, Paid 0 with PayAble 50 still creates a
                 // document, while Paid 0, PayAble 0, insurance share 0 and no discount skips it.
-                if (centerSettingModel.Accounting.AutoAddReceptionAccountDocument && !(request.ReceptionInfo.Paid <= 0 && (receptionModel.PayAble != 0 || receptionModel.InsuranceShare <= 0 && !(receptionModel.SupplemetInuranceShareAmount > 0) && request.CalcDiscounts <= 0)))
+                if (centerSettingModel.Accounting.AutoAddReceptionAccountDocument && !(request.ReceptionInfo.Paid <= 0 && (receptionModel.PayAble == 0 && receptionModel.InsuranceShare <= 0 && !(receptionModel.SupplemetInuranceShareAmount > 0) && request.CalcDiscounts <= 0)))
                 {
                     // Accounting auto create document by reception
                     var documentId = await _accountDocumentService.AddAccountDocumentAsync(receptionModel);
@@ -171,10 +172,11 @@ namespace VelraNo.Infrastructure.Services;
                 }
 
                 await _unitOfWork.CommitTransactionAsync();
+                committed = true;
 
                 // The SMS goes out after commit, so the visit stays saved even if sending fails. A
-                // failure here still reaches the catch block, which then rolls back to the
-                // savepoint of a transaction that has already been committed.
+                // failure here still reaches the catch block, which then rethrows without a
+                // rollback because the transaction has already been committed.
                 if (centerSettingModel.SendSmsAfterReception)
                 {
                     string mobile = await _patientService.GetSmsPhoneByPatientId(receptionModel.PatientId);
@@ -209,7 +211,8 @@ namespace VelraNo.Infrastructure.Services;
             }
             catch (Exception)
             {
-                await _unitOfWork.RollbackToSavepointAsync("FirstSavePoint");
+                if (!committed)
+                    await _unitOfWork.RollbackToSavepointAsync("FirstSavePoint");
                 throw;
             }
         }
