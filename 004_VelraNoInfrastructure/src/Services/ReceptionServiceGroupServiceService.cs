@@ -71,7 +71,8 @@ public class ReceptionServiceGroupServiceService : IScopedDependency, IReception
     public async Task<IEnumerable<GetReceptionServiceGroupServiceSelectListDto>> GetSelectListAsync(
         GetReceptionServiceGroupServiceParams request)
     {
-        if (await _context.InsuranceContracts.AllAsync(x => x.Id != request.InsuranceContractId))
+        if (request.InsuranceContractId != null &&
+            await _context.InsuranceContracts.AllAsync(x => x.Id != request.InsuranceContractId))
             throw new BadRequestException("کد قرارداد صحیح نمی باشد");
 
         var centerInfo = _centerService.GetCenterId();
@@ -143,6 +144,7 @@ public class ReceptionServiceGroupServiceService : IScopedDependency, IReception
                 if (!item.CenterServiceMaterials.Any(x => x.MaterialId == centerMaterial.MaterialId && x.InsuranceName.Contains("آزاد")))
                 {
                     var material = insuranceAmounts.FirstOrDefault(x => x.MaterialId == centerMaterial.MaterialId);
+                    if (material is null) continue;
                     var materialDto = _mapper.Map<GetCenterServiceMaterialResponse>(material);
                     materialDto.Price = centerMaterial.Price;
                     item.CenterServiceMaterials.Add(materialDto);
