@@ -67,7 +67,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
         // Every figure except DoctorDiscount is summed over done services. DoctorDiscount is kept
         // per reception.
-        foreach (var group in receptionResult.GroupBy(x => x.DepartmentId).ToList())
+        foreach (var group in receptionResult.Where(x => x.DepartmentId.HasValue).GroupBy(x => x.DepartmentId).ToList())
         {
             result.DepartmentReport.List.Add(new ComprehensiveReportResponse.DepartmentReportModel.Detail()
             {
@@ -123,12 +123,12 @@ public partial class ReportService : IReportService, IScopedDependency
             });
         }
         // Used materials are not reached through the reception query. They are scoped by hand to
-        // the current clinic and office and to the same date and time window.
+        // the current clinic and office, to non-deleted receptions and to the same date and time window.
         foreach (var group in (await gpw.UsedMaterials.AsNoTracking().AsSplitQuery()
                           .Include(x => x.Reception)
                           .Include(x => x.Reception.Insurance)
                           .Include(x => x.MaterialInsuranceAmount.Material)
-                          .Where(x => x.Reception.ClinicId == centerInfo.ClinicId && x.Reception.OfficeId == centerInfo.OfficeId)
+                          .Where(x => x.Reception.ClinicId == centerInfo.ClinicId && x.Reception.OfficeId == centerInfo.OfficeId && x.Reception.IsDelete == false)
                           .FilterByDateTime(request, x => x.Reception.ReceptionDate)
                           .OrderByDescending(x => x.Reception.ReceptionDate)
                           .ToListAsync()).GroupBy(x => x.MaterialInsuranceAmount.MaterialId).ToList())
