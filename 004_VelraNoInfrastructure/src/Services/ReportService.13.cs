@@ -80,7 +80,7 @@ public partial class ReportService : IReportService, IScopedDependency
         }
 
         // Filter By bank account
-        if (request.BankIds?.All(bid => bid != -1) == true)
+        if (request.BankIds?.Any() == true && request.BankIds.All(bid => bid != -1))
         {
             queryBanksPayments = queryBanksPayments.Where(x => request.BankIds.Any(bId => bId == x.BankId));
         }
