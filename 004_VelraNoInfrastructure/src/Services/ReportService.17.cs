@@ -37,7 +37,7 @@ public partial class ReportService(AlbenorContext context, IAlbenorAppContext ap
             .AsSplitQuery();
 
         // This filter works on whole receptions. One listed assistant on any done service keeps
-        // the reception, so its services by other assistants still reach the report.
+        // the reception; its services by other assistants are dropped after loading.
         if (request.AssistantIds?.Any() == true)
         {
             query = query.Where(s => s.DoneServices.Any(d =>
@@ -69,6 +69,11 @@ public partial class ReportService(AlbenorContext context, IAlbenorAppContext ap
         // is checked again here.
         var data = await query.SelectMany(x => x.DoneServices)
             .Where(d => d.DoneServiceUsers.Any(u => u.AssistantId != null)).ToListAsync();
+        if (request.AssistantIds?.Any() == true)
+        {
+            data = data.Where(d => request.AssistantIds.Contains(
+                d.DoneServiceUsers.First(a => a.AssistantId != null).AssistantId!.Value)).ToList();
+        }
         // Each done service is credited to its first user with an assistant, so a service shared
         // by several assistants counts for only one of them.
         var groupData = data.GroupBy(x => new
@@ -92,9 +97,9 @@ public partial class ReportService(AlbenorContext context, IAlbenorAppContext ap
             {
                 AssistantFullName = $"{user.FirstName} {user.LastName}",
                 Amount = item.Sum(x => x.ServiceCost),
-                WithoutInsuranceCount = data.Count(x => x.CenterServiceDetail.ServiceDetailId == item.Key.ServiceDetailId && x.CenterServiceDetail.InsuranceFunds.InsuranceId == 1),
-                WithInsuranceCount = data.Count(x=> x.CenterServiceDetail.ServiceDetailId == item.Key.ServiceDetailId && x.CenterServiceDetail.InsuranceFunds.InsuranceId != 1),
-                DeliveredCount = data.Count(x => x.CenterServiceDetail.ServiceDetailId == item.Key.ServiceDetailId && (x.CenterServiceDetail.InsuranceFunds.InsuranceId == 1 || x.CenterServiceDetail.InsuranceFunds.InsuranceId != 1)),
+                WithoutInsuranceCount = item.Count(x => x.CenterServiceDetail.ServiceDetailId == item.Key.ServiceDetailId && x.CenterServiceDetail.InsuranceFunds.InsuranceId == 1),
+                WithInsuranceCount = item.Count(x=> x.CenterServiceDetail.ServiceDetailId == item.Key.ServiceDetailId && x.CenterServiceDetail.InsuranceFunds.InsuranceId != 1),
+                DeliveredCount = item.Count(x => x.CenterServiceDetail.ServiceDetailId == item.Key.ServiceDetailId && (x.CenterServiceDetail.InsuranceFunds.InsuranceId == 1 || x.CenterServiceDetail.InsuranceFunds.InsuranceId != 1)),
                 ServiceName = serviceDetail?.Title, 
                 ServiceDetailGroupId = doneService?.CenterServiceDetail?.ServiceDetail?.GroupId ?? 0,
             });
