@@ -94,9 +94,9 @@ public partial class ReportService : IReportService, IScopedDependency
         var attendances = attendanceList.GroupBy(x => x.CreateDate.Date)
             .ToList(); 
         
-        // Grouping uses the full ReceptionDate including time, so two receptions on the same day
-        // at different times form separate groups.
-        var groupedByDate = doneServices.GroupBy(x => x.Reception.ReceptionDate).Select(group => MapDailyWork(group, attendances)).ToList();
+        // Grouping uses the calendar day of ReceptionDate, so two receptions on the same day
+        // at different times form one group.
+        var groupedByDate = doneServices.GroupBy(x => x.Reception.ReceptionDate.Date).Select(group => MapDailyWork(group, attendances)).ToList();
         result.List = groupedByDate;
         return result;
     }
