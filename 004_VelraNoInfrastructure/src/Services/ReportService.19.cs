@@ -73,7 +73,7 @@ namespace VelraNo.Infrastructure.Services
                     WithInsuranceCount = item.Count(x => x.InsuranceId != 1),
                     ReceptionCount = item.Count(),
                     InsuranceContractDiscount = item.Sum(x => x.InsuranceContractDiscount),
-                    AssistantFee = item.SelectMany(x => x.DoneServices.Where(d => d.DoneServiceUsers.Any(u => u.AssistantId == item.Key.AssistantId))).SelectMany(x => x.DoneServiceUsers).Sum(x => x.UserShareAmount ?? 0),
+                    AssistantFee = item.SelectMany(x => x.DoneServices.Where(d => d.DoneServiceUsers.Any(u => u.AssistantId == item.Key.AssistantId))).SelectMany(x => x.DoneServiceUsers.Where(u => u.AssistantId == item.Key.AssistantId)).Sum(x => x.UserShareAmount ?? 0),
                     ServiceCost = item.SelectMany(x => x.DoneServices.Where(d => d.DoneServiceUsers.Any(u => u.AssistantId == item.Key.AssistantId))).Sum(x => x.ServiceCost),
                 });
             }
