@@ -185,6 +185,7 @@ public partial class ReportService : IReportService, IScopedDependency
         var receptions = gpw
             .Receptions.Include(x => x.DoneServices)
             .ThenInclude(x => x.DoneServiceUsers)
+            .Include(x => x.Creator)
             .Where(x => x.ClinicId == centerInfo.ClinicId && x.OfficeId == centerInfo.OfficeId)
             .Where(x => x.DoneServices.Any())
             .FilterByDateTime(request, f => f.ReceptionDate, true)
@@ -229,6 +230,8 @@ public partial class ReportService : IReportService, IScopedDependency
         // report.
         var receptions = gpw
             .Receptions.Include(x => x.Consultations)
+            .Include(x => x.Creator)
+            .Include(x => x.Patient.User)
             .Include(x => x.DoneServices)
             .ThenInclude(x => x.DoneServiceUsers)
             .Include(x => x.DoneServices)
