@@ -45,7 +45,7 @@ public partial class ReportService : IReportService, IScopedDependency
         {
             receptions = receptions.Where(x =>
                 x.DoneServices.Any(d =>
-                    d.DoneServiceUsers.Any(u => u.DoctorId != null &&
+                    d.DoneServiceUsers.Any(u => u.AssistantId != null &&
                                                 request.AssistantIds.Contains(u.AssistantId!.Value))));
         }
 
@@ -83,7 +83,7 @@ public partial class ReportService : IReportService, IScopedDependency
                         .Where(d => d.DoneServiceUsers.Any(
                             u => u.AssistantId == item.Key.AssistantId)))
                     .SelectMany(x => x.DoneServiceUsers)
-                    .Where(u => u.DoctorId == item.Key.AssistantId)
+                    .Where(u => u.AssistantId == item.Key.AssistantId)
                     .Sum(x => x.CenterShareAmount ?? 0);
 
             // Amounts are whole-reception sums over the group. For example, three receptions from
