@@ -103,8 +103,8 @@ public partial class ReportService(
             var doctorUser = doneService?.DoneServiceUsers.FirstOrDefault(x => x.DoctorId != null)?.Doctor?.User;
             var serviceDetail = doneService?.CenterServiceDetail?.ServiceDetail;
 
-            // The three counts filter the whole list by service detail, not by this group, so they
-            // are shared across doctors of the same service.
+            // The three counts are taken from this group only, so each doctor's row counts its own
+            // services.
             response.Data.Add(new DoctorDeliveredServicesReportDetails
             {
                 DoctorFullName =
@@ -113,15 +113,15 @@ public partial class ReportService(
                         : "نامشخص",
                 Amount = item.Sum(x => x.ServiceCost),
                 WithoutInsuranceCount =
-                    doneServices.Count(x =>
+                    item.Count(x =>
                         x.CenterServiceDetail.ServiceDetailId == item.Key.ServiceDetailId &&
                         x.CenterServiceDetail.InsuranceFunds.InsuranceId == 1),
                 WithInsuranceCount =
-                    doneServices.Count(x =>
+                    item.Count(x =>
                         x.CenterServiceDetail.ServiceDetailId == item.Key.ServiceDetailId &&
                         !(x.CenterServiceDetail.InsuranceFunds.InsuranceId == 1)),
                 DeliveredCount =
-                    doneServices.Count(x =>
+                    item.Count(x =>
                         x.CenterServiceDetail.ServiceDetailId == item.Key.ServiceDetailId &&
                         (x.CenterServiceDetail.InsuranceFunds.InsuranceId == 1 || !(x.CenterServiceDetail.InsuranceFunds.InsuranceId == 1))),
                 ServiceName = serviceDetail?.Title ?? "نامشخص",
