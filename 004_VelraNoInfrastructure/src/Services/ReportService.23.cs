@@ -78,9 +78,8 @@ public partial class ReportService : IReportService
 
         var attendancesGroup = attendances.GroupBy(x => x.CreateDate.Date).ToList();
 
-        // Groups by the full ReceptionDate while attendances group by date only. The two keys
-        // match only when ReceptionDate has no time part.
-        var data = doneService.GroupBy(x => x.Reception.ReceptionDate).Select(d =>
+        // Groups by the date part of ReceptionDate, matching the attendances grouping by date only.
+        var data = doneService.GroupBy(x => x.Reception.ReceptionDate.Date).Select(d =>
         {
             // Clock-in is the first record of that day as loaded, and clock-out is the last one's
             // EndDateTime. No ordering is applied, so database order decides.
