@@ -113,9 +113,9 @@ public partial class ReportService : IReportService, IScopedDependency
             x.Sum(s => s.DoneServiceUsers.Where(u => u.AssistantId != null && u.UserShareAmount > 0).Select(d => d.UserShareAmount.Value).Sum()))
         ).ToList();
         
-        // Paging runs on the unordered query, so page order is not tied to the CreateDate ordering
+        // Paging runs on the same CreateDate ordering
         // used for the summary.
-        var pagedList = await ctx.ToPagedList<DoneService, DoneServicesReportResponse>(_mapper, request.PageNumber, request.PageSize);
+        var pagedList = await orderedCtx.ToPagedList<DoneService, DoneServicesReportResponse>(_mapper, request.PageNumber, request.PageSize);
         
         long doctorFee;
 
