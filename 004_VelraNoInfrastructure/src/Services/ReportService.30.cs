@@ -42,7 +42,7 @@ public partial class ReportService
         // The totals are computed over the whole filtered query, not only the returned page, so
         // they stay the same whatever page is requested.
         result.TotalCount = await query.SumAsync(x => x.Count);
-        result.TotalAmount = await query.SumAsync(x => x.Factor.FactorSum);
+        result.TotalAmount = await query.Select(x => x.Factor).Distinct().SumAsync(f => f.FactorSum);
         // Only the id and name are fetched from the database, and the DTO mapping happens in
         // memory after ToListAsync.
         result.Materials = (await query.Select(x => new 
