@@ -42,10 +42,12 @@ public partial class ReportService : IReportService, IScopedDependency
 
         var newPatientRegisteredCount = await uow.CenterPatients
             .FilterByDateTime(request, s => s.CreateDate)
+            .FilterCenter(centerId)
             .Where(x => x.CreatorId == userId).CountAsync();
 
         var secLogs = await uow.History
             .FilterByDateTime(request, s => s.CreateDate)
+            .FilterCenter(centerId)
             .Where(x => ((int)x.LogType == 51 || (int)x.LogType == 52) && x.SecretaryId == userId)
             .OrderBy(x => x.CreateDate)
             .AsNoTracking()
