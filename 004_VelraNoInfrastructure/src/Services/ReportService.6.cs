@@ -248,7 +248,7 @@ namespace VelraNo.Infrastructure.Services
                     // The referral source is lower-cased before the lookup, so keys must match
                     // that casing to be counted per source.
                     item.Reception_ReferralSource_temp = item.Reception_ReferralSource_temp?.ToLower();
-                    item.SupplementInsurance_Group_temp = item.SupplementInsurance_Group_temp.ToLower();
+                    item.SupplementInsurance_Group_temp = item.SupplementInsurance_Group_temp?.ToLower();
 
                     if (!checkPatients.Contains(item.Patient_Id_temp))
                         checkPatients.Add(item.Patient_Id_temp);
