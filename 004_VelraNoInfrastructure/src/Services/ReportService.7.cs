@@ -81,7 +81,7 @@ namespace VelraNo.Infrastructure.Services
                     Discount = item.Sum(x => x.DoctorDiscount + x.CenterDiscount + x.ServiceDiscount + x.InsuranceContractDiscount),
                     SupplementInsuranceAmount = item.Sum(x => x.SupplemetInuranceShareAmount ?? 0),
                     InsuranceAmount = item.Sum(x => x.InsuranceShare),
-                    Received = item.SelectMany(x => x.ReceptionPayments).Sum(x => x.Amount)
+                    Received = item.SelectMany(x => x.ReceptionPayments).Where(p => p.PayDate.Date >= from && p.PayDate.Date <= upTo).Sum(x => x.Amount)
                 });
 
             var export = await gqb.ExportReportToExcelAsync<GetFinancialReportByDepartmentsResponse.ListDetail, GetFinancialReportByDepartmentsExportResponse>
@@ -98,11 +98,13 @@ namespace VelraNo.Infrastructure.Services
         {
             GetAssistantSalaryResponse result = new();
             var centerId = gqc.GetCenterId();
+            var prevY = request.M == 1 ? request.Y - 1 : request.Y;
+            var prevM = request.M == 1 ? 12 : request.M - 1;
 
             var assistants = await gpw
                                 .Assistants.Include(x => x.Admission)
                                 .Include(x => x.Admission.Schedules.Where(p => p.ScheduleYear == request.Y && p.ScheduleMonth == request.M))
-                                .Include(x => x.AssistantSalaries.Where(p => p.Y == request.Y && p.M == request.M))
+                                .Include(x => x.AssistantSalaries.Where(p => p.Y == prevY && p.M == prevM))
                                 .FilterCenter(centerId)
                                 .AsNoTracking()
                                 .ToListAsync();
@@ -127,7 +129,7 @@ namespace VelraNo.Infrastructure.Services
                     Name = $"{assistant.FirstName} {assistant.LastName}",
                     AssistantId = assistant.Id,
                     Id = Guid.NewGuid().ToString(),
-                    LastMonthSalary = assistant.AssistantSalaries.FirstOrDefault(p => p.Y == (int)(request.Y - 1) && p.M == (int)(request.M - 1))?.NextSalary,
+                    LastMonthSalary = assistant.AssistantSalaries.FirstOrDefault(p => p.Y == prevY && p.M == prevM)?.NextSalary,
                     FixSalaryAmount = assistant.SalaryAmount / 30 * assistantSchedules.Sum(x => x.CurrentDayValue),
                 };
 
