@@ -60,7 +60,7 @@ public partial class ReportService : IReportService, IScopedDependency
         };
         // A lookup by admission or patient custom id ignores the date range, so an old admission
         // can still be found by its id.
-        if (!request.CustomId.HasValue && !request.PatientCustomId.HasValue)
+        if (!request.CustomId.HasValue && (!request.PatientCustomId.HasValue || request.PatientCustomId == 0))
         {
             query = query.FilterByDateTime(request, x => x.ReceptionDate);
         }
