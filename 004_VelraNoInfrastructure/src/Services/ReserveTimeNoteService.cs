@@ -55,9 +55,10 @@ public class ReserveTimeNoteService(
       throw new BadRequestException("اطلاعات درخواستی یافت نشد");
 
 
+    var creatorId = data.CreatorId;
     mapper.Map(request, data);
-    // Editing a note reassigns its creator to the user who edited it.
-    data.CreatorId = userService.CurrentUserId();
+    // Editing a note keeps its original creator.
+    data.CreatorId = creatorId;
 
     await context.SaveChangesAsync();
   }

@@ -50,7 +50,7 @@ public class ReserveTimeNoteTests(I7Fixture fx)
     }
 
     [Fact]
-    public async Task A_note_is_written_by_the_current_user_edited_under_the_editor_and_listed_with_its_slot()
+    public async Task A_note_is_written_by_the_current_user_kept_under_its_writer_when_edited_and_listed_with_its_slot()
     {
         var office = await SavedOfficeAsync("own");
         var slot = (await SavedNoteAsync(office)).ReserveTimeId;
@@ -65,7 +65,7 @@ public class ReserveTimeNoteTests(I7Fixture fx)
             var notes = scope.ServiceProvider.GetRequiredService<IReserveTimeNoteService>();
             await notes.UpdateAsync(new UpdateReserveTimeNoteDto { Id = id, ReserveTimeId = slot, Text = "bring both scans" });
             var listed = (await notes.GetAsync(slot)).Single(x => x.Id == id);
-            Assert.Equal(("bring both scans", editor.Id, "Babak Editor"), (listed.Text, listed.CreatorId, listed.CreatorFullName));
+            Assert.Equal(("bring both scans", writer.Id, "Arash Writer"), (listed.Text, listed.CreatorId, listed.CreatorFullName));
             Assert.Equal(2, (await notes.GetAsync(slot)).Count());
         }
     }
