@@ -176,8 +176,8 @@ namespace VelraNo.Infrastructure.Services
                             // booking that falls between slot starts is not matched to any slot.
                             if (queue.Time == startTime)
                             {
-                                var any = createQueue.Any(c => c.DoctorId == queue.Creator.Id && c.VisitTime == visitTime
-                                    && c.Time == startTime && c.QueueId == queue.Id);
+                                var any = createQueue.Any(c => c.DoctorId == doctorId && c.VisitTime == visitTime
+                                    && c.Time == startTime && c.Id.HasValue && c.Id != queue.Id);
                                 if (any)
                                 {
                                     query = new CreateDoctorQueueResponse
@@ -241,6 +241,7 @@ namespace VelraNo.Infrastructure.Services
                     }
 
                     item.ReserveTimes.AddRange(dayReserveTimes);
+                    dayReserveTimes.Clear();
                 }
 
                 // The same booking can end up in the list more than once for a day. One entry per
