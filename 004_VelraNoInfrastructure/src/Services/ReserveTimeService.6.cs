@@ -49,11 +49,11 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
         }
         else
         {
-            // Dates from today through upTo pass the second clause regardless of start time, so
-            // earlier slots of today are not dropped by this branch.
+            // Dates after today through upTo pass the second clause regardless of start time, so
+            // earlier slots of today are dropped by this branch.
             query = query.Where(x =>
                 (x.Date.Date == toDay && x.StartTime >= currentTime) ||
-                x.Date.Date >= toDay && x.Date.Date <= upTo);
+                x.Date.Date > toDay && x.Date.Date <= upTo);
         }
 
 
