@@ -225,7 +225,7 @@ public class SalamatUiService : ISalamatUiService, IScopedDependency
         var setting = await _context.SalamatPatientSession.FirstOrDefaultAsync(x =>
             x.DoctorId == drId && x.PatientId == getPatientSessionDto.PatientId &&
             x.SessionCreateDate == DateTime.Today);
-        if (setting != null && getPatientSessionDto.CreateIHIO == null)
+        if (setting != null && getPatientSessionDto.CreateIHIO != true)
         {
             return new GetPatientSessionResponse
             {
@@ -504,12 +504,15 @@ public class SalamatUiService : ISalamatUiService, IScopedDependency
                     }).ToList()
                 }
             });
-            checkResult.Add(calculateResult?.Info);
-            result.Message = calculateResult.Info.priceInfo.resultMessage;
+            if (calculateResult?.Info != null)
+            {
+                checkResult.Add(calculateResult.Info);
+            }
+            result.Message = calculateResult?.Info?.priceInfo?.resultMessage;
             result.ServicesPrice.Add(new SalamatServiceInfoForPriceResponse
             {
                 Title = service.serviceFullName,
-                IsAllowed = calculateResult.Info.isAllowed,
+                IsAllowed = calculateResult?.Info?.isAllowed ?? false,
                 NationalCode = service.serviceNationalNumber,
                 Price = calculateResult?.Info?.priceInfo?.calculated
             });
