@@ -98,9 +98,21 @@ public partial class SalaryService : ISalaryService, IScopedDependency
             // Column 29 holds the personnel number used to match the row to a doctor, assistant or
             // secretary.
             var personCode = worksheet.Cells[row, 29].Text?.Trim();
-            var getDoctorTask = GetDoctorByPersonCodeAsync(personCode);
-            var getAssistantTask = GetAssistantByPersonCodeAsync(personCode);
-            var getSecretaryTask = GetSecretaryByPersonCodeAsync(personCode);
+            SingleDoctorResponse? getDoctorTask = null;
+            AssistantDetail? getAssistantTask = null;
+            SecretaryDepartment? getSecretaryTask = null;
+            try { getDoctorTask = await GetDoctorByPersonCodeAsync(personCode); }
+            catch (BadRequestException) { }
+            if (getDoctorTask is null)
+            {
+                try { getAssistantTask = await GetAssistantByPersonCodeAsync(personCode); }
+                catch (BadRequestException) { }
+            }
+            if (getDoctorTask is null && getAssistantTask is null)
+            {
+                try { getSecretaryTask = await GetSecretaryByPersonCodeAsync(personCode); }
+                catch (BadRequestException) { }
+            }
 
 
             // Column map: 3 is worked days, 28 is regular overtime, 16 is holiday, 8 is night
@@ -141,7 +153,7 @@ public partial class SalaryService : ISalaryService, IScopedDependency
             else if (getAssistantTask is not null)
             {
                 var dto = new AssistantWorkTimeDto(
-                 getAssistantTask.Id,
+                 getAssistantTask.AssistantId,
                  days,
                  regularOverTime,
                  holiday,
@@ -159,7 +171,7 @@ public partial class SalaryService : ISalaryService, IScopedDependency
             else if (getSecretaryTask is not null)
             {
                 var dto = new SecretaryWorkTimeDto(
-                 getSecretaryTask.Id,
+                 getSecretaryTask.SecretaryId,
                  days,
                  regularOverTime,
                  holiday,
