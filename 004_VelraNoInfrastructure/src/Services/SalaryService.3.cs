@@ -43,7 +43,7 @@ public partial class SalaryService : ISalaryService, IScopedDependency
             x.Year == request.Year &&
             x.Month == request.Month &&
             (int)x.Deduction.Type == (int)deductionType &&
-            x.DeductionAmount > 0).Select(x => new
+            (x.DeductionAmount > 0 || x.DeductionPercent > 0)).Select(x => new
             {
                 AssistantId = x.AssistantId,
                 DeductionAmount = x.DeductionAmount,
