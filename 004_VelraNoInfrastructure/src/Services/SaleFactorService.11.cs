@@ -191,7 +191,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
 
         try
         {
-            var warehouse = await _context.Warehouses.FirstOrDefaultAsync(x => x.CenterRef == 1);
+            var warehouse = await _context.Warehouses.AsNoTracking().FirstOrDefaultAsync(x => x.CenterRef == 1);
             var saleFactor = await _context.SaleFactors.AsNoTracking()
                 .Include(x => x.Details)
                 .FirstOrDefaultAsync(x => x.Id == editSaleFactorDto.Id);
@@ -203,8 +203,8 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
 
             // A return posts to the warehouse named on the invoice given in RelToRef, not to the
             // center's default warehouse. Guid.Parse throws on a malformed RelToRef, and a null
-            // WarehouseId becomes 0. The id is set on a tracked entity, so no save may run before
-            // the loop overwrites the detail rows.
+            // WarehouseId becomes 0. The id is set on an untracked copy, so it is never saved back
+            // to the warehouse row.
             if (saleFactor.TypeId == AppConstants.SaleFactor.Return)
                 warehouse.Id = await _invoiceContext
                         .Invoices.AsNoTracking()
@@ -274,7 +274,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
                     {
                         if (item.DscAmount > 0)
                         {
-                            warehouseTransaction.Discount = ((item.Price * item.Count) * item.DscAmount / 100) / item.Count;
+                            warehouseTransaction.Discount = ((item.Price * item.Count) * item.DscAmount / 100);
                         }
                     }
 
