@@ -268,13 +268,14 @@ namespace VelraNo.Infrastructure.Services
 
             #region Get Sale Details
 
-            // The cast to decimal? makes SumAsync return null when the invoice has no detail rows.
-            // The ?? 0 then reports a cost of zero instead of failing.
-            var materialsCost = await ctx.SaleDetails
+            // The detail rows are loaded first and summed in memory. When the invoice has no detail
+            // rows the sum is zero, so a cost of zero is reported instead of failing.
+            var materialsCost = (await ctx.SaleDetails
                 .OrderByDescending(x => x.Id)
                 .Where(x => x.SaleId == saleId)
+                .ToListAsync())
                 .Select(x => ((decimal?)x.UnitPrice * x.GetFirstRemainedCount()))
-                .SumAsync() ?? 0;
+                .Sum() ?? 0;
 
             #endregion Get Sale Details
 
