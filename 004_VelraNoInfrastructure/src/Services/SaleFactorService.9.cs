@@ -81,15 +81,15 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
                 // datePart starts with AND because it is appended after the fixed WHERE
                 // conditions; it stays empty when neither date is given, so all dates are
                 // included.
-                datePart = "AND (ARB.ARB_DAT >= @StartDate AND ARB.ARB_DAT <= @EndDate)";
+                datePart = "AND (dbo.DateToPersian(ARB.ARB_DAT) >= @StartDate AND dbo.DateToPersian(ARB.ARB_DAT) <= @EndDate)";
             }
             else if (request.StartPersianDate.HasAValue())
             {
-                datePart = "AND ARB.ARB_DAT >= @StartDate";
+                datePart = "AND dbo.DateToPersian(ARB.ARB_DAT) >= @StartDate";
             }
             else if (request.EndPersianDate.HasAValue())
             {
-                datePart = "AND ARB.ARB_DAT <= @EndDate";
+                datePart = "AND dbo.DateToPersian(ARB.ARB_DAT) <= @EndDate";
             }
 
             // کوئری SQL #1: دریافت فاکتورهای فروش به تفکیک مشتری
@@ -284,15 +284,15 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
             string datePart;
             if (request.StartPersianDate.HasAValue() && request.EndPersianDate.HasAValue())
             {
-                datePart = "(ARB.ARB_DAT >= @StartDate AND ARB.ARB_DAT <= @EndDate)";
+                datePart = "(dbo.DateToPersian(ARB.ARB_DAT) >= @StartDate AND dbo.DateToPersian(ARB.ARB_DAT) <= @EndDate)";
             }
             else if (request.StartPersianDate.HasAValue())
             {
-                datePart = "ARB.ARB_DAT >= @StartDate";
+                datePart = "dbo.DateToPersian(ARB.ARB_DAT) >= @StartDate";
             }
             else if (request.EndPersianDate.HasAValue())
             {
-                datePart = "ARB.ARB_DAT <= @EndDate";
+                datePart = "dbo.DateToPersian(ARB.ARB_DAT) <= @EndDate";
             }
             else
             {
