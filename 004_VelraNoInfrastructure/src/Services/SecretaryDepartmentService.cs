@@ -73,12 +73,12 @@ public class SecretaryDepartmentService : ISecretaryDepartmentService, IScopedDe
             throw new BadRequestException("اطلاعات درخوستی یافت نشد");
         }
             
-        // Counts every assignment of this secretary in the current office and clinic, IsDelete
-        // ones included, so a secretary with one toggled-off row and this one still counts two and
-        // may lose this one. A count of exactly 1 means this row is the last.
-        if (context.SecretaryDepartments.Count(x =>
+        // Counts the active assignments of this secretary in the current office and clinic,
+        // IsDelete ones excluded. When this row is active, a count of exactly 1 means it is the last.
+        if (!secretaryDepartment.IsDelete && context.SecretaryDepartments.Count(x =>
                 x.Department.OfficeId == centerInfo.OfficeId &&
                 x.Department.ClinicId == centerInfo.ClinicId &&
+                !x.IsDelete &&
                 x.SecretaryId == secretaryDepartment.SecretaryId) == 1)
         {
             throw new BadRequestException("حذف این بخش امکان‌پذیر نیست؛ منشی باید حداقل یک بخش فعال داشته باشد");
@@ -105,7 +105,7 @@ public class SecretaryDepartmentService : ISecretaryDepartmentService, IScopedDe
 
 
         // This flips a flag instead of removing the row, so the pair still blocks a second
-        // CreateAsync and still counts in the DeleteAsync check.
+        // CreateAsync.
         secretaryDepartment.IsDelete = !secretaryDepartment.IsDelete;
 
         await context.SaveChangesAsync();
