@@ -142,6 +142,11 @@ public class SecretarySalaryService : ISecretarySalaryService, IScopedDependency
                 NationalCode = x.Secretary.NationalCode
             }).FirstOrDefaultAsync();
 
+        if (secretaryInfo is null)
+        {
+            throw new BadRequestException("کد " + secretaryId + " در لیست منشی ها صحیح نمی \u200Cباشد");
+        }
+
         var centerName = await _centerService.GetCenterName(centerInfo);
 
         var items = new GetSalaryReceiptResponse()
@@ -319,6 +324,7 @@ public class SecretarySalaryService : ISecretarySalaryService, IScopedDependency
             .Include(x => x.Deductions)
             .Include(x => x.MonthSalary)
             .Include(x => x.WorkedShift)
+            .Include(x => x.Services)
             .FilterCenter(centerInfo)
             .Where(x => x.SecretaryId == request.SecretaryId && x.Year == request.Year && x.Month == request.Month)
             .FirstOrDefaultAsync();
