@@ -188,7 +188,7 @@ public class SecretaryService : ISecretaryService, IScopedDependency
         }
 
 
-        _context.UserType.RemoveRange(secretary.UserTypes);
+        _context.UserType.RemoveRange(secretary.UserTypes.Where(u => u.UserTypeId == AppUserType.Secretary));
         _context.DoctorsSecretaries.RemoveRange(secretary.SecretaryDoctors);
 
         await _context.SaveChangesAsync();
