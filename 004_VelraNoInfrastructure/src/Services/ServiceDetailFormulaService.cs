@@ -186,21 +186,23 @@ namespace VelraNo.Infrastructure.Services
                 return null;
 
             // 2️⃣ مقادیر قبلی این پذیرش
-            var previousValues = await _context.DoneServices
+            var previousValues = (await _context.DoneServices
                 .Include(x => x.CenterServiceDetail)
                 .Where(x =>
                     x.ReceptionId == serviceDetail.ReceptionId &&
                     x.Id != doneServiceId &&
                     operandServiceDetailIds.Contains(x.CenterServiceDetail.ServiceDetailId) &&
                     x.NumericResult != null)
-                .ToDictionaryAsync(
-                    x => x.CenterServiceDetail.ServiceDetailId,
-                    x => x.NumericResult.Value
+                .ToListAsync())
+                .GroupBy(x => x.CenterServiceDetail.ServiceDetailId)
+                .ToDictionary(
+                    g => g.Key,
+                    g => g.OrderByDescending(x => x.Id).First().NumericResult.Value
                 );
 
             // 3️⃣ بررسی کامل بودن فرمول
             if (previousValues.Count == 0 ||
-                previousValues.Count != operandServiceDetailIds.Count)
+                previousValues.Count != operandServiceDetailIds.Distinct().Count())
                 return null;
 
             // 4️⃣ اجرای فرمول
