@@ -37,7 +37,7 @@ public class ServiceDetailGroupService(
 	public async Task UpdateAsync(UpdateServiceDetailGroupDto request)
 	{
 		ArgumentNullException.ThrowIfNull(request);
-		await ValidateAsync(request);
+		await ValidateAsync(request, request.Id);
 		var centerInfo = centerService.GetCenterId();
 
 		var data = await context.ServiceDetailGroups.FilterCenter(centerInfo)
@@ -74,7 +74,9 @@ public class ServiceDetailGroupService(
 		if (departmentId.HasValue)
 		{
 			var depQuery = context.DepartmentServiceDetailGroups
-				.Where(x => x.DepartmentId == departmentId)
+				.Where(x => x.DepartmentId == departmentId &&
+				            ((x.ServiceDetailGroup.ClinicId == centerInfo.ClinicId && x.ServiceDetailGroup.OfficeId == centerInfo.OfficeId) ||
+				             (x.ServiceDetailGroup.ClinicId == null && x.ServiceDetailGroup.OfficeId == null)))
 				.Select(x => new GetServiceDetailGroupSelectList
 				{
 					Id = x.ServiceDetailGroupId,
@@ -139,7 +141,7 @@ public class ServiceDetailGroupService(
 	}
 
 	/// <summary>
-	/// Update passes its request here as the create type; the id argument is never read.
+	/// Update passes its request here as the create type, with its id so a group cannot be its own parent.
 	/// </summary>
 	private async Task ValidateAsync(CreateServiceDetailGroupDto request, int? id = null)
 	{
@@ -147,6 +149,8 @@ public class ServiceDetailGroupService(
 
 		if (request.ParentId != null)
 		{
+			if (id != null && request.ParentId == id)
+				throw new BadRequestException("کد گروه صحیح نمی باشد");
 			//load data
 			var parent = await context.ServiceDetailGroups.Where(x =>
 					(x.ClinicId == centerInfo.ClinicId && x.OfficeId == centerInfo.OfficeId) ||
