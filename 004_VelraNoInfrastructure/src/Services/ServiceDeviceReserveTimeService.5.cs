@@ -89,10 +89,10 @@ namespace VelraNo.Infrastructure.Services
                         {
                             if (queueItem.Time == startTime)
                             {
-                                // When this booking's Id is not yet in the list, its data is
-                                // written into the slot entry already added above. A fresh entry
-                                // is built and appended only when the Id is already present.
-                                var contain = notEmptyReserveTime.Any(x => x.Id == queueItem.Id);
+                                // When the current slot entry has no booking yet, this booking's
+                                // data is written into it. A fresh entry is built and appended
+                                // only when the entry already holds a booking.
+                                var contain = reserve.Id != null;
                                 if (contain)
                                 {
                                     reserve = new ServiceDeviceReserveTimeDetailResponse();
@@ -133,9 +133,10 @@ namespace VelraNo.Infrastructure.Services
                                 }
                             }
                         }
-                        // times is not cleared between ranges of the same day, so each later range
-                        // re-adds the earlier slots to the day below.
+                        // times is cleared after each range is added to the day below, so no
+                        // range re-adds earlier slots.
                         times.AddRange(notEmptyReserveTime);
+                        notEmptyReserveTime.Clear();
                         // Slots step by the device's visit length. For example, a 08:00–09:00
                         // range with 20‑minute visits gives 08:00, 08:20, 08:40 and 09:00.
                         startTime = startTime.Add(new TimeSpan(0, visitTime, 0));
@@ -143,6 +144,7 @@ namespace VelraNo.Infrastructure.Services
                     } while (startTime <= time.EndTime && counter < 1000);
 
                     item.ReserveTimes.AddRange(times);
+                    times.Clear();
                 }
 
                 // A booked slot can appear several times at this point. This keeps one entry per
