@@ -320,6 +320,11 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
                 // ignored
             }
         }
+
+        if (isError == 1)
+        {
+            throw new BadRequestException("ثبت نوبت با خطا مواجه شد");
+        }
         
 
         await _log.AddLogsAsync(new AddLogDto()
@@ -361,6 +366,8 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
     {
         var lstReserve = new List<DoctorReserveTime>();
 
+        await using var transaction = await _context.Database.BeginTransactionAsync();
+
         await DeleteReservedTimeAsync(request.ReplaceToId);
 
         var reserveTimeDto = new ServiceDeviceReserveTimeDto()
@@ -381,6 +388,8 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
 
         var reservedIds = new List<int>();
         reservedIds.AddRange(await ReserveTimeAsync(reserveTimeDto));
+
+        await transaction.CommitAsync();
 
         return reservedIds;
     }
@@ -489,7 +498,7 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
             throw new BadRequestException("کد شیفت ارسال شده معتبر نمی باشد");
         }
 
-        if ( !centerServiceTimes.Any(x => reserveTimeDto.RequestTimes.Any(n => n ==  x.Time )) )
+        if ( !reserveTimeDto.RequestTimes.All(n => centerServiceTimes.Any(x => n ==  x.Time )) )
         {
             throw new BadRequestException("زمان انتخاب شده معتبر نمی باشد");
         }
