@@ -160,8 +160,10 @@ public class SharedFolderServiceService : ISharedFolderServiceService, IScopedDe
             throw new BadRequestException("شما مجاز به ارائه این خدمت نمی باشید");
         }
 
-        // A service that already has GrabbedBy set can be claimed again here, and the new user
-        // replaces the earlier one.
+        // A service that another user has already claimed cannot be claimed again here.
+        if (doneService.GrabbedBy != null && doneService.GrabbedBy != userId)
+            throw new BadRequestException("این خدمت قبلا توسط کاربر دیگری برداشته شده است");
+
         doneService.GrabbedBy = userId;
         doneService.GrabbedAt = DateTime.Now;
 
