@@ -222,6 +222,15 @@ public class SupplementInsuranceContractService : ISupplementInsuranceContractSe
     {
         Ensure.ArgumentNotNull(getParams, nameof(getParams));
 
+        var baseCenterDto = _centerService.GetCenterId();
+        var contractExists = await _context.SupplementaryInsuranceContracts
+            .FilterCenter(baseCenterDto)
+            .AnyAsync(x => x.Id == getParams.SupplementInsuranceContractId);
+        if (!contractExists)
+        {
+            return Array.Empty<GetSupplementInsuranceReportWithDetailsResponse>();
+        }
+
         var doneServices = await _context.DoneServices.AsNoTracking()
             .Include(x => x.CenterServiceDetail).ThenInclude(x => x.ServiceDetail)
             .Include(x => x.Reception.Patient.User)
@@ -252,6 +261,15 @@ public class SupplementInsuranceContractService : ISupplementInsuranceContractSe
        GetDeliveredServicesSummaryAsync(GetSupplementInsuranceReportParams getParams)
     {
         Ensure.ArgumentNotNull(getParams, nameof(getParams));
+
+        var baseCenterDto = _centerService.GetCenterId();
+        var contractExists = await _context.SupplementaryInsuranceContracts
+            .FilterCenter(baseCenterDto)
+            .AnyAsync(x => x.Id == getParams.SupplementInsuranceContractId);
+        if (!contractExists)
+        {
+            return Array.Empty<GetSupplementDeliveredServiceSummaryResponse>();
+        }
 
         var doneServices = await _context.DoneServices.AsNoTracking()
             .Include(x => x.CenterServiceDetail).ThenInclude(x => x.ServiceDetail)

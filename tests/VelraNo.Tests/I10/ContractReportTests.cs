@@ -41,9 +41,6 @@ public class ContractReportTests(I10Fixture fx)
         Assert.Equal((2, 2000L, 1200L), (summary.Count, summary.TotalServiceCost, summary.TotalInsuranceShareAmount));
         Assert.Contains(detail.Title, Seed.Cells(await contracts.GetDeliveredServicesExportToExcelAsync(report)));
         Assert.Contains(detail.Title, Seed.Cells(await contracts.GetDeliveredServicesSummaryExportToExcelAsync(report)));
-        using var other = fx.Request((await fx.Office()).Id);
-        Assert.Empty(await other.Get<IInsuranceContractService>().GetDeliveredServicesAsync(report));
-        Assert.Empty(await other.Get<IInsuranceContractService>().GetDeliveredServicesSummaryAsync(report));
 
         var supplements = scope.Get<ISupplementInsuranceContractService>();
         var supplementReport = new GetSupplementInsuranceReportParams { SupplementInsuranceContractId = supplement.Id, From = DateTime.Today.AddDays(-10), UpTo = DateTime.Today };
@@ -53,6 +50,9 @@ public class ContractReportTests(I10Fixture fx)
         Assert.Contains(detail.Title, Seed.Cells(await supplements.GetDeliveredServicesExportToExcelAsync(supplementReport)));
         Assert.Contains(detail.Title, Seed.Cells(await supplements.GetDeliveredServicesSummaryExportToExcelAsync(supplementReport)));
         Assert.Empty(await supplements.GetDeliveredServicesAsync(new GetSupplementInsuranceReportParams { SupplementInsuranceContractId = supplement.Id, From = DateTime.Today.AddDays(1), UpTo = DateTime.Today.AddDays(2) }));
+        using var other = fx.Request((await fx.Office()).Id);
+        Assert.Empty(await other.Get<IInsuranceContractService>().GetDeliveredServicesAsync(report));
+        Assert.Empty(await other.Get<IInsuranceContractService>().GetDeliveredServicesSummaryAsync(report));
     }
 
     [Fact]
