@@ -29,7 +29,7 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
 {
     public async Task UpdateAsync(UpdateTreatmentPeriodDto request)
     {
-        foreach (var item in request.TreatmentPeriodTimes)
+        foreach (var item in request.TreatmentPeriodTimes?.ToList() ?? new())
         {
             // A session that already carries a nonzero doctor or assistant shift range keeps its
             // slot as sent. Only sessions without one get a slot assigned here.
@@ -49,15 +49,15 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
             }
             if (item.DoctorId != null)
             {
-                // This takes the first day returned and the first free time on that day. The
-                // session gets that day's shift range, date and time.
+                // This takes the first free time, day by day, that no other session of this doctor
+                // already holds. The session gets that day's shift range, date and time.
                 var times = await _reserveTimeService.GetDoctorShiftTimesAsync(new() { DoctorId = item.DoctorId.Value }, null, true);
-                var firstItem = times.FirstOrDefault();
-                if (times == null || times.Count == 0 || firstItem.FreeTimes == null || firstItem.FreeTimes.Count == 0)
+                var (firstItem, firstTime) = times.SelectMany(d => d.FreeTimes ?? new(), (d, t) => (d, t))
+                    .FirstOrDefault(s => !request.TreatmentPeriodTimes.Any(x => x != item && x.DoctorId == item.DoctorId && x.Date == s.d.Date && x.Time == s.t.Time));
+                if (firstItem == null)
                 {
                     throw new BadRequestException($"نوبت آزاد برای پزشک یافت نشد");
                 }
-                var firstTime = firstItem.FreeTimes.FirstOrDefault();
                 item.CenterDoctorShiftRangeId = firstItem.CenterDoctorShiftRangeId;
                 item.Date = firstItem.Date;
                 item.Time = firstTime.Time;
