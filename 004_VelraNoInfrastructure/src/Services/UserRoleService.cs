@@ -68,7 +68,8 @@ namespace VelraNo.Infrastructure.Services
                         .Where(x => (x.UserType == null || x.UserType == request.UserType) && x.UserId == request.UserId).ToListAsync();
 
             // The group delete runs immediately against the database, outside the change tracker,
-            // so it is not undone if a later role check throws; the tracked role removals are.
+            // so it runs in a transaction that is rolled back if a later role check throws.
+            await using var dbContextTransaction = await _context.Database.BeginTransactionAsync();
             await _context.UserRoleGroups.FilterCenter(centerInfo).Where(x => x.UserId == request.UserId
                 && x.UserType == request.UserType).ExecuteDeleteAsync();
             _context.UserRoles.RemoveRange(userRoles);
@@ -91,6 +92,7 @@ namespace VelraNo.Infrastructure.Services
             }
 
             await _context.SaveChangesAsync();
+            await dbContextTransaction.CommitAsync();
         }
 
         public async Task UpdateUserRoleGroupAsync(UpdateUserRoleGroupDto request)
