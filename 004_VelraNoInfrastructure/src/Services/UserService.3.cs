@@ -51,12 +51,14 @@ namespace VelraNo.Infrastructure.Services
                 && (request.ExecCenterIds.Count == 0 || (!x.ExecCenter.HasValue || request.ExecCenterIds.Contains(x.ExecCenter.Value))))
                .Select(x => new { Doctor = x, IsNurse = false });
 
-            // Unlike the doctor query, this one has no center or user type condition. A user
+            // Unlike the doctor query, this one has no user type condition; users are limited to
+            // those linked to the current center. A user
             // counts as a nurse if the last user type, or any assigned user type, is one of the
             // five nursing roles.
             var b = _service.Repository.UserRepositories.GetAsQueryable()
                  .Include(x => x.LastUserTypeNavigation).Include(x => x.UserUserTypes)
-                 .Where(x => (request.ExecDepartmentIds.Count == 0 || (!x.DepartmentId.HasValue || request.ExecDepartmentIds.Contains(x.DepartmentId.Value)))
+                 .Where(x => x.UserHospitals!.Any(h => h.HospitalId == centerInfo.CenterId)
+                 && (request.ExecDepartmentIds.Count == 0 || (!x.DepartmentId.HasValue || request.ExecDepartmentIds.Contains(x.DepartmentId.Value)))
                  && (string.IsNullOrEmpty(request.Text) || x.FullName.Contains(request.Text))
                  && (request.ExecCenterIds.Count == 0 || (!x.ExecCenter.HasValue || request.ExecCenterIds.Contains(x.ExecCenter.Value))))
                 .Select(x => new
