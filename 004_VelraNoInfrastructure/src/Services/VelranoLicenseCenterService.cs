@@ -84,9 +84,9 @@ public class VelranoLicenseCenterService : IVelranoLicenseCenterService, IScoped
     public Task<bool> IsDoctorDeletedAsync(IsDoctorDeletedDto doctorDeletedDto)
     {
         return _context.DoctorDepartments
-            .AnyAsync(x => x.DoctorId == doctorDeletedDto.DoctorId &&
-                x.Department.ClinicId == doctorDeletedDto.ClinicId && x.Department.OfficeId == doctorDeletedDto.OfficeId &&
-                x.IsDelete);
+            .Where(x => x.DoctorId == doctorDeletedDto.DoctorId &&
+                x.Department.ClinicId == doctorDeletedDto.ClinicId && x.Department.OfficeId == doctorDeletedDto.OfficeId)
+            .AllAsync(x => x.IsDelete);
     }
 
     public Task<bool> IsDoctorExistInClinicAsync(int doctorId, int clinicId)
