@@ -67,6 +67,13 @@ public class WarehouseService : IWarehouseService, IScopedDependency
             throw new BadRequestException("اطلاعات انبار یافت نشد");
         }
 
+        // A room moved to another department may not join one that already owns a stock room.
+        if (wareHouse.DepartmentId != editWareHouseDto.DepartmentId &&
+            await _context.Warehouse.AnyAsync(x => x.DepartmentId == editWareHouseDto.DepartmentId))
+        {
+            throw new BadRequestException("برای این دپارتمان قبلا انبار ایجاد شده");
+        }
+
         _mapper.Map(editWareHouseDto, wareHouse);
 
         await _context.SaveChangesAsync();
