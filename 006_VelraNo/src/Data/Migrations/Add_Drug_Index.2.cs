@@ -7,8 +7,6 @@ using VelraNo.Persistence.DataContext;
 namespace VelraNo.Data.Migrations
 {
     /// <inheritdoc />
-    [DbContext(typeof(ApplicationDbContext))]
-    [Migration("20240508064241_Add_Drug_Index")]
     public partial class Add_Drug_Index : Migration
     {
     }
