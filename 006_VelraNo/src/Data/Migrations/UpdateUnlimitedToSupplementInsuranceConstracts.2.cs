@@ -7,8 +7,6 @@ using VelraNo.Persistence.DataContext;
 namespace VelraNo.Data.Migrations
 {
     /// <inheritdoc />
-    [DbContext(typeof(ApplicationDbContext))]
-    [Migration("20240828112118_UpdateUnlimitedToSupplementInsuranceConstracts")]
     public partial class UpdateUnlimitedToSupplementInsuranceConstracts : Migration
     {
         /// <inheritdoc />
