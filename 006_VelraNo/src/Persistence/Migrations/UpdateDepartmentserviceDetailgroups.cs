@@ -85,6 +85,10 @@ namespace VelraNo.Persistence.Migrations
             migrationBuilder.DropColumn(
                 name: "OfficeId",
                 table: "DepartmentServiceDetailGroups");
+
+            migrationBuilder.RenameTable(
+                name: "DepartmentServicedetailGroups",
+                newName: "ServiceDetailGroupDepartments");
         }
     }
 }
