@@ -68,7 +68,8 @@ public class CenterServiceDetailRepository : ICenterServiceDetailRepository
 
         if (model.CustomCenterServiceId.HasValue)
             query = query.Where(x =>
-                x.ServiceDetail!.ServiceDetailCustomIds!.Any(c => c.CustomId == model.CustomCenterServiceId));
+                x.ServiceDetail!.ServiceDetailCustomIds!.Any(c => c.CustomId == model.CustomCenterServiceId &&
+                    c.ClinicId == centerInfo.ClinicId && c.OfficeId == centerInfo.OfficeId));
 
 
         if (model.ContractType != null)
