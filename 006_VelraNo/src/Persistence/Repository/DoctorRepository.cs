@@ -41,6 +41,7 @@ public class DoctorRepository : IDoctorRepository
         
         // Sorting by Id before taking five keeps the same doctors returned when more match.
         return await q
+            .OrderBy(x => x.Id)
             .Select(x => new GetReceptionProviderModel
                 (
                     x.Id,
@@ -48,7 +49,7 @@ public class DoctorRepository : IDoctorRepository
                     x.User.FirstName + " " + x.User.LastName,
                     'd'
                 )
-            ).OrderBy(x => x.Id)
+            )
             .Take(5).ToListAsync();
     }
 
