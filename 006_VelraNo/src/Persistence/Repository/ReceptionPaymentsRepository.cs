@@ -20,7 +20,7 @@ public class ReceptionPaymentsRepository : IReceptionPaymentsRepository
     public async Task<List<ReceptionPayment>> GetAllByReceptionIdAsync(int id)
     {
         return await _context.ReceptionPayments
-            .AsNoTracking()
+            .AsNoTrackingWithIdentityResolution()
             .Include(x=>x.Bank)
             .Where(x => x.ReceptionId == id)
             .ToListAsync();
