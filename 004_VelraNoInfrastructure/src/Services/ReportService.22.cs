@@ -50,8 +50,8 @@ public partial class ReportService(
             .AsSplitQuery();
 
 
-        // Doctor IDs match at reception level: a reception with any listed doctor passes with all
-        // its done services.
+        // Doctor IDs match at reception level: a reception with any listed doctor passes, and its
+        // services by other doctors are dropped after loading.
         if (request.DoctorIds?.Any() == true)
             query = query.Where(x => x.DoneServices.Any(d => d.DoneServiceUsers.Any(u => u.DoctorId != null && request.DoctorIds.Contains(u.DoctorId.Value))));
 
@@ -70,6 +70,11 @@ public partial class ReportService(
 
         // The rest of the grouping and counting runs in memory on this list.
         var doneServices = await query.SelectMany(x => x.DoneServices).ToListAsync();
+        if (request.DoctorIds?.Any() == true)
+            doneServices = doneServices
+                .Where(d => d.DoneServiceUsers.FirstOrDefault(u => u.DoctorId != null)?.DoctorId is { } doctorId &&
+                            request.DoctorIds.Contains(doctorId))
+                .ToList();
 
         // The doctor key is the first done-service user with a DoctorId. Services with no such
         // user group under a null doctor.
