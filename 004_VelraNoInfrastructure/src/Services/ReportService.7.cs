@@ -34,8 +34,9 @@ namespace VelraNo.Infrastructure.Services
                 .AsNoTracking()
                 .ToListAsync();
 
-            // There is one row per DepartmentId. A range with no receptions returns an empty list.
-            var groupedCount = receptions.GroupBy(x => x.DepartmentId).ToList();
+            // There is one row per department; receptions without one are left out. A range with no
+            // receptions returns an empty list.
+            var groupedCount = receptions.Where(x => x.DepartmentId.HasValue).GroupBy(x => x.DepartmentId).ToList();
             var result = new GetFinancialReportByDepartmentsResponse
             {
                 List = new(groupedCount.Count)
@@ -74,6 +75,7 @@ namespace VelraNo.Infrastructure.Services
                 .AsSplitQuery()
                 .Where(x => x.ReceptionDate.Date >= from && x.ReceptionDate.Date <= upTo)
                 .AsNoTracking()
+                .Where(x => x.DepartmentId.HasValue)
                 .GroupBy(x => x.DepartmentId)
                 .Select(item => new GetFinancialReportByDepartmentsResponse.ListDetail
                 {
