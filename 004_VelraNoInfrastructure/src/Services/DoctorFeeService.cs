@@ -155,9 +155,9 @@ public class DoctorFeeService : IDoctorFeeService, IScopedDependency
 
         var fromTime = request.FromTime;
         var upToTime = request.UpToTime.ToFixTime();
-        // This extra time-of-day filter applies only when the start time is later than the end
-        // time and the two dates differ.
-        if (fromTime > upToTime)
+        // This extra time-of-day filter applies only when two different times are given and the
+        // two dates differ.
+        if (fromTime != null && upToTime != null && fromTime != upToTime)
         {
             if (request.From is not null && request.UpTo is not null && request.From.Value.Date != request.UpTo.Value.Date)
             {
