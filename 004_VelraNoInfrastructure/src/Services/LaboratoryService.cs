@@ -376,11 +376,10 @@ public class LaboratoryService : ILaboratoryService, IScopedDependency
 
         var fromTime = request.FromTime;
         var upToTime = request.UpToTime.ToFixTime();
-        // The overnight branch below runs only when the start time is later than the end time and
-        // the two dates differ. The inner check fromTime <= upToTime can therefore never be true
-        // here, so only the exclusion filter takes effect: for example, 22:00 to 06:00 drops
-        // receptions timed between 06:00 and 22:00 on every day.
-        if (fromTime > upToTime && request.From != null && request.UpTo != null &&
+        // The time-of-day filter below runs only when both times are given and the two dates
+        // differ: 08:00 to 12:00 keeps the mornings of every day, and an overnight 22:00 to 06:00
+        // drops receptions timed between 06:00 and 22:00 on every day.
+        if (fromTime != null && upToTime != null && request.From != null && request.UpTo != null &&
             request.From.Value.Date != request.UpTo.Value.Date)
         {
             if (fromTime != null && upToTime != null && fromTime.Value != upToTime.Value)
