@@ -104,4 +104,19 @@ public class ReportServiceStaffTests(I1Fixture fx)
         Assert.Contains(s.Reception.Id.ToString(), doctorCells);
         Assert.Contains(s.Reception.Id.ToString(), assistantCells);
     }
+
+    [Fact]
+    public async Task The_secretary_reports_name_the_secretary_and_the_roll_call_names_the_patient()
+    {
+        var s = await ReportScenario.SaveAsync(fx, "SecretaryNames");
+        using var scope = fx.Scope(s.Clinic.Id);
+        var reports = ReportScenario.Reports(scope);
+        var today = new GetSecretaryWorkTimeParams { From = DateTime.Today, UpTo = DateTime.Today };
+
+        var work = await reports.GetSecretaryWorkTimeReportAsync(today);
+        var rollCall = await reports.GetSecretaryRollCallReportAsync(s.Creator.Id, today);
+
+        Assert.Equal("Sara Karimi", Assert.Single(work.SecretaryWork).SecretaryName);
+        Assert.Equal(("Sara Karimi", "Reza Nazari"), (Assert.Single(rollCall.SecretaryWork).SecretaryName, rollCall.SecretaryWork[0].PatientName));
+    }
 }
