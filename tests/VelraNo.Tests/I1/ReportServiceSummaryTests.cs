@@ -234,4 +234,86 @@ public class ReportServiceSummaryTests(I1Fixture fx)
 
         await Assert.ThrowsAsync<ApplicationException>(() => ReportScenario.Reports(scope).GetReagentReportAsync(new GetReagentReportParams { Year = 999 }));
     }
+
+    [Fact]
+    public async Task The_bank_report_with_an_empty_bank_list_keeps_every_bank_s_payments()
+    {
+        var s = await ReportScenario.SaveAsync(fx, "EmptyBankList");
+        using var scope = fx.Scope(s.Clinic.Id);
+
+        var banks = await ReportScenario.Reports(scope).GetBankReportAsync(new GetBankReportParams
+        {
+            BankIds = [], DateFilterType = ReceptionDateFilterType.PayDate, From = DateTime.Today, UpTo = DateTime.Today, PageNumber = 1, PageSize = 10
+        });
+
+        Assert.Equal(("EmptyBankList Bank", 1000L), (Assert.Single(banks.Data.List).BankName, banks.Data.List[0].Amount));
+    }
+
+    [Fact]
+    public async Task A_reception_without_a_department_is_left_out_of_the_department_reports()
+    {
+        var s = await ReportScenario.SaveAsync(fx, "NoDepartment", r => r.Department = null);
+        using var scope = fx.Scope(s.Clinic.Id);
+        var reports = ReportScenario.Reports(scope);
+
+        var comprehensive = await reports.GetCenterComprehensiveReportAsync(new GetComprehensiveReportResponseParams { From = DateTime.Today, UpTo = DateTime.Today });
+        var departments = await reports.GetFinancialReportByDepartmentsAsync(new GetFinancialReportByDepartmentParams { From = DateTime.Today, UpTo = DateTime.Today });
+
+        Assert.Equal(1, comprehensive.ReceptionReport.Count);
+        Assert.Empty(comprehensive.DepartmentReport.List);
+        Assert.Empty(departments.List);
+    }
+
+    [Fact]
+    public async Task The_monthly_work_reports_give_one_row_a_day_with_the_day_s_attendance()
+    {
+        var assistant = ReportScenario.NewUser("Tara", "Assistant");
+        var s = await ReportScenario.SaveAsync(fx, "MonthlyDay", r =>
+        {
+            r.ReceptionDate = DateTime.Today.AddHours(9);
+            r.DoneServices[0].DoneServiceUsers.Add(new DoneServiceUsers { Assistant = assistant, UserShareAmount = 900 });
+        });
+        await fx.SaveAsync(
+            new Reception
+            {
+                ClinicId = s.Clinic.Id, PatientId = s.Reception.PatientId, CreatorId = s.Creator.Id, ReceptionDate = DateTime.Today.AddHours(11),
+                DoneServices =
+                [
+                    new DoneService
+                    {
+                        CenterServiceDetailId = s.Service.Id, Count = 1, ServiceCost = 5000,
+                        DoneServiceUsers = [new DoneServiceUsers { DoctorId = s.Doctor.Id, UserShareAmount = 2000 }, new DoneServiceUsers { AssistantId = assistant.Id, UserShareAmount = 100 }]
+                    }
+                ]
+            },
+            new Attendance { ClinicId = s.Clinic.Id, UserId = s.Doctor.UserId, StartDateTime = DateTime.Today.AddHours(8), EndDateTime = DateTime.Today.AddHours(13), DoctorIds = [], AssistantIds = [] },
+            new CenterSetting { ClinicId = s.Clinic.Id, PaymentToColleaguesCalculationsIsActive = true, AssistantPerformanceReportIsActive = true });
+        var year = Persian.GetYear(DateTime.Today);
+        var month = Persian.GetMonth(DateTime.Today);
+        using var scope = UserScope(s.Clinic.Id, s.Doctor.UserId);
+        var reports = ReportScenario.Reports(scope);
+
+        var doctor = await reports.GetDoctorMonthlyReportAsync(new GetDoctorSalaryParams { Year = year, Month = month, DoctorId = s.Doctor.Id });
+        var assistantReport = await reports.GetAssistantMonthlyReportAsync(new GetAssistantSalaryParams { Year = year, Month = month, AssistantId = assistant.Id });
+
+        var day = Assert.Single(doctor.List);
+        Assert.Equal((3, true, new TimeSpan(13, 0, 0)), (day.VisitCount, day.InTime.HasValue, day.OutTime));
+        Assert.Equal((15000L, 1000L), (Assert.Single(assistantReport.List).ServiceCost, assistantReport.List[0].AssistantShareAmount));
+    }
+
+    [Fact]
+    public async Task The_assistants_salary_summary_reads_the_salary_carried_from_last_month()
+    {
+        var clinic = I1Fixture.NewClinic("LastMonthSalary");
+        await fx.SaveAsync(new Assistant
+        {
+            Clinic = clinic, FirstName = "Lia", LastName = "Helper", Admission = new Admission(),
+            AssistantSalaries = [new AssistantSalary { Y = 1390, M = 1, NextSalary = 700 }]
+        });
+        using var scope = fx.Scope(clinic.Id);
+
+        var summary = await ReportScenario.Reports(scope).GetAssistantSalarySummaryAsync(new GetAssistantSalarySummaryRequest { Y = 1390, M = 2 });
+
+        Assert.Equal(700, Assert.Single(summary.List).LastMonthSalary);
+    }
 }
