@@ -145,4 +145,26 @@ public class ReportServiceServicesTests(I1Fixture fx)
         Assert.Equal(("Laser", 1.5), (Assert.Single(report.List).ServiceDeviceName, report.List[0].ServiceDeviceUsage));
         Assert.Contains("Laser", cells);
     }
+
+    [Fact]
+    public async Task The_sale_factor_report_adds_a_factor_s_sum_once_whatever_its_lines()
+    {
+        var s = await ReportScenario.SaveAsync(fx, "SaleTwoLines");
+        var material = s.Reception.UsedMaterials.First().MaterialInsuranceAmount;
+        await fx.SaveAsync(new SaleFactor
+        {
+            ClinicId = s.Clinic.Id, PatientId = s.Reception.PatientId, InsuranceId = s.Insurance.Id, FactorSum = 2000, CustomId = 78,
+            Warehouse = new Warehouse { Title = "Store", DepartmentId = s.Department.Id },
+            SaleFactorDetails =
+            [
+                new SaleFactorDetail { MaterialInsuranceAmountId = material.Id, Count = 3, UnitPrice = 400, UserShareAmount = 1200 },
+                new SaleFactorDetail { MaterialInsuranceAmountId = material.Id, Count = 2, UnitPrice = 400, UserShareAmount = 800 }
+            ]
+        });
+        using var scope = fx.Scope(s.Clinic.Id);
+
+        var sales = await ReportScenario.Reports(scope).GetSaleFactorReportAsync(new GetSaleFactorReportParameters { From = DateTime.Today, UpTo = DateTime.Today, PageNumber = 1, PageSize = 10 });
+
+        Assert.Equal((5m, 2000L), (sales.TotalCount, sales.TotalAmount));
+    }
 }
