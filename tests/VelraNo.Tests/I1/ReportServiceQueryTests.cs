@@ -48,4 +48,19 @@ public class ReportServiceQueryTests(I1Fixture fx)
         Assert.Equal(0, await reports.GetDoneServicesQuery(sampled).CountAsync());
         Assert.Equal(0, await reports.GetDoneServicesQuery(withResult).CountAsync());
     }
+
+    [Fact]
+    public async Task A_patient_custom_id_of_zero_keeps_the_date_range()
+    {
+        var s = await ReportScenario.SaveAsync(fx, "QueryCustomZero");
+        using var scope = fx.Scope(s.Clinic.Id);
+        var receptions = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().Receptions.Where(x => x.ClinicId == s.Clinic.Id);
+
+        var yesterday = await ReportScenario.Reports(scope).GetReceptionReportsQuery(receptions, new GetReceptionReportParams
+        {
+            From = DateTime.Today.AddDays(-1), UpTo = DateTime.Today.AddDays(-1), PatientCustomId = 0
+        }).CountAsync();
+
+        Assert.Equal(0, yesterday);
+    }
 }
