@@ -58,4 +58,20 @@ public class ReportService31Tests(I1Fixture fx)
 
         Assert.Equal("00:00", work.WorkTime);
     }
+
+    [Fact]
+    public async Task The_work_time_report_leaves_out_new_patients_and_logs_of_other_centers()
+    {
+        var s = await ReportScenario.SaveAsync(fx, "Shift31Center");
+        var other = I1Fixture.NewClinic("Shift31Other");
+        await fx.SaveAsync(
+            new CenterPatient { Clinic = other, PatientId = s.Reception.PatientId, CreatorId = s.Creator.Id },
+            new History { Clinic = other, SecretaryId = s.Creator.Id, LogType = PrilalorLogType.StartTime, CreateDate = DateTime.Today.AddHours(8) },
+            new History { Clinic = other, SecretaryId = s.Creator.Id, LogType = PrilalorLogType.EndTime, CreateDate = DateTime.Today.AddHours(10) });
+        using var scope = UserScope(s.Clinic.Id, s.Creator.Id);
+
+        var work = await ReportScenario.Reports(scope).GetSecretaryWorkTimeAsync(new GetSecretaryWorkTimeParams { From = DateTime.Today, UpTo = DateTime.Today });
+
+        Assert.Equal((0, "00:00"), (work.NewPatientRegisteredCount, work.WorkTime));
+    }
 }
