@@ -50,7 +50,7 @@ namespace VelraNo.Infrastructure.Services
                 .FilterCenter(centerInfo)
                 .Where(x => x.Year == request.Year
                 && x.Month == request.Month && (int)x.Deduction.Type == (int)deductionType
-                && x.DeductionAmount > 0)
+                && (x.DeductionAmount > 0 || x.DeductionPercent > 0))
                 .Select(x => new
                 {
                     x.DoctorId,
@@ -69,7 +69,7 @@ namespace VelraNo.Infrastructure.Services
             {
 
                 // Doctors with no deduction row for this year and month, or whose rows all had a
-                // zero amount, keep the Amount of 0 set in the projection.
+                // zero amount and percent, keep the Amount of 0 set in the projection.
                 if (deductionLookup.TryGetValue(doctor.Id, out var deduction))
                 {
                     // اگر مبلغ کسر شده ثابت باشد
@@ -87,7 +87,7 @@ namespace VelraNo.Infrastructure.Services
                         // Percentage path: only the percent that matches the requested deduction
                         // type is passed on, and the other is zero, so the call works out just one
                         // of tax or insurance.
-                        var res = await CalcDoctorTIAsync(doctor.Id, request.Year, request.Month, insurancePercent, taxPercent);
+                        var res = await CalcDoctorTIAsync(doctor.Id, request.Year, request.Month, taxPercent, insurancePercent);
                         doctor.Amount = deductionType switch
                         {
                             DeductionType.Tax => res.deduceTax,
