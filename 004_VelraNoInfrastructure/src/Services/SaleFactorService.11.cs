@@ -279,7 +279,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
                     }
 
                     if (item.FreeDscType == AppConstants.SaleFactorDetail.Percent)
-                        warehouseTransaction.Discount = ((item.Price * item.Count) * item.FreeDscAmount / 100) / item.Count;
+                        warehouseTransaction.Discount = ((item.Price * item.Count) * item.FreeDscAmount / 100);
                     else if (item.FreeDscType == AppConstants.SaleFactorDetail.Rial)
                         warehouseTransaction.Discount = (item.FreeDscAmount ?? 0) * (item.Count ?? 0);
                 }
