@@ -305,7 +305,7 @@ public class AssistantSalarySettingService : IAssistantSalaryService, IScopedDep
                         AssistantCalculatedServiceAmount = amount,
                         AssistantHolidayCalculatedAmount = holidayAmount,
                         AssistantFinalAmount = amount + holidayAmount - doneService.Discount,
-                        CenterShareAmount = doneService.DoneServiceUsers.Sum(x => x.CenterShareAmount ?? 0)
+                        CenterShareAmount = doneService.DoneServiceUsers.Where(x => x.AssistantId == parameters.AssistantId).Sum(x => x.CenterShareAmount ?? 0)
                     });
                 }
             }
