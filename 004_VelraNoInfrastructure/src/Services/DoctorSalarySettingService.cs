@@ -377,6 +377,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
                             .Where(x => x.DoctorId != null && x.DoctorId == parameters.DoctorId)
                             .Sum(x => x.UserShareAmount) ?? 0,
                         CenterShareAmount = doneService.DoneServiceUsers
+                            .Where(x => x.DoctorId != null && x.DoctorId == parameters.DoctorId)
                             .Sum(x => x.CenterShareAmount ?? 0)
                     });
                 }
