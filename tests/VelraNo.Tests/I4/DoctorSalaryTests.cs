@@ -94,6 +94,20 @@ public class DoctorSalaryTests(I4Fixture fx)
     }
 
     [Fact]
+    public async Task Doctor_daily_final_amount_leaves_out_the_assistants_row_of_a_shared_service()
+    {
+        var doctor = await NewDoctorAsync("Babak");
+        var assistant = await fx.SaveAsync(I4Fixture.NewUser("Tara"));
+        var detail = await DoneServiceAsync(doctor, assistant);
+        await fx.SaveAsync(new DoctorCenterService { DoctorId = doctor.Id, ServiceDetailId = detail.ServiceDetailId, PaymentMethod = CenterServicePaymentMethodForProvider.Percentage, DoctorFinancialPercent = 20 });
+
+        using var scope = fx.Scope();
+        var service = scope.ServiceProvider.GetRequiredService<IDoctorSalaryService>();
+        var day = Assert.Single((await service.GetDoctorSalaryAsync(new() { DoctorId = doctor.Id, Year = 1403, Month = 7 })).Days);
+        Assert.Equal(300_000, Assert.Single(day.DoneServices).DoctorFinalAmount);
+    }
+
+    [Fact]
     public async Task Doctor_share_of_assistant_services_is_set_then_reported_per_service_and_per_row()
     {
         var doctor = await NewDoctorAsync("Kian");

@@ -104,6 +104,23 @@ public class SalaryServiceTests(I4Fixture fx)
     }
 
     [Fact]
+    public async Task Doctor_and_assistant_without_a_fixed_deduction_get_their_percentage_of_the_month_receipt()
+    {
+        var (office, doctor, assistant, _) = await StaffAsync();
+        var insurance = await fx.SaveAsync(new Deduction { Name = "insurance", Type = DeductionType.Insurance });
+        // 10 days at 100,000 each: a monthly work of 1,000,000, of which 7% is insured.
+        await fx.SaveAsync(new DoctorSalarySetting { DoctorId = doctor.Id, Year = 1403, Month = 7, OfficeId = office, TotalWorkedDays = 10, FixedDailyAmount = 100_000 });
+        await fx.SaveAsync(new DoctorDeduction { DoctorId = doctor.Id, DeductionId = insurance.Id, Year = 1403, Month = 7, DeductionPercent = 7, OfficeId = office });
+        await fx.SaveAsync(new AssistantSalarySetting { AssistantId = assistant.Id, Year = 1403, Month = 7, OfficeId = office, TotalWorkedDays = 10, FixedDailyAmount = 100_000 });
+        await fx.SaveAsync(new AssistantDeduction { AssistantId = assistant.Id, DeductionId = insurance.Id, Year = 1403, Month = 7, DeductionPercent = 7, OfficeId = office });
+
+        using var scope = fx.Scope(officeId: office);
+        var service = scope.ServiceProvider.GetRequiredService<ISalaryService>();
+        var insured = await service.GetInsuredListAsync(new() { Year = 1403, Month = 7 });
+        Assert.Equal((70_000L, 70_000L), (insured.Doctors.Single().Amount, insured.Assistants.Single().Amount));
+    }
+
+    [Fact]
     public async Task Staff_are_found_by_personnel_number_in_the_center_only()
     {
         var (office, doctor, assistant, secretary) = await StaffAsync();

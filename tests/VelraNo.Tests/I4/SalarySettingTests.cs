@@ -161,6 +161,34 @@ public class SalarySettingTests(I4Fixture fx)
     }
 
     [Fact]
+    public async Task Assistant_summary_and_daily_list_leave_out_the_doctors_row_of_a_shared_service()
+    {
+        var assistant = await fx.SaveAsync(I4Fixture.NewUser("Nazi"));
+        var doctor = await fx.SaveAsync(new Doctor { User = I4Fixture.NewUser("Hadi"), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });
+        var patientUser = I4Fixture.NewUser("Kaveh");
+        var detail = new CenterServiceDetail { ServiceDetail = new ServiceDetail { Title = "dressing" } };
+        await fx.SaveAsync(new DoneService
+        {
+            Reception = new Reception { Patient = new Patient { User = patientUser }, Creator = patientUser, ReceptionDate = InMehr1403 },
+            CenterServiceDetail = detail, ServiceCost = 1_000_000, Count = 1, CreateDate = InMehr1403,
+            DoneServiceUsers = [new DoneServiceUsers { DoctorId = doctor.Id, UserShareAmount = 300_000, CenterShareAmount = 700_000 },
+                new DoneServiceUsers { AssistantId = assistant.Id, UserShareAmount = 100_000, CenterShareAmount = 900_000 }]
+        });
+        await fx.SaveAsync(new AssistantCenterService
+        {
+            AssistantId = assistant.Id, ServiceDetailId = detail.ServiceDetailId,
+            PaymentMethod = CenterServicePaymentMethodForProvider.Percentage, AssistantFinancialPercent = 10
+        });
+
+        using var scope = fx.Scope();
+        var service = scope.ServiceProvider.GetRequiredService<IAssistantSalaryService>();
+        var row = Assert.Single((await service.GetAssistantSalarySummaryAsync(new() { Year = 1403, Month = 7, AssistantIds = [assistant.Id] })).List);
+        Assert.Equal((100_000L, 900_000L), (row.AssistantShareAmount, row.CenterShareAmount));
+        var day = Assert.Single((await service.GetAssistantSalaryAsync(new() { AssistantId = assistant.Id, Year = 1403, Month = 7 })).Days);
+        Assert.Equal(900_000, Assert.Single(day.DoneServices).CenterShareAmount);
+    }
+
+    [Fact]
     public async Task Assistant_service_share_keeps_only_the_chosen_method_and_a_fixed_amount_cannot_pass_the_cost()
     {
         var assistant = await fx.SaveAsync(I4Fixture.NewUser("Parisa"));
