@@ -90,4 +90,21 @@ public class BankTransactionServiceTests(I5Fixture fixture)
         await Service(scope).RollBackChargeWalletTransactionAsync(wallet.Id, melli.Id, DateTime.Today, true);
         Assert.False(await fixture.Context(scope).BankTransactions.AnyAsync(x => x.WalletId == wallet.Id));
     }
+
+    [Fact]
+    public async Task A_charge_of_a_wallet_outside_the_center_is_listed_and_exported_with_a_placeholder_name_and_its_banks_name()
+    {
+        var (office, melli, _, patient) = await SaveOfficeAsync();
+        var other = await fixture.SaveAsync(new Office { Title = "Other", City = new City { Name = "Yazd", State = new State { Name = "Yazd", Organization = new Organization { Name = "Health" } } } });
+        var wallet = await fixture.SaveAsync(new Wallet { UserId = patient.UserId, OfficeId = other.Id, DateModified = DateTime.Now });
+        await fixture.SaveAsync(new BankTransaction { BankId = melli.Id, WalletId = wallet.Id, Amount = 700, Type = BankTransactionType.Deposit, TransactionDate = DateTime.Today, OfficeId = office.Id });
+        using var scope = fixture.Scope(1, office.Id);
+
+        var listed = Assert.Single((await Service(scope).GetAsync(new GetBankTransactionListParams { BankIds = [melli.Id], PageNumber = 1, PageSize = 10 })).List);
+        Assert.Equal("نا مشخص", listed.PersonFullName);
+        using var package = new ExcelPackage(await Service(scope).GetExportToExcelAsync(new GetBankTransactionListParams { BankIds = [melli.Id] }));
+        var cells = package.Workbook.Worksheets.First().Cells;
+        Assert.Contains(cells, x => x.Text == "نا مشخص");
+        Assert.Contains(cells, x => x.Text == "Melli");
+    }
 }

@@ -152,4 +152,29 @@ public class ReceptionAccountDocumentServiceTests(I5Fixture fixture) : IAsyncLif
         Assert.Contains(lines, x => (int?)x["accountingObjectId"] == 90 && (long)x["amount"] == 600);
         Assert.DoesNotContain(lines, x => (int?)x["accountingObjectId"] == 70 && (long)x["amount"] != 0);
     }
+
+    [Fact]
+    public async Task Two_receptions_of_one_debt_settlement_book_its_bank_receipt_and_settlement_once_and_keep_their_own_payments()
+    {
+        var patient = await fixture.SaveAsync(new Patient { User = new User { FirstName = "Sara", LastName = "Karimi", UniqueId = Guid.NewGuid() } });
+        var bank = await fixture.SaveAsync(new Bank { Name = "Melli", AccountNumber = "1", Sheba = "IR1", Branch = "b", OfficeId = _office.Id });
+        await fixture.SaveAsync(new AccountingObject { UserId = patient.UserId, OfficeId = _office.Id, AccountingObjectId = 70, Type = AccountingObjectType.Patient });
+        await fixture.SaveAsync(new AccountingObject { BankId = bank.Id, OfficeId = _office.Id, AccountingObjectId = 90, Type = AccountingObjectType.Bank });
+        var group = Guid.NewGuid();
+        Task<Reception> SettlementAsync() => fixture.SaveAsync(new Reception
+        {
+            PatientId = patient.Id, CreatorId = patient.UserId, OfficeId = _office.Id, DebtSettlementGroup = group,
+            ReceptionPayments = [new ReceptionPayment { BankId = bank.Id, Amount = 300, DebtSettlement = true }]
+        });
+        var (first, second) = (await SettlementAsync(), await SettlementAsync());
+        _api.Reply = """{"data":{"accountDocumentId":15}}""";
+        using var scope = Scope();
+
+        await Service(scope).CreateConsolidatedAccountDocumentAsync(new CreateConsolidatedReceptionAccountDocumentDto { ReceptionIds = [first.Id, second.Id] });
+
+        var lines = PostedLines(_api.Calls.Last(x => x.Path == "/api/AccountDocument" && x.Method == "POST"));
+        Assert.Equal(600, lines.Where(x => (int?)x["accountingObjectId"] == 90).Sum(x => (long)x["amount"]));
+        Assert.Equal(600, lines.Where(x => (int?)x["accountingObjectId"] == 70).Sum(x => (long)x["amount"]));
+        Assert.Equal(1, await fixture.Context(scope).ReceptionPayments.CountAsync(x => x.ReceptionId == first.Id));
+    }
 }

@@ -49,4 +49,17 @@ public class ReceptionServiceGroupServiceServiceTests(I5Fixture fixture)
         Assert.Equal(90000, item.ServiceCost);
         await Assert.ThrowsAsync<BadRequestException>(() => service.GetSelectListAsync(new GetReceptionServiceGroupServiceParams { GroupId = group.Id, InsuranceContractId = int.MaxValue, TaminSrvCodes = [] }));
     }
+
+    [Fact]
+    public async Task The_select_list_without_a_contract_offers_the_groups_services()
+    {
+        var group = await fixture.SaveAsync(new ReceptionServiceGroup { Name = "Eyes" });
+        var detail = await fixture.SaveAsync(new CenterServiceDetail { ServiceDetail = new ServiceDetail { Title = "Eye exam" }, ServiceCost = 70000 });
+        using var scope = fixture.Scope();
+        var service = scope.ServiceProvider.GetRequiredService<IReceptionServiceGroupServiceService>();
+        await service.UpdateAsync(new CreateReceptionServiceGroupServiceDto { GroupId = group.Id, ServiceDetailIds = [detail.ServiceDetailId] });
+
+        var item = Assert.Single(await service.GetSelectListAsync(new GetReceptionServiceGroupServiceParams { GroupId = group.Id, TaminSrvCodes = [] }));
+        Assert.Equal(70000, item.ServiceCost);
+    }
 }
