@@ -53,4 +53,31 @@ public class CenterServiceMaterialServiceTests(I6Fixture fx)
         Assert.False(await rows.AnyAsync());
         await Assert.ThrowsAsync<BadRequestException>(() => materials.GetCenterServiceMaterialsAsync(listed.Id));
     }
+
+    [Fact]
+    public async Task A_material_is_not_given_twice_to_a_sibling_entry_that_holds_it_already()
+    {
+        var office = await fx.SaveAsync(new Office
+        {
+            Title = "Clinic", City = new City { Name = "Rasht", State = new State { Name = "Gilan", Organization = new Organization { Name = "Health" } } }
+        });
+        var insurer = await fx.SaveAsync(new Insurance { Name = "Armed forces", CenterCode = "I-3" });
+        var unit = await fx.SaveAsync(new MaterialUnitType { Title = "Piece", OfficeId = office.Id });
+        var amount = await fx.SaveAsync(new MaterialInsuranceAmount
+        {
+            Material = new Material { Name = "Gauze", MaterialUnitTypeId = unit.Id, SalePrice = 300, OfficeId = office.Id }, InsuranceId = insurer.Id, OfficeId = office.Id
+        });
+        var service = await fx.SaveAsync(new ServiceDetail { Title = "Dressing" });
+        CenterServiceDetail Entry() => new() { ServiceDetailId = service.Id, OfficeId = office.Id, InsuranceFunds = new InsuranceFunds { Name = insurer.Name, InsuranceId = insurer.Id } };
+        var entry = await fx.SaveAsync(Entry());
+        var sibling = await fx.SaveAsync(Entry());
+        await fx.SaveAsync(new CenterServiceMaterial { CenterServiceDetailId = sibling.Id, MaterialInsuranceAmountId = amount.Id, Count = 1 });
+        using var scope = fx.Scope(officeId: office.Id);
+
+        await scope.ServiceProvider.GetRequiredService<ICenterServiceMaterialService>()
+            .AddCenterServiceMaterialAsync(new AddCenterServiceMaterialDto { CenterServiceDetailId = entry.Id, MaterialInsuranceAmountId = amount.Id, Count = 2 });
+
+        var rows = await fx.Context(scope).CenterServiceMaterials.Where(x => x.MaterialInsuranceAmountId == amount.Id).Select(x => x.CenterServiceDetailId).OrderBy(x => x).ToListAsync();
+        Assert.Equal([entry.Id, sibling.Id], rows);
+    }
 }

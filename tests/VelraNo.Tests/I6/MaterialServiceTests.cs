@@ -122,6 +122,28 @@ public class MaterialServiceTests(I6Fixture fx)
     }
 
     [Fact]
+    public async Task Kardex_entries_of_the_same_time_count_each_other_in_the_running_inventory()
+    {
+        var (office, warehouse, material) = await NewStockAsync("Mask");
+        var user = await fx.SaveAsync(new User { FirstName = "Sami", LastName = "Naderi", NationalCode = "1234567891", UniqueId = Guid.NewGuid() });
+        var other = await fx.SaveAsync(new Warehouse { Title = "Side", DepartmentId = warehouse.DepartmentId });
+        var at = DateTime.Now.AddDays(-1);
+        foreach (var (from, to, count, type) in new[] { (other.Id, warehouse.Id, 10m, WareHouseTransactionType.Incoming), (warehouse.Id, other.Id, 3m, WareHouseTransactionType.Outgoing) })
+            await fx.SaveAsync(new WarehouseTransaction
+            {
+                WareHouseId = warehouse.Id, MaterialId = material.Id, Count = count, TransactionType = type,
+                WarehouseTransfer = new WarehouseTransfer { SourceWareHouseId = from, DestinationWareHouseId = to, TransfereeUserId = user.Id, DeliveryUserId = user.Id, Count = count, CreateDate = at }
+            });
+        using var scope = fx.Scope(officeId: office.Id);
+        var kardex = await scope.ServiceProvider.GetRequiredService<IMaterialService>().GetMaterialKardex(new GetMaterialKardexParams
+        {
+            WareHouseId = warehouse.Id, MaterialId = material.Id, PageNumber = 1, PageSize = 10
+        });
+
+        Assert.Equal([7m, 10m], kardex.List.Select(x => x.CurrentInventory).Order());
+    }
+
+    [Fact]
     public async Task A_stores_moved_materials_are_listed_and_exported_with_price_and_expiry_and_a_departments_stock_is_summed_over_its_stores()
     {
         var (office, warehouse, material) = await NewStockAsync("Catheter");
