@@ -66,12 +66,12 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
             if (item.AssistantId != null)
             {
                 var times = await _assistantReserveTimeService.GetShiftTimesAsync(new() { AssistantId = item.AssistantId.Value }, null, true);
-                var firstItem = times.FirstOrDefault();
-                if (times == null || times.Count == 0 || firstItem.FreeTimes == null || firstItem.FreeTimes.Count == 0)
+                var (firstItem, firstTime) = times.SelectMany(d => d.FreeTimes ?? new(), (d, t) => (d, t))
+                    .FirstOrDefault(s => !request.TreatmentPeriodTimes.Any(x => x != item && x.AssistantId == item.AssistantId && x.Date == s.d.Date && x.Time == s.t.Time));
+                if (firstItem == null)
                 {
                     throw new BadRequestException($"نوبت آزاد برای دستار یافت نشد");
                 }
-                var firstTime = firstItem.FreeTimes.FirstOrDefault();
                 item.CenterAssistantShiftRangeId = firstItem.CenterAssistantShiftRangeId;
                 item.Date = firstItem.Date;
                 item.Time = firstTime.Time;
