@@ -299,6 +299,11 @@ public partial class AssistantReserveTimeService(ApplicationDbContext context, I
             }
         }
 
+        if (hasError == 1)
+        {
+            throw new BadRequestException("ثبت نوبت با خطا مواجه شد");
+        }
+
         await albenorLogService.AddLogsAsync(new()
         {
             ObjectCreationDate = request.RequestDate,
