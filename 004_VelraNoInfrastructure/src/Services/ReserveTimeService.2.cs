@@ -155,7 +155,7 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
         }
 
         // A failed save is caught here instead of thrown, so the scheduled reminder can be
-        // withdrawn below; the log entry and confirmation text after it still run either way.
+        // withdrawn below before the error is thrown.
         var hasErrorInSave = 0;
         try
         {
@@ -177,6 +177,11 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
             catch
             {
             }
+        }
+
+        if (hasErrorInSave == 1)
+        {
+            throw new BadRequestException("ثبت نوبت با خطا مواجه شد");
         }
 
         await _log.AddLogsAsync(new AddLogDto
