@@ -753,8 +753,8 @@ namespace VelraNo.Infrastructure.Services
             var error = 0;
             try
             {
-                // A save failure is swallowed, but the scheduled reminder is then cancelled. The
-                // log and confirmation text below still run.
+                // A save failure is caught, so the scheduled reminder is cancelled before the error
+                // is thrown.
                 await _context.SaveChangesAsync();
             }
             catch
@@ -772,6 +772,11 @@ namespace VelraNo.Infrastructure.Services
                 {
                     //ignored
                 }
+            }
+
+            if (error == 1)
+            {
+                throw new BadRequestException("ثبت نوبت با خطا مواجه شد");
             }
 
             await _log.AddLogsAsync(new AddLogDto()
@@ -811,7 +816,7 @@ namespace VelraNo.Infrastructure.Services
             }
             #endregion
 
-            // Ids are read after the save. If saving failed they are still the unsaved defaults.
+            // Ids are read after the save.
             return lstReserve.Select(x => x.Id).ToList();
         }
         #endregion
