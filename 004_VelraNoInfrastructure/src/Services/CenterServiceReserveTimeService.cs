@@ -384,7 +384,7 @@ public partial class CenterServiceReserveTimeService(ApplicationDbContext contex
             throw new BadRequestException("کد شیفت ارسال شده معتبر نمی باشد");
         }
 
-        if (!centerServiceTimes.Any(x => reserveTimeDto.RequestTimes.Any(n => n == x.Time)))
+        if (!reserveTimeDto.RequestTimes.All(n => centerServiceTimes.Any(x => n == x.Time)))
         {
             throw new BadRequestException("زمان انتخاب شده معتبر نمی باشد");
         }
