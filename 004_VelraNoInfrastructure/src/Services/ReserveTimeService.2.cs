@@ -367,9 +367,8 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
         // The available slots of all returned days are flattened into a single list.
         doctorTimes = availableReserveTimes.Days.SelectMany(x => x.ReserveTimes).ToList();
 
-        // This passes if at least one requested time matches an offered slot; the remaining times
-        // are not checked against the offered list here.
-        if (!doctorTimes.Any(x => reserveTimeDto.RequestTimes.Any(n => n == x.DateTime.TimeOfDay)))
+        // This passes only if every requested time matches an offered slot.
+        if (!reserveTimeDto.RequestTimes.All(n => doctorTimes.Any(x => n == x.DateTime.TimeOfDay)))
         {
             throw new BadRequestException("زمان انتخاب شده معتبر نمی باشد");
         }
