@@ -98,10 +98,15 @@ public class CenterSecretaryShiftService : ICenterSecretaryShiftService, IScoped
         _context.CenterSecretaryShifts.RemoveRange([data]);
 
 
+        var centerInfo = _centerService.GetCenterId();
         foreach (var item in persons)
         {
             var removedDoctors = await _context.SecretaryShifts
-                 .Where(x => x.SecretaryId == item.SecretaryId)
+                 .Where(x => x.SecretaryId == item.SecretaryId &&
+                             x.ClinicId == centerInfo.ClinicId &&
+                             x.OfficeId == centerInfo.OfficeId &&
+                             x.StartDate.Date == data.StartDate.Date &&
+                             x.EndDate.Date == data.EndDate.Date)
                  .ToListAsync();
 
             _context.SecretaryShifts.RemoveRange(removedDoctors);
