@@ -442,6 +442,7 @@ public class CenterAssistantShiftService : ICenterAssistantShiftService, IScoped
             foreach (var destinationDate in destinationDates)
             {
                 var matchingRange = existingDestRanges.FirstOrDefault(x => 
+                    x.CenterAssistantShiftId == range.CenterAssistantShiftId &&
                     x.Date == destinationDate && 
                     x.StartTime == range.StartTime && 
                     x.EndTime == range.EndTime && 
