@@ -275,6 +275,9 @@ public class CenterAssistantShiftService : ICenterAssistantShiftService, IScoped
         {
             foreach (var person in range.Persons)
             {
+                if (_context.AssistantShifts.Local.Any(x => x.AssistantId == person.AssistantId && x.DayNumber == (int) range.Date.DayOfWeek && x.InputTime == range.StartTime && x.OutputTime == range.EndTime && x.ShiftType == range.ShiftType))
+                    continue;
+
                 await _context.AssistantShifts.AddAsync(new AssistantShift
                 {
                     ClinicId = department.ClinicId,
