@@ -125,6 +125,17 @@ public class CenterServiceReserveTimeTests(I7Fixture fx)
     }
 
     [Fact]
+    public async Task A_day_of_two_service_shift_ranges_lists_each_visit_once()
+    {
+        var s = await SavedServiceShiftAsync();
+        await fx.SaveAsync(new CenterServiceShiftRange { CenterServiceShiftId = s.Range.CenterServiceShiftId, Date = Day, StartTime = new TimeSpan(11, 0, 0), EndTime = new TimeSpan(12, 0, 0), Services = [new CenterServiceShiftRangeService { ServiceDetailId = s.Service.ServiceDetailId }] });
+        using var scope = Scope(s);
+
+        var times = await scope.ServiceProvider.GetRequiredService<ICenterServiceReserveTimeService>().GetServiceShiftTimesAsync(new GetCenterServiceReserveTimesParams { ServiceDetailId = s.Service.ServiceDetailId, InputDate = Day });
+        Assert.Equal([540, 570, 600, 660, 690], times.Select(x => (int)x.Time.TotalMinutes).Order());
+    }
+
+    [Fact]
     public async Task The_service_shift_day_lists_each_visit_with_its_guest_and_a_booking_is_checked_for_patient_service_shift_and_taken_time()
     {
         var s = await SavedServiceShiftAsync();
@@ -146,6 +157,9 @@ public class CenterServiceReserveTimeTests(I7Fixture fx)
         var otherShift = Guest(s, 0);
         otherShift.CenterServiceShiftRangeId = -1;
         await Assert.ThrowsAsync<BadRequestException>(() => reserves.ValidateAddReserveTimeAsync(otherShift, offered));
+        var oneNotOffered = Guest(s, 0);
+        oneNotOffered.RequestTimes = [new TimeSpan(9, 0, 0), new TimeSpan(9, 15, 0)];
+        await Assert.ThrowsAsync<BadRequestException>(() => reserves.ValidateAddReserveTimeAsync(oneNotOffered, offered));
         offered[0].GuestMobile = "09121234567";
         await Assert.ThrowsAsync<BadRequestException>(() => reserves.ValidateAddReserveTimeAsync(Guest(s, 0), offered));
     }
