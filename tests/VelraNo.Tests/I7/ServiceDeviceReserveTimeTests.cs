@@ -83,6 +83,22 @@ public class ServiceDeviceReserveTimeTests(I7Fixture fx)
     }
 
     [Fact]
+    public async Task Times_not_offered_are_refused_beside_an_offered_one_and_a_refused_replacement_keeps_the_old_booking()
+    {
+        var day = new DateTime(2032, 2, 14);
+        var s = await SavedDeviceAsync(day);
+        using var scope = Scope(s.Office, s.Patient.UserId);
+        var reserves = scope.ServiceProvider.GetRequiredService<IServiceDeviceReserveTimeService>();
+        var two = Reserve(s, day, 8, 0);
+        two.RequestTimes = [new TimeSpan(8, 0, 0), new TimeSpan(8, 10, 0)];
+        await Assert.ThrowsAsync<BadRequestException>(() => reserves.ReserveTimeAsync(two));
+
+        var id = (await reserves.ReserveTimeAsync(Reserve(s, day, 8, 20))).Single();
+        await Assert.ThrowsAsync<BadRequestException>(() => reserves.ReplaceReserveTimeAsync(new ReplaceServiceDeviceReserveTimeDto { ReplaceToId = id, ServiceDeviceId = s.Device.Id, DepartmentId = s.Device.DepartmentId, ServiceDeviceShiftRangeId = s.Range.Id, PatientId = s.Patient.Id, RequestDate = day, RequestTimes = [new TimeSpan(8, 10, 0)] }));
+        Assert.Equal([id], await fx.Context(scope).DoctorReserveTimes.AsNoTracking().Where(x => x.ServiceDeviceId == s.Device.Id && !x.IsDelete).Select(x => x.Id).ToListAsync());
+    }
+
+    [Fact]
     public async Task A_booking_is_refused_for_a_past_day_an_unknown_patient_another_shift_or_a_guest_with_a_patient()
     {
         var day = new DateTime(2032, 2, 12);
