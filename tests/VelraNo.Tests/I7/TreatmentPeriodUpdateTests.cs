@@ -92,6 +92,30 @@ public class TreatmentPeriodUpdateTests(I7Fixture fx)
     }
 
     [Fact]
+    public async Task Sessions_of_one_doctor_sent_without_a_shift_range_take_different_free_times()
+    {
+        var s = await SavedPeriodAsync();
+        var second = await fx.SaveAsync(new DoctorReserveTime { OfficeId = s.Office.Id, PatientId = s.Period.PatientId, TreatmentPeriodId = s.Period.Id, CenterDoctorShiftRangeId = s.Range, Date = Day, Time = new TimeSpan(8, 40, 0) });
+        var day = DateTime.Today.AddDays(2);
+        var doctor = await fx.SaveAsync(new Doctor { MedicalSystemCode = "7", DurationOfVisit = 20, User = new User { FirstName = "Dr", LastName = "Free", UniqueId = Guid.NewGuid() }, Expertise = new Expertise { Title = "e" } });
+        await fx.SaveAsync(new CenterDoctorShift
+        {
+            Department = new Department { Title = "physio", OfficeId = s.Office.Id }, StartDate = day, EndDate = day,
+            Ranges = [new CenterDoctorShiftRange { Date = day, StartTime = new TimeSpan(8, 0, 0), EndTime = new TimeSpan(9, 0, 0), Persons = [new CenterDoctorShiftRangePeron { DoctorId = doctor.Id }] }]
+        });
+        using var scope = fx.Scope(0, s.Office.Id);
+        var request = Update(s.Period,
+            new TreatmentPeriodTimesDto { Id = s.Visited.Id, Date = Day, Time = new TimeSpan(8, 0, 0), CenterDoctorShiftRangeId = s.Range, TreatmentPeriodTimeServices = [] },
+            new TreatmentPeriodTimesDto { Id = s.Plain.Id, DoctorId = doctor.Id, TreatmentPeriodTimeServices = [] },
+            new TreatmentPeriodTimesDto { Id = second.Id, DoctorId = doctor.Id, TreatmentPeriodTimeServices = [] });
+
+        await scope.ServiceProvider.GetRequiredService<ITreatmentPeriodService>().UpdateAsync(request);
+
+        Assert.Equal([(day, 480), (day, 500)], (await fx.Context(scope).DoctorReserveTimes.AsNoTracking().Where(x => x.TreatmentPeriodId == s.Period.Id && x.DoctorId == doctor.Id)
+            .OrderBy(x => x.Time).ToListAsync()).Select(x => (x.Date, (int)x.Time.Value.TotalMinutes)));
+    }
+
+    [Fact]
     public async Task A_log_is_added_to_its_treatment_period_by_the_current_user()
     {
         var s = await SavedPeriodAsync();
