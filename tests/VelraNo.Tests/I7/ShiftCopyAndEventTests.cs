@@ -101,6 +101,25 @@ public class ShiftCopyAndEventTests(I7Fixture fx)
     }
 
     [Fact]
+    public async Task A_secretary_month_copied_into_a_month_where_another_department_has_a_shift_stays_in_its_own_department()
+    {
+        var office = await SavedOfficeAsync();
+        var secretary = NewUser("Shahla");
+        var shift = await fx.SaveAsync(new CenterSecretaryShift
+        {
+            Department = new Department { Title = "desk", OfficeId = office.Id }, StartDate = Jalali(9, 1), EndDate = Jalali(9, 30),
+            Ranges = [new CenterSecretaryShiftRange { Date = Jalali(9, 10), StartTime = new TimeSpan(8, 0, 0), EndTime = new TimeSpan(14, 0, 0), Persons = [new CenterSecretaryShiftRangePerson { Secretary = secretary }] }]
+        });
+        await fx.SaveAsync(new CenterSecretaryShift { Department = new Department { Title = "lab desk", OfficeId = office.Id }, StartDate = Jalali(10, 1), EndDate = Jalali(10, 30) });
+        using var scope = fx.Scope(0, office.Id);
+
+        await scope.ServiceProvider.GetRequiredService<ICenterSecretaryShiftService>().CopyAsync(new CopyCenterSecretaryShiftRequestDto { SourceShiftId = shift.Id, PersianYear = 1412, DestinationMonths = [10] });
+
+        var copy = await fx.Context(scope).CenterSecretaryShiftRanges.Include(x => x.CenterSecretaryShift).Include(x => x.Persons).SingleAsync(x => x.Date == Jalali(10, 10) && x.CenterSecretaryShift.Department.OfficeId == office.Id);
+        Assert.Equal((shift.DepartmentId, secretary.Id), (copy.CenterSecretaryShift.DepartmentId, copy.Persons.Single().SecretaryId));
+    }
+
+    [Fact]
     public async Task A_service_shift_copy_is_refused_without_a_source_or_into_a_month_that_has_a_shift_and_the_device_option_lists_name_each_kind()
     {
         var office = await SavedOfficeAsync();
