@@ -54,7 +54,7 @@ namespace VelraNo.Infrastructure.ExternalServices.EPresServiceApi
 
         public string GetLogoutRedirectUri(string uri)
         {
-            return $"{ApiAddress}/TaminOAuth/logout?redirectUri=" + uri;
+            return $"{ApiAddress}/TaminOAuth/logout?redirectUri=" + QueryValue(uri);
         }
 
         /// <summary>
