@@ -24,11 +24,11 @@ public class Attendance : BaseCenterEntity
     public ShiftTime ShiftTime { get; set; }
 
     /// <summary>
-    /// Uses TimeSpan.Hours, the hour component only. 08:00 to 16:45 gives 8, a 30-hour span gives
-    /// 6, and a null EndDateTime gives 0.
+    /// The whole hours in the span. 08:00 to 16:45 gives 8, a 30-hour span gives 30, and a null
+    /// EndDateTime gives 0.
     /// </summary>
     public int TotalWorkedHours()
     {
-        return (EndDateTime - StartDateTime)?.Hours ?? 0;
+        return (int)((EndDateTime - StartDateTime)?.TotalHours ?? 0);
     }
 }
