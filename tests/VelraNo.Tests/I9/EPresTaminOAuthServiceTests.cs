@@ -1,4 +1,5 @@
 using System.Text.RegularExpressions;
+using System.Web;
 using VelraNo.Application.ExternalServices.EPresServiceApi;
 
 namespace VelraNo.Tests.I9;
@@ -16,6 +17,17 @@ public class EPresTaminOAuthServiceTests(I9Fixture fx)
         var pattern = "^" + Regex.Escape(fx.Api.Url) + "/TaminOAuth/Login\\?key=([0-9a-f]{32})&redirectUri=https://app/back&source=panel&isParaClinicDelivery=True$";
         Assert.Matches(pattern, first);
         Assert.NotEqual(Regex.Match(first, pattern).Groups[1].Value, Regex.Match(second, pattern).Groups[1].Value);
+    }
+
+    [Fact]
+    public void An_address_with_a_query_of_its_own_comes_back_whole()
+    {
+        var service = fx.Get<IEPresTaminOAuthService>();
+        var login = HttpUtility.ParseQueryString(new Uri(service.GetLoginRedirectUri("https://app/back?tab=2&id=5#top", "panel&x", false)).Query);
+        var logout = HttpUtility.ParseQueryString(new Uri(service.GetLogoutRedirectUri("https://app/out?tab=2&id=5")).Query);
+
+        Assert.Equal(("https://app/back?tab=2&id=5#top", "panel&x", "False"), (login["redirectUri"], login["source"], login["isParaClinicDelivery"]));
+        Assert.Equal("https://app/out?tab=2&id=5", logout["redirectUri"]);
     }
 
     [Fact]
