@@ -70,6 +70,7 @@ public class SalamatUiServiceTests(I9Fixture fx)
         Assert.Equal("cit-1", (await service.GetPatientSessionAsync(new GetPatientSessionDto { PatientId = patient.Id }, doctor.Id)).Session);
         Assert.Contains("\"nationalNumber\":\"0012345678\"", fx.Api.Calls.Single().Body);
         Assert.Equal("cit-1", (await service.GetPatientSessionAsync(new GetPatientSessionDto { PatientId = patient.Id }, doctor.Id)).Session);
+        Assert.Equal("cit-1", (await service.GetPatientSessionAsync(new GetPatientSessionDto { PatientId = patient.Id, CreateIHIO = false }, doctor.Id)).Session);
         Assert.Single(fx.Api.Calls);
 
         Assert.Equal("S-1", (await service.GetPatientSamadCodeAsync(new GetPatientSamadCodeDto { PatientId = patient.Id, ReceptionId = reception.Id }, doctor.Id)).SamadCode);
