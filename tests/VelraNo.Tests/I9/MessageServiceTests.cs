@@ -70,7 +70,7 @@ public class MessageServiceTests(I9Fixture fx)
         var clinic = new Clinic { Name = "chat", UniqeId = Guid.NewGuid(), City = new City { Name = "c", State = new State { Name = "s", Organization = new Organization { Name = "o" } } } };
         var department = new Department { Title = "chat", Clinic = clinic };
         var doctor = new Doctor { User = new User { FirstName = "Dr", LastName = "Pak", UniqueId = Guid.NewGuid() }, MedicalSystemCode = "9", Expertise = new Expertise { Title = "e" } };
-        context.AddRange(new DoctorDepartment { Doctor = doctor, Department = department },
+        context.AddRange(new DoctorDepartment { Doctor = doctor, Department = department }, new DoctorDepartment { Doctor = doctor, Department = new Department { Title = "chat 2", Clinic = clinic } },
             new SecretaryDepartment { Secretary = new User { FirstName = "Old", LastName = "Desk", UniqueId = Guid.NewGuid() }, Department = department, IsDelete = true });
         await context.SaveChangesAsync();
 
