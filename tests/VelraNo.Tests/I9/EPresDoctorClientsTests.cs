@@ -195,10 +195,11 @@ public class EPresDoctorClientsTests(I9Fixture fx)
             Assert.NotEmpty(Sent.Headers["workStationId"]);
         }
 
-        // A throttled check returns the captchas the insurer asks for.
+        // A throttled check returns the captchas the insurer asks for, or throws them where a typed answer is due.
         fx.Api.Answer(429, """{"errors":["{\"data\":[{\"captcha\":\"c-1\"}]}"]}""");
         var captchas = (List<CaptchaItem>)await armed.CheckEligibleDynamicAsync(new ArmedForcesEligibleDto.Request());
         Assert.Equal("c-1", captchas.Single().Captcha);
+        Assert.Contains("c-1", (await Assert.ThrowsAsync<BadRequestException>(() => armed.CheckEligibleAsync(new ArmedForcesEligibleDto.Request()))).Message);
     }
 
     [Fact]
