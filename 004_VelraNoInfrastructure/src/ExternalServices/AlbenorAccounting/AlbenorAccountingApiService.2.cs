@@ -56,7 +56,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     {
         // Page and Size are passed through as given. Their range and defaults are left to the
         // service.
-        var uri = UriBuilder($"FinancialYear?Search={request.Search}&Page={request.Page}&Size={request.Size}");
+        var uri = UriBuilder($"FinancialYear?Search={Uri.EscapeDataString($"{request.Search}")}&Page={request.Page}&Size={request.Size}");
         var headers = GetHeaders(request);
         var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
@@ -497,7 +497,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
         AccountingGetSubsidiaryAccountLedgerModel.Request request)
     {
         // Only Search and OrderNumber are forwarded as query parameters.
-        var uri = UriBuilder($"SubsidiaryAccountLedger?Search={request.Search}&OrderNumber={request.OrderNumber}");
+        var uri = UriBuilder($"SubsidiaryAccountLedger?Search={Uri.EscapeDataString($"{request.Search}")}&OrderNumber={request.OrderNumber}");
         var headers = GetHeaders(request);
         var response = await _httpService.GetAsync(uri, headers: headers);
         CheckResponseStatusCode(response);
