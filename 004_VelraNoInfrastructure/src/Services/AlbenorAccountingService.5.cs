@@ -450,7 +450,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         var centerInfo = _centerService.GetCenterId();
 
         var accessToken = await _dbContext.CenterAccountingTokens
-           .FilterCenter(centerInfo)
+           .Where(x => centerInfo.ClinicId != null ? x.ClinicId == centerInfo.ClinicId : x.OfficeId == centerInfo.OfficeId)
            .Select(x => x.AccessToken)
            .FirstOrDefaultAsync();
 
