@@ -132,6 +132,18 @@ public class AlbenorAccountingSaleRefundTests(I3Fixture fx)
     }
 
     [Fact]
+    public async Task A_sale_netted_against_a_refund_without_an_invoice_number_gives_back_the_refusal_and_posts_nothing()
+    {
+        using var scope = fx.Scope();
+        fx.Api.Answer(200, "{}");
+
+        var result = await Service(scope).AddSaleFactor(Sale(Row("A", "C1", 1, 100)), BusinessModule.Center, Sale(Row("A", "C1", 1, 100)));
+
+        Assert.Equal("شماره فاکتور وارد نشده است", result.ErrorMassage);
+        Assert.Empty(fx.Api.Calls);
+    }
+
+    [Fact]
     public async Task A_custom_code_is_made_inactive_on_the_server_with_the_center_token()
     {
         using var scope = fx.Scope();
