@@ -105,6 +105,7 @@ public class AlbenorAccountingRelayTests(I3Fixture fx)
         { "GetWareHouseInventoryInquiryByDepartment", "/api/WareHouse/InventoryInquiryByDepartment", true, """1""", s => s.GetWareHouseInventoryInquiryByDepartment(new AccountingGetWareHouseInventoryByDepartmentModel.Request()) },
         { "AddWareHouseTransferAsync", "/api/WareHouseTransfer", true, """{}""", s => s.AddWareHouseTransferAsync(new AddWarehouseTransferDto { Materials = [] }) },
         { "UpdateWareHouseTransferAsync", "/api/WareHouseTransfer/0", true, """{}""", s => s.UpdateWareHouseTransferAsync(new UpdateWarehouseTransferDto { Materials = [] }) },
+        { "UpdateWareHouseTransferAsync of transfer 5", "/api/WareHouseTransfer/5", true, """{}""", s => s.UpdateWareHouseTransferAsync(new UpdateWarehouseTransferDto { Id = 5, Materials = [] }) },
         { "DeleteWareHouseTransferAsync", "/api/WareHouseTransfer/0", true, """{}""", s => s.DeleteWareHouseTransferAsync(new AccountingDeleteWareHouseTransferModel.Request()) },
         { "GetWareHouseTransferByIdAsync", "/api/WareHouseTransfer/0", true, """{}""", s => s.GetWareHouseTransferByIdAsync(new AccountingGetWareHouseTransferByIdModel.Request()) },
         { "GetWareHouseTransfersAsync", "/api/WareHouseTransfer/list", true, """[]""", s => s.GetWareHouseTransfersAsync(new GetWareHouseTransferParams()) },
