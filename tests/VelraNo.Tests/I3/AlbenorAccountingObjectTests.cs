@@ -156,6 +156,7 @@ public class AlbenorAccountingObjectTests(I3Fixture fx)
         var lines = Field(JObject.Parse(fx.Api.Calls.Single().Body), "transactions");
         Assert.Equal([(621, (int)AccountTransactionType.Debtor), (620, (int)AccountTransactionType.Creditor)],
             lines.Select(x => ((int)Field(x, "accountingObjectId"), (int)Field(x, "transactionType"))));
+        Assert.All(lines, x => Assert.Equal((int)AccountingAction.BankMoneyTransfer, (int)Field(x, "subsidiaryAccountId")));
         var moves = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().ChangeTracker.Entries<BankTransaction>().Select(x => x.Entity).OrderBy(x => x.BankId).ToList();
         Assert.Equal([(origin.Id, BankTransactionType.Withdraw), (destination.Id, BankTransactionType.Deposit)], moves.Select(x => (x.BankId, x.Type)));
         Assert.All(moves, x => Assert.Equal((900L, (int?)44), (x.Amount, x.AccountDocumentId)));
