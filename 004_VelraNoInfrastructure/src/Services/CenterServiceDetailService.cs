@@ -253,7 +253,7 @@ public class CenterServiceDetailService : ICenterServiceDetailService, IScopedDe
         if (request.CustomId.HasValue)
         {
             query = query.Where(x => x.ServiceDetail.ServiceDetailCustomIds
-                      .Any(c => c.CustomId == request.CustomId));
+                      .Any(c => c.CustomId == request.CustomId && c.ClinicId == centerInfo.ClinicId && c.OfficeId == centerInfo.OfficeId));
         }
         if (request.ServiceDetailNationalCode != null)
         {
