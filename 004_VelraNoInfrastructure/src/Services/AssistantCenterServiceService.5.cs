@@ -99,7 +99,7 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
             query = query.Where(x => x.ServiceDetail.Title.Contains(request.Title));
         
         if (request.CustomCenterServiceId != null)
-            query = query.Where(x => x.ServiceDetail.ServiceDetailCustomIds.Any(c => c.CustomId == request.CustomCenterServiceId));
+            query = query.Where(x => x.ServiceDetail.ServiceDetailCustomIds.Any(c => c.CustomId == request.CustomCenterServiceId && c.ClinicId == centerInfo.ClinicId && c.OfficeId == centerInfo.OfficeId));
         
         if (request.ContractType != null)
             query = query.Where(x => x.InsuranceContractId != null && x.InsuranceContract.ContractType == request.ContractType);
