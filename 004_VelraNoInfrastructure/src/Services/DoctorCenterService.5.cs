@@ -123,7 +123,7 @@ namespace VelraNo.Infrastructure.Services
             }
             if (request.CustomCenterServiceId != null)
             {
-                qry = qry.Where(x => x.ServiceDetail.ServiceDetailCustomIds.Any(c => c.CustomId == request.CustomCenterServiceId));
+                qry = qry.Where(x => x.ServiceDetail.ServiceDetailCustomIds.Any(c => c.CustomId == request.CustomCenterServiceId && c.ClinicId == centerInfo.ClinicId && c.OfficeId == centerInfo.OfficeId));
             }
             if (request.ShowInLabReception != null)
             {
