@@ -305,7 +305,8 @@ public class SharedFolderServiceService : ISharedFolderServiceService, IScopedDe
             query = query.Where(x => x.ServiceDetail.Title.Contains(parameters.Title));
         if (parameters.CustomCenterServiceId != null)
             query = query.Where(x =>
-                x.ServiceDetail.ServiceDetailCustomIds.Any(c => c.CustomId == parameters.CustomCenterServiceId));
+                x.ServiceDetail.ServiceDetailCustomIds.Any(c => c.CustomId == parameters.CustomCenterServiceId &&
+                    c.ClinicId == centerInfo.ClinicId && c.OfficeId == centerInfo.OfficeId));
         if (parameters.ContractType != null)
             query = query.Where(x =>
                 x.InsuranceContractId != null &&
