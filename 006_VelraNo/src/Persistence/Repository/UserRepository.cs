@@ -44,11 +44,11 @@ public class UserRepository : IUserRepository
                                                           && c.CustomId.ToString() == query)));
 
         // The custom ID shown is the first one recorded for this center.
-        var result = await users.Select(x =>
+        var result = await users.OrderBy(x => x.Id).Select(x =>
             new GetReceptionProviderModel(x.Id,
                 x.CustomAssistantIds.FirstOrDefault(c => c.ClinicId == centerInfo.ClinicId
                                                       && c.OfficeId == centerInfo.OfficeId)!.CustomId,
-                x.FirstName + " " + x.LastName, 'a')).OrderBy(x => x.Id).Take(5).ToListAsync();
+                x.FirstName + " " + x.LastName, 'a')).Take(5).ToListAsync();
 
         return result;
     }
