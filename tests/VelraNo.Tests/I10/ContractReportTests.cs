@@ -53,6 +53,8 @@ public class ContractReportTests(I10Fixture fx)
         using var other = fx.Request((await fx.Office()).Id);
         Assert.Empty(await other.Get<IInsuranceContractService>().GetDeliveredServicesAsync(report));
         Assert.Empty(await other.Get<IInsuranceContractService>().GetDeliveredServicesSummaryAsync(report));
+        Assert.Empty(await other.Get<ISupplementInsuranceContractService>().GetDeliveredServicesAsync(supplementReport));
+        Assert.Empty(await other.Get<ISupplementInsuranceContractService>().GetDeliveredServicesSummaryAsync(supplementReport));
     }
 
     [Fact]
