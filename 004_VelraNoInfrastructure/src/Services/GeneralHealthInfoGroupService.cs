@@ -53,6 +53,10 @@ public class GeneralHealthInfoGroupService : IGeneralHealthInfoGroupService, ISc
         // The same checks as on create, which assumes the update DTO is a
         // CreateGeneralHealthInfoGroupDto.
         await ValidateAsync(request);
+        if (request.ParentId == request.Id)
+        {
+            throw new BadRequestException("کد سرگروه صحیح نمی باشد");
+        }
         var centerInfo = _centerService.GetCenterId();
         var entity =
             await _context.GeneralHealthInfoGroups.FilterCenter(centerInfo).FirstOrDefaultAsync(x => x.Id == request.Id);
