@@ -123,6 +123,7 @@ public class GeneralHealthInfoService : IGeneralHealthInfoService, IScopedDepend
 
         // Replace semantics: all answers of this category, patient and visit are deleted right
         // away with ExecuteDeleteAsync, outside SaveChangesAsync.
+        await using var transaction = await _context.Database.BeginTransactionAsync();
         await _context.GeneralHealthInformation.FilterCenter(centerInfo)
             .Where(x =>
                 x.GeneralHealthInfoCategoryId == generalHealthInfoDto.CategoryId &&
@@ -133,6 +134,7 @@ public class GeneralHealthInfoService : IGeneralHealthInfoService, IScopedDepend
         // An empty or null Values list therefore clears the category for this visit.
         if (generalHealthInfoDto.Values?.Any() != true)
         {
+            await transaction.CommitAsync();
             return;
         }
 
@@ -148,6 +150,7 @@ public class GeneralHealthInfoService : IGeneralHealthInfoService, IScopedDepend
         });
         _context.GeneralHealthInformation.AddRange(data);
         await _context.SaveChangesAsync();
+        await transaction.CommitAsync();
     }
 
     public async Task<List<SelectListItemDto>> GetPatientHealthInfoListAsync(int patientId)
