@@ -65,8 +65,9 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
         
         var asCenterServiceDetails = assistantCenterDetailsParams;
         
-        // Only live parent services are loaded. Custom ids and steps are limited to the current
-        // clinic and office, and split queries avoid one wide join across these collections.
+        // Only live services are loaded; the list below keeps the parent ones and the children
+        // are read from here. Custom ids and steps are limited to the current clinic and office,
+        // and split queries avoid one wide join across these collections.
         var baseQuery = _context.CenterServiceDetails.FilterCenter(centerInfo)
             .Include(x => x.ServiceDetail)
             .Include(x => x.ServiceDetail.Child)
@@ -80,11 +81,11 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
             .Include(x => x.Teeth)
             .Include(x => x.ServiceDetail.Steps.Where(s => s.ClinicId == centerInfo.ClinicId && s.OfficeId == centerInfo.OfficeId))
             .AsNoTracking()
-            .Where(x => !x.IsDelete && x.ServiceDetail.ParentId == null)
+            .Where(x => !x.IsDelete)
             .AsSplitQuery().AsQueryable();
         
         // دریافت مشخصات خدمات پزشک از پارامترهای مراکز خدماتی
-        var query = baseQuery.Where(x => asCenterServiceDetails.Select(s => s.ServiceDetailId).Contains(x.ServiceDetailId));
+        var query = baseQuery.Where(x => x.ServiceDetail.ParentId == null && asCenterServiceDetails.Select(s => s.ServiceDetailId).Contains(x.ServiceDetailId));
         
         if (request.InsuranceId != null)
             query = query.Where(x => (x.InsuranceFunds.InsuranceId == request.InsuranceId || x.InsuranceFunds.InsuranceId == 1) && x.InsuranceContractId == null);
