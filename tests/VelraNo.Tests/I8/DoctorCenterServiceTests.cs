@@ -82,4 +82,22 @@ public class DoctorCenterServiceTests(I8Fixture fixture)
         await Assert.ThrowsAsync<BadRequestException>(() => service.GetDoctorCenterServicesForReceptionAsync(new GetDoctorCenterServicesParameters { DoctorId = doctor.Id, InsuranceContractId = int.MaxValue }));
         await Assert.ThrowsAsync<BadRequestException>(() => service.GetDoctorCenterServicesForReceptionAsync(new GetDoctorCenterServicesParameters { DoctorId = int.MaxValue, InsuranceContractId = contract.Id }));
     }
+
+    [Fact]
+    public async Task A_reception_lists_a_doctors_service_with_its_child_services_of_the_contract()
+    {
+        var clinic = await fixture.ClinicAsync("reception child services");
+        var doctor = await DoctorAsync("dcs5");
+        var contract = await fixture.SaveAsync(new InsuranceContract { MainCenterTariff = new CenterTariff { Title = "t" }, StartDate = DateTime.Today, EndDate = DateTime.Today.AddYears(1), ClinicId = clinic.Id });
+        var parent = await fixture.SaveAsync(new CenterServiceDetail { ClinicId = clinic.Id, ServiceCost = 900, InsuranceContractId = contract.Id, ServiceDetail = new ServiceDetail { Title = "panel", ClinicId = clinic.Id } });
+        var child = await fixture.SaveAsync(new CenterServiceDetail { ClinicId = clinic.Id, ServiceCost = 300, InsuranceContractId = contract.Id, ServiceDetail = new ServiceDetail { Title = "sugar", ClinicId = clinic.Id, ParentId = parent.ServiceDetailId } });
+        using var scope = fixture.Scope(clinicId: clinic.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IDoctorCenterService>();
+        await service.AddDoctorCenterServiceAsync(new AddDoctorCenterServiceDto { ClinicId = clinic.Id, DoctorId = doctor.Id, CenterServices = [Amount(parent.ServiceDetailId, 100)] });
+
+        var listed = Assert.Single(await service.GetDoctorCenterServicesForReceptionAsync(new GetDoctorCenterServicesParameters { DoctorId = doctor.Id, InsuranceContractId = contract.Id }));
+
+        Assert.Equal(parent.ServiceDetailId, listed.ServiceDetailId);
+        Assert.Equal(child.ServiceDetailId, Assert.Single(listed.Child).ServiceDetailId);
+    }
 }
