@@ -136,4 +136,22 @@ public class DoctorServiceTests(I8Fixture fixture)
         await Assert.ThrowsAsync<BadRequestException>(() => scope.ServiceProvider.GetRequiredService<IDoctorService>().AddDoctorWithSalamatInfoAsync(request));
         Assert.False(await fixture.Context(scope).Users.AnyAsync(x => x.NationalCode == "3331110001"));
     }
+
+    [Fact]
+    public async Task A_doctor_is_added_without_a_department_as_the_salamat_registration_does()
+    {
+        var clinic = await fixture.ClinicAsync("doctor-no-department");
+        var expertise = await fixture.SaveAsync(new Expertise { Title = "lungs" });
+        var admin = await fixture.SaveAsync(new User { UserName = "nodeptadmin" });
+        using var scope = fixture.Scope(admin.Id, clinic.Id);
+
+        var doctor = await scope.ServiceProvider.GetRequiredService<IDoctorService>().AddAsync(new CreateDoctorDto
+        {
+            User = new UserForCreateDto { UserName = "drnodept", NationalCode = "8880002222", FirstName = "Omid", Mobile = "0912", Password = "p" },
+            Doctor = new DoctorForCreateDto { ExpertiseId = expertise.Id, MedicalSystemCode = "m-2" }
+        }, useTransaction: false);
+
+        Assert.Equal("m-2", (await fixture.Context(scope).Doctors.AsNoTracking().SingleAsync(x => x.Id == doctor.Id)).MedicalSystemCode);
+        Assert.False(await fixture.Context(scope).DoctorDepartments.AnyAsync(x => x.DoctorId == doctor.Id));
+    }
 }
