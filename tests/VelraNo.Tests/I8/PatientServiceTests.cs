@@ -188,4 +188,22 @@ public class PatientServiceTests(I8Fixture fixture)
         Assert.Equal(["NA==", "", "OQ=="], images);
         Assert.Equal("?Page=1&PageSize=50&Id=4,7,9", Uri.UnescapeDataString(store.Calls.Single().Query));
     }
+
+    [Fact]
+    public async Task The_patient_search_finds_a_debt_and_a_reception_inside_the_ranges_asked()
+    {
+        var clinic = await fixture.ClinicAsync("patient-ranges");
+        var creator = await fixture.SaveAsync(new User { UserName = "ranges-creator" });
+        var patient = await fixture.SaveAsync(new Patient { User = new User { UserName = "pt-ranges", FirstName = "in-range" } });
+        await fixture.SaveAsync(new CenterPatient { PatientId = patient.Id, ClinicId = clinic.Id });
+        await fixture.SaveAsync(new Wallet { UserId = patient.UserId, ClinicId = clinic.Id, Balance = -300, DateModified = DateTime.Now });
+        foreach (var day in new[] { -10, 10 })
+            await fixture.SaveAsync(new Reception { ClinicId = clinic.Id, PatientId = patient.Id, CreatorId = creator.Id, ReceptionDate = DateTime.Today.AddDays(day) });
+        using var scope = fixture.Scope(clinicId: clinic.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IPatientService>();
+
+        Assert.Equal(patient.Id, Assert.Single((await service.GetAsync(new SearchPatientDto { PageSize = 10, PageNumber = 1, DebtAmountFrom = 100, DebtAmountUpTo = 500 })).List).Id);
+        Assert.Empty((await service.GetAsync(new SearchPatientDto { PageSize = 10, PageNumber = 1, DebtAmountFrom = 400, DebtAmountUpTo = 500 })).List);
+        Assert.Empty((await service.GetAsync(new SearchPatientDto { PageSize = 10, PageNumber = 1, ReceptionDateFrom = DateTime.Today.AddDays(-1), ReceptionDateUpTo = DateTime.Today.AddDays(1) })).List);
+    }
 }
