@@ -6,6 +6,7 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.User;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.AppEnums;
 
@@ -46,5 +47,19 @@ public class SecretaryServiceTests(I8Fixture fixture)
 
         using var check = fixture.Scope();
         Assert.False((await fixture.Context(check).SecretaryDepartments.AsNoTracking().SingleAsync(x => x.Id == link.Id)).IsDelete);
+    }
+
+    [Fact]
+    public async Task Deleting_a_secretary_or_an_assistant_keeps_the_users_other_types_in_the_center()
+    {
+        var clinic = await fixture.ClinicAsync("staff-delete");
+        var user = await fixture.SaveAsync(new User { FirstName = "two-types", UserTypes =
+            [new UserType { UserTypeId = AppUserType.Secretary, ClinicId = clinic.Id }, new UserType { UserTypeId = AppUserType.Assistant, ClinicId = clinic.Id }, new UserType { UserTypeId = AppUserType.Doctor, ClinicId = clinic.Id }] });
+        using var scope = fixture.Scope(clinicId: clinic.Id);
+
+        await scope.ServiceProvider.GetRequiredService<ISecretaryService>().DeleteAsync(user.Id);
+        await scope.ServiceProvider.GetRequiredService<IAssistantService>().DeleteAsync(user.Id);
+
+        Assert.Equal([AppUserType.Doctor], await fixture.Context(scope).UserType.AsNoTracking().Where(x => x.UserId == user.Id).Select(x => x.UserTypeId).ToListAsync());
     }
 }
