@@ -87,4 +87,18 @@ public class UserRoleServiceTests(I8Fixture fixture)
 
         Assert.Equal(await context.Roles.CountAsync(), await context.UserRoles.CountAsync(x => x.UserId == user.Id && x.ClinicId == clinicId && x.UserType == AppUserType.Manager));
     }
+
+    [Fact]
+    public async Task A_role_update_refused_for_an_unknown_role_keeps_the_users_role_group()
+    {
+        var (user, clinicId) = await UserOfTypeAsync("user-roles-refused", AppUserType.Nurse);
+        var group = await fixture.SaveAsync(new RoleGroup { Name = "kept" });
+        await fixture.SaveAsync(new UserRoleGroup { UserId = user.Id, RoleGroupId = group.Id, UserType = AppUserType.Nurse, ClinicId = clinicId });
+        using var scope = fixture.Scope(clinicId: clinicId);
+        var service = scope.ServiceProvider.GetRequiredService<IUserRoleService>();
+
+        await Assert.ThrowsAsync<BadRequestException>(() => service.UpdateUserRolesAsync(new UpdateUserRolesDto { UserId = user.Id, UserType = AppUserType.Nurse, UserRoles = [int.MaxValue] }));
+
+        Assert.Equal(group.Id, Assert.Single(await service.GetUserRoleGroupsAsync(user.Id)).RoleGroupId);
+    }
 }
