@@ -11,7 +11,7 @@ namespace VelraNo.Tests.I1;
 public class ReportServiceStaffTests(I1Fixture fx)
 {
     [Fact]
-    public async Task The_secretary_reports_list_the_receptions_the_secretary_made()
+    public async Task The_secretary_reports_list_the_receptions_the_secretary_made_under_their_names()
     {
         var s = await ReportScenario.SaveAsync(fx, "Secretary");
         using var scope = fx.Scope(s.Clinic.Id);
@@ -25,6 +25,7 @@ public class ReportServiceStaffTests(I1Fixture fx)
         Assert.Equal((1, s.Creator.Id), (Assert.Single(work.SecretaryWork).Count, work.SecretaryWork[0].SecretaryId));
         var row = Assert.Single(rollCall.SecretaryWork);
         Assert.Equal((1, 3000L, "Secretary Visit"), (row.Count, row.Amount, row.Service));
+        Assert.Equal(("Sara Karimi", "Sara Karimi", "Reza Nazari"), (work.SecretaryWork[0].SecretaryName, row.SecretaryName, row.PatientName));
         Assert.Equal((1, 0), (summary.ReceptionCount, summary.RevokedReceptionCount));
         Assert.Equal(("Secretary Bank", 1000L), (Assert.Single(summary.ReceivedAmount).BankName, summary.ReceivedAmount[0].TotalReceivedAmount));
     }
@@ -103,20 +104,5 @@ public class ReportServiceStaffTests(I1Fixture fx)
         Assert.Equal(s.Reception.Id, Assert.Single(assistantReport.Data).ReceptionId);
         Assert.Contains(s.Reception.Id.ToString(), doctorCells);
         Assert.Contains(s.Reception.Id.ToString(), assistantCells);
-    }
-
-    [Fact]
-    public async Task The_secretary_reports_name_the_secretary_and_the_roll_call_names_the_patient()
-    {
-        var s = await ReportScenario.SaveAsync(fx, "SecretaryNames");
-        using var scope = fx.Scope(s.Clinic.Id);
-        var reports = ReportScenario.Reports(scope);
-        var today = new GetSecretaryWorkTimeParams { From = DateTime.Today, UpTo = DateTime.Today };
-
-        var work = await reports.GetSecretaryWorkTimeReportAsync(today);
-        var rollCall = await reports.GetSecretaryRollCallReportAsync(s.Creator.Id, today);
-
-        Assert.Equal("Sara Karimi", Assert.Single(work.SecretaryWork).SecretaryName);
-        Assert.Equal(("Sara Karimi", "Reza Nazari"), (Assert.Single(rollCall.SecretaryWork).SecretaryName, rollCall.SecretaryWork[0].PatientName));
     }
 }
