@@ -4,7 +4,7 @@ public class GetPatientSessionDto
 {
     public int PatientId { get; set; }
     /// <summary>
-    /// Nullable, so an omitted flag can be told apart from false.
+    /// Nullable; an omitted flag is read as false.
     /// </summary>
     public bool? CreateIHIO { get; set; }
 }
