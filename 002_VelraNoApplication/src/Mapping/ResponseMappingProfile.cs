@@ -4,7 +4,8 @@ namespace VelraNo.Application.Mapping;
 
 /// <summary>
 /// The maps of the responses that in-build services read from one entity and no other profile
-/// held; members are matched by name.
+/// held; members are matched by name, but for a calender event's group colours and submitter's
+/// name.
 /// </summary>
 public class ResponseMappingProfile : Profile
 {

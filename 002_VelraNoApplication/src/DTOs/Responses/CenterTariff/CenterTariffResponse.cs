@@ -1,7 +1,7 @@
 namespace VelraNo.Application.DTOs.Responses.CenterTariff;
 
 /// <summary>
-/// The CenterTariff's own columns, matched by name.
+/// The CenterTariff's own columns, matched by name, and its services.
 /// </summary>
 public class CenterTariffResponse
 {

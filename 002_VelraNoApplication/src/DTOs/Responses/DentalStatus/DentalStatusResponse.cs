@@ -1,7 +1,7 @@
 namespace VelraNo.Application.DTOs.Responses.DentalStatus;
 
 /// <summary>
-/// The DentalStatus's own columns, matched by name.
+/// The DentalStatus's own columns, matched by name, and its patient's name.
 /// </summary>
 public class DentalStatusResponse
 {
