@@ -291,8 +291,8 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     /// <summary>
     /// Every endpoint path is appended after "/api/". For example, "FinancialYear/5" becomes
     /// "{_baseUrl}/api/FinancialYear/5". Callers put query strings into the path themselves, and
-    /// interpolated values go in unencoded; a null value gives an empty parameter such as
-    /// "Search=".
+    /// nothing is encoded here, so a caller escapes text values such as Search itself; a null value
+    /// gives an empty parameter such as "Search=".
     /// </summary>
     private string UriBuilder(string url)
     {
