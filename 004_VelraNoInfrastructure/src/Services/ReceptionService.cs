@@ -52,7 +52,8 @@ namespace VelraNo.Infrastructure.Services;
 
             await ValidateReceptionAsync(request.ReceptionInfo, request.DoneServices, request.RentalDevices, mustBeApproval, centerSettingModel);
             await _unitOfWork.BeginTransactionAsync();
-            // Any failure below rolls back to this savepoint and rethrows the original exception.
+            // Any failure before the commit below rolls back to this savepoint and rethrows the
+            // original exception.
             await _unitOfWork.CreateSavepointAsync("FirstSavePoint");
             var committed = false;
 
