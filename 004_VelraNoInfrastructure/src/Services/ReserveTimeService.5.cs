@@ -165,9 +165,10 @@ namespace VelraNo.Infrastructure.Services
                             CenterDoctorShiftRangeId = range.Id,
                             QueueDate = day.Key.Date,
                         };
-                        // The empty slot is added before bookings are matched. A matching booking
-                        // then fills this same object in place, so it becomes a booked slot, not
-                        // an extra one.
+                        // The empty slot is added before bookings are matched. The first matching
+                        // booking then fills this same object in place, so it becomes a booked
+                        // slot, not an extra one; each later booking at the same time gets its own
+                        // entry.
                         createQueue.Add(query);
 
                         foreach (var queue in queues)

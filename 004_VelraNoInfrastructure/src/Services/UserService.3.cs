@@ -34,8 +34,8 @@ namespace VelraNo.Infrastructure.Services
         /// </summary>
         public async Task<PagedList<GetCenterUserDetailsResponse>> GetCenterUsersDetailPagedAsync(GetCenterUsersDetailPagedParamsRequestDto request, CancellationToken cancellationToken)
         {
-            // The center id from here limits the doctor rows and their department and exec center
-            // lookups.
+            // The center id from here limits the doctor and user rows and their department and
+            // exec center lookups.
             var centerInfo = await _service.GetCenterInfoForServiceAsync();
 
             // Only doctors of the current center are read. An empty UserTypeIds list includes
