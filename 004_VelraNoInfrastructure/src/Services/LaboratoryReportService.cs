@@ -127,8 +127,7 @@ public partial class LaboratoryReportService : ILaboratoryReportService, IScoped
         await _context.SaveChangesAsync();
 
         // The reception's formula results are worked out again from the saved results.
-        foreach (var receptionId in doneServices.Select(x => x.ReceptionId).Distinct())
-            await UpdateFormulaDoneServicesAsync(receptionId);
+        await UpdateDifferentialResultAsync(doneServices.Select(x => x.ReceptionId).ToList());
     }
  
     /// <summary>
