@@ -164,7 +164,7 @@ namespace VelraNo.Persistence.Repository
 
         public async Task<Reception?> GetByCustomIdAndOfficeId(int customId, int? officeId)
         {
-            return await _context.Receptions.FirstOrDefaultAsync(x => x.CustomId == customId && x.ClinicId == officeId);
+            return await _context.Receptions.FirstOrDefaultAsync(x => x.CustomId == customId && x.OfficeId == officeId);
         }
 
         public async Task<Reception?> GetPatientReceptions(string shortUrl)
