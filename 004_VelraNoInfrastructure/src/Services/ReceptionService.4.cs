@@ -320,7 +320,7 @@ public partial class ReceptionService
         var centerInfo = _centerService.GetCenterId();
         var reception = centerInfo.ClinicId.HasValue
             ? await _receptionRepository.GetByCustomIdAndClinicId(getByCustomIdParams.CustomId, centerInfo.ClinicId.Value)
-            : await context.Receptions.AsNoTracking().FirstOrDefaultAsync(x => x.CustomId == getByCustomIdParams.CustomId && x.OfficeId == centerInfo.OfficeId);
+            : await _receptionRepository.GetByCustomIdAndOfficeId(getByCustomIdParams.CustomId, centerInfo.OfficeId);
 
         if (reception is null)
             throw new BadRequestException("اطلاعات پذیرش یافت نشد");
