@@ -21,7 +21,7 @@ public class GalleryPictureTests(I14Fixture fx)
     {
         var database = Path.Combine(Path.GetTempPath(), $"filestore-{Guid.NewGuid():N}.db");
         using var fileStore = await StandIn.StartAsync("FileStore.API", 1, _ =>
-            ["--Database:Provider=Sqlite", $"--ConnectionStrings:FileStoreConnection=Data Source={database}"], "001_FileStoreAPI");
+            ["--Database:Provider=Sqlite", $"--ConnectionStrings:FileStoreConnection=Data Source={database}"], "FileStore.API");
         await using var factory = fx.Factory.WithWebHostBuilder(b => b.UseSetting("Setting:FileStoreBaseUrl", fileStore.Url()));
         var office = await fx.SaveAsync(new Office { Title = "Skin", City = new City { Name = "Qom", State = new State { Name = "Qom", Organization = new Organization { Name = "Health" } } } });
         var user = await fx.SaveAsync(new User { FirstName = "Sara", LastName = "Test", UniqueId = Guid.NewGuid() });

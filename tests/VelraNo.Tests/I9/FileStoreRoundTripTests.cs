@@ -22,7 +22,7 @@ public class FileStoreRoundTripTests
         var database = Path.Combine(Path.GetTempPath(), $"filestore-{Guid.NewGuid():N}.db");
         // FileStore.API as the README starts it, with its own settings, on the stand-in provider and a new file.
         var fileStore = await StandIn.StartAsync("FileStore.API", 1, _ =>
-            ["--Database:Provider=Sqlite", $"--ConnectionStrings:FileStoreConnection=Data Source={database}"], "001_FileStoreAPI");
+            ["--Database:Provider=Sqlite", $"--ConnectionStrings:FileStoreConnection=Data Source={database}"], "FileStore.API");
         try
         {
             await using var velraNo = I9Fixture.Start(b =>

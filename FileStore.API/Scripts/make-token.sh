@@ -2,7 +2,7 @@
 # Makes a bearer token for a try of FileStore.API on this machine: HS256, signed with Jwt:Key and
 # issued by Jwt:Issuer of appsettings.json (VelraNo's Setting:SecretKey and ApplicationName), carrying
 # the center claims VelraNo writes; CenterId is the center's unique id, a Guid.
-# Usage: bash 001_FileStoreAPI/Scripts/make-token.sh [CenterId] [ClinicId] [OfficeId] [minutes]
+# Usage: bash FileStore.API/Scripts/make-token.sh [CenterId] [ClinicId] [OfficeId] [minutes]
 set -euo pipefail
 settings="$(dirname "$0")/../appsettings.json"
 setting() { sed -n "s/.*\"$1\": *\"\([^\"]*\)\".*/\1/p" "$settings" | head -1; }
