@@ -1,8 +1,0 @@
-namespace VelraNo.Persistence.Migrations
-{
-    using Microsoft.EntityFrameworkCore.Migrations;
-
-    public partial class AddCustomIdToReasonAndRooms : Migration
-    {
-    }
-}

@@ -1,8 +1,0 @@
-using Microsoft.EntityFrameworkCore.Migrations;
-
-namespace VelraNo.Persistence.Migrations;
-
-/// <inheritdoc />
-public partial class UpadateReceptionInfo : Migration
-{
-}
