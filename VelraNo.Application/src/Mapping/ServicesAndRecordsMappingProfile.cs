@@ -3,12 +3,12 @@ using AutoMapper;
 namespace VelraNo.Application.Mapping;
 
 /// <summary>
-/// The maps of the I10 services (clinic lists, service details, insurance funds and contracts,
-/// laboratory, medical records and visit notes); members are matched by name.
+/// The maps of the clinic list, service detail, insurance fund and contract, laboratory, medical
+/// record and visit note services; members are matched by name.
 /// </summary>
-public class I10MappingProfile : Profile
+public class ServicesAndRecordsMappingProfile : Profile
 {
-    public I10MappingProfile()
+    public ServicesAndRecordsMappingProfile()
     {
         CreateMap<global::VelraNo.Domain.Entities.AllergiesGroup, global::VelraNo.Application.DTOs.Responses.SelectListResponseDto>();
         CreateMap<global::VelraNo.Domain.Entities.AllergiesSign, global::VelraNo.Application.DTOs.Responses.SelectListResponseDto>();

@@ -8,12 +8,12 @@ using VelraNo.Domain.Entities.AccountingObjects;
 namespace VelraNo.Application.Mapping;
 
 /// <summary>
-/// The maps of the I3 services (administrative costs and the accounting service's requests and
-/// answers); members are matched by name.
+/// The maps of the administrative cost service and of the accounting service's requests and
+/// answers; members are matched by name.
 /// </summary>
-public class I3MappingProfile : Profile
+public class AccountingMappingProfile : Profile
 {
-    public I3MappingProfile()
+    public AccountingMappingProfile()
     {
         CreateMap<AddAdministrativeCostDto, AdministrativeCost>();
         CreateMap<EditAdministrativeCostDto, AdministrativeCost>();
@@ -28,7 +28,7 @@ public class I3MappingProfile : Profile
         CreateMap<AccountingGetAccountDocumentTypeModel.Response, VelraNo.Application.DTOs.Responses.SelectListResponseDto>();
         CreateMap<AccountingGetAccountDocumentStatusModel.Response, VelraNo.Application.DTOs.Responses.SelectListResponseDto>();
         CreateMap<AccountingGetTransactionTypeModel.Response, VelraNo.Application.DTOs.Responses.SelectListResponseDto>();
-        // The accounting service's exports, edits and document pages (AlbenorAccountingService .cs, .3, .6, .7, _Accounting).
+        // The accounting service's exports, edits and document pages.
         CreateMap<VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.WareHouseTransfers.AccountingGetWareHouseTransfersModel.Response, VelraNo.Application.DTOs.Responses.GetWarehouseTransferExportResponse>();
         CreateMap<VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.WareHouseRotations.AccountingGetWareHouseRotationsModel.Response, VelraNo.Application.DTOs.Requests.WareHouseRotation.GetWarehouseRotationListExportResponse>();
         CreateMap<VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.WareHouseReleases.AccountingGetWareHouseReleasesModel.Response, VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.WareHouseReleases.GetWareHouseReleaseExportResponse>();
