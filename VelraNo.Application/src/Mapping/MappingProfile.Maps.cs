@@ -15,7 +15,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Domain.Entities.SalarySetting;
 using VelraNo.Domain.Entities.SupplementaryInsurances;
-#if MAPS_OF_ABSENT_TYPES // maps naming types or members that no file holds (listed in the 002 report); kept out of the build
+#if MAPS_OF_ABSENT_TYPES // maps naming types or members that no file holds; kept out of the build
 using OutPatientDoctorVisitRequest = VelraNo.Application.DTOs.Requests.OutPatient.OutPatientDoctorVisitRequest;
 #endif
 using VelraNo.Application.DTOs.Requests.DoctorDepartment;
@@ -41,7 +41,7 @@ public partial class MappingProfile : Profile
 
 		// ----------------------------------------------------------
 		// Clinic (Center setting)
-#if MAPS_OF_ABSENT_TYPES // maps naming types or members that no file holds (listed in the 002 report); kept out of the build
+#if MAPS_OF_ABSENT_TYPES // maps naming types or members that no file holds; kept out of the build
 		CreateMap<Clinic, CenterSettingDTO>()
 			.ForMember(c => c.PharmacyPrescriptionPageConfig, opt => opt.MapFrom(u => u.PharmacyPrescriptionPageConfig!.PrescriptionConfig))
 			.ForMember(c => c.LaboratoryPrintPageConfig, opt => opt.MapFrom(u => u.LabPrintPageConfig!.LabPrintConfig))
@@ -62,7 +62,7 @@ public partial class MappingProfile : Profile
 		CreateMap<Clinic, GetClinicSettingResult>()
 			.ForMember(u => u.Logo, opt => opt.MapFrom(u => u.Logo == null ? null : Convert.ToBase64String(u.Logo)));
 
-#if MAPS_OF_ABSENT_TYPES // maps naming types or members that no file holds (listed in the 002 report); kept out of the build
+#if MAPS_OF_ABSENT_TYPES // maps naming types or members that no file holds; kept out of the build
 		// A null or empty Logo gives a null byte array. Any other text must be valid Base64, or
 		// Convert.FromBase64String throws a FormatException during mapping.
 		CreateMap<CreateCenterSettingForm, Clinic>()
@@ -98,7 +98,7 @@ public partial class MappingProfile : Profile
 		#endregion
 #endif
 
-#if MAPS_OF_ABSENT_TYPES // maps naming types or members that no file holds (listed in the 002 report); kept out of the build
+#if MAPS_OF_ABSENT_TYPES // maps naming types or members that no file holds; kept out of the build
 		#region Insurance
 
 		CreateMap<DiabeticsServiceCode, GetInsuranceResponse>();
@@ -151,7 +151,7 @@ public partial class MappingProfile : Profile
 
 		#endregion
 
-#if MAPS_OF_ABSENT_TYPES // maps naming types or members that no file holds (listed in the 002 report); kept out of the build
+#if MAPS_OF_ABSENT_TYPES // maps naming types or members that no file holds; kept out of the build
 		#region DoctorCategory
 
 		CreateMap<DoctorCategory, GetDoctorCategoryResponse>();
@@ -229,7 +229,7 @@ public partial class MappingProfile : Profile
 
 		#endregion
 
-#if MAPS_OF_ABSENT_TYPES // maps naming types or members that no file holds (listed in the 002 report); kept out of the build
+#if MAPS_OF_ABSENT_TYPES // maps naming types or members that no file holds; kept out of the build
 		#region OutPatient
 
 		// OutPatientReceptions
@@ -329,7 +329,7 @@ public partial class MappingProfile : Profile
 		#endregion
 #endif
 
-#if MAPS_OF_ABSENT_TYPES // maps naming types or members that no file holds (listed in the 002 report); kept out of the build
+#if MAPS_OF_ABSENT_TYPES // maps naming types or members that no file holds; kept out of the build
 		#region CustomLabWorkList
 
 		CreateMap<CustomLabWorkList, GetCustomLabWorkListResponseDto>()
