@@ -23,11 +23,11 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
     public async Task CopyFromDoctorToAssistant(CopyAssistantServiceDto copyAssistantServiceDto)
     {
         // SingleAsync throws when no user has this id.
-        var assistant = await ftk.Users.SingleAsync(t => t.Id == copyAssistantServiceDto.AssistantId);
+        var assistant = await _context.Users.SingleAsync(t => t.Id == copyAssistantServiceDto.AssistantId);
 
         // This query is deferred, so it runs again on each pass of the outer loop. A center
         // service matches on the assistant's clinic or on the assistant's office.
-        var centerServices = ftk.CenterServiceTypes.AsNoTracking();
+        var centerServices = _context.CenterServiceTypes.AsNoTracking();
         centerServices = centerServices.Where(x =>
             x.ClinicId == assistant.RelatedSystemCenterId ||
             x.OfficeId == assistant.RelatedOfficeCenterId);
@@ -38,14 +38,14 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
         {
             // This looks for the latest nurse row for this performance type valid from today or
             // earlier, and falls back to the latest general nurse row valid from today or earlier.
-            var serviceType = await ftk.ServicesAssistantTypePerformanceTypes.AsNoTracking()
+            var serviceType = await _context.ServicesAssistantTypePerformanceTypes.AsNoTracking()
                 .Where(x => x.AssistantType == AssistantType.nurse)
                 .Where(x => x.PerformanceType == (PerformanceType4)item)
                 .Where(x => x.ValidFromTimeStamp.Date <= DateTime.Now.Date)
                 .OrderByDescending(x => x.ValidFromTimeStamp)
                 .Select(x => x.ServicesAssistantType)
                 .FirstOrDefaultAsync() ??
-            await ftk.ServicesAssistantTypes.AsNoTracking()
+            await _context.ServicesAssistantTypes.AsNoTracking()
                 .Where(x => x.AssistantType == AssistantType.nurse)
                 .Where(x => x.ValidFromTimeStamp.Date <= DateTime.Now.Date)
                 .OrderByDescending(x => x.ValidFromTimeStamp)
@@ -74,7 +74,7 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
                 // Existing rows are skipped without error, so running the copy again adds only the
                 // missing combinations. The key includes DoctorId and IsReceiveInCenter, unlike
                 // the key used in AddAssistantCenterService.
-                if (await ftk.AssistantCenterServices.AnyAsync(x => x.AssistantId == copyAssistantCenterService.AssistantId
+                if (await _context.AssistantCenterServices.AnyAsync(x => x.AssistantId == copyAssistantCenterService.AssistantId
                                                                     && x.DoctorId == copyAssistantCenterService.DoctorId
                                                                     && x.ServiceDetailId == copyAssistantCenterService.ServiceDetailId
                                                                     && x.IsReceiveInCenter == copyAssistantCenterService.IsReceiveInCenter
@@ -100,7 +100,7 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
                 {
                     // This looks up a name and code for the error message only. If nothing
                     // matches, both parts print empty around the dash.
-                    var assistantCenterService = await ftk.CenterServiceTypes.Where(x => x.Id == item).Select(x => new
+                    var assistantCenterService = await _context.CenterServiceTypes.Where(x => x.Id == item).Select(x => new
                     {
                         x.ServiceName,
                         x.ServiceCode
@@ -110,13 +110,13 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
                     throw new InvalidOperationException($"در فرایند رونوشت خدمات دکتر برای دستیار خدمت {(assistantCenterService?.ServiceName + "-" + assistantCenterService?.ServiceCode)} در این {(copyAssistantCenterService.OfficeId != null ? "مطب" : "مرکز")} برای دستیار در ابتدا برای دسترسی به رونوشت و ارجاع به دستیار فیلد های ضروری تکمیل گردد" + Environment.NewLine + er);
                 }
 
-                await ftk.AssistantCenterServices.AddAsync(copyAssistantCenterService);
+                await _context.AssistantCenterServices.AddAsync(copyAssistantCenterService);
             }
         }
 
         // All rows are saved in one call, inside the transaction from UseTransaction, so a throw
         // inside the loop saves nothing.
-        await ftk.SaveChangesAsync();
+        await _context.SaveChangesAsync();
     }
 
 
@@ -129,7 +129,7 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
 
         // AllAsync is true when no user has this id, or when that user lacks the AssistantDoctor
         // type. Both cases are rejected.
-        if (await ftk.Users.AllAsync(x => x.Id != addAssistantCenterServiceDto.AssistantId || x.UserTypes.All(t => t.UserTypeId != (byte)UserTypes.AssistantDoctor)))
+        if (await _context.Users.AllAsync(x => x.Id != addAssistantCenterServiceDto.AssistantId || x.UserTypes.All(t => t.UserTypeId != (byte)UserTypes.AssistantDoctor)))
             throw new BadRequestException("کد دستیار صحیح نمی باشد");
 
         // Both a null list and an empty list are rejected.
@@ -140,7 +140,7 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
         {
             // The service detail must exist for this exact clinic and office pair. OfficeId is
             // compared as given, including null.
-            var centerServiceType = await ftk.CenterServiceDetails.AsNoTracking()
+            var centerServiceType = await _context.CenterServiceDetails.AsNoTracking()
                 .Where(x => x.ServiceDetailId == item.ServiceDetailId
                             && x.ClinicId == addAssistantCenterServiceDto.ClinicId
                             && x.OfficeId == addAssistantCenterServiceDto.OfficeId)
@@ -170,7 +170,7 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
 
             // Here a duplicate fails the whole request instead of being skipped. The key ignores
             // DoctorId, so another doctor's row for the same service still blocks this one.
-            if (await ftk.AssistantCenterServices.AnyAsync(x => x.AssistantId == addAssistantCenterServiceDto.AssistantId
+            if (await _context.AssistantCenterServices.AnyAsync(x => x.AssistantId == addAssistantCenterServiceDto.AssistantId
                                                                 && x.ServiceDetailId == item.ServiceDetailId
                                                                 && x.ClinicId == addAssistantCenterServiceDto.ClinicId
                                                                 && x.OfficeId == addAssistantCenterServiceDto.OfficeId))
@@ -179,7 +179,7 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
 
         // Rows are added only after every item has passed validation. The provider payment enum is
         // converted to the stored payment method.
-        await ftk.AssistantCenterServices.AddRangeAsync(addAssistantCenterServiceDto.CenterServices.Select(addAssistantCenterService => new AssistantCenterService
+        await _context.AssistantCenterServices.AddRangeAsync(addAssistantCenterServiceDto.CenterServices.Select(addAssistantCenterService => new AssistantCenterService
         {
             AssistantId = addAssistantCenterServiceDto.AssistantId,
             DoctorId = addAssistantCenterServiceDto.DoctorId,
@@ -193,6 +193,6 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
             ClinicId = addAssistantCenterServiceDto.ClinicId,
             OfficeId = addAssistantCenterServiceDto.OfficeId,
         }));
-        await ftk.SaveChangesAsync();
+        await _context.SaveChangesAsync();
     }
 }

@@ -19,10 +19,10 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
 
         Ensure.ArgumentNotNull(request, nameof(request));
 
-        var centerInfo =fxh.GetCenterId();
+        var centerInfo =centerService.GetCenterId();
         var serviceDetailId = request.ServiceDetailId;
 
-        var service = await fxd.CenterServiceDetails
+        var service = await context.CenterServiceDetails
             .FilterCenter(centerInfo)
             .Where(x => x.ServiceDetailId == serviceDetailId)
             .Select(x => new
@@ -39,7 +39,7 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
             ServiceName = service.Name
         };
 
-        var shiftDayRange = await fxd.CenterServiceShiftRanges
+        var shiftDayRange = await context.CenterServiceShiftRanges
             .Include(x => x.Services)
             .AsTracking()
             .OrderBy(x => x.Date)
@@ -56,7 +56,7 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
 
         // The first range is excluded by Id so it is not listed twice once it is inserted at the
         // front; Take(21) caps the further ranges, so fewer than NextDays dates may come back.
-        var shifts = await fxd.CenterServiceShiftRanges
+        var shifts = await context.CenterServiceShiftRanges
             .Include(x => x.Services)
             .AsTracking()
             .OrderBy(x => x.Date)
@@ -83,7 +83,7 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
 
             // Reservations are loaded once per day and matched to generated slots in memory by
             // exact Time.
-            var queues2 = await fxd.DoctorReserveTimes
+            var queues2 = await context.DoctorReserveTimes
                 .Include(x => x.Receptions)
                 .Include(x => x.Patient.User)
                 .Include(x => x.Creator)
@@ -166,7 +166,7 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
                             {
                                 // This runs one query per reserved slot that has a patient, scoped
                                 // to the current clinic and office.
-                                var customId = await fxd.CustomPatientIds
+                                var customId = await context.CustomPatientIds
                                     .FirstOrDefaultAsync(x => x.PatientId == queue.PatientId && x.OfficeId == centerInfo.OfficeId && x.ClinicId == centerInfo.ClinicId);
 
                                 item.PatientCustomId = customId?.CustomId;

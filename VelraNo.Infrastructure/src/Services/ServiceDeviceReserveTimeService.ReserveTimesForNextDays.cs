@@ -16,11 +16,11 @@ namespace VelraNo.Infrastructure.Services
         public async Task<GetServiceDeviceReserveTimeResponse> GetReserveTime(GetServiceDeviceReserveTimeParams request)
         {
             Ensure.ArgumentNotNull(request, nameof(request));
-            var centerInfo = gub.GetCenterId();
+            var centerInfo = _centerService.GetCenterId();
             var serviceDeviceId = request.ServiceDeviceId;
             // The device must belong to the current center and the requested department. Otherwise
             // the request is rejected.
-            var serviceDevice = await gtx.ServiceDevices.FilterCenter(centerInfo)
+            var serviceDevice = await _context.ServiceDevices.FilterCenter(centerInfo)
                                 .Where(x => x.Id == serviceDeviceId && x.DepartmentId == request.DepartmentId)
                                 .Select(x => new { x.Name })
                                 .FirstOrDefaultAsync();
@@ -29,7 +29,7 @@ namespace VelraNo.Infrastructure.Services
             GetServiceDeviceReserveTimeResponse response = new GetServiceDeviceReserveTimeResponse();
             response.ServiceDeviceId = serviceDeviceId;
             response.DeviceName = serviceDevice.Name;
-            var shiftDayRange = await gtx.ServiceDeviceShiftRanges
+            var shiftDayRange = await _context.ServiceDeviceShiftRanges
                                         .AsTracking()
                                         .Include(x => x.Devices)
                                         .OrderBy(x => x.Date)
@@ -42,7 +42,7 @@ namespace VelraNo.Infrastructure.Services
                 throw new BadRequestException("در بازه زمانی انتخاب شده شیفتی تعریف نشده است");
             // A NextDays of zero or less still returns one day.
             var nextDays = request.NextDays <= 0 ? 1 : request.NextDays;
-            var shiftRanges = await gtx.ServiceDeviceShiftRanges
+            var shiftRanges = await _context.ServiceDeviceShiftRanges
                                        .AsTracking().Include(x => x.Devices)
                                        .OrderBy(x => x.Date)
                                        .Where(x=>x.Date >= shiftDayRange.Date && x.Id != shiftDayRange.Id &&
@@ -57,7 +57,7 @@ namespace VelraNo.Infrastructure.Services
                 List<ServiceDeviceReserveTimeDetailResponse> times = new();
                 // Bookings are matched to slots only by exact Time, so a booking between slot
                 // starts does not show.
-                var queue = await gtx.DoctorReserveTimes
+                var queue = await _context.DoctorReserveTimes
                     .FilterCenter(centerInfo)
                     .Include(x => x.Receptions)
                     .Include(x => x.Patient)
@@ -125,7 +125,7 @@ namespace VelraNo.Infrastructure.Services
                                     // This makes one query per booked patient. The number is
                                     // looked up for the current office and clinic, and stays null
                                     // if none exists.
-                                    reserve.PatientCustomId = (await gtx.CustomPatientIds.FirstOrDefaultAsync(x => x.PatientId == queueItem.PatientId && x.OfficeId == centerInfo.OfficeId && x.ClinicId == centerInfo.ClinicId))?.CustomId;
+                                    reserve.PatientCustomId = (await _context.CustomPatientIds.FirstOrDefaultAsync(x => x.PatientId == queueItem.PatientId && x.OfficeId == centerInfo.OfficeId && x.ClinicId == centerInfo.ClinicId))?.CustomId;
                                 }
                                 if (contain)
                                 {
