@@ -27,7 +27,7 @@ public partial class DoctorCenterService : IDoctorCenterService, IScopedDependen
 		if (isExistDoctor) {
 			throw new BadRequestException(message: "کد پزشک صحیح نمی باشد");
 		}
-		var centerInfo = drCenterServiceRepository.GetCenterId();
+		var centerInfo = centerService.GetCenterId();
 		// The query is started here and awaited on the next line; the doctor's rows are needed in
 		// memory before the service-detail filter and the response mapping use them.
 		var drCenterServices = ctx.DoctorCenterServices.FilterCenter(centerInfo)

@@ -13,7 +13,7 @@ using VelraNo.Persistence.Extensions;
 
 namespace VelraNo.Infrastructure.Services
 {
-    public partial class DoctorCenterService(ApplicationDbContext ctx, IMapper mapper, ICenterService drCenterServiceRepository, ICenterServiceDetailService centerServiceDetailService, ICenterSettingService centerSettingService, IMaterialService materialService) : IDoctorCenterService, IScopedDependency
+    public partial class DoctorCenterService(ApplicationDbContext ctx, IMapper mapper, ICenterService centerService, ICenterServiceDetailService centerServiceDetailService, ICenterSettingService centerSettingService, IMaterialService materialService) : IDoctorCenterService, IScopedDependency
     {
         /// <summary>
         /// Returns the services the doctor may perform at the current center, with each entry's
@@ -52,7 +52,7 @@ namespace VelraNo.Infrastructure.Services
                 if (isValidIns) throw new BadRequestException("کد بیمه صحیح نمی باشد");
             }
 
-            var centerInfo = drCenterServiceRepository.GetCenterId();
+            var centerInfo = centerService.GetCenterId();
 
             // Loaded once and matched in memory per result item below, rather than queried per
             // item.
