@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 
 namespace VelraNo.Infrastructure.Services;
 
-public class CenterServiceReserveTimeService(IReserveTimeEmployeesRepository repository) : ICenterServiceReserveTimeService, IScopedDependency
+public partial class CenterServiceReserveTimeService(IReserveTimeEmployeesRepository repository) : ICenterServiceReserveTimeService, IScopedDependency
 {
     private readonly IReserveTimeEmployeesRepository _repository = repository;
 
