@@ -13,7 +13,7 @@ public partial class AssistantReserveTimeService : IAssistantReserveTimeService,
         var shifts = await this.GetShiftRanges(request.CenterId, request.ServiceDurationTime.Value.Ticks, request.ReserveDate, request.AssitantUserId, throwIfNotFound);
 
         // DayOfWeek has Sunday as 0, while shift days run 1 to 7, so Sunday is mapped to 7.
-        var dayShifts = shifts.Where(x => x.Day == (int)((int)request.DayOfWeek == 0 ? 7 : (int)request.DayOfWeek));
+        var dayShifts = shifts.Where(x => x.Day == ((int)request.DayOfWeek == 0 ? 7 : (int)request.DayOfWeek));
         if (!dayShifts.Any())
             return new List<GetFreeTimesForReserveTimeDto>();
 
@@ -32,11 +32,11 @@ public partial class AssistantReserveTimeService : IAssistantReserveTimeService,
             var shiftRangeTimeSpan = timeRange.EndTime - timeRange.StartTime;
             shiftRangeTimeSpan = shiftRangeTimeSpan.Add(t15sec);
 
-            long fittet_remive = 0;
+            long remainder = 0;
             // Slot count is the padded range length divided by the service length, with the
             // remainder dropped. For example, 3h10m at 30 minutes gives 6 slots. A zero service
             // length would throw here.
-            var howManyReserveCanBeFit = (int)Math.DivRem((long)shiftRangeTimeSpan.TotalSeconds, (long)serviceDuration, out fittet_remive);
+            var howManyReserveCanBeFit = (int)Math.DivRem((long)shiftRangeTimeSpan.TotalSeconds, (long)serviceDuration, out remainder);
 
             var newReserveTimes = new List<GetFreeTimesForReserveTimeDto>();
             for (int i = 0; i < howManyReserveCanBeFit; i++)

@@ -252,7 +252,7 @@ public partial class AssistantReserveTimeService(ApplicationDbContext context, I
         }
 
         var centerInfo = centerService.GetCenterId();
-        foreach (var dd in request.RequestTimes)
+        foreach (var requestTime in request.RequestTimes)
         {
             var reserveTime = new DoctorReserveTime
             {
@@ -261,7 +261,7 @@ public partial class AssistantReserveTimeService(ApplicationDbContext context, I
                 PatientId = request.PatientId,
                 GroupId = groupId,
                 Date = request.RequestDate,
-                Time = dd,
+                Time = requestTime,
                 AmountOfTime = visitTime,
                 Comment = request.Comment,
                 GuestFirstName = request.GuestFirstName,
@@ -376,7 +376,7 @@ public partial class AssistantReserveTimeService(ApplicationDbContext context, I
         }
         var visitTime =await GetAssistantVisitTime(request.AssistantId);
         var centerInfo = centerService.GetCenterId();
-        foreach (var dd in request.RequestTimes)
+        foreach (var requestTime in request.RequestTimes)
         {
             var reserveTime = new DoctorReserveTime
             {
@@ -385,7 +385,7 @@ public partial class AssistantReserveTimeService(ApplicationDbContext context, I
                 PatientId = request.PatientId,
                 GroupId = groupId,
                 Date = request.RequestDate,
-                Time = dd,
+                Time = requestTime,
                 AmountOfTime = visitTime,
                 Comment = request.Comment,
                 GuestFirstName = request.GuestFirstName,

@@ -41,8 +41,8 @@ namespace VelraNo.Infrastructure.Services
 
             // Any session of this period that already has a reception blocks the whole delete, so
             // nothing is removed in that case.
-            var ss = await _context.DoctorReserveTimes.AnyAsync(x => x.Receptions.Any() && x.TreatmentPeriodId == id);
-            if (ss)
+            var hasReception = await _context.DoctorReserveTimes.AnyAsync(x => x.Receptions.Any() && x.TreatmentPeriodId == id);
+            if (hasReception)
                 throw new BadRequestException("طول درمان هایی که برای آن ها پذیرش ثبت شده است قابل حذف نمی باشند");
 
             // Children go before parents: body areas, then services, then sessions and logs, then
