@@ -220,8 +220,7 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
 
     public async Task<int> GetPatientId(string NationalCode)
     {
-        var _ = await _context.Patients.Where(a => a.User.NationalCode == NationalCode).Select(a => a.Id).FirstOrDefaultAsync();
-        return _;
+        return await _context.Patients.Where(a => a.User.NationalCode == NationalCode).Select(a => a.Id).FirstOrDefaultAsync();
     }
 
     public async Task<Guid?> GetCenterId(string AccountingSecretKey)

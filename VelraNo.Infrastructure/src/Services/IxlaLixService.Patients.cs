@@ -19,7 +19,7 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
     /// </summary>
     public async Task<List<IxlaLixGetPatientSelectListResponse>> GetAllSelectPatient()
     {
-        var x = await _context.Patients.Select(x => new IxlaLixGetPatientSelectListResponse
+        return await _context.Patients.Select(x => new IxlaLixGetPatientSelectListResponse
         {
             CenterId = x.CenterPatients.Select(x => x.Office != null ? x.Office.UniqeId : x.Clinic.UniqeId),
             FirstName = x.User.FirstName,
@@ -33,15 +33,13 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
             CityName = x.City.Name,
             StateName = x.Area.Name
         }).ToListAsync();
-
-        return x;
     }
 
     public async Task<IxlaLixGetPatientByIdResponse> GetPatientById(int id, string CenterId)
     {
         // The projection is built for all patients and filtered afterwards on its CenterId list,
         // so only a patient linked to the given center matches; otherwise the result is null.
-        var x = await _context.Patients.Select(x => new IxlaLixGetPatientByIdResponse
+        return await _context.Patients.Select(x => new IxlaLixGetPatientByIdResponse
         {
             CenterId = x.CenterPatients.Select(x => x.Office != null ? x.Office.UniqeId : x.Clinic.UniqeId),
             FirstName = x.User.FirstName,
@@ -55,7 +53,5 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
             CityName = x.City.Name,
             StateName = x.Area.Name
         }).AsNoTracking().FirstOrDefaultAsync(p => p.CenterId.Contains(Guid.Parse(CenterId)) && p.PatientId == id);
-
-        return x;
     }
 }
