@@ -11,6 +11,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Persistence.Extensions;
+using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Infrastructure.Services;
 
@@ -40,7 +41,7 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
         
         // The request passes only if some user has this id and holds user type 4. Otherwise
         // AllAsync is true and the request is rejected.
-        var assistantExistFilter = await _context.Users.AllAsync(x => x.Id != request.AssistantId || !x.UserTypes.Any(t => (int)t.UserTypeId == 4));
+        var assistantExistFilter = await _context.Users.AllAsync(x => x.Id != request.AssistantId || !x.UserTypes.Any(t => t.UserTypeId == AppUserType.Assistant));
         if (assistantExistFilter)
             throw new BadRequestException("کد دستیار صحیح نمی باشد");
         
