@@ -35,7 +35,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         {
             #region CenterInfo
 
-            BaseCenterDto centerInfo = ghi.GetCenterId();
+            BaseCenterDto centerInfo = _centerService.GetCenterId();
 
             #endregion
 
@@ -48,7 +48,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             if (request.PatientIds?.Any() == true)
             {
                 var patientAccCreator =
-                         ghg.Create(AccountingObjectType.Patient);
+                         _accountingObjectFactory.Create(AccountingObjectType.Patient);
 
                 foreach (int id in request.PatientIds)
                 {
@@ -67,7 +67,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             if (request.DoctorIds?.Any() == true)
             {
                 var patientAccCreator =
-                         ghg.Create(AccountingObjectType.Doctor);
+                         _accountingObjectFactory.Create(AccountingObjectType.Doctor);
 
                 foreach (int id in request.DoctorIds)
                 {
@@ -84,7 +84,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             if (request.InsuranceIds?.Any() == true)
             {
                 var patientAccCreator =
-                         ghg.Create(AccountingObjectType.Insurance);
+                         _accountingObjectFactory.Create(AccountingObjectType.Insurance);
 
                 foreach (int id in request.InsuranceIds)
                 {
@@ -101,7 +101,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             if (request.SupplementInsuranceIds?.Any() == true)
             {
                 var patientAccCreator =
-                         ghg.Create(AccountingObjectType.SupplementInsurance);
+                         _accountingObjectFactory.Create(AccountingObjectType.SupplementInsurance);
 
                 foreach (int id in request.SupplementInsuranceIds)
                 {
@@ -118,7 +118,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             if (request.AssistantIds?.Any() == true)
             {
                 var patientAccCreator =
-                         ghg.Create(AccountingObjectType.Assistant);
+                         _accountingObjectFactory.Create(AccountingObjectType.Assistant);
 
                 foreach (int id in request.AssistantIds)
                 {
@@ -135,7 +135,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             if (request.Banks?.Any() == true)
             {
                 var patientAccCreator =
-                         ghg.Create(AccountingObjectType.Bank);
+                         _accountingObjectFactory.Create(AccountingObjectType.Bank);
 
                 foreach (int id in request.Banks)
                 {
@@ -152,7 +152,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             if (request.AdministrativeCosts?.Any() == true)
             {
                 var patientAccCreator =
-                         ghg.Create(AccountingObjectType.AdministrativeCost);
+                         _accountingObjectFactory.Create(AccountingObjectType.AdministrativeCost);
 
                 foreach (int id in request.AdministrativeCosts)
                 {
@@ -169,7 +169,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             if (request.SecretaryIds?.Any() == true)
             {
                 var patientAccCreator =
-                         ghg.Create(AccountingObjectType.Secretary);
+                         _accountingObjectFactory.Create(AccountingObjectType.Secretary);
 
                 foreach (int id in request.SecretaryIds)
                 {
@@ -213,9 +213,9 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
             // Only objects the remote service returned an id for are stored. Unmatched or rejected
             // ones stay at zero, are dropped here, and are not recorded locally.
-            ghc.AccountingObjects.AddRange(accObjects.Where(x => x.AccountingObjectId != 0));
+            _context.AccountingObjects.AddRange(accObjects.Where(x => x.AccountingObjectId != 0));
 
-            await ghc.SaveChangesAsync();
+            await _context.SaveChangesAsync();
 
             return true;
         }
@@ -240,7 +240,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
         #region CenterInfo
 
-        BaseCenterDto centerInfo = ghi.GetCenterId();
+        BaseCenterDto centerInfo = _centerService.GetCenterId();
 
         #endregion
 
@@ -255,7 +255,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         var result = new GetAccountingObjectForReceptionResponse();
 
         // Every lookup below is limited to the current center and is read-only.
-        IQueryable<AccountingObject> baseQuery = ghc.AccountingObjects
+        IQueryable<AccountingObject> baseQuery = _context.AccountingObjects
                                                   .AsNoTracking()
                                                   .FilterCenter(centerInfo);
 
@@ -266,7 +266,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             {
                 // Patients and doctors are matched by the user id behind the record. An unknown
                 // patient id yields 0 here, and the lookup then searches for user id 0.
-                int patientUserId = await ghc.Patients
+                int patientUserId = await _context.Patients
                                             .Where(x => x.Id == patientId)
                                             .Select(x => x.UserId)
                                             .FirstOrDefaultAsync();
@@ -286,7 +286,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         {
             foreach (int drId in request.DoctorIds)
             {
-                int doctorUserId = await ghc.Doctors
+                int doctorUserId = await _context.Doctors
                                             .Where(x => x.Id == drId)
                                             .Select(x => x.UserId)
                                             .FirstOrDefaultAsync();
@@ -395,7 +395,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     {
         Ensure.ArgumentNotNull(request, nameof(request));
 
-        AccountingGetTransactionsModel.Request apiRequest = ghf.Map<AccountingGetTransactionsModel.Request>(request);
+        AccountingGetTransactionsModel.Request apiRequest = _mapper.Map<AccountingGetTransactionsModel.Request>(request);
         await SetAccessToken(apiRequest);
 
         // A type filter becomes a list of object ids only when no single id was given.
@@ -408,9 +408,9 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         if (request.AccountingObjectId.HasValue)
             apiRequest.accObjIds = [request.AccountingObjectId.Value];
 
-        PagedList<AccountingGetTransactionsModel.Response> data = await ghd.GetTransactionsAsync(apiRequest, false);
+        PagedList<AccountingGetTransactionsModel.Response> data = await _accountingApi.GetTransactionsAsync(apiRequest, false);
 
-        var mappedRuslt = ghf.Map<List<GetCenterTransactionsResponse>>(data.List);
+        var mappedRuslt = _mapper.Map<List<GetCenterTransactionsResponse>>(data.List);
 
         foreach (GetCenterTransactionsResponse item in mappedRuslt)
         {

@@ -26,12 +26,12 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     #region MaterialUnitType
 
     /// <summary>
-    /// Read operations in this class go straight to ghd without SetAccessToken. Any token they need
+    /// Read operations in this class go straight to _accountingApi without SetAccessToken. Any token they need
     /// has to come from the request the caller supplies.
     /// </summary>
     public async Task<AccountingGetMaterialUnitTypeModel.Response> GetMaterialUnitTypeByIdAsync(AccountingGetMaterialUnitTypeModel.Request request)
     {
-        return await ghd.GetMaterialUnitTypeByIdAsync(request);
+        return await _accountingApi.GetMaterialUnitTypeByIdAsync(request);
     }
 
     public async Task DeleteMaterialUnitTypeAsync(AccountingDeleteMaterialUnitTypeModel.Request request)
@@ -41,7 +41,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         // already set.
         await SetAccessToken(request);
 
-        await ghd.DeleteMaterialUnitTypeAsync(request);
+        await _accountingApi.DeleteMaterialUnitTypeAsync(request);
     }
 
     #endregion
@@ -50,15 +50,15 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
     public async Task<AccountingAddMaterialGroupModel.Response> AddMaterialGroupAsync(AddMaterialGroupDto model)
     {
-        var request = ghf.Map<AccountingAddMaterialGroupModel.Request>(model);
+        var request = _mapper.Map<AccountingAddMaterialGroupModel.Request>(model);
         await SetAccessToken(request);
 
-        return await ghd.AddMaterialGroupAsync(request);
+        return await _accountingApi.AddMaterialGroupAsync(request);
     }
 
     public async Task UpdateMaterialGroupAsync(EditMaterialGroupDto model)
     {
-        // The request is built here with only Id and Title, not mapped with ghf. Any other field
+        // The request is built here with only Id and Title, not mapped with _mapper. Any other field
         // on EditMaterialGroupDto is not sent.
         var request = new Application.ExternalServices.AlbenorAccounting.DTOs.MaterialGroups.AccountingUpdateMaterialGroupModel.Request
         {
@@ -68,24 +68,24 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
         await SetAccessToken(request);
 
-        await ghd.UpdateMaterialGroupAsync(request);
+        await _accountingApi.UpdateMaterialGroupAsync(request);
     }
 
     public async Task<List<AccountingGetMaterialGroupsModel.Response>> GetMaterialGroupsAsync(AccountingGetMaterialGroupsModel.Request request)
     {
-        return await ghd.GetMaterialGroupsAsync(request);
+        return await _accountingApi.GetMaterialGroupsAsync(request);
     }
 
     public async Task<AccountingGetMaterialGroupByIdModel.Response> GetMaterialGroupByIdAsync(int id)
     {
-        return await ghd.GetMaterialGroupByIdAsync(new() { Id = id });
+        return await _accountingApi.GetMaterialGroupByIdAsync(new() { Id = id });
     }
 
     public async Task DeleteMaterialGroupAsync(AccountingDeleteMaterialGroupModel.Request request)
     {
         await SetAccessToken(request);
 
-        await ghd.DeleteMaterialGroupAsync(request);
+        await _accountingApi.DeleteMaterialGroupAsync(request);
     }
 
     #endregion
@@ -94,10 +94,10 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
     public async Task<AccountingAddMaterialCustomCodeModel.Response> AddMaterialCustomCodeAsync(AddMaterialCustomCodeDto model)
     {
-        var request = ghf.Map<AccountingAddMaterialCustomCodeModel.Request>(model);
+        var request = _mapper.Map<AccountingAddMaterialCustomCodeModel.Request>(model);
         await SetAccessToken(request);
 
-        return await ghd.AddMaterialCustomCodeAsync(request);
+        return await _accountingApi.AddMaterialCustomCodeAsync(request);
     }
 
     /// <summary>
@@ -109,32 +109,32 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     {
         await SetAccessToken(request);
 
-        await ghd.UpdateMaterialCustomCodeAsync(request);
+        await _accountingApi.UpdateMaterialCustomCodeAsync(request);
     }
 
     public async Task UpdateMaterialCustomCodeAsync(UpdateMaterialCustomCodeDto model)
     {
-        var request = ghf.Map<AccountingUpdateMaterialCustomCodeModel.Request>(model);
+        var request = _mapper.Map<AccountingUpdateMaterialCustomCodeModel.Request>(model);
         await SetAccessToken(request);
 
-        await ghd.UpdateMaterialCustomCodeAsync(request);
+        await _accountingApi.UpdateMaterialCustomCodeAsync(request);
     }
 
     public async Task<List<AccountingGetMaterialCustomCodesModel.Response>> GetMaterialCustomCodesAsync(AccountingGetMaterialCustomCodesModel.Request request)
     {
-        return await ghd.GetMaterialCustomCodesAsync(request);
+        return await _accountingApi.GetMaterialCustomCodesAsync(request);
     }
 
     public async Task DeleteMaterialCustomCodeAsync(AccountingDeleteMaterialCustomCodeModel.Request request)
     {
         await SetAccessToken(request);
 
-        await ghd.DeleteMaterialCustomCodeAsync(request);
+        await _accountingApi.DeleteMaterialCustomCodeAsync(request);
     }
 
     public async Task<AccountingGetMaterialCustomCodeModel.Response> GetMaterialCustomCodesByIdAsync(AccountingGetMaterialCustomCodeModel.Request request)
     {
-        return await ghd.GetMaterialCustomCodesByIdAsync(request);
+        return await _accountingApi.GetMaterialCustomCodesByIdAsync(request);
     }
 
     #endregion
@@ -143,23 +143,23 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
     public async Task<AccountingAddMaterialInsuranceAmountModel.Response> AddMaterialInsuranceAmountAsync(AddMaterialInsuranceAmountDto model)
     {
-        var request = ghf.Map<AccountingAddMaterialInsuranceAmountModel.Request>(model);
+        var request = _mapper.Map<AccountingAddMaterialInsuranceAmountModel.Request>(model);
         await SetAccessToken(request);
 
-        return await ghd.AddMaterialInsuranceAmountAsync(request);
+        return await _accountingApi.AddMaterialInsuranceAmountAsync(request);
     }
 
     public async Task UpdateMaterialInsuranceAmountAsync(UpdateMaterialInsuranceAmountDto model)
     {
-        var request = ghf.Map<AccountingUpdateMaterialInsuranceAmountModel.Request>(model);
+        var request = _mapper.Map<AccountingUpdateMaterialInsuranceAmountModel.Request>(model);
         await SetAccessToken(request);
 
-        await ghd.UpdateMaterialInsuranceAmountAsync(request);
+        await _accountingApi.UpdateMaterialInsuranceAmountAsync(request);
     }
 
     public async Task<List<AccountingGetMaterialInsuranceAmountsModel.Response>> GetMaterialInsuranceAmountsAsync(AccountingGetMaterialInsuranceAmountsModel.Request request)
     {
-        return await ghd.GetMaterialInsuranceAmountsAsync(request);
+        return await _accountingApi.GetMaterialInsuranceAmountsAsync(request);
     }
 
     /// <summary>
@@ -168,7 +168,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     /// </summary>
     public async Task<List<AccountingGetMaterialInsuranceAmountsModel.Response>> GetMaterialInsuranceAmountsAsync(GetMaterialInsuranceAmountDto model)
     {
-        return await ghd.GetMaterialInsuranceAmountsAsync(new AccountingGetMaterialInsuranceAmountsModel.Request
+        return await _accountingApi.GetMaterialInsuranceAmountsAsync(new AccountingGetMaterialInsuranceAmountsModel.Request
         {
             CenterId = model.CenterId,
             MaterialId = model.MaterialId,
@@ -179,14 +179,14 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
     public async Task<AccountingGetMaterialInsuranceAmountByIdModel.Response> GetMaterialInsuranceAmountByIdAsync(int id)
     {
-        return await ghd.GetMaterialInsuranceAmountByIdAsync(new() { Id = id });
+        return await _accountingApi.GetMaterialInsuranceAmountByIdAsync(new() { Id = id });
     }
 
     public async Task DeleteMaterialInsuranceAmountAsync(AccountingDeleteMaterialInsuranceAmountModel.Request request)
     {
         await SetAccessToken(request);
 
-        await ghd.DeleteMaterialInsuranceAmountAsync(request);
+        await _accountingApi.DeleteMaterialInsuranceAmountAsync(request);
     }
 
     #endregion
@@ -195,30 +195,30 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
     public async Task<AccountingAddSaleFactorModel.Response> AddSaleFactorAsync(AddSaleFactorDto model)
     {
-        var request = ghf.Map<AccountingAddSaleFactorModel.Request>(model);
+        var request = _mapper.Map<AccountingAddSaleFactorModel.Request>(model);
         await SetAccessToken(request);
 
-        return await ghd.AddSaleFactorAsync(request);
+        return await _accountingApi.AddSaleFactorAsync(request);
     }
 
     public async Task UpdateSaleFactorAsync(EditSaleFactorDto model)
     {
-        var request = ghf.Map<AccountingUpdateSaleFactorModel.Request>(model);
+        var request = _mapper.Map<AccountingUpdateSaleFactorModel.Request>(model);
         await SetAccessToken(request);
 
-        await ghd.UpdateSaleFactorAsync(request);
+        await _accountingApi.UpdateSaleFactorAsync(request);
     }
 
     public async Task<List<AccountingGetSaleFactorsModel.Response>> GetSaleFactorsAsync(SearchFactorParams model)
     {
-        // The request is built by hand instead of with ghf.Map. The center is taken from ghi, not
+        // The request is built by hand instead of with _mapper.Map. The center is taken from _centerService, not
         // from the caller, and the date fields are turned into text with ToString on the model
         // values. A field added to SearchFactorParams will not reach the accounting side unless it
         // is also set here.
-        return await ghd.GetSaleFactorsAsync(new AccountingGetSaleFactorsModel.Request
+        return await _accountingApi.GetSaleFactorsAsync(new AccountingGetSaleFactorsModel.Request
         {
             BearerToken = model.BearerToken,
-            ClinicId = ghi.GetCenterId().ClinicId, OfficeId = ghi.GetCenterId().OfficeId,
+            ClinicId = _centerService.GetCenterId().ClinicId, OfficeId = _centerService.GetCenterId().OfficeId,
             From = model.From.ToString(),
             UpTo = model.UpTo.ToString(),
             CustomerId = model.CustomerId,
@@ -247,15 +247,15 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     /// </summary>
     public async Task<MemoryStream> ExportSaleFactorsToExcelAsync(SearchFactorParams model)
     {
-        var centerId = ghi.GetCenterId();
-        var albenorModel = ghf.Map<AccountingGetSaleFactorsModel.Request>(model);
+        var centerId = _centerService.GetCenterId();
+        var albenorModel = _mapper.Map<AccountingGetSaleFactorsModel.Request>(model);
 
         // The list is read through GetSaleFactorsAsync rather than through the mapped request
         // above, so the export and the on-screen list use the same field mapping and the same
         // center.
         List<AccountingGetSaleFactorsModel.Response> list = await GetSaleFactorsAsync(model);
 
-        var result = await ghl.ExportReportToExcelAsync<AccountingGetSaleFactorsModel.Response, AccountingGetSaleFactorsModel.Response>(query: list.AsQueryable(),
+        var result = await _documentService.ExportReportToExcelAsync<AccountingGetSaleFactorsModel.Response, AccountingGetSaleFactorsModel.Response>(query: list.AsQueryable(),
             model: new ExportToExcelBaseModel()
             {
                 SheetName = "SaleFactors",
@@ -267,19 +267,19 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
     public async Task<AccountingGetSaleFactorByIdModel.Response> GetSaleFactorByIdAsync(int id)
     {
-        return await ghd.GetSaleFactorByIdAsync(new() { Id = id });
+        return await _accountingApi.GetSaleFactorByIdAsync(new() { Id = id });
     }
 
     public async Task SetAccountDocumentForSaleFactorAsync(AccountingSetAccountDocumentForSaleFactor.Request request)
     {
-        var centerId = ghi.GetCenterId();
+        var centerId = _centerService.GetCenterId();
         // The null check comes before the token is attached, so a null request fails here instead
         // of inside SetAccessToken.
         Ensure.ArgumentNotNull(request, nameof(request));
 
         await SetAccessToken(request);
 
-        await ghd.SetAccountDocumentForSaleFactorAsync(request);
+        await _accountingApi.SetAccountDocumentForSaleFactorAsync(request);
     }
 
     public async Task DeleteSaleFactorAsync(int id)
@@ -291,12 +291,12 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         };
         await SetAccessToken(request);
 
-        await ghd.DeleteSaleFactorAsync(request);
+        await _accountingApi.DeleteSaleFactorAsync(request);
     }
 
     public async Task<SalesOverviewByCustomerResponse> SalesOverviewByCustomerAsync(SalesOverviewRequest model)
     {
-        var centerId = ghi.GetCenterId();
+        var centerId = _centerService.GetCenterId();
 
         // Only the From and UpTo range is sent, and the token is attached next. The center value
         // read above is not put on this request.
@@ -307,19 +307,19 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         };
         await SetAccessToken(request);
 
-        var result = await ghd.SalesOverviewByCustomerAsync(request);
+        var result = await _accountingApi.SalesOverviewByCustomerAsync(request);
 
-        // The accounting result is mapped with ghf into the application response type. Each of the
+        // The accounting result is mapped with _mapper into the application response type. Each of the
         // three overview methods relies on having a mapping registered for its own pair of types.
-        return ghf.Map<SalesOverviewByCustomerResponse>(result);
+        return _mapper.Map<SalesOverviewByCustomerResponse>(result);
     }
 
     public async Task<SaleOverviewByMaterialResponse> SalesOverviewByMaterialAsync(SalesOverviewRequest model)
     {
-        var centerId = ghi.GetCenterId();
+        var centerId = _centerService.GetCenterId();
 
         // This follows the same order as the customer overview: build the range-only request,
-        // attach the token, call ghd, then map the result.
+        // attach the token, call _accountingApi, then map the result.
         var request = new AccountingSalesOverviewByMaterialModel.Request
         {
             From = model.From,
@@ -327,14 +327,14 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         };
         await SetAccessToken(request);
 
-        var result = await ghd.SalesOverviewByMaterialAsync(request);
+        var result = await _accountingApi.SalesOverviewByMaterialAsync(request);
 
-        return ghf.Map<SaleOverviewByMaterialResponse>(result);
+        return _mapper.Map<SaleOverviewByMaterialResponse>(result);
     }
 
     public async Task<SaleOverviewByProfitAndLossResponse> SalesOverviewByProfitAndLossAsync(SalesOverviewRequest model)
     {
-        var centerId = ghi.GetCenterId();
+        var centerId = _centerService.GetCenterId();
 
         // The profit and loss overview follows the same order as the customer and material
         // overviews.
@@ -345,9 +345,9 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         };
         await SetAccessToken(request);
 
-        var result = await ghd.SalesOverviewByProfitAndLossAsync(request);
+        var result = await _accountingApi.SalesOverviewByProfitAndLossAsync(request);
 
-        return ghf.Map<SaleOverviewByProfitAndLossResponse>(result);
+        return _mapper.Map<SaleOverviewByProfitAndLossResponse>(result);
     }
 
     #endregion

@@ -106,7 +106,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     /// </summary>
     public async Task CreateSaleFactorAccountDocumentAsync(int factorId)
     {
-        var centerInfo = ghi.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
         var data = await GetSaleFactorByIdAsync(factorId);
         if (data == null)
             throw new BadRequestException("اطلاعات درخواستی یافت نشد");
@@ -152,7 +152,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
                 Id = data.Id,
                 AccDocumentId = accountDocumentId,
             });
-        await ghc.SaveChangesAsync();
+        await _context.SaveChangesAsync();
     }
 
     /// <summary>
@@ -160,7 +160,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     /// </summary>
     public async Task DeleteSaleFactorAccountDocumentAsync(int factorId)
     {
-        var centerInfo = ghi.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
         var data = await GetSaleFactorByIdAsync(factorId);
         if (data == null)
             throw new BadRequestException("اطلاعات درخواستی یافت نشد");
@@ -175,7 +175,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         });
 
         data.AccountDocumentId = null;
-        await ghc.SaveChangesAsync();
+        await _context.SaveChangesAsync();
     }
 
     public async Task<int> AddWareHouseTransferAccountDocumentAsync(AddWarehouseTransferDto request, int wareHouseTransferId)
@@ -183,7 +183,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         var accountDocument = new VelraNo.Application.DTOs.Requests.Accounting.AddAccountDocumentDto()
         {
             Type = AccountingDocumentType.Accountant,
-            CreatorId = ghm.HttpContext!.User.Identity!.GetUserId().ToString(),
+            CreatorId = _contextAccessor.HttpContext!.User.Identity!.GetUserId().ToString(),
             CustomType = 6,
             RegisterDate = DateTime.Now,
             Status = AccountDocumentStatus.Permanent,
@@ -238,7 +238,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         var accountDocument = new VelraNo.Application.DTOs.Requests.Accounting.AddAccountDocumentDto()
         {
             Type = AccountingDocumentType.Accountant,
-            CreatorId = ghm.HttpContext!.User.Identity!.GetUserId().ToString(),
+            CreatorId = _contextAccessor.HttpContext!.User.Identity!.GetUserId().ToString(),
             CustomType = 6,
             RegisterDate = DateTime.Now,
             Status = AccountDocumentStatus.Permanent,
@@ -280,7 +280,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     /// </summary>
     public async Task<long> CalcMaterialCostForWareHouseReleaseAsync(List<WareHouseReleaseItemDto> materials)
     {
-        var centerInfo = ghi.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
         long cost = 0;
         foreach (var item in materials)
         {
@@ -295,7 +295,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
                 }
                 // Average on an empty list throws, so a material with no purchase receipt in this
                 // center falls into the catch. It is reported as a material that cannot be valued.
-                var unitPurchase = (await ghc.PurchaseFactorDetails
+                var unitPurchase = (await _context.PurchaseFactorDetails
                     .Where(x => x.Factor.OfficeId == centerInfo.OfficeId && x.Factor.ClinicId == centerInfo.ClinicId && x.MaterialId == item.MaterialId)
                     .Select(x => x.SubUnitPurchasePrice)
                     .ToListAsync()).Average();

@@ -34,7 +34,7 @@ namespace VelraNo.Infrastructure.Services
         public async Task<MemoryStream> GetTransactionsExportToExcelAsync(GetCenterTransactionRequestDto request)
         {
             Ensure.ArgumentNotNull(request, nameof(request));
-            var apiRequest = ghf.Map<AccountingGetTransactionsModel.Request>(request);
+            var apiRequest = _mapper.Map<AccountingGetTransactionsModel.Request>(request);
             await SetAccessToken(apiRequest);
             PagedList<AccountingGetTransactionsModel.Response> result;
             // With a type set and no id, the filter widens to every accounting object of that type
@@ -54,8 +54,8 @@ namespace VelraNo.Infrastructure.Services
             }
             // The second argument is passed as true only on this export path; what it changes is
             // decided inside the client call.
-            result = await ghd.GetTransactionsAsync(apiRequest,true);
-            var mappedResult = ghf.Map<List<GetCenterTransactionsResponse>>(result.List);
+            result = await _accountingApi.GetTransactionsAsync(apiRequest,true);
+            var mappedResult = _mapper.Map<List<GetCenterTransactionsResponse>>(result.List);
             foreach (var item in mappedResult)
             {
                 // Objects not found in the current clinic and office, or rows with no object, get
@@ -83,7 +83,7 @@ namespace VelraNo.Infrastructure.Services
                     Balance = x.Balance
                 }).ToList()
             };
-            return ghl.ExportReportToExcel(exportToExcelModel);
+            return _documentService.ExportReportToExcel(exportToExcelModel);
         }
 
         public async Task<AccountingGetAccountingObjectBalanceModel.Response> GetAccountingObjectBalanceAsync(
@@ -91,7 +91,7 @@ namespace VelraNo.Infrastructure.Services
         {
             Ensure.ArgumentNotNull(request, nameof(request));
             await SetAccessToken(request);
-            var response = await ghd.GetAccountingObjectBalanceAsync(request);
+            var response = await _accountingApi.GetAccountingObjectBalanceAsync(request);
             
             return response;
         }
@@ -108,7 +108,7 @@ namespace VelraNo.Infrastructure.Services
             {
                 RegisterDate = request.RegisterDate,
                 Description = request.Description,
-                CreatorId = ghh.CurrentUserId().ToString(),
+                CreatorId = _userService.CurrentUserId().ToString(),
                 CustomType = (int)AccountingDocumentType.ReceiptAndPayment,
                 Status = AccountDocumentStatus.Temperory, 
                 Type = request.Type,
@@ -140,7 +140,7 @@ namespace VelraNo.Infrastructure.Services
             }
             // The lookup matches the request's object id against the accounting object id and is
             // limited to the current center. The matched object's type is then checked.
-            var accountingObjects = await ghc.AccountingObjects.FilterCenter(ghi.GetCenterId()).Where(x=>x.AccountingObjectId ==request.AccountingObjectId).FirstOrDefaultAsync();
+            var accountingObjects = await _context.AccountingObjects.FilterCenter(_centerService.GetCenterId()).Where(x=>x.AccountingObjectId ==request.AccountingObjectId).FirstOrDefaultAsync();
             // When no object matches, the type list is empty, so both the receipt and the payment
             // checks below reject the request.
             var objectTypes= accountingObjects!=null ? [accountingObjects.Type] : new List<AccountingObjectType>();
@@ -192,7 +192,7 @@ namespace VelraNo.Infrastructure.Services
             // The token is set only after all validation, so a rejected request never calls the
             // external service.
             await SetAccessToken(accountingRequest);
-            var response= (await ghd.AddReceiptAndPaymentDocumentAsync(accountingRequest)).AccountDocumentId;
+            var response= (await _accountingApi.AddReceiptAndPaymentDocumentAsync(accountingRequest)).AccountDocumentId;
             return response;
         }
 
@@ -207,7 +207,7 @@ namespace VelraNo.Infrastructure.Services
             // amount.
             Ensure.ArgumentNotNull(request, nameof(request));
 
-            var centerInfo = ghi.GetCenterId();
+            var centerInfo = _centerService.GetCenterId();
             var accountDocument = new AccountingAddAccountDocumentModel.Request
             {
                 FinancialYearId = request.FinancialYearId,
@@ -216,13 +216,13 @@ namespace VelraNo.Infrastructure.Services
                 Status = AccountDocumentStatus.Temperory,
                 RegisterDate = request.RegisterDate,
                 Description="اعلامیه درآمد بابت "+request.Reason,
-                CreatorId = ghh.CurrentUserId().ToString(),
+                CreatorId = _userService.CurrentUserId().ToString(),
                 CustomType = (int?)AccountingDocumentCustomType.IncomeDeclaration,
             };
             var bankSubId = AccountingHelper.GetDefaultActionSubId(action: AccountingAction.TransferCashToBank);
             // The bank object must belong to the current center and have a bank set. Otherwise the
             // request is rejected before anything is sent.
-            var bankAccObject= await ghc.AccountingObjects.FilterCenter(centerInfo)
+            var bankAccObject= await _context.AccountingObjects.FilterCenter(centerInfo)
                 .AnyAsync(x=>x.AccountingObjectId == request.BankAccountingObjectId && x.BankId != null);
             if (!bankAccObject)
             {
@@ -252,7 +252,7 @@ namespace VelraNo.Infrastructure.Services
                 }
             ];
             await SetAccessToken(accountDocument);
-            var response = (await ghd.AddAccountDocumentAsync(accountDocument));
+            var response = (await _accountingApi.AddAccountDocumentAsync(accountDocument));
             return response.AccountDocumentId;
         }
 
@@ -263,7 +263,7 @@ namespace VelraNo.Infrastructure.Services
             AccountingReOrderAccountDocumentModel.Request request)
         {
             await SetAccessToken(request);
-            await ghd.ReOrderAccountDocumentsAsync(request);
+            await _accountingApi.ReOrderAccountDocumentsAsync(request);
         }
 
         /// <summary>
@@ -273,7 +273,7 @@ namespace VelraNo.Infrastructure.Services
         /// </summary>
         private async Task<string> GetAccountingObjectNameAsync(int? accountingObjectId)
         {
-            var centerInfo = ghi.GetCenterId();
+            var centerInfo = _centerService.GetCenterId();
             if (accountingObjectId==null)
             {
                 // A null id, an object not found, or an object with no linked entity all give an
@@ -281,7 +281,7 @@ namespace VelraNo.Infrastructure.Services
                 // FirstOrDefaultAsync instead.
                 return string.Empty;
             }
-            var accObject=await ghc.AccountingObjects.FirstOrDefaultAsync(x => x.ClinicId == centerInfo.ClinicId && x.OfficeId == centerInfo.OfficeId
+            var accObject=await _context.AccountingObjects.FirstOrDefaultAsync(x => x.ClinicId == centerInfo.ClinicId && x.OfficeId == centerInfo.OfficeId
             && x.AccountingObjectId== accountingObjectId);
             if (accObject==null)
             {
@@ -291,32 +291,32 @@ namespace VelraNo.Infrastructure.Services
             if (accObject.UserId != null)
             {
                 // A user's name is first name and last name joined by one space.
-                return await ghc.Users.Where(x=>x.Id==accObject.UserId).Select(x=>x.FirstName+" "+x.LastName)
+                return await _context.Users.Where(x=>x.Id==accObject.UserId).Select(x=>x.FirstName+" "+x.LastName)
                     .FirstOrDefaultAsync();
             }
 
             if (accObject.InsuranceId !=null)
             {
-                return await ghc.Insurances.Where(x=>x.Id == accObject.InsuranceId).Select(x=>x.Name)
+                return await _context.Insurances.Where(x=>x.Id == accObject.InsuranceId).Select(x=>x.Name)
                     .FirstOrDefaultAsync();
             }
 
             if (accObject.SupplementInsuranceId != null)
             {
-                return await ghc.SupplementaryInsurances.Where(x => x.Id == accObject.SupplementInsuranceId)
+                return await _context.SupplementaryInsurances.Where(x => x.Id == accObject.SupplementInsuranceId)
                     .Select(x => x.Title)
                     .FirstOrDefaultAsync();
             }
 
             if (accObject.BankId!=null)
             {
-                return await ghc.Banks.Where(x=>x.Id == accObject.BankId).Select(x=>x.Name)
+                return await _context.Banks.Where(x=>x.Id == accObject.BankId).Select(x=>x.Name)
                     .FirstOrDefaultAsync();
             }
 
             if (accObject.AdministrativeCostId != null)
             {
-                return await ghc.AdministrativeCosts
+                return await _context.AdministrativeCosts
                     .Where(x => x.Id == accObject.AdministrativeCostId).Select(x => x.Title)
                     .FirstOrDefaultAsync();
             }
@@ -331,33 +331,33 @@ namespace VelraNo.Infrastructure.Services
         /// </summary>
         private async Task<List<int>> GetAccountingObjectIdsByTypeAsync(AccountingObjectType type)
         {
-            var centerInfo=ghi.GetCenterId();
+            var centerInfo=_centerService.GetCenterId();
             List<int> result = new List<int>();
             switch (type)
             {
                 case AccountingObjectType.Insurance:
-                    result = await ghc.AccountingObjects.Where(x => x.ClinicId == centerInfo.ClinicId &&
+                    result = await _context.AccountingObjects.Where(x => x.ClinicId == centerInfo.ClinicId &&
                                                                          x.OfficeId == centerInfo.OfficeId && x.Insurance != null)
                         .Select(x => x.AccountingObjectId).ToListAsync();
                     break;
                 case AccountingObjectType.SupplementInsurance:
-                    result = await ghc.AccountingObjects.Where(x => x.ClinicId == centerInfo.ClinicId &&
+                    result = await _context.AccountingObjects.Where(x => x.ClinicId == centerInfo.ClinicId &&
                                                                          x.OfficeId == centerInfo.OfficeId && x.SupplementInsurance != null)
                         .Select(x => x.AccountingObjectId).ToListAsync();
                     break;
                 case AccountingObjectType.Doctor:
                     // The Doctor and Staff branches apply the same conditions: a linked user who
                     // has at least one staff relation.
-                    result = await ghc.AccountingObjects.Where(x => x.ClinicId == centerInfo.ClinicId &&
+                    result = await _context.AccountingObjects.Where(x => x.ClinicId == centerInfo.ClinicId &&
                                                                          x.OfficeId == centerInfo.OfficeId 
                                                                          && x.User != null
-                                                                         && ghc.EmployeeCenters.Count(y=>y.EmployeeId==x.UserId)>0)
+                                                                         && _context.EmployeeCenters.Count(y=>y.EmployeeId==x.UserId)>0)
                         .Select(x => x.AccountingObjectId).ToListAsync();
                     break;
                 case AccountingObjectType.Employee:
-                    result = await ghc.AccountingObjects.Where(x => x.ClinicId == centerInfo.ClinicId &&
+                    result = await _context.AccountingObjects.Where(x => x.ClinicId == centerInfo.ClinicId &&
                                                                          x.OfficeId == centerInfo.OfficeId
-                                                                         && x.User != null).Where(x=>ghc.EmployeeCenters.Count(y=>y.EmployeeId==x.UserId)>0)
+                                                                         && x.User != null).Where(x=>_context.EmployeeCenters.Count(y=>y.EmployeeId==x.UserId)>0)
                         .Select(x => x.AccountingObjectId).ToListAsync();
                     break;
             }
@@ -368,7 +368,7 @@ namespace VelraNo.Infrastructure.Services
         {
             Ensure.ArgumentNotNull(request, nameof(request));
             await SetAccessToken(request);
-            var response=await ghd.BrowseAccountAsync(request);
+            var response=await _accountingApi.BrowseAccountAsync(request);
             return response;
         }
 
@@ -376,7 +376,7 @@ namespace VelraNo.Infrastructure.Services
             AccountingGetNewsPaperReportModel.Request request)
         {
             await SetAccessToken(request);
-            var response = await ghd.GetNewsPaperAsync(request);
+            var response = await _accountingApi.GetNewsPaperAsync(request);
             return response;
         }
 
@@ -384,7 +384,7 @@ namespace VelraNo.Infrastructure.Services
             AccountingGeneralLedger.Request request)
         {
             await SetAccessToken(request);
-            return await ghd.GetGeneralLedgerAsync(request);
+            return await _accountingApi.GetGeneralLedgerAsync(request);
         }
 
         public async Task<AccountingGetBalanceDetailsSheetReportModel.Response> GetBalanceDetailSheetAsync(
@@ -392,7 +392,7 @@ namespace VelraNo.Infrastructure.Services
         {
             Ensure.ArgumentNotNull(request, nameof(request));
             await SetAccessToken(request);
-            var response = await ghd.GetBalanceDetailSheetAsync(request);
+            var response = await _accountingApi.GetBalanceDetailSheetAsync(request);
             return response;
         }
 
@@ -401,7 +401,7 @@ namespace VelraNo.Infrastructure.Services
         {
             Ensure.ArgumentNotNull(request, nameof(request));
             await SetAccessToken(request);
-            var response = await ghd.GetFourColumnsBalanceDetailsSheetAsync(request);
+            var response = await _accountingApi.GetFourColumnsBalanceDetailsSheetAsync(request);
             return response;
         }
 
@@ -410,7 +410,7 @@ namespace VelraNo.Infrastructure.Services
         {
             Ensure.ArgumentNotNull(request, nameof(request));
             await SetAccessToken(request);
-            return await ghd.GetTwoColumnsBalanceDetailsSheetAsync(request);
+            return await _accountingApi.GetTwoColumnsBalanceDetailsSheetAsync(request);
         }
 
         public async Task<AccountingGetProfitAndLossStatement.Response> GetProfitAndLossStatementAsync(
@@ -418,7 +418,7 @@ namespace VelraNo.Infrastructure.Services
         {
             Ensure.ArgumentNotNull(request, nameof(request));
             await SetAccessToken(request); 
-            return await ghd.GetProfitAndLossStatementAsync(request);
+            return await _accountingApi.GetProfitAndLossStatementAsync(request);
         }
 
         public async Task<PagedList<AccountingGetAccountBookReport.Response>>
@@ -426,7 +426,7 @@ namespace VelraNo.Infrastructure.Services
         {
             Ensure.ArgumentNotNull(request, nameof(request));
             await this.SetAccessToken(request);
-            return await ghd.GetAccountBookAsync(request);
+            return await _accountingApi.GetAccountBookAsync(request);
         }
 
         #region GeneralSetting FinancialYear
@@ -447,28 +447,28 @@ namespace VelraNo.Infrastructure.Services
             };
             
             await this.SetAccessToken(mainRequest);
-            return await ghd.CreateFinancialYearAsync(mainRequest);
+            return await _accountingApi.CreateFinancialYearAsync(mainRequest);
         }
 
         public async Task UpdateFinancialYearAsync(UpdateAccountingFinancialYearDto request)
         {
             // استفاده از AutoMapper برای تبدیل مدل
-            var mainRequest = ghf.Map<AccountingFinancialYearUpdateModel.Request>(request);
+            var mainRequest = _mapper.Map<AccountingFinancialYearUpdateModel.Request>(request);
 
             await SetAccessToken(mainRequest);
-            await ghd.UpdateFinancialYearAsync(mainRequest);
+            await _accountingApi.UpdateFinancialYearAsync(mainRequest);
         }
 
         public async Task DeleteFinancialYearAsync(AccountingFinancialYearDeleteModel.Request request)
         {
             await this.SetAccessToken(request);
-            await ghd.DeleteFinancialYearAsync(request);
+            await _accountingApi.DeleteFinancialYearAsync(request);
         }
 
         public async Task<List<AccountingFinancialYearGetModel.Response>> GetFinancialYearAsync(AccountingFinancialYearGetModel.Request request)
         {
             await this.SetAccessToken(request);
-            return await ghd.GetFinancialYearAsync(request);
+            return await _accountingApi.GetFinancialYearAsync(request);
         }
 
         // IAccountingFinancialYearService: the jobs above under the contract's names.
@@ -484,7 +484,7 @@ namespace VelraNo.Infrastructure.Services
         async Task<IEnumerable<AccountingFinancialYearResponse>> IAccountingFinancialYearService.GetAsync(BaseCenterDto baseCenterDto)
         {
             var request = new AccountingFinancialYearGetModel.Request { AccessToken = (await _accountingTokenService.GetTokenAsync(baseCenterDto)).Token, Page = 1 };
-            return ghf.Map<IEnumerable<AccountingFinancialYearResponse>>(await ghd.GetFinancialYearAsync(request));
+            return _mapper.Map<IEnumerable<AccountingFinancialYearResponse>>(await _accountingApi.GetFinancialYearAsync(request));
         }
 
         /// <summary>
@@ -493,7 +493,7 @@ namespace VelraNo.Infrastructure.Services
         public async Task<string> CloseFinancialYearAsync(AccountingCloseFinancialYearModel.Request request)
         {
             await SetAccessToken(request);
-            return await ghd.CloseFinancialYearAsync(request);
+            return await _accountingApi.CloseFinancialYearAsync(request);
         }
         
         #endregion

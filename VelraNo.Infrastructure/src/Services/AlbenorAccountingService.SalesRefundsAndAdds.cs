@@ -79,7 +79,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         if (request.Rows.Count != 0)
             request.Rows[0].Mod = MaterialTransferType.MovementFinalOnInAccounting;
         await SetAccessToken(request);
-        var result = await ghd.AddSaleFactorAsync(request);
+        var result = await _accountingApi.AddSaleFactorAsync(request);
         return result;
     }
 
@@ -265,7 +265,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         await SetAccessToken(getRowsRequest);
         // Only rows with a positive count from the original invoice are kept, so rows that were
         // already fully returned cannot supply codes.
-        var rows = (await ghd.GetSaleFactorsAsync(getRowsRequest)).Where(x => x.Count > 0).ToList();
+        var rows = (await _accountingApi.GetSaleFactorsAsync(getRowsRequest)).Where(x => x.Count > 0).ToList();
 
         for (var i = 0; i < model.Rows.Count; i++)
         {
@@ -327,21 +327,21 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     public async Task<AccountingAddAccountingObjectModel.Response> AddAccountingObject(AccountingAddAccountingObjectModel.Request request)
     {
         await SetAccessToken(request);
-        var result = await ghd.AddAccountingObjectAsync(request);
+        var result = await _accountingApi.AddAccountingObjectAsync(request);
         return result;
     }
 
     public async Task<AccountingAddMaterialModel.Response> AddMaterial(CreateMaterialDto model)
     {
-        var request = ghf.Map<AccountingAddMaterialModel.Request>(model);
+        var request = _mapper.Map<AccountingAddMaterialModel.Request>(model);
         await SetAccessToken(request);
-        var result = await ghd.AddMaterialAsync(request);
+        var result = await _accountingApi.AddMaterialAsync(request);
         return result;
     }
 
     public async Task<AccountingAddMaterialGroupModel.Response> AddMaterialGroup(AddMaterialGroupDto model)
     {
-        var center = ghi.GetCenterId();
+        var center = _centerService.GetCenterId();
         var request = new AccountingAddMaterialGroupModel.Request
         {
             Title = model.Title,
@@ -349,46 +349,46 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             OfficeId = center.OfficeId
         };
         await SetAccessToken(request);
-        var res = await ghd.AddMaterialGroupAsync(request);
+        var res = await _accountingApi.AddMaterialGroupAsync(request);
         return res;
     }
 
     public async Task<AccountingAddMaterialCustomCodeModel.Response> AddMaterialCustomCode(AddMaterialCustomCodeDto model)
     {
-        var request = ghf.Map<AccountingAddMaterialCustomCodeModel.Request>(model);
+        var request = _mapper.Map<AccountingAddMaterialCustomCodeModel.Request>(model);
         await SetAccessToken(request);
-        var res = await ghd.AddMaterialCustomCodeAsync(request);
+        var res = await _accountingApi.AddMaterialCustomCodeAsync(request);
         return res;
     }
 
     public async Task<AccountingAddMaterialInsuranceAmountModel.Response> AddMaterialInsuranceAmount(AddMaterialInsuranceAmountDto model)
     {
-        var center = ghi.GetCenterId();
-        var request = ghf.Map<AccountingAddMaterialInsuranceAmountModel.Request>(model);
+        var center = _centerService.GetCenterId();
+        var request = _mapper.Map<AccountingAddMaterialInsuranceAmountModel.Request>(model);
         await SetAccessToken(request);
-        var res = await ghd.AddMaterialInsuranceAmountAsync(request);
+        var res = await _accountingApi.AddMaterialInsuranceAmountAsync(request);
         return res;
     }
 
     public async Task<AccountingAddMaterialModel.Response> MakeInactiveMaterialCustomCode(AddMaterialCustomCodeDto model)
     {
         await SetAccessToken(model);
-        var res = await ghd.MakeInactiveMaterialCustomCodeAsync(model);
+        var res = await _accountingApi.MakeInactiveMaterialCustomCodeAsync(model);
         return res;
     }
 
     public async Task<AccountingAddMaterialUnitTypeModel.Response> AddMaterialUnitType(AccountingAddMaterialUnitTypeModel.Request request)
     {
         await SetAccessToken(request);
-        var result = await ghd.AddMaterialUnitTypeAsync(request);
+        var result = await _accountingApi.AddMaterialUnitTypeAsync(request);
         return result;
     }
 
     public async Task<AccountingAddMaterialUnitTypeModel.Response> AddMaterialUnitType(CreateMaterialUnitTypeRequest model)
     {
-        var request = ghf.Map<AccountingAddMaterialUnitTypeModel.Request>(model);
+        var request = _mapper.Map<AccountingAddMaterialUnitTypeModel.Request>(model);
         await SetAccessToken(request);
-        var result = await ghd.AddMaterialUnitTypeAsync(request);
+        var result = await _accountingApi.AddMaterialUnitTypeAsync(request);
         return result;
     }
 
@@ -406,7 +406,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
         if (isSuper)
         {
-            var accountResult = await ghd.GetAccountingObjectsAsync(request);
+            var accountResult = await _accountingApi.GetAccountingObjectsAsync(request);
             accountResult = accountResult.Where(ao => ao.Type.Contains("112")).ToList();
             result.AddRange(accountResult);
         }
@@ -432,7 +432,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             // The filter is sent as JSON that is Base64-encoded and then URL-encoded. The limit of
             // 1000 means any objects past the first page are not returned.
             request.QueryParamters = $"encodedFilter={JsonSerializer.Serialize(payload).Base64Encode().UrlEncoded()}&page=1&start=1&limit=1000";
-            var accountResult = await ghd.GetAccountingObjectsAsync(request);
+            var accountResult = await _accountingApi.GetAccountingObjectsAsync(request);
             accountResult = accountResult.Where(ao => ao.Type.Contains("112")).ToList();
             result.AddRange(accountResult);
         }
@@ -448,7 +448,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     {
         var request = new AccountingGetAccountingObjectsModel.Request();
         await SetAccessToken(request);
-        var accountResult = await ghd.GetAccountingObjectsAsync(request);
+        var accountResult = await _accountingApi.GetAccountingObjectsAsync(request);
         accountResult = accountResult.Where(ao => ao.Type.Contains("112")).ToList();
         return accountResult;
     }
@@ -459,7 +459,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     /// </summary>
     private async Task SyncAccountingObjects(long branchId, bool isSuper)
     {
-        var centerInfo = ghi.GetCenterInfo();
+        var centerInfo = _centerService.GetCenterInfo();
         var accountItems = isSuper ? await GetAccountingObjects() : await GetAccountingObjects(branchId, isSuper);
         var currentAccounts = new List<int>();
         foreach (var item in accountItems)

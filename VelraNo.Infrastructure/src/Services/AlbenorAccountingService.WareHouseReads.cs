@@ -27,13 +27,13 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 {
     public async Task<AccountingGetWareHouseByIdModel.Response> GetWareHousesByIdAsync(int id)
     {
-        var centerId = ghi.GetCenterId();
+        var centerId = _centerService.GetCenterId();
         AccountingGetWareHouseByIdModel.Request request = new() { Id = id };
         Ensure.ArgumentNotNull(request, nameof(request));
         // Every outgoing request gets its access token here, right before it is handed on;
         // skipping this step sends it without one.
         await SetAccessToken(request);
-        return await ghd.GetWareHousesByIdAsync(request);
+        return await _accountingApi.GetWareHousesByIdAsync(request);
     }
 
     #region Materials
@@ -46,7 +46,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     {
         Ensure.ArgumentNotNull(request, nameof(request));
         await SetAccessToken(request);
-        return await ghd.GetWareHouseMaterialsSelectList(request);
+        return await _accountingApi.GetWareHouseMaterialsSelectList(request);
     }
 
     #endregion
@@ -62,8 +62,8 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
         // The center is read before mapping, so both ids come from the current context rather than
         // from the caller's parameters.
-        var centerId = ghi.GetCenterId();
-        var request = ghf.Map<AccountingGetWareHouseReleasesModel.Request>(model);
+        var centerId = _centerService.GetCenterId();
+        var request = _mapper.Map<AccountingGetWareHouseReleasesModel.Request>(model);
         // Office and clinic are assigned after mapping, so any values the mapping carries over are
         // replaced and releases stay limited to the current center.
         request.OfficeId = centerId.OfficeId;
@@ -72,7 +72,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         // The token is attached only once every request field is set, just before the request
         // leaves this method.
         await SetAccessToken(request);
-        return await ghd.GetWareHouseReleasesAsync(request);
+        return await _accountingApi.GetWareHouseReleasesAsync(request);
     }
 
     public async Task<AccountingGetWareHouseReleaseByIdModel.Response> GetWareHouseReleaseByIdAsync(AccountingGetWareHouseReleaseByIdModel.Request request)
@@ -80,7 +80,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         Ensure.ArgumentNotNull(request, nameof(request));
 
         await SetAccessToken(request);
-        return await ghd.GetWareHouseReleaseByIdAsync(request);
+        return await _accountingApi.GetWareHouseReleaseByIdAsync(request);
     }
 
     public async Task<AccountingGetWareHouseReleaseByIdModel.Response> GetWareHouseReleaseByIdAsync(int id)
@@ -102,9 +102,9 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
         // Unlike releases, office and clinic are not overwritten here, so rotations are filtered
         // only by what the mapped parameters carry.
-        var request = ghf.Map<AccountingGetWareHouseRotationsModel.Request>(model);
+        var request = _mapper.Map<AccountingGetWareHouseRotationsModel.Request>(model);
         await SetAccessToken(request);
-        return await ghd.GetWareHouseRotationsAsync(request);
+        return await _accountingApi.GetWareHouseRotationsAsync(request);
     }
 
     public async Task<AccountingGetWareHouseRotationByIdModel.Response> GetWarehouseRotationByIdAsync(AccountingGetWareHouseRotationByIdModel.Request request)
@@ -112,7 +112,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         Ensure.ArgumentNotNull(request, nameof(request));
 
         await SetAccessToken(request);
-        return await ghd.GetWareHouseRotationByIdAsync(request);
+        return await _accountingApi.GetWareHouseRotationByIdAsync(request);
     }
     #endregion
 
@@ -123,7 +123,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         Ensure.ArgumentNotNull(request, nameof(request));
 
         await SetAccessToken(request);
-        return await ghd.GetWareHouseTransfersByIdAsync(request);
+        return await _accountingApi.GetWareHouseTransfersByIdAsync(request);
     }
 
     #endregion

@@ -45,12 +45,11 @@ private readonly IDocumentService _documentService;
 private readonly IHttpContextAccessor _contextAccessor;
 private readonly ICenterSettingService _centerSettingService;
 // The other pieces name the same dependencies differently; they all point at the fields above.
-private ApplicationDbContext ghc => _context; private ApplicationDbContext _dbContext => _context;
-private IAlbenorAccountingApiService ghd => _accountingApi; private IAlbenorAccountingApiService AlbenorApi => _accountingApi;
+private ApplicationDbContext _dbContext => _context;
+private IAlbenorAccountingApiService AlbenorApi => _accountingApi;
 private IAlbenorAccountingApiService _accountingApiService => _accountingApi; private IAlbenorAccountingApiService _albenorAccountingApiService => _accountingApi;
-private IMapper ghf => _mapper; private IAccountingObjectFactory ghg => _accountingObjectFactory; private IUserService ghh => _userService;
-private ICenterService ghi => _centerService; private IDocumentService ghl => _documentService; private IDocumentService _exportToExcelService => _documentService;
-private IHttpContextAccessor ghm => _contextAccessor; private IHttpContextAccessor _httpContextAccessor => _contextAccessor;
+private IDocumentService _exportToExcelService => _documentService;
+private IHttpContextAccessor _httpContextAccessor => _contextAccessor;
 
 public AlbenorAccountingService(ApplicationDbContext context, IAlbenorAccountingApiService accountingApi,
                                ICenterAccountingTokenService accountingTokenService, IMapper mapper,
