@@ -24,7 +24,7 @@ namespace VelraNo.Infrastructure.ExternalServices.AlbenorAccounting;
 
 public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService, ISingletonDependency
 {
-    #region par
+    #region Material
 
     /// <summary>
     /// Fetches materials filtered by clinic, office, department, warehouse, material, name and date
@@ -60,7 +60,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     }
     #endregion
 
-    #region tar
+    #region NewsPaperReport
     public async Task<PagedList<AccountingGetNewsPaperReportModel.Response>> GetNewsPaperReportAsync(AccountingGetNewsPaperReportModel.Request request)
     {
         Ensure.ArgumentNotNull(request, nameof(request));
@@ -81,7 +81,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     }
     #endregion
 
-    #region nim
+    #region OverdueInstallment
     public async Task<List<AccountingGetOverdoueInstallmentModel.Response>> GetOverdueInstallmentAsync(AccountingGetOverdoueInstallmentModel.Request request)
     {
        
@@ -92,7 +92,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     }
     #endregion
 
-    #region sep
+    #region ProfitAndLossStatement
     public async Task<AccountingGetProfitAndLossStatement.Response> AccountingGetProfitAndLossStatement(AccountingGetProfitAndLossStatement.Request request)
     {
         Ensure.ArgumentNotNull(request, nameof(request));
@@ -108,7 +108,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     }
     #endregion
 
-    #region seg
+    #region SaleFactorById
     public async Task<AccountingGetSaleFactorByIdModel.Response> AccountingGetSaleFactorByIdAsync(AccountingGetSaleFactorByIdModel.Request request)
     {
         // The Id is placed directly in the path, so it must be set; a null Id leaves the segment
@@ -119,7 +119,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     }
     #endregion
 
-    #region fdg
+    #region SaleFactors
     /// <summary>
     /// Fetches sale invoices with optional filters; DebtMoreThan limits results to invoices whose
     /// debt exceeds the given amount.
@@ -152,7 +152,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     }
     #endregion
 
-    #region fas
+    #region SubsidiaryAccountLedger
     public async Task<List<AccountingGetSubsidiaryAccountLedgerModel.Response>> AccountingGetSubsidiaryAccountLedgerAsync(AccountingGetSubsidiaryAccountLedgerModel.Request request)
     {
         // SubsidiaryAccountId forms part of the path and is the only value taken from the request
@@ -163,7 +163,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     }
     #endregion
 
-    #region aaa
+    #region TaxInfo
     public async Task<AccountingGetTaxInfoModel.Response> AccountingGetTaxInfoModelAsync(AccountingGetTaxInfoModel.Request request)
     {
         Ensure.ArgumentNotNull(request, nameof(request));
@@ -176,7 +176,7 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     }
     #endregion
 
-    #region ssa
+    #region TransactionType
     public async Task<List<AccountingGetTransactionTypeModel.Response>> AccountingGetTransactionType(AccountingGetTransactionTypeModel.Request request)
     {
         // TransactionGroupId in the path selects which group's transaction types are returned.

@@ -36,11 +36,11 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
   // The "?." and "== true" test treats a null list the same as an empty one, so neither adds any
   // accObjIds parameter.
   if (request.accObjIds?.Any() == true)
-   foreach (var accObjId1 in request.accObjIds)
+   foreach (var accObjId in request.accObjIds)
    {
     // Each id is added under the same key, so NameValueCollection holds several values for
     // "accObjIds". Duplicate ids are kept, not merged.
-    queryParam.Add("accObjIds", $"{accObjId1}");
+    queryParam.Add("accObjIds", $"{accObjId}");
    }
 
   // When pagination is skipped, PageSize is never sent and PageNumber is fixed at 1.

@@ -27,7 +27,7 @@ namespace VelraNo.Infrastructure.ExternalServices.AlbenorAccounting;
 
 public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService, ISingletonDependency
 {
-    #region CenterSettings
+    #region WareHouse
 
     public async Task<PagedList<AccountingGetWareHousesModel.Response>> GetWareHouses(
         AccountingGetWareHousesModel.Request request)
