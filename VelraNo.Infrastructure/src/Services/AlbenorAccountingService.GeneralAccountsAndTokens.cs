@@ -93,9 +93,8 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     }
 
     /// <summary>
-    /// This overload exists because by-center requests need their AccessToken set through the
-    /// BaseAlbenorAccountingRequest view of the object. The lookup is the same as in the other
-    /// overload.
+    /// The same lookup as the other overload, for requests answered for the center of the
+    /// token.
     /// </summary>
     private async ValueTask SetAccessToken(BaseAlbenorAccountingByCenterRequest request)
     {
@@ -103,7 +102,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
         JwtToken? accountingToken = await _accountingTokenService.GetTokenAsync(center);
 
-        ((BaseAlbenorAccountingRequest)request).AccessToken = accountingToken.Token;
+        request.AccessToken = accountingToken.Token;
     }
 
     /// <summary>
@@ -480,17 +479,17 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         {
             return AccountingObjectType.Unspecific;
         }
-        // For objects linked to a user, doctor is checked before patient, then the user type codes
-        // 3 and 4. A user that is both doctor and patient is reported as Doctor.
+        // For objects linked to a user, doctor is checked before patient, then the secretary and
+        // assistant user types. A user that is both doctor and patient is reported as Doctor.
         if (accObject.UserId.HasValue)
         {
             if (await _dbContext.Doctors.AnyAsync(x => x.UserId == accObject.UserId))
                 return AccountingObjectType.Doctor;
             if (await _dbContext.Patients.AnyAsync(x => x.UserId == accObject.UserId))
                 return AccountingObjectType.Patient;
-            if (await _dbContext.Users.AnyAsync(x => x.Id == accObject.UserId && x.UserTypes.Any(t => (int)t.UserTypeId == 3)))
+            if (await _dbContext.Users.AnyAsync(x => x.Id == accObject.UserId && x.UserTypes.Any(t => t.UserTypeId == AppUserType.Secretary)))
                 return AccountingObjectType.Secretary;
-            if (await _dbContext.Users.AnyAsync(x => x.Id == accObject.UserId && x.UserTypes.Any(t => (int)t.UserTypeId == 4)))
+            if (await _dbContext.Users.AnyAsync(x => x.Id == accObject.UserId && x.UserTypes.Any(t => t.UserTypeId == AppUserType.Assistant)))
                 return AccountingObjectType.Assistant;
         }
         // These are reached when UserId is null or the user matched none of the checks above.

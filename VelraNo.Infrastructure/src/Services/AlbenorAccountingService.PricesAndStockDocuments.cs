@@ -60,11 +60,9 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             // request.
             if (materialInsuranceAmount == null)
                 throw new BadRequestException($"اطلاعات مواد مصرفی با کد {item.MaterialInsuranceAmountId} یافت نشد");
-            // The count is converted to decimal, so fractional counts keep their fraction in the
-            // price.
             var calculatePriceResult = await CalculatePriceAsync(new CalculateMaterialInsuranceAmountDto()
             {
-                Count = (decimal)item.Count,
+                Count = item.Count,
                 MaterialId = materialInsuranceAmount.MaterialId,
                 PaymentMethod = materialInsuranceAmount.PaymentMethod,
                 InsurancePercent = materialInsuranceAmount.InsurancePercent,

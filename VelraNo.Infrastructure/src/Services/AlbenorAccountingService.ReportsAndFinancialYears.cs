@@ -181,11 +181,11 @@ namespace VelraNo.Infrastructure.Services
                 accountingRequest.Descriptions = new List<AccountingAddReceiptAndPaymentModel.Request.DescriptionItem>
                 {
                     AccountingHelper.CreateDescription(requestEntityType: 1, 
-                        subType: (int?)AccountingAction.Asset ,transactionType: 2),
+                        subType: (int?)AccountingAction.Asset ,transactionType: (int)AccountTransactionType.Creditor),
                     AccountingHelper.CreateDescription(requestEntityType: 1, 
-                        subType: (int?)request.DocumentIssuance, transactionType: 1),
+                        subType: (int?)request.DocumentIssuance, transactionType: (int)AccountTransactionType.Debtor),
                     AccountingHelper.CreateDescription(requestEntityType: 2, 
-                        subType: request.BankAccountingObjectId,transactionType: 1,subTransactionType:bankSubId),
+                        subType: request.BankAccountingObjectId,transactionType: (int)AccountTransactionType.Debtor,subTransactionType:bankSubId),
                 };
             }
            

@@ -106,11 +106,6 @@ namespace VelraNo.Infrastructure.Services
                 CustomType = (int)AccountingDocumentCustomType.MoneyTransfer,
             };
 
-            // These two ids are not used below; the lines take their subsidiary accounts from
-            // GetMoneyTransferSubId.
-            var accObjectCreditorSubId = AccountingHelper.GetDefaultActionSubId(AccountingAction.AccountingObjectMoneyTransferCreditor);
-            var bankDebtorSubId = AccountingHelper.GetDefaultActionSubId(AccountingAction.BankMoneyTransferDebtor);
-
             // Selecting BankId, not just testing existence, yields the source bank id needed later
             // for the bank transaction. The filter on clinic, office and a non-null BankId rejects
             // an object from another clinic or one that is not a bank account.

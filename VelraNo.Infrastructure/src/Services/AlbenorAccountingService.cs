@@ -353,7 +353,7 @@ GetWidelyUsedAccountingObjectsAsync(AccountingGetWidelyUsedAccountingObjectsMode
     result = recentlyAddedData.Select(x => new AccountingGetWidelyUsedAccountingObjectsModel.Response
         {
             IsRecentlyAdded = true,
-            AccountingObjectId = (int?)x.Id,
+            AccountingObjectId = x.Id,
             AccountingObjectCode = x.Code,
             AccountingObjectTitle = x.Title,
             AccountingObjectType = x.Type
