@@ -66,12 +66,12 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
             if (request.DoctorIds?.Any() == true)
             {
-                var patientAccCreator =
+                var doctorAccCreator =
                          _accountingObjectFactory.Create(AccountingObjectType.Doctor);
 
                 foreach (int id in request.DoctorIds)
                 {
-                    var res = await patientAccCreator.Create(id, centerInfo);
+                    var res = await doctorAccCreator.Create(id, centerInfo);
 
                     accObjects.AddRange(res);
                 }
@@ -83,12 +83,12 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
             if (request.InsuranceIds?.Any() == true)
             {
-                var patientAccCreator =
+                var insuranceAccCreator =
                          _accountingObjectFactory.Create(AccountingObjectType.Insurance);
 
                 foreach (int id in request.InsuranceIds)
                 {
-                    var res = await patientAccCreator.Create(id, centerInfo);
+                    var res = await insuranceAccCreator.Create(id, centerInfo);
 
                     accObjects.AddRange(res);
                 }
@@ -100,12 +100,12 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
             if (request.SupplementInsuranceIds?.Any() == true)
             {
-                var patientAccCreator =
+                var supplementInsuranceAccCreator =
                          _accountingObjectFactory.Create(AccountingObjectType.SupplementInsurance);
 
                 foreach (int id in request.SupplementInsuranceIds)
                 {
-                    var res = await patientAccCreator.Create(id, centerInfo);
+                    var res = await supplementInsuranceAccCreator.Create(id, centerInfo);
 
                     accObjects.AddRange(res);
                 }
@@ -117,12 +117,12 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
             if (request.AssistantIds?.Any() == true)
             {
-                var patientAccCreator =
+                var assistantAccCreator =
                          _accountingObjectFactory.Create(AccountingObjectType.Assistant);
 
                 foreach (int id in request.AssistantIds)
                 {
-                    var res = await patientAccCreator.Create(id, centerInfo);
+                    var res = await assistantAccCreator.Create(id, centerInfo);
 
                     accObjects.AddRange(res);
                 }
@@ -134,12 +134,12 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
             if (request.Banks?.Any() == true)
             {
-                var patientAccCreator =
+                var bankAccCreator =
                          _accountingObjectFactory.Create(AccountingObjectType.Bank);
 
                 foreach (int id in request.Banks)
                 {
-                    var res = await patientAccCreator.Create(id, centerInfo);
+                    var res = await bankAccCreator.Create(id, centerInfo);
 
                     accObjects.AddRange(res);
                 }
@@ -151,12 +151,12 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
             if (request.AdministrativeCosts?.Any() == true)
             {
-                var patientAccCreator =
+                var administrativeCostAccCreator =
                          _accountingObjectFactory.Create(AccountingObjectType.AdministrativeCost);
 
                 foreach (int id in request.AdministrativeCosts)
                 {
-                    var res = await patientAccCreator.Create(id, centerInfo);
+                    var res = await administrativeCostAccCreator.Create(id, centerInfo);
 
                     accObjects.AddRange(res);
                 }
@@ -168,12 +168,12 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
             if (request.SecretaryIds?.Any() == true)
             {
-                var patientAccCreator =
+                var secretaryAccCreator =
                          _accountingObjectFactory.Create(AccountingObjectType.Secretary);
 
                 foreach (int id in request.SecretaryIds)
                 {
-                    var res = await patientAccCreator.Create(id, centerInfo);
+                    var res = await secretaryAccCreator.Create(id, centerInfo);
 
                     accObjects.AddRange(res);
                 }
@@ -336,7 +336,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         // Assistants
         if (request.AssistantIds?.Any() == true)
         {
-            foreach (int asId in request.AssistantIds.Where(x => true))
+            foreach (int asId in request.AssistantIds)
             {
                 // Assistants and secretaries are matched by passing the request id directly as
                 // UserId, with no user lookup in between.
@@ -410,9 +410,9 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
         PagedList<AccountingGetTransactionsModel.Response> data = await _accountingApi.GetTransactionsAsync(apiRequest, false);
 
-        var mappedRuslt = _mapper.Map<List<GetCenterTransactionsResponse>>(data.List);
+        var mappedResult = _mapper.Map<List<GetCenterTransactionsResponse>>(data.List);
 
-        foreach (GetCenterTransactionsResponse item in mappedRuslt)
+        foreach (GetCenterTransactionsResponse item in mappedResult)
         {
             // This runs one lookup per row, so the cost grows with the page size.
             item.AccountingObjectName = await GetAccountingObjectNameAsync(item.AccountingObjectId);
@@ -422,7 +422,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         // remote totals.
         return new PagedList<GetCenterTransactionsResponse>
         {
-            List = mappedRuslt,
+            List = mappedResult,
             Pagination = data.Pagination,
             ExtraData = data.ExtraData
         };

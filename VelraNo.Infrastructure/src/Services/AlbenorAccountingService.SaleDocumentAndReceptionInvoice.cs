@@ -148,21 +148,21 @@ namespace VelraNo.Infrastructure.Services
                         SecretaryIds = addSaleFactorDto.SecretaryId.HasValue ? new[] { addSaleFactorDto.SecretaryId.Value } : null,
                         PatientIds = addSaleFactorDto.PatientId.HasValue ? new[] { addSaleFactorDto.PatientId.Value } : Array.Empty<int>(),
                     };
-                    var accObjcets = await GetAccountingObjectForAccountDocumentAsync(dto);
+                    var accObjects = await GetAccountingObjectForAccountDocumentAsync(dto);
 
-                    if (accObjcets.DoctorAcc?.Any() == true)
+                    if (accObjects.DoctorAcc?.Any() == true)
                     {
-                        accObjectId = accObjcets.DoctorAcc.First().AccountingObjectId;
+                        accObjectId = accObjects.DoctorAcc.First().AccountingObjectId;
                         accObjectName = await _context.Doctors
                             .Where(x => x.Id == addSaleFactorDto.DoctorId)
                             .Select(x => x.User.FirstName + " " + x.User.LastName)
                             .FirstOrDefaultAsync();
                     }
 
-                    if (accObjcets.AssistantAcc?.Any() == true)
+                    if (accObjects.AssistantAcc?.Any() == true)
                     {
 
-                        accObjectId = accObjcets.AssistantAcc.First().AccountingObjectId;
+                        accObjectId = accObjects.AssistantAcc.First().AccountingObjectId;
                         accObjectName = await _context.Users
                             .Where(x => x.Id == addSaleFactorDto.AssistantId)
                             .Select(x => x.FirstName + " " + x.LastName)
@@ -173,9 +173,9 @@ namespace VelraNo.Infrastructure.Services
 
                     // Like the others, this branch needs a patient entry, so a sale to a doctor,
                     // assistant or secretary alone keeps its debtor.
-                    if (accObjcets.PatientAcc?.Any() == true)
+                    if (accObjects.PatientAcc?.Any() == true)
                     {
-                        accObjectId = accObjcets.PatientAcc.First().AccountingObjectId;
+                        accObjectId = accObjects.PatientAcc.First().AccountingObjectId;
                         accObjectName = await _context.Patients
                             .Where(x => x.Id == addSaleFactorDto.PatientId)
                             .Select(x => x.User.FirstName + " " + x.User.LastName)
@@ -183,9 +183,9 @@ namespace VelraNo.Infrastructure.Services
                     }
 
 
-                    if (accObjcets.SecretaryAcc?.Any() == true)
+                    if (accObjects.SecretaryAcc?.Any() == true)
                     {
-                        accObjectId = accObjcets.SecretaryAcc.First().AccountingObjectId;
+                        accObjectId = accObjects.SecretaryAcc.First().AccountingObjectId;
                         accObjectName = await _context.Users
                             .Where(x => x.Id == addSaleFactorDto.SecretaryId)
                             .Select(x => x.FirstName + " " + x.LastName)
