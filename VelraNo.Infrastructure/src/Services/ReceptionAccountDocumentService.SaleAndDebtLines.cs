@@ -56,14 +56,14 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
             throw new InvalidOperationException("patient id can not be null");
         // An explicit name wins over the database lookup. If the patient id matches no row, the
         // name is null and the description is built without it.
-        var patientsidiaryCode = patientName ?? await context.Patients.Where(x => x.Id == patientId).Select(x => x.User.FirstName + " " + x.User.LastName).FirstOrDefaultAsync();
+        var patientFullName = patientName ?? await context.Patients.Where(x => x.Id == patientId).Select(x => x.User.FirstName + " " + x.User.LastName).FirstOrDefaultAsync();
         var transaction = new AddAccountDocumentDto.TransactionDto
         {
             AccountingObjectId = accountingObjectId,
             Amount = credAmount,
             TransactionType = AccountTransactionType.Creditor,
             SubsidiaryAccountId = await GetDefaultActionSubIdAsync(AccountingAction.PatientCredit),
-            Description = "طلب بیمار " + patientsidiaryCode + " بابت ابطال پذیرش"
+            Description = "طلب بیمار " + patientFullName + " بابت ابطال پذیرش"
         };
         return transaction;
     }
@@ -94,14 +94,14 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
             return null;
         if (patientName is null && patientId is null)
             throw new InvalidOperationException("patient id can not be null");
-        var patientsidiaryCode = patientName ?? await context.Patients.Where(x => x.Id == patientId).Select(x => x.User.FirstName + " " + x.User.LastName).FirstOrDefaultAsync();
+        var patientFullName = patientName ?? await context.Patients.Where(x => x.Id == patientId).Select(x => x.User.FirstName + " " + x.User.LastName).FirstOrDefaultAsync();
         var transaction = new AddAccountDocumentDto.TransactionDto
         {
             AccountingObjectId = accountingObjectId,
             Amount = debtAmount,
             TransactionType = AccountTransactionType.Debtor,
             SubsidiaryAccountId = await GetDefaultActionSubIdAsync(AccountingAction.PatientDebt),
-            Description = "بدهی بیمار " + patientsidiaryCode + " بابت پذیرش"
+            Description = "بدهی بیمار " + patientFullName + " بابت پذیرش"
         };
         return transaction;
     }
@@ -113,14 +113,14 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
             return null;
         if (patientName is null && patientId is null)
             throw new InvalidOperationException("patientId  cannot be null");
-        var patientsidiaryCode = patientName ?? (await context.Patients.Where(x => x.Id == patientId).Select(x => x.User.FirstName + " " + x.User.LastName).FirstOrDefaultAsync()!);
+        var patientFullName = patientName ?? (await context.Patients.Where(x => x.Id == patientId).Select(x => x.User.FirstName + " " + x.User.LastName).FirstOrDefaultAsync()!);
         var transaction = new AddAccountDocumentDto.TransactionDto
         {
             AccountingObjectId = accountingObjectId,
             Amount = amount,
             TransactionType = AccountTransactionType.Creditor,
             SubsidiaryAccountId = await GetDefaultActionSubIdAsync(AccountingAction.PatientDebt),
-            Description = "تراکنش تسویه بدهی بیمار " + patientsidiaryCode
+            Description = "تراکنش تسویه بدهی بیمار " + patientFullName
         };
         return transaction;
     }

@@ -145,9 +145,9 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
             var assistantName = new Dictionary<int, string>();
             var assistantFee = new Dictionary<int, long>();
 
-            foreach (var df in reception.DoneServices ?? new List<DoneService>())
+            foreach (var doneService in reception.DoneServices ?? new List<DoneService>())
             {
-                var docs = df.DoneServiceUsers?.Where(x => x.DoctorId is > 0).Select(x=>x.DoctorId!.Value).ToList();
+                var docs = doneService.DoneServiceUsers?.Where(x => x.DoctorId is > 0).Select(x=>x.DoctorId!.Value).ToList();
 
                 if (docs?.Any() == true)
                 {
@@ -164,7 +164,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
                         }
 
                         var value =
-                            await CalculateDoctorAmountFromDoneService(df, doctorId, dName);
+                            await CalculateDoctorAmountFromDoneService(doneService, doctorId, dName);
 
                         // Zero amounts are skipped so they create no fee entry. Nonzero amounts
                         // for the same doctor across services are added together into one total.
@@ -179,7 +179,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
                 }
 
 
-                var assistants = df.DoneServiceUsers?.Where(x => x.AssistantId is > 0).Select(x=>x.AssistantId!.Value).ToList();
+                var assistants = doneService.DoneServiceUsers?.Where(x => x.AssistantId is > 0).Select(x=>x.AssistantId!.Value).ToList();
 
                 if (assistants?.Any() == true)
                 {
@@ -194,7 +194,7 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
 
 
                         var value =
-                            await CalculateAssistantAmountFromDoneService(df, assistantId, aName);
+                            await CalculateAssistantAmountFromDoneService(doneService, assistantId, aName);
 
                         if (value != 0)
                         {
@@ -214,14 +214,14 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
                 {
                     // This sum does not depend on drItem, so with several doctors the same type-5
                     // modifier total is subtracted from every doctor's share.
-                    var service1 = reception.DoneServices.Where(x => x.ServiceTypeId == 5)
+                    var serviceModifierTotal = reception.DoneServices.Where(x => x.ServiceTypeId == 5)
                         .Sum(x => x.ServiceNetModifier);
 
                     // Fee lines subtract half of the reception's service discount, and the
                     // assistant share below subtracts the other half. Because this is integer
                     // division when ServiceDiscount is integral, an odd discount of 7 takes 3 from
                     // each share.
-                    var docShare = drItem.Value - service1 - reception.ServiceDiscount / 2;
+                    var docShare = drItem.Value - serviceModifierTotal - reception.ServiceDiscount / 2;
 
                     // Every doctor's line uses the first doctor accounting object. It was
                     // requested only for docId, so with several doctors each line posts to that
@@ -244,10 +244,10 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
                 {
                     // Summed over all done services, not only those involving this assistant, and
                     // subtracted from each assistant's share.
-                    var service1 = reception.DoneServices
+                    var hospitalFeeModifierTotal = reception.DoneServices
                         .Sum(x => x.AssistantHospitalFeeModifier);
 
-                    var assistantShare = asItem.Value - service1 - reception.ServiceDiscount / 2;
+                    var assistantShare = asItem.Value - hospitalFeeModifierTotal - reception.ServiceDiscount / 2;
 
                     // Like the doctor lines, every assistant line posts to the first assistant
                     // account, which was requested only for assistantId.

@@ -361,9 +361,9 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
          {
              var bankInfo = _bankInfo[bankId];
              var ap = dto.BanksAcc.FirstOrDefault(x => x.BankId == bankId)!;
-             var opt = await GetBankTransaction(amount,bankInfo,ap.AccountingObjectId);
-             if(opt!=null)
-                 transactionRecords.Add(opt);
+             var transaction = await GetBankTransaction(amount,bankInfo,ap.AccountingObjectId);
+             if(transaction!=null)
+                 transactionRecords.Add(transaction);
          }
          foreach (var (bankId, amount) in overPaymentBanksAmount)
          {
@@ -371,9 +371,9 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
              var ap = dto.BanksAcc.FirstOrDefault(x => x.BankId == bankId)!;
              // The trailing true marks these as overpayment receipts from a settlement, as opposed
              // to the regular bank receipts above.
-             var opt = await GetBankTransaction(amount,bankInfo,ap.AccountingObjectId,true);
-             if(opt!=null)
-                 transactionRecords.Add(opt);
+             var transaction = await GetBankTransaction(amount,bankInfo,ap.AccountingObjectId,true);
+             if(transaction!=null)
+                 transactionRecords.Add(transaction);
          }
          foreach (var (patientId, amount) in paidFromPatientWallet)
          {
@@ -415,9 +415,9 @@ public partial class ReceptionAccountDocumentService: IReceptionAccountDocumentS
         {
             var bankInfo = _bankInfo[bankId];
             var ap = dto.BanksAcc.FirstOrDefault(x => x.BankId == bankId)!;
-            var opt = await GetMoneyBackToPatientsBankTransaction(amount,bankInfo,ap.AccountingObjectId);
-            if(opt!=null)
-                transactionRecords.Add(opt);
+            var transaction = await GetMoneyBackToPatientsBankTransaction(amount,bankInfo,ap.AccountingObjectId);
+            if(transaction!=null)
+                transactionRecords.Add(transaction);
         }
         foreach (var (doctorId, doctorAmount) in doctorShare)
         {
