@@ -60,11 +60,9 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             // request.
             if (materialInsuranceAmount == null)
                 throw new BadRequestException($"اطلاعات مواد مصرفی با کد {item.MaterialInsuranceAmountId} یافت نشد");
-            // The count is converted to decimal, so fractional counts keep their fraction in the
-            // price.
             var calculatePriceResult = await CalculatePriceAsync(new CalculateMaterialInsuranceAmountDto()
             {
-                Count = (decimal)item.Count,
+                Count = item.Count,
                 MaterialId = materialInsuranceAmount.MaterialId,
                 PaymentMethod = materialInsuranceAmount.PaymentMethod,
                 InsurancePercent = materialInsuranceAmount.InsurancePercent,
@@ -106,7 +104,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     /// </summary>
     public async Task CreateSaleFactorAccountDocumentAsync(int factorId)
     {
-        var centerInfo = ghi.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
         var data = await GetSaleFactorByIdAsync(factorId);
         if (data == null)
             throw new BadRequestException("اطلاعات درخواستی یافت نشد");
@@ -152,7 +150,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
                 Id = data.Id,
                 AccDocumentId = accountDocumentId,
             });
-        await ghc.SaveChangesAsync();
+        await _context.SaveChangesAsync();
     }
 
     /// <summary>
@@ -160,7 +158,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     /// </summary>
     public async Task DeleteSaleFactorAccountDocumentAsync(int factorId)
     {
-        var centerInfo = ghi.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
         var data = await GetSaleFactorByIdAsync(factorId);
         if (data == null)
             throw new BadRequestException("اطلاعات درخواستی یافت نشد");
@@ -175,7 +173,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         });
 
         data.AccountDocumentId = null;
-        await ghc.SaveChangesAsync();
+        await _context.SaveChangesAsync();
     }
 
     public async Task<int> AddWareHouseTransferAccountDocumentAsync(AddWarehouseTransferDto request, int wareHouseTransferId)
@@ -183,7 +181,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         var accountDocument = new VelraNo.Application.DTOs.Requests.Accounting.AddAccountDocumentDto()
         {
             Type = AccountingDocumentType.Accountant,
-            CreatorId = ghm.HttpContext!.User.Identity!.GetUserId().ToString(),
+            CreatorId = _contextAccessor.HttpContext!.User.Identity!.GetUserId().ToString(),
             CustomType = 6,
             RegisterDate = DateTime.Now,
             Status = AccountDocumentStatus.Permanent,
@@ -238,7 +236,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         var accountDocument = new VelraNo.Application.DTOs.Requests.Accounting.AddAccountDocumentDto()
         {
             Type = AccountingDocumentType.Accountant,
-            CreatorId = ghm.HttpContext!.User.Identity!.GetUserId().ToString(),
+            CreatorId = _contextAccessor.HttpContext!.User.Identity!.GetUserId().ToString(),
             CustomType = 6,
             RegisterDate = DateTime.Now,
             Status = AccountDocumentStatus.Permanent,
@@ -280,7 +278,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     /// </summary>
     public async Task<long> CalcMaterialCostForWareHouseReleaseAsync(List<WareHouseReleaseItemDto> materials)
     {
-        var centerInfo = ghi.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
         long cost = 0;
         foreach (var item in materials)
         {
@@ -295,7 +293,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
                 }
                 // Average on an empty list throws, so a material with no purchase receipt in this
                 // center falls into the catch. It is reported as a material that cannot be valued.
-                var unitPurchase = (await ghc.PurchaseFactorDetails
+                var unitPurchase = (await _context.PurchaseFactorDetails
                     .Where(x => x.Factor.OfficeId == centerInfo.OfficeId && x.Factor.ClinicId == centerInfo.ClinicId && x.MaterialId == item.MaterialId)
                     .Select(x => x.SubUnitPurchasePrice)
                     .ToListAsync()).Average();
