@@ -1,4 +1,4 @@
-// The namespaces that the files of parts 002 to 007 use without a using directive.
+// The namespaces that the files of VelraNo.Application, .Domain, .Infrastructure, .License, VelraNo and .Shared use without a using directive.
 global using System.ComponentModel.DataAnnotations;
 global using AutoMapper;
 global using Microsoft.EntityFrameworkCore;

@@ -72,7 +72,7 @@ public class SalaryMappingProfile : Profile
         CreateMap<MonthSalarySetting, MonthlySalaryItemResponseDto>()
             .ForMember(d => d.Title, o => o.MapFrom(s => s.MonthlySalaryItem.Title));
         CreateMap<WorkedShiftModel, WorkedShiftAmountDto>();
-        // A doctor's month deductions and surplusages, both ways (DoctorSalarySettingService.5/.12).
+        // A doctor's month deductions and surplusages, both ways (DoctorSalarySettingService's GetDoctorSalarySetting and AddOrUpdate).
         CreateMap<DoctorDeduction, GetAssistantDeductionResponse>().ReverseMap();
         CreateMap<DoctorSurplusage, GetAssistantSurplusageResponse>().ReverseMap();
         // An employee's month setting (EmployeeSalaryService): the request's MonthlySalary fills
@@ -86,7 +86,7 @@ public class SalaryMappingProfile : Profile
                     Amount = s.MonthSalary.FirstOrDefault(x => x.MonthlySalaryItemId == i.MonthlySalaryItemId)?.Amount ?? 0 }).ToList()));
         CreateMap<EmployeeDeduction, GetAssistantDeductionResponse>().ReverseMap();
         CreateMap<EmployeeSurplusage, GetAssistantSurplusageResponse>().ReverseMap();
-        // A doctor found by personnel number: the doctor's own members (SalaryService.2).
+        // A doctor found by personnel number: the doctor's own members (SalaryService.GetDoctorByPersonCodeAsync).
         CreateMap<DoctorCenterInfo, VelraNo.Application.DTOs.Responses.Doctor.SingleDoctorResponse>().IncludeMembers(x => x.Doctor);
     }
 }

@@ -1,7 +1,7 @@
 namespace VelraNo.Infrastructure.Services;
 
 /// <summary>
-/// One month's earnings of a doctor from the services done (the class as DoctorSalarySettingService.13.cs holds it; that piece stays out).
+/// One month's earnings of a doctor from the services done (the class as the out-of-build DoctorSalarySettingService piece with GetDoctorDoneServiceAmount holds it).
 /// </summary>
 public class DoctorDoneServiceAmount
 {
