@@ -67,7 +67,7 @@ namespace VelraNo.Infrastructure.Services
                     }
                     catch
                     {
-                        var error = JsonConvert.DeserializeObject<AutomationErrorResponse2>(response.Content);
+                        var error = JsonConvert.DeserializeObject<AutomationErrorListResponse>(response.Content);
                         if (error.Response != null) errorMessage += string.Join(' ', error.Response);
                         if (error.Errors != null) errorMessage += string.Join(' ', error.Errors);
 

@@ -1,7 +1,7 @@
 namespace VelraNo.Application.DTOs.Requests.Integration
 {
     /// <summary>
-    /// Error body with one Response text; AutomationErrorResponse2 carries an array.
+    /// Error body with one Response text; AutomationErrorListResponse carries an array.
     /// </summary>
     public class AutomationErrorResponse
     {
@@ -9,7 +9,7 @@ namespace VelraNo.Application.DTOs.Requests.Integration
         public string[]? Errors { get; set; }
     }
 
-    public class AutomationErrorResponse2
+    public class AutomationErrorListResponse
     {
         public string[]? Response { get; set; }
         public string[]? Errors { get; set; }

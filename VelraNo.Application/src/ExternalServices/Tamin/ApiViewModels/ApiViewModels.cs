@@ -46,7 +46,7 @@ namespace VelraNo.Application.ExternalServices.Tamin.ApiViewModels
 		public object head_EPRSC_ID { get; set; }
 	}
 
-	public class Data2
+	public class DataResult
 	{
 		public Result result { get; set; }
 	}
@@ -61,7 +61,7 @@ namespace VelraNo.Application.ExternalServices.Tamin.ApiViewModels
 		public int status { get; set; }
 		public string? family { get; set; }
 		public string? reason { get; set; }
-		public Data2? data { get; set; }
+		public DataResult? data { get; set; }
 	}
 
 	public class ApiResponseViewModel
