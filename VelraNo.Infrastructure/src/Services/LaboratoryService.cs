@@ -522,8 +522,8 @@ public class LaboratoryService : ILaboratoryService, IScopedDependency
                     Formatting = Formatting.Indented,
                     ReferenceLoopHandling = ReferenceLoopHandling.Ignore
                 });
-                var path2 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LabTests.json");
-                await File.WriteAllTextAsync(path2, labTestsGroupJson);
+                var pathTests = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LabTests.json");
+                await File.WriteAllTextAsync(pathTests, labTestsGroupJson);
                 await transaction.CommitAsync();
             }
             finally
@@ -622,8 +622,8 @@ public class LaboratoryService : ILaboratoryService, IScopedDependency
                 Formatting = Formatting.Indented,
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore
             });
-            var path2 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LabTests.json");
-            await File.WriteAllTextAsync(path2, labTestsGroupJson);
+            var pathTests = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LabTests.json");
+            await File.WriteAllTextAsync(pathTests, labTestsGroupJson);
 
             await transaction.CommitAsync();
         }

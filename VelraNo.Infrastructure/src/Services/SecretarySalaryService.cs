@@ -130,7 +130,7 @@ public class SecretarySalaryService : ISecretarySalaryService, IScopedDependency
     {
         var centerInfo = _centerService.GetCenterId();
 
-        var month1 = _jalaliCalender.GetPersianMonth(year, month);
+        var persianMonth = _jalaliCalender.GetPersianMonth(year, month);
 
         var secretaryInfo = await _context.SecretaryDepartments
             .Where(x => x.SecretaryId == secretaryId &&
@@ -155,7 +155,7 @@ public class SecretarySalaryService : ISecretarySalaryService, IScopedDependency
             {
                 Title = "صورت حساب حقوق",
                 PersianYear = year.ToPersianNumbers(),
-                PersianMonth = month1.MonthName,
+                PersianMonth = persianMonth.MonthName,
                 FullName = secretaryInfo.FullName,
                 NationalCode = secretaryInfo.NationalCode,
                 CenterName = centerName
@@ -165,7 +165,7 @@ public class SecretarySalaryService : ISecretarySalaryService, IScopedDependency
 
         // بخش خدمات
         var secretaryDoneService =
-            await GetSecretarySalaryFromProvidingServicesAsync(secretaryId, month1, centerInfo);
+            await GetSecretarySalaryFromProvidingServicesAsync(secretaryId, persianMonth, centerInfo);
 
         // The services line is shown only when the secretary's share is positive. It is marked as
         // a benefit, not as monthly work.
