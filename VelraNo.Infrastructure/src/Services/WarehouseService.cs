@@ -461,7 +461,7 @@ public class WarehouseService : IWarehouseService, IScopedDependency
             .AsSplitQuery()
             .ToListAsync();
 
-        var res2 = res.Select(x => new MaterialsReachedOrderLimitResponse()
+        return res.Select(x => new MaterialsReachedOrderLimitResponse()
         {
             MaterialId = x.MaterialId,
             MaterilName = x.MaterialName,
@@ -472,8 +472,6 @@ public class WarehouseService : IWarehouseService, IScopedDependency
             InventoryCount = x.InventoryCount,
             OrderLimit = x.OrderLimit.GetValueOrDefault()
         });
-
-        return res2;
     }
 
     /// <summary>

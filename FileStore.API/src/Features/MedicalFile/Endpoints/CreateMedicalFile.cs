@@ -26,8 +26,7 @@ public static class CreateMedicalFile
 
                 var result = await service.CreateAsync(request, cancellationToken);
 
-                var result1 = Ok(result);
-                return result1;
+                return Ok(result);
             }).RequireAuthorization().DisableAntiforgery();
     }
 
