@@ -128,7 +128,7 @@ public class CenterTariffService(
                     TechnicalKCost = techniqueKPrice,
                     ProfessionalKCost = professionalKPrice,
                     AnesthesiologistKCost = anesthesiologistKPrice,
-                    DentalKCost = (long)dentalKPrice,
+                    DentalKCost = dentalKPrice,
                     TechnicalKPrice = itemDto.TechnicalKPrice, ProfessionalKPrice = itemDto.ProfessionalKPrice, AnesthesiologistKPrice = itemDto.AnesthesiologistKPrice, DentalKPrice = itemDto.DentalKPrice
                 });
             }
@@ -251,7 +251,7 @@ public class CenterTariffService(
                     currentService.TechnicalKCost = techniqueKPrice;
                     currentService.ProfessionalKCost = professionalKPrice;
                     currentService.AnesthesiologistKCost = anesthesiologistKPrice;
-                    currentService.DentalKCost = (long)dentalKPrice;
+                    currentService.DentalKCost = dentalKPrice;
                     (currentService.TechnicalKPrice, currentService.ProfessionalKPrice, currentService.AnesthesiologistKPrice, currentService.DentalKPrice) = (itemDto.TechnicalKPrice, itemDto.ProfessionalKPrice, itemDto.AnesthesiologistKPrice, itemDto.DentalKPrice);
                     currentService.ServiceDetailId = itemDto.ServiceDetailId;
                     currentService.Price = techniqueKPrice + professionalKPrice + anesthesiologistKPrice +
@@ -324,7 +324,7 @@ public class CenterTariffService(
                     TechnicalKCost = techniqueKPrice,
                     ProfessionalKCost = professionalKPrice,
                     AnesthesiologistKCost = anesthesiologistKPrice,
-                    DentalKCost = (long)dentalKPrice,
+                    DentalKCost = dentalKPrice,
                     TechnicalKPrice = itemDto.TechnicalKPrice, ProfessionalKPrice = itemDto.ProfessionalKPrice, AnesthesiologistKPrice = itemDto.AnesthesiologistKPrice, DentalKPrice = itemDto.DentalKPrice
                 });
             }
@@ -568,7 +568,7 @@ public class CenterTariffService(
                 TechnicalKCost = technicalKPrice,
                 ProfessionalKCost = professionalKPrice,
                 AnesthesiologistKCost = anesthesiologistKPrice,
-                DentalKCost = (long)dentalKPrice,
+                DentalKCost = dentalKPrice,
                 TechnicalKPrice = itemDto.TechnicalKPrice, ProfessionalKPrice = itemDto.ProfessionalKPrice, AnesthesiologistKPrice = itemDto.AnesthesiologistKPrice, DentalKPrice = itemDto.DentalKPrice
             };
 

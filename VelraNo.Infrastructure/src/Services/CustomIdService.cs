@@ -69,8 +69,7 @@ namespace VelraNo.Infrastructure.Services
             // number instead of being returned.
             if (lastIdCustomId?.CustomId is not null and not 0)
             {
-                // The cast cannot fail here because the pattern above has already excluded null.
-                return (int)lastIdCustomId.CustomId;
+                return lastIdCustomId.CustomId;
             }
 
             // The next number is computed only after the existing-number check, so a patient who
@@ -128,7 +127,7 @@ namespace VelraNo.Infrastructure.Services
                 .FilterCenter(centerInfo).FirstOrDefaultAsync(x => x.DoctorId == getCustomIdObj.Id);
             if (lastIdCustomId?.CustomId is not null and not 0)
             {
-                return (int)lastIdCustomId.CustomId;
+                return lastIdCustomId.CustomId;
             }
 
             var newCustomId = await GetNewDoctorIdAsync(getCustomIdObj);
@@ -267,7 +266,7 @@ namespace VelraNo.Infrastructure.Services
             var purchaseFactor = await _context.PurchaseFactors.FirstOrDefaultAsync(x => x.Id == getCustomIdObj.Id);
             if (purchaseFactor?.CustomId is not null and not 0)
             {
-                return (int)purchaseFactor.CustomId;
+                return purchaseFactor.CustomId;
             }
 
             var newPurchaseFactorCustomId = await GetNewPurchaseFactorIdAsync(getCustomIdObj);
@@ -351,7 +350,7 @@ namespace VelraNo.Infrastructure.Services
                 .FilterCenter(centerInfo).FirstOrDefaultAsync(x => x.AssistantId == getCustomIdObj.Id);
             if (lastIdCustomId?.CustomId is not null and not 0)
             {
-                return (int)lastIdCustomId.CustomId;
+                return lastIdCustomId.CustomId;
             }
 
             var newCustomId = await GetNewAssistantIdAsync(getCustomIdObj);
@@ -400,7 +399,7 @@ namespace VelraNo.Infrastructure.Services
                 .FilterCenter(centerInfo).FirstOrDefaultAsync(x => x.SecretaryId == getCustomIdObj.Id);
             if (lastIdCustomId?.CustomId is not null and not 0)
             {
-                return (int)lastIdCustomId.CustomId;
+                return lastIdCustomId.CustomId;
             }
 
             var newCustomId = await GetNewSecretaryIdAsync(getCustomIdObj);
