@@ -410,7 +410,7 @@ public class MaterialService(
         var inputTransfers = await _context.WarehouseTransactions
             .Where(x => x.WareHouseTransferId != null
                         && x.WareHouseId == getParams.WareHouseId &&
-                        x.MaterialId == getParams.MaterialId && (int)x.TransactionType == 1)
+                        x.MaterialId == getParams.MaterialId && x.TransactionType == WareHouseTransactionType.Incoming)
             .Select(x => new GetMaterialKardexResponse
             {
                 CreateDate = x.WarehouseTransfer.CreateDate,
@@ -432,7 +432,7 @@ public class MaterialService(
         var outputTransfers = await _context.WarehouseTransactions
             .Where(x => x.WareHouseTransferId != null
                         && x.WareHouseId == getParams.WareHouseId &&
-                        x.MaterialId == getParams.MaterialId && (int)x.TransactionType == 2)
+                        x.MaterialId == getParams.MaterialId && x.TransactionType == WareHouseTransactionType.Outgoing)
             .Select(x => new GetMaterialKardexResponse
             {
                 CreateDate = x.WarehouseTransfer.CreateDate,

@@ -308,7 +308,7 @@ public class ParaClinicReportService(
                 Content = x.Text,
                 ReportDateTime = x.DoneService.AnswerDate.ToJalaliDate(),
                 ReportLink = $"{hostService.GetHostAddress()}/r/{x.DoneService.Reception.UniqueId}",
-                ExternalDoctorFullNameWithPrefix = (int)x.DoneService.Reception.ExternalDoctor.Gender == 1
+                ExternalDoctorFullNameWithPrefix = x.DoneService.Reception.ExternalDoctor.Gender == Gender.Male
                     ? $"جناب آقای دکتر {x.DoneService.Reception.ExternalDoctor.FirstName} {x.DoneService.Reception.ExternalDoctor.LastName}"
                     : $"سرکار خانم دکتر {x.DoneService.Reception.ExternalDoctor.FirstName} {x.DoneService.Reception.ExternalDoctor.LastName}",
                 PatientCustomId = x.DoneService.Reception.Patient.CustomPatientIds.Where(c =>

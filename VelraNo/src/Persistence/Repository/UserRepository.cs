@@ -22,7 +22,7 @@ public class UserRepository : IUserRepository
     /// </summary>
     public async Task<bool> IsAssistantExist(int assistantId)
     {
-        return await _context.Users.AsNoTracking().AnyAsync(x => x.Id == assistantId && x.UserTypes.Any(a => (int)a.UserTypeId == 4));
+        return await _context.Users.AsNoTracking().AnyAsync(x => x.Id == assistantId && x.UserTypes.Any(a => (int)a.UserTypeId == (int)AppUserType.Assistant));
     }
 
     /// <summary>
