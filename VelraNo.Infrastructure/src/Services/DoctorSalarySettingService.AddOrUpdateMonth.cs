@@ -21,21 +21,18 @@ namespace VelraNo.Infrastructure.Services;
 public partial class DoctorSalarySettingService
     : IDoctorSalaryService, IScopedDependency
 {
-    private ApplicationDbContext myContext => _context;
-    private ICenterService currentUser => _centerService;
-
 
     public async Task AddOrUpdate(UpdateDoctorSalarySettingDto request)
     {
         Ensure.ArgumentNotNull(request, nameof(request));
         // Every query and new row below is limited to this center's clinic and office.
-        var centerInfo = currentUser.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
 
 
 
         // MonthSalary and WorkedShift are loaded so the list can be replaced as a whole and the
         // stored shift counts can be read below.
-        var currentDoctorSalary = await myContext.DoctorSalarySettings
+        var currentDoctorSalary = await _context.DoctorSalarySettings
             .Include(x => x.MonthSalary).Include(x => x.WorkedShift).FilterCenter(centerInfo).Where(x =>
                 x.DoctorId == request.DoctorId && x.Year == request.Year && x.Month ==
                 request.Month)
@@ -53,7 +50,7 @@ public partial class DoctorSalarySettingService
                 .MonthlySalary
                 .Select(x => x.MonthlySalaryItemId).Distinct()
                 .ToList();
-            var ids = await myContext.MonthlySalaryItems.Where(x => requestIds.Contains(x.Id)).Select(x => x.Id)
+            var ids = await _context.MonthlySalaryItems.Where(x => requestIds.Contains(x.Id)).Select(x => x.Id)
                 .ToListAsync();
             // If the request lists 3, 5 and 9 and only 3 and 5 exist, the message names 9.
             var incorrectIds = requestIds.Except(ids).ToList();
@@ -121,7 +118,7 @@ public partial class DoctorSalarySettingService
         {
             // A new setting starts with the shift counts that WorkedShiftModel defaults to, and
             // only the rates come from the request.
-            myContext.DoctorSalarySettings.Add(new DoctorSalarySetting()
+            _context.DoctorSalarySettings.Add(new DoctorSalarySetting()
             {
                 OfficeId = centerInfo.OfficeId,
                 ClinicId = centerInfo.ClinicId,
@@ -154,7 +151,7 @@ public partial class DoctorSalarySettingService
         
         
         //Init Monthly Deductions
-        await myContext.DoctorDeductions.FilterCenter(centerInfo).Where(x => x.DoctorId == request.DoctorId
+        await _context.DoctorDeductions.FilterCenter(centerInfo).Where(x => x.DoctorId == request.DoctorId
                                                                                        && x.Year == request.Year
                                                                                        && x.Month == request.Month)
             .ExecuteDeleteAsync();
@@ -175,12 +172,12 @@ public partial class DoctorSalarySettingService
                 x.Year = request.Year; x.Month = request.Month;
                 Ensure.EntityExist<Doctor>(x.DoctorId);
             });
-            myContext.DoctorDeductions.AddRange(mappedDeduction);
+            _context.DoctorDeductions.AddRange(mappedDeduction);
         }
         
         
         //Init Monthly Surplusages
-        await myContext.DoctorSurplusages.FilterCenter(centerInfo).Where(x => x.DoctorId == request.DoctorId
+        await _context.DoctorSurplusages.FilterCenter(centerInfo).Where(x => x.DoctorId == request.DoctorId
                                                                                            && x.Year == request.Year
                                                                                            && x.Month == request.Month)
             .ExecuteDeleteAsync();
@@ -197,14 +194,14 @@ public partial class DoctorSalarySettingService
                 x.Year = request.Year; x.Month = request.Month;
                 Ensure.EntityExist<Doctor>(x.DoctorId);
             });
-            myContext.DoctorSurplusages.AddRange(mappedSurplusage);
+            _context.DoctorSurplusages.AddRange(mappedSurplusage);
         }
 
 
         // One save writes the salary setting and the new deductions and extra
         // payments together. The two month deletes above have already run in the database by this
         // point.
-        await myContext.SaveChangesAsync();
+        await _context.SaveChangesAsync();
 
     }
 }

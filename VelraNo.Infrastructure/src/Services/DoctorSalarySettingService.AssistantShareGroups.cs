@@ -15,15 +15,12 @@ using Microsoft.EntityFrameworkCore;
 namespace VelraNo.Infrastructure.Services;
 public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedDependency
 {
-    private ICenterService _membershipManager => _centerService;
-    private ApplicationDbContext _work => _context;
-
     public async Task<GetDoctorShareAmountOfAssistantServiceGroupReportResponse> GetDoctorShareOfAssistantServicesGroupAsync(
         GetDoctorShareAmountOfAssistantsServicesGroupReportParams request)
     {
         Ensure.ArgumentNotNull(request, nameof(request));
 
-        BaseCenterDto centerInfo = _membershipManager.GetCenterId();
+        BaseCenterDto centerInfo = _centerService.GetCenterId();
 
         var doctorSettings = await GetDoctorShareOfAssistantServicesSettingAsync((int)request.DoctorId, request.AssistantId);
         // ToDictionary throws if the settings hold two rows for the same assistant and service
@@ -33,7 +30,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
             x => new { x.FixedAmount, x.Percentage, x.ServiceName }
         );
 
-        var query = _work.DoneServices
+        var query = _context.DoneServices
             .Include(x => x.CenterServiceDetail).ThenInclude(x => x.ServiceDetail)
             .Include(x => x.Reception).ThenInclude(x => x.Doctor).ThenInclude(x => x.User)
             .Include(x => x.Reception.Insurance)

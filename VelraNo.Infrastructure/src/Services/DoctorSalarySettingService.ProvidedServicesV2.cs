@@ -25,8 +25,6 @@ namespace VelraNo.Infrastructure.Services;
 
 public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedDependency
 {
-    private ApplicationDbContext _dbContext => _context;
-
     /// <summary>
     /// Builds one month's earnings for a doctor at the given clinic and office. Services with a
     /// payment setting are split through the salary calculator, and the rest use the shares already
@@ -37,7 +35,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
     {
         // Only the first setting for each service detail is kept. DistinctBy drops later
         // duplicates so ToDictionary cannot throw on a repeated key.
-        var servicesSetting = (await _dbContext.DoctorCenterServices
+        var servicesSetting = (await _context.DoctorCenterServices
                 .AsNoTracking()
                 .FilterCenter(centerInfo)
                 .Where(x => x.DoctorId == doctorId)
@@ -48,7 +46,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
         var result = new DoctorDoneServiceAmount();
         // A reception matches when its date falls anywhere inside the inclusive StartDate..EndDate
         // range. Deleted receptions are left out.
-        List<DoneService> doneServices = await _dbContext.DoneServices
+        List<DoneService> doneServices = await _context.DoneServices
             .AsNoTracking()
             .Include(x => x.Reception)
             .Include(doneService => doneService.DoneServiceUsers)

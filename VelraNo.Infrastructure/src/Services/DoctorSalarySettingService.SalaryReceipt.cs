@@ -5,15 +5,11 @@ namespace VelraNo.Infrastructure.Services;
 public partial class DoctorSalarySettingService
     : IDoctorSalaryService, IScopedDependency
 {
-    private ApplicationDbContext applicationDbContext => _context;
-    private JalaliCalender dateTimeConvertorService => _jalaliCalender;
-    private ICenterService cachesService => _centerService;
-
     public async Task<GetSalaryReceiptResponse> GetSalaryReceiptAsync(int doctorId, int year, int month)
     {
-        var centerInfo = cachesService.GetCenterId();
-        var persianMonth = dateTimeConvertorService.GetPersianMonth(year, month);
-        var doctorInfo = await applicationDbContext.Doctors
+        var centerInfo = _centerService.GetCenterId();
+        var persianMonth = _jalaliCalender.GetPersianMonth(year, month);
+        var doctorInfo = await _context.Doctors
         .Where(x => x.Id == doctorId).
         Select(x => new
         {
@@ -24,7 +20,7 @@ public partial class DoctorSalarySettingService
         })
         .FirstOrDefaultAsync();
 
-        var centerName = await cachesService.GetCenterName(centerInfo);
+        var centerName = await _centerService.GetCenterName(centerInfo);
 
         // doctorInfo is dereferenced without a check, so an unknown doctorId fails here.
         // Centre-specific fields stay null when the doctor has no record for the current clinic
@@ -46,7 +42,7 @@ public partial class DoctorSalarySettingService
             Items = []
         };
 
-        var doctorSalary = await applicationDbContext.DoctorSalarySettings
+        var doctorSalary = await _context.DoctorSalarySettings
         .Include(x => x.MonthSalary)
         .ThenInclude(x => x.MonthlySalaryItem)
         .Include(x => x.WorkedShift)

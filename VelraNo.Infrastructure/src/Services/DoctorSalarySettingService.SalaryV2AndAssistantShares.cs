@@ -31,22 +31,16 @@ namespace VelraNo.Infrastructure.Services;
 
 public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedDependency
 {
-    private ApplicationDbContext gab => _context;
-    private ICenterService gac => _centerService;
-    private IUnitOfWork gae => _unitOfWork;
-    private IDocumentService gaf => _documentService;
-    private JalaliCalender gag => _jalaliCalender;
-
     public async Task<GetDoctorSalaryResponse> GetDoctorSalaryV2Async(GetDoctorSalaryParams parameters)
     {
         Ensure.ArgumentNotNull(parameters, nameof(parameters));
 
-        var centerInfo = gac.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
 
-        var month = gag.GetPersianMonth(parameters.Year, parameters.Month);
+        var month = _jalaliCalender.GetPersianMonth(parameters.Year, parameters.Month);
         // Only receptions of the current clinic and office, inside the Persian month, and not
         // soft-deleted; the doctor must be among the done service users.
-        var doneServices = await gab.DoneServices
+        var doneServices = await _context.DoneServices
            .Include(x => x.Reception)
            .Include(x => x.CenterServiceDetail)
            .ThenInclude(x => x.ServiceDetail)
@@ -68,10 +62,10 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
         var groupedServices = doneServices.GroupBy(x => x.CreateDate.Date).ToList();
 
         var response = new GetDoctorSalaryResponse();
-        var centerHolidays = await gab.Holidays.AsNoTracking().FilterCenter(centerInfo)
+        var centerHolidays = await _context.Holidays.AsNoTracking().FilterCenter(centerInfo)
            .ToListAsync();
 
-        var drSalarySetting = await gab.DoctorSalarySettings.AsNoTracking().FilterCenter(centerInfo)
+        var drSalarySetting = await _context.DoctorSalarySettings.AsNoTracking().FilterCenter(centerInfo)
            .FirstOrDefaultAsync(x => x.DoctorId == parameters.DoctorId && x.Year == parameters.Year && x.Month == parameters.Month);
 
         foreach (var item in groupedServices)
@@ -91,7 +85,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
                 // One query per done service. When the doctor has no matching DoctorCenterService
                 // for this service detail, the service is left out of the day, though it still
                 // counts toward ReceptionCount and PatientCount.
-                var doctorService = await gab.DoctorCenterServices.AsNoTracking().FilterCenter(centerInfo)
+                var doctorService = await _context.DoctorCenterServices.AsNoTracking().FilterCenter(centerInfo)
                    .FirstOrDefaultAsync(x => x.DoctorId == parameters.DoctorId && x.ServiceDetailId == doneService.CenterServiceDetail.ServiceDetailId);
                 if (doctorService != null)
                 {
@@ -174,10 +168,10 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
     private async Task<IEnumerable<DoctorShiftSalaryResponsePerDay>> CalculateShiftSalaryAmount(
         DoctorSalarySetting salarySetting, DateTime dateTime, bool calcInHoliday)
     {
-        var centerInfo = gac.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
         Ensure.ArgumentNotNull(salarySetting, nameof(salarySetting));
 
-        var doctorShifts = await gab.CenterDoctorShifts
+        var doctorShifts = await _context.CenterDoctorShifts
            .Include(x => x.Ranges)
            .AsNoTracking()
            .FirstOrDefaultAsync(x => dateTime.Date >= x.StartDate.Date &&
@@ -229,26 +223,26 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
     {
         // The transaction spans the bulk delete and the insert below, so a failing insert does not
         // leave the old settings removed.
-        await gae.BeginTransactionAsync();
+        await _unitOfWork.BeginTransactionAsync();
         ArgumentNullException.ThrowIfNull(request);
 
-        var centerInfo = gac.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
 
         // Assistant and doctor must both belong to a department of the current clinic and office,
         // or the request is rejected before anything is deleted.
-        var isExistAssistant = await gab.AssistantDepartments
+        var isExistAssistant = await _context.AssistantDepartments
            .AnyAsync(x => x.AssistantId == request.AssistantId && x.Department.ClinicId == centerInfo.ClinicId &&
                           x.Department.OfficeId == centerInfo.OfficeId);
         if (!isExistAssistant)
             throw new BadRequestException("اطلاعات دستیار یافت نشد");
 
-        var isExistDoctor = await gab.DoctorDepartments
+        var isExistDoctor = await _context.DoctorDepartments
            .AnyAsync(x => x.DoctorId == request.DoctorId && x.Department.ClinicId == centerInfo.ClinicId &&
                           x.Department.OfficeId == centerInfo.OfficeId);
         if (!isExistDoctor)
             throw new BadRequestException("اطلاعات پزشک یافت نشد");
 
-        var serviceDetailIds = await gab.CenterServiceDetails.FilterCenter(centerInfo).Select(x => x.ServiceDetailId)
+        var serviceDetailIds = await _context.CenterServiceDetails.FilterCenter(centerInfo).Select(x => x.ServiceDetailId)
            .Distinct().ToListAsync();
 
         // Every requested service must be offered by this center; the first unknown one stops the
@@ -262,7 +256,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
         }
 
         // حذف تنظیمات قبلی
-        await gab.DoctorShareOfAssistantServices.FilterCenter(centerInfo)
+        await _context.DoctorShareOfAssistantServices.FilterCenter(centerInfo)
            .Where(x => x.DoctorId == request.DoctorId && x.AssistantId == request.AssistantId).ExecuteDeleteAsync();
 
         // The list fully replaces the previous settings for this doctor and assistant pair; an
@@ -279,17 +273,17 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
                 OfficeId = centerInfo.OfficeId
             }).ToList();
 
-        gab.DoctorShareOfAssistantServices.AddRange(newAssistantSalarySettings);
-        await gab.SaveChangesAsync();
+        _context.DoctorShareOfAssistantServices.AddRange(newAssistantSalarySettings);
+        await _context.SaveChangesAsync();
 
-        await gae.CommitTransactionAsync();
+        await _unitOfWork.CommitTransactionAsync();
     }
 
     public async Task<List<GetDoctorShareOfAssistantServiceResponse>> GetDoctorShareOfAssistantServicesSettingAsync(int doctorId, int? assistantId)
     {
-        var centerInfo = gac.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
 
-        var query = gab.DoctorShareOfAssistantServices.FilterCenter(centerInfo)
+        var query = _context.DoctorShareOfAssistantServices.FilterCenter(centerInfo)
            .Where(x => x.DoctorId == doctorId);
 
         // A null, zero or negative assistant id returns the settings for all assistants of the
@@ -317,7 +311,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
     {
         var result = await GetDoctorShareOfAssistantServicesGroupAsync(request);
         // Exports the same list the group report returns, on a single sheet.
-        return gaf.ExportReportToExcel(new ExportToExcelModel<GetDoctorShareAmountOfAssistantServiceGroupReportDetyailResponse>
+        return _documentService.ExportReportToExcel(new ExportToExcelModel<GetDoctorShareAmountOfAssistantServiceGroupReportDetyailResponse>
         {
             Items = result.List,
             Title = "گزارش سهم پزشک از خدمات دستیاران ",

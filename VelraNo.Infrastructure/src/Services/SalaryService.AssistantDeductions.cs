@@ -10,17 +10,14 @@ namespace VelraNo.Infrastructure.Services;
 
 public partial class SalaryService : ISalaryService, IScopedDependency
 {
-    private ApplicationDbContext context => _context;
-    private ICenterService centerDtoProvider => _centerService;
-
     /// <summary>
     /// Returns one row per assistant of the current clinic and office; Amount stays 0 for anyone
     /// with no positive deduction row in the requested year and month.
     /// </summary>
     public async Task<List<GetInsuredAndTaxListDetailResponse>> GetInsuredAndTaxListDetailAsync(GetInsuredAndTaxListRequestParams request, DeductionType deductionType)
     {
-        var centerInfo = centerDtoProvider.GetCenterId();
-        var listOfassistants = await context.AssistantDepartments
+        var centerInfo = _centerService.GetCenterId();
+        var listOfassistants = await _context.AssistantDepartments
             .Include(x => x.Assistant)
             .ThenInclude(x => x.AssistantSalarySetting)
             .Where(x => x.Department.ClinicId == centerInfo.ClinicId &&
@@ -36,7 +33,7 @@ public partial class SalaryService : ISalaryService, IScopedDependency
             }).Distinct().ToListAsync();
 
 
-        var assistantDeductionList = await context.AssistantDeductions
+        var assistantDeductionList = await _context.AssistantDeductions
             .AsNoTracking()
             .FilterCenter(centerInfo)
             .Where(x =>

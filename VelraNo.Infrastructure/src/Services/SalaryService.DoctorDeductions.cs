@@ -17,9 +17,6 @@ namespace VelraNo.Infrastructure.Services
 {
     public partial class SalaryService : ISalaryService, IScopedDependency
     {
-        private ApplicationDbContext dbContext => _context;
-        private ICenterService tenantService => _centerService;
-      
         /// <summary>
         /// Lists every doctor of the current clinic and office with one deduction figure for the
         /// month. The figure is the fixed amount when there is one, otherwise the tax or insurance
@@ -27,10 +24,10 @@ namespace VelraNo.Infrastructure.Services
         /// </summary>
         public async Task<List<GetInsuredAndTaxListDetailResponse>> GetDoctorDataByDeductionAsync(GetInsuredAndTaxListRequestParams request, DeductionType deductionType)
         {
-            var centerInfo = tenantService.GetCenterId();
+            var centerInfo = _centerService.GetCenterId();
 
             // دریافت اطلاعات داکترها
-            var doctorsResponse = await dbContext.DoctorDepartments
+            var doctorsResponse = await _context.DoctorDepartments
                    .Include(x=>x.Doctor)
                    .Where(x => x.Department.ClinicId == centerInfo.ClinicId && x.Department.OfficeId == centerInfo.OfficeId && !x.IsDelete)
                    .Select(x => new GetInsuredAndTaxListDetailResponse
@@ -46,7 +43,7 @@ namespace VelraNo.Infrastructure.Services
                    .ToListAsync();
 
             // دریافت اطلاعات کسورات
-            var doctorDeductions = await dbContext.DoctorDeductions.AsNoTracking()
+            var doctorDeductions = await _context.DoctorDeductions.AsNoTracking()
                 .FilterCenter(centerInfo)
                 .Where(x => x.Year == request.Year
                 && x.Month == request.Month && (int)x.Deduction.Type == (int)deductionType

@@ -17,15 +17,13 @@ namespace VelraNo.Infrastructure.Services;
 
 public partial class SalaryService : ISalaryService, IScopedDependency
 {
-    private ICenterService _currentUserService => _centerService;
-
     /// <summary>
     /// Lists every doctor assigned to a department in the current user's clinic and office. Counts
     /// start at zero and stay zero for doctors with no salary setting for the requested month.
     /// </summary>
     public async Task<List<GetDoctorWorkTimeResponse>> GetDoctorListAsWorkTimeAsync(GetWorkTimeRequestParams request)
     {
-        var centerInfo = _currentUserService.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
         var doctors = await _context.DoctorDepartments
             .Include(x => x.Doctor)
             .Where(x => x.Department.ClinicId == centerInfo.ClinicId && x.Department.OfficeId == centerInfo.OfficeId &&

@@ -23,11 +23,6 @@ using VelraNo.Shared.AppEnums;
 namespace VelraNo.Infrastructure.Services;
 public partial class SalaryService : ISalaryService, IScopedDependency
 {
-    private ApplicationDbContext grn => _context;
-    private ICenterService gro => _centerService;
-    private ISecretarySalaryService grr => _secretarySalaryService;
-    private IMapper grs => _mapper;
-
     #region Calculate Secretary TaxInsurance
 
     /// <summary>
@@ -37,7 +32,7 @@ public partial class SalaryService : ISalaryService, IScopedDependency
     private async Task<(long tax, long insurance)>
         CalcSecretaryTIAsync(int secretaryId, int year, int month, decimal taxPercentage, decimal insurancePercentage)
     {
-        var receipt = await grr.GetReceiptAsync(secretaryId, year, month);
+        var receipt = await _secretarySalaryService.GetReceiptAsync(secretaryId, year, month);
         var totalPayment = receipt.Items.Where(x => x.IsBenefit || x.IsMonthlyWork).Sum(x => x.Amount);
 
         // A zero or negative total yields no tax and no insurance, rather than a negative
@@ -202,9 +197,9 @@ public partial class SalaryService : ISalaryService, IScopedDependency
     /// </summary>
     public async Task<SingleDoctorResponse> GetDoctorByPersonCodeAsync(string personCode)
     {
-        var centerInfo = gro.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
 
-        var mainDoctor = await grn.DoctorCenterInfos
+        var mainDoctor = await _context.DoctorCenterInfos
             .AsNoTracking()      // ✅ فقط خواندن
             .AsSplitQuery()
             .Include(x => x.Doctor)      // ✅ Eager loading
@@ -217,7 +212,7 @@ public partial class SalaryService : ISalaryService, IScopedDependency
         }
 
         var result =
-            grs.Map<SingleDoctorResponse>(mainDoctor);
+            _mapper.Map<SingleDoctorResponse>(mainDoctor);
         // The mapped Id is replaced with DoctorId because the source row is the center info
         // record, not the doctor.
         result.Id = mainDoctor.DoctorId;
@@ -229,9 +224,9 @@ public partial class SalaryService : ISalaryService, IScopedDependency
     /// </summary>
     public async Task<AssistantDetail?> GetAssistantByPersonCodeAsync(string personCode)
     {
-        var centerInfo = gro.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
 
-        var mainAssistant = await grn.AssistantDetails
+        var mainAssistant = await _context.AssistantDetails
             .AsNoTracking()      // ✅ فقط خواندن
             .AsSplitQuery()
             .Include(x => x.Assistant)      // ✅ Eager loading
@@ -250,11 +245,11 @@ public partial class SalaryService : ISalaryService, IScopedDependency
 
     public async Task<SecretaryDepartment?> GetSecretaryByPersonCodeAsync(string personCode)
     {
-        var centerInfo = gro.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
 
         // Secretaries are matched through their department's office and clinic rather than
         // FilterCenter. The match must hold on both ids.
-        var mainSecretary = await grn.SecretaryDepartments
+        var mainSecretary = await _context.SecretaryDepartments
             .AsNoTracking()      // ✅ فقط خواندن
             .AsSplitQuery()
             .Include(x => x.Secretary)      // ✅ Eager loading

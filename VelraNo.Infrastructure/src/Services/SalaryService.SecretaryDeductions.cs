@@ -10,9 +10,6 @@ namespace VelraNo.Infrastructure.Services;
 
 public partial class SalaryService : ISalaryService, IScopedDependency
 {
-    private ApplicationDbContext _dbContext => _context;
-    private ICenterService _callerInfo => _centerService;
-
     /// <summary>
     /// Lists the center's secretaries with the insurance or tax deduction for the requested year
     /// and month.
@@ -20,10 +17,10 @@ public partial class SalaryService : ISalaryService, IScopedDependency
     public async Task<List<GetInsuredAndTaxListDetailResponse>> GetInsuredAndTaxListAsync(
         GetInsuredAndTaxListRequestParams request, DeductionType deductionType)
     {
-        var centerInfo = _callerInfo.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
         // Distinct removes duplicates for secretaries linked to several departments, because every
         // projected row has the same empty fields and zero amount.
-        var list = await _dbContext.SecretaryDepartments
+        var list = await _context.SecretaryDepartments
             .Include(x => x.Secretary)
             .ThenInclude(x => x.AssistantSalarySetting)
             .Where(x =>
@@ -42,7 +39,7 @@ public partial class SalaryService : ISalaryService, IScopedDependency
             .Distinct()
             .ToListAsync();
 
-        var secretarySalarySettings = await _dbContext.SecretarySalarySetting
+        var secretarySalarySettings = await _context.SecretarySalarySetting
             .AsNoTracking()
             .FilterCenter(centerInfo)
             .Include(x => x.WorkedShift)

@@ -19,15 +19,13 @@ namespace VelraNo.Infrastructure.Services
 {
     public partial class SalaryService : ISalaryService, IScopedDependency
     {
-        private ICenterService centerService => _centerService;
-
         /// <summary>
         /// Assistants with no record for the requested year and month keep the zero totals and
         /// empty shift counts set in the projection.
         /// </summary>
         public async Task<List<GetSecretaryWorkTimeResponse>> GetSecretaryWorkTime(GetWorkTimeRequestParams request)
         {
-            var centerInfo = centerService.GetCenterId();
+            var centerInfo = _centerService.GetCenterId();
             // This only builds the query. Nothing runs until ToListAsync, and deleted links are
             // left out.
             var secretarys = _context
