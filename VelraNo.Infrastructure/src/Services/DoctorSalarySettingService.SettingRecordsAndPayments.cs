@@ -20,13 +20,9 @@ namespace VelraNo.Infrastructure.Services;
 public partial class DoctorSalarySettingService
     : IDoctorSalaryService, IScopedDependency
 {
-    private ApplicationDbContext context => _context;
-    private IMapper mapper => _mapper;
-    private ICenterService centerService => _centerService;
-
     private async Task<DoctorSalarySettings> GetValidSalaryRecord(int doctorSalaryId, BaseCenterDto userCenter)
     {
-        var doctorSalarySetting = await context.DoctorSalarySettings.Include(x => x.Doctor)
+        var doctorSalarySetting = await _context.DoctorSalarySettings.Include(x => x.Doctor)
             .ThenInclude(x => x.Office).FirstOrDefaultAsync(x => x.Id == doctorSalaryId);
 
         if (doctorSalarySetting is null)
@@ -59,20 +55,20 @@ public partial class DoctorSalarySettingService
 
     public async Task<DoctorSalarySettingsResponse> GetDoctorSalarySettingAsync(int doctorSalaryId)
     {
-        var userCenter = centerService.GetCenterId();
+        var userCenter = _centerService.GetCenterId();
 
         var doctorSalarySetting = await GetValidSalaryRecord(doctorSalaryId, userCenter);
-        return mapper.Map<DoctorSalarySettingsResponse>(doctorSalarySetting);
+        return _mapper.Map<DoctorSalarySettingsResponse>(doctorSalarySetting);
     }
 
     public async Task<long> AddOrEditDoctorSalarySettingAsync(DoctorSalarySettingDto request)
     {
         Ensure.ArgumentNotNull(request, nameof(request));
-        var doctorExists = await context.Doctors.AnyAsync(a => a.Id == request.DoctorId);
+        var doctorExists = await _context.Doctors.AnyAsync(a => a.Id == request.DoctorId);
         if (!doctorExists)
             throw new BadRequestException("شناسه پزشک نامعتبر است");
-        var userCenter = centerService.GetCenterId();
-        var existingRecord = await context.DoctorSalarySettings.Where(a=>a.DoctorId==request.DoctorId).FirstOrDefaultAsync();
+        var userCenter = _centerService.GetCenterId();
+        var existingRecord = await _context.DoctorSalarySettings.Where(a=>a.DoctorId==request.DoctorId).FirstOrDefaultAsync();
         if (existingRecord is not null)
         {
             var centerAccess =
@@ -92,12 +88,12 @@ public partial class DoctorSalarySettingService
             existingRecord.FixedAmount = request.FixedAmount;
             existingRecord.ExternalServicesFixed = request.ExternalServicesFixed;
 
-            await context.SaveChangesAsync();
+            await _context.SaveChangesAsync();
             return existingRecord.Id;
         }
         else
         {
-            var doctor = await context.Doctors.Include(x => x.Office)
+            var doctor = await _context.Doctors.Include(x => x.Office)
                 .FirstAsync(x => x.Id == request.DoctorId);
             var doctorAccess =
                 (userCenter.ClinicId == null && userCenter.OfficeId != null &&
@@ -123,33 +119,33 @@ public partial class DoctorSalarySettingService
                 OfficeId = userCenter.OfficeId,
                 ClinicId = userCenter.ClinicId,
             };
-            context.DoctorSalarySettings.Add(entityRecord);
-            await context.SaveChangesAsync();
+            _context.DoctorSalarySettings.Add(entityRecord);
+            await _context.SaveChangesAsync();
             return entityRecord.Id;
         }
     }
 
     public async Task DeleteDoctorSalarySettingAsync(int salarySettingId)
     {
-        var record = await context.DoctorSalarySettings.FindAsync(salarySettingId);
+        var record = await _context.DoctorSalarySettings.FindAsync(salarySettingId);
 
         if (record == null )
         {
             throw new BadRequestException("تنظیمات حقوقی پزشک یافت نشد");
         }
 
-        var userCenter = centerService.GetCenterId();
+        var userCenter = _centerService.GetCenterId();
         record = await GetValidSalaryRecord(salarySettingId, userCenter);
 
-        context.DoctorSalarySettings.Remove(record);
-        await context.SaveChangesAsync();
+        _context.DoctorSalarySettings.Remove(record);
+        await _context.SaveChangesAsync();
     }
 
     public async Task<SalaryCalculationResult> CalculateDoctorPaymentAsync(
         SalaryCalculationRequest request)
     {
-        var userCenter = centerService.GetCenterId();
-        var doctorInfo = await context.Doctors.Include(x => x.Office)
+        var userCenter = _centerService.GetCenterId();
+        var doctorInfo = await _context.Doctors.Include(x => x.Office)
             .FirstOrDefaultAsync(x =>x.Id == request.DoctorId);
         
         if(doctorInfo is null)
@@ -172,7 +168,7 @@ public partial class DoctorSalarySettingService
         
         // Get doctor payment settings
 
-        var paymentSettings = await context.DoctorSalarySettings
+        var paymentSettings = await _context.DoctorSalarySettings
             .FirstOrDefaultAsync(x => x.DoctorId == request.DoctorId);
 
         if (paymentSettings is null)
@@ -184,7 +180,7 @@ public partial class DoctorSalarySettingService
         // Get doctor's done 
         // services
 
-        DoctorDoneService? doneService = await context.DoctorDoneServices
+        DoctorDoneService? doneService = await _context.DoctorDoneServices
             .Include(x => x.Appointment)
             .Include(x=>x.Patient)
             .Include(x=>x.Operation)
@@ -274,7 +270,7 @@ public partial class DoctorSalarySettingService
         ServiceSalaryType serviceSalaryType,
         int clinicId)
     {
-        return await context.DoctorAppointments
+        return await _context.DoctorAppointments
             .Where(d => d.ReceptionDate == dateValue && d.ClinicId == clinicId)
             .WhereIf(doctorId != null, d => d.DoctorId == doctorId)
             .GroupBy(d => new { d.DOcument, d.Amount, d.Discount, d.DoctorShare, d.OfficeShare, serviceSalaryType })
@@ -294,7 +290,7 @@ public partial class DoctorSalarySettingService
         ServiceSalaryType serviceSalaryType,
         int clinicId)
     {
-       return await context.DoctorDoneServices
+       return await _context.DoctorDoneServices
             .Where(d => d.WorkDate == dateValue && d.ClinicId == clinicId)
             .WhereIf(doctorId != null, d => d.DoctorId == doctorId)
             .GroupBy(d => new
