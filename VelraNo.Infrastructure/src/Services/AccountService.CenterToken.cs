@@ -32,10 +32,10 @@ public partial class AccountService : IAccountService, IScopedDependency
         // Strips the scheme word case-insensitively. The remaining token is passed on to
         // CreateCenterToken along with the user and request.
         var token = authorization.Replace("bearer", "", StringComparison.InvariantCultureIgnoreCase);
-        var roleGroups = await _userService.GetUserInfoForLoginAsync(userId);
+        var userInfo = await _userService.GetUserInfoForLoginAsync(userId);
 
         var userType =
-            roleGroups.UserTypes.FirstOrDefault(x => x.Id == request.UserType);
+            userInfo.UserTypes.FirstOrDefault(x => x.Id == request.UserType);
         if (userType == null)
         {
             throw new BadRequestException(

@@ -133,7 +133,7 @@ public partial class AccountService : IAccountService, IScopedDependency
                     JsonData = JsonConvert.SerializeObject(session.Info),
                     Session = session.Info.SessionId,
                     IsOriginalSession = true,
-                    Mobile = (bool)(session?.Info?.CellPhone?.StartsWith("0") == false)
+                    Mobile = (session?.Info?.CellPhone?.StartsWith("0") == false)
                         ? "0" + session?.Info?.CellPhone
                         : session?.Info?.CellPhone,
                     Gender = session?.Info?.Gender.StartsWith("F", StringComparison.OrdinalIgnoreCase) == true
@@ -167,7 +167,7 @@ public partial class AccountService : IAccountService, IScopedDependency
                     JsonData = JsonConvert.SerializeObject(session.Info),
                     Session = session.Info.SessionId,
                     IsOriginalSession = true,
-                    Mobile = (bool)(session?.Info?.CellPhone?.StartsWith('0') == false)
+                    Mobile = (session?.Info?.CellPhone?.StartsWith('0') == false)
                         ? "0" + session?.Info?.CellPhone
                         : session?.Info?.CellPhone,
                     Gender = session?.Info?.Gender.StartsWith("F", StringComparison.OrdinalIgnoreCase) == true

@@ -80,18 +80,18 @@ public partial class AccountService :IAccountService, IScopedDependency
 
         #region CreatePaienct
 
-        int[] paneintUnAuthorizedCenterIds = userInfo.UserTypes
+        int[] officeIds = userInfo.UserTypes
             .SelectMany(x => x.Centers.Where(c => c.IsOffice).Select(o => o.Id)).Distinct()
             .ToArray();
 
-        int[] paeintAuthorizedCenterIds = userInfo.UserTypes
+        int[] clinicIds = userInfo.UserTypes
             .SelectMany(x =>
                 x.Centers.Where(c => c.IsClinic).Select(o => o.Id)).Distinct()
             .ToArray();
 
         #endregion
 
-        var token = _jwtService.CreateToken(user, paneintUnAuthorizedCenterIds, paeintAuthorizedCenterIds);
+        var token = _jwtService.CreateToken(user, officeIds, clinicIds);
 
         var login = new LoginResponse
         {
@@ -167,18 +167,18 @@ public partial class AccountService :IAccountService, IScopedDependency
 
         #region CreatePaienct
 
-        int[] paneintUnAuthorizedCenterIds = userInfo.UserTypes
+        int[] officeIds = userInfo.UserTypes
             .SelectMany(x => x.Centers.Where(c => c.IsOffice).Select(o => o.Id)).Distinct()
             .ToArray();
 
-        int[] paeintAuthorizedCenterIds = userInfo.UserTypes
+        int[] clinicIds = userInfo.UserTypes
             .SelectMany(x =>
                 x.Centers.Where(c => c.IsClinic).Select(o => o.Id)).Distinct()
             .ToArray();
 
         #endregion
 
-        var token = _jwtService.CreateToken(user, paneintUnAuthorizedCenterIds, paeintAuthorizedCenterIds);
+        var token = _jwtService.CreateToken(user, officeIds, clinicIds);
 
         var login = new LoginResponse
         {

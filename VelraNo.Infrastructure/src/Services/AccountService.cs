@@ -216,18 +216,18 @@ public partial class AccountService : IAccountService, IScopedDependency
         await _context.Database
                       .ExecuteSqlAsync($"UPDATE Users SET LastLogin=convert(datetime,{DateTime.Now}) WHERE Id={user.Id}");
 
-        var userType = userInfo.UserTypes
+        var officeIds = userInfo.UserTypes
                                   .SelectMany(x => x.Centers.Where(c => c.IsOffice).Select(o => o.Id))
                                   .Distinct()
                                   .ToArray();
 
-        var userType2 = userInfo.UserTypes
+        var clinicIds = userInfo.UserTypes
                                   .SelectMany(x => x.Centers.Where(c => c.IsClinic).Select(o => o.Id))
                                   .Distinct()
                                   .ToArray();
 
 
-        var token = _jwtService.CreateToken(user, userType, userType2);
+        var token = _jwtService.CreateToken(user, officeIds, clinicIds);
 
 
         return new LoginResponse
