@@ -103,10 +103,10 @@ namespace VelraNo.Infrastructure.Services
             // HttpContext.User. Every occurrence of "bearer" in the header is removed regardless
             // of case. A missing Authorization header makes FirstOrDefault return null, which
             // throws before the parse.
-            var String = _httpContextAccessor.HttpContext.Request.Headers.Authorization.FirstOrDefault().Replace("bearer", "", StringComparison.InvariantCultureIgnoreCase);
+            var token = _httpContextAccessor.HttpContext.Request.Headers.Authorization.FirstOrDefault().Replace("bearer", "", StringComparison.InvariantCultureIgnoreCase);
             // A claim that is missing or does not parse as AppUserType raises a
             // BadRequestException.
-            if (!Enum.TryParse<AppUserType>(_jwtService.GetClaim(String, ClaimTypes.Actor), out var userType))
+            if (!Enum.TryParse<AppUserType>(_jwtService.GetClaim(token, ClaimTypes.Actor), out var userType))
             {
                 throw new BadRequestException("نقش کاربر مشخص نشده است");
             }

@@ -131,11 +131,11 @@ namespace VelraNo.Infrastructure.Services
 
             if (user.IsSecretary())
             {
-                var assistant = result.UserTypes.First(x => x.Id == AppUserType.Secretary);
+                var secretary = result.UserTypes.First(x => x.Id == AppUserType.Secretary);
 
                 // Secretary departments are matched on SecretaryId against the user id, with
                 // soft-deleted links and clinics excluded.
-                assistant.Centers.AddRange((await _context.SecretaryDepartments
+                secretary.Centers.AddRange((await _context.SecretaryDepartments
                 .Where(x => x.SecretaryId == user.Id && !x.IsDelete && x.Department.ClinicId != null &&
                             !x.Department.Clinic.IsDelete)
                 .Select(x => new 
@@ -163,7 +163,7 @@ namespace VelraNo.Infrastructure.Services
                 .DistinctBy(x => x.Id)
                 .ToList());
 
-                assistant.Centers.AddRange((await _context.SecretaryDepartments
+                secretary.Centers.AddRange((await _context.SecretaryDepartments
                 .Where(x => x.SecretaryId == user.Id && !x.IsDelete && x.Department.OfficeId != null &&
                             !x.Department.Office.IsDelete)
                 .Select(x => new 
@@ -191,18 +191,18 @@ namespace VelraNo.Infrastructure.Services
                 .ToList());
 
                 // For this role the id reported is the user id itself.
-                assistant.SecretaryId = user.Id;
+                secretary.SecretaryId = user.Id;
             }
 
             if (user.IsAssistant())
             {
-                var secretary = result.UserTypes.First(x => x.Id == AppUserType.Assistant);
+                var assistant = result.UserTypes.First(x => x.Id == AppUserType.Assistant);
 
                 // A department counts only if the assistant has no AssistantDetails row for that
                 // exact ClinicId and OfficeId pair, or has one with WithoutLogin false. For
                 // example, a detail row for clinic 4 with WithoutLogin true hides clinic 4's
                 // departments, while a clinic with no detail row stays visible.
-                secretary.Centers.AddRange((await _context.AssistantDepartments
+                assistant.Centers.AddRange((await _context.AssistantDepartments
                 .Where(x => x.AssistantId == user.Id && !x.IsDelete && 
                             (!x.Assistant.AssistantDetails.Any(d => d.ClinicId == x.Department.ClinicId && d.OfficeId == x.Department.OfficeId) || 
                              x.Assistant.AssistantDetails.Any(d => d.ClinicId == x.Department.ClinicId && d.OfficeId == x.Department.OfficeId && !d.WithoutLogin)) && 
@@ -233,7 +233,7 @@ namespace VelraNo.Infrastructure.Services
                 .ToList());
 
                 // Same login rule as the clinic query above, applied here to office departments.
-                secretary.Centers.AddRange((await _context.AssistantDepartments
+                assistant.Centers.AddRange((await _context.AssistantDepartments
                 .Where(x => x.AssistantId == user.Id && !x.IsDelete && 
                             (!x.Assistant.AssistantDetails.Any(d => d.ClinicId == x.Department.ClinicId && d.OfficeId == x.Department.OfficeId) || 
                              x.Assistant.AssistantDetails.Any(d => d.ClinicId == x.Department.ClinicId && d.OfficeId == x.Department.OfficeId && !d.WithoutLogin)) && 
@@ -263,7 +263,7 @@ namespace VelraNo.Infrastructure.Services
                 .ToList());
 
                 // For this role the id reported is the user id itself.
-                secretary.AssistantId = user.Id;
+                assistant.AssistantId = user.Id;
             }
 
             if (user.IsAccountant())
@@ -271,11 +271,11 @@ namespace VelraNo.Infrastructure.Services
                 // Accountant centers come from EmployeeCenters, so they list only the clinics and
                 // offices the user is assigned to. Departments come from the AutoMapper projection
                 // of each clinic.
-                var secretary = result.UserTypes.First(x => x.Id == AppUserType.Accountant);
+                var accountant = result.UserTypes.First(x => x.Id == AppUserType.Accountant);
 
                 // برای کار کردن include که بصورت ومت استفاده می شود باید در نهایت چیزی که فراخوانی می شود به یک تسک باشد یعنی مثلا باید از تولیست اسینک
                 
-                secretary.Centers.AddRange((await _context.EmployeeCenters
+                accountant.Centers.AddRange((await _context.EmployeeCenters
                 .Include(x => x.Clinic)
                     .ThenInclude(x => x.Departments)
                 .Where(x => x.ClinicId != null && x.EmployeeId == user.Id && !x.Clinic.IsDelete && !x.IsDelete)
@@ -287,7 +287,7 @@ namespace VelraNo.Infrastructure.Services
 
                 // Duplicates are removed per query only. A clinic and an office with equal ids are
                 // both kept, since they land in separate AddRange calls.
-                secretary.Centers.AddRange((await _context.EmployeeCenters
+                accountant.Centers.AddRange((await _context.EmployeeCenters
                 .Include(x => x.Office)
                     .ThenInclude(x => x.Departments)
                 .Where(x => x.OfficeId != null && x.EmployeeId == user.Id && !x.Office.IsDelete && !x.IsDelete)
@@ -298,7 +298,7 @@ namespace VelraNo.Infrastructure.Services
                 .DistinctBy(x => x.Id));
 
                 // For this role the id reported is the user id itself.
-                secretary.AccountantId = user.Id;
+                accountant.AccountantId = user.Id;
             }
 
             // A super-admin sees every clinic and office that is not deleted, with no per-user

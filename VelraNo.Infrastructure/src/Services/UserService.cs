@@ -213,7 +213,7 @@ public partial class UserService : IUserService, IScopedDependency
             IsSuperAdmin = user.UserTypes.Any(x => x.UserTypeId == AppUserType.SuperAdmin),
             Gender = user.Gender,
             Picture = user.Picture.RenderAvatar(user.Gender),
-            UserTypes = user.UserTypes.Select(x => (AppUserType)x.UserTypeId).ToList()
+            UserTypes = user.UserTypes.Select(x => x.UserTypeId).ToList()
         };
 
         var centerInfo = _centerService.GetCenterId();
