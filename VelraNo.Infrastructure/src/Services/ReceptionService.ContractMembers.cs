@@ -41,13 +41,13 @@ public partial class ReceptionService
     private readonly IUnitOfWork _unitOfWork = unitOfWork;
     private readonly IMapper _mapper = mapper;
     private readonly IHttpContextAccessor _httpContextAccessor = httpContextAccessor;
-    private readonly IReceptionRepository _receptionRepository = geneReceptionRepository;
+    private readonly IReceptionRepository _receptionRepository = receptionRepository;
     private readonly ICustomIdService _customIdService = customIdService;
     private readonly IAlbenorLogService _logService = logService;
     private readonly IAssistantDepartmentService _assistantDepartmentService = assistantDepartmentService;
     private readonly IDoctorDepartmentService _doctorDepartmentService = doctorDepartmentService;
     private readonly IReceptionAccountDocumentService _accountDocumentService = accountDocumentService;
-    private readonly IPatientRepository _patientService = patientRepository;
+    private readonly IPatientRepository _patientRepository = patientRepository;
     private readonly ISmsService _smsSender = smsService;
     private readonly IOptions<AppConfiguration> _siteSettings = siteSettings;
 
@@ -100,8 +100,8 @@ public partial class ReceptionService
         await context.Entry(reception).Collection(x => x.AccountDocuments).LoadAsync();
         await _accountDocumentService.RevokeNoneConsolidatedReceptionAsync(reception, null);
 
-        foreach (var waiting in await genWaitingVisitRepository.GetAllNotVisitedByReceptionAsync([reception.Id]))
-            genWaitingVisitRepository.Remove(waiting);
+        foreach (var waiting in await waitingVisitRepository.GetAllNotVisitedByReceptionAsync([reception.Id]))
+            waitingVisitRepository.Remove(waiting);
 
         await _logService.AddLogsAsync(new()
         {
@@ -305,7 +305,7 @@ public partial class ReceptionService
             }
         }
 
-        foreach (var waiting in await genWaitingVisitRepository.GetAllNotVisitedByReceptionAsync(receptions.Select(x => x.Id).ToList()))
+        foreach (var waiting in await waitingVisitRepository.GetAllNotVisitedByReceptionAsync(receptions.Select(x => x.Id).ToList()))
         {
             waiting.VisitState = true;
             waiting.VisitTime = now;
@@ -1162,8 +1162,8 @@ public partial class ReceptionService
 
         var centerInfo = _centerService.GetCenterId();
         var last = reception.DoctorId.HasValue
-            ? await genWaitingVisitRepository.GetMaxDoctorQueueNumberAsync(reception.RoomId.Value, reception.DoctorId.Value, centerInfo)
-            : await genWaitingVisitRepository.GetMaxAssistantQueueNumberAsync(reception.RoomId.Value, reception.AssistantId!.Value, centerInfo);
+            ? await waitingVisitRepository.GetMaxDoctorQueueNumberAsync(reception.RoomId.Value, reception.DoctorId.Value, centerInfo)
+            : await waitingVisitRepository.GetMaxAssistantQueueNumberAsync(reception.RoomId.Value, reception.AssistantId!.Value, centerInfo);
 
         var waiting = new WaitingVisit
         {

@@ -19,8 +19,8 @@ using VelraNo.Shared.AppEnums;
 namespace VelraNo.Infrastructure.Services;
 
 public partial class ReceptionService(
-    IReceptionRepository geneReceptionRepository,
-    IWaitingVisitRepository genWaitingVisitRepository,
+    IReceptionRepository receptionRepository,
+    IWaitingVisitRepository waitingVisitRepository,
     ICenterService centerService,
     VelraNo.Persistence.DataContext.ApplicationDbContext context,
     ICenterSettingService centerSettingService,
@@ -51,7 +51,7 @@ public partial class ReceptionService(
         // A single projected query, filtered by the current center's id, so a reception that
         // belongs to another center comes back as null just like a missing one. Only the first
         // match is used.
-        var reception = await geneReceptionRepository.GetQueryById(id, centerService.GetCenterId())
+        var reception = await receptionRepository.GetQueryById(id, centerService.GetCenterId())
             .Select(r => new
             {
                 r.ReceptionDate,
@@ -130,7 +130,7 @@ public partial class ReceptionService(
         // TotalServiceCost adds each row's ServiceCost as stored, without multiplying by Count.
         // For example, rows costing 100 and 250 give 350 whatever their counts are.
         // TotalInsuranceShareAmount, by contrast, was summed in the query.
-        var let = new GetReceptionReceiptDto
+        var receipt = new GetReceptionReceiptDto
         {
             Info = new GetReceptionReceiptDto.InfoDto
             {
@@ -179,6 +179,6 @@ public partial class ReceptionService(
         };
 
         // The receipt is returned without changing PrintCount. The stored count is only read here.
-        return let;
+        return receipt;
     }
 }

@@ -180,7 +180,7 @@ namespace VelraNo.Infrastructure.Services;
                 // rollback because the transaction has already been committed.
                 if (centerSettingModel.SendSmsAfterReception)
                 {
-                    string mobile = await _patientService.GetSmsPhoneByPatientId(receptionModel.PatientId);
+                    string mobile = await _patientRepository.GetSmsPhoneByPatientId(receptionModel.PatientId);
 
                     await _smsSender.SendWithPatternAsync(new SendSmsWithPatternDto()
                     {
