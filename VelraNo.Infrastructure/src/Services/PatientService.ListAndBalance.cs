@@ -87,11 +87,11 @@ public partial class PatientService : IPatientService, IScopedDependency
 
 		toPagedList.List.ForEach(p =>
 		{
-			var hasLetter = customIdDictionary.TryGetValue(p.Id, out var rowCustomId);
+			var hasCustomId = customIdDictionary.TryGetValue(p.Id, out var rowCustomId);
 
 			// Patients with no custom-ID row get CustomId 0 and a null ArchiveCode.
-			p.CustomId = hasLetter ? rowCustomId!.CustomId : 0;
-			p.ArchiveCode = hasLetter ? rowCustomId!.ArchiveCode : null;
+			p.CustomId = hasCustomId ? rowCustomId!.CustomId : 0;
+			p.ArchiveCode = hasCustomId ? rowCustomId!.ArchiveCode : null;
 			// An empty archive code is normalized to null so callers see a single "no archive
 			// code" value.
 			if (string.IsNullOrEmpty(p.ArchiveCode))

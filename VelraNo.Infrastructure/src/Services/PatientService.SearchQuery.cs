@@ -19,7 +19,7 @@ public partial class PatientService : IPatientService, IScopedDependency
 {
     /// <summary>
     /// Builds the patient list query for one center. Every filter is AND-ed on, and a null or empty
-    /// request field adds no condition. Only the soft-delete rule at 143 always applies.
+    /// request field adds no condition. Only the soft-delete rule on the patient's own flag always applies.
     /// </summary>
     private IQueryable<CenterPatient> GetPatientsQuery(SearchPatientDto request, BaseCenterDto centerInfo)
     {
@@ -146,7 +146,7 @@ public partial class PatientService : IPatientService, IScopedDependency
             query = query.Where(p => p.Patient.CustomPatientIds.Where(x => x.ClinicId == centerInfo.ClinicId && x.OfficeId == centerInfo.OfficeId).Any(x => x.ArchiveCode == request.ArchiveCode));
 
         // Always applied. It filters on the patient's own delete flag, which is separate from the
-        // center link flag used by IsDelete at 42.
+        // center link flag used by the IsDelete filter above.
         query = request.LoadDeleted ? query.Where(p => p.Patient.IsDelete) : query.Where(p => !p.Patient.IsDelete);
 
         if (request.PatientId is not null)

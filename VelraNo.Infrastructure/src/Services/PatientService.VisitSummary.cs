@@ -51,10 +51,10 @@ public partial class PatientService : IPatientService, IScopedDependency
             // and users with a null DoctorId never match.
             receptions = receptions.Where(x =>x.DoneServices.Any(d=>d.DoneServiceUsers.Any(u=>u.DoctorId!=null && request.DoctorIds.Contains(u.DoctorId.Value))));
         }
-        var ctx = await receptions.ToListAsync();
+        var receptionList = await receptions.ToListAsync();
         // Ordering is done again in memory by visit date. The Id ordering above does not guarantee
         // date order, and the per-date matching below relies on nothing more than this list.
-        var result = ctx.Select(p => new GetVisitSummaryResponse
+        var result = receptionList.Select(p => new GetVisitSummaryResponse
 
         {
             DoctorId = p.DoctorId,

@@ -63,7 +63,6 @@ namespace VelraNo.Infrastructure.Services
 
             var centerInfo = centerService.GetCenterId();
 
-            var pDto = request.Patient;
             await ValidateAsync(request.Patient);
 
             var userByNCode =
@@ -99,7 +98,7 @@ namespace VelraNo.Infrastructure.Services
                 }
                 else
                 {
-                    patient = mapper.Map<Patient>(pDto);
+                    patient = mapper.Map<Patient>(request.Patient);
                     patient.UserId = userId;
 
                     patientRepository.AddPatient(patient);
