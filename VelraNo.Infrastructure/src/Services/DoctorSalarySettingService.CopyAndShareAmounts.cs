@@ -161,7 +161,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
             if(surplusage is not null)
                 await _context.DoctorSurplusages.AddAsync(surplusage);
         }
-        var calc = await CalcDoctorSur_DeductionAsync(
+        await CalcDoctorSur_DeductionAsync(
                    doctorId: doctorService.DoctorId,
                    doctorShareAmount: 0,
                    centerInfo: centerInfo);
@@ -187,7 +187,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
             .Where(x => x.DoctorId == doctorId)
             .ToListAsync();
 
-        long _dOrBamount = 0, _iOrBamout = 0;
+        long deductionAmount = 0, surplusageAmount = 0;
 
         foreach (var item in deductions)
         {
@@ -196,11 +196,11 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
                 // A positive percentage is applied to doctorShareAmount and the result is rounded.
                 // For example, 10 on 2,000,000 gives 200,000. A percentage of zero or less falls
                 // back to the fixed amount. These rows are not filtered by year or month.
-                _dOrBamount += ((decimal)item.DeductionPercent * (decimal)doctorShareAmount / (decimal)100).ToRoundMoney();
+                deductionAmount += ((decimal)item.DeductionPercent * (decimal)doctorShareAmount / 100).ToRoundMoney();
             }
             else
             {
-                _dOrBamount += item.DeductionAmount;
+                deductionAmount += item.DeductionAmount;
             }
         }
 
@@ -210,15 +210,15 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
             {
                 // Surplusages follow the same rule as deductions. A positive percentage is taken
                 // of doctorShareAmount, and otherwise the fixed SurplusageAmount is added.
-                _iOrBamout += ((decimal)item.SurplusagePercent * (decimal)doctorShareAmount / (decimal)100).ToRoundMoney();
+                surplusageAmount += ((decimal)item.SurplusagePercent * (decimal)doctorShareAmount / 100).ToRoundMoney();
             }
             else
             {
-                _iOrBamout += item.SurplusageAmount;
+                surplusageAmount += item.SurplusageAmount;
             }
         }
 
-        return (_dOrBamount, _iOrBamout);
+        return (deductionAmount, surplusageAmount);
     }
 
     private async Task<long> GetDoctorShareOfAssistantServicesAsync(
