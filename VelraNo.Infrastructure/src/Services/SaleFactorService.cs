@@ -78,7 +78,7 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
         // Results are limited to the current center. Pharmacy invoices are always left out.
         var center = _centerService.GetCenterId();
 
-        var itx = _context.SaleFactors
+        var query = _context.SaleFactors
             .Include(x => x.Doctor).ThenInclude(x => x.User)
             .Include(x => x.Patient).ThenInclude(x => x.User)
             .Include(x => x.Secretary)
@@ -93,35 +93,35 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
         // Only the date part of SaleDate is compared, so both bounds are inclusive whole days.
         // UpTo matches sales at any time on that day.
         if (searchFactorParams.From.HasValue)
-            itx = itx.Where(x => x.SaleDate.Date >= searchFactorParams.From);
+            query = query.Where(x => x.SaleDate.Date >= searchFactorParams.From);
 
         if (searchFactorParams.UpTo.HasValue)
-            itx = itx.Where(x => x.SaleDate.Date <= searchFactorParams.UpTo);
+            query = query.Where(x => x.SaleDate.Date <= searchFactorParams.UpTo);
 
         // Keeps invoices with at least one item whose material matches.
         if (searchFactorParams.MaterialId.HasValue)
-            itx = itx.Where(x => x.SaleFactorDetails.Any(d => d.MaterialInsuranceAmount.MaterialId == searchFactorParams.MaterialId));
+            query = query.Where(x => x.SaleFactorDetails.Any(d => d.MaterialInsuranceAmount.MaterialId == searchFactorParams.MaterialId));
 
         // Inclusive: a balance equal to DebtMoreThan is kept.
         if (searchFactorParams.DebtMoreThan.HasValue)
-            itx = itx.Where(x => x.Balance >= searchFactorParams.DebtMoreThan);
+            query = query.Where(x => x.Balance >= searchFactorParams.DebtMoreThan);
 
         if (searchFactorParams.OrderBy.HasValue && searchFactorParams.OrderType.HasValue)
         {
             // Any OrderBy here replaces the default CustomId-descending order rather than adding
             // to it. A pair not listed falls through and keeps the CustomId order.
-            itx = (searchFactorParams.OrderBy, searchFactorParams.OrderType) switch
+            query = (searchFactorParams.OrderBy, searchFactorParams.OrderType) switch
             {
-                (Order_By.AccountDocument, Order_Type.Ascending) => itx.OrderBy(@_ => @_.AccountDocumentId),
-                (Order_By.AccountDocument, Order_Type.Descending) => itx.OrderByDescending(@_ => @_.AccountDocumentId),
-                (Order_By.CreateDate, Order_Type.Ascending) => itx.OrderBy(@_ => @_.CreateDate),
-                (Order_By.CreateDate, Order_Type.Descending) => itx.OrderByDescending(@_ => @_.CreateDate),
-                _ => itx
+                (Order_By.AccountDocument, Order_Type.Ascending) => query.OrderBy(@_ => @_.AccountDocumentId),
+                (Order_By.AccountDocument, Order_Type.Descending) => query.OrderByDescending(@_ => @_.AccountDocumentId),
+                (Order_By.CreateDate, Order_Type.Ascending) => query.OrderBy(@_ => @_.CreateDate),
+                (Order_By.CreateDate, Order_Type.Descending) => query.OrderByDescending(@_ => @_.CreateDate),
+                _ => query
             };
         }
 
         // The query runs here. Enrichment below works on the mapped DTOs, not on tracked entities.
-        var result = _mapper.Map<List<SaleFactorResponse>>(await itx.ToListAsync());
+        var result = _mapper.Map<List<SaleFactorResponse>>(await query.ToListAsync());
 
         // Only invoices linked to an accounting person are enriched. Each one costs one remote
         // call, or two when it also has an account document, so the cost grows with the number of
