@@ -3,7 +3,7 @@ using VelraNo.Application.DTOs.Requests.DoneService;
 namespace VelraNo.Infrastructure.Services;
 
 /// <summary>
-/// The recalculation of a reception's formula results that LaboratoryReportService.3 calls.
+/// The recalculation of a reception's formula results that LaboratoryReportService.ResultUpdates calls.
 /// </summary>
 public partial class LaboratoryReportService
 {
