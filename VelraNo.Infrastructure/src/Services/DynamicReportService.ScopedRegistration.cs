@@ -30,6 +30,6 @@ namespace VelraNo.Infrastructure.Services;
 /// instance serves a whole request. A singleton must not take it as a dependency, because the
 /// singleton would keep one instance alive past its request.
 /// </summary>
-public class DynamicReportService : IDynamicReportService, IScopedDependency
+public partial class DynamicReportService : IDynamicReportService, IScopedDependency
 {
 }

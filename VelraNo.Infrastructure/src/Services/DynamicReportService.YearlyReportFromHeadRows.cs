@@ -11,7 +11,7 @@ using System.Text.Json;
 
 namespace VelraNo.Infrastructure.Services;
 
-public class DynamicReportService(
+public partial class DynamicReportService(
     ApplicationDbContext dbContext) : IDynamicReportService, IScopedDependency
 {
     private readonly ApplicationDbContext dbContext = dbContext;
