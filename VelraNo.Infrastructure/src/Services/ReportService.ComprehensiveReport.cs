@@ -49,7 +49,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
         // The clinic and office ids scope the two material queries, which don't go through the
         // reception filter.
-        var centerInfo = gqc.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
         // The receptions are loaded once, and every breakdown below is computed in memory from
         // this list, so each Include above must cover what the loops read.
         var receptionResult = await receptions.ToListAsync();
@@ -124,7 +124,7 @@ public partial class ReportService : IReportService, IScopedDependency
         }
         // Used materials are not reached through the reception query. They are scoped by hand to
         // the current clinic and office, to non-deleted receptions and to the same date and time window.
-        foreach (var group in (await gpw.UsedMaterials.AsNoTracking().AsSplitQuery()
+        foreach (var group in (await _context.UsedMaterials.AsNoTracking().AsSplitQuery()
                           .Include(x => x.Reception)
                           .Include(x => x.Reception.Insurance)
                           .Include(x => x.MaterialInsuranceAmount.Material)
@@ -146,7 +146,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
         // Invoice sales go into the same list as reception sales, so one material can show up as
         // two rows told apart only by Description.
-        foreach (var group in (await gpw.SaleFactorDetails.AsNoTracking().AsSplitQuery()
+        foreach (var group in (await _context.SaleFactorDetails.AsNoTracking().AsSplitQuery()
                           .Include(x => x.MaterialInsuranceAmount)
                             .ThenInclude(x => x.Material)
                           .Where(x => x.Factor.ClinicId == centerInfo.ClinicId && x.Factor.OfficeId == centerInfo.OfficeId)

@@ -20,11 +20,11 @@ namespace VelraNo.Infrastructure.Services
             // are inclusive, so every reception on the UpTo day is counted.
             var from = request.From.Value.Date;
             var upTo = request.UpTo.Value.Date;
-            var centerId = gqc.GetCenterId();
+            var centerId = _centerService.GetCenterId();
 
             // Reception dates and payment dates are filtered separately, so Received counts only
             // payments made inside the range, and only for receptions that also fall inside it.
-            var receptions = await gpw
+            var receptions = await _context
                 .Receptions
                 .FilterCenter(centerId)
                 .Include(x => x.ReceptionPayments.Where(p => p.PayDate.Date >= from && p.PayDate.Date <= upTo))
@@ -62,12 +62,12 @@ namespace VelraNo.Infrastructure.Services
         {
             var from = request.From.Value.Date;
             var upTo = request.UpTo.Value.Date;
-            var centerId = gqc.GetCenterId();
+            var centerId = _centerService.GetCenterId();
 
             // The query is built here but not run. It is grouped in the database and passed
             // unexecuted to the exporter, so its rows match those of
             // GetFinancialReportByDepartmentsAsync.
-            var exportQuery = gpw
+            var exportQuery = _context
                 .Receptions
                 .FilterCenter(centerId)
                 .Include(x => x.ReceptionPayments.Where(p => p.PayDate.Date >= from && p.PayDate.Date <= upTo))
@@ -86,7 +86,7 @@ namespace VelraNo.Infrastructure.Services
                     Received = item.SelectMany(x => x.ReceptionPayments).Where(p => p.PayDate.Date >= from && p.PayDate.Date <= upTo).Sum(x => x.Amount)
                 });
 
-            var export = await gqb.ExportReportToExcelAsync<GetFinancialReportByDepartmentsResponse.ListDetail, GetFinancialReportByDepartmentsExportResponse>
+            var export = await _documentService.ExportReportToExcelAsync<GetFinancialReportByDepartmentsResponse.ListDetail, GetFinancialReportByDepartmentsExportResponse>
              (exportQuery, new ExportToExcelBaseModel
              {
                  SheetName = "FinancialReportByDepartments",
@@ -99,11 +99,11 @@ namespace VelraNo.Infrastructure.Services
         public async Task<GetAssistantSalaryResponse> GetAssistantSalarySummaryAsync(GetAssistantSalarySummaryRequest request)
         {
             GetAssistantSalaryResponse result = new();
-            var centerId = gqc.GetCenterId();
+            var centerId = _centerService.GetCenterId();
             var prevY = request.M == 1 ? request.Y - 1 : request.Y;
             var prevM = request.M == 1 ? 12 : request.M - 1;
 
-            var assistants = await gpw
+            var assistants = await _context
                                 .Assistants.Include(x => x.Admission)
                                 .Include(x => x.Admission.Schedules.Where(p => p.ScheduleYear == request.Y && p.ScheduleMonth == request.M))
                                 .Include(x => x.AssistantSalaries.Where(p => p.Y == prevY && p.M == prevM))
@@ -111,7 +111,7 @@ namespace VelraNo.Infrastructure.Services
                                 .AsNoTracking()
                                 .ToListAsync();
 
-            var receptions = await gpw
+            var receptions = await _context
                                 .Receptions
                                 .Include(x => x.ReceptionServices.Where(p => p.CreatedOnShamsi.Y == request.Y && p.CreatedOnShamsi.M == request.M)).ThenInclude(x => x.Doctor).ThenInclude(x => x.Admission).ThenInclude(x => x.Schedules.Where(p => p.ScheduleYear == request.Y && p.ScheduleMonth == request.M))
                                 .Include(x => x.ReceptionServices.Where(p => p.CreatedOnShamsi.Y == request.Y && p.CreatedOnShamsi.M == request.M)).ThenInclude(x => x.Service)
@@ -254,14 +254,14 @@ namespace VelraNo.Infrastructure.Services
             // The export reuses the summary, so it holds the same rows, in the same order, with
             // fresh Ids.
             var data = await GetAssistantSalarySummaryAsync(request);
-            var items = gpx.Map<List<GetAssistantSalaryExportResponse>>(data.List);
+            var items = _mapper.Map<List<GetAssistantSalaryExportResponse>>(data.List);
             var model = new ExportToExcelModel<GetAssistantSalaryExportResponse>
             {
                 Items = items,
                 SheetName = "AssistantSalarySummary",
                 Title = "گزارش حقوق و دستمزد دستیاران",
             };
-            return gqb.ExportReportToExcel(model);
+            return _documentService.ExportReportToExcel(model);
         }
     }
 }

@@ -36,10 +36,10 @@ namespace VelraNo.Infrastructure.Services
         {
             Ensure.ArgumentNotNull(request, nameof(request));
 
-            var centerInfo = gqc.GetCenterId();
+            var centerInfo = _centerService.GetCenterId();
             // Split queries keep this many Include chains from multiplying joined rows into one
             // large cartesian result.
-            var query = gpw.DoneServiceUsedDevices.AsSplitQuery()
+            var query = _context.DoneServiceUsedDevices.AsSplitQuery()
                 .Include(x => x.DoneService).ThenInclude(x => x.Reception).ThenInclude(x => x.Patient).ThenInclude(x => x.User)
                 .Include(x => x.DoneService).ThenInclude(x => x.Reception).ThenInclude(x => x.Doctor).ThenInclude(x => x.User)
                 .Include(x => x.DoneService).ThenInclude(x => x.Reception).ThenInclude(x => x.Assistant)
@@ -111,7 +111,7 @@ namespace VelraNo.Infrastructure.Services
         {
             var query = GetQueryDeviceUsageReportAsync(request);
 
-            var data = await query.ToPagedList<DoneServiceUsedDevice, GetServiceDeviceReportDto>(gpx.ConfigurationProvider,
+            var data = await query.ToPagedList<DoneServiceUsedDevice, GetServiceDeviceReportDto>(_mapper.ConfigurationProvider,
                 request.PageNumber,
                 request.PageSize);
 
@@ -137,7 +137,7 @@ namespace VelraNo.Infrastructure.Services
         {
             var query = GetQueryDeviceUsageReportAsync(request);
 
-            return await gqb.ExportReportToExcelAsync<DoneServiceUsedDevice, GetServiceDeviceReportExportDto>(query,
+            return await _documentService.ExportReportToExcelAsync<DoneServiceUsedDevice, GetServiceDeviceReportExportDto>(query,
                 new ExportToExcelBaseModel { SheetName = "DeviceUsageReport", Title = "کارکرد دستگاه ها" },
                 500);
         }
@@ -152,11 +152,11 @@ namespace VelraNo.Infrastructure.Services
             if (request.Year <= 1000)
                 throw new ApplicationException("سال انتخاب شده نامعتبر است");
 
-            var centerInfo = await gqc.GetDefaultOfficeAsync();
+            var centerInfo = await _centerService.GetDefaultOfficeAsync();
             // Keyed by OldId, so the patient ids returned by the stored procedures are matched
             // against OldId. ToDictionaryAsync throws if two patients of the clinic share an
             // OldId.
-            var patients = await gpw.Patients.Where(x => x.ClinicId == centerInfo.ClinicId)
+            var patients = await _context.Patients.Where(x => x.ClinicId == centerInfo.ClinicId)
                 .Select(x => new { Id = x.Id, OldId = x.OldId }).ToDictionaryAsync(x => x.OldId, x => x.Id);
 
             var param = new PersianCalendar();
@@ -176,7 +176,7 @@ namespace VelraNo.Infrastructure.Services
                 toDate = param.ToDateTime(request.Year, request.Month, param.GetDaysInMonth(request.Year, request.Month), 23, 59, 59, 99);
             }
 
-            var diagnosis = gpw.ReagentDiagnosisTypes.ToDictionary(x => x.Title, x => 0);
+            var diagnosis = _context.ReagentDiagnosisTypes.ToDictionary(x => x.Title, x => 0);
             var groupSummaryReport = new Dictionary<string, Dictionary<string, List<GetReagentReportData>>>();
 
             var checkPatients = new List<int>();
@@ -184,7 +184,7 @@ namespace VelraNo.Infrastructure.Services
             var checkPatientsByReferralSource = referralSourceTypes.ToDictionary(x => x.ToString(), x => new List<int>());
             var receptionIds = new List<int>();
 
-            var connection = gpw.Database.GetDbConnection();
+            var connection = _context.Database.GetDbConnection();
             // Dapper runs on the EF connection, which must be open for both procedure calls below.
             if (connection.State != ConnectionState.Open)
                 connection.Open();

@@ -26,9 +26,9 @@ public partial class ReportService : IReportService
     {
         Ensure.ArgumentNotNull(request, nameof(request));
 
-        var centerInfo = gqc.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
 
-        var usedMaterialsQuery = gpw.UsedMaterials
+        var usedMaterialsQuery = _context.UsedMaterials
             .Include(x => x.Reception)
             .Include(x => x.Reception.Insurance)
             .Include(x => x.Reception.Patient.User)
@@ -41,7 +41,7 @@ public partial class ReportService : IReportService
             .AsNoTracking()
             .AsSplitQuery();
 
-        var salesMaterialsQuery = gpw.SaleFactorDetails
+        var salesMaterialsQuery = _context.SaleFactorDetails
             .Include(x => x.Factor)
             .Include(x => x.Factor.Patient.User)
             .Include(x => x.Factor.Secretary)
@@ -66,10 +66,10 @@ public partial class ReportService : IReportService
         // Both queries load every matching row before any paging, so the cost grows with the date
         // range, not with the page size.
         var usedMaterialsEntities = await usedMaterialsQuery.ToListAsync();
-        var usedMaterialsResult = gpx.Map<List<UsedMaterialReportResponse>>(usedMaterialsEntities);
+        var usedMaterialsResult = _mapper.Map<List<UsedMaterialReportResponse>>(usedMaterialsEntities);
 
         var salesMaterialsEntities = await salesMaterialsQuery.ToListAsync();
-        var salesMaterialsResult = gpx.Map<List<SaleFactorDetailReportResponse>>(salesMaterialsEntities);
+        var salesMaterialsResult = _mapper.Map<List<SaleFactorDetailReportResponse>>(salesMaterialsEntities);
 
         var combinedData = new List<UsedOrSaleMaterialResponse>();
         combinedData.AddRange(usedMaterialsResult.Select(x => new UsedOrSaleMaterialResponse
@@ -119,18 +119,18 @@ public partial class ReportService : IReportService
     public async Task<PagedList<GetWareHouseMaterialDto>> GetWarehouseDrugReportAsync(GetWareHouseMaterialParams request)
     {
         return await GetWarehouseDrugReportQuery(request)
-            .ToPagedList<SaleFactorDetail, GetWareHouseMaterialDto>(gpx.ConfigurationProvider);
+            .ToPagedList<SaleFactorDetail, GetWareHouseMaterialDto>(_mapper.ConfigurationProvider);
     }
 
     public async Task<MemoryStream> GetWarehouseDrugReportExportToExcelAsync(GetWareHouseMaterialParams request)
     {
         var query = GetWarehouseDrugReportQuery(request);
         // The export loads every matching row, with no paging.
-        var filterToData = gpx.Map<List<GetWareHouseMaterialDto>>(await query.ToListAsync());
-        var _data = gpx.Map<List<GetWareHouseDrugReportExportToExcel>>(filterToData);
+        var filterToData = _mapper.Map<List<GetWareHouseMaterialDto>>(await query.ToListAsync());
+        var _data = _mapper.Map<List<GetWareHouseDrugReportExportToExcel>>(filterToData);
 
 
-        return gqb.ExportReportToExcel<GetWareHouseDrugReportExportToExcel>(new()
+        return _documentService.ExportReportToExcel<GetWareHouseDrugReportExportToExcel>(new()
         {
             Items = _data,
             Title = "گزارش انبار دارویی",

@@ -28,7 +28,7 @@ public partial class ReportService : IReportService, IScopedDependency
         if (doctorIdValue == null)
             return new GetDoctorMonthlyWorkReportResponse();
 
-        var userCenter = gqc.GetCenterId();
+        var userCenter = _centerService.GetCenterId();
 
         // Runs after the user check, so an anonymous caller gets an empty report even when the
         // setting is off.
@@ -46,7 +46,7 @@ public partial class ReportService : IReportService, IScopedDependency
         if (assistantIdValue == null)
             return new GetAssistantMonthlyWorkReportResponse();
 
-        var currentUserCenter = gqc.GetCenterId();
+        var currentUserCenter = _centerService.GetCenterId();
 
         // The assistant report is gated by its own setting, separate from the doctor report.
         await EnsureToggleActiveAsync(currentUserCenter, SettingKeys.ActiveAssistantPerformanceReport);
@@ -58,11 +58,11 @@ public partial class ReportService : IReportService, IScopedDependency
     {
         Ensure.ArgumentNotNull(request, nameof(request));
 
-        var centerInfo = gqc.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
 
         // Scoped to the caller's clinic and office before any optional filter, so every filter
         // below only narrows within that center.
-        var queryBanksPayments = gpw.ReceptionPayments
+        var queryBanksPayments = _context.ReceptionPayments
             .Include(x => x.Bank)
             .Include(x => x.Reception).ThenInclude(x => x.Doctor).ThenInclude(x => x.User)
             .Include(x => x.Reception).ThenInclude(x => x.Assistant)
@@ -139,9 +139,9 @@ public partial class ReportService : IReportService, IScopedDependency
     {
         EnsureValidAccess();
 
-        var currentCenter = gqc.GetCenterId();
+        var currentCenter = _centerService.GetCenterId();
 
-        var queryReceptionToday = gpw.Receptions
+        var queryReceptionToday = _context.Receptions
             .AsNoTracking()
             .FilterCenter(_centerService.GetCenterId())
             .Where(x => x.ClinicId == currentCenter.ClinicId && x.OfficeId == currentCenter.OfficeId)
@@ -155,7 +155,7 @@ public partial class ReportService : IReportService, IScopedDependency
                 x.IsDelete
             });
 
-        var queryDoneServiceUsersToday = gpw.DoneServiceUsers
+        var queryDoneServiceUsersToday = _context.DoneServiceUsers
             .AsNoTracking()
             .FilterCenter(_centerService.GetCenterId())
             .Include(x => x.DoneService).ThenInclude(x => x.Reception)
@@ -186,7 +186,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
         // Counts patients created today across the whole center, not only those with a reception
         // today.
-        var queryPatientsAggregation = gpw.Patients
+        var queryPatientsAggregation = _context.Patients
             .AsNoTracking()
             .FilterCenter(_centerService.GetCenterId())
             .Where(x => x.ClinicId == currentCenter.ClinicId && x.OfficeId == currentCenter.OfficeId)

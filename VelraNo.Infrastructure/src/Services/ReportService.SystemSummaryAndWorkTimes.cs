@@ -30,11 +30,11 @@ public partial class ReportService : IReportService, IScopedDependency
         DateTime end,
         DateTime start)
     {
-        var centerInfo = gqc.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
 
         // Receptions filter on CreateDate, not ReceptionDate, so a back-dated reception lands in
         // the period it was entered.
-        var receptionsQuery = gpw.Receptions
+        var receptionsQuery = _context.Receptions
             .FilterCenter(centerInfo)
             .Where(x => !x.IsDelete && x.CreateDate >= start && x.CreateDate <= end)
             .AsNoTracking();
@@ -44,7 +44,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
         // Done services are scoped through their reception's clinic and office rather than
         // FilterCenter, and soft-deleted receptions are excluded.
-        var doneServicesQuery = gpw
+        var doneServicesQuery = _context
             .DoneServices.Where(x =>
                 x.Reception.ClinicId == centerInfo.ClinicId
                 && x.Reception.OfficeId == centerInfo.OfficeId
@@ -63,7 +63,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
         // Patients are counted by the date they were added to the center, with no doctor filter
         // applied.
-        var patientsQuery = gpw
+        var patientsQuery = _context
             .CenterPatients.FilterCenter(centerInfo)
             .Where(cp => cp.CreateDate >= start && cp.CreateDate <= end);
 
@@ -79,7 +79,7 @@ public partial class ReportService : IReportService, IScopedDependency
     {
         Ensure.ArgumentNotNull(request, nameof(request));
 
-        var centerInfo = gqc.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
         // Without StartDate the range covers the past year up to today, in UTC. Only the date part
         // is kept.
         var startDate = request.StartDate?.Date ?? DateTime.UtcNow.Date.AddYears(-1);
@@ -110,7 +110,7 @@ public partial class ReportService : IReportService, IScopedDependency
     {
         Ensure.ArgumentNotNull(request, nameof(request));
 
-        var centerInfo = gqc.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
         var startDate = request.StartDate?.Date ?? DateTime.UtcNow.Date.AddDays(-30);
         var endDate = request.EndDate?.Date ?? DateTime.UtcNow.Date;
 
@@ -177,12 +177,12 @@ public partial class ReportService : IReportService, IScopedDependency
         GetSecretaryWorkTimeParams request
     )
     {
-        var centerInfo = gqc.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
         var response = new GetSecretaryWorkTimeResponse();
 
         // Only receptions with at least one done service count as work; each reception becomes one
         // entry with Count 1.
-        var receptions = gpw
+        var receptions = _context
             .Receptions.Include(x => x.DoneServices)
             .ThenInclude(x => x.DoneServiceUsers)
             .Include(x => x.Creator)
@@ -223,12 +223,12 @@ public partial class ReportService : IReportService, IScopedDependency
         GetSecretaryWorkTimeParams request
     )
     {
-        var centerInfo = gqc.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
         var response = new GetSecretaryRollCallReportResponse();
 
         // Receptions with consultations but no done services are kept here, unlike the work-time
         // report.
-        var receptions = gpw
+        var receptions = _context
             .Receptions.Include(x => x.Consultations)
             .Include(x => x.Creator)
             .Include(x => x.Patient.User)
@@ -289,10 +289,10 @@ public partial class ReportService : IReportService, IScopedDependency
     {
         Ensure.ArgumentNotNull(request, nameof(request));
 
-        var centerInfo = gqc.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
         var response = new GetDoctorFinancialAmountWorkTimeResponse();
 
-        var doneServiceData = gpw
+        var doneServiceData = _context
             .DoneServices.Include(x => x.CenterServiceDetail)
             .ThenInclude(x => x.ServiceDetail)
             .Include(x => x.Reception)
@@ -381,12 +381,12 @@ public partial class ReportService : IReportService, IScopedDependency
     {
         var data = await GetDoctorFinancialAmountReportAsync(request);
 
-        var exportData = gpx.Map<List<GetDoctorFinancialAmountExportToExcelResponseDto>>(
+        var exportData = _mapper.Map<List<GetDoctorFinancialAmountExportToExcelResponseDto>>(
             data.Services
         );
 
         // Exports the same rows as the on-screen report, mapped to the export DTO.
-        return gqb.ExportReportToExcel(
+        return _documentService.ExportReportToExcel(
             new ExportToExcelModel<GetDoctorFinancialAmountExportToExcelResponseDto>
             {
                 Items = exportData,

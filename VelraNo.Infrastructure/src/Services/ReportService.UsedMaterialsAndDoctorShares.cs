@@ -25,8 +25,8 @@ public partial class ReportService : IReportService, IScopedDependency
 
         // Results are always limited to the caller's clinic and office, whatever filters the
         // request carries.
-        var centerInfo = gqc.GetCenterId();
-        var query = gpw.UsedMaterials.Include(x => x.Reception).Include(x => x.Reception.Insurance)
+        var centerInfo = _centerService.GetCenterId();
+        var query = _context.UsedMaterials.Include(x => x.Reception).Include(x => x.Reception.Insurance)
             .Include(x => x.Reception.Patient.User).Include(x => x.Reception.Doctor.User)
             .Include(x => x.Reception.Creator).Include(x => x.MaterialInsuranceAmount.Material)
             .Include(x => x.MaterialInsuranceAmount.Insurance)
@@ -127,16 +127,16 @@ public partial class ReportService : IReportService, IScopedDependency
         var query = GetBanksReportQuery(request);
         // The last argument, 500, is passed to the exporter together with the sheet name and
         // title.
-        return await gqb.ExportReportToExcelAsync<ReceptionPayment, GetBankReportExportToExcel>(query, new ExportToExcelBaseModel() { SheetName = "Sheet", Title = "خدمات مرکز" }, 500);
+        return await _documentService.ExportReportToExcelAsync<ReceptionPayment, GetBankReportExportToExcel>(query, new ExportToExcelBaseModel() { SheetName = "Sheet", Title = "خدمات مرکز" }, 500);
     }
 
     public async Task<List<GetDoctorShareOfAssistantServiceResponse>> GetDoctorShareOfAssistantServicesSettingAsync(int doctorId)
     {
         // Only share settings in the current center for this doctor are returned, one entry per
         // assistant and service detail.
-        var center = gqc.GetCenterId();
+        var center = _centerService.GetCenterId();
 
-        return await gpw.DoctorShareOfAssistantServices.FilterCenter(center).Where(x => x.DoctorId == doctorId)
+        return await _context.DoctorShareOfAssistantServices.FilterCenter(center).Where(x => x.DoctorId == doctorId)
             .Select(x => new GetDoctorShareOfAssistantServiceResponse
             {
                 AssistantId = x.AssistantId,

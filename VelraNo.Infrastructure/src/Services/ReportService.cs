@@ -46,16 +46,12 @@ public partial class ReportService : IReportService, IScopedDependency
     // The other names under which the pieces of this class read the same dependencies.
     private ICenterService generalRequestContext => _centerService;
     private IServiceDetailService serviceDetailService => _serviceDetailService;
-    private ApplicationDbContext gpw => _context;
     private ApplicationDbContext _dbContext => _context;
     private ApplicationDbContext _applicationDbContext => _context;
     private ApplicationDbContext applicationDbContext => _context;
     private ApplicationDbContext readDbContext => _context;
     private ApplicationDbContext context => _context;
-    private ICenterService gqc => _centerService;
     private ICenterService centerService => _centerService;
-    private IDocumentService gqb => _documentService;
-    private IMapper gpx => _mapper;
     private JalaliCalender dateTimeHelpers => _jalaliCalender;
     private JalaliCalender _jalaliDateTimeService => _jalaliCalender;
     private ICenterService _currentLoggedInUserService => _centerService;
