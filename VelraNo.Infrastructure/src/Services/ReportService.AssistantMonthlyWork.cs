@@ -54,9 +54,9 @@ public partial class ReportService : IReportService, IScopedDependency
         
         var centerInfo = centerService.GetCenterId();
 
-        var month = dateTimeHelpers.GetPersianMonth(parameters.Year, parameters.Month);
+        var month = _jalaliCalender.GetPersianMonth(parameters.Year, parameters.Month);
 
-        var assisgtantName = await readDbContext.Users.Where(x => x.Id == parameters.AssistantId)
+        var assisgtantName = await _context.Users.Where(x => x.Id == parameters.AssistantId)
             .Select(x => x.FirstName + " " + x.LastName).FirstOrDefaultAsync();
 
         var result = new GetAssistantMonthlyWorkReportResponse
@@ -68,7 +68,7 @@ public partial class ReportService : IReportService, IScopedDependency
         // The filtered Include keeps only this assistant's DoneServiceUsers rows on each service,
         // so other assistants on the same service are not loaded. Split query avoids multiplying
         // rows across the two includes.
-        var doneServices = await readDbContext.DoneServices.Include(x => x.Reception)
+        var doneServices = await _context.DoneServices.Include(x => x.Reception)
             .Include(doneService => doneService.DoneServiceUsers.Where(d => d.AssistantId == parameters.AssistantId))
             .Where(x =>
                 x.DoneServiceUsers.Any(d => d.AssistantId != null && d.AssistantId == parameters.AssistantId) &&
@@ -83,7 +83,7 @@ public partial class ReportService : IReportService, IScopedDependency
         
         // Attendances are fetched only after services exist, and only finished ones (EndDateTime
         // set) count.
-        var attendanceList = await readDbContext.Attendances.FilterCenter(centerInfo).Where(x =>
+        var attendanceList = await _context.Attendances.FilterCenter(centerInfo).Where(x =>
                 x.UserId == parameters.AssistantId && x.CreateDate.Date >= month.StartDate &&
                 x.CreateDate.Date <= month.EndDate && x.EndDateTime.HasValue
             )

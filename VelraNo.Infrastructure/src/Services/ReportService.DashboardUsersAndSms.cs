@@ -29,7 +29,7 @@ public partial class ReportService : IReportService, IScopedDependency
         CancellationToken cancellationToken)
     {
 
-        var centerInfo = userContextService.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
 
         var getSmsReportForMessage = smsService.GetSmsReportAsync(new GetSmsApiTokenDto
         {

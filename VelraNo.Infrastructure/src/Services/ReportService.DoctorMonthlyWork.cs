@@ -30,8 +30,8 @@ public partial class ReportService : IReportService
     {
         Ensure.ArgumentNotNull(parameters, nameof(parameters));
 
-        var centerInfo = _currentLoggedInUserService.GetCenterId();
-        var month = _jalaliDateTimeService.GetPersianMonth(parameters.Year, parameters.Month);
+        var centerInfo = _centerService.GetCenterId();
+        var month = _jalaliCalender.GetPersianMonth(parameters.Year, parameters.Month);
 
         var doctor = await _context.Doctors
             .Where(x => x.Id == parameters.DoctorId)

@@ -11,7 +11,7 @@ public partial class ReportService : IReportService, IScopedDependency
     public IQueryable<DoneService> GetDoneServicesQuery(GetReceptionDoneServicesReportParams request)
     {
         Ensure.ArgumentNotNull(request, nameof(request));
-        var centerInfo = identityFacadeService.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
 
         var query = _context.Set<DoneService>()
             .AsNoTracking()

@@ -51,8 +51,8 @@ public partial class ReportService : IReportService, IScopedDependency
     {
         // The ids are loaded first, so the Contains below becomes a single membership test against
         // a fixed list.
-        var userIds = await generalRequestContext.GetCenterUsers().ToArrayAsync();
-        var center = generalRequestContext.GetCenterId();
+        var userIds = await _centerService.GetCenterUsers().ToArrayAsync();
+        var center = _centerService.GetCenterId();
 
         return await dbContext.Users
                               .AsNoTracking()
@@ -78,7 +78,7 @@ public partial class ReportService : IReportService, IScopedDependency
                                              .Include(x => x.ReceptionPayments)
                                              .Include(x => x.DoneServices)
                                              .Include(x => x.Insurance)
-                                             .FilterCenter(generalRequestContext.GetCenterId())
+                                             .FilterCenter(_centerService.GetCenterId())
                                              .AsNoTracking()
                                              .AsSplitQuery()
                                              .Where(x => x.DoctorId != null)

@@ -22,7 +22,7 @@ namespace VelraNo.Infrastructure.Services
         {
             Ensure.ArgumentNotNull(request, nameof(request));
             
-            var centerInfo= currentUserInfo.GetCenterId();
+            var centerInfo= _centerService.GetCenterId();
             
             var queryReception = dbContext.Receptions.FilterCenter(centerInfo).Where(x=>!x.IsDelete).AsNoTracking();
             // Done services are scoped through their reception's clinic and office, not through

@@ -44,26 +44,18 @@ public partial class ReportService : IReportService, IScopedDependency
     }
 
     // The other names under which the pieces of this class read the same dependencies.
-    private ICenterService generalRequestContext => _centerService;
     private IServiceDetailService serviceDetailService => _serviceDetailService;
     private ApplicationDbContext _dbContext => _context;
     private ApplicationDbContext _applicationDbContext => _context;
     private ApplicationDbContext applicationDbContext => _context;
-    private ApplicationDbContext readDbContext => _context;
     private ApplicationDbContext context => _context;
     private ICenterService centerService => _centerService;
-    private JalaliCalender dateTimeHelpers => _jalaliCalender;
-    private JalaliCalender _jalaliDateTimeService => _jalaliCalender;
-    private ICenterService _currentLoggedInUserService => _centerService;
     private IDocumentService documentService => _documentService;
     private IMapper mapper => _mapper;
-    private ICenterService identityFacadeService => _centerService;
     private ApplicationDbContext dbContext => _context;
-    private ICenterService currentUserInfo => _centerService;
     private ApplicationDbContext uow => _context;
     private IUserService currentUser => _userService;
     private ICenterService centerProviderService => _centerService;
-    private ICenterService userContextService => _centerService;
     private ISmsService smsService => _smsService;
 
 
