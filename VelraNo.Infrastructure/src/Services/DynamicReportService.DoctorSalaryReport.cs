@@ -29,7 +29,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         var report = await _context.DynamicReports.AsNoTracking()
             .Include(x => x.Columns)
             .ThenInclude(c => c.Children)
-            .FirstOrDefaultAsync(x => (int)x.ReportType == (int)DynamicReportType.CalculateDoctorSalaryV2);
+            .FirstOrDefaultAsync(x => x.ReportType == DynamicReportType.CalculateDoctorSalaryV2);
 
         // With no template for this report type, an empty response is returned.
         if (report == null)
@@ -38,7 +38,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         var setting = await _context.DynamicReportSettings.AsNoTracking()
             .Include(x => x.Columns)
             .ThenInclude(c => c.Children)
-            .FirstOrDefaultAsync(x => x.Id == settingId && (int)x.ReportType == (int)DynamicReportType.CalculateDoctorSalaryV2);
+            .FirstOrDefaultAsync(x => x.Id == settingId && x.ReportType == DynamicReportType.CalculateDoctorSalaryV2);
 
         // The setting must exist and also belong to the same report type.
         if (setting == null)

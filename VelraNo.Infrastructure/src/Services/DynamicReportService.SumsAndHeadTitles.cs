@@ -152,7 +152,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
     /// </summary>
     private async Task RemoveOldSettingAsync(BaseCenterDto centerInfo, DynamicReportType reportType)
     {
-        await _context.DynamicReportSettings.AsQueryable().FilterCenter(centerInfo).Where(x => (int)x.ReportType == (int)reportType)
+        await _context.DynamicReportSettings.AsQueryable().FilterCenter(centerInfo).Where(x => x.ReportType == reportType)
             .ExecuteDeleteAsync();
     }
 

@@ -1024,7 +1024,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
     }
 
     /// <summary>
-    /// Results are cast to long, which drops any fraction. For example, 1234.9 becomes 1234. The
+    /// The DoctorTax sum is cast to long, which drops any fraction. For example, 1234.9 becomes 1234. The
     /// switch has no awaits, so the method completes synchronously.
     /// </summary>
     private async Task<long> CalculateDoctorSalaryLeafSum(DynamicReportSettingDataChildType leaf, DynamicReportSettingDataHeadType? parentColumn, IEnumerable<DoneService> serviceResult, int doctorId)
@@ -1054,10 +1054,10 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
 
         return leaf.CalculationType switch
         {
-            CalculationType.Services => (long)serviceResult.Where(x => !x.IsPackage && x.ProductOrServiceRequestId == null).Sum(x => x.CalculateDoctorCost()),
-            CalculationType.SpecialServices => (long)serviceResult.Where(x => !x.IsPackage).Where(x => x.ProductOrServiceRequestId != null).Sum(x => x.CalculateDoctorCost()),
-            CalculationType.Package => (long)serviceResult.Where(x => x.IsPackage).Sum(x => x.CalculateDoctorCost()),
-            CalculationType.DeductedPackage => (long)serviceResult.Where(x => x.IsPackage).Sum(x => x.Count * x.UnitCost),
+            CalculationType.Services => serviceResult.Where(x => !x.IsPackage && x.ProductOrServiceRequestId == null).Sum(x => x.CalculateDoctorCost()),
+            CalculationType.SpecialServices => serviceResult.Where(x => !x.IsPackage).Where(x => x.ProductOrServiceRequestId != null).Sum(x => x.CalculateDoctorCost()),
+            CalculationType.Package => serviceResult.Where(x => x.IsPackage).Sum(x => x.CalculateDoctorCost()),
+            CalculationType.DeductedPackage => serviceResult.Where(x => x.IsPackage).Sum(x => x.Count * x.UnitCost),
             CalculationType.Selective => 0,
             CalculationType.DoctorTax => (long)sumDoctorCost(serviceResult.ToList()),
 

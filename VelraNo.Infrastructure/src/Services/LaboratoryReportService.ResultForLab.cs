@@ -170,7 +170,7 @@ namespace VelraNo.Infrastructure.Services
                                                                        x.Reception.ClinicId == centerInfo.ClinicId &&
                                                                        x.Reception.OfficeId == centerInfo.OfficeId &&
                                                                        x.Reception.PatientId == reception.PatientId &&
-                                                                      (int)x.Reception.Department.Type == (int)DepartmentType.Laboratory &&
+                                                                      x.Reception.Department.Type == DepartmentType.Laboratory &&
                                                                        x.NumericResult != null)
                                                              .OrderBy(x => x.Reception.ReceptionDate)
                                                              .Select(x => new ReceptionResultForLabDto.TestTrendData

@@ -138,8 +138,8 @@ public partial class ReportService : IReportService, IScopedDependency
             .FirstOrDefaultAsync();
 
         // One row per payment, carrying its reception's IsDelete flag and rental-device status, so
-        // the buckets can be split in memory without more queries. Amount is cast to long in the
-        // projection. Payments are not grouped by bank; each bucket lists every payment on its
+        // the buckets can be split in memory without more queries. Payments are not grouped by
+        // bank; each bucket lists every payment on its
         // own, and a reception with no payments adds nothing. A payment on a revoked reception
         // with a rental device appears under both Revoked and RentalDevices.
         var payments = await query.SelectMany(r => r.ReceptionPayments
@@ -149,7 +149,7 @@ public partial class ReportService : IReportService, IScopedDependency
                     HasRentalDevice = r.RentalDevices.Any(),
                     p.BankId,
                     BankName = p.Bank.Name,
-                    Amount = (long)p.Amount
+                    Amount = p.Amount
                 }))
                 .ToListAsync()
             ;

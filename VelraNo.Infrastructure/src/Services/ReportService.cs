@@ -150,7 +150,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
         // Amounts are summed as long so that large totals over many receptions do not overflow an
         // int.
-        result.TotalPayments = payments.Sum(x => (long)x.Amount);
+        result.TotalPayments = payments.Sum(x => x.Amount);
 
         #endregion
 
