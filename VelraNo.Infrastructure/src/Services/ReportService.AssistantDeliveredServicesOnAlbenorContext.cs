@@ -97,9 +97,9 @@ public partial class ReportService(AlbenorContext context, IAlbenorAppContext ap
             {
                 AssistantFullName = $"{user.FirstName} {user.LastName}",
                 Amount = item.Sum(x => x.ServiceCost),
-                WithoutInsuranceCount = item.Count(x => x.CenterServiceDetail.ServiceDetailId == item.Key.ServiceDetailId && x.CenterServiceDetail.InsuranceFunds.InsuranceId == 1),
-                WithInsuranceCount = item.Count(x=> x.CenterServiceDetail.ServiceDetailId == item.Key.ServiceDetailId && x.CenterServiceDetail.InsuranceFunds.InsuranceId != 1),
-                DeliveredCount = item.Count(x => x.CenterServiceDetail.ServiceDetailId == item.Key.ServiceDetailId && (x.CenterServiceDetail.InsuranceFunds.InsuranceId == 1 || x.CenterServiceDetail.InsuranceFunds.InsuranceId != 1)),
+                WithoutInsuranceCount = item.Count(x => x.CenterServiceDetail.ServiceDetailId == item.Key.ServiceDetailId && x.CenterServiceDetail.InsuranceFunds.InsuranceId == AppConstants.NoInsuranceId),
+                WithInsuranceCount = item.Count(x=> x.CenterServiceDetail.ServiceDetailId == item.Key.ServiceDetailId && x.CenterServiceDetail.InsuranceFunds.InsuranceId != AppConstants.NoInsuranceId),
+                DeliveredCount = item.Count(x => x.CenterServiceDetail.ServiceDetailId == item.Key.ServiceDetailId && (x.CenterServiceDetail.InsuranceFunds.InsuranceId == AppConstants.NoInsuranceId || x.CenterServiceDetail.InsuranceFunds.InsuranceId != AppConstants.NoInsuranceId)),
                 ServiceName = serviceDetail?.Title, 
                 ServiceDetailGroupId = doneService?.CenterServiceDetail?.ServiceDetail?.GroupId ?? 0,
             });

@@ -120,15 +120,15 @@ public partial class ReportService(
                 WithoutInsuranceCount =
                     item.Count(x =>
                         x.CenterServiceDetail.ServiceDetailId == item.Key.ServiceDetailId &&
-                        x.CenterServiceDetail.InsuranceFunds.InsuranceId == 1),
+                        x.CenterServiceDetail.InsuranceFunds.InsuranceId == AppConstants.NoInsuranceId),
                 WithInsuranceCount =
                     item.Count(x =>
                         x.CenterServiceDetail.ServiceDetailId == item.Key.ServiceDetailId &&
-                        !(x.CenterServiceDetail.InsuranceFunds.InsuranceId == 1)),
+                        !(x.CenterServiceDetail.InsuranceFunds.InsuranceId == AppConstants.NoInsuranceId)),
                 DeliveredCount =
                     item.Count(x =>
                         x.CenterServiceDetail.ServiceDetailId == item.Key.ServiceDetailId &&
-                        (x.CenterServiceDetail.InsuranceFunds.InsuranceId == 1 || !(x.CenterServiceDetail.InsuranceFunds.InsuranceId == 1))),
+                        (x.CenterServiceDetail.InsuranceFunds.InsuranceId == AppConstants.NoInsuranceId || !(x.CenterServiceDetail.InsuranceFunds.InsuranceId == AppConstants.NoInsuranceId))),
                 ServiceName = serviceDetail?.Title ?? "نامشخص",
                 ServiceDetailGroupId = firstItem?.CenterServiceDetail?.ServiceDetail?.GroupId ?? 0,
             });

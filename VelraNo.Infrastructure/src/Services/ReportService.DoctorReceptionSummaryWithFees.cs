@@ -93,8 +93,8 @@ namespace VelraNo.Infrastructure.Services
                     CenterDiscount = item.Sum(x => x.CenterDiscount),
                     DoctorDiscount = item.Sum(x => x.DoctorDiscount),
                     ServiceDiscount = item.Sum(x => x.ServiceDiscount),
-                    WithoutInsuranceCount = item.Count(x => x.InsuranceId == 1),
-                    WithInsuranceCount = item.Count(x => x.InsuranceId != 1),
+                    WithoutInsuranceCount = item.Count(x => x.InsuranceId == AppConstants.NoInsuranceId),
+                    WithInsuranceCount = item.Count(x => x.InsuranceId != AppConstants.NoInsuranceId),
                     ReceptionCount = item.Count(),
                     TotalPatientCount = item.DistinctBy(x => x.PatientId).Count(),
 

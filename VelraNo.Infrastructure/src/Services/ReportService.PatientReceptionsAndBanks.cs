@@ -86,8 +86,8 @@ public partial class ReportService : IReportService, IScopedDependency
                                     .Sum(x => x.Amount),
                 CenterDiscount = group.Sum(x => x.CenterDiscount),
                 DoctorDiscount = group.Sum(x => x.DoctorDiscount),
-                WithoutInsuranceCount = group.Count(x => x.InsuranceId.GetValueOrDefault() == 1),
-                WithInsuranceCount = group.Count(x => x.InsuranceId.GetValueOrDefault() != 1),
+                WithoutInsuranceCount = group.Count(x => x.InsuranceId.GetValueOrDefault() == AppConstants.NoInsuranceId),
+                WithInsuranceCount = group.Count(x => x.InsuranceId.GetValueOrDefault() != AppConstants.NoInsuranceId),
                 ReceptionCount = group.Count()
             });
         }

@@ -48,7 +48,7 @@ public partial class ReportService : IReportService, IScopedDependency
         var secLogs = await uow.History
             .FilterByDateTime(request, s => s.CreateDate)
             .FilterCenter(centerId)
-            .Where(x => ((int)x.LogType == 51 || (int)x.LogType == 52) && x.SecretaryId == userId)
+            .Where(x => (x.LogType == PrilalorLogType.StartTime || x.LogType == PrilalorLogType.EndTime) && x.SecretaryId == userId)
             .OrderBy(x => x.CreateDate)
             .AsNoTracking()
             .ToListAsync();
