@@ -52,8 +52,8 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         foreach (var head in report.Columns)
         {
             // Setting columns are matched to template columns by Id, and an unmatched column
-            // leaves head2 null.
-            var head2 = setting.Columns.FirstOrDefault(x => x.Id == head.Id);
+            // leaves settingHead null.
+            var settingHead = setting.Columns.FirstOrDefault(x => x.Id == head.Id);
 
             // A preliminary column keeps the template text. A setting with more than one value
             // uses the setting's own text. Otherwise the title is derived from the column type and
@@ -62,9 +62,9 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
             {
                 Title = head.ColumnType == DynamicReportHeadColumnType.Preliminary
                         ? head.Text
-                        : (head2?.Values?.Length > 1
-                            ? head2?.Text ?? string.Empty
-                            : await GetHeadColumnTitleAsync(head.ColumnType, head2?.Values)),
+                        : (settingHead?.Values?.Length > 1
+                            ? settingHead?.Text ?? string.Empty
+                            : await GetHeadColumnTitleAsync(head.ColumnType, settingHead?.Values)),
                 Width = head.Width,
                 BackgroundColor = head.BackgroundColor,
                 Color = head.Color
@@ -74,12 +74,12 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
             {
                 foreach (var child in head.Children)
                 {
-                    var child2 = head2?.Children.FirstOrDefault(x => x.Id == child.Id);
+                    var settingChild = settingHead?.Children.FirstOrDefault(x => x.Id == child.Id);
 
-                    var childTitle = child2?.ColumnType == DynamicReportChildColumnType.Preliminary
-                            ? child2.Text
-                            : (child2?.Values?.Length > 1 ? child2?.Text ?? string.Empty
-                                : await GetChildColumnTitleAsync(child2?.ColumnType ?? child.ColumnType, child2?.Values));
+                    var childTitle = settingChild?.ColumnType == DynamicReportChildColumnType.Preliminary
+                            ? settingChild.Text
+                            : (settingChild?.Values?.Length > 1 ? settingChild?.Text ?? string.Empty
+                                : await GetChildColumnTitleAsync(settingChild?.ColumnType ?? child.ColumnType, settingChild?.Values));
 
                     var childHeadRow = new DynamicReportChildHeaderResponse
                     {
@@ -94,12 +94,12 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                     {
                         foreach (var nested in child.Children)
                         {
-                            var child3 = child2?.Children.FirstOrDefault(x => x.Id == nested.Id);
+                            var settingNested = settingChild?.Children.FirstOrDefault(x => x.Id == nested.Id);
 
                             var nestedChildHeadRow = new DynamicReportChildHeaderResponse
                             {
-                                Title = child3?.Values?.Length > 1 ? child3.Text
-                                            : await GetChildColumnTitleAsync(nested.ColumnType, child3?.Values),
+                                Title = settingNested?.Values?.Length > 1 ? settingNested.Text
+                                            : await GetChildColumnTitleAsync(nested.ColumnType, settingNested?.Values),
                                 Width = nested.Width,
                                 BackgroundColor = nested.BackgroundColor,
                                 Color = nested.Color

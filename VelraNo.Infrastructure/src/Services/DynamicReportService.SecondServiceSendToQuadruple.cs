@@ -62,12 +62,12 @@ public partial class DynamicReportService : IDynamicReportService
 
             foreach (var c in head.Children)
             {
-                var ddd = matchHead?.Children.FirstOrDefault(x => x.Id == c.Id);
+                var matchChild = matchHead?.Children.FirstOrDefault(x => x.Id == c.Id);
 
                 var childResponse = new DynamicReportChildHeaderResponse
                 {
-                    Title = ddd?.ColumnType == DynamicReportChildColumnType.Title ? ddd.Text : ddd?.Values?.Length > 1
-                    ? ddd?.Text ?? string.Empty : await GetChildColumnTitleAsync(ddd?.ColumnType ?? c.ColumnType, ddd?.Values),
+                    Title = matchChild?.ColumnType == DynamicReportChildColumnType.Title ? matchChild.Text : matchChild?.Values?.Length > 1
+                    ? matchChild?.Text ?? string.Empty : await GetChildColumnTitleAsync(matchChild?.ColumnType ?? c.ColumnType, matchChild?.Values),
                     Width = c.Width,
                     BackgroundColor = c.BackgroundColor,
                     Color = c.Color,
@@ -88,7 +88,7 @@ public partial class DynamicReportService : IDynamicReportService
         // This is a query that is not yet run. It is narrowed per doctor and column below, and
         // each sum runs its own database query. Both month ends are inclusive because only the
         // date part is compared.
-        var currentTime = _context
+        var monthReceptions = _context
             .Receptions.FilterCenter(centerId)
             .Where(x =>
                 x.ReceptionDate.Date >= targetMonth.StartDate &&
@@ -109,7 +109,7 @@ public partial class DynamicReportService : IDynamicReportService
 
             d++;
 
-            var monthDoctorData = currentTime.Where(r => r.DoctorId == id);
+            var monthDoctorData = monthReceptions.Where(r => r.DoctorId == id);
 
             foreach (var column in setting.Columns)
             {

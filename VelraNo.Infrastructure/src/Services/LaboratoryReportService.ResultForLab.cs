@@ -116,9 +116,9 @@ namespace VelraNo.Infrastructure.Services
             {
                 // Looks up the group entity among the loaded services; services with no group
                 // yield no entity and are treated as a group without classifications.
-                var ssss = myGroups.FirstOrDefault(x => x != null && x.Id == item.Key.GroupId);
+                var serviceGroup = myGroups.FirstOrDefault(x => x != null && x.Id == item.Key.GroupId);
 
-                var hasClassification = ssss?.Classifications.Any() ?? false;
+                var hasClassification = serviceGroup?.Classifications.Any() ?? false;
 
                 // Classification order is taken from the classification id, so classifications
                 // appear in id order.
@@ -127,7 +127,7 @@ namespace VelraNo.Infrastructure.Services
                     Id = item.Key?.GroupId ?? 0,
                     Name = item.Key?.Name,
                     Order = item?.FirstOrDefault()?.CenterServiceDetail?.ServiceDetail?.ServiceDetailGroup?.Order ?? 1,
-                    Classifications = ssss?.Classifications.Select(x => new ReceptionResultForLabDto.ClassificationTest
+                    Classifications = serviceGroup?.Classifications.Select(x => new ReceptionResultForLabDto.ClassificationTest
                     {
                         Id = x.Classification.Id,
                         Name = x.Classification.Name,

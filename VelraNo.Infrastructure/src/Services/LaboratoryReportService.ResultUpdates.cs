@@ -48,14 +48,14 @@ public partial class LaboratoryReportService : ILaboratoryReportService, IScoped
     /// </summary>
     private async Task UpdateFormulaDoneServicesAsync(int receptionId)
     {
-        var rq = await SearchFormulaDoneServicesAsync(receptionId);
+        var formulaResults = await SearchFormulaDoneServicesAsync(receptionId);
         // The property pattern fails for both null and an empty list, so no update call is made
         // when the reception has no formula results.
-        if (rq is {Count : > 0})
+        if (formulaResults is {Count : > 0})
         {
             // All formula results of the reception are recalculated in a single call with their
             // DoneServiceIds.
-            await this.UpdateDoneServiceResultAsync(rq.Select(x=>x.DoneServiceId).ToList());
+            await this.UpdateDoneServiceResultAsync(formulaResults.Select(x=>x.DoneServiceId).ToList());
         }
     }
 
@@ -63,13 +63,13 @@ public partial class LaboratoryReportService : ILaboratoryReportService, IScoped
     {
         // The reception is not on the request DTO, so the done service is loaded first to get its
         // ReceptionId, the request that its results belong to.
-        var rq = await _doneServiceRepository.GetWithReception(request.DoneServiceId);
-        var dResult = await _doneServiceRepository.AnyDifferentialResultAsync(rq.ReceptionId);
+        var doneService = await _doneServiceRepository.GetWithReception(request.DoneServiceId);
+        var differentialResults = await _doneServiceRepository.AnyDifferentialResultAsync(doneService.ReceptionId);
         // Runs only when the reception has differential results; otherwise the method returns
         // without updating anything.
-        if (dResult.All(x=> x.ReceptionId != rq.ReceptionId)) return;
+        if (differentialResults.All(x=> x.ReceptionId != doneService.ReceptionId)) return;
         // Recalculates every differential result of the reception, not just the one that changed.
-        await this.UpdateDifferentialResultAsync(dResult.Select(x=>x.ReceptionId).ToList());
+        await this.UpdateDifferentialResultAsync(differentialResults.Select(x=>x.ReceptionId).ToList());
     }
     #endregion
 }

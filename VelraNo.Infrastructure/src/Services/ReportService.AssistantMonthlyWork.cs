@@ -56,13 +56,13 @@ public partial class ReportService : IReportService, IScopedDependency
 
         var month = _jalaliCalender.GetPersianMonth(parameters.Year, parameters.Month);
 
-        var assisgtantName = await _context.Users.Where(x => x.Id == parameters.AssistantId)
+        var assistantName = await _context.Users.Where(x => x.Id == parameters.AssistantId)
             .Select(x => x.FirstName + " " + x.LastName).FirstOrDefaultAsync();
 
         var result = new GetAssistantMonthlyWorkReportResponse
         {
             MonthName = month.MonthName,
-            AssistantFullName = assisgtantName
+            AssistantFullName = assistantName
         };
         
         // The filtered Include keeps only this assistant's DoneServiceUsers rows on each service,

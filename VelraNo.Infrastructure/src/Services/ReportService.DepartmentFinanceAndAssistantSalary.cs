@@ -137,7 +137,7 @@ namespace VelraNo.Infrastructure.Services
 
                 // Qualifying services are grouped by day of the month, and each day's list is paid
                 // out as one row.
-                var dic = new Dictionary<int, List<SalaryCalculatorForAssistentDto>>();
+                var servicesByDay = new Dictionary<int, List<SalaryCalculatorForAssistentDto>>();
 
                 // Every reception of the month is scanned for each assistant. The two rule checks
                 // below decide which services belong to this assistant.
@@ -164,13 +164,13 @@ namespace VelraNo.Infrastructure.Services
 
                             var day = item.CreatedOnShamsi.D;
 
-                            if (dic.ContainsKey(day))
+                            if (servicesByDay.ContainsKey(day))
                             {
-                                dic[day].Add(receptionForCalc);
+                                servicesByDay[day].Add(receptionForCalc);
                             }
                             else
                             {
-                                dic.Add(day, new List<SalaryCalculatorForAssistentDto> { receptionForCalc });
+                                servicesByDay.Add(day, new List<SalaryCalculatorForAssistentDto> { receptionForCalc });
                             }
                         }
 
@@ -191,19 +191,19 @@ namespace VelraNo.Infrastructure.Services
 
                             var day = item.CreatedOnShamsi.D;
 
-                            if (dic.ContainsKey(day))
+                            if (servicesByDay.ContainsKey(day))
                             {
-                                dic[day].Add(receptionForCalc);
+                                servicesByDay[day].Add(receptionForCalc);
                             }
                             else
                             {
-                                dic.Add(day, new List<SalaryCalculatorForAssistentDto> { receptionForCalc });
+                                servicesByDay.Add(day, new List<SalaryCalculatorForAssistentDto> { receptionForCalc });
                             }
                         }
                     }
                 }
 
-                foreach (var item in dic)
+                foreach (var item in servicesByDay)
                 {
                     var day = item.Key;
                     // The assistant's own scheduled hours for that day are used. A day with no

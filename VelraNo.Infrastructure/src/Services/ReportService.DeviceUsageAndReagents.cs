@@ -159,21 +159,21 @@ namespace VelraNo.Infrastructure.Services
             var patients = await _context.Patients.Where(x => x.ClinicId == centerInfo.ClinicId)
                 .Select(x => new { Id = x.Id, OldId = x.OldId }).ToDictionaryAsync(x => x.OldId, x => x.Id);
 
-            var param = new PersianCalendar();
+            var persianCalendar = new PersianCalendar();
 
             DateTime fromDate;
             DateTime toDate;
-            fromDate = param.ToDateTime(request.Year, 1, 1, 0, 0, 0, 0);
+            fromDate = persianCalendar.ToDateTime(request.Year, 1, 1, 0, 0, 0, 0);
             // Month 0 means the whole year. For example, Year 1402 with Month 0 runs from
             // 1402/01/01 to the last day of month 12; with Month 7 it runs from 1402/01/01 to the
             // end of month 7, so a month request still starts at the beginning of the year.
             if (request.Month == 0)
             {
-                toDate = param.ToDateTime(request.Year, 12, param.GetDaysInMonth(request.Year, 12), 23, 59, 59, 99);
+                toDate = persianCalendar.ToDateTime(request.Year, 12, persianCalendar.GetDaysInMonth(request.Year, 12), 23, 59, 59, 99);
             }
             else
             {
-                toDate = param.ToDateTime(request.Year, request.Month, param.GetDaysInMonth(request.Year, request.Month), 23, 59, 59, 99);
+                toDate = persianCalendar.ToDateTime(request.Year, request.Month, persianCalendar.GetDaysInMonth(request.Year, request.Month), 23, 59, 59, 99);
             }
 
             var diagnosis = _context.ReagentDiagnosisTypes.ToDictionary(x => x.Title, x => 0);

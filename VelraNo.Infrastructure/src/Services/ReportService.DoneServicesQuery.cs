@@ -75,7 +75,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
         if (request.InsuranceContractIds is { Length: > 0 })
         {
-            query = query.Where(@_ => request.InsuranceContractIds.Any(x => x == @_.CenterServiceDetail.InsuranceContractId));
+            query = query.Where(doneService => request.InsuranceContractIds.Any(x => x == doneService.CenterServiceDetail.InsuranceContractId));
         }
 
         if (request.SupplementInsuranceContractIds is { Length: > 0 })
@@ -92,7 +92,7 @@ public partial class ReportService : IReportService, IScopedDependency
             else
             {
                 // Without -1, a reception lacking a supplementary contract never matches.
-                query = query.Where(@_ => request.SupplementInsuranceContractIds.Any(x => x == @_.Reception.SupplementaryInsuranceContract.Id));
+                query = query.Where(doneService => request.SupplementInsuranceContractIds.Any(x => x == doneService.Reception.SupplementaryInsuranceContract.Id));
             }
         }
 
@@ -103,7 +103,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
         if (request.DeviceId != null)
         {
-            query = query.Where(@_ => @_.Reception.RentalDevices.Any(d => d.DeviceId == request.DeviceId));
+            query = query.Where(doneService => doneService.Reception.RentalDevices.Any(d => d.DeviceId == request.DeviceId));
         }
 
         if (request.ServiceDetailIds?.Any() == true)

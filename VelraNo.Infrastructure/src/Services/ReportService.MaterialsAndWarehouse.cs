@@ -97,7 +97,7 @@ public partial class ReportService : IReportService
         }));
 
         // The total counts rows from both sources, so 23 rows with a page size of 10 give 3 pages.
-        var _c = usedMaterialsResult.Count + salesMaterialsResult.Count;
+        var totalCount = usedMaterialsResult.Count + salesMaterialsResult.Count;
 
         return new PagedList<UsedOrSaleMaterialResponse>
         {
@@ -107,8 +107,8 @@ public partial class ReportService : IReportService
             {
                 PageSize = request.PageSize,
                 PageNumber = request.PageNumber!.Value,
-                TotalCount = _c,
-                TotalPages = (int)Math.Ceiling(_c / (decimal)request.PageSize!.Value),
+                TotalCount = totalCount,
+                TotalPages = (int)Math.Ceiling(totalCount / (decimal)request.PageSize!.Value),
             },
             ExtraData = new { Summary = combinedData.Sum(x => x.Price) }
         };
@@ -127,12 +127,12 @@ public partial class ReportService : IReportService
         var query = GetWarehouseDrugReportQuery(request);
         // The export loads every matching row, with no paging.
         var filterToData = _mapper.Map<List<GetWareHouseMaterialDto>>(await query.ToListAsync());
-        var _data = _mapper.Map<List<GetWareHouseDrugReportExportToExcel>>(filterToData);
+        var exportItems = _mapper.Map<List<GetWareHouseDrugReportExportToExcel>>(filterToData);
 
 
         return _documentService.ExportReportToExcel<GetWareHouseDrugReportExportToExcel>(new()
         {
-            Items = _data,
+            Items = exportItems,
             Title = "گزارش انبار دارویی",
             SheetName = "Sheet1"
         });

@@ -55,7 +55,7 @@ public partial class ReportService : IReportService, IScopedDependency
             });
         // Each row is one day and one shift. The assistant, doctor and creator come from the
         // group's first reception only, not from all of its receptions.
-        var c = result.GroupBy(x => new { x.Day, x.ShiftId, x.ShiftName })
+        var dayShiftRows = result.GroupBy(x => new { x.Day, x.ShiftId, x.ShiftName })
             .Select(g => new ReceptionShiftReportResponse
             {
                 AssistantFullName = g.First().Item.Assistant != null
@@ -84,7 +84,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
         // This summary groups by shift name alone, so it sums across every day. All unmatched
         // receptions share one row.
-        var d = result.GroupBy(x => new { x.ShiftName }).Select(g => new
+        var shiftTotals = result.GroupBy(x => new { x.ShiftName }).Select(g => new
         {
             g.Key.ShiftName,
             Paid = g.Sum(z => z.Item.Paid),
@@ -99,13 +99,13 @@ public partial class ReportService : IReportService, IScopedDependency
         // doctor and center discounts.
         return new ReceptionShiftReportPagedList
         {
-            List = c.ToList(),
+            List = dayShiftRows.ToList(),
             ExtraData = new
             {
-                Details = d.Select(x => new { ShiftName = x.ShiftName, x.Paid, x.InsuranceShare, x.PatientShare, x.Payable, x.SupplemetInuranceShareAmount, Discount = x.Discount }).ToList(),
-                Paid = d.Sum(x => x.Paid),
-                InsuranceShare = d.Sum(x => x.InsuranceShare),
-                Discount = d.Sum(x => x.Discount)
+                Details = shiftTotals.Select(x => new { ShiftName = x.ShiftName, x.Paid, x.InsuranceShare, x.PatientShare, x.Payable, x.SupplemetInuranceShareAmount, Discount = x.Discount }).ToList(),
+                Paid = shiftTotals.Sum(x => x.Paid),
+                InsuranceShare = shiftTotals.Sum(x => x.InsuranceShare),
+                Discount = shiftTotals.Sum(x => x.Discount)
             },
         };
     }

@@ -63,7 +63,7 @@ public partial class ReportService : IReportService, IScopedDependency
             PatientAmount = receptions.Sum(x=> x.PatientShare),
             TotalPaidAmount = receptions.Sum(x=> x.Paid),
             InsuranceSharedAmount = receptions.Sum(x=> x.InsuranceShare),
-            WorkTime = CalculateWorkTimeAsync(secLogs).Item1
+            WorkTime = CalculateWorkTime(secLogs).Item1
         };
         
         foreach (var reception in doctorServices)

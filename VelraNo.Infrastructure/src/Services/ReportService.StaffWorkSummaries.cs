@@ -125,7 +125,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
         return response;
     }
-    private (string, TimeSpan) CalculateWorkTimeAsync(List<History> secLog)
+    private (string, TimeSpan) CalculateWorkTime(List<History> secLog)
     {
         // The first StartTime and the last EndTime are used, so intermediate start and end pairs
         // do not shorten the span.

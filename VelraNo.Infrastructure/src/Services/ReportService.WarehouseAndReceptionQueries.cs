@@ -33,7 +33,7 @@ public partial class ReportService : IReportService, IScopedDependency
         // Rows are limited to the caller's clinic and office and to sales that have a patient; the
         // date filter applies to the sale date, and ordering is by the sale's custom id, newest
         // first.
-        IQueryable<SaleFactorDetail> query2 = query.AsQueryable()
+        IQueryable<SaleFactorDetail> filteredQuery = query.AsQueryable()
             .Where(x => x.Factor.ClinicId == centerInfo.ClinicId &&
                         x.Factor.OfficeId == centerInfo.OfficeId &&
                         x.Factor.PatientId != null)
@@ -43,12 +43,12 @@ public partial class ReportService : IReportService, IScopedDependency
         // A null id means no filter on the primary insurer.
         if (request.InsuranceId != null)
         {
-            query2 = query2.Where(x => x.Factor.InsuranceId == request.InsuranceId);
+            filteredQuery = filteredQuery.Where(x => x.Factor.InsuranceId == request.InsuranceId);
         }
 
         if (request.SupplementInsuranceId != null)
         {
-            query2 = query2.Where(x =>
+            filteredQuery = filteredQuery.Where(x =>
                 x.Factor.SupplementInsuranceId == request.SupplementInsuranceId);
         }
 
@@ -57,18 +57,18 @@ public partial class ReportService : IReportService, IScopedDependency
         // left out.
         if (request.SupplementInsuranceIds?.Any() == true)
         {
-            query2 = query2.Where(x => x.Factor.SupplementInsuranceId != null &&
+            filteredQuery = filteredQuery.Where(x => x.Factor.SupplementInsuranceId != null &&
                                        request.SupplementInsuranceIds.Contains(x.Factor
                                            .SupplementInsuranceId.Value));
         }
 
         if (request.InsuranceIds?.Any() == true)
         {
-            query2 = query2.Where(x => x.Factor.InsuranceId != null &&
+            filteredQuery = filteredQuery.Where(x => x.Factor.InsuranceId != null &&
                                        request.InsuranceIds.Contains(x.Factor.InsuranceId.Value));
         }
 
-        return query2;
+        return filteredQuery;
     }
 
     private IQueryable<Reception> GetReceptionReportsQuery(GetReceptionReportParams request)
