@@ -101,9 +101,7 @@ public partial class LaboratoryReportService : ILaboratoryReportService, IScoped
 
         // Mapping is projected in the database query through the AutoMapper configuration, and
         // paging is applied after all filters.
-        var datas = await receptions.ToPagedList<Domain.Entities.Reception, GetPatientWaitingForLabReportResponse>(_mapper.ConfigurationProvider, request.PageNumber,request.PageSize);
-       
-        return datas;
+        return await receptions.ToPagedList<Domain.Entities.Reception, GetPatientWaitingForLabReportResponse>(_mapper.ConfigurationProvider, request.PageNumber,request.PageSize);
     }
 
     /// <summary>

@@ -86,14 +86,12 @@ namespace VelraNo.Infrastructure.Services
                     Received = item.SelectMany(x => x.ReceptionPayments).Where(p => p.PayDate.Date >= from && p.PayDate.Date <= upTo).Sum(x => x.Amount)
                 });
 
-            var export = await _documentService.ExportReportToExcelAsync<GetFinancialReportByDepartmentsResponse.ListDetail, GetFinancialReportByDepartmentsExportResponse>
+            return await _documentService.ExportReportToExcelAsync<GetFinancialReportByDepartmentsResponse.ListDetail, GetFinancialReportByDepartmentsExportResponse>
              (exportQuery, new ExportToExcelBaseModel
              {
                  SheetName = "FinancialReportByDepartments",
                  Title = "گزارش درآمد بخش ها"
              }, 500);
-
-            return export;
         }
 
         public async Task<GetAssistantSalaryResponse> GetAssistantSalarySummaryAsync(GetAssistantSalarySummaryRequest request)

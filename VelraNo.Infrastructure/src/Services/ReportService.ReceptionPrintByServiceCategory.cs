@@ -24,8 +24,7 @@ namespace VelraNo.Infrastructure.Services
         {
             // The repository result is returned as is, with no mapping or post-filtering in this
             // layer.
-            var tmp =await _repo.GetDynamicReportOffDoneService(reportParams);
-            return tmp;
+            return await _repo.GetDynamicReportOffDoneService(reportParams);
         }
 
         /// <summary>

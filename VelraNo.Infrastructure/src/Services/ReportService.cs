@@ -284,8 +284,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
     public async Task<IEnumerable<ReceptionReportResponse>> GetReceptionReportsWithoutPaginateAsync(GetReceptionReportParams request)
     {
-        var items = await GetReceptionReportsQuery(request).ProjectTo<ReceptionReportResponse>(_mapper.ConfigurationProvider).ToListAsync();
-        return items;
+        return await GetReceptionReportsQuery(request).ProjectTo<ReceptionReportResponse>(_mapper.ConfigurationProvider).ToListAsync();
     }
 
     public async Task<MemoryStream> GetReceptionReportExportToExcelAsync(GetReceptionReportParams request)
@@ -394,8 +393,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
     public async Task<IEnumerable<DoneServicesReportResponse>> GetReceptionDoneServicesReportWithoutPaginateAsync(GetReceptionDoneServicesReportParams request)
     {
-        var items = await GetDoneServicesQuery(request).ProjectTo<DoneServicesReportResponse>(_mapper.ConfigurationProvider).ToListAsync();
-        return items;
+        return await GetDoneServicesQuery(request).ProjectTo<DoneServicesReportResponse>(_mapper.ConfigurationProvider).ToListAsync();
     }
 
     public async Task<MemoryStream> GetReceptionDoneServicesReportToExcelAsync(GetReceptionDoneServicesReportParams request)
@@ -440,8 +438,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
     public async Task<IEnumerable<UsedMaterialReportResponse>> GetReceptionUsedMaterialsReportWithoutPaginateAsync(GetReceptionUsedMaterialReportParams request)
     {
-        var items = await GetUsedMaterialsQuery(request).ProjectTo<UsedMaterialReportResponse>(_mapper.ConfigurationProvider).ToListAsync();
-        return items;
+        return await GetUsedMaterialsQuery(request).ProjectTo<UsedMaterialReportResponse>(_mapper.ConfigurationProvider).ToListAsync();
     }
 
     public async Task<MemoryStream> GetReceptionUsedMaterialsToExcelAsync(GetReceptionUsedMaterialReportParams request)
