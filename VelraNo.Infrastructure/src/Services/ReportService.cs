@@ -44,30 +44,18 @@ public partial class ReportService : IReportService, IScopedDependency
     }
 
     // The other names under which the pieces of this class read the same dependencies.
-    private ICenterService generalRequestContext => _centerService;
     private IServiceDetailService serviceDetailService => _serviceDetailService;
-    private ApplicationDbContext gpw => _context;
     private ApplicationDbContext _dbContext => _context;
     private ApplicationDbContext _applicationDbContext => _context;
     private ApplicationDbContext applicationDbContext => _context;
-    private ApplicationDbContext readDbContext => _context;
     private ApplicationDbContext context => _context;
-    private ICenterService gqc => _centerService;
     private ICenterService centerService => _centerService;
-    private IDocumentService gqb => _documentService;
-    private IMapper gpx => _mapper;
-    private JalaliCalender dateTimeHelpers => _jalaliCalender;
-    private JalaliCalender _jalaliDateTimeService => _jalaliCalender;
-    private ICenterService _currentLoggedInUserService => _centerService;
     private IDocumentService documentService => _documentService;
     private IMapper mapper => _mapper;
-    private ICenterService identityFacadeService => _centerService;
     private ApplicationDbContext dbContext => _context;
-    private ICenterService currentUserInfo => _centerService;
     private ApplicationDbContext uow => _context;
     private IUserService currentUser => _userService;
     private ICenterService centerProviderService => _centerService;
-    private ICenterService userContextService => _centerService;
     private ISmsService smsService => _smsService;
 
 
@@ -162,7 +150,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
         // Amounts are summed as long so that large totals over many receptions do not overflow an
         // int.
-        result.TotalPayments = payments.Sum(x => (long)x.Amount);
+        result.TotalPayments = payments.Sum(x => x.Amount);
 
         #endregion
 
@@ -296,8 +284,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
     public async Task<IEnumerable<ReceptionReportResponse>> GetReceptionReportsWithoutPaginateAsync(GetReceptionReportParams request)
     {
-        var items = await GetReceptionReportsQuery(request).ProjectTo<ReceptionReportResponse>(_mapper.ConfigurationProvider).ToListAsync();
-        return items;
+        return await GetReceptionReportsQuery(request).ProjectTo<ReceptionReportResponse>(_mapper.ConfigurationProvider).ToListAsync();
     }
 
     public async Task<MemoryStream> GetReceptionReportExportToExcelAsync(GetReceptionReportParams request)
@@ -406,8 +393,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
     public async Task<IEnumerable<DoneServicesReportResponse>> GetReceptionDoneServicesReportWithoutPaginateAsync(GetReceptionDoneServicesReportParams request)
     {
-        var items = await GetDoneServicesQuery(request).ProjectTo<DoneServicesReportResponse>(_mapper.ConfigurationProvider).ToListAsync();
-        return items;
+        return await GetDoneServicesQuery(request).ProjectTo<DoneServicesReportResponse>(_mapper.ConfigurationProvider).ToListAsync();
     }
 
     public async Task<MemoryStream> GetReceptionDoneServicesReportToExcelAsync(GetReceptionDoneServicesReportParams request)
@@ -452,8 +438,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
     public async Task<IEnumerable<UsedMaterialReportResponse>> GetReceptionUsedMaterialsReportWithoutPaginateAsync(GetReceptionUsedMaterialReportParams request)
     {
-        var items = await GetUsedMaterialsQuery(request).ProjectTo<UsedMaterialReportResponse>(_mapper.ConfigurationProvider).ToListAsync();
-        return items;
+        return await GetUsedMaterialsQuery(request).ProjectTo<UsedMaterialReportResponse>(_mapper.ConfigurationProvider).ToListAsync();
     }
 
     public async Task<MemoryStream> GetReceptionUsedMaterialsToExcelAsync(GetReceptionUsedMaterialReportParams request)

@@ -36,10 +36,10 @@ namespace VelraNo.Infrastructure.Services
         {
             Ensure.ArgumentNotNull(request, nameof(request));
 
-            var centerInfo = gqc.GetCenterId();
+            var centerInfo = _centerService.GetCenterId();
             // Split queries keep this many Include chains from multiplying joined rows into one
             // large cartesian result.
-            var query = gpw.DoneServiceUsedDevices.AsSplitQuery()
+            var query = _context.DoneServiceUsedDevices.AsSplitQuery()
                 .Include(x => x.DoneService).ThenInclude(x => x.Reception).ThenInclude(x => x.Patient).ThenInclude(x => x.User)
                 .Include(x => x.DoneService).ThenInclude(x => x.Reception).ThenInclude(x => x.Doctor).ThenInclude(x => x.User)
                 .Include(x => x.DoneService).ThenInclude(x => x.Reception).ThenInclude(x => x.Assistant)
@@ -111,7 +111,7 @@ namespace VelraNo.Infrastructure.Services
         {
             var query = GetQueryDeviceUsageReportAsync(request);
 
-            var data = await query.ToPagedList<DoneServiceUsedDevice, GetServiceDeviceReportDto>(gpx.ConfigurationProvider,
+            var data = await query.ToPagedList<DoneServiceUsedDevice, GetServiceDeviceReportDto>(_mapper.ConfigurationProvider,
                 request.PageNumber,
                 request.PageSize);
 
@@ -137,7 +137,7 @@ namespace VelraNo.Infrastructure.Services
         {
             var query = GetQueryDeviceUsageReportAsync(request);
 
-            return await gqb.ExportReportToExcelAsync<DoneServiceUsedDevice, GetServiceDeviceReportExportDto>(query,
+            return await _documentService.ExportReportToExcelAsync<DoneServiceUsedDevice, GetServiceDeviceReportExportDto>(query,
                 new ExportToExcelBaseModel { SheetName = "DeviceUsageReport", Title = "کارکرد دستگاه ها" },
                 500);
         }
@@ -152,31 +152,31 @@ namespace VelraNo.Infrastructure.Services
             if (request.Year <= 1000)
                 throw new ApplicationException("سال انتخاب شده نامعتبر است");
 
-            var centerInfo = await gqc.GetDefaultOfficeAsync();
+            var centerInfo = await _centerService.GetDefaultOfficeAsync();
             // Keyed by OldId, so the patient ids returned by the stored procedures are matched
             // against OldId. ToDictionaryAsync throws if two patients of the clinic share an
             // OldId.
-            var patients = await gpw.Patients.Where(x => x.ClinicId == centerInfo.ClinicId)
+            var patients = await _context.Patients.Where(x => x.ClinicId == centerInfo.ClinicId)
                 .Select(x => new { Id = x.Id, OldId = x.OldId }).ToDictionaryAsync(x => x.OldId, x => x.Id);
 
-            var param = new PersianCalendar();
+            var persianCalendar = new PersianCalendar();
 
             DateTime fromDate;
             DateTime toDate;
-            fromDate = param.ToDateTime(request.Year, 1, 1, 0, 0, 0, 0);
+            fromDate = persianCalendar.ToDateTime(request.Year, 1, 1, 0, 0, 0, 0);
             // Month 0 means the whole year. For example, Year 1402 with Month 0 runs from
             // 1402/01/01 to the last day of month 12; with Month 7 it runs from 1402/01/01 to the
             // end of month 7, so a month request still starts at the beginning of the year.
             if (request.Month == 0)
             {
-                toDate = param.ToDateTime(request.Year, 12, param.GetDaysInMonth(request.Year, 12), 23, 59, 59, 99);
+                toDate = persianCalendar.ToDateTime(request.Year, 12, persianCalendar.GetDaysInMonth(request.Year, 12), 23, 59, 59, 99);
             }
             else
             {
-                toDate = param.ToDateTime(request.Year, request.Month, param.GetDaysInMonth(request.Year, request.Month), 23, 59, 59, 99);
+                toDate = persianCalendar.ToDateTime(request.Year, request.Month, persianCalendar.GetDaysInMonth(request.Year, request.Month), 23, 59, 59, 99);
             }
 
-            var diagnosis = gpw.ReagentDiagnosisTypes.ToDictionary(x => x.Title, x => 0);
+            var diagnosis = _context.ReagentDiagnosisTypes.ToDictionary(x => x.Title, x => 0);
             var groupSummaryReport = new Dictionary<string, Dictionary<string, List<GetReagentReportData>>>();
 
             var checkPatients = new List<int>();
@@ -184,7 +184,7 @@ namespace VelraNo.Infrastructure.Services
             var checkPatientsByReferralSource = referralSourceTypes.ToDictionary(x => x.ToString(), x => new List<int>());
             var receptionIds = new List<int>();
 
-            var connection = gpw.Database.GetDbConnection();
+            var connection = _context.Database.GetDbConnection();
             // Dapper runs on the EF connection, which must be open for both procedure calls below.
             if (connection.State != ConnectionState.Open)
                 connection.Open();
