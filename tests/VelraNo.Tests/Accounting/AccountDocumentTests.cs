@@ -1,9 +1,8 @@
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
-using VelraNo.Tests.I3;
 
-namespace VelraNo.Tests.I18;
+namespace VelraNo.Tests.Accounting;
 
 [Collection("I3")]
 public class AccountDocumentTests(I3Fixture fx)

@@ -2,9 +2,9 @@ using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.AlbenorAccounting;
-using VelraNo.Tests.I9;
+using VelraNo.Tests.ExternalServices;
 
-namespace VelraNo.Tests.I2;
+namespace VelraNo.Tests.Accounting;
 
 /// <summary>The start with its accounting server address pointed at a loopback server whose answers the tests set.</summary>
 public sealed class AccountingApiFixture : IAsyncLifetime

@@ -13,7 +13,7 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I3;
+namespace VelraNo.Tests.Accounting;
 
 /// <summary>
 /// The accounting service's jobs of pieces .13, .14, .20 and .24 (documents by custom id, object ids

@@ -6,7 +6,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Services.Dto.Requests;
 
-namespace VelraNo.Tests.I15;
+namespace VelraNo.Tests.Accounting;
 
 /// <summary>What the program adds on the accounting server, kept and listed back by the accounting stand-in.</summary>
 [Collection("I15")]

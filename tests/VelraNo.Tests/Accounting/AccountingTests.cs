@@ -5,7 +5,7 @@ using VelraNo.Application.DTOs.Requests.AdministrativeCost;
 using VelraNo.Application.Exceptions;
 using VelraNo.Services.Dto.Requests;
 
-namespace VelraNo.Tests.I3;
+namespace VelraNo.Tests.Accounting;
 
 public class AccountingTests(WebApplicationFactory<Program> factory) : IClassFixture<WebApplicationFactory<Program>>
 {

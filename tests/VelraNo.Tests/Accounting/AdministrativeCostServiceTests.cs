@@ -7,7 +7,7 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Persistence.DataContext;
 
-namespace VelraNo.Tests.I3;
+namespace VelraNo.Tests.Accounting;
 
 /// <summary>Administrative costs, through the start's container on I3's own database.</summary>
 [Collection("I3")]

@@ -13,9 +13,9 @@ using VelraNo.Domain.Entities.MaterialBuy;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Tests.I9;
+using VelraNo.Tests.ExternalServices;
 
-namespace VelraNo.Tests.I3;
+namespace VelraNo.Tests.Accounting;
 
 /// <summary>
 /// The accounting service's jobs on accounting objects, persons, tokens and money documents: what

@@ -35,7 +35,7 @@ using VelraNo.Services.Responses.PagedList;
 using VelraNo.Shared.AppEnums;
 using VelraNo.Infrastructure.Services;
 
-namespace VelraNo.Tests.I3;
+namespace VelraNo.Tests.Accounting;
 
 /// <summary>
 /// The accounting service's jobs that hand one request to the accounting server: each reaches its

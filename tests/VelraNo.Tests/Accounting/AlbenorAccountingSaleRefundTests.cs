@@ -8,7 +8,7 @@ using VelraNo.Application.Extensions;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs.MaterialAccountItem;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I3;
+namespace VelraNo.Tests.Accounting;
 
 /// <summary>
 /// The sale jobs of AlbenorAccountingService.10: a pharmacy's or a center's sale posted with its
@@ -24,9 +24,9 @@ public class AlbenorAccountingSaleRefundTests(I3Fixture fx)
 
     private static JToken Field(JToken body, string name) => ((JObject)body).GetValue(name, StringComparison.OrdinalIgnoreCase);
 
-    private static JObject Body(I9.Loopback.Call call) => JObject.Parse(call.Body);
+    private static JObject Body(ExternalServices.Loopback.Call call) => JObject.Parse(call.Body);
 
-    private static JToken[] Rows(I9.Loopback.Call call) => Field(Body(call), "rows").ToArray();
+    private static JToken[] Rows(ExternalServices.Loopback.Call call) => Field(Body(call), "rows").ToArray();
 
     private static AddSaleFactorRowDto Row(string title, string code, double count, double total, double? operatingRoomPrice = null) =>
         new() { MaterialTitle = title, MaterialCustomCode = code, Count = count, TotalPrice = total, TotalDscnt = 4, OperatingRoomPrice = operatingRoomPrice };

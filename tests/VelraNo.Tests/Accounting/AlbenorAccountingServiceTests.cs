@@ -11,7 +11,7 @@ using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I3;
+namespace VelraNo.Tests.Accounting;
 
 /// <summary>The accounting service's jobs, through the start's container, against a loopback accounting server.</summary>
 [Collection("I3")]

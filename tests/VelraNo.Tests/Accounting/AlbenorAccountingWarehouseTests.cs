@@ -21,9 +21,9 @@ using VelraNo.Domain.Entities.SupplementaryInsurances;
 using VelraNo.Infrastructure.Services;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Tests.I9;
+using VelraNo.Tests.ExternalServices;
 
-namespace VelraNo.Tests.I3;
+namespace VelraNo.Tests.Accounting;
 
 /// <summary>
 /// The accounting service's store and sale jobs: the documents priced from the center's purchases,

@@ -10,7 +10,7 @@ using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.AppEnums;
 using VelraNo.Shared.Common;
 
-namespace VelraNo.Tests.I3;
+namespace VelraNo.Tests.Accounting;
 
 /// <summary>The log service's jobs, through the start's container on I3's database.</summary>
 [Collection("I3")]

@@ -7,7 +7,7 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Services.Dto.Requests;
 
-namespace VelraNo.Tests.I3;
+namespace VelraNo.Tests.Accounting;
 
 /// <summary>The center's accounting token: kept while fresh, renewed near its end, and a center unknown to the server registered.</summary>
 [Collection("I3")]

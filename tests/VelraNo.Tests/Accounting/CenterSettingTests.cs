@@ -8,9 +8,9 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Tests.I9;
+using VelraNo.Tests.ExternalServices;
 
-namespace VelraNo.Tests.I13;
+namespace VelraNo.Tests.Accounting;
 
 /// <summary>
 /// A center's settings as saved and read back, and the jobs that read them when the center has none yet

@@ -4,7 +4,7 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.AccountingFinancialYear;
 using VelraNo.Services.Dto.Requests;
 
-namespace VelraNo.Tests.I3;
+namespace VelraNo.Tests.Accounting;
 
 /// <summary>IAccountingFinancialYearService, which the accounting service answers on the accounting server's routes.</summary>
 [Collection("I3")]

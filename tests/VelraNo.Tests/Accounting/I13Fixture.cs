@@ -4,7 +4,7 @@ using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 
-namespace VelraNo.Tests.I13;
+namespace VelraNo.Tests.Accounting;
 
 public sealed class I13Fixture() : GroupFixture("velrano_i13")
 {

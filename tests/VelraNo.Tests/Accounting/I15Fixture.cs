@@ -1,4 +1,4 @@
-namespace VelraNo.Tests.I15;
+namespace VelraNo.Tests.Accounting;
 
 public sealed class I15Fixture() : GroupFixture("velrano_i15");
 

@@ -8,9 +8,9 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.Common;
 using VelraNo.Stubs.PostgreSql;
-using VelraNo.Tests.I9;
+using VelraNo.Tests.ExternalServices;
 
-namespace VelraNo.Tests.I3;
+namespace VelraNo.Tests.Accounting;
 
 /// <summary>
 /// The start on I3's own database (created empty once), its accounting server address pointed at a

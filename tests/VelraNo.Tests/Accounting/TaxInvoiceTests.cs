@@ -5,9 +5,9 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
-using VelraNo.Tests.I9;
+using VelraNo.Tests.ExternalServices;
 
-namespace VelraNo.Tests.I13;
+namespace VelraNo.Tests.Accounting;
 
 /// <summary>
 /// The tax invoices of receptions as the tax server (a loopback server behind the accounting address) receives them.

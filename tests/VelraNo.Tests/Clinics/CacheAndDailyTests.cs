@@ -10,9 +10,9 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.Common;
-using VelraNo.Tests.I9;
+using VelraNo.Tests.ExternalServices;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// The cache, the replacement of a patient's health answers and the daily summary SMS of a center (a loopback

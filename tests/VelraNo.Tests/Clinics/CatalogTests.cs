@@ -14,7 +14,7 @@ using VelraNo.Domain.Entities.Physiotherapy;
 using VelraNo.Domain.Entities.SupplementaryInsurances;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// The catalogues a center keeps: insurance funds and their subsidies, interests, body organs, service groups,

@@ -12,7 +12,7 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// Adding, editing and deleting a center's awareness methods, booklets, bank accounts, rooms and the organizations.

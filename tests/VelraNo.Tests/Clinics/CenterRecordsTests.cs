@@ -6,7 +6,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I24;
+namespace VelraNo.Tests.Clinics;
 
 [Collection("I24")]
 public class CenterRecordsTests(I24Fixture fx)

@@ -8,7 +8,7 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.Extensions;
 using VelraNo.Services.Dto.Requests;
 
-namespace VelraNo.Tests.I20;
+namespace VelraNo.Tests.Clinics;
 
 [Collection("I20")]
 public class CenterServiceCopyTests(I20Fixture fx)

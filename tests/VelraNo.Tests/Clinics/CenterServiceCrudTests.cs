@@ -8,7 +8,7 @@ using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.SupplementaryInsurances;
 using VelraNo.Services.Dto.Requests;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// A center's own services under a fund and its supplementary insurance contracts: added, read, edited, toggled and deleted.

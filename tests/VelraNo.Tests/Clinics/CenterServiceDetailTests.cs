@@ -7,7 +7,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.RecentlyAdded;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// A center's services: their prices (k, contract and difference tariff), copies, settings and the price rules.

@@ -19,7 +19,7 @@ using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// The center's own records: insurance contracts, settings, clinics, offices, contacts, gallery

@@ -10,7 +10,7 @@ using VelraNo.Domain.Entities.Departments;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// A center's own settings: lab norm labels, expertise codes, report preparation days and the service groups of a department.

@@ -11,9 +11,8 @@ using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Infrastructure.Services;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Tests.I10;
 
-namespace VelraNo.Tests.I31;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// Health answers and questions, formulas, lab prints, drug search, shared folders, medical record logs and

@@ -9,7 +9,7 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// A patient's medical certificates and consents, the related image groups and the groups of the health questions.

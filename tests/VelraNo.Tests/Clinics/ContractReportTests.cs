@@ -9,7 +9,7 @@ using VelraNo.Domain.Entities.SupplementaryInsurances;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// What the contracts' services cost and what was delivered under a contract and a supplementary contract.

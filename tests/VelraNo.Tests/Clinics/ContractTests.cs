@@ -13,7 +13,7 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// An office's insurance contracts (listing, ordering, the existence check and deletion) its own services, and the approval of a reception's medical record.

@@ -3,8 +3,9 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.CenterService;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
+using VelraNo.Tests.Persistence;
 
-namespace VelraNo.Tests.I25;
+namespace VelraNo.Tests.Clinics;
 
 [Collection("I25")]
 public class CustomServiceIdTests(I25Fixture fixture)

@@ -3,7 +3,7 @@ using VelraNo.Application.DTOs.Requests.CustomLabWorkLists;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// A center's custom lab work lists: their ordered tests, renames, listing, toggling and deletion.

@@ -8,7 +8,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Services.Dto.Requests;
 
-namespace VelraNo.Tests.I14;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// A patient's gallery picture, kept by FileStore.API itself (the program the solution built, on its stand-in provider).

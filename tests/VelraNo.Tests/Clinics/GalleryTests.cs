@@ -11,9 +11,9 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.Common;
-using VelraNo.Tests.I9;
+using VelraNo.Tests.ExternalServices;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// A patient's gallery, its files kept by the file store (a loopback server stands in for it).

@@ -8,10 +8,10 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I23;
+namespace VelraNo.Tests.Clinics;
 
 [Collection("I23")]
-public class ClinicalRecordsTests(I23Fixture fx)
+public class HealthRecordsTests(I23Fixture fx)
 {
     private Task<Office> OfficeAsync() => fx.SaveAsync(new Office { Title = "Center " + Guid.NewGuid(),
         City = new City { Name = "Qom", State = new State { Name = "Qom", Organization = new Organization { Name = "Health" } } } });

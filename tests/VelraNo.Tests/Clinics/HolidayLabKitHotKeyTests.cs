@@ -8,7 +8,7 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Services.Dto.Requests;
 using static VelraNo.Shared.AppEnums.KeyBoardKeys;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 [Collection("I10")]
 public class HolidayLabKitHotKeyTests(I10Fixture fx)

@@ -1,4 +1,4 @@
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 public sealed class I10Fixture() : GroupFixture("velrano_i10");
 

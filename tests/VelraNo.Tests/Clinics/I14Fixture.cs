@@ -1,4 +1,4 @@
-namespace VelraNo.Tests.I14;
+namespace VelraNo.Tests.Clinics;
 
 public sealed class I14Fixture() : GroupFixture("velrano_i14");
 

@@ -5,7 +5,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I19;
+namespace VelraNo.Tests.Clinics;
 
 public sealed class I19Fixture() : GroupFixture("velrano_i19")
 {
@@ -36,8 +36,3 @@ public sealed class I19Fixture() : GroupFixture("velrano_i19")
 
 [CollectionDefinition("I19")]
 public class I19Collection : ICollectionFixture<I19Fixture>;
-
-public static class I19Scope
-{
-    public static T Get<T>(this IServiceScope scope) => scope.ServiceProvider.GetRequiredService<T>();
-}

@@ -1,4 +1,4 @@
-namespace VelraNo.Tests.I20;
+namespace VelraNo.Tests.Clinics;
 
 public sealed class I20Fixture() : GroupFixture("velrano_i20");
 

@@ -1,4 +1,4 @@
-namespace VelraNo.Tests.I21;
+namespace VelraNo.Tests.Clinics;
 
 public sealed class I21Fixture() : GroupFixture("velrano_i21");
 

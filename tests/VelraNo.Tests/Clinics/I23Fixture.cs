@@ -1,4 +1,4 @@
-namespace VelraNo.Tests.I23;
+namespace VelraNo.Tests.Clinics;
 
 public sealed class I23Fixture() : GroupFixture("velrano_i23");
 

@@ -1,4 +1,4 @@
-namespace VelraNo.Tests.I24;
+namespace VelraNo.Tests.Clinics;
 
 public sealed class I24Fixture() : GroupFixture("velrano_i24");
 

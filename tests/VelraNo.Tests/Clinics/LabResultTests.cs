@@ -9,7 +9,7 @@ using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I21;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// A lab's results written onto the reception's done services through ILaboratoryReportService.UpdateAsync.
@@ -36,11 +36,11 @@ public class LabResultTests(I21Fixture fx)
     {
         var office = await fx.SaveAsync(new Office { Title = "Lab " + Guid.NewGuid(),
             City = new City { Name = "Qom", State = new State { Name = "Qom", Organization = new Organization { Name = "Health" } } } });
-        var patient = I10.Seed.NewUser(AppUserType.Patient);
+        var patient = Seed.NewUser(AppUserType.Patient);
         if (formula.Length > 0)
             await fx.SaveAsync(new ServiceDetailFormula { ServiceDetailId = tests[^1].Id, OfficeId = office.Id, Nodes = [.. formula] });
         return await fx.SaveAsync(new Reception { OfficeId = office.Id, Patient = new Patient { User = patient }, Creator = patient, ReceptionDate = DateTime.Now,
-            Doctor = new Doctor { MedicalSystemCode = "9", User = I10.Seed.NewUser(AppUserType.Doctor), Expertise = new Expertise { Title = "Lab" } },
+            Doctor = new Doctor { MedicalSystemCode = "9", User = Seed.NewUser(AppUserType.Doctor), Expertise = new Expertise { Title = "Lab" } },
             Department = new Department { Title = "Lab", Type = DepartmentType.Laboratory, OfficeId = office.Id },
             DoneServices = tests.Select(t => new DoneService { StatusId = LabTestStatus.Sampled,
                 CenterServiceDetail = new CenterServiceDetail { ServiceDetailId = t.Id, OfficeId = office.Id, HasFormula = formula.Length > 0 && t == tests[^1] } }).ToList() });

@@ -9,7 +9,7 @@ using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// The laboratory's work list, its print pages, group counts and labels, and the tests imported from Excel.

@@ -9,7 +9,7 @@ using VelraNo.Infrastructure.Services;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// Dental records, a patient's general health answers, a doctor's favourite drugs and the patients list's cache key.

@@ -3,7 +3,7 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.Office;
 using VelraNo.Domain.Entities.RecentlyAdded;
 
-namespace VelraNo.Tests.I20;
+namespace VelraNo.Tests.Clinics;
 
 [Collection("I20")]
 public class OfficeTests(I20Fixture fx)

@@ -7,9 +7,9 @@ using VelraNo.Application.DTOs.Responses.Drugs;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
-using VelraNo.Tests.I9;
+using VelraNo.Tests.ExternalServices;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// The services' discount settings, the drug list, the program's outside addresses and the office automation login

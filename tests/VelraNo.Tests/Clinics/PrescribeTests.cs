@@ -2,7 +2,7 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.Center;
 using VelraNo.Application.DTOs.Requests.PrescribedLaboratory;
 
-namespace VelraNo.Tests.I19;
+namespace VelraNo.Tests.Clinics;
 
 [Collection("I19")]
 public class PrescribeTests(I19Fixture fx)

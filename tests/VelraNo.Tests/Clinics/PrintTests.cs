@@ -6,7 +6,7 @@ using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Infrastructure.Services;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// What is printed for a patient: a consent with his details filled in and a lab reception's results by group.

@@ -7,7 +7,7 @@ using VelraNo.Application.DTOs.Requests.Disease;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// Lists a center keeps by hand: contacts and their groups, a patient's allergies and the special diseases.

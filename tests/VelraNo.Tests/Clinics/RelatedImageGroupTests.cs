@@ -2,7 +2,7 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.RelatedImageGroup;
 using VelraNo.Application.DTOs.Responses.RelatedImageGroup;
 
-namespace VelraNo.Tests.I19;
+namespace VelraNo.Tests.Clinics;
 
 [Collection("I19")]
 public class RelatedImageGroupTests(I19Fixture fx)

@@ -15,7 +15,7 @@ using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.Laboratory;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// The remaining jobs: para-clinic reports, dental statuses, a group's drugs, related images, health categories and answers,

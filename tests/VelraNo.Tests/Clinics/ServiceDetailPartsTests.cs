@@ -5,7 +5,7 @@ using VelraNo.Application.DTOs.Requests.ServiceDetailSteps;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// What a center adds to a service: label groups, steps and an insurer's own code.

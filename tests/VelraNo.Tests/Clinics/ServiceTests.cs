@@ -19,7 +19,7 @@ using VelraNo.Domain.Repository;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 [Collection("I10")]
 public class ServiceTests(I10Fixture fx)

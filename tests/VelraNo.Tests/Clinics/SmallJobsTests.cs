@@ -6,7 +6,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.DoctorReasonForReference;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// The small jobs of the visit: removals, a random wise text, a template's text, a doctor's most used drugs and the lookup lists.

@@ -2,7 +2,7 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Domain.Entities;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// The lookup lists of the forms and the insurers.

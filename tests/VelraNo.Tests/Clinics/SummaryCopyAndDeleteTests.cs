@@ -10,7 +10,7 @@ using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.Physiotherapy;
 using VelraNo.Domain.Entities.RecentlyAdded;
 
-namespace VelraNo.Tests.I14;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// An office's employee salary summary, a daily copy of its service shift and a treatment period deleted with its logs.

@@ -3,7 +3,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.SupplementaryInsurances;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>ISupplementaryInsuranceContractService, which the supplementary contracts' service answers.</summary>
 [Collection("I10")]

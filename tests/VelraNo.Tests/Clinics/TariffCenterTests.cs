@@ -11,7 +11,7 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I20;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// A center's tariffs: the ones it adds and edits, the default tariff and the copy of it a new center gets.

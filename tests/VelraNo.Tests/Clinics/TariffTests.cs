@@ -8,7 +8,7 @@ using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// Center tariffs: the k-coefficient pricing, their services and the default tariff.

@@ -11,7 +11,7 @@ using VelraNo.Domain.Entities.Departments;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// Templates (consents, para-clinic reports, visit images), a patient's vital signs and the center's shared folders.

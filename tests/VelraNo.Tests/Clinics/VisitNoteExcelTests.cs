@@ -4,7 +4,7 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Domain.Entities;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// Ready visit-note texts read from an Excel sheet.

@@ -11,7 +11,7 @@ using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Infrastructure.Services;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I10;
+namespace VelraNo.Tests.Clinics;
 
 /// <summary>
 /// What a visit records: formula results, text laboratory labels and normal values, related image groups,

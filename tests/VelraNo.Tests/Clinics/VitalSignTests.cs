@@ -1,7 +1,7 @@
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.VitalSign;
 
-namespace VelraNo.Tests.I19;
+namespace VelraNo.Tests.Clinics;
 
 [Collection("I19")]
 public class VitalSignTests(I19Fixture fx)

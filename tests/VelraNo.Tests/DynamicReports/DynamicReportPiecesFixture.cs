@@ -4,7 +4,7 @@ using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Shared.Common;
 
-namespace VelraNo.Tests.I2;
+namespace VelraNo.Tests.DynamicReports;
 
 /// <summary>
 /// The start on a database of its own for the tests of DynamicReportService's pieces .8, .10 and .11.

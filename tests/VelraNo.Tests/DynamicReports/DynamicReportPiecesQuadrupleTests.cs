@@ -2,9 +2,9 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.DynamicReport;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Tests.I1;
+using VelraNo.Tests.Reports;
 
-namespace VelraNo.Tests.I2;
+namespace VelraNo.Tests.DynamicReports;
 
 /// <summary>
 /// DynamicReportService.8: the monthly per-doctor report of receptions sent on to the insurers.

@@ -3,9 +3,9 @@ using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.DynamicReport;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Tests.I1;
+using VelraNo.Tests.Reports;
 
-namespace VelraNo.Tests.I2;
+namespace VelraNo.Tests.DynamicReports;
 
 /// <summary>
 /// DynamicReportService.10 (DoctorSalaryReportAsync) and .11 (GetDynamicSalaryReportAsync): one

@@ -12,9 +12,9 @@ using VelraNo.Domain.Entities.DynamicReport;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 using VelraNo.Shared.Common;
-using VelraNo.Tests.I1;
+using VelraNo.Tests.Reports;
 
-namespace VelraNo.Tests.I2;
+namespace VelraNo.Tests.DynamicReports;
 
 public sealed class DynamicReportFixture() : GroupFixture("velrano_i2_dynamic")
 {

@@ -6,9 +6,9 @@ using VelraNo.Application.DTOs.Requests.DynamicReport;
 using VelraNo.Domain.Entities.DynamicReport;
 using VelraNo.Shared.AppEnums;
 using VelraNo.Shared.Common;
-using VelraNo.Tests.I1;
+using VelraNo.Tests.Reports;
 
-namespace VelraNo.Tests.I27;
+namespace VelraNo.Tests.DynamicReports;
 
 /// <summary>
 /// DynamicReportService .8, .10 and .11: a layout child column that the chosen setting has no

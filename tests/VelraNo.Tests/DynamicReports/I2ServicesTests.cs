@@ -7,9 +7,9 @@ using VelraNo.Application.ExternalServices.AlbenorAccounting;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 using VelraNo.Shared;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Tests.I9;
+using VelraNo.Tests.ExternalServices;
 
-namespace VelraNo.Tests.I2;
+namespace VelraNo.Tests.DynamicReports;
 
 /// <summary>The accounting API client and the dynamic report layouts, through the start's container.</summary>
 public class I2ServicesTests

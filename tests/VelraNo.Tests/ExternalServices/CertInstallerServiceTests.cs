@@ -12,7 +12,7 @@ using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
 
-namespace VelraNo.Tests.I9;
+namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>The certificate installer download, built from the web root's installer folder.</summary>
 [Collection("I9")]

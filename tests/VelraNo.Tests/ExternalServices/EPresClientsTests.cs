@@ -8,7 +8,7 @@ using VelraNo.Application.ExternalServices.ArmedForces.DTOs;
 using VelraNo.Application.ExternalServices.EPresServiceApi;
 using VelraNo.Services.Dto.Requests;
 
-namespace VelraNo.Tests.I9;
+namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>The e-prescription service clients that need no database: drugs and para-clinic search.</summary>
 [Collection("I9")]

@@ -13,7 +13,7 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Services.Dto.Requests;
 
-namespace VelraNo.Tests.I9;
+namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>
 /// The e-prescription clients that send a doctor's own settings at the current center: Tamin

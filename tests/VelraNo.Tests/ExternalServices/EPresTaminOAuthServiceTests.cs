@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 using System.Web;
 using VelraNo.Application.ExternalServices.EPresServiceApi;
 
-namespace VelraNo.Tests.I9;
+namespace VelraNo.Tests.ExternalServices;
 
 [Collection("I9")]
 public class EPresTaminOAuthServiceTests(I9Fixture fx)

@@ -4,7 +4,7 @@ using VelraNo.Application.ExternalServices.EPresServiceApi;
 using VelraNo.Domain.Entities;
 using VelraNo.Persistence.DataContext;
 
-namespace VelraNo.Tests.I9;
+namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>The insurer's token saved on a doctor's settings after the sign-in, on I9's database.</summary>
 [Collection("I9")]

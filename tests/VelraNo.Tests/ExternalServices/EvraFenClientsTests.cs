@@ -5,7 +5,7 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.EvraFen;
 using VelraNo.Application.ExternalServices.EvraFen.DTOs;
 
-namespace VelraNo.Tests.I9;
+namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>The municipality service-bus clients: a login for a token before every call, then the call.</summary>
 [Collection("I9")]

@@ -4,7 +4,7 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.FileStore;
 using VelraNo.Application.ExternalServices.FileStore.DTOs;
 
-namespace VelraNo.Tests.I9;
+namespace VelraNo.Tests.ExternalServices;
 
 [Collection("I9")]
 public class FileStoreApiServiceTests(I9Fixture fx)

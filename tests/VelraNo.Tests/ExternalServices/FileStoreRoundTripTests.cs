@@ -7,7 +7,7 @@ using VelraNo.Application.ExternalServices.FileStore;
 using VelraNo.Application.ExternalServices.FileStore.DTOs;
 using VelraNo.Services.Dto.Requests;
 
-namespace VelraNo.Tests.I9;
+namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>
 /// VelraNo's file store client, with the center tokens VelraNo makes, against FileStore.API itself:

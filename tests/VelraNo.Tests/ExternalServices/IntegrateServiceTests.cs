@@ -5,7 +5,7 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.Integration;
 using VelraNo.Application.Exceptions;
 
-namespace VelraNo.Tests.I9;
+namespace VelraNo.Tests.ExternalServices;
 
 [Collection("I9")]
 public class IntegrateServiceTests(I9Fixture fx)

@@ -10,7 +10,7 @@ using VelraNo.Persistence.DataContext;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I9;
+namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>The center's staff counts that the licence limits are held against, and the licence center's lookups.</summary>
 [Collection("I9")]

@@ -11,7 +11,7 @@ using System.Runtime.CompilerServices;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Stubs.PostgreSql;
 
-namespace VelraNo.Tests.I9;
+namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>
 /// Stands in for the outside servers that the I9 clients call (file store, tax, automation, SMS,

@@ -5,7 +5,7 @@ using VelraNo.Persistence.DataContext;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I9;
+namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>INotificationService, which the center notifications' service answers.</summary>
 [Collection("I9")]

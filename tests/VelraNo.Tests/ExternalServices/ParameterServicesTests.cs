@@ -3,7 +3,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
 
-namespace VelraNo.Tests.I9;
+namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>The insurers' option lists, ranked by what a doctor prescribed under that insurer.</summary>
 [Collection("I9")]

@@ -7,7 +7,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I9;
+namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>The notification and insurer repository services, on I9's database.</summary>
 [Collection("I9")]

@@ -4,7 +4,7 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Infrastructure.Services;
 using VelraNo.Persistence.DataContext;
 
-namespace VelraNo.Tests.I9;
+namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>The Salamat consumption sizes per drug format, a doctor's own sizes first.</summary>
 [Collection("I9")]

@@ -9,7 +9,7 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Services.Dto.Requests;
 
-namespace VelraNo.Tests.I9;
+namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>The doctor's Salamat session, kept for the day in the doctor's setting.</summary>
 [Collection("I9")]

@@ -15,7 +15,7 @@ using VelraNo.Domain.Entities.Sepas;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Services.Dto.Requests;
 
-namespace VelraNo.Tests.I9;
+namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>The Salamat and Ditas clients of the e-prescription service.</summary>
 [Collection("I9")]

@@ -15,7 +15,7 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.Common;
 
-namespace VelraNo.Tests.I9;
+namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>The SMS jobs: a center's messages through its own login on the SMS server, confirmation codes, numbers read from a file.</summary>
 [Collection("I9")]

@@ -2,7 +2,7 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.TaxService;
 using VelraNo.Application.ExternalServices.TaxService.DTOs;
 
-namespace VelraNo.Tests.I9;
+namespace VelraNo.Tests.ExternalServices;
 
 [Collection("I9")]
 public class TaxApiServiceTests(I9Fixture fx)

@@ -6,7 +6,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
 
-namespace VelraNo.Tests.I9;
+namespace VelraNo.Tests.ExternalServices;
 
 [Collection("I9")]
 public class TaxServiceTests(I9Fixture fx, OutsideApis outside) : IClassFixture<OutsideApis>

@@ -4,7 +4,7 @@ using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Infrastructure.Services;
 using VelraNo.Persistence.DataContext;
-using VelraNo.Tests.I9;
+using VelraNo.Tests.ExternalServices;
 
 namespace VelraNo.Tests.License;
 

@@ -1,4 +1,4 @@
-namespace VelraNo.Tests.I25;
+namespace VelraNo.Tests.Persistence;
 
 /// <summary>
 /// The start on a database of its own, created empty once for the repository tests of issue 40.

@@ -5,7 +5,7 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Domain.Repository;
 using VelraNo.Services.Dto.Requests;
 
-namespace VelraNo.Tests.I25;
+namespace VelraNo.Tests.Persistence;
 
 [Collection("I25")]
 public class RepositoryTests(I25Fixture fixture)

@@ -7,7 +7,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I5;
+namespace VelraNo.Tests.Receptions;
 
 /// <summary>
 /// The bank book of an office of its own: transfers, debt settlements, balance fixes and wallet

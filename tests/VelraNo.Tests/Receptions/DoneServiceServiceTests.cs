@@ -7,7 +7,7 @@ using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I5;
+namespace VelraNo.Tests.Receptions;
 
 /// <summary>A lab test's result, entered only once its reception is paid, in an office of its own.</summary>
 [Collection("I5")]

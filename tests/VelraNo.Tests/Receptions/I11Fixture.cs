@@ -1,4 +1,4 @@
-namespace VelraNo.Tests.I11;
+namespace VelraNo.Tests.Receptions;
 
 public sealed class I11Fixture() : GroupFixture("velrano_i11");
 

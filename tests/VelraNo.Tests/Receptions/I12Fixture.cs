@@ -1,4 +1,4 @@
-namespace VelraNo.Tests.I12;
+namespace VelraNo.Tests.Receptions;
 
 public sealed class I12Fixture() : GroupFixture("velrano_i12");
 

@@ -1,4 +1,4 @@
-namespace VelraNo.Tests.I16;
+namespace VelraNo.Tests.Receptions;
 
 public sealed class I16Fixture() : GroupFixture("velrano_i16");
 

@@ -1,4 +1,4 @@
-namespace VelraNo.Tests.I5;
+namespace VelraNo.Tests.Receptions;
 
 /// <summary>
 /// The start on I5's own database, dropped once so the start creates it with the current model.

@@ -4,9 +4,9 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.Installment;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
-using VelraNo.Tests.I3;
+using VelraNo.Tests.Accounting;
 
-namespace VelraNo.Tests.I5;
+namespace VelraNo.Tests.Receptions;
 
 /// <summary>IInstallmentService: the installments the accounting server keeps, with their patients.</summary>
 [Collection("I3")]

@@ -7,9 +7,9 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Infrastructure.Services;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.Common;
-using VelraNo.Tests.I9;
+using VelraNo.Tests.ExternalServices;
 
-namespace VelraNo.Tests.I5;
+namespace VelraNo.Tests.Receptions;
 
 /// <summary>The installment reminders: the accounting server's installments of the center, each sent to its person's mobile.</summary>
 [Collection("I9")]

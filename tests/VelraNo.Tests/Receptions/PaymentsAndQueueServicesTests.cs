@@ -17,7 +17,7 @@ using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.AppEnums;
 using VelraNo.Shared.Common;
 
-namespace VelraNo.Tests.I5;
+namespace VelraNo.Tests.Receptions;
 
 /// <summary>
 /// The bank transactions of a reception, the waiting queue, the card devices, the coupon settings

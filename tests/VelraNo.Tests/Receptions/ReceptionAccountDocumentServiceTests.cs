@@ -13,9 +13,9 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.AppEnums;
 using VelraNo.Shared.Common;
-using VelraNo.Tests.I9;
+using VelraNo.Tests.ExternalServices;
 
-namespace VelraNo.Tests.I5;
+namespace VelraNo.Tests.Receptions;
 
 /// <summary>
 /// The reception vouchers, through the start's container on I5's own database, posted to a

@@ -12,7 +12,7 @@ using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I11;
+namespace VelraNo.Tests.Receptions;
 
 /// <summary>
 /// What a reception pays reaches the books through the start's container: its bank's transactions

@@ -15,7 +15,7 @@ using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I12;
+namespace VelraNo.Tests.Receptions;
 
 /// <summary>
 /// What a reception scores and consumes reaches the reception, and a coupon setting made by its

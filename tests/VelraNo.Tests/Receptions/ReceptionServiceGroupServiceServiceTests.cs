@@ -6,7 +6,7 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
 
-namespace VelraNo.Tests.I5;
+namespace VelraNo.Tests.Receptions;
 
 /// <summary>The services of a reception service group, through the start's container on I5's own database.</summary>
 [Collection("I5")]

@@ -7,7 +7,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I5;
+namespace VelraNo.Tests.Receptions;
 
 /// <summary>
 /// The reception's settings services of I5 (result approvers, reception groups, payment types and

@@ -14,7 +14,7 @@ using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I16;
+namespace VelraNo.Tests.Receptions;
 
 /// <summary>
 /// Daily reception jobs through the start's container on I16's own database, each test in an office

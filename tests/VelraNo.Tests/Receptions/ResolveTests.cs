@@ -1,7 +1,7 @@
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 
-namespace VelraNo.Tests.I5;
+namespace VelraNo.Tests.Receptions;
 
 /// <summary>Every I5 service in the build resolves from the start's container under its contract.</summary>
 [Collection("I5")]

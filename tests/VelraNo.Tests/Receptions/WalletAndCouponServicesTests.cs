@@ -8,7 +8,7 @@ using VelraNo.Domain.Entities.CustomerClub;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I5;
+namespace VelraNo.Tests.Receptions;
 
 /// <summary>
 /// A patient's wallet postings and the coupons made from the patient's reception scores, through

@@ -4,7 +4,7 @@ using VelraNo.Application.DTOs.Requests.Charts;
 using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
 
-namespace VelraNo.Tests.I1;
+namespace VelraNo.Tests.Reports;
 
 [Collection("I1")]
 public class ChartServiceTests(I1Fixture fx)

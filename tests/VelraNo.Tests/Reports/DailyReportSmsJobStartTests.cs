@@ -5,7 +5,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Infrastructure.Services;
 using VelraNo.Persistence.DataContext;
 
-namespace VelraNo.Tests.I1;
+namespace VelraNo.Tests.Reports;
 
 [Collection("I1")]
 public class DailyReportSmsJobStartTests(I1Fixture fx)

@@ -2,7 +2,7 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Infrastructure.Services;
 using Xunit;
 
-namespace VelraNo.Tests.I1;
+namespace VelraNo.Tests.Reports;
 
 public class DailyReportSmsScheduledJobTests
 {

@@ -7,9 +7,9 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.Common;
 using VelraNo.Stubs.PostgreSql;
-using VelraNo.Tests.I9;
+using VelraNo.Tests.ExternalServices;
 
-namespace VelraNo.Tests.I1;
+namespace VelraNo.Tests.Reports;
 
 /// <summary>
 /// The start on a database of its own, created empty once for the I1 tests, with the SMS server's

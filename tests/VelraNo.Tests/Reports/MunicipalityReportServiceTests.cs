@@ -7,7 +7,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I1;
+namespace VelraNo.Tests.Reports;
 
 [Collection("I1")]
 public class MunicipalityReportServiceTests(I1Fixture fx)

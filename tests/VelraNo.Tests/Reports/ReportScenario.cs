@@ -9,7 +9,7 @@ using VelraNo.Domain.Entities.SupplementaryInsurances;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I1;
+namespace VelraNo.Tests.Reports;
 
 /// <summary>
 /// One clinic's reception of today, saved for the report tests: a doctor, an insured patient, a

@@ -3,7 +3,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Services.Dto.Requests;
 
-namespace VelraNo.Tests.I1;
+namespace VelraNo.Tests.Reports;
 
 /// <summary>
 /// The jobs of ReportService.15: a doctor's sale report, the present/absent count and the

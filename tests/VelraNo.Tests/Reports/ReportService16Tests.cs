@@ -1,7 +1,7 @@
 using VelraNo.Application.DTOs.Requests.Report;
 using VelraNo.Domain.Entities;
 
-namespace VelraNo.Tests.I1;
+namespace VelraNo.Tests.Reports;
 
 /// <summary>
 /// ReportService.16's daily reception report: receptions counted and payments summed per doctor

@@ -3,7 +3,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
 
-namespace VelraNo.Tests.I1;
+namespace VelraNo.Tests.Reports;
 
 /// <summary>
 /// ReportService.21's admin dashboard: the center's SMS credit and its users (licensed, active,

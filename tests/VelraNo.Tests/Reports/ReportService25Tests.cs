@@ -4,7 +4,7 @@ using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I1;
+namespace VelraNo.Tests.Reports;
 
 /// <summary>
 /// ReportService.25: the doctors' and the insurances' reception summaries and the center's users

@@ -6,7 +6,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Shared.AppEnums;
 using VelraNo.Shared.Common;
 
-namespace VelraNo.Tests.I1;
+namespace VelraNo.Tests.Reports;
 
 /// <summary>
 /// ReportService.31's shift summary of the logged-in user: the receptions they registered, their

@@ -3,7 +3,7 @@ using VelraNo.Application.DTOs.Requests.Report;
 using VelraNo.Domain.Entities;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I1;
+namespace VelraNo.Tests.Reports;
 
 /// <summary>
 /// ReportService.34: the daily receipts and balance-sheet totals over the filtered receptions and

@@ -4,7 +4,7 @@ using VelraNo.Application.DTOs.Requests.ReportServiceGroup;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 
-namespace VelraNo.Tests.I1;
+namespace VelraNo.Tests.Reports;
 
 [Collection("I1")]
 public class ReportServiceGroupServiceTests(I1Fixture fx)

@@ -4,7 +4,7 @@ using VelraNo.Application.DTOs.Requests.Report;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I1;
+namespace VelraNo.Tests.Reports;
 
 /// <summary>
 /// The report queries the contract hands out for callers to compose: receptions and done services.

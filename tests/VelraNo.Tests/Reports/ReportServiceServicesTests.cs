@@ -5,7 +5,7 @@ using VelraNo.Domain.Entities.MaterialSale;
 using VelraNo.Domain.Entities.Physiotherapy;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I1;
+namespace VelraNo.Tests.Reports;
 
 /// <summary>
 /// The done-services, materials, sales and device reports.

@@ -2,7 +2,7 @@ using VelraNo.Application.DTOs.Requests.Report;
 using VelraNo.Domain.Entities;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I1;
+namespace VelraNo.Tests.Reports;
 
 /// <summary>
 /// The reports on the staff's work: secretaries, doctors and assistants.

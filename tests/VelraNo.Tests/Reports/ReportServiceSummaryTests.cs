@@ -14,7 +14,7 @@ using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.AppEnums;
 using VelraNo.Shared.Common;
 
-namespace VelraNo.Tests.I1;
+namespace VelraNo.Tests.Reports;
 
 /// <summary>
 /// The center's summaries: payments, departments, the comprehensive report, shifts, the system

@@ -2,9 +2,9 @@ using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Exceptions;
 using VelraNo.Shared.AppEnums;
-using static VelraNo.Tests.I7.ReserveTimeDeleteScenario;
+using static VelraNo.Tests.ReserveTimes.ReserveTimeDeleteScenario;
 
-namespace VelraNo.Tests.I7;
+namespace VelraNo.Tests.ReserveTimes;
 
 [Collection("I7")]
 public class AssistantReserveTimeDeleteTests(I7Fixture fx)

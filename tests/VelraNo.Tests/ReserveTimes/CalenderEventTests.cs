@@ -2,8 +2,9 @@ using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.Calender;
 using VelraNo.Domain.Entities;
+using VelraNo.Tests.Clinics;
 
-namespace VelraNo.Tests.I23;
+namespace VelraNo.Tests.ReserveTimes;
 
 [Collection("I23")]
 public class CalenderEventTests(I23Fixture fx)

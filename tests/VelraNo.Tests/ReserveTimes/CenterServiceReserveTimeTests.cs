@@ -12,7 +12,7 @@ using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Infrastructure.Services;
 
-namespace VelraNo.Tests.I7;
+namespace VelraNo.Tests.ReserveTimes;
 
 [Collection("I7")]
 public class CenterServiceReserveTimeTests(I7Fixture fx)

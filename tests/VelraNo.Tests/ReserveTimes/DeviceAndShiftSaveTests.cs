@@ -11,7 +11,7 @@ using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.Physiotherapy;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I7;
+namespace VelraNo.Tests.ReserveTimes;
 
 /// <summary>
 /// Devices, device shifts, assistant and secretary shifts and the online doctor search: what is

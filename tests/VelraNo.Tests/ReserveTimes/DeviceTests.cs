@@ -4,8 +4,9 @@ using VelraNo.Application.DTOs.Requests.ServiceDevice;
 using VelraNo.Application.DTOs.Responses.ServiceDeviceReserveTime;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Shared.AppEnums;
+using VelraNo.Tests.Users;
 
-namespace VelraNo.Tests.I17;
+namespace VelraNo.Tests.ReserveTimes;
 
 [Collection("I17")]
 public class DeviceTests(I17Fixture fixture)

@@ -5,8 +5,9 @@ using VelraNo.Application.DTOs.Responses.CenterAssistantShift;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Shared.AppEnums;
+using VelraNo.Tests.Users;
 
-namespace VelraNo.Tests.I17;
+namespace VelraNo.Tests.ReserveTimes;
 
 [Collection("I17")]
 public class DoctorShiftTests(I17Fixture fixture)

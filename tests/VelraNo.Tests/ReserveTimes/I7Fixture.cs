@@ -1,4 +1,4 @@
-namespace VelraNo.Tests.I7;
+namespace VelraNo.Tests.ReserveTimes;
 
 public sealed class I7Fixture() : GroupFixture("velrano_i7");
 

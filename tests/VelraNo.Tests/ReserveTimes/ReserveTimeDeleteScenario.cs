@@ -10,7 +10,7 @@ using VelraNo.Domain.Entities.Physiotherapy;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I7;
+namespace VelraNo.Tests.ReserveTimes;
 
 /// <summary>
 /// An office and a second one, a patient, an assistant, a device and a service, for the reserve-time delete tests.

@@ -3,10 +3,10 @@ using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Domain.Entities;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Tests.I9;
-using static VelraNo.Tests.I7.ReserveTimeDeleteScenario;
+using VelraNo.Tests.ExternalServices;
+using static VelraNo.Tests.ReserveTimes.ReserveTimeDeleteScenario;
 
-namespace VelraNo.Tests.I7;
+namespace VelraNo.Tests.ReserveTimes;
 
 /// <summary>
 /// The cancel texts of the reserve-time deletes (texts go to a loopback SMS server and are kept in the Sms table).

@@ -13,9 +13,9 @@ using VelraNo.Persistence.DataContext;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.Common;
 using VelraNo.Stubs.PostgreSql;
-using VelraNo.Tests.I9;
+using VelraNo.Tests.ExternalServices;
 
-namespace VelraNo.Tests.I7;
+namespace VelraNo.Tests.ReserveTimes;
 
 /// <summary>
 /// The jobs of ReserveTimeService.3: a center's shift days, the bookings between two dates, dissolving a booking

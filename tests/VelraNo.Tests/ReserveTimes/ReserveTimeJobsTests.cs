@@ -11,7 +11,7 @@ using VelraNo.Infrastructure.Services;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I7;
+namespace VelraNo.Tests.ReserveTimes;
 
 [Collection("I7")]
 public class ReserveTimeJobsTests(I7Fixture fx)

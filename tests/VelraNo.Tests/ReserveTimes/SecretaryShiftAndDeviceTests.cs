@@ -12,7 +12,7 @@ using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.Physiotherapy;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I7;
+namespace VelraNo.Tests.ReserveTimes;
 
 [Collection("I7")]
 public class SecretaryShiftAndDeviceTests(I7Fixture fx)

@@ -14,7 +14,7 @@ using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.Physiotherapy;
 using VelraNo.Domain.Entities.RecentlyAdded;
 
-namespace VelraNo.Tests.I7;
+namespace VelraNo.Tests.ReserveTimes;
 
 [Collection("I7")]
 public class ServiceDeviceReserveTimeTests(I7Fixture fx)

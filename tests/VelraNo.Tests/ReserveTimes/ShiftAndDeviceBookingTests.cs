@@ -9,8 +9,9 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.Physiotherapy;
 using VelraNo.Shared.AppEnums;
+using VelraNo.Tests.Accounting;
 
-namespace VelraNo.Tests.I13;
+namespace VelraNo.Tests.ReserveTimes;
 
 /// <summary>
 /// A device slot booked once, and the visit length of a doctor's shift range.

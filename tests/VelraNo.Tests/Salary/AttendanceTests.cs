@@ -6,7 +6,7 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Exceptions;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I4;
+namespace VelraNo.Tests.Salary;
 
 [Collection("I4")]
 public class AttendanceTests(I4Fixture fx)

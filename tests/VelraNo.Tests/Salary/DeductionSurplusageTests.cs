@@ -3,7 +3,7 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Exceptions;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I4;
+namespace VelraNo.Tests.Salary;
 
 [Collection("I4")]
 public class DeductionSurplusageTests(I4Fixture fx)

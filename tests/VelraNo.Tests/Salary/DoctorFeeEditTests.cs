@@ -6,10 +6,10 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.RecentlyAdded;
 
-namespace VelraNo.Tests.I18;
+namespace VelraNo.Tests.Salary;
 
 [Collection("I18")]
-public class DoctorFeeTests(I18Fixture fx)
+public class DoctorFeeEditTests(I18Fixture fx)
 {
     [Fact]
     public async Task A_fee_paying_two_services_is_saved_read_edited_and_deleted_with_the_shares_it_settled()

@@ -2,7 +2,7 @@ using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Domain.Entities;
 
-namespace VelraNo.Tests.I4;
+namespace VelraNo.Tests.Salary;
 
 [Collection("I4")]
 public class DoctorFeeTests(I4Fixture fx)

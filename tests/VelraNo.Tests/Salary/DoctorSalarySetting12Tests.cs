@@ -6,7 +6,7 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.SalarySetting;
 
-namespace VelraNo.Tests.I4;
+namespace VelraNo.Tests.Salary;
 
 [Collection("I4")]
 public class DoctorSalarySetting12Tests(I4Fixture fx)

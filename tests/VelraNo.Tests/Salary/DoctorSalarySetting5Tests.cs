@@ -3,7 +3,7 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.SalarySetting;
 
-namespace VelraNo.Tests.I4;
+namespace VelraNo.Tests.Salary;
 
 [Collection("I4")]
 public class DoctorSalarySetting5Tests(I4Fixture fx)

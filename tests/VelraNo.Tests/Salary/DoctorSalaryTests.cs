@@ -11,7 +11,7 @@ using VelraNo.Domain.Entities.SalarySetting;
 using DoctorSalarySettingService = VelraNo.Infrastructure.Services.DoctorSalarySettingService;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I4;
+namespace VelraNo.Tests.Salary;
 
 [Collection("I4")]
 public class DoctorSalaryTests(I4Fixture fx)

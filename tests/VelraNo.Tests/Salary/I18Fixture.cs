@@ -1,7 +1,7 @@
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 
-namespace VelraNo.Tests.I18;
+namespace VelraNo.Tests.Salary;
 
 public sealed class I18Fixture() : GroupFixture("velrano_i18")
 {

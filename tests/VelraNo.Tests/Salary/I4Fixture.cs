@@ -1,7 +1,7 @@
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 
-namespace VelraNo.Tests.I4;
+namespace VelraNo.Tests.Salary;
 
 public sealed class I4Fixture() : GroupFixture("velrano_i4")
 {

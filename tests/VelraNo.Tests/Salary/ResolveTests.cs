@@ -2,7 +2,7 @@ using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services.Common;
 
-namespace VelraNo.Tests.I4;
+namespace VelraNo.Tests.Salary;
 
 public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixture<WebApplicationFactory<Program>>
 {

@@ -5,7 +5,7 @@ using VelraNo.Application.DTOs.Requests.SalaryService;
 using VelraNo.Domain.Entities;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I4;
+namespace VelraNo.Tests.Salary;
 
 public class SalaryCalculatorTests(WebApplicationFactory<Program> factory) : IClassFixture<WebApplicationFactory<Program>>
 {

@@ -4,7 +4,7 @@ using VelraNo.Application.DTOs.Responses.AssistantSalary;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.SalarySetting;
 
-namespace VelraNo.Tests.I18;
+namespace VelraNo.Tests.Salary;
 
 [Collection("I18")]
 public class SalaryCopyTests(I18Fixture fx)

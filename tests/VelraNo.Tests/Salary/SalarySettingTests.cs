@@ -13,7 +13,7 @@ using VelraNo.Domain.Entities.SalarySetting;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I4;
+namespace VelraNo.Tests.Salary;
 
 [Collection("I4")]
 public class SalarySettingTests(I4Fixture fx)

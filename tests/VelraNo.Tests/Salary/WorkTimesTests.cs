@@ -7,7 +7,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.SalarySetting;
 
-namespace VelraNo.Tests.I18;
+namespace VelraNo.Tests.Salary;
 
 [Collection("I18")]
 public class WorkTimesTests(I18Fixture fx)

@@ -10,9 +10,9 @@ using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Tests.I9;
+using VelraNo.Tests.ExternalServices;
 
-namespace VelraNo.Tests.I8;
+namespace VelraNo.Tests.Users;
 
 /// <summary>A person known to the municipality's login service is registered on first sign-in (RegisterDoctorAssistantSecretary).</summary>
 public class AccountServiceRegisterTests

@@ -14,9 +14,9 @@ using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.AppEnums;
-using VelraNo.Tests.I9;
+using VelraNo.Tests.ExternalServices;
 
-namespace VelraNo.Tests.I8;
+namespace VelraNo.Tests.Users;
 
 [Collection("I8")]
 public class AccountServiceTests(I8Fixture fixture)

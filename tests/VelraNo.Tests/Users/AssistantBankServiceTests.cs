@@ -5,7 +5,7 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I8;
+namespace VelraNo.Tests.Users;
 
 [Collection("I8")]
 public class AssistantBankServiceTests(I8Fixture fixture)

@@ -8,7 +8,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Persistence.DataContext;
 
-namespace VelraNo.Tests.I8;
+namespace VelraNo.Tests.Users;
 
 [Collection("I8")]
 public class AssistantDepartmentServiceTests(I8Fixture fixture)

@@ -9,7 +9,7 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 using VelraNo.Persistence.DataContext;
 
-namespace VelraNo.Tests.I8;
+namespace VelraNo.Tests.Users;
 
 [Collection("I8")]
 public class AssistantServiceTests(I8Fixture fixture)

@@ -11,7 +11,7 @@ using VelraNo.Infrastructure.Services;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Services.Dto.Requests;
 
-namespace VelraNo.Tests.I8;
+namespace VelraNo.Tests.Users;
 
 [Collection("I8")]
 public class CustomIdServiceTests(I8Fixture fixture)

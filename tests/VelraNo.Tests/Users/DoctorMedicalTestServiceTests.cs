@@ -4,7 +4,7 @@ using VelraNo.Application.DTOs.Requests.DoctorMedicalTestPatients;
 using VelraNo.Application.DTOs.Requests.DoctorMedicalTests;
 using VelraNo.Domain.Entities;
 
-namespace VelraNo.Tests.I8;
+namespace VelraNo.Tests.Users;
 
 /// <summary>
 /// A clinic's tests of a doctor and the values a doctor records for a patient, read back with

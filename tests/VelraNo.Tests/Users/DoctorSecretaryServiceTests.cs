@@ -4,7 +4,7 @@ using VelraNo.Application.DTOs.Requests.Doctor;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 
-namespace VelraNo.Tests.I8;
+namespace VelraNo.Tests.Users;
 
 [Collection("I8")]
 public class DoctorSecretaryServiceTests(I8Fixture fixture)

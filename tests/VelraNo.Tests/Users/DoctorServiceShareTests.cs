@@ -5,7 +5,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I17;
+namespace VelraNo.Tests.Users;
 
 [Collection("I17")]
 public class DoctorServiceShareTests(I17Fixture fixture)

@@ -6,7 +6,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I17;
+namespace VelraNo.Tests.Users;
 
 [Collection("I17")]
 public class DoctorTests(I17Fixture fixture)

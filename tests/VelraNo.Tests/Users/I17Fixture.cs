@@ -6,7 +6,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.Common;
 
-namespace VelraNo.Tests.I17;
+namespace VelraNo.Tests.Users;
 
 public sealed class I17Fixture() : GroupFixture("velrano_i17")
 {

@@ -1,4 +1,4 @@
-namespace VelraNo.Tests.I22;
+namespace VelraNo.Tests.Users;
 
 public sealed class I22Fixture() : GroupFixture("velrano_i22");
 

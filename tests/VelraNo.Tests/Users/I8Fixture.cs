@@ -6,7 +6,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.Common;
 
-namespace VelraNo.Tests.I8;
+namespace VelraNo.Tests.Users;
 
 /// <summary>
 /// The start on a database of its own, created empty once for the I8 tests.

@@ -3,7 +3,7 @@ using VelraNo.Application.DTOs.Requests.IxlaLix;
 using VelraNo.Domain.Entities;
 using Microsoft.Extensions.DependencyInjection;
 
-namespace VelraNo.Tests.I22;
+namespace VelraNo.Tests.Users;
 
 /// <summary>
 /// IxlaLix's appointment lists through the start's container on I22's own database.

@@ -7,9 +7,9 @@ using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.CustomId;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
-using static VelraNo.Tests.I8.IxlaLixPatientTests;
+using static VelraNo.Tests.Users.IxlaLixPatientTests;
 
-namespace VelraNo.Tests.I8;
+namespace VelraNo.Tests.Users;
 
 [Collection("I8")]
 public class IxlaLixCenterTests(I8Fixture fixture)

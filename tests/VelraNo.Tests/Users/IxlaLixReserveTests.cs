@@ -8,9 +8,9 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
-using static VelraNo.Tests.I8.IxlaLixPatientTests;
+using static VelraNo.Tests.Users.IxlaLixPatientTests;
 
-namespace VelraNo.Tests.I8;
+namespace VelraNo.Tests.Users;
 
 [Collection("I8")]
 public class IxlaLixReserveTests(I8Fixture fixture)

@@ -3,8 +3,9 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.PatientRecord;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Tests.Receptions;
 
-namespace VelraNo.Tests.I16;
+namespace VelraNo.Tests.Users;
 
 /// <summary>The doctor's patient record page through the start's container on I16's own database.</summary>
 [Collection("I16")]

@@ -8,7 +8,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Infrastructure.Services;
 using VelraNo.Persistence.DataContext;
 
-namespace VelraNo.Tests.I8;
+namespace VelraNo.Tests.Users;
 
 [Collection("I8")]
 public class PatientReminderServiceTests(I8Fixture fixture)

@@ -8,7 +8,7 @@ using VelraNo.Application.DTOs.Requests.User;
 using VelraNo.Domain.Entities;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I8;
+namespace VelraNo.Tests.Users;
 
 /// <summary>
 /// The patient's jobs that save or read back what a request or response type carries: patient

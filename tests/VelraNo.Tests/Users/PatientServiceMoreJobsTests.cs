@@ -6,7 +6,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I8;
+namespace VelraNo.Tests.Users;
 
 /// <summary>The patient jobs of PatientService.4/.6: merging duplicates and a patient's payments.</summary>
 [Collection("I8")]

@@ -15,7 +15,7 @@ using VelraNo.Infrastructure.Services;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I8;
+namespace VelraNo.Tests.Users;
 
 [Collection("I8")]
 public class PatientServiceTests(I8Fixture fixture)
@@ -174,7 +174,7 @@ public class PatientServiceTests(I8Fixture fixture)
     [Fact]
     public async Task A_patients_images_come_from_the_file_store_in_the_order_asked_with_none_for_a_missing_one()
     {
-        await using var store = new VelraNo.Tests.I9.Loopback();
+        await using var store = new VelraNo.Tests.ExternalServices.Loopback();
         await store.StartAsync();
         using var factory = fixture.Factory.WithWebHostBuilder(b => b.UseSetting("Setting:FileStoreBaseUrl", store.Url));
         using var scope = factory.Services.CreateScope();

@@ -3,7 +3,7 @@ using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.RoleGroups;
 using VelraNo.Domain.Entities;
 
-namespace VelraNo.Tests.I8;
+namespace VelraNo.Tests.Users;
 
 [Collection("I8")]
 public class RoleGroupServiceTests(I8Fixture fixture)

@@ -6,7 +6,7 @@ using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I17;
+namespace VelraNo.Tests.Users;
 
 [Collection("I17")]
 public class StaffTests(I17Fixture fixture)

@@ -6,8 +6,9 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
+using VelraNo.Tests.Salary;
 
-namespace VelraNo.Tests.I18;
+namespace VelraNo.Tests.Warehouses;
 
 [Collection("I18")]
 public class FactorBalanceTests(I18Fixture fx)

@@ -1,4 +1,4 @@
-namespace VelraNo.Tests.I6;
+namespace VelraNo.Tests.Warehouses;
 
 public sealed class I6Fixture() : GroupFixture("velrano_i6");
 

@@ -3,7 +3,7 @@ using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Infrastructure.Services;
 
-namespace VelraNo.Tests.I6;
+namespace VelraNo.Tests.Warehouses;
 
 public class I6StartTests(WebApplicationFactory<Program> factory) : IClassFixture<WebApplicationFactory<Program>>
 {

@@ -6,7 +6,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Domain.Entities.RecentlyAdded;
 
-namespace VelraNo.Tests.I6;
+namespace VelraNo.Tests.Warehouses;
 
 [Collection("I6")]
 public class MaterialCustomCodeServiceTests(I6Fixture fx)

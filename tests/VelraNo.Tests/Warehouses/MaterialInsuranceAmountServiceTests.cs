@@ -8,7 +8,7 @@ using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I6;
+namespace VelraNo.Tests.Warehouses;
 
 [Collection("I6")]
 public class MaterialInsuranceAmountServiceTests(I6Fixture fx)

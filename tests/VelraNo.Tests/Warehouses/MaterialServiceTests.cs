@@ -8,7 +8,7 @@ using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I6;
+namespace VelraNo.Tests.Warehouses;
 
 [Collection("I6")]
 public class MaterialServiceTests(I6Fixture fx)

@@ -7,7 +7,7 @@ using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.MaterialSale;
 using VelraNo.Domain.Entities.RecentlyAdded;
 
-namespace VelraNo.Tests.I6;
+namespace VelraNo.Tests.Warehouses;
 
 [Collection("I6")]
 public class PharmacyFactorServiceTests(I6Fixture fx)

@@ -9,7 +9,7 @@ using VelraNo.Domain.Entities.AccountingObjects;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
 
-namespace VelraNo.Tests.I6;
+namespace VelraNo.Tests.Warehouses;
 
 [Collection("I6")]
 public class SaleFactorServiceTests(I6Fixture fx)

@@ -18,9 +18,9 @@ using VelraNo.Domain.Entities.MaterialSale;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Shared.AppEnums;
 using VelraNo.Shared.Common;
-using VelraNo.Tests.I9;
+using VelraNo.Tests.ExternalServices;
 
-namespace VelraNo.Tests.I6;
+namespace VelraNo.Tests.Warehouses;
 
 /// <summary>
 /// The warehouse vouchers (releases, transfers, purchases, sales and pharmacy sales) as posted to a

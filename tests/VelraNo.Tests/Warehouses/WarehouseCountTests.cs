@@ -9,7 +9,7 @@ using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Departments;
 using VelraNo.Domain.Entities.RecentlyAdded;
 
-namespace VelraNo.Tests.I6;
+namespace VelraNo.Tests.Warehouses;
 
 /// <summary>
 /// Releases, purchase receipts and warehouse counts: the three ways stock is corrected by hand.

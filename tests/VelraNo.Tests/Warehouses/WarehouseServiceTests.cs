@@ -10,7 +10,7 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
 
-namespace VelraNo.Tests.I6;
+namespace VelraNo.Tests.Warehouses;
 
 /// <summary>
 /// A material's stock in the two stores of one department: raised, lowered, taken across the
