@@ -4,8 +4,8 @@ using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 
 namespace VelraNo.Tests.Accounting;
 
-[Collection("I3")]
-public class AccountDocumentTests(I3Fixture fx)
+[Collection("Accounting")]
+public class AccountDocumentTests(AccountingFixture fx)
 {
     [Fact]
     public async Task A_document_the_accounting_program_made_without_a_creator_is_read_back_with_no_creator_name()

@@ -16,8 +16,8 @@ public sealed class AccountingApiFixture : IAsyncLifetime
     public async Task InitializeAsync()
     {
         await Api.StartAsync();
-        Factory = I9Fixture.Start(b => b
-            .UseSetting("ConnectionStrings:VelraNoConnection", $"Host=127.0.0.1;Port=5432;Database=velrano_i2{Environment.GetEnvironmentVariable("VELRANO_TEST_DB_SUFFIX")};Username=velrano;Password=velrano")
+        Factory = ExternalServicesFixture.Start(b => b
+            .UseSetting("ConnectionStrings:VelraNoConnection", $"Host=127.0.0.1;Port=5432;Database=velrano_accounting_client{Environment.GetEnvironmentVariable("VELRANO_TEST_DB_SUFFIX")};Username=velrano;Password=velrano")
             .UseSetting("Setting:AccountingBaseUrl", Api.Url));
     }
 

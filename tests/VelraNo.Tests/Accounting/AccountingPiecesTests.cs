@@ -19,8 +19,8 @@ namespace VelraNo.Tests.Accounting;
 /// The accounting service's jobs of pieces .13, .14, .20 and .24 (documents by custom id, object ids
 /// by kind, pruning lost objects, the bank voucher with its wallet credit) and the installment payer.
 /// </summary>
-[Collection("I3")]
-public class AccountingPiecesTests(I3Fixture fx)
+[Collection("Accounting")]
+public class AccountingPiecesTests(AccountingFixture fx)
 {
     private static IAlbenorAccountingService Service(IServiceScope scope) => scope.ServiceProvider.GetRequiredService<IAlbenorAccountingService>();
 

@@ -9,8 +9,8 @@ using VelraNo.Services.Dto.Requests;
 namespace VelraNo.Tests.Accounting;
 
 /// <summary>What the program adds on the accounting server, kept and listed back by the accounting stand-in.</summary>
-[Collection("I15")]
-public class AccountingStandInTests(I15Fixture fx, OutsideApis outside) : IClassFixture<OutsideApis>
+[Collection("AccountingStandIn")]
+public class AccountingStandInTests(AccountingStandInFixture fx, OutsideApis outside) : IClassFixture<OutsideApis>
 {
     private Task<Office> OfficeAsync() => fx.SaveAsync(new Office
     {

@@ -10,10 +10,10 @@ using VelraNo.Persistence.DataContext;
 namespace VelraNo.Tests.Accounting;
 
 /// <summary>Administrative costs, through the start's container on I3's own database.</summary>
-[Collection("I3")]
-public class AdministrativeCostServiceTests(I3Fixture fx)
+[Collection("Accounting")]
+public class AdministrativeCostServiceTests(AccountingFixture fx)
 {
-    private static readonly string Database = $"Host=127.0.0.1;Port=5432;Database=velrano_i3{Environment.GetEnvironmentVariable("VELRANO_TEST_DB_SUFFIX")};Username=velrano;Password=velrano";
+    private static readonly string Database = $"Host=127.0.0.1;Port=5432;Database=velrano_accounting{Environment.GetEnvironmentVariable("VELRANO_TEST_DB_SUFFIX")};Username=velrano;Password=velrano";
 
     [Fact]
     public async Task A_stored_cost_is_deleted_and_deleting_it_again_is_refused()

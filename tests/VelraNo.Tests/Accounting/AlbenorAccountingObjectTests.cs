@@ -21,8 +21,8 @@ namespace VelraNo.Tests.Accounting;
 /// The accounting service's jobs on accounting objects, persons, tokens and money documents: what
 /// they register on the accounting server and what they keep in the database.
 /// </summary>
-[Collection("I3")]
-public class AlbenorAccountingObjectTests(I3Fixture fx)
+[Collection("Accounting")]
+public class AlbenorAccountingObjectTests(AccountingFixture fx)
 {
     private static IAlbenorAccountingService Service(IServiceScope scope) => scope.ServiceProvider.GetRequiredService<IAlbenorAccountingService>();
 

@@ -41,8 +41,8 @@ namespace VelraNo.Tests.Accounting;
 /// The accounting service's jobs that hand one request to the accounting server: each reaches its
 /// route, with the center's token where the job sets it.
 /// </summary>
-[Collection("I3")]
-public class AlbenorAccountingRelayTests(I3Fixture fx)
+[Collection("Accounting")]
+public class AlbenorAccountingRelayTests(AccountingFixture fx)
 {
     public static TheoryData<string, string, bool, string, Func<IAlbenorAccountingService, Task>> Relays => new()
     {

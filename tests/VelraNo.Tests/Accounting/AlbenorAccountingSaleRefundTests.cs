@@ -15,8 +15,8 @@ namespace VelraNo.Tests.Accounting;
 /// rows, the netting of a refund (the earlier invoice returned, the sale posted again on the returned
 /// stock) and the return of an invoice with the codes of the original sale.
 /// </summary>
-[Collection("I3")]
-public class AlbenorAccountingSaleRefundTests(I3Fixture fx)
+[Collection("Accounting")]
+public class AlbenorAccountingSaleRefundTests(AccountingFixture fx)
 {
     private static readonly DateTime Date = new(2024, 3, 20, 8, 0, 0);
 

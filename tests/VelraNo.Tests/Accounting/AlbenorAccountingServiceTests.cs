@@ -14,8 +14,8 @@ using VelraNo.Shared.AppEnums;
 namespace VelraNo.Tests.Accounting;
 
 /// <summary>The accounting service's jobs, through the start's container, against a loopback accounting server.</summary>
-[Collection("I3")]
-public class AlbenorAccountingServiceTests(I3Fixture fx, OutsideApis outside) : IClassFixture<OutsideApis>
+[Collection("Accounting")]
+public class AlbenorAccountingServiceTests(AccountingFixture fx, OutsideApis outside) : IClassFixture<OutsideApis>
 {
     private static IAlbenorAccountingService Service(IServiceScope scope) => scope.ServiceProvider.GetRequiredService<IAlbenorAccountingService>();
 

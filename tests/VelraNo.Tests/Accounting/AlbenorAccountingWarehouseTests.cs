@@ -29,8 +29,8 @@ namespace VelraNo.Tests.Accounting;
 /// The accounting service's store and sale jobs: the documents priced from the center's purchases,
 /// the order-limit watch, the sale factor documents and the workbooks made from the server's lists.
 /// </summary>
-[Collection("I3")]
-public class AlbenorAccountingWarehouseTests(I3Fixture fx)
+[Collection("Accounting")]
+public class AlbenorAccountingWarehouseTests(AccountingFixture fx)
 {
     private static AlbenorAccountingService Service(IServiceScope scope) => (AlbenorAccountingService)scope.ServiceProvider.GetRequiredService<IAlbenorAccountingService>();
 

@@ -13,8 +13,8 @@ using VelraNo.Shared.Common;
 namespace VelraNo.Tests.Accounting;
 
 /// <summary>The log service's jobs, through the start's container on I3's database.</summary>
-[Collection("I3")]
-public class AlbenorLogServiceTests(I3Fixture fx)
+[Collection("Accounting")]
+public class AlbenorLogServiceTests(AccountingFixture fx)
 {
     [Fact]
     public async Task A_log_of_an_anonymous_request_keeps_the_given_creator_the_center_and_the_address_and_is_found_by_its_filters()

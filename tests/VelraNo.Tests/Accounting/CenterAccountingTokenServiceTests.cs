@@ -10,8 +10,8 @@ using VelraNo.Services.Dto.Requests;
 namespace VelraNo.Tests.Accounting;
 
 /// <summary>The center's accounting token: kept while fresh, renewed near its end, and a center unknown to the server registered.</summary>
-[Collection("I3")]
-public class CenterAccountingTokenServiceTests(I3Fixture fx)
+[Collection("Accounting")]
+public class CenterAccountingTokenServiceTests(AccountingFixture fx)
 {
     private Task<Office> SaveOfficeAsync(string title, string secretKey) =>
         fx.SaveAsync(new Office { Title = title, AccountingSecretKey = secretKey, City = new City { Name = "Yazd", StateId = fx.Office.City.StateId } });

@@ -16,8 +16,8 @@ namespace VelraNo.Tests.Accounting;
 /// A center's settings as saved and read back, and the jobs that read them when the center has none yet
 /// (a loopback server stands in for the accounting server).
 /// </summary>
-[Collection("I13")]
-public class CenterSettingTests(I13Fixture fx)
+[Collection("AccountingOffice")]
+public class CenterSettingTests(AccountingOfficeFixture fx)
 {
     [Fact]
     public async Task The_voucher_accounts_and_the_booking_minutes_are_saved_and_read_back()

@@ -7,8 +7,8 @@ using VelraNo.Services.Dto.Requests;
 namespace VelraNo.Tests.Accounting;
 
 /// <summary>IAccountingFinancialYearService, which the accounting service answers on the accounting server's routes.</summary>
-[Collection("I3")]
-public class FinancialYearContractTests(I3Fixture fx)
+[Collection("Accounting")]
+public class FinancialYearContractTests(AccountingFixture fx)
 {
     private static JToken Field(JToken body, string name) => ((JObject)body).GetValue(name, StringComparison.OrdinalIgnoreCase);
 

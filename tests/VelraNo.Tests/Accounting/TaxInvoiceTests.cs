@@ -12,8 +12,8 @@ namespace VelraNo.Tests.Accounting;
 /// <summary>
 /// The tax invoices of receptions as the tax server (a loopback server behind the accounting address) receives them.
 /// </summary>
-[Collection("I13")]
-public class TaxInvoiceTests(I13Fixture fx)
+[Collection("AccountingOffice")]
+public class TaxInvoiceTests(AccountingOfficeFixture fx)
 {
     [Fact]
     public async Task Each_reception_goes_with_the_economy_code_its_totals_and_its_payments_under_the_centers_token()

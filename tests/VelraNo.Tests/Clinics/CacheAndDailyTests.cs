@@ -18,8 +18,8 @@ namespace VelraNo.Tests.Clinics;
 /// The cache, the replacement of a patient's health answers and the daily summary SMS of a center (a loopback
 /// server stands in for the SMS server).
 /// </summary>
-[Collection("I10")]
-public class CacheAndDailyTests(I10Fixture fx)
+[Collection("Clinics")]
+public class CacheAndDailyTests(ClinicsFixture fx)
 {
     [Fact]
     public void A_cached_value_is_read_back_until_it_is_cleared()

@@ -20,8 +20,8 @@ namespace VelraNo.Tests.Clinics;
 /// The catalogues a center keeps: insurance funds and their subsidies, interests, body organs, service groups,
 /// ready results and para-clinic report types, and the supplementary insurers.
 /// </summary>
-[Collection("I10")]
-public class CatalogTests(I10Fixture fx)
+[Collection("Clinics")]
+public class CatalogTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task An_insurers_funds_and_a_funds_subsidies_are_added_listed_edited_and_deleted()

@@ -17,8 +17,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// Adding, editing and deleting a center's awareness methods, booklets, bank accounts, rooms and the organizations.
 /// </summary>
-[Collection("I10")]
-public class CenterRecordsCrudTests(I10Fixture fx)
+[Collection("Clinics")]
+public class CenterRecordsCrudTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task A_centers_awareness_methods_are_added_edited_listed_toggled_and_deleted()

@@ -8,8 +8,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Clinics;
 
-[Collection("I24")]
-public class CenterRecordsTests(I24Fixture fx)
+[Collection("CenterRecords")]
+public class CenterRecordsTests(CenterRecordsFixture fx)
 {
     private Task<Office> OfficeAsync() => fx.SaveAsync(new Office { Title = "Center " + Guid.NewGuid(),
         City = new City { Name = "Qom", State = new State { Name = "Qom", Organization = new Organization { Name = "Health" } } } });

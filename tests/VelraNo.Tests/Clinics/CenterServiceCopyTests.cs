@@ -10,8 +10,8 @@ using VelraNo.Services.Dto.Requests;
 
 namespace VelraNo.Tests.Clinics;
 
-[Collection("I20")]
-public class CenterServiceCopyTests(I20Fixture fx)
+[Collection("CenterTariffs")]
+public class CenterServiceCopyTests(CenterTariffsFixture fx)
 {
     private static City City() => new() { Name = "Qom", State = new State { Name = "Qom", Organization = new Organization { Name = "Health" } } };
 

@@ -13,8 +13,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// A center's own services under a fund and its supplementary insurance contracts: added, read, edited, toggled and deleted.
 /// </summary>
-[Collection("I10")]
-public class CenterServiceCrudTests(I10Fixture fx)
+[Collection("Clinics")]
+public class CenterServiceCrudTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task A_service_is_added_once_per_fund_read_edited_toggled_listed_and_deleted()

@@ -12,8 +12,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// A center's services: their prices (k, contract and difference tariff), copies, settings and the price rules.
 /// </summary>
-[Collection("I10")]
-public class CenterServiceDetailTests(I10Fixture fx)
+[Collection("Clinics")]
+public class CenterServiceDetailTests(ClinicsFixture fx)
 {
     /// <summary>
     /// An office whose organization's k is 10, with a contract that pays 70% of a 1000 service and whose

@@ -25,8 +25,8 @@ namespace VelraNo.Tests.Clinics;
 /// The center's own records: insurance contracts, settings, clinics, offices, contacts, gallery
 /// and reasons for reference.
 /// </summary>
-[Collection("I10")]
-public class CenterServiceTests(I10Fixture fx)
+[Collection("Clinics")]
+public class CenterServiceTests(ClinicsFixture fx)
 {
     private static User NewUser(AppUserType type) => new()
     {

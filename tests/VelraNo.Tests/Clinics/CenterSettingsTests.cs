@@ -15,8 +15,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// A center's own settings: lab norm labels, expertise codes, report preparation days and the service groups of a department.
 /// </summary>
-[Collection("I10")]
-public class CenterSettingsTests(I10Fixture fx)
+[Collection("Clinics")]
+public class CenterSettingsTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task A_centers_norm_labels_are_listed_found_by_title_renamed_and_deleted()

@@ -18,8 +18,8 @@ namespace VelraNo.Tests.Clinics;
 /// Health answers and questions, formulas, lab prints, drug search, shared folders, medical record logs and
 /// service groups, on the inputs that went wrong before.
 /// </summary>
-[Collection("I10")]
-public class ClinicRecordMendTests(I10Fixture fx)
+[Collection("Clinics")]
+public class ClinicRecordMendTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task Health_answers_outlive_a_rejected_update_and_a_removed_option_is_left_out_of_the_names()

@@ -14,8 +14,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// A patient's medical certificates and consents, the related image groups and the groups of the health questions.
 /// </summary>
-[Collection("I10")]
-public class ClinicalRecordsTests(I10Fixture fx)
+[Collection("Clinics")]
+public class ClinicalRecordsTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task A_centers_medical_certificates_are_listed_per_patient_edited_and_deleted()

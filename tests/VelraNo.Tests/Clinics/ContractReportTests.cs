@@ -14,8 +14,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// What the contracts' services cost and what was delivered under a contract and a supplementary contract.
 /// </summary>
-[Collection("I10")]
-public class ContractReportTests(I10Fixture fx)
+[Collection("Clinics")]
+public class ContractReportTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task The_delivered_services_of_a_contract_and_of_a_supplementary_contract_are_listed_summed_and_exported_in_their_dates()

@@ -18,8 +18,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// An office's insurance contracts (listing, ordering, the existence check and deletion) its own services, and the approval of a reception's medical record.
 /// </summary>
-[Collection("I10")]
-public class ContractTests(I10Fixture fx)
+[Collection("Clinics")]
+public class ContractTests(ClinicsFixture fx)
 {
     private async Task<(Office Office, CenterTariff Tariff, ServiceDetail Service)> NewTariff()
     {

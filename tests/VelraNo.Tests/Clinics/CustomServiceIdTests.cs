@@ -7,8 +7,8 @@ using VelraNo.Tests.Persistence;
 
 namespace VelraNo.Tests.Clinics;
 
-[Collection("I25")]
-public class CustomServiceIdTests(I25Fixture fixture)
+[Collection("Repositories")]
+public class CustomServiceIdTests(RepositoriesFixture fixture)
 {
     [Fact]
     public async Task A_centers_services_are_found_by_its_own_custom_id_only()

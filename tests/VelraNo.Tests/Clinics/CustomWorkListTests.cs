@@ -8,8 +8,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// A center's custom lab work lists: their ordered tests, renames, listing, toggling and deletion.
 /// </summary>
-[Collection("I10")]
-public class CustomWorkListTests(I10Fixture fx)
+[Collection("Clinics")]
+public class CustomWorkListTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task A_custom_work_list_keeps_its_tests_in_order_and_an_update_replaces_them()

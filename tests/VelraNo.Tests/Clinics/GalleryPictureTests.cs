@@ -13,8 +13,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// A patient's gallery picture, kept by FileStore.API itself (the program the solution built, on its stand-in provider).
 /// </summary>
-[Collection("I14")]
-public class GalleryPictureTests(I14Fixture fx)
+[Collection("OfficeRecords")]
+public class GalleryPictureTests(OfficeRecordsFixture fx)
 {
     [Fact]
     public async Task A_png_is_uploaded_through_the_gallery_read_back_and_replaced()

@@ -18,8 +18,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// A patient's gallery, its files kept by the file store (a loopback server stands in for it).
 /// </summary>
-[Collection("I10")]
-public class GalleryTests(I10Fixture fx)
+[Collection("Clinics")]
+public class GalleryTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task A_gallery_file_is_stored_listed_read_dated_updated_and_deleted()

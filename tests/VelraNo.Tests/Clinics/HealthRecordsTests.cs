@@ -10,8 +10,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Clinics;
 
-[Collection("I23")]
-public class HealthRecordsTests(I23Fixture fx)
+[Collection("HealthRecords")]
+public class HealthRecordsTests(HealthRecordsFixture fx)
 {
     private Task<Office> OfficeAsync() => fx.SaveAsync(new Office { Title = "Center " + Guid.NewGuid(),
         City = new City { Name = "Qom", State = new State { Name = "Qom", Organization = new Organization { Name = "Health" } } } });

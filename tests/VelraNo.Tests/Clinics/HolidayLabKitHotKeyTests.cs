@@ -10,8 +10,8 @@ using static VelraNo.Shared.AppEnums.KeyBoardKeys;
 
 namespace VelraNo.Tests.Clinics;
 
-[Collection("I10")]
-public class HolidayLabKitHotKeyTests(I10Fixture fx)
+[Collection("Clinics")]
+public class HolidayLabKitHotKeyTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task A_centers_holidays_are_added_listed_by_date_edited_and_deleted()

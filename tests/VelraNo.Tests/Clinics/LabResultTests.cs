@@ -14,8 +14,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// A lab's results written onto the reception's done services through ILaboratoryReportService.UpdateAsync.
 /// </summary>
-[Collection("I21")]
-public class LabResultTests(I21Fixture fx)
+[Collection("LabResults")]
+public class LabResultTests(LabResultsFixture fx)
 {
     /// <summary>
     /// Saved tests of one group, shown in the lab report.

@@ -16,8 +16,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// The lab's done services (status, result, comment, retreatment) and the lab report of a reception.
 /// </summary>
-[Collection("I10")]
-public class LabTests(I10Fixture fx)
+[Collection("Clinics")]
+public class LabTests(ClinicsFixture fx)
 {
     private static User NewUser(AppUserType type) => new()
     {

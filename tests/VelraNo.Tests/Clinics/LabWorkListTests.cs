@@ -14,8 +14,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// The laboratory's work list, its print pages, group counts and labels, and the tests imported from Excel.
 /// </summary>
-[Collection("I10")]
-public class LabWorkListTests(I10Fixture fx)
+[Collection("Clinics")]
+public class LabWorkListTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task A_lab_reception_shows_its_tests_as_columns_pages_groups_and_labels()

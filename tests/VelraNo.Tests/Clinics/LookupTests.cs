@@ -10,8 +10,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// The places (organizations, states, cities, offices and clinics) and the small lookups of a center.
 /// </summary>
-[Collection("I10")]
-public class LookupTests(I10Fixture fx)
+[Collection("Clinics")]
+public class LookupTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task Places_are_listed_by_name_read_one_by_one_and_as_a_tree_and_a_super_admin_reads_a_centers_unique_id()

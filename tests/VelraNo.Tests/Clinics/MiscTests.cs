@@ -14,8 +14,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// Dental records, a patient's general health answers, a doctor's favourite drugs and the patients list's cache key.
 /// </summary>
-[Collection("I10")]
-public class MiscTests(I10Fixture fx)
+[Collection("Clinics")]
+public class MiscTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task Dental_history_needs_a_dentist_and_a_dental_status_is_kept_to_its_center()

@@ -17,8 +17,8 @@ namespace VelraNo.Tests.Clinics;
 /// A doctor's text lab panels with a patient's results, the notes and note templates of a visit,
 /// a patient's archive shared with other doctors, and a doctor's own drug interferences.
 /// </summary>
-[Collection("I10")]
-public class NoteAndTextLabTests(I10Fixture fx)
+[Collection("Clinics")]
+public class NoteAndTextLabTests(ClinicsFixture fx)
 {
     private static User NewUser(AppUserType type) => new()
     {

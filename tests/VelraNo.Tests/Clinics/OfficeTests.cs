@@ -5,8 +5,8 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 
 namespace VelraNo.Tests.Clinics;
 
-[Collection("I20")]
-public class OfficeTests(I20Fixture fx)
+[Collection("CenterTariffs")]
+public class OfficeTests(CenterTariffsFixture fx)
 {
     [Fact]
     public async Task An_office_keeps_the_english_name_it_is_added_and_edited_with()

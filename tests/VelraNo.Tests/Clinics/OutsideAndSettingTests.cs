@@ -15,8 +15,8 @@ namespace VelraNo.Tests.Clinics;
 /// The services' discount settings, the drug list, the program's outside addresses and the office automation login
 /// (a loopback server stands in for the automation server).
 /// </summary>
-[Collection("I10")]
-public class OutsideAndSettingTests(I10Fixture fx)
+[Collection("Clinics")]
+public class OutsideAndSettingTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task A_centers_service_settings_are_made_then_updated_and_listed_by_score()

@@ -21,8 +21,8 @@ namespace VelraNo.Tests.Clinics;
 /// A para-clinic report: the patients waiting for one, its SMS (a loopback server stands in for the SMS
 /// server) and its printed page.
 /// </summary>
-[Collection("I10")]
-public class ParaClinicReportTests(I10Fixture fx)
+[Collection("Clinics")]
+public class ParaClinicReportTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task A_reported_service_leaves_the_waiting_list_its_sms_is_counted_and_its_page_is_printed()

@@ -11,8 +11,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// A doctor's favourite para-clinic services and those of his prescription groups, of both insurers.
 /// </summary>
-[Collection("I10")]
-public class ParaclinicTests(I10Fixture fx)
+[Collection("Clinics")]
+public class ParaclinicTests(ClinicsFixture fx)
 {
     private Task<Doctor> NewDoctor() => fx.SaveAsync(new Doctor { MedicalSystemCode = "9", User = Seed.NewUser(AppUserType.Doctor), Expertise = new Expertise { Title = "General" } });
 

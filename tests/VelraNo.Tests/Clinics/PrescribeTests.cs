@@ -4,8 +4,8 @@ using VelraNo.Application.DTOs.Requests.PrescribedLaboratory;
 
 namespace VelraNo.Tests.Clinics;
 
-[Collection("I19")]
-public class PrescribeTests(I19Fixture fx)
+[Collection("MedicalRecords")]
+public class PrescribeTests(MedicalRecordsFixture fx)
 {
     [Fact]
     public async Task A_reception_keeps_two_prescribed_laboratory_tests_and_deletes_one()

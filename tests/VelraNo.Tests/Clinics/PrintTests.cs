@@ -11,8 +11,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// What is printed for a patient: a consent with his details filled in and a lab reception's results by group.
 /// </summary>
-[Collection("I10")]
-public class PrintTests(I10Fixture fx)
+[Collection("Clinics")]
+public class PrintTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task A_consent_template_is_filled_with_the_patients_details_and_marks_what_is_missing()

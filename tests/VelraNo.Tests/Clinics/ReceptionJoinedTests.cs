@@ -18,8 +18,8 @@ namespace VelraNo.Tests.Clinics;
 /// The services that reach the reception service: online consultations and the shared folders'
 /// services.
 /// </summary>
-[Collection("I10")]
-public class ReceptionJoinedTests(I10Fixture fx)
+[Collection("Clinics")]
+public class ReceptionJoinedTests(ClinicsFixture fx)
 {
     private static User NewUser(AppUserType type) => new()
     {

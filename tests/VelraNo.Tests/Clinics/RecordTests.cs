@@ -12,8 +12,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// Lists a center keeps by hand: contacts and their groups, a patient's allergies and the special diseases.
 /// </summary>
-[Collection("I10")]
-public class RecordTests(I10Fixture fx)
+[Collection("Clinics")]
+public class RecordTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task A_centers_contacts_are_found_by_name_and_custom_id_edited_and_deleted()

@@ -4,8 +4,8 @@ using VelraNo.Application.DTOs.Responses.RelatedImageGroup;
 
 namespace VelraNo.Tests.Clinics;
 
-[Collection("I19")]
-public class RelatedImageGroupTests(I19Fixture fx)
+[Collection("MedicalRecords")]
+public class RelatedImageGroupTests(MedicalRecordsFixture fx)
 {
     [Fact]
     public async Task A_patients_image_groups_are_listed_for_their_doctor_only()

@@ -21,8 +21,8 @@ namespace VelraNo.Tests.Clinics;
 /// The remaining jobs: para-clinic reports, dental statuses, a group's drugs, related images, health categories and answers,
 /// lab norm values, the active switches, the type lists, the units and the para-clinic catalogue.
 /// </summary>
-[Collection("I10")]
-public class RemainingJobsTests(I10Fixture fx)
+[Collection("Clinics")]
+public class RemainingJobsTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task A_para_clinic_report_is_written_once_per_service_of_its_centers_type_found_edited_and_deleted()

@@ -7,7 +7,7 @@ namespace VelraNo.Tests.Clinics;
 public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixture<WebApplicationFactory<Program>>
 {
     // The I10 services in the build, by class name.
-    private static readonly string[] Group =
+    private static readonly string[] Services =
     [
         "AllergiesService", "AppSettingJsonService", "AppSettingService", "AutomationService",
         "AwarenessMethodService", "BankService", "BodyOrganService", "BookletService", "CacheKeyService",
@@ -33,11 +33,11 @@ public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixtur
     ];
 
     [Fact]
-    public void Every_group_service_resolves_from_the_start_through_its_contract()
+    public void Every_listed_service_resolves_from_the_start_through_its_contract()
     {
         var types = typeof(Program).Assembly.GetTypes()
-            .Where(t => t.Namespace == "VelraNo.Infrastructure.Services" && Group.Contains(t.Name)).ToList();
-        Assert.Equal(Group.Length, types.Count);
+            .Where(t => t.Namespace == "VelraNo.Infrastructure.Services" && Services.Contains(t.Name)).ToList();
+        Assert.Equal(Services.Length, types.Count);
 
         using var scope = factory.Services.CreateScope();
         var failed = new List<string>();

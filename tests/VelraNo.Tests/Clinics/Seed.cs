@@ -19,17 +19,17 @@ public static class Seed
         UserTypes = [new UserType { UserTypeId = type }]
     };
 
-    public static Task<User> User(this I10Fixture fx, AppUserType type = AppUserType.Admin) => fx.SaveAsync(NewUser(type));
+    public static Task<User> User(this ClinicsFixture fx, AppUserType type = AppUserType.Admin) => fx.SaveAsync(NewUser(type));
 
-    public static Task<Office> Office(this I10Fixture fx) => fx.SaveAsync(new Office { Title = "Center " + Guid.NewGuid(),
+    public static Task<Office> Office(this ClinicsFixture fx) => fx.SaveAsync(new Office { Title = "Center " + Guid.NewGuid(),
         City = new City { Name = "Qom", State = new State { Name = "Qom", Organization = new Organization { Name = "Health" } } } });
 
-    public static Task<Patient> Patient(this I10Fixture fx) => fx.SaveAsync(new Patient { User = NewUser(AppUserType.Patient) });
+    public static Task<Patient> Patient(this ClinicsFixture fx) => fx.SaveAsync(new Patient { User = NewUser(AppUserType.Patient) });
 
     /// <summary>
     /// A request of the user of the office, from this machine (history logs read the caller's address).
     /// </summary>
-    public static IServiceScope Request(this I10Fixture fx, int? officeId, int userId = 0)
+    public static IServiceScope Request(this ClinicsFixture fx, int? officeId, int userId = 0)
     {
         var scope = fx.Scope(userId, officeId);
         scope.ServiceProvider.GetRequiredService<IHttpContextAccessor>().HttpContext.Connection.RemoteIpAddress = IPAddress.Loopback;

@@ -10,8 +10,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// What a center adds to a service: label groups, steps and an insurer's own code.
 /// </summary>
-[Collection("I10")]
-public class ServiceDetailPartsTests(I10Fixture fx)
+[Collection("Clinics")]
+public class ServiceDetailPartsTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task A_centers_label_group_is_renamed_toggled_and_kept_while_a_service_uses_it()

@@ -21,8 +21,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Clinics;
 
-[Collection("I10")]
-public class ServiceTests(I10Fixture fx)
+[Collection("Clinics")]
+public class ServiceTests(ClinicsFixture fx)
 {
     private static User NewUser(AppUserType type) => new()
     {

@@ -11,8 +11,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// The small jobs of the visit: removals, a random wise text, a template's text, a doctor's most used drugs and the lookup lists.
 /// </summary>
-[Collection("I10")]
-public class SmallJobsTests(I10Fixture fx)
+[Collection("Clinics")]
+public class SmallJobsTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task A_vital_sign_an_image_template_and_a_group_drug_are_removed_once()

@@ -7,8 +7,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// The lookup lists of the forms and the insurers.
 /// </summary>
-[Collection("I10")]
-public class StaticDataTests(I10Fixture fx)
+[Collection("Clinics")]
+public class StaticDataTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task The_expertise_list_carries_the_centers_custom_code_and_is_found_by_it_and_by_name()

@@ -15,8 +15,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// An office's employee salary summary, a daily copy of its service shift and a treatment period deleted with its logs.
 /// </summary>
-[Collection("I14")]
-public class SummaryCopyAndDeleteTests(I14Fixture fx)
+[Collection("OfficeRecords")]
+public class SummaryCopyAndDeleteTests(OfficeRecordsFixture fx)
 {
     private Task<Office> OfficeAsync() =>
         fx.SaveAsync(new Office { Title = "Center", City = new City { Name = "Qom", State = new State { Name = "Qom", Organization = new Organization { Name = "Health" } } } });

@@ -6,8 +6,8 @@ using VelraNo.Domain.Entities.SupplementaryInsurances;
 namespace VelraNo.Tests.Clinics;
 
 /// <summary>ISupplementaryInsuranceContractService, which the supplementary contracts' service answers.</summary>
-[Collection("I10")]
-public class SupplementaryContractCheckTests(I10Fixture fx)
+[Collection("Clinics")]
+public class SupplementaryContractCheckTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task A_supplementary_contract_is_found_and_its_unlimited_payment_read()

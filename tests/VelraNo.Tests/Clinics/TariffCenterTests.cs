@@ -16,8 +16,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// A center's tariffs: the ones it adds and edits, the default tariff and the copy of it a new center gets.
 /// </summary>
-[Collection("I20")]
-public class TariffCenterTests(I20Fixture fx)
+[Collection("CenterTariffs")]
+public class TariffCenterTests(CenterTariffsFixture fx)
 {
     private Task<Office> Office() => fx.SaveAsync(new Office { Title = "Center " + Guid.NewGuid(),
         City = new City { Name = "Qom", State = new State { Name = "Qom", Organization = new Organization { Name = "Health" } } } });

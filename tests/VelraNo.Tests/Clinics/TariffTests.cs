@@ -13,8 +13,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// Center tariffs: the k-coefficient pricing, their services and the default tariff.
 /// </summary>
-[Collection("I10")]
-public class TariffTests(I10Fixture fx)
+[Collection("Clinics")]
+public class TariffTests(ClinicsFixture fx)
 {
     private Task<ServiceDetail> KService() => fx.SaveAsync(new ServiceDetail { Title = "Sono " + Guid.NewGuid(), TechnicalKCoefficient = 2, ProfessionalKCoefficient = 3 });
 

@@ -16,8 +16,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// Templates (consents, para-clinic reports, visit images), a patient's vital signs and the center's shared folders.
 /// </summary>
-[Collection("I10")]
-public class TemplatesAndVisitTests(I10Fixture fx)
+[Collection("Clinics")]
+public class TemplatesAndVisitTests(ClinicsFixture fx)
 {
     private Task<Doctor> NewDoctor() => fx.SaveAsync(new Doctor { MedicalSystemCode = "9", User = Seed.NewUser(AppUserType.Doctor), Expertise = new Expertise { Title = "General" } });
 

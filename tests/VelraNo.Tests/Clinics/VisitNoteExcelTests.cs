@@ -9,8 +9,8 @@ namespace VelraNo.Tests.Clinics;
 /// <summary>
 /// Ready visit-note texts read from an Excel sheet.
 /// </summary>
-[Collection("I10")]
-public class VisitNoteExcelTests(I10Fixture fx)
+[Collection("Clinics")]
+public class VisitNoteExcelTests(ClinicsFixture fx)
 {
     private static byte[] Sheet(params string[][] rows)
     {

@@ -17,8 +17,8 @@ namespace VelraNo.Tests.Clinics;
 /// What a visit records: formula results, text laboratory labels and normal values, related image groups,
 /// the medical record's change log, the Tamin para-clinic list and the center's tariff switch.
 /// </summary>
-[Collection("I10")]
-public class VisitRecordTests(I10Fixture fx)
+[Collection("Clinics")]
+public class VisitRecordTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task A_formula_result_is_computed_from_the_receptions_other_results_once_all_are_there()

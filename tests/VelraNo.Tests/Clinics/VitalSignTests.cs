@@ -3,8 +3,8 @@ using VelraNo.Application.DTOs.Requests.VitalSign;
 
 namespace VelraNo.Tests.Clinics;
 
-[Collection("I19")]
-public class VitalSignTests(I19Fixture fx)
+[Collection("MedicalRecords")]
+public class VitalSignTests(MedicalRecordsFixture fx)
 {
     [Fact]
     public async Task An_edit_without_a_date_keeps_the_readings_own_dates()

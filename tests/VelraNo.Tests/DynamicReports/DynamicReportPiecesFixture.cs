@@ -9,7 +9,7 @@ namespace VelraNo.Tests.DynamicReports;
 /// <summary>
 /// The start on a database of its own for the tests of DynamicReportService's pieces .8, .10 and .11.
 /// </summary>
-public sealed class DynamicReportPiecesFixture() : GroupFixture("velrano_i2b")
+public sealed class DynamicReportPiecesFixture() : GroupFixture("velrano_dynamic_report_pieces")
 {
     /// <summary>
     /// The report service of a scope whose request is made at the given clinic.

@@ -15,7 +15,7 @@ public class DynamicReportPiecesQuadrupleTests(DynamicReportPiecesFixture fx)
     [Fact]
     public async Task Each_setting_doctor_gets_a_row_of_the_month_s_insurance_shares_then_a_total_row()
     {
-        var clinic = I1Fixture.NewClinic("quad");
+        var clinic = ReportsFixture.NewClinic("quad");
         var doctor = new Doctor { User = ReportScenario.NewUser("Dr", "Amini"), MedicalSystemCode = "1", Expertise = new Expertise { Title = "G" } };
         var insurance = new Insurance { Name = "Tamin", CenterCode = "T" };
         var visit = new ServiceDetail { Title = "Visit", NationalCode = "97" };

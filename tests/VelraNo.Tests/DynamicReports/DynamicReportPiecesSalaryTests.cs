@@ -38,7 +38,7 @@ public class DynamicReportPiecesSalaryTests(DynamicReportPiecesFixture fx)
     [Fact]
     public async Task The_V2_salary_report_gives_a_cell_per_nested_leaf_of_the_year_s_services()
     {
-        var clinic = I1Fixture.NewClinic("salary2");
+        var clinic = ReportsFixture.NewClinic("salary2");
         var doctor = NewDoctor("Amini");
         // 1403 runs from 2024-03-20; the 1402 and the deleted services stay out.
         await fx.SaveAllAsync(Done(clinic, doctor, new DateTime(2024, 6, 1), 4000), Done(clinic, doctor, new DateTime(2024, 7, 1), 1500, package: true),
@@ -77,7 +77,7 @@ public class DynamicReportPiecesSalaryTests(DynamicReportPiecesFixture fx)
     [Fact]
     public async Task The_dynamic_salary_report_rows_each_doctor_s_own_services_and_skips_heads_without_children()
     {
-        var clinic = I1Fixture.NewClinic("salary");
+        var clinic = ReportsFixture.NewClinic("salary");
         Doctor amini = NewDoctor("Amini"), rad = NewDoctor("Rad");
         await fx.SaveAllAsync(Done(clinic, amini, new DateTime(2024, 6, 1), 4000), Done(clinic, rad, new DateTime(2024, 6, 2), 3000));
         await fx.SaveAsync(new DynamicReport

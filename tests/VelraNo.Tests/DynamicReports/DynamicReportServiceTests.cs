@@ -16,7 +16,7 @@ using VelraNo.Tests.Reports;
 
 namespace VelraNo.Tests.DynamicReports;
 
-public sealed class DynamicReportFixture() : GroupFixture("velrano_i2_dynamic")
+public sealed class DynamicReportFixture() : GroupFixture("velrano_dynamic_reports")
 {
     /// <summary>
     /// The dynamic report service of a request made at the given clinic.
@@ -60,7 +60,7 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
     [Fact]
     public async Task A_layout_is_saved_replaced_whole_and_read_back_and_drops_the_old_settings_of_its_type()
     {
-        var clinic = I1Fixture.NewClinic("dyn-layout");
+        var clinic = ReportsFixture.NewClinic("dyn-layout");
         var old = await fx.SaveAsync(new DynamicReportSetting { Clinic = clinic, Title = "old", ReportType = DynamicReportType.Financial });
         var (scope, service) = fx.At(clinic);
         using var _ = scope;
@@ -87,7 +87,7 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
     /// </summary>
     private async Task<Clinic> SaveIncomeYearAsync(string name, DynamicReportSetting setting)
     {
-        var clinic = I1Fixture.NewClinic(name);
+        var clinic = ReportsFixture.NewClinic(name);
         var creator = ReportScenario.NewUser("C", name);
         var service = new CenterServiceDetail { Clinic = clinic, ServiceDetail = new ServiceDetail { Title = name } };
         var cash = DynamicReportFixture.Reception(clinic, creator, DynamicReportFixture.NewPatient("a"), new DateTime(2024, 3, 10),
@@ -178,7 +178,7 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
     [Fact]
     public async Task The_paramedic_salaries_report_sums_the_doctors_shares_of_the_years_lines()
     {
-        var clinic = I1Fixture.NewClinic("dyn-paramedic");
+        var clinic = ReportsFixture.NewClinic("dyn-paramedic");
         var doctor = new Doctor { User = ReportScenario.NewUser("Dr", "P"), MedicalSystemCode = "1", Expertise = new Expertise { Title = "G" } };
         var service = new CenterServiceDetail { Clinic = clinic, ServiceDetail = new ServiceDetail { Title = "p" } };
         DoneService Line(long share, bool package = false) =>
@@ -203,7 +203,7 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
     [Fact]
     public async Task Patients_are_counted_once_a_day_and_split_by_dependency_yearly_and_monthly()
     {
-        var clinic = I1Fixture.NewClinic("dyn-count");
+        var clinic = ReportsFixture.NewClinic("dyn-count");
         var creator = ReportScenario.NewUser("C", "count");
         var (a, b) = (DynamicReportFixture.NewPatient("a"), DynamicReportFixture.NewPatient("b"));
         Reception At(Patient p, DateTime date, long cost, long discount)
@@ -233,7 +233,7 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
     [Fact]
     public async Task The_centre_income_table_gives_a_row_per_service_with_the_settings_sums_and_a_total()
     {
-        var clinic = I1Fixture.NewClinic("dyn-table");
+        var clinic = ReportsFixture.NewClinic("dyn-table");
         var detail = new ServiceDetail { Title = "dyn-table-service" };
         var service = new CenterServiceDetail { Clinic = clinic, ServiceDetail = detail };
         var layout = new DynamicReport

@@ -19,7 +19,7 @@ public class DynamicReportUnsetColumnTests(DynamicReportUnsetColumnTests.Fixture
     /// <summary>
     /// A database of its own, as each report type's layout is read once per database.
     /// </summary>
-    public sealed class Fixture() : GroupFixture("velrano_i27")
+    public sealed class Fixture() : GroupFixture("velrano_dynamic_report_columns")
     {
         public IDynamicReportService Reports(int clinicId, out IServiceScope scope)
         {
@@ -35,7 +35,7 @@ public class DynamicReportUnsetColumnTests(DynamicReportUnsetColumnTests.Fixture
     [Fact]
     public async Task A_layout_child_column_the_setting_lacks_is_titled_by_its_own_type()
     {
-        var clinic = I1Fixture.NewClinic("unset");
+        var clinic = ReportsFixture.NewClinic("unset");
         await fx.SaveAsync(clinic);
         DynamicReportType[] types = [DynamicReportType.SecondServiceSendToQuadruple, DynamicReportType.CalculateDoctorSalaryV2, DynamicReportType.DynamicSalary];
         var settings = new Dictionary<DynamicReportType, int>();

@@ -15,8 +15,8 @@ using VelraNo.Persistence.DataContext;
 namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>The certificate installer download, built from the web root's installer folder.</summary>
-[Collection("I9")]
-public class CertInstallerServiceTests(I9Fixture fx)
+[Collection("ExternalServices")]
+public class CertInstallerServiceTests(ExternalServicesFixture fx)
 {
     [Fact]
     public async Task GetFile_zips_the_installer_pointed_at_the_call_host_of_the_centers_rooms()
@@ -25,9 +25,9 @@ public class CertInstallerServiceTests(I9Fixture fx)
         Directory.CreateDirectory(Path.Combine(webRoot, "CertInstaller", "bin"));
         File.WriteAllText(Path.Combine(webRoot, "CertInstaller", "appsettings.json"), """{"ClientServiceBaseUrl":"old","Port":5}""");
         File.WriteAllText(Path.Combine(webRoot, "CertInstaller", "bin", "run.txt"), "run");
-        await using var start = I9Fixture.Start(b =>
+        await using var start = ExternalServicesFixture.Start(b =>
         {
-            b.UseSetting("ConnectionStrings:VelraNoConnection", I9Fixture.Database);
+            b.UseSetting("ConnectionStrings:VelraNoConnection", ExternalServicesFixture.Database);
             b.UseWebRoot(webRoot);
         });
         var context = fx.Get<ApplicationDbContext>();

@@ -11,13 +11,13 @@ using VelraNo.Services.Dto.Requests;
 namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>The e-prescription service clients that need no database: drugs and para-clinic search.</summary>
-[Collection("I9")]
+[Collection("ExternalServices")]
 public class EPresClientsTests
 {
-    private readonly I9Fixture _fx;
+    private readonly ExternalServicesFixture _fx;
     private const string Page = """{"data":{"list":[{},{}],"pagination":{"totalCount":2}}}""";
 
-    public EPresClientsTests(I9Fixture fx)
+    public EPresClientsTests(ExternalServicesFixture fx)
     {
         _fx = fx;
         var token = fx.Get<IJwtService>().CreateCenterToken(new BaseCenterDto { CenterId = "center-9", ClinicId = 3 }).Token;

@@ -19,8 +19,8 @@ namespace VelraNo.Tests.ExternalServices;
 /// The e-prescription clients that send a doctor's own settings at the current center: Tamin
 /// service delivery (both versions), Tamin prescriptions and the armed-forces insurer.
 /// </summary>
-[Collection("I9")]
-public class EPresDoctorClientsTests(I9Fixture fx)
+[Collection("ExternalServices")]
+public class EPresDoctorClientsTests(ExternalServicesFixture fx)
 {
     private const string Data = """{"data":{"status":1,"data":{}}}""";
 
@@ -116,9 +116,9 @@ public class EPresDoctorClientsTests(I9Fixture fx)
     [Fact]
     public async Task With_the_new_tamin_auth_a_doctor_sends_his_token_only_while_it_lasts()
     {
-        await using var start = I9Fixture.Start(b =>
+        await using var start = ExternalServicesFixture.Start(b =>
         {
-            b.UseSetting("ConnectionStrings:VelraNoConnection", I9Fixture.Database);
+            b.UseSetting("ConnectionStrings:VelraNoConnection", ExternalServicesFixture.Database);
             b.UseSetting("Setting:PrescribeUrl", fx.Api.Url);
             b.UseSetting("Setting:UseNewTaminAuth", "true");
         });

@@ -4,8 +4,8 @@ using VelraNo.Application.ExternalServices.EPresServiceApi;
 
 namespace VelraNo.Tests.ExternalServices;
 
-[Collection("I9")]
-public class EPresTaminOAuthServiceTests(I9Fixture fx)
+[Collection("ExternalServices")]
+public class EPresTaminOAuthServiceTests(ExternalServicesFixture fx)
 {
     [Fact]
     public void The_login_address_carries_a_new_key_for_each_sign_in()

@@ -7,8 +7,8 @@ using VelraNo.Persistence.DataContext;
 namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>The insurer's token saved on a doctor's settings after the sign-in, on I9's database.</summary>
-[Collection("I9")]
-public class EPresTaminOAuthTokenTests(I9Fixture fx)
+[Collection("ExternalServices")]
+public class EPresTaminOAuthTokenTests(ExternalServicesFixture fx)
 {
     private async Task<Doctor> SaveDoctor(string nationalCode)
     {

@@ -8,13 +8,13 @@ using VelraNo.Application.ExternalServices.EvraFen.DTOs;
 namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>The municipality service-bus clients: a login for a token before every call, then the call.</summary>
-[Collection("I9")]
+[Collection("ExternalServices")]
 public class EvraFenClientsTests
 {
     private const string Login = "/API/AM/Public/v1/Token/Login";
-    private readonly I9Fixture _fx;
+    private readonly ExternalServicesFixture _fx;
 
-    public EvraFenClientsTests(I9Fixture fx)
+    public EvraFenClientsTests(ExternalServicesFixture fx)
     {
         _fx = fx;
         fx.Api.Fixed[Login] = (200, """{"Token":"esb-token"}""");
@@ -79,7 +79,7 @@ public class EvraFenClientsTests
     [Fact]
     public async Task Without_the_sms_account_nothing_is_sent()
     {
-        await using var bare = I9Fixture.Start(b => b.UseSetting("EvraFen:EsbBaseUrl", _fx.Api.Url));
+        await using var bare = ExternalServicesFixture.Start(b => b.UseSetting("EvraFen:EsbBaseUrl", _fx.Api.Url));
         _fx.Api.Answer(200, "{}");
         var sms = bare.Services.GetService(typeof(IEvraFenFarazSmsApiService)) as IEvraFenFarazSmsApiService;
 

@@ -6,8 +6,8 @@ using VelraNo.Application.ExternalServices.FileStore.DTOs;
 
 namespace VelraNo.Tests.ExternalServices;
 
-[Collection("I9")]
-public class FileStoreApiServiceTests(I9Fixture fx)
+[Collection("ExternalServices")]
+public class FileStoreApiServiceTests(ExternalServicesFixture fx)
 {
     private IFileStoreApiService Service => fx.Get<IFileStoreApiService>();
 

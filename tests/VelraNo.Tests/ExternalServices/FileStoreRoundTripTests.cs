@@ -13,7 +13,7 @@ namespace VelraNo.Tests.ExternalServices;
 /// VelraNo's file store client, with the center tokens VelraNo makes, against FileStore.API itself:
 /// the program the solution built, started on a free port.
 /// </summary>
-[Collection("I9")]
+[Collection("ExternalServices")]
 public class FileStoreRoundTripTests
 {
     [Fact]
@@ -25,9 +25,9 @@ public class FileStoreRoundTripTests
             ["--Database:Provider=Sqlite", $"--ConnectionStrings:FileStoreConnection=Data Source={database}"], "FileStore.API");
         try
         {
-            await using var velraNo = I9Fixture.Start(b =>
+            await using var velraNo = ExternalServicesFixture.Start(b =>
             {
-                b.UseSetting("ConnectionStrings:VelraNoConnection", I9Fixture.Database);
+                b.UseSetting("ConnectionStrings:VelraNoConnection", ExternalServicesFixture.Database);
                 b.UseSetting("Setting:FileStoreBaseUrl", fileStore.Url());
             });
             var services = velraNo.Services;

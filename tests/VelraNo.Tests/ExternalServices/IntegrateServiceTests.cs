@@ -7,8 +7,8 @@ using VelraNo.Application.Exceptions;
 
 namespace VelraNo.Tests.ExternalServices;
 
-[Collection("I9")]
-public class IntegrateServiceTests(I9Fixture fx)
+[Collection("ExternalServices")]
+public class IntegrateServiceTests(ExternalServicesFixture fx)
 {
     private static AddIntegrationEmployeeDto Employee => new() { PersonalCode = "p-7", FirstName = "Sara", LastName = "Ahmadi" };
 
@@ -27,7 +27,7 @@ public class IntegrateServiceTests(I9Fixture fx)
     [Fact]
     public async Task Without_the_automation_settings_nothing_is_sent()
     {
-        await using var bare = I9Fixture.Start(_ => { });
+        await using var bare = ExternalServicesFixture.Start(_ => { });
         fx.Api.Answer(200, "{}");
 
         Assert.Null(await bare.Services.CreateScope().ServiceProvider.GetRequiredService<IIntegrateService>().AddAutomationEmployeeAsync(Employee));

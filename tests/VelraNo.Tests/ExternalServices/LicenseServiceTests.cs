@@ -13,8 +13,8 @@ using VelraNo.Shared.AppEnums;
 namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>The center's staff counts that the licence limits are held against, and the licence center's lookups.</summary>
-[Collection("I9")]
-public class LicenseServiceTests(I9Fixture fx)
+[Collection("ExternalServices")]
+public class LicenseServiceTests(ExternalServicesFixture fx)
 {
     private async Task<T> Save<T>(T entity) where T : class
     {

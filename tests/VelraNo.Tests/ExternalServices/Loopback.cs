@@ -88,14 +88,14 @@ public sealed class Loopback : IAsyncDisposable
 /// <summary>
 /// The program's start with every outside address of the I9 clients pointed at one loopback server.
 /// </summary>
-public sealed class I9Fixture : IAsyncLifetime
+public sealed class ExternalServicesFixture : IAsyncLifetime
 {
     public Loopback Api { get; } = new();
     /// <summary>The second address of the e-prescription service, tried when the first fails.</summary>
     public Loopback Backup { get; } = new();
     public WebApplicationFactory<Program> Factory { get; private set; }
     /// <summary>I9's own database on this machine's PostgreSQL, dropped first; the start creates its schema when it is empty.</summary>
-    public static readonly string Database = $"Host=127.0.0.1;Port=5432;Database=velrano_i9{Environment.GetEnvironmentVariable("VELRANO_TEST_DB_SUFFIX")};Username=velrano;Password=velrano";
+    public static readonly string Database = $"Host=127.0.0.1;Port=5432;Database=velrano_external_services{Environment.GetEnvironmentVariable("VELRANO_TEST_DB_SUFFIX")};Username=velrano;Password=velrano";
 
     public async Task InitializeAsync()
     {
@@ -157,8 +157,8 @@ public sealed class I9Fixture : IAsyncLifetime
     }
 }
 
-[CollectionDefinition("I9")]
-public class I9Collection : ICollectionFixture<I9Fixture>;
+[CollectionDefinition("ExternalServices")]
+public class ExternalServicesCollection : ICollectionFixture<ExternalServicesFixture>;
 
 /// <summary>
 /// Runs one job of a client with plain arguments: "a0", "a1" ... for text, 4 for a number and a new

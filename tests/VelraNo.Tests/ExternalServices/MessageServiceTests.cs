@@ -10,8 +10,8 @@ using VelraNo.Persistence.DataContext;
 namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>The chat's default messages, kept per user.</summary>
-[Collection("I9")]
-public class MessageServiceTests(I9Fixture fx)
+[Collection("ExternalServices")]
+public class MessageServiceTests(ExternalServicesFixture fx)
 {
     private async Task<int> SaveUser()
     {

@@ -8,8 +8,8 @@ using VelraNo.Shared.AppEnums;
 namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>INotificationService, which the center notifications' service answers.</summary>
-[Collection("I9")]
-public class NotificationContractTests(I9Fixture fx)
+[Collection("ExternalServices")]
+public class NotificationContractTests(ExternalServicesFixture fx)
 {
     [Fact]
     public async Task Notifications_are_added_edited_read_and_removed_and_a_centers_users_see_the_current_ones()

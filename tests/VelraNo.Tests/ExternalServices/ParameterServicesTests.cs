@@ -6,8 +6,8 @@ using VelraNo.Persistence.DataContext;
 namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>The insurers' option lists, ranked by what a doctor prescribed under that insurer.</summary>
-[Collection("I9")]
-public class ParameterServicesTests(I9Fixture fx)
+[Collection("ExternalServices")]
+public class ParameterServicesTests(ExternalServicesFixture fx)
 {
     [Fact]
     public async Task A_doctors_most_used_options_come_first_counting_only_the_lists_own_insurer()

@@ -10,8 +10,8 @@ using VelraNo.Shared.AppEnums;
 namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>The notification and insurer repository services, on I9's database.</summary>
-[Collection("I9")]
-public class RepositoryServicesTests(I9Fixture fx)
+[Collection("ExternalServices")]
+public class RepositoryServicesTests(ExternalServicesFixture fx)
 {
     private static string Unique() => Guid.NewGuid().ToString("N")[..12];
 
@@ -79,8 +79,8 @@ public class RepositoryServicesTests(I9Fixture fx)
 }
 
 /// <summary>The partner applications' sign-in by secret key.</summary>
-[Collection("I9")]
-public class IntegrateApplicationsServiceTests(I9Fixture fx)
+[Collection("ExternalServices")]
+public class IntegrateApplicationsServiceTests(ExternalServicesFixture fx)
 {
     [Fact]
     public async Task A_partner_signs_in_by_its_key_unless_the_key_is_unknown_or_the_app_deleted()

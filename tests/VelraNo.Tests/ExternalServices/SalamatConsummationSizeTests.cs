@@ -7,8 +7,8 @@ using VelraNo.Persistence.DataContext;
 namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>The Salamat consumption sizes per drug format, a doctor's own sizes first.</summary>
-[Collection("I9")]
-public class SalamatConsummationSizeTests(I9Fixture fx)
+[Collection("ExternalServices")]
+public class SalamatConsummationSizeTests(ExternalServicesFixture fx)
 {
     [Fact]
     public async Task A_doctors_sizes_under_salamat_come_first_in_their_format_and_others_keep_the_list_order()

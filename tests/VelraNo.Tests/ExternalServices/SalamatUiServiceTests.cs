@@ -12,8 +12,8 @@ using VelraNo.Services.Dto.Requests;
 namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>The doctor's Salamat session, kept for the day in the doctor's setting.</summary>
-[Collection("I9")]
-public class SalamatUiServiceTests(I9Fixture fx)
+[Collection("ExternalServices")]
+public class SalamatUiServiceTests(ExternalServicesFixture fx)
 {
     [Fact]
     public async Task A_session_of_today_is_reused_and_a_forced_two_step_login_keeps_its_session_without_the_date()

@@ -18,8 +18,8 @@ using VelraNo.Services.Dto.Requests;
 namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>The Salamat and Ditas clients of the e-prescription service.</summary>
-[Collection("I9")]
-public class SepasClientsTests(I9Fixture fx)
+[Collection("ExternalServices")]
+public class SepasClientsTests(ExternalServicesFixture fx)
 {
     [Fact]
     public async Task CreateCPartySession_posts_the_login_and_returns_the_inner_envelope()

@@ -18,8 +18,8 @@ using VelraNo.Shared.Common;
 namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>The SMS jobs: a center's messages through its own login on the SMS server, confirmation codes, numbers read from a file.</summary>
-[Collection("I9")]
-public class SmsServiceTests(I9Fixture fx, OutsideApis outside) : IClassFixture<OutsideApis>
+[Collection("ExternalServices")]
+public class SmsServiceTests(ExternalServicesFixture fx, OutsideApis outside) : IClassFixture<OutsideApis>
 {
     private async Task<Office> OfficeAsync(string smsUsername)
     {
@@ -160,9 +160,9 @@ public class SmsServiceTests(I9Fixture fx, OutsideApis outside) : IClassFixture<
         var patient = new Patient { SmsPhone = $"0912{office.Id:D7}", User = new User { FirstName = "Sara", LastName = "Ra", NationalCode = Guid.NewGuid().ToString("N")[..10], UniqueId = Guid.NewGuid() } };
         context.AddRange(writer, patient);
         await context.SaveChangesAsync();
-        await using var factory = I9Fixture.Start(b =>
+        await using var factory = ExternalServicesFixture.Start(b =>
         {
-            b.UseSetting("ConnectionStrings:VelraNoConnection", I9Fixture.Database);
+            b.UseSetting("ConnectionStrings:VelraNoConnection", ExternalServicesFixture.Database);
             outside.Point(b);
         });
         using var scope = factory.Scope(0, office.Id);

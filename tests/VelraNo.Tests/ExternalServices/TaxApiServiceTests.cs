@@ -4,8 +4,8 @@ using VelraNo.Application.ExternalServices.TaxService.DTOs;
 
 namespace VelraNo.Tests.ExternalServices;
 
-[Collection("I9")]
-public class TaxApiServiceTests(I9Fixture fx)
+[Collection("ExternalServices")]
+public class TaxApiServiceTests(ExternalServicesFixture fx)
 {
     [Fact]
     public async Task GetProducts_sends_the_paging_and_only_the_filters_that_have_a_value()

@@ -8,15 +8,15 @@ using VelraNo.Persistence.DataContext;
 
 namespace VelraNo.Tests.ExternalServices;
 
-[Collection("I9")]
-public class TaxServiceTests(I9Fixture fx, OutsideApis outside) : IClassFixture<OutsideApis>
+[Collection("ExternalServices")]
+public class TaxServiceTests(ExternalServicesFixture fx, OutsideApis outside) : IClassFixture<OutsideApis>
 {
     [Fact]
     public async Task Invoices_go_to_the_accounting_tax_api_only_once_the_center_has_an_economy_code()
     {
-        await using var factory = I9Fixture.Start(b =>
+        await using var factory = ExternalServicesFixture.Start(b =>
         {
-            b.UseSetting("ConnectionStrings:VelraNoConnection", I9Fixture.Database);
+            b.UseSetting("ConnectionStrings:VelraNoConnection", ExternalServicesFixture.Database);
             b.UseSetting("Setting:AccountingBaseUrl", fx.Api.Url);
         });
         // An office with its accounting key and a live token, which the batch is sent with.
@@ -43,9 +43,9 @@ public class TaxServiceTests(I9Fixture fx, OutsideApis outside) : IClassFixture<
 
         var patient = await SaveAsync(scope, new Patient { User = new User { UniqueId = Guid.NewGuid() } });
         var receptions = new[] { await SaveAsync(scope, new Reception { PatientId = patient.Id, CreatorId = patient.UserId, OfficeId = office.Id }), await SaveAsync(scope, new Reception { PatientId = patient.Id, CreatorId = patient.UserId, OfficeId = office.Id }) };
-        await using var onStandIn = I9Fixture.Start(b =>
+        await using var onStandIn = ExternalServicesFixture.Start(b =>
         {
-            b.UseSetting("ConnectionStrings:VelraNoConnection", I9Fixture.Database);
+            b.UseSetting("ConnectionStrings:VelraNoConnection", ExternalServicesFixture.Database);
             outside.Point(b);
         });
         using var standInScope = onStandIn.Scope(0, office.Id);

@@ -9,8 +9,8 @@ using VelraNo.Tests.ExternalServices;
 namespace VelraNo.Tests.License;
 
 /// <summary>The center's department, doctor and without-login counts that the licence limits are held against.</summary>
-[Collection("I9")]
-public class LicenseServiceCountTests(I9Fixture fx)
+[Collection("ExternalServices")]
+public class LicenseServiceCountTests(ExternalServicesFixture fx)
 {
     [Fact]
     public async Task Departments_and_signing_in_doctors_count_once_each_and_without_login_doctors_apart()

@@ -7,8 +7,8 @@ using VelraNo.Services.Dto.Requests;
 
 namespace VelraNo.Tests.Persistence;
 
-[Collection("I25")]
-public class RepositoryTests(I25Fixture fixture)
+[Collection("Repositories")]
+public class RepositoryTests(RepositoriesFixture fixture)
 {
     [Fact]
     public async Task The_centers_doctors_and_assistants_are_searched_in_id_order()

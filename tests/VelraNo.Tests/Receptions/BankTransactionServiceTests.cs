@@ -13,8 +13,8 @@ namespace VelraNo.Tests.Receptions;
 /// The bank book of an office of its own: transfers, debt settlements, balance fixes and wallet
 /// charges, their rollbacks, and the lists and totals read from it.
 /// </summary>
-[Collection("I5")]
-public class BankTransactionServiceTests(I5Fixture fixture)
+[Collection("Receptions")]
+public class BankTransactionServiceTests(ReceptionsFixture fixture)
 {
     private async Task<(Office Office, Bank Melli, Bank Saderat, Patient Patient)> SaveOfficeAsync()
     {

@@ -10,8 +10,8 @@ using VelraNo.Shared.AppEnums;
 namespace VelraNo.Tests.Receptions;
 
 /// <summary>A lab test's result, entered only once its reception is paid, in an office of its own.</summary>
-[Collection("I5")]
-public class DoneServiceServiceTests(I5Fixture fixture)
+[Collection("Receptions")]
+public class DoneServiceServiceTests(ReceptionsFixture fixture)
 {
     [Fact]
     public async Task A_paid_receptions_test_gets_its_result_and_a_status_log_and_an_unpaid_ones_is_refused()

@@ -9,8 +9,8 @@ using VelraNo.Tests.Accounting;
 namespace VelraNo.Tests.Receptions;
 
 /// <summary>IInstallmentService: the installments the accounting server keeps, with their patients.</summary>
-[Collection("I3")]
-public class InstallmentContractTests(I3Fixture fx)
+[Collection("Accounting")]
+public class InstallmentContractTests(AccountingFixture fx)
 {
     private static JToken Field(JToken body, string name) => ((JObject)body).GetValue(name, StringComparison.OrdinalIgnoreCase);
 

@@ -12,8 +12,8 @@ using VelraNo.Tests.ExternalServices;
 namespace VelraNo.Tests.Receptions;
 
 /// <summary>The installment reminders: the accounting server's installments of the center, each sent to its person's mobile.</summary>
-[Collection("I9")]
-public class InstallmentSmsTests(I9Fixture fx)
+[Collection("ExternalServices")]
+public class InstallmentSmsTests(ExternalServicesFixture fx)
 {
     [Fact]
     public async Task Upcoming_and_overdue_installments_are_each_sent_to_the_persons_mobile()

@@ -23,8 +23,8 @@ namespace VelraNo.Tests.Receptions;
 /// The bank transactions of a reception, the waiting queue, the card devices, the coupon settings
 /// and the reception service groups, through the start's container on I5's own database.
 /// </summary>
-[Collection("I5")]
-public class PaymentsAndQueueServicesTests(I5Fixture fixture)
+[Collection("Receptions")]
+public class PaymentsAndQueueServicesTests(ReceptionsFixture fixture)
 {
     private async Task<Reception> SaveReceptionAsync(ApplicationDbContext context)
     {

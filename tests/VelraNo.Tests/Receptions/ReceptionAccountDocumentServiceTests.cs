@@ -21,8 +21,8 @@ namespace VelraNo.Tests.Receptions;
 /// The reception vouchers, through the start's container on I5's own database, posted to a
 /// loopback accounting server; each test in an office of its own with its accounting token.
 /// </summary>
-[Collection("I5")]
-public class ReceptionAccountDocumentServiceTests(I5Fixture fixture) : IAsyncLifetime
+[Collection("Receptions")]
+public class ReceptionAccountDocumentServiceTests(ReceptionsFixture fixture) : IAsyncLifetime
 {
     private readonly Loopback _api = new();
     private WebApplicationFactory<Program> _factory;

@@ -11,8 +11,8 @@ using VelraNo.Services.Dto.Requests;
 namespace VelraNo.Tests.Receptions;
 
 /// <summary>The reception's bank accounts, through the start's container on I5's own database.</summary>
-[Collection("I5")]
-public class ReceptionBankServiceTests(I5Fixture fixture)
+[Collection("Receptions")]
+public class ReceptionBankServiceTests(ReceptionsFixture fixture)
 {
     [Fact]
     public async Task A_bank_is_toggled_for_reception_and_a_missing_bank_is_refused()

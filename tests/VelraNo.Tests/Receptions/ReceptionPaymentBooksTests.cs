@@ -18,8 +18,8 @@ namespace VelraNo.Tests.Receptions;
 /// What a reception pays reaches the books through the start's container: its bank's transactions
 /// (and so the patient's financial history) and the patient's wallet; its revoke or edit rolls it back.
 /// </summary>
-[Collection("I11")]
-public class ReceptionPaymentBooksTests(I11Fixture fixture)
+[Collection("ReceptionBooks")]
+public class ReceptionPaymentBooksTests(ReceptionBooksFixture fixture)
 {
     private Task<ReceptionCenter> SaveCenterAsync() => ReceptionCenter.SaveAsync(fixture, 3000);
 

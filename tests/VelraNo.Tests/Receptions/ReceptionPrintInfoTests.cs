@@ -10,8 +10,8 @@ using VelraNo.Shared.AppEnums;
 namespace VelraNo.Tests.Receptions;
 
 /// <summary>The printed receipt of a saved reception, read in its own office only.</summary>
-[Collection("I5")]
-public class ReceptionPrintInfoTests(I5Fixture fixture)
+[Collection("Receptions")]
+public class ReceptionPrintInfoTests(ReceptionsFixture fixture)
 {
     [Fact]
     public async Task The_receipt_totals_the_rows_as_stored_lists_service_ids_when_asked_and_is_refused_in_another_office()

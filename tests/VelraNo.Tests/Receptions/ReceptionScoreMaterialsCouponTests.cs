@@ -21,8 +21,8 @@ namespace VelraNo.Tests.Receptions;
 /// What a reception scores and consumes reaches the reception, and a coupon setting made by its
 /// job issues coupons, through the start's container on I12's own database.
 /// </summary>
-[Collection("I12")]
-public class ReceptionScoreMaterialsCouponTests(I12Fixture fixture)
+[Collection("ReceptionScores")]
+public class ReceptionScoreMaterialsCouponTests(ReceptionScoresFixture fixture)
 {
     private async Task<(Office Office, Patient Patient, Department Department)> SaveCenterAsync()
     {

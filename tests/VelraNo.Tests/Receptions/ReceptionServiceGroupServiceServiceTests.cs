@@ -9,8 +9,8 @@ using VelraNo.Domain.Entities.CenterService;
 namespace VelraNo.Tests.Receptions;
 
 /// <summary>The services of a reception service group, through the start's container on I5's own database.</summary>
-[Collection("I5")]
-public class ReceptionServiceGroupServiceServiceTests(I5Fixture fixture)
+[Collection("Receptions")]
+public class ReceptionServiceGroupServiceServiceTests(ReceptionsFixture fixture)
 {
     [Fact]
     public async Task A_groups_services_are_replaced_toggled_and_deleted_and_an_unknown_service_is_refused()

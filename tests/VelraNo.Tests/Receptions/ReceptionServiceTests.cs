@@ -21,8 +21,8 @@ namespace VelraNo.Tests.Receptions;
 /// The reception's jobs through the start's container on I5's own database, each test in an
 /// office of its own (its own center setting, department, service and bank).
 /// </summary>
-[Collection("I5")]
-public class ReceptionServiceTests(I5Fixture fixture)
+[Collection("Receptions")]
+public class ReceptionServiceTests(ReceptionsFixture fixture)
 {
     private Task<ReceptionCenter> SaveCenterAsync() => ReceptionCenter.SaveAsync(fixture);
 

@@ -15,8 +15,8 @@ namespace VelraNo.Tests.Receptions;
 /// The settings of I5 that are created and edited from a request (reception groups, reception
 /// service groups, payment types, card devices and coupon settings), each in an office of its own.
 /// </summary>
-[Collection("I5")]
-public class ReceptionSettingsRequestsTests(I5Fixture fixture)
+[Collection("Receptions")]
+public class ReceptionSettingsRequestsTests(ReceptionsFixture fixture)
 {
     private Task<Office> OfficeAsync() =>
         fixture.SaveAsync(new Office { Title = "Clinic", City = new City { Name = "Yazd", State = new State { Name = "Yazd", Organization = new Organization { Name = "Health" } } } });

@@ -13,8 +13,8 @@ namespace VelraNo.Tests.Receptions;
 /// The reception's settings services of I5 (result approvers, reception groups, payment types and
 /// the done-service statuses), through the start's container on I5's own database.
 /// </summary>
-[Collection("I5")]
-public class ReceptionSettingsServicesTests(I5Fixture fixture)
+[Collection("Receptions")]
+public class ReceptionSettingsServicesTests(ReceptionsFixture fixture)
 {
     [Fact]
     public async Task A_doctor_becomes_a_result_approver_once_is_listed_by_name_and_is_removed()

@@ -20,8 +20,8 @@ namespace VelraNo.Tests.Receptions;
 /// Daily reception jobs through the start's container on I16's own database, each test in an office
 /// of its own, its accounting server the outside servers' stand-in.
 /// </summary>
-[Collection("I16")]
-public class ReceptionSweepTests(I16Fixture fixture, OutsideApis outside) : IClassFixture<OutsideApis>, IAsyncLifetime
+[Collection("ReceptionSweep")]
+public class ReceptionSweepTests(ReceptionSweepFixture fixture, OutsideApis outside) : IClassFixture<OutsideApis>, IAsyncLifetime
 {
     private WebApplicationFactory<Program> _factory;
 

@@ -4,8 +4,8 @@ using VelraNo.Application.Contracts.Services;
 namespace VelraNo.Tests.Receptions;
 
 /// <summary>Every I5 service in the build resolves from the start's container under its contract.</summary>
-[Collection("I5")]
-public class ResolveTests(I5Fixture fixture)
+[Collection("Receptions")]
+public class ResolveTests(ReceptionsFixture fixture)
 {
     [Theory]
     [InlineData(typeof(IBankTransactionService))]

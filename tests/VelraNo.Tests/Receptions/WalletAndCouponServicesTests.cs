@@ -14,8 +14,8 @@ namespace VelraNo.Tests.Receptions;
 /// A patient's wallet postings and the coupons made from the patient's reception scores, through
 /// the start's container on I5's own database.
 /// </summary>
-[Collection("I5")]
-public class WalletAndCouponServicesTests(I5Fixture fixture)
+[Collection("Receptions")]
+public class WalletAndCouponServicesTests(ReceptionsFixture fixture)
 {
     [Fact]
     public async Task A_wallet_is_charged_spent_from_and_refuses_more_than_its_balance()

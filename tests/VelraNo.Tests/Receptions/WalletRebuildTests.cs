@@ -17,9 +17,9 @@ namespace VelraNo.Tests.Receptions;
 /// The start on a database of its own for the wallet rebuilds, which delete every wallet of every
 /// center: the accounting balances come from a loopback accounting server.
 /// </summary>
-public sealed class WalletRebuildFixture() : GroupFixture("velrano_i5_wallets");
+public sealed class WalletRebuildFixture() : GroupFixture("velrano_wallet_rebuilds");
 
-[CollectionDefinition("I5 wallet rebuilds")]
+[CollectionDefinition("Wallet rebuilds")]
 public class WalletRebuildCollection : ICollectionFixture<WalletRebuildFixture>;
 
 /// <summary>
@@ -27,7 +27,7 @@ public class WalletRebuildCollection : ICollectionFixture<WalletRebuildFixture>;
 /// of 300 one of -300), then the receptions' open balances posted as debts and each debtor's
 /// wallet brought back to zero.
 /// </summary>
-[Collection("I5 wallet rebuilds")]
+[Collection("Wallet rebuilds")]
 public class WalletRebuildTests(WalletRebuildFixture fixture) : IAsyncLifetime
 {
     private readonly Loopback _api = new();

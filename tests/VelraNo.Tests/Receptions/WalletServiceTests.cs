@@ -14,8 +14,8 @@ namespace VelraNo.Tests.Receptions;
 /// A patient's wallet in an office of its own: postings by wallet and by user, their rollback and
 /// edit rules, and the reception debts that drive it below zero.
 /// </summary>
-[Collection("I5")]
-public class WalletServiceTests(I5Fixture fixture)
+[Collection("Receptions")]
+public class WalletServiceTests(ReceptionsFixture fixture)
 {
     private record Center(Office Office, Patient Patient, Bank Bank)
     {

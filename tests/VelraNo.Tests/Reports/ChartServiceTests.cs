@@ -6,8 +6,8 @@ using VelraNo.Domain.Entities;
 
 namespace VelraNo.Tests.Reports;
 
-[Collection("I1")]
-public class ChartServiceTests(I1Fixture fx)
+[Collection("Reports")]
+public class ChartServiceTests(ReportsFixture fx)
 {
     /// <summary>
     /// One reception of the clinic on 10 Mordad 1403, costing 1000 with 200 of materials and an
@@ -15,7 +15,7 @@ public class ChartServiceTests(I1Fixture fx)
     /// </summary>
     private async Task<int> SaveReceptionAsync(string clinicName)
     {
-        var clinic = I1Fixture.NewClinic(clinicName);
+        var clinic = ReportsFixture.NewClinic(clinicName);
         var user = new User { FirstName = "Ali", LastName = "Rad", NationalCode = "0011111111", UniqueId = Guid.NewGuid() };
         await fx.SaveAsync(new Reception
         {

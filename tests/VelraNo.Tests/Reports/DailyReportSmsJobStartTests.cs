@@ -7,13 +7,13 @@ using VelraNo.Persistence.DataContext;
 
 namespace VelraNo.Tests.Reports;
 
-[Collection("I1")]
-public class DailyReportSmsJobStartTests(I1Fixture fx)
+[Collection("Reports")]
+public class DailyReportSmsJobStartTests(ReportsFixture fx)
 {
     [Fact]
     public async Task The_started_job_texts_the_day_s_reception_count_to_the_center_s_receivers()
     {
-        var clinic = I1Fixture.NewClinic("Day Clinic");
+        var clinic = ReportsFixture.NewClinic("Day Clinic");
         var user = new User { FirstName = "Sara", LastName = "Karimi", NationalCode = "0012345678", UniqueId = Guid.NewGuid() };
         await fx.SaveAsync(
             new CenterSetting { Clinic = clinic, DailyReport = new DailyReportSetting { SendSummaryReportSms = true, SummaryReportSmsReceivers = ["09120000001"] } },

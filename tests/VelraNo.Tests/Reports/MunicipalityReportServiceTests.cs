@@ -9,8 +9,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Reports;
 
-[Collection("I1")]
-public class MunicipalityReportServiceTests(I1Fixture fx)
+[Collection("Reports")]
+public class MunicipalityReportServiceTests(ReportsFixture fx)
 {
     /// <summary>
     /// A clinic with its municipality report setting and one reception of the insurer, by a doctor
@@ -18,7 +18,7 @@ public class MunicipalityReportServiceTests(I1Fixture fx)
     /// </summary>
     private async Task<(int clinicId, int insuranceId)> SaveAsync(string clinicName)
     {
-        var clinic = I1Fixture.NewClinic(clinicName);
+        var clinic = ReportsFixture.NewClinic(clinicName);
         var insurance = new Insurance { Name = "تامین اجتماعی", CenterCode = "I-1" };
         var user = new User { FirstName = "Reza", LastName = "Nazari", NationalCode = "0022222222", UniqueId = Guid.NewGuid() };
         var doctor = new Doctor { User = new User { FirstName = "Dr", LastName = "Amini", NationalCode = "0033333333", UniqueId = Guid.NewGuid() }, MedicalSystemCode = "000000123", Expertise = new Expertise { Title = "General" } };

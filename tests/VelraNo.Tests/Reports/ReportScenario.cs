@@ -27,9 +27,9 @@ public sealed class ReportScenario
     public Department Department { get; private init; }
     public CenterServiceDetail Service { get; private init; }
 
-    public static async Task<ReportScenario> SaveAsync(I1Fixture fx, string name, Action<Reception> change = null)
+    public static async Task<ReportScenario> SaveAsync(ReportsFixture fx, string name, Action<Reception> change = null)
     {
-        var clinic = I1Fixture.NewClinic(name);
+        var clinic = ReportsFixture.NewClinic(name);
         var creator = NewUser("Sara", "Karimi");
         var doctor = new Doctor { User = NewUser("Dr", "Amini"), MedicalSystemCode = "123", Expertise = new Expertise { Title = "General" } };
         var insurance = new Insurance { Name = name + " Insurance", CenterCode = "I-" + name };

@@ -9,8 +9,8 @@ namespace VelraNo.Tests.Reports;
 /// The jobs of ReportService.15: a doctor's sale report, the present/absent count and the
 /// center's bank rules.
 /// </summary>
-[Collection("I1")]
-public class ReportService15Tests(I1Fixture fx)
+[Collection("Reports")]
+public class ReportService15Tests(ReportsFixture fx)
 {
     [Fact]
     public async Task The_doctor_sale_report_sums_the_services_of_the_doctor_whose_national_code_is_given()

@@ -7,8 +7,8 @@ namespace VelraNo.Tests.Reports;
 /// ReportService.16's daily reception report: receptions counted and payments summed per doctor
 /// and the user who registered them.
 /// </summary>
-[Collection("I1")]
-public class ReportService16Tests(I1Fixture fx)
+[Collection("Reports")]
+public class ReportService16Tests(ReportsFixture fx)
 {
     [Fact]
     public async Task The_daily_reception_report_gives_one_row_per_doctor_and_creator()

@@ -9,13 +9,13 @@ namespace VelraNo.Tests.Reports;
 /// ReportService.21's admin dashboard: the center's SMS credit and its users (licensed, active,
 /// with login access).
 /// </summary>
-[Collection("I1")]
-public class ReportService21Tests(I1Fixture fx)
+[Collection("Reports")]
+public class ReportService21Tests(ReportsFixture fx)
 {
     [Fact]
     public async Task The_dashboard_reads_the_sms_credit_and_counts_the_center_s_users()
     {
-        var clinic = I1Fixture.NewClinic("Dashboard21");
+        var clinic = ReportsFixture.NewClinic("Dashboard21");
         var department = new Department { Title = "Dashboard21 Ward", Clinic = clinic };
         var doctor = new Doctor { User = ReportScenario.NewUser("Dr", "Dash"), MedicalSystemCode = "21", Expertise = new Expertise { Title = "General" } };
         var signsIn = ReportScenario.NewUser("Ali", "In");

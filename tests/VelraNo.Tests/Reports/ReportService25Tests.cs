@@ -10,8 +10,8 @@ namespace VelraNo.Tests.Reports;
 /// ReportService.25: the doctors' and the insurances' reception summaries and the center's users
 /// with their roles.
 /// </summary>
-[Collection("I1")]
-public class ReportService25Tests(I1Fixture fx)
+[Collection("Reports")]
+public class ReportService25Tests(ReportsFixture fx)
 {
     private static Reception Another(ReportScenario s, Action<Reception> change)
     {
@@ -86,8 +86,8 @@ public class ReportService25Tests(I1Fixture fx)
     [Fact]
     public async Task The_users_report_lists_the_users_with_a_role_in_the_center_and_that_role()
     {
-        var clinic = I1Fixture.NewClinic("Rep25Users");
-        var other = I1Fixture.NewClinic("Rep25UsersOther");
+        var clinic = ReportsFixture.NewClinic("Rep25Users");
+        var other = ReportsFixture.NewClinic("Rep25UsersOther");
         var reception = new Role { Id = 250001, Name = "rep25-reception" };
         var nurse = new Role { Id = 250002, Name = "rep25-nurse" };
         var inside = ReportScenario.NewUser("Mina", "Rahimi");

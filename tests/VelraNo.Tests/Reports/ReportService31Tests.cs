@@ -12,8 +12,8 @@ namespace VelraNo.Tests.Reports;
 /// ReportService.31's shift summary of the logged-in user: the receptions they registered, their
 /// new patients, services done and the time between their start and end of work.
 /// </summary>
-[Collection("I1")]
-public class ReportService31Tests(I1Fixture fx)
+[Collection("Reports")]
+public class ReportService31Tests(ReportsFixture fx)
 {
     private IServiceScope UserScope(int clinicId, int userId)
     {
@@ -63,7 +63,7 @@ public class ReportService31Tests(I1Fixture fx)
     public async Task The_work_time_report_leaves_out_new_patients_and_logs_of_other_centers()
     {
         var s = await ReportScenario.SaveAsync(fx, "Shift31Center");
-        var other = I1Fixture.NewClinic("Shift31Other");
+        var other = ReportsFixture.NewClinic("Shift31Other");
         await fx.SaveAsync(
             new CenterPatient { Clinic = other, PatientId = s.Reception.PatientId, CreatorId = s.Creator.Id },
             new History { Clinic = other, SecretaryId = s.Creator.Id, LogType = PrilalorLogType.StartTime, CreateDate = DateTime.Today.AddHours(8) },

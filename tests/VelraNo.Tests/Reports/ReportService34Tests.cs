@@ -9,8 +9,8 @@ namespace VelraNo.Tests.Reports;
 /// ReportService.34: the daily receipts and balance-sheet totals over the filtered receptions and
 /// the last send of the daily report.
 /// </summary>
-[Collection("I1")]
-public class ReportService34Tests(I1Fixture fx)
+[Collection("Reports")]
+public class ReportService34Tests(ReportsFixture fx)
 {
     private static readonly PersianCalendar Calendar = new();
 

@@ -6,15 +6,15 @@ using VelraNo.Domain.Entities;
 
 namespace VelraNo.Tests.Reports;
 
-[Collection("I1")]
-public class ReportServiceGroupServiceTests(I1Fixture fx)
+[Collection("Reports")]
+public class ReportServiceGroupServiceTests(ReportsFixture fx)
 {
     /// <summary>
     /// A clinic and a service detail saved first; returns their ids.
     /// </summary>
     private async Task<(int clinicId, int serviceId)> SaveAsync(string clinicName)
     {
-        var clinic = I1Fixture.NewClinic(clinicName);
+        var clinic = ReportsFixture.NewClinic(clinicName);
         var service = new ServiceDetail { Title = "Sonography" };
         await fx.SaveAsync(clinic, service);
         return (clinic.Id, service.Id);

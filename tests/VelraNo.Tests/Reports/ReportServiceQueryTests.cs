@@ -9,8 +9,8 @@ namespace VelraNo.Tests.Reports;
 /// <summary>
 /// The report queries the contract hands out for callers to compose: receptions and done services.
 /// </summary>
-[Collection("I1")]
-public class ReportServiceQueryTests(I1Fixture fx)
+[Collection("Reports")]
+public class ReportServiceQueryTests(ReportsFixture fx)
 {
     [Fact]
     public async Task The_reception_query_narrows_a_given_query_by_patient_name_prescription_and_insurance()

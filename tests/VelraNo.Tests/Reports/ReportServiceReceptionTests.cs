@@ -8,8 +8,8 @@ namespace VelraNo.Tests.Reports;
 /// <summary>
 /// The reception reports: the filtered receptions, their totals and their exports.
 /// </summary>
-[Collection("I1")]
-public class ReportServiceReceptionTests(I1Fixture fx)
+[Collection("Reports")]
+public class ReportServiceReceptionTests(ReportsFixture fx)
 {
     private static GetReceptionReportParams Today(int? patientId = null) =>
         new() { OrderBy = OrderListType.DescendingDate, From = DateTime.Today, UpTo = DateTime.Today, PatientId = patientId };

@@ -10,8 +10,8 @@ namespace VelraNo.Tests.Reports;
 /// <summary>
 /// The done-services, materials, sales and device reports.
 /// </summary>
-[Collection("I1")]
-public class ReportServiceServicesTests(I1Fixture fx)
+[Collection("Reports")]
+public class ReportServiceServicesTests(ReportsFixture fx)
 {
     private static GetReceptionDoneServicesReportParams DoneToday() =>
         new() { OrderBy = OrderListType.DescendingDate, From = DateTime.Today, UpTo = DateTime.Today, CurrentPage = 1, PageSize = 10 };

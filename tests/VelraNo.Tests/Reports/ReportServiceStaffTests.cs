@@ -7,8 +7,8 @@ namespace VelraNo.Tests.Reports;
 /// <summary>
 /// The reports on the staff's work: secretaries, doctors and assistants.
 /// </summary>
-[Collection("I1")]
-public class ReportServiceStaffTests(I1Fixture fx)
+[Collection("Reports")]
+public class ReportServiceStaffTests(ReportsFixture fx)
 {
     [Fact]
     public async Task The_secretary_reports_list_the_receptions_the_secretary_made_under_their_names()

@@ -20,8 +20,8 @@ namespace VelraNo.Tests.Reports;
 /// The center's summaries: payments, departments, the comprehensive report, shifts, the system
 /// summaries, the monthly work reports, the dashboard and the assistants' salary.
 /// </summary>
-[Collection("I1")]
-public class ReportServiceSummaryTests(I1Fixture fx)
+[Collection("Reports")]
+public class ReportServiceSummaryTests(ReportsFixture fx)
 {
     private static readonly PersianCalendar Persian = new();
 
@@ -304,7 +304,7 @@ public class ReportServiceSummaryTests(I1Fixture fx)
     [Fact]
     public async Task The_assistants_salary_summary_reads_the_salary_carried_from_last_month()
     {
-        var clinic = I1Fixture.NewClinic("LastMonthSalary");
+        var clinic = ReportsFixture.NewClinic("LastMonthSalary");
         await fx.SaveAsync(new Assistant
         {
             Clinic = clinic, FirstName = "Lia", LastName = "Helper", Admission = new Admission(),

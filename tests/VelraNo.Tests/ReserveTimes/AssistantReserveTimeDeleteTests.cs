@@ -6,8 +6,8 @@ using static VelraNo.Tests.ReserveTimes.ReserveTimeDeleteScenario;
 
 namespace VelraNo.Tests.ReserveTimes;
 
-[Collection("I7")]
-public class AssistantReserveTimeDeleteTests(I7Fixture fx)
+[Collection("ReserveTimes")]
+public class AssistantReserveTimeDeleteTests(ReserveTimesFixture fx)
 {
     [Fact]
     public async Task Deleting_the_assistants_day_removes_only_the_centers_assistant_bookings_and_logs_it()

@@ -13,8 +13,8 @@ using VelraNo.Infrastructure.Services;
 
 namespace VelraNo.Tests.ReserveTimes;
 
-[Collection("I7")]
-public class AssistantReserveTimeTests(I7Fixture fx)
+[Collection("ReserveTimes")]
+public class AssistantReserveTimeTests(ReserveTimesFixture fx)
 {
     private static readonly DateTime Day = new(2031, 8, 1);
 

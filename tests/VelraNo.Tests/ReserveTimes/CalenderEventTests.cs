@@ -6,8 +6,8 @@ using VelraNo.Tests.Clinics;
 
 namespace VelraNo.Tests.ReserveTimes;
 
-[Collection("I23")]
-public class CalenderEventTests(I23Fixture fx)
+[Collection("HealthRecords")]
+public class CalenderEventTests(HealthRecordsFixture fx)
 {
     [Fact]
     public async Task Events_read_back_with_their_groups_colours_and_their_submitters_name()

@@ -6,8 +6,8 @@ using static VelraNo.Tests.ReserveTimes.ReserveTimeDeleteScenario;
 
 namespace VelraNo.Tests.ReserveTimes;
 
-[Collection("I7")]
-public class CenterServiceReserveTimeDeleteTests(I7Fixture fx)
+[Collection("ReserveTimes")]
+public class CenterServiceReserveTimeDeleteTests(ReserveTimesFixture fx)
 {
     [Fact]
     public async Task Cancelling_the_services_day_removes_only_the_centers_service_bookings()

@@ -14,8 +14,8 @@ using VelraNo.Infrastructure.Services;
 
 namespace VelraNo.Tests.ReserveTimes;
 
-[Collection("I7")]
-public class CenterServiceReserveTimeTests(I7Fixture fx)
+[Collection("ReserveTimes")]
+public class CenterServiceReserveTimeTests(ReserveTimesFixture fx)
 {
     private static readonly DateTime Day = new(2031, 7, 1);
 

@@ -17,8 +17,8 @@ namespace VelraNo.Tests.ReserveTimes;
 /// Devices, device shifts, assistant and secretary shifts and the online doctor search: what is
 /// saved through the services is read back through them.
 /// </summary>
-[Collection("I7")]
-public class DeviceAndShiftSaveTests(I7Fixture fx)
+[Collection("ReserveTimes")]
+public class DeviceAndShiftSaveTests(ReserveTimesFixture fx)
 {
     private static readonly DateTime Day = new(2032, 1, 10);
     private static readonly (TimeSpan, TimeSpan) Morning = (new TimeSpan(8, 0, 0), new TimeSpan(12, 0, 0));

@@ -8,8 +8,8 @@ using VelraNo.Tests.Users;
 
 namespace VelraNo.Tests.ReserveTimes;
 
-[Collection("I17")]
-public class DeviceTests(I17Fixture fixture)
+[Collection("ClinicStaff")]
+public class DeviceTests(ClinicStaffFixture fixture)
 {
     [Fact]
     public async Task A_devices_pre_schedule_is_saved_read_back_and_its_days_listed()

@@ -9,8 +9,8 @@ using VelraNo.Tests.Users;
 
 namespace VelraNo.Tests.ReserveTimes;
 
-[Collection("I17")]
-public class DoctorShiftTests(I17Fixture fixture)
+[Collection("ClinicStaff")]
+public class DoctorShiftTests(ClinicStaffFixture fixture)
 {
     [Fact]
     public async Task An_updated_doctor_shift_keeps_each_ranges_new_visit_length_and_reads_it_back()

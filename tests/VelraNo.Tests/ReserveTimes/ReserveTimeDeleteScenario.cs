@@ -15,7 +15,7 @@ namespace VelraNo.Tests.ReserveTimes;
 /// <summary>
 /// An office and a second one, a patient, an assistant, a device and a service, for the reserve-time delete tests.
 /// </summary>
-public sealed class ReserveTimeDeleteScenario(I7Fixture fx, Office office, Office other, Patient patient, User assistant, ServiceDevice device, ServiceDetail service)
+public sealed class ReserveTimeDeleteScenario(ReserveTimesFixture fx, Office office, Office other, Patient patient, User assistant, ServiceDevice device, ServiceDetail service)
 {
     public static readonly DateTime Day = new(2033, 3, 1);
     public Office Office => office;
@@ -26,7 +26,7 @@ public sealed class ReserveTimeDeleteScenario(I7Fixture fx, Office office, Offic
 
     private static Office NewOffice() => new() { Title = "Delete", SmsApiUsername = "u", SmsApiPassword = "p", City = new City { Name = "Sari", State = new State { Name = "Mazandaran", Organization = new Organization { Name = "Health" } } } };
 
-    public static async Task<ReserveTimeDeleteScenario> SaveAsync(I7Fixture fx)
+    public static async Task<ReserveTimeDeleteScenario> SaveAsync(ReserveTimesFixture fx)
     {
         var office = await fx.SaveAsync(NewOffice());
         var other = await fx.SaveAsync(NewOffice());

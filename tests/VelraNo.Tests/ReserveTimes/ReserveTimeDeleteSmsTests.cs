@@ -11,8 +11,8 @@ namespace VelraNo.Tests.ReserveTimes;
 /// <summary>
 /// The cancel texts of the reserve-time deletes (texts go to a loopback SMS server and are kept in the Sms table).
 /// </summary>
-[Collection("I7")]
-public class ReserveTimeDeleteSmsTests(I7Fixture fx)
+[Collection("ReserveTimes")]
+public class ReserveTimeDeleteSmsTests(ReserveTimesFixture fx)
 {
     [Fact]
     public async Task The_deletes_text_the_patient_when_the_center_cancels_by_sms()

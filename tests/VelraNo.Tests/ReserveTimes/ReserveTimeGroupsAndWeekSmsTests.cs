@@ -21,8 +21,8 @@ namespace VelraNo.Tests.ReserveTimes;
 /// The jobs of ReserveTimeService.3: a center's shift days, the bookings between two dates, dissolving a booking
 /// group and the weekly schedule SMS (texts go to a loopback SMS server and are kept in the Sms table).
 /// </summary>
-[Collection("I7")]
-public class ReserveTimeGroupsAndWeekSmsTests(I7Fixture fx)
+[Collection("ReserveTimes")]
+public class ReserveTimeGroupsAndWeekSmsTests(ReserveTimesFixture fx)
 {
     private static Office NewOffice() =>
         new() { Title = "Week", SmsApiUsername = "u", SmsApiPassword = "p", City = new City { Name = "Rasht", State = new State { Name = "Gilan", Organization = new Organization { Name = "Health" } } } };
@@ -110,7 +110,7 @@ public class ReserveTimeGroupsAndWeekSmsTests(I7Fixture fx)
     public async Task The_week_schedule_texts_each_phone_its_latest_booking_in_the_centers_text_and_stamps_the_send()
     {
         // The job reads the first center setting and every center's bookings, so it runs on a database of its own.
-        var database = $"Host=127.0.0.1;Port=5432;Database=velrano_i7_week{Environment.GetEnvironmentVariable("VELRANO_TEST_DB_SUFFIX")};Username=velrano;Password=velrano";
+        var database = $"Host=127.0.0.1;Port=5432;Database=velrano_reserve_times_week{Environment.GetEnvironmentVariable("VELRANO_TEST_DB_SUFFIX")};Username=velrano;Password=velrano";
         using (var context = new ApplicationDbContext(new DbContextOptionsBuilder<ApplicationDbContext>().UsePostgreSqlStandIn(database).Options))
             context.Database.EnsureDeleted();
         var (sms, factory) = await StartAsync(fx.Factory, database);

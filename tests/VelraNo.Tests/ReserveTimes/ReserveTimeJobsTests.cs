@@ -13,8 +13,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.ReserveTimes;
 
-[Collection("I7")]
-public class ReserveTimeJobsTests(I7Fixture fx)
+[Collection("ReserveTimes")]
+public class ReserveTimeJobsTests(ReserveTimesFixture fx)
 {
     private static readonly DateTime Day = new(2031, 10, 6);
 

@@ -8,8 +8,8 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 
 namespace VelraNo.Tests.ReserveTimes;
 
-[Collection("I7")]
-public class ReserveTimeNoteTests(I7Fixture fx)
+[Collection("ReserveTimes")]
+public class ReserveTimeNoteTests(ReserveTimesFixture fx)
 {
     private async Task<Office> SavedOfficeAsync(string title) =>
         await fx.SaveAsync(new Office { Title = title, City = new City { Name = "Kerman", State = new State { Name = "Kerman", Organization = new Organization { Name = "Health" } } } });

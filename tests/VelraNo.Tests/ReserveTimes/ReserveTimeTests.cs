@@ -12,8 +12,8 @@ using VelraNo.Services.Dto.Requests;
 
 namespace VelraNo.Tests.ReserveTimes;
 
-[Collection("I7")]
-public class ReserveTimeTests(I7Fixture fx)
+[Collection("ReserveTimes")]
+public class ReserveTimeTests(ReserveTimesFixture fx)
 {
     private static readonly DateTime Day = new(2031, 9, 1);
 

@@ -14,8 +14,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.ReserveTimes;
 
-[Collection("I7")]
-public class SecretaryShiftAndDeviceTests(I7Fixture fx)
+[Collection("ReserveTimes")]
+public class SecretaryShiftAndDeviceTests(ReserveTimesFixture fx)
 {
     private static User NewUser(string name) => new() { FirstName = name, LastName = "Test", NationalCode = Guid.NewGuid().ToString("N")[..10], UniqueId = Guid.NewGuid() };
 

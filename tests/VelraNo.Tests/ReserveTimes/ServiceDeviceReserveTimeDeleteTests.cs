@@ -6,8 +6,8 @@ using static VelraNo.Tests.ReserveTimes.ReserveTimeDeleteScenario;
 
 namespace VelraNo.Tests.ReserveTimes;
 
-[Collection("I7")]
-public class ServiceDeviceReserveTimeDeleteTests(I7Fixture fx)
+[Collection("ReserveTimes")]
+public class ServiceDeviceReserveTimeDeleteTests(ReserveTimesFixture fx)
 {
     [Fact]
     public async Task Deleting_the_devices_day_removes_only_the_centers_device_bookings_and_logs_it()

@@ -16,8 +16,8 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 
 namespace VelraNo.Tests.ReserveTimes;
 
-[Collection("I7")]
-public class ServiceDeviceReserveTimeTests(I7Fixture fx)
+[Collection("ReserveTimes")]
+public class ServiceDeviceReserveTimeTests(ReserveTimesFixture fx)
 {
     /// <summary>
     /// An office with a device taking 20-minute visits from day 08:00 to the next day 09:00, a shift range of the

@@ -16,8 +16,8 @@ namespace VelraNo.Tests.ReserveTimes;
 /// <summary>
 /// A device slot booked once, and the visit length of a doctor's shift range.
 /// </summary>
-[Collection("I13")]
-public class ShiftAndDeviceBookingTests(I13Fixture fx)
+[Collection("AccountingOffice")]
+public class ShiftAndDeviceBookingTests(AccountingOfficeFixture fx)
 {
     [Fact]
     public async Task A_device_slot_already_booked_is_refused()

@@ -11,8 +11,8 @@ using VelraNo.Domain.Entities.Physiotherapy;
 
 namespace VelraNo.Tests.ReserveTimes;
 
-[Collection("I7")]
-public class ShiftAndEventTests(I7Fixture fx)
+[Collection("ReserveTimes")]
+public class ShiftAndEventTests(ReserveTimesFixture fx)
 {
     private static User NewUser(string name) => new() { FirstName = name, LastName = "Test", NationalCode = Guid.NewGuid().ToString("N")[..10], UniqueId = Guid.NewGuid() };
 

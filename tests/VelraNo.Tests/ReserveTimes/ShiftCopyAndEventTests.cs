@@ -14,8 +14,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.ReserveTimes;
 
-[Collection("I7")]
-public class ShiftCopyAndEventTests(I7Fixture fx)
+[Collection("ReserveTimes")]
+public class ShiftCopyAndEventTests(ReserveTimesFixture fx)
 {
     private static readonly PersianCalendar Persian = new();
     private static DateTime Jalali(int month, int day) => Persian.ToDateTime(1412, month, day, 0, 0, 0, 0);

@@ -11,8 +11,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.ReserveTimes;
 
-[Collection("I7")]
-public class TreatmentPeriodTests(I7Fixture fx)
+[Collection("ReserveTimes")]
+public class TreatmentPeriodTests(ReserveTimesFixture fx)
 {
     /// <summary>
     /// An office whose doctor is shifted today 23:58-23:59, and a patient.

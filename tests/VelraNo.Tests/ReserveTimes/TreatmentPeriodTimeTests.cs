@@ -12,8 +12,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.ReserveTimes;
 
-[Collection("I7")]
-public class TreatmentPeriodTimeTests(I7Fixture fx)
+[Collection("ReserveTimes")]
+public class TreatmentPeriodTimeTests(ReserveTimesFixture fx)
 {
     /// <summary>
     /// An office with a patient's treatment period that holds one draft session.

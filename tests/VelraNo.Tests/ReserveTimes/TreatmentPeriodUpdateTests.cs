@@ -12,8 +12,8 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 
 namespace VelraNo.Tests.ReserveTimes;
 
-[Collection("I7")]
-public class TreatmentPeriodUpdateTests(I7Fixture fx)
+[Collection("ReserveTimes")]
+public class TreatmentPeriodUpdateTests(ReserveTimesFixture fx)
 {
     private static readonly DateTime Day = new(2033, 5, 2);
 

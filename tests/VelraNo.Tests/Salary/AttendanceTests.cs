@@ -8,8 +8,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Salary;
 
-[Collection("I4")]
-public class AttendanceTests(I4Fixture fx)
+[Collection("Salary")]
+public class AttendanceTests(SalaryFixture fx)
 {
     /// <summary>
     /// A request of the user in the office, whose token names the user type (the Actor claim the
@@ -27,8 +27,8 @@ public class AttendanceTests(I4Fixture fx)
     public async Task Shift_is_started_once_a_day_listed_and_closed_only_by_its_owner_once()
     {
         var office = await fx.NewOfficeAsync();
-        var user = await fx.SaveAsync(I4Fixture.NewUser("Shirin"));
-        var other = await fx.SaveAsync(I4Fixture.NewUser("Mahsa"));
+        var user = await fx.SaveAsync(SalaryFixture.NewUser("Shirin"));
+        var other = await fx.SaveAsync(SalaryFixture.NewUser("Mahsa"));
 
         using var scope = Scope(user.Id, office.Id);
         var service = scope.ServiceProvider.GetRequiredService<IAttendanceService>();

@@ -5,8 +5,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Salary;
 
-[Collection("I4")]
-public class DeductionSurplusageTests(I4Fixture fx)
+[Collection("Salary")]
+public class DeductionSurplusageTests(SalaryFixture fx)
 {
     [Fact]
     public async Task Deduction_is_created_renamed_listed_and_deleted_in_the_center()

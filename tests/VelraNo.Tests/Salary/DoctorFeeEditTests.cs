@@ -8,21 +8,21 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 
 namespace VelraNo.Tests.Salary;
 
-[Collection("I18")]
-public class DoctorFeeEditTests(I18Fixture fx)
+[Collection("SalaryEdits")]
+public class DoctorFeeEditTests(SalaryEditsFixture fx)
 {
     [Fact]
     public async Task A_fee_paying_two_services_is_saved_read_edited_and_deleted_with_the_shares_it_settled()
     {
         var office = await fx.NewOfficeAsync();
-        var doctor = await fx.SaveAsync(new Doctor { User = I18Fixture.NewUser("Dr"), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });
+        var doctor = await fx.SaveAsync(new Doctor { User = SalaryEditsFixture.NewUser("Dr"), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });
         var bank = await fx.SaveAsync(new Bank { Name = "Cash", OfficeId = office.Id });
         var card = await fx.SaveAsync(new PaymentType { Name = "Card", OfficeId = office.Id });
         var done = new List<DoneService>();
         foreach (var share in new[] { 300_000L, 200_000L })
             done.Add(await fx.SaveAsync(new DoneService
             {
-                Reception = new Reception { Patient = new Patient { User = I18Fixture.NewUser("Kaveh") }, Creator = I18Fixture.NewUser("Desk"), ReceptionDate = DateTime.Now, DoctorId = doctor.Id, OfficeId = office.Id },
+                Reception = new Reception { Patient = new Patient { User = SalaryEditsFixture.NewUser("Kaveh") }, Creator = SalaryEditsFixture.NewUser("Desk"), ReceptionDate = DateTime.Now, DoctorId = doctor.Id, OfficeId = office.Id },
                 CenterServiceDetail = new CenterServiceDetail { ServiceDetail = new ServiceDetail { Title = "visit" }, ServiceCost = 1_000_000, OfficeId = office.Id },
                 ServiceCost = 1_000_000, Count = 1, DoneServiceUsers = [new DoneServiceUsers { DoctorId = doctor.Id, UserShareAmount = share }]
             }));

@@ -4,13 +4,13 @@ using VelraNo.Domain.Entities;
 
 namespace VelraNo.Tests.Salary;
 
-[Collection("I4")]
-public class DoctorFeeTests(I4Fixture fx)
+[Collection("Salary")]
+public class DoctorFeeTests(SalaryFixture fx)
 {
     [Fact]
     public async Task Fee_adds_the_surplusages_and_takes_the_deductions_each_a_fixed_part_plus_a_percent()
     {
-        var doctor = await fx.SaveAsync(new Doctor { User = I4Fixture.NewUser("Dr"), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });
+        var doctor = await fx.SaveAsync(new Doctor { User = SalaryFixture.NewUser("Dr"), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });
         await fx.SaveAsync(new DoctorDeduction { DoctorId = doctor.Id, Deduction = new() { Name = "tax" }, DeductionPercent = 10, DeductionAmount = 50_000 });
         await fx.SaveAsync(new DoctorSurplusage { DoctorId = doctor.Id, Surplusage = new() { Name = "bonus" }, SurplusagePercent = 5 });
 

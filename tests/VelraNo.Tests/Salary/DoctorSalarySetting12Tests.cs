@@ -8,11 +8,11 @@ using VelraNo.Domain.Entities.SalarySetting;
 
 namespace VelraNo.Tests.Salary;
 
-[Collection("I4")]
-public class DoctorSalarySetting12Tests(I4Fixture fx)
+[Collection("Salary")]
+public class DoctorSalarySetting12Tests(SalaryFixture fx)
 {
     private Task<Doctor> NewDoctorAsync(string name) =>
-        fx.SaveAsync(new Doctor { User = I4Fixture.NewUser(name), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });
+        fx.SaveAsync(new Doctor { User = SalaryFixture.NewUser(name), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });
 
     private static UpdateDoctorSalarySettingDto Month(int doctorId, int month, int itemId, int deductionId) => new()
     {

@@ -5,11 +5,11 @@ using VelraNo.Domain.Entities.SalarySetting;
 
 namespace VelraNo.Tests.Salary;
 
-[Collection("I4")]
-public class DoctorSalarySetting5Tests(I4Fixture fx)
+[Collection("Salary")]
+public class DoctorSalarySetting5Tests(SalaryFixture fx)
 {
     private Task<Doctor> NewDoctorAsync(string name) =>
-        fx.SaveAsync(new Doctor { User = I4Fixture.NewUser(name), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });
+        fx.SaveAsync(new Doctor { User = SalaryFixture.NewUser(name), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });
 
     /// <summary>
     /// A deduction and a surplusage for the doctor in months 7 and 8 of 1403 (amount = month x 1,000).

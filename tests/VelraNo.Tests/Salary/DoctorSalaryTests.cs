@@ -13,13 +13,13 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Salary;
 
-[Collection("I4")]
-public class DoctorSalaryTests(I4Fixture fx)
+[Collection("Salary")]
+public class DoctorSalaryTests(SalaryFixture fx)
 {
     private static readonly DateTime InMehr1403 = new(2024, 10, 1, 10, 0, 0);
 
     private Task<Doctor> NewDoctorAsync(string name) =>
-        fx.SaveAsync(new Doctor { User = I4Fixture.NewUser(name), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });
+        fx.SaveAsync(new Doctor { User = SalaryFixture.NewUser(name), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });
 
     /// <summary>
     /// One done service of 1,000,000 in Mehr 1403 by the doctor (share 300,000 stored on it), with
@@ -27,7 +27,7 @@ public class DoctorSalaryTests(I4Fixture fx)
     /// </summary>
     private async Task<CenterServiceDetail> DoneServiceAsync(Doctor doctor, User assistant = null, int? officeId = null)
     {
-        var patient = I4Fixture.NewUser("Kaveh");
+        var patient = SalaryFixture.NewUser("Kaveh");
         var detail = new CenterServiceDetail { ServiceDetail = new ServiceDetail { Title = "dressing" }, ServiceCost = 1_000_000, OfficeId = officeId };
         await fx.SaveAsync(new DoneService
         {
@@ -97,7 +97,7 @@ public class DoctorSalaryTests(I4Fixture fx)
     public async Task Doctor_daily_final_amount_leaves_out_the_assistants_row_of_a_shared_service()
     {
         var doctor = await NewDoctorAsync("Babak");
-        var assistant = await fx.SaveAsync(I4Fixture.NewUser("Tara"));
+        var assistant = await fx.SaveAsync(SalaryFixture.NewUser("Tara"));
         var detail = await DoneServiceAsync(doctor, assistant);
         await fx.SaveAsync(new DoctorCenterService { DoctorId = doctor.Id, ServiceDetailId = detail.ServiceDetailId, PaymentMethod = CenterServicePaymentMethodForProvider.Percentage, DoctorFinancialPercent = 20 });
 
@@ -111,7 +111,7 @@ public class DoctorSalaryTests(I4Fixture fx)
     public async Task Doctor_share_of_assistant_services_is_set_then_reported_per_service_and_per_row()
     {
         var doctor = await NewDoctorAsync("Kian");
-        var assistant = await fx.SaveAsync(I4Fixture.NewUser("Yas"));
+        var assistant = await fx.SaveAsync(SalaryFixture.NewUser("Yas"));
         var office = await fx.NewOfficeAsync();
         var department = new Department { Title = "ward", OfficeId = office.Id };
         await fx.SaveAsync(new DoctorDepartment { DoctorId = doctor.Id, Department = department });

@@ -7,14 +7,14 @@ using VelraNo.Domain.Entities.SalarySetting;
 
 namespace VelraNo.Tests.Salary;
 
-[Collection("I4")]
-public class EmployeeSalarySettingTests(I4Fixture fx)
+[Collection("Salary")]
+public class EmployeeSalarySettingTests(SalaryFixture fx)
 {
     [Fact]
     public async Task An_employees_month_setting_is_saved_in_its_center_read_back_with_every_month_item_and_changed_in_place()
     {
         var office = await fx.NewOfficeAsync();
-        var employee = await fx.SaveAsync(I4Fixture.NewUser("Sara"));
+        var employee = await fx.SaveAsync(SalaryFixture.NewUser("Sara"));
         var housing = await fx.SaveAsync(new MonthlySalaryItem { Title = "housing" });
         var food = await fx.SaveAsync(new MonthlySalaryItem { Title = "food" });
         var tax = await fx.SaveAsync(new Deduction { Name = "tax", OfficeId = office.Id });

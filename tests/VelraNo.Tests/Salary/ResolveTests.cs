@@ -7,18 +7,18 @@ namespace VelraNo.Tests.Salary;
 public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixture<WebApplicationFactory<Program>>
 {
     // The I4 services in the build, by class name.
-    private static readonly string[] Group =
+    private static readonly string[] Services =
     [
         "AssistantSalarySettingService", "AttendanceService", "DeductionService", "DoctorFeeService", "DoctorSalarySettingService", "EmployeeSalaryService",
         "SalaryCalculatorService", "SalaryService", "SecretarySalaryService", "ShiftTimeService", "SurplusageService"
     ];
 
     [Fact]
-    public void Every_group_service_resolves_from_the_start_through_its_contract()
+    public void Every_listed_service_resolves_from_the_start_through_its_contract()
     {
         var types = typeof(Program).Assembly.GetTypes()
-            .Where(t => t.Namespace == "VelraNo.Infrastructure.Services" && Group.Contains(t.Name)).ToList();
-        Assert.Equal(Group.Length, types.Count);
+            .Where(t => t.Namespace == "VelraNo.Infrastructure.Services" && Services.Contains(t.Name)).ToList();
+        Assert.Equal(Services.Length, types.Count);
 
         using var scope = factory.Services.CreateScope();
         var failed = new List<string>();

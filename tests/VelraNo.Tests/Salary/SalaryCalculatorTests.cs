@@ -46,8 +46,8 @@ public class SalaryCalculatorTests(WebApplicationFactory<Program> factory) : ICl
     }
 }
 
-[Collection("I4")]
-public class SalaryCalculatorShiftTests(I4Fixture fx)
+[Collection("Salary")]
+public class SalaryCalculatorShiftTests(SalaryFixture fx)
 {
     [Fact]
     public async Task Shift_of_the_providing_time_picks_the_rate_and_a_doctor_zero_shift_rate_falls_back_to_the_general_one()

@@ -6,14 +6,14 @@ using VelraNo.Domain.Entities.SalarySetting;
 
 namespace VelraNo.Tests.Salary;
 
-[Collection("I18")]
-public class SalaryCopyTests(I18Fixture fx)
+[Collection("SalaryEdits")]
+public class SalaryCopyTests(SalaryEditsFixture fx)
 {
     [Fact]
     public async Task A_doctor_setting_copied_to_other_months_is_read_back_in_the_office()
     {
         var office = await fx.NewOfficeAsync();
-        var doctor = await fx.SaveAsync(new Doctor { User = I18Fixture.NewUser("Sina"), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });
+        var doctor = await fx.SaveAsync(new Doctor { User = SalaryEditsFixture.NewUser("Sina"), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });
         await fx.SaveAsync(new DoctorSalarySetting { DoctorId = doctor.Id, Year = 1403, Month = 7, FixedDailyAmount = 150_000, OfficeId = office.Id });
 
         using var scope = fx.Scope(officeId: office.Id);
@@ -27,8 +27,8 @@ public class SalaryCopyTests(I18Fixture fx)
     [Fact]
     public async Task An_assistant_setting_copied_to_two_assistants_keeps_its_share_participation()
     {
-        var assistant = await fx.SaveAsync(I18Fixture.NewUser("Nazi"));
-        var targets = new[] { await fx.SaveAsync(I18Fixture.NewUser("Shiva")), await fx.SaveAsync(I18Fixture.NewUser("Mina")) };
+        var assistant = await fx.SaveAsync(SalaryEditsFixture.NewUser("Nazi"));
+        var targets = new[] { await fx.SaveAsync(SalaryEditsFixture.NewUser("Shiva")), await fx.SaveAsync(SalaryEditsFixture.NewUser("Mina")) };
         var month = new UpdateAssistantSalarySettingDto
         {
             AssistantId = assistant.Id, Year = 1403, Month = 7, FixedDailyAmount = 120_000, MonthlySalary = [], Deductions = [], Surplusages = [],

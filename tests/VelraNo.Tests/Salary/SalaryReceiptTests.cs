@@ -5,13 +5,13 @@ using VelraNo.Domain.Entities.SalarySetting;
 
 namespace VelraNo.Tests.Salary;
 
-[Collection("I4")]
-public class SalaryReceiptTests(I4Fixture fx)
+[Collection("Salary")]
+public class SalaryReceiptTests(SalaryFixture fx)
 {
     [Fact]
     public async Task Secretary_receipt_lists_the_month_work_and_takes_deductions_from_its_total()
     {
-        var secretary = I4Fixture.NewUser("Mina");
+        var secretary = SalaryFixture.NewUser("Mina");
         await fx.SaveAsync(new SecretaryDepartment { Secretary = secretary, Department = new() { Title = "front desk" } });
         await fx.SaveAsync(new SecretarySalarySetting
         {
@@ -37,7 +37,7 @@ public class SalaryReceiptTests(I4Fixture fx)
     [Fact]
     public async Task Secretary_without_a_setting_for_the_month_gets_an_empty_receipt()
     {
-        var secretary = I4Fixture.NewUser("Sima");
+        var secretary = SalaryFixture.NewUser("Sima");
         await fx.SaveAsync(new SecretaryDepartment { Secretary = secretary, Department = new() { Title = "front desk" } });
 
         using var scope = fx.Scope();
@@ -49,7 +49,7 @@ public class SalaryReceiptTests(I4Fixture fx)
     [Fact]
     public async Task Assistant_receipt_pays_shifts_and_the_night_hours_with_the_night_shifts()
     {
-        var assistant = I4Fixture.NewUser("Neda");
+        var assistant = SalaryFixture.NewUser("Neda");
         await fx.SaveAsync(new AssistantSalarySetting
         {
             Assistant = assistant, Year = 1403, Month = 7, TotalOvertimeWorkedHours = 2, OvertimeAmountPerHour = 150_000,

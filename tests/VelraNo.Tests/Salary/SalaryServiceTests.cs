@@ -15,8 +15,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Salary;
 
-[Collection("I4")]
-public class SalaryServiceTests(I4Fixture fx)
+[Collection("Salary")]
+public class SalaryServiceTests(SalaryFixture fx)
 {
     /// <summary>
     /// A doctor, an assistant and a secretary in one department of a new office.
@@ -25,11 +25,11 @@ public class SalaryServiceTests(I4Fixture fx)
     {
         var office = await fx.NewOfficeAsync();
         var department = new Department { Title = "dental", OfficeId = office.Id };
-        var doctor = await fx.SaveAsync(new Doctor { User = I4Fixture.NewUser("Nima"), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });
+        var doctor = await fx.SaveAsync(new Doctor { User = SalaryFixture.NewUser("Nima"), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });
         await fx.SaveAsync(new DoctorDepartment { DoctorId = doctor.Id, Department = department });
-        var assistant = I4Fixture.NewUser("Aram");
+        var assistant = SalaryFixture.NewUser("Aram");
         await fx.SaveAsync(new AssistantDepartment { Assistant = assistant, DepartmentId = department.Id, PersonnelNumber = "A-" + office.Id });
-        var secretary = I4Fixture.NewUser("Mina");
+        var secretary = SalaryFixture.NewUser("Mina");
         await fx.SaveAsync(new SecretaryDepartment { Secretary = secretary, DepartmentId = department.Id, PersonnelNumber = "S-" + office.Id });
         return (office.Id, doctor, assistant, secretary);
     }

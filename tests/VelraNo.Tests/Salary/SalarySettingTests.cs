@@ -15,8 +15,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Salary;
 
-[Collection("I4")]
-public class SalarySettingTests(I4Fixture fx)
+[Collection("Salary")]
+public class SalarySettingTests(SalaryFixture fx)
 {
     private static readonly DateTime InMehr1403 = new(2024, 10, 1, 10, 0, 0);
 
@@ -34,7 +34,7 @@ public class SalarySettingTests(I4Fixture fx)
     [Fact]
     public async Task Secretary_setting_is_saved_once_per_month_and_read_back()
     {
-        var secretary = await fx.SaveAsync(I4Fixture.NewUser("Leila"));
+        var secretary = await fx.SaveAsync(SalaryFixture.NewUser("Leila"));
         var item = await fx.SaveAsync(new MonthlySalaryItem { Title = "housing" });
 
         using var scope = fx.Scope();
@@ -59,7 +59,7 @@ public class SalarySettingTests(I4Fixture fx)
     [Fact]
     public async Task Secretary_setting_with_an_unknown_salary_item_is_refused_and_not_saved()
     {
-        var secretary = await fx.SaveAsync(I4Fixture.NewUser("Hoda"));
+        var secretary = await fx.SaveAsync(SalaryFixture.NewUser("Hoda"));
 
         using var scope = fx.Scope();
         await Assert.ThrowsAsync<BadRequestException>(() =>
@@ -70,7 +70,7 @@ public class SalarySettingTests(I4Fixture fx)
     [Fact]
     public async Task Secretary_settings_are_copied_to_another_secretary()
     {
-        var target = await fx.SaveAsync(I4Fixture.NewUser("Tara"));
+        var target = await fx.SaveAsync(SalaryFixture.NewUser("Tara"));
         var item = await fx.SaveAsync(new MonthlySalaryItem { Title = "food" });
 
         using var scope = fx.Scope();
@@ -83,7 +83,7 @@ public class SalarySettingTests(I4Fixture fx)
     [Fact]
     public async Task Secretary_summary_lists_the_secretaries_of_the_center_with_their_month_and_exports()
     {
-        var secretary = I4Fixture.NewUser("Azar");
+        var secretary = SalaryFixture.NewUser("Azar");
         secretary.UserTypes = [new UserType { UserTypeId = AppUserType.Secretary }];
         await fx.SaveAsync(new SecretaryDepartment { Secretary = secretary, Department = new() { Title = "desk" } });
         await fx.SaveAsync(new SecretarySalarySetting { SecretaryId = secretary.Id, Year = 1403, Month = 7, TotalWorkedDays = 3, FixedDailyAmount = 100_000 });
@@ -100,8 +100,8 @@ public class SalarySettingTests(I4Fixture fx)
     [Fact]
     public async Task Assistant_setting_is_saved_with_its_shifts_and_deductions_and_copied()
     {
-        var assistant = await fx.SaveAsync(I4Fixture.NewUser("Nazi"));
-        var target = await fx.SaveAsync(I4Fixture.NewUser("Shiva"));
+        var assistant = await fx.SaveAsync(SalaryFixture.NewUser("Nazi"));
+        var target = await fx.SaveAsync(SalaryFixture.NewUser("Shiva"));
         var deduction = await fx.SaveAsync(new Deduction { Name = "tax" });
         var month = new UpdateAssistantSalarySettingDto
         {
@@ -129,8 +129,8 @@ public class SalarySettingTests(I4Fixture fx)
     [Fact]
     public async Task Assistant_month_of_services_gives_the_daily_list_the_summary_and_the_receipt_share()
     {
-        var assistant = await fx.SaveAsync(I4Fixture.NewUser("Roya"));
-        var patientUser = I4Fixture.NewUser("Kaveh");
+        var assistant = await fx.SaveAsync(SalaryFixture.NewUser("Roya"));
+        var patientUser = SalaryFixture.NewUser("Kaveh");
         var detail = new CenterServiceDetail { ServiceDetail = new ServiceDetail { Title = "dressing" } };
         await fx.SaveAsync(new DoneService
         {
@@ -163,9 +163,9 @@ public class SalarySettingTests(I4Fixture fx)
     [Fact]
     public async Task Assistant_summary_and_daily_list_leave_out_the_doctors_row_of_a_shared_service()
     {
-        var assistant = await fx.SaveAsync(I4Fixture.NewUser("Nazi"));
-        var doctor = await fx.SaveAsync(new Doctor { User = I4Fixture.NewUser("Hadi"), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });
-        var patientUser = I4Fixture.NewUser("Kaveh");
+        var assistant = await fx.SaveAsync(SalaryFixture.NewUser("Nazi"));
+        var doctor = await fx.SaveAsync(new Doctor { User = SalaryFixture.NewUser("Hadi"), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });
+        var patientUser = SalaryFixture.NewUser("Kaveh");
         var detail = new CenterServiceDetail { ServiceDetail = new ServiceDetail { Title = "dressing" } };
         await fx.SaveAsync(new DoneService
         {
@@ -191,7 +191,7 @@ public class SalarySettingTests(I4Fixture fx)
     [Fact]
     public async Task Assistant_service_share_keeps_only_the_chosen_method_and_a_fixed_amount_cannot_pass_the_cost()
     {
-        var assistant = await fx.SaveAsync(I4Fixture.NewUser("Parisa"));
+        var assistant = await fx.SaveAsync(SalaryFixture.NewUser("Parisa"));
         var detail = await fx.SaveAsync(new CenterServiceDetail { ServiceDetail = new ServiceDetail { Title = "suture" }, ServiceCost = 500_000 });
         UpdateAssistantSalarySettingDto Month(CenterServicePaymentMethodForProvider method, long amount) => new()
         {

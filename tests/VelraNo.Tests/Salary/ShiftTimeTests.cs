@@ -7,8 +7,8 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 
 namespace VelraNo.Tests.Salary;
 
-[Collection("I4")]
-public class ShiftTimeTests(I4Fixture fx)
+[Collection("Salary")]
+public class ShiftTimeTests(SalaryFixture fx)
 {
     private Task<Office> NewOffice() => fx.SaveAsync(new Office { Title = "Center " + Guid.NewGuid(),
         City = new City { Name = "c", State = new State { Name = "s", Organization = new Organization { Name = "o" } } } });

@@ -9,17 +9,17 @@ using VelraNo.Domain.Entities.SalarySetting;
 
 namespace VelraNo.Tests.Salary;
 
-[Collection("I18")]
-public class WorkTimesTests(I18Fixture fx)
+[Collection("SalaryEdits")]
+public class WorkTimesTests(SalaryEditsFixture fx)
 {
     [Fact]
     public async Task Registering_an_assistants_and_a_secretarys_work_times_keeps_their_holiday_hour_amount()
     {
         var office = await fx.NewOfficeAsync();
         var department = await fx.SaveAsync(new Department { Title = "dental", OfficeId = office.Id });
-        var assistant = I18Fixture.NewUser("Aram");
+        var assistant = SalaryEditsFixture.NewUser("Aram");
         await fx.SaveAsync(new AssistantDepartment { Assistant = assistant, DepartmentId = department.Id, PersonnelNumber = "A-" + office.Id });
-        var secretary = I18Fixture.NewUser("Mina");
+        var secretary = SalaryEditsFixture.NewUser("Mina");
         await fx.SaveAsync(new SecretaryDepartment { Secretary = secretary, DepartmentId = department.Id, PersonnelNumber = "S-" + office.Id });
         await fx.SaveAsync(new AssistantSalarySetting { AssistantId = assistant.Id, Year = 1403, Month = 7, OfficeId = office.Id, WorkedShift = new() { HolidaysAmountPerHour = 30_000 } });
         await fx.SaveAsync(new SecretarySalarySetting { SecretaryId = secretary.Id, Year = 1403, Month = 7, OfficeId = office.Id, WorkedShift = new() { HolidaysAmountPerHour = 20_000 } });
@@ -43,8 +43,8 @@ public class WorkTimesTests(I18Fixture fx)
     public async Task Saving_a_doctors_and_an_assistants_month_setting_keeps_the_holiday_hours_registered_for_it()
     {
         var office = await fx.NewOfficeAsync();
-        var doctor = await fx.SaveAsync(new Doctor { User = I18Fixture.NewUser("Hadi"), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });
-        var assistant = await fx.SaveAsync(I18Fixture.NewUser("Aram"));
+        var doctor = await fx.SaveAsync(new Doctor { User = SalaryEditsFixture.NewUser("Hadi"), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });
+        var assistant = await fx.SaveAsync(SalaryEditsFixture.NewUser("Aram"));
         await fx.SaveAsync(new DoctorSalarySetting { DoctorId = doctor.Id, Year = 1403, Month = 7, OfficeId = office.Id, WorkedShift = new() { HolidayHour = 5, EveningShiftCount = 4 } });
         await fx.SaveAsync(new AssistantSalarySetting { AssistantId = assistant.Id, Year = 1403, Month = 7, OfficeId = office.Id, WorkedShift = new() { HolidayHour = 3, EveningShiftCount = 2 } });
 

@@ -18,7 +18,7 @@ namespace VelraNo.Tests.Users;
 public class AccountServiceRegisterTests
 {
     /// <summary>The job takes the first clinic and department it finds, so it runs on a database holding only this test's center.</summary>
-    private sealed class OwnDatabase() : GroupFixture("velrano_i8_register");
+    private sealed class OwnDatabase() : GroupFixture("velrano_users_register");
 
     /// <summary>
     /// Runs the job on a database holding one clinic with one department (and a role and an

@@ -18,8 +18,8 @@ using VelraNo.Tests.ExternalServices;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I8")]
-public class AccountServiceTests(I8Fixture fixture)
+[Collection("Users")]
+public class AccountServiceTests(UsersFixture fixture)
 {
     [Fact]
     public async Task A_user_changes_the_password_only_with_the_current_one_and_logs_in_with_the_new_one_only()

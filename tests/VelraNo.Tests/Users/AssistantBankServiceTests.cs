@@ -7,8 +7,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I8")]
-public class AssistantBankServiceTests(I8Fixture fixture)
+[Collection("Users")]
+public class AssistantBankServiceTests(UsersFixture fixture)
 {
     [Fact]
     public async Task An_assistants_account_is_kept_in_the_center_it_was_made_in_then_edited_and_deleted()

@@ -11,8 +11,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I8")]
-public class AssistantCenterServiceServiceTests(I8Fixture fixture)
+[Collection("Users")]
+public class AssistantCenterServiceServiceTests(UsersFixture fixture)
 {
     private Task<User> AssistantAsync() => fixture.SaveAsync(new User { UserTypes = [new UserType { UserTypeId = AppUserType.Assistant }] });
 

@@ -10,8 +10,8 @@ using VelraNo.Persistence.DataContext;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I8")]
-public class AssistantDepartmentServiceTests(I8Fixture fixture)
+[Collection("Users")]
+public class AssistantDepartmentServiceTests(UsersFixture fixture)
 {
     [Fact]
     public async Task An_assistant_joins_a_department_of_the_center_once_and_keeps_at_least_one()

@@ -11,8 +11,8 @@ using VelraNo.Persistence.DataContext;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I8")]
-public class AssistantServiceTests(I8Fixture fixture)
+[Collection("Users")]
+public class AssistantServiceTests(UsersFixture fixture)
 {
     [Fact]
     public async Task An_existing_user_becomes_the_centers_assistant_once_with_the_details_of_the_request()

@@ -13,8 +13,8 @@ using VelraNo.Services.Dto.Requests;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I8")]
-public class CustomIdServiceTests(I8Fixture fixture)
+[Collection("Users")]
+public class CustomIdServiceTests(UsersFixture fixture)
 {
     [Fact]
     public async Task A_patient_gets_the_next_number_of_the_center_once_and_keeps_it()

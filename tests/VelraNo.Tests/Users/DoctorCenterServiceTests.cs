@@ -11,8 +11,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I8")]
-public class DoctorCenterServiceTests(I8Fixture fixture)
+[Collection("Users")]
+public class DoctorCenterServiceTests(UsersFixture fixture)
 {
     private Task<Doctor> DoctorAsync(string code) => fixture.SaveAsync(new Doctor { MedicalSystemCode = code, User = new User(), Expertise = new Expertise { Title = "e" } });
 

@@ -10,8 +10,8 @@ namespace VelraNo.Tests.Users;
 /// A clinic's tests of a doctor and the values a doctor records for a patient, read back with
 /// the doctor's and the patient's names and the tests' titles.
 /// </summary>
-[Collection("I8")]
-public class DoctorMedicalTestServiceTests(I8Fixture fixture)
+[Collection("Users")]
+public class DoctorMedicalTestServiceTests(UsersFixture fixture)
 {
     private async Task<(int Clinic, Doctor Doctor, MedicalTest Sugar, MedicalTest Iron)> SeedAsync()
     {

@@ -6,8 +6,8 @@ using VelraNo.Domain.Entities;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I8")]
-public class DoctorSecretaryServiceTests(I8Fixture fixture)
+[Collection("Users")]
+public class DoctorSecretaryServiceTests(UsersFixture fixture)
 {
     private Task<Doctor> DoctorAsync() => fixture.SaveAsync(new Doctor { MedicalSystemCode = "ds", User = new User(), Expertise = new Expertise { Title = "e" } });
 

@@ -7,8 +7,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I17")]
-public class DoctorServiceShareTests(I17Fixture fixture)
+[Collection("ClinicStaff")]
+public class DoctorServiceShareTests(ClinicStaffFixture fixture)
 {
     [Fact]
     public async Task A_doctors_services_keep_their_shift_shares_and_calculation_basis()

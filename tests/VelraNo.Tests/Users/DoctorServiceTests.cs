@@ -18,8 +18,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I8")]
-public class DoctorServiceTests(I8Fixture fixture)
+[Collection("Users")]
+public class DoctorServiceTests(UsersFixture fixture)
 {
     [Fact]
     public async Task A_new_doctor_joins_the_centers_department_with_its_center_info_and_is_listed_and_read_back()

@@ -8,8 +8,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I17")]
-public class DoctorTests(I17Fixture fixture)
+[Collection("ClinicStaff")]
+public class DoctorTests(ClinicStaffFixture fixture)
 {
     [Fact]
     public async Task A_doctors_municipality_group_is_saved_and_read_back()

@@ -4,8 +4,8 @@ using VelraNo.Domain.Entities;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I8")]
-public class IranCityAreaServiceTests(I8Fixture fx)
+[Collection("Users")]
+public class IranCityAreaServiceTests(UsersFixture fx)
 {
     [Fact]
     public async Task IsExist_is_true_for_a_saved_area_only()
@@ -19,8 +19,8 @@ public class IranCityAreaServiceTests(I8Fixture fx)
     }
 }
 
-[Collection("I8")]
-public class JobServiceTests(I8Fixture fx)
+[Collection("Users")]
+public class JobServiceTests(UsersFixture fx)
 {
     [Fact]
     public async Task IsExist_is_true_for_a_saved_job_only()

@@ -8,8 +8,8 @@ namespace VelraNo.Tests.Users;
 /// <summary>
 /// IxlaLix's appointment lists through the start's container on I22's own database.
 /// </summary>
-[Collection("I22")]
-public class IxlaLixAppointmentTests(I22Fixture fixture)
+[Collection("IxlaLixAppointments")]
+public class IxlaLixAppointmentTests(IxlaLixAppointmentsFixture fixture)
 {
     [Fact]
     public async Task A_patients_appointments_are_listed_from_and_up_to_the_dates_asked_for()

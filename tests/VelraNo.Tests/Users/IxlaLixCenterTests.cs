@@ -11,8 +11,8 @@ using static VelraNo.Tests.Users.IxlaLixPatientTests;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I8")]
-public class IxlaLixCenterTests(I8Fixture fixture)
+[Collection("Users")]
+public class IxlaLixCenterTests(UsersFixture fixture)
 {
     private Task<Clinic> ClinicAsync(string website = null, string phone = null) => fixture.SaveAsync(new Clinic
     {

@@ -14,8 +14,8 @@ using VelraNo.Tests.ExternalServices;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I8")]
-public class IxlaLixPatientTests(I8Fixture fixture)
+[Collection("Users")]
+public class IxlaLixPatientTests(UsersFixture fixture)
 {
     private static readonly Random Numbers = new();
 

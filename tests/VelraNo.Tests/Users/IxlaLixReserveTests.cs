@@ -12,8 +12,8 @@ using static VelraNo.Tests.Users.IxlaLixPatientTests;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I8")]
-public class IxlaLixReserveTests(I8Fixture fixture)
+[Collection("Users")]
+public class IxlaLixReserveTests(UsersFixture fixture)
 {
     private static readonly DateTime Day = new(2031, 11, 3);
 

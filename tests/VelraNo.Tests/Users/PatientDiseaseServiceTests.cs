@@ -6,8 +6,8 @@ using VelraNo.Domain.Entities;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I8")]
-public class PatientDiseaseServiceTests(I8Fixture fixture)
+[Collection("Users")]
+public class PatientDiseaseServiceTests(UsersFixture fixture)
 {
     [Fact]
     public async Task A_patients_disease_is_added_listed_all_or_by_reception_and_removed()

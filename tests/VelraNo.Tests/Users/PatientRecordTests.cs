@@ -8,8 +8,8 @@ using VelraNo.Tests.Receptions;
 namespace VelraNo.Tests.Users;
 
 /// <summary>The doctor's patient record page through the start's container on I16's own database.</summary>
-[Collection("I16")]
-public class PatientRecordTests(I16Fixture fixture)
+[Collection("ReceptionSweep")]
+public class PatientRecordTests(ReceptionSweepFixture fixture)
 {
     [Fact]
     public async Task The_record_page_labels_each_lab_parameter_under_the_key_of_its_value()

@@ -10,8 +10,8 @@ using VelraNo.Persistence.DataContext;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I8")]
-public class PatientReminderServiceTests(I8Fixture fixture)
+[Collection("Users")]
+public class PatientReminderServiceTests(UsersFixture fixture)
 {
     private async Task<(Patient patient, int clinicId)> PatientInClinicAsync(string name)
     {

@@ -14,8 +14,8 @@ namespace VelraNo.Tests.Users;
 /// The patient's jobs that save or read back what a request or response type carries: patient
 /// groups, interests, the record page's receptions and the edit of a patient's name and insurance.
 /// </summary>
-[Collection("I8")]
-public class PatientRequestsTests(I8Fixture fixture)
+[Collection("Users")]
+public class PatientRequestsTests(UsersFixture fixture)
 {
     private T Get<T>(IServiceScope scope) => scope.ServiceProvider.GetRequiredService<T>();
 

@@ -9,8 +9,8 @@ using VelraNo.Shared.AppEnums;
 namespace VelraNo.Tests.Users;
 
 /// <summary>The patient jobs of PatientService.4/.6: merging duplicates and a patient's payments.</summary>
-[Collection("I8")]
-public class PatientServiceMoreJobsTests(I8Fixture fixture)
+[Collection("Users")]
+public class PatientServiceMoreJobsTests(UsersFixture fixture)
 {
     [Fact]
     public async Task Duplicates_of_clinic_25_are_merged_into_one_patient_that_keeps_what_either_held()

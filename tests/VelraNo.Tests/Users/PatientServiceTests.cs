@@ -17,8 +17,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I8")]
-public class PatientServiceTests(I8Fixture fixture)
+[Collection("Users")]
+public class PatientServiceTests(UsersFixture fixture)
 {
     [Fact]
     public async Task A_new_patient_joins_the_center_once_with_a_custom_id_and_is_read_back_by_national_code()

@@ -5,8 +5,8 @@ using VelraNo.Domain.Entities;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I8")]
-public class RoleGroupServiceTests(I8Fixture fixture)
+[Collection("Users")]
+public class RoleGroupServiceTests(UsersFixture fixture)
 {
     [Fact]
     public async Task A_role_group_is_saved_with_its_roles_read_back_as_a_tree_updated_listed_and_left_out_of_the_select_list_once_toggled()

@@ -12,8 +12,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I8")]
-public class SecretaryServiceTests(I8Fixture fixture)
+[Collection("Users")]
+public class SecretaryServiceTests(UsersFixture fixture)
 {
     [Fact]
     public async Task An_existing_user_becomes_the_centers_secretary_once_with_a_wallet_and_leaves_it_on_delete()

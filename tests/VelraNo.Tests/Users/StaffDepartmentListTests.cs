@@ -12,8 +12,8 @@ namespace VelraNo.Tests.Users;
 /// <summary>
 /// A staff member's department links in the center, as saved and listed back by its department service.
 /// </summary>
-[Collection("I8")]
-public class StaffDepartmentListTests(I8Fixture fixture)
+[Collection("Users")]
+public class StaffDepartmentListTests(UsersFixture fixture)
 {
     [Fact]
     public async Task Assistants_secretaries_and_doctors_list_the_departments_they_joined_with_name_type_and_number()

@@ -15,8 +15,8 @@ namespace VelraNo.Tests.Users;
 /// The staff lists of a center (assistants, secretaries, a doctor's assistants, employees) read back
 /// each member's user fields and the fields of its link in the center.
 /// </summary>
-[Collection("I8")]
-public class StaffListTests(I8Fixture fixture)
+[Collection("Users")]
+public class StaffListTests(UsersFixture fixture)
 {
     private static User Staff(string name, AppUserType type, int clinicId) => new()
     {

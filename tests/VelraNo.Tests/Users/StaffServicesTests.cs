@@ -19,8 +19,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I8")]
-public class StaffServicesTests(I8Fixture fixture)
+[Collection("Users")]
+public class StaffServicesTests(UsersFixture fixture)
 {
     private T Get<T>(IServiceScope scope) => scope.ServiceProvider.GetRequiredService<T>();
 

@@ -8,8 +8,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I17")]
-public class StaffTests(I17Fixture fixture)
+[Collection("ClinicStaff")]
+public class StaffTests(ClinicStaffFixture fixture)
 {
     [Fact]
     public async Task A_pre_receptionist_and_an_employee_are_added_as_the_centers_staff_and_listed()

@@ -12,8 +12,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I8")]
-public class UserRoleServiceTests(I8Fixture fixture)
+[Collection("Users")]
+public class UserRoleServiceTests(UsersFixture fixture)
 {
     private async Task<(User user, int clinicId)> UserOfTypeAsync(string name, AppUserType type)
     {

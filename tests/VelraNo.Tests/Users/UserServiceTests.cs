@@ -17,8 +17,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Users;
 
-[Collection("I8")]
-public class UserServiceTests(I8Fixture fixture)
+[Collection("Users")]
+public class UserServiceTests(UsersFixture fixture)
 {
     private static UserForCreateDto NewUser(string name) => new()
     {

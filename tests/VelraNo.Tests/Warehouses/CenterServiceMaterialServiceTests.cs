@@ -10,8 +10,8 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 
 namespace VelraNo.Tests.Warehouses;
 
-[Collection("I6")]
-public class CenterServiceMaterialServiceTests(I6Fixture fx)
+[Collection("Warehouses")]
+public class CenterServiceMaterialServiceTests(WarehousesFixture fx)
 {
     [Fact]
     public async Task A_material_joins_the_entries_of_the_service_under_the_same_insurer_is_listed_with_its_price_and_leaves_with_all_of_them()

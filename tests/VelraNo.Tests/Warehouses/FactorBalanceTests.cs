@@ -10,8 +10,8 @@ using VelraNo.Tests.Salary;
 
 namespace VelraNo.Tests.Warehouses;
 
-[Collection("I18")]
-public class FactorBalanceTests(I18Fixture fx)
+[Collection("SalaryEdits")]
+public class FactorBalanceTests(SalaryEditsFixture fx)
 {
     [Fact]
     public async Task Of_two_sales_and_two_pharmacy_factors_only_the_ones_left_owing_are_listed_as_debts()
@@ -25,8 +25,8 @@ public class FactorBalanceTests(I18Fixture fx)
             Material = new Material { Name = "Syrup", MaterialUnitTypeId = unit.Id, SalePrice = 400, OfficeId = office.Id }, InsuranceId = insurance.Id, OfficeId = office.Id
         });
         await fx.SaveAsync(new WareHouseMaterials { WarehouseId = store.Id, MaterialId = amount.MaterialId, InventoryCount = 10 });
-        var patient = await fx.SaveAsync(new Patient { User = I18Fixture.NewUser("Nima") });
-        var doctor = await fx.SaveAsync(new Doctor { User = I18Fixture.NewUser("Dr"), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });
+        var patient = await fx.SaveAsync(new Patient { User = SalaryEditsFixture.NewUser("Nima") });
+        var doctor = await fx.SaveAsync(new Doctor { User = SalaryEditsFixture.NewUser("Dr"), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });
 
         using var scope = fx.Scope(officeId: office.Id);
         var sales = scope.ServiceProvider.GetRequiredService<ISaleFactorService>();

@@ -8,8 +8,8 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 
 namespace VelraNo.Tests.Warehouses;
 
-[Collection("I6")]
-public class MaterialCustomCodeServiceTests(I6Fixture fx)
+[Collection("Warehouses")]
+public class MaterialCustomCodeServiceTests(WarehousesFixture fx)
 {
     [Fact]
     public async Task A_material_takes_one_code_per_insurer_in_the_center_listed_with_the_insurers_name()

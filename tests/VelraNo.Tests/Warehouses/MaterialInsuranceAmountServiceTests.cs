@@ -10,8 +10,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Warehouses;
 
-[Collection("I6")]
-public class MaterialInsuranceAmountServiceTests(I6Fixture fx)
+[Collection("Warehouses")]
+public class MaterialInsuranceAmountServiceTests(WarehousesFixture fx)
 {
     private async Task<(Office Office, MaterialInsuranceAmount Amount)> NewAmountAsync(decimal salePrice, Office office = null)
     {

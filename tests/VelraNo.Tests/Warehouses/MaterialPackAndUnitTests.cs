@@ -10,8 +10,8 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 
 namespace VelraNo.Tests.Warehouses;
 
-[Collection("I6")]
-public class MaterialPackServiceTests(I6Fixture fx)
+[Collection("Warehouses")]
+public class MaterialPackServiceTests(WarehousesFixture fx)
 {
     private async Task<(Office Office, MaterialInsuranceAmount Amount)> NewAmountAsync()
     {
@@ -131,8 +131,8 @@ public class MaterialPackServiceTests(I6Fixture fx)
     }
 }
 
-[Collection("I6")]
-public class MaterialUnitServiceTests(I6Fixture fx)
+[Collection("Warehouses")]
+public class MaterialUnitServiceTests(WarehousesFixture fx)
 {
     private Task<Office> NewOfficeAsync() => fx.SaveAsync(new Office
     {

@@ -10,8 +10,8 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Warehouses;
 
-[Collection("I6")]
-public class MaterialServiceTests(I6Fixture fx)
+[Collection("Warehouses")]
+public class MaterialServiceTests(WarehousesFixture fx)
 {
     private async Task<(Office Office, Warehouse Warehouse, Material Material)> NewStockAsync(string name, decimal? salePrice = 1000)
     {

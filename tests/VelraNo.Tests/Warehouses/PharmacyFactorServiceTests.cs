@@ -9,8 +9,8 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 
 namespace VelraNo.Tests.Warehouses;
 
-[Collection("I6")]
-public class PharmacyFactorServiceTests(I6Fixture fx)
+[Collection("Warehouses")]
+public class PharmacyFactorServiceTests(WarehousesFixture fx)
 {
     [Fact]
     public async Task A_pharmacy_factor_of_the_center_is_read_has_no_document_to_delete_and_is_deleted_while_a_plain_sale_is_not_one()

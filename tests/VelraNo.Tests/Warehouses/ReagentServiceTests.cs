@@ -9,8 +9,8 @@ using VelraNo.Services.Dto.Requests;
 
 namespace VelraNo.Tests.Warehouses;
 
-[Collection("I6")]
-public class ReagentServiceTests(I6Fixture fx)
+[Collection("Warehouses")]
+public class ReagentServiceTests(WarehousesFixture fx)
 {
     private static string Code() => Random.Shared.NextInt64(1_000_000_000, 9_999_999_999).ToString();
 

@@ -11,8 +11,8 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 
 namespace VelraNo.Tests.Warehouses;
 
-[Collection("I6")]
-public class SaleFactorServiceTests(I6Fixture fx)
+[Collection("Warehouses")]
+public class SaleFactorServiceTests(WarehousesFixture fx)
 {
     private async Task<(Office Office, Warehouse Store, MaterialInsuranceAmount Amount, Patient Patient)> NewShopAsync()
     {

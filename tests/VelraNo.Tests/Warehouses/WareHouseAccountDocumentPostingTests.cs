@@ -26,8 +26,8 @@ namespace VelraNo.Tests.Warehouses;
 /// The warehouse vouchers (releases, transfers, purchases, sales and pharmacy sales) as posted to a
 /// loopback accounting server, each test in an office of its own with its accounting token.
 /// </summary>
-[Collection("I6")]
-public class WareHouseAccountDocumentPostingTests(I6Fixture fx) : IAsyncLifetime
+[Collection("Warehouses")]
+public class WareHouseAccountDocumentPostingTests(WarehousesFixture fx) : IAsyncLifetime
 {
     private readonly Loopback _api = new();
     private WebApplicationFactory<Program> _factory;

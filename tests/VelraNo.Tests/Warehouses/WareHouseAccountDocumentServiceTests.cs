@@ -9,8 +9,8 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 
 namespace VelraNo.Tests.Warehouses;
 
-[Collection("I6")]
-public class WareHouseAccountDocumentServiceTests(I6Fixture fx)
+[Collection("Warehouses")]
+public class WareHouseAccountDocumentServiceTests(WarehousesFixture fx)
 {
     [Fact]
     public async Task A_release_is_valued_at_its_own_price_or_the_plain_average_purchase_price_of_the_center()

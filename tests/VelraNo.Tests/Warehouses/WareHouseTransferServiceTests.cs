@@ -9,8 +9,8 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 
 namespace VelraNo.Tests.Warehouses;
 
-[Collection("I6")]
-public class WareHouseTransferServiceTests(I6Fixture fx)
+[Collection("Warehouses")]
+public class WareHouseTransferServiceTests(WarehousesFixture fx)
 {
     private async Task<(Office Office, Warehouse Source, Warehouse Target, Material Material, User User)> NewStoresAsync()
     {

@@ -14,8 +14,8 @@ namespace VelraNo.Tests.Warehouses;
 /// <summary>
 /// Releases, purchase receipts and warehouse counts: the three ways stock is corrected by hand.
 /// </summary>
-[Collection("I6")]
-public class WarehouseCountTests(I6Fixture fx, OutsideApis outside) : IClassFixture<OutsideApis>
+[Collection("Warehouses")]
+public class WarehouseCountTests(WarehousesFixture fx, OutsideApis outside) : IClassFixture<OutsideApis>
 {
     private async Task<(Office Office, Warehouse Store, Material Material, User User)> NewStoreAsync()
     {

@@ -16,8 +16,8 @@ namespace VelraNo.Tests.Warehouses;
 /// A material's stock in the two stores of one department: raised, lowered, taken across the
 /// department, logged, rolled back, asked for and checked against its order limit.
 /// </summary>
-[Collection("I6")]
-public class WarehouseServiceTests(I6Fixture fx)
+[Collection("Warehouses")]
+public class WarehouseServiceTests(WarehousesFixture fx)
 {
     private record Ward(Office Office, Department Department, Warehouse First, Warehouse Second, Material Material);
 

@@ -6,7 +6,7 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 
 namespace VelraNo.Tests.Accounting;
 
-public sealed class I13Fixture() : GroupFixture("velrano_i13")
+public sealed class AccountingOfficeFixture() : GroupFixture("velrano_accounting_office")
 {
     /// <summary>An office of its own, registered with the accounting server (its key and a live token).</summary>
     public async Task<Office> Office()
@@ -26,5 +26,5 @@ public sealed class I13Fixture() : GroupFixture("velrano_i13")
     }
 }
 
-[CollectionDefinition("I13")]
-public class I13Collection : ICollectionFixture<I13Fixture>;
+[CollectionDefinition("AccountingOffice")]
+public class AccountingOfficeCollection : ICollectionFixture<AccountingOfficeFixture>;

@@ -15,9 +15,9 @@ namespace VelraNo.Tests.Reports;
 /// The start on a database of its own, created empty once for the I1 tests, with the SMS server's
 /// address pointed at a loopback server that logs in and accepts every send.
 /// </summary>
-public sealed class I1Fixture : IAsyncLifetime
+public sealed class ReportsFixture : IAsyncLifetime
 {
-    private static readonly string Database = $"Host=127.0.0.1;Port=5432;Database=velrano_i1{Environment.GetEnvironmentVariable("VELRANO_TEST_DB_SUFFIX")};Username=velrano;Password=velrano";
+    private static readonly string Database = $"Host=127.0.0.1;Port=5432;Database=velrano_reports{Environment.GetEnvironmentVariable("VELRANO_TEST_DB_SUFFIX")};Username=velrano;Password=velrano";
 
     public Loopback SmsServer { get; } = new();
     public WebApplicationFactory<Program> Factory { get; private set; }
@@ -71,5 +71,5 @@ public sealed class I1Fixture : IAsyncLifetime
     };
 }
 
-[CollectionDefinition("I1")]
-public class I1Collection : ICollectionFixture<I1Fixture>;
+[CollectionDefinition("Reports")]
+public class ReportsCollection : ICollectionFixture<ReportsFixture>;

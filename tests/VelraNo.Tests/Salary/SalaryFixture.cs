@@ -3,7 +3,7 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 
 namespace VelraNo.Tests.Salary;
 
-public sealed class I4Fixture() : GroupFixture("velrano_i4")
+public sealed class SalaryFixture() : GroupFixture("velrano_salary")
 {
     public static User NewUser(string name) =>
         new() { FirstName = name, LastName = "Test", NationalCode = Guid.NewGuid().ToString("N")[..10], UniqueId = Guid.NewGuid() };
@@ -15,5 +15,5 @@ public sealed class I4Fixture() : GroupFixture("velrano_i4")
         SaveAsync(new Office { Title = "Payroll " + Guid.NewGuid(), City = new City { Name = "Yazd", State = new State { Name = "Yazd", Organization = new Organization { Name = "Health" } } } });
 }
 
-[CollectionDefinition("I4")]
-public class I4Collection : ICollectionFixture<I4Fixture>;
+[CollectionDefinition("Salary")]
+public class SalaryCollection : ICollectionFixture<SalaryFixture>;

@@ -7,7 +7,7 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Clinics;
 
-public sealed class I19Fixture() : GroupFixture("velrano_i19")
+public sealed class MedicalRecordsFixture() : GroupFixture("velrano_medical_records")
 {
     public static User NewUser(AppUserType type = AppUserType.Patient) => new()
     {
@@ -34,5 +34,5 @@ public sealed class I19Fixture() : GroupFixture("velrano_i19")
     }
 }
 
-[CollectionDefinition("I19")]
-public class I19Collection : ICollectionFixture<I19Fixture>;
+[CollectionDefinition("MedicalRecords")]
+public class MedicalRecordsCollection : ICollectionFixture<MedicalRecordsFixture>;

@@ -11,7 +11,7 @@ namespace VelraNo.Tests.Users;
 /// <summary>
 /// The start on a database of its own, created empty once for the I8 tests.
 /// </summary>
-public sealed class I8Fixture() : GroupFixture("velrano_i8")
+public sealed class UsersFixture() : GroupFixture("velrano_users")
 {
     /// <summary>
     /// A scope whose request is made by the given user, in the given clinic or in no center.
@@ -38,5 +38,5 @@ public sealed class I8Fixture() : GroupFixture("velrano_i8")
     });
 }
 
-[CollectionDefinition("I8")]
-public class I8Collection : ICollectionFixture<I8Fixture>;
+[CollectionDefinition("Users")]
+public class UsersCollection : ICollectionFixture<UsersFixture>;

@@ -8,7 +8,7 @@ using VelraNo.Shared.Common;
 
 namespace VelraNo.Tests.Users;
 
-public sealed class I17Fixture() : GroupFixture("velrano_i17")
+public sealed class ClinicStaffFixture() : GroupFixture("velrano_clinic_staff")
 {
     /// <summary>A clinic of its own, with the city, state and organization it needs.</summary>
     public Task<Clinic> ClinicAsync(string name) => SaveAsync(new Clinic
@@ -31,5 +31,5 @@ public sealed class I17Fixture() : GroupFixture("velrano_i17")
     }
 }
 
-[CollectionDefinition("I17")]
-public class I17Collection : ICollectionFixture<I17Fixture>;
+[CollectionDefinition("ClinicStaff")]
+public class ClinicStaffCollection : ICollectionFixture<ClinicStaffFixture>;

@@ -3,7 +3,7 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 
 namespace VelraNo.Tests.Salary;
 
-public sealed class I18Fixture() : GroupFixture("velrano_i18")
+public sealed class SalaryEditsFixture() : GroupFixture("velrano_salary_edits")
 {
     public static User NewUser(string name) =>
         new() { FirstName = name, LastName = "Test", NationalCode = Guid.NewGuid().ToString("N")[..10], UniqueId = Guid.NewGuid() };
@@ -15,5 +15,5 @@ public sealed class I18Fixture() : GroupFixture("velrano_i18")
         SaveAsync(new Office { Title = "Sweep " + Guid.NewGuid(), City = new City { Name = "Yazd", State = new State { Name = "Yazd", Organization = new Organization { Name = "Health" } } } });
 }
 
-[CollectionDefinition("I18")]
-public class I18Collection : ICollectionFixture<I18Fixture>;
+[CollectionDefinition("SalaryEdits")]
+public class SalaryEditsCollection : ICollectionFixture<SalaryEditsFixture>;

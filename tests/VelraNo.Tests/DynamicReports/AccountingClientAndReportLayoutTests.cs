@@ -12,9 +12,9 @@ using VelraNo.Tests.ExternalServices;
 namespace VelraNo.Tests.DynamicReports;
 
 /// <summary>The accounting API client and the dynamic report layouts, through the start's container.</summary>
-public class I2ServicesTests
+public class AccountingClientAndReportLayoutTests
 {
-    private static readonly string Database = $"Host=127.0.0.1;Port=5432;Database=velrano_i2{Environment.GetEnvironmentVariable("VELRANO_TEST_DB_SUFFIX")};Username=velrano;Password=velrano";
+    private static readonly string Database = $"Host=127.0.0.1;Port=5432;Database=velrano_accounting_client{Environment.GetEnvironmentVariable("VELRANO_TEST_DB_SUFFIX")};Username=velrano;Password=velrano";
 
     [Fact]
     public async Task The_accounting_client_reads_the_envelope_and_turns_failures_into_BadRequest()

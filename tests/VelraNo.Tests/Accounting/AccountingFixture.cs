@@ -16,9 +16,9 @@ namespace VelraNo.Tests.Accounting;
 /// The start on I3's own database (created empty once), its accounting server address pointed at a
 /// loopback server whose answers the tests set, and an office with a valid accounting token.
 /// </summary>
-public sealed class I3Fixture : IAsyncLifetime
+public sealed class AccountingFixture : IAsyncLifetime
 {
-    private static readonly string Database = $"Host=127.0.0.1;Port=5432;Database=velrano_i3{Environment.GetEnvironmentVariable("VELRANO_TEST_DB_SUFFIX")};Username=velrano;Password=velrano";
+    private static readonly string Database = $"Host=127.0.0.1;Port=5432;Database=velrano_accounting{Environment.GetEnvironmentVariable("VELRANO_TEST_DB_SUFFIX")};Username=velrano;Password=velrano";
     public Loopback Api { get; } = new();
     public WebApplicationFactory<Program> Factory { get; private set; }
     public Office Office { get; private set; }
@@ -75,5 +75,5 @@ public sealed class I3Fixture : IAsyncLifetime
     }
 }
 
-[CollectionDefinition("I3")]
-public class I3Collection : ICollectionFixture<I3Fixture>;
+[CollectionDefinition("Accounting")]
+public class AccountingCollection : ICollectionFixture<AccountingFixture>;

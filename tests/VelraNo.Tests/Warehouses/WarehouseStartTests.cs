@@ -5,10 +5,10 @@ using VelraNo.Infrastructure.Services;
 
 namespace VelraNo.Tests.Warehouses;
 
-public class I6StartTests(WebApplicationFactory<Program> factory) : IClassFixture<WebApplicationFactory<Program>>
+public class WarehouseStartTests(WebApplicationFactory<Program> factory) : IClassFixture<WebApplicationFactory<Program>>
 {
     [Fact]
-    public void The_start_resolves_the_groups_services_in_the_build_under_their_contracts()
+    public void The_start_resolves_the_warehouse_services_in_the_build_under_their_contracts()
     {
         using var scope = factory.Services.CreateScope();
 

@@ -1,0 +1,9 @@
+namespace VelraNo.Tests.Receptions;
+
+/// <summary>
+/// The start on I5's own database, dropped once so the start creates it with the current model.
+/// </summary>
+public sealed class ReceptionsFixture() : GroupFixture("velrano_receptions");
+
+[CollectionDefinition("Receptions")]
+public class ReceptionsCollection : ICollectionFixture<ReceptionsFixture>;
