@@ -13,7 +13,7 @@ using VelraNo.Tests.ExternalServices;
 namespace VelraNo.Tests.Accounting;
 
 /// <summary>
-/// The start on I3's own database (created empty once), its accounting server address pointed at a
+/// The start on the accounting tests' own database (created empty once), its accounting server address pointed at a
 /// loopback server whose answers the tests set, and an office with a valid accounting token.
 /// </summary>
 public sealed class AccountingFixture : IAsyncLifetime

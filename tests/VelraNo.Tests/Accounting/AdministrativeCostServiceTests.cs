@@ -9,7 +9,7 @@ using VelraNo.Persistence.DataContext;
 
 namespace VelraNo.Tests.Accounting;
 
-/// <summary>Administrative costs, through the start's container on I3's own database.</summary>
+/// <summary>Administrative costs, through the start's container on the accounting tests' own database.</summary>
 [Collection("Accounting")]
 public class AdministrativeCostServiceTests(AccountingFixture fx)
 {

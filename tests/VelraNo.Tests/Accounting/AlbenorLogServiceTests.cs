@@ -12,7 +12,7 @@ using VelraNo.Shared.Common;
 
 namespace VelraNo.Tests.Accounting;
 
-/// <summary>The log service's jobs, through the start's container on I3's database.</summary>
+/// <summary>The log service's jobs, through the start's container on the accounting tests' database.</summary>
 [Collection("Accounting")]
 public class AlbenorLogServiceTests(AccountingFixture fx)
 {

@@ -6,7 +6,7 @@ namespace VelraNo.Tests.Clinics;
 
 public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixture<WebApplicationFactory<Program>>
 {
-    // The I10 services in the build, by class name.
+    // The clinic, service and insurance services in the build, by class name.
     private static readonly string[] Services =
     [
         "AllergiesService", "AppSettingJsonService", "AppSettingService", "AutomationService",

@@ -9,7 +9,7 @@ using VelraNo.Shared.AppEnums;
 namespace VelraNo.Tests.Clinics;
 
 /// <summary>
-/// Rows the I10 tests save first, a request scope of an office's user, and the text of an Excel export.
+/// Rows the clinic tests save first, a request scope of an office's user, and the text of an Excel export.
 /// </summary>
 public static class Seed
 {

@@ -6,7 +6,7 @@ using VelraNo.Persistence.DataContext;
 
 namespace VelraNo.Tests.ExternalServices;
 
-/// <summary>The insurer's token saved on a doctor's settings after the sign-in, on I9's database.</summary>
+/// <summary>The insurer's token saved on a doctor's settings after the sign-in, on the external services' database.</summary>
 [Collection("ExternalServices")]
 public class EPresTaminOAuthTokenTests(ExternalServicesFixture fx)
 {

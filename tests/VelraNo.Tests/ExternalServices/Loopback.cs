@@ -14,7 +14,7 @@ using VelraNo.Stubs.PostgreSql;
 namespace VelraNo.Tests.ExternalServices;
 
 /// <summary>
-/// Stands in for the outside servers that the I9 clients call (file store, tax, automation, SMS,
+/// Stands in for the outside servers that the outside-service clients call (file store, tax, automation, SMS,
 /// e-prescription): a small HTTP server on 127.0.0.1 (a free port) that records each request and
 /// answers with the status and body the test sets; Drop makes it close the connection unanswered.
 /// </summary>
@@ -86,7 +86,7 @@ public sealed class Loopback : IAsyncDisposable
 }
 
 /// <summary>
-/// The program's start with every outside address of the I9 clients pointed at one loopback server.
+/// The program's start with every outside address of the outside-service clients pointed at one loopback server.
 /// </summary>
 public sealed class ExternalServicesFixture : IAsyncLifetime
 {
@@ -94,7 +94,7 @@ public sealed class ExternalServicesFixture : IAsyncLifetime
     /// <summary>The second address of the e-prescription service, tried when the first fails.</summary>
     public Loopback Backup { get; } = new();
     public WebApplicationFactory<Program> Factory { get; private set; }
-    /// <summary>I9's own database on this machine's PostgreSQL, dropped first; the start creates its schema when it is empty.</summary>
+    /// <summary>The fixture's own database on this machine's PostgreSQL, dropped first; the start creates its schema when it is empty.</summary>
     public static readonly string Database = $"Host=127.0.0.1;Port=5432;Database=velrano_external_services{Environment.GetEnvironmentVariable("VELRANO_TEST_DB_SUFFIX")};Username=velrano;Password=velrano";
 
     public async Task InitializeAsync()

@@ -9,7 +9,7 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.ExternalServices;
 
-/// <summary>The notification and insurer repository services, on I9's database.</summary>
+/// <summary>The notification and insurer repository services, on the external services' database.</summary>
 [Collection("ExternalServices")]
 public class RepositoryServicesTests(ExternalServicesFixture fx)
 {

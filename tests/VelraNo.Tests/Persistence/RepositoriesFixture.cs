@@ -1,7 +1,7 @@
 namespace VelraNo.Tests.Persistence;
 
 /// <summary>
-/// The start on a database of its own, created empty once for the repository tests of issue 40.
+/// The start on a database of its own, created empty once for the repository tests.
 /// </summary>
 public sealed class RepositoriesFixture() : GroupFixture("velrano_repositories");
 

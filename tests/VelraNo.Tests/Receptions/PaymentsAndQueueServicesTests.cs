@@ -21,7 +21,7 @@ namespace VelraNo.Tests.Receptions;
 
 /// <summary>
 /// The bank transactions of a reception, the waiting queue, the card devices, the coupon settings
-/// and the reception service groups, through the start's container on I5's own database.
+/// and the reception service groups, through the start's container on the reception tests' own database.
 /// </summary>
 [Collection("Receptions")]
 public class PaymentsAndQueueServicesTests(ReceptionsFixture fixture)

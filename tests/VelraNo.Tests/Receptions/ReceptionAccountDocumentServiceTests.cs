@@ -18,7 +18,7 @@ using VelraNo.Tests.ExternalServices;
 namespace VelraNo.Tests.Receptions;
 
 /// <summary>
-/// The reception vouchers, through the start's container on I5's own database, posted to a
+/// The reception vouchers, through the start's container on the reception tests' own database, posted to a
 /// loopback accounting server; each test in an office of its own with its accounting token.
 /// </summary>
 [Collection("Receptions")]

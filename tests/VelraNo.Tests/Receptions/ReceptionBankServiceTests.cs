@@ -10,7 +10,7 @@ using VelraNo.Services.Dto.Requests;
 
 namespace VelraNo.Tests.Receptions;
 
-/// <summary>The reception's bank accounts, through the start's container on I5's own database.</summary>
+/// <summary>The reception's bank accounts, through the start's container on the reception tests' own database.</summary>
 [Collection("Receptions")]
 public class ReceptionBankServiceTests(ReceptionsFixture fixture)
 {

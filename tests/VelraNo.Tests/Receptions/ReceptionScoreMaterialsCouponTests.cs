@@ -19,7 +19,7 @@ namespace VelraNo.Tests.Receptions;
 
 /// <summary>
 /// What a reception scores and consumes reaches the reception, and a coupon setting made by its
-/// job issues coupons, through the start's container on I12's own database.
+/// job issues coupons, through the start's container on a database of its own.
 /// </summary>
 [Collection("ReceptionScores")]
 public class ReceptionScoreMaterialsCouponTests(ReceptionScoresFixture fixture)

@@ -8,7 +8,7 @@ using VelraNo.Domain.Entities.CenterService;
 
 namespace VelraNo.Tests.Receptions;
 
-/// <summary>The services of a reception service group, through the start's container on I5's own database.</summary>
+/// <summary>The services of a reception service group, through the start's container on the reception tests' own database.</summary>
 [Collection("Receptions")]
 public class ReceptionServiceGroupServiceServiceTests(ReceptionsFixture fixture)
 {

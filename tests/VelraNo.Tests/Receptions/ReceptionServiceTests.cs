@@ -18,7 +18,7 @@ using VelraNo.Shared.AppEnums;
 namespace VelraNo.Tests.Receptions;
 
 /// <summary>
-/// The reception's jobs through the start's container on I5's own database, each test in an
+/// The reception's jobs through the start's container on the reception tests' own database, each test in an
 /// office of its own (its own center setting, department, service and bank).
 /// </summary>
 [Collection("Receptions")]

@@ -12,7 +12,7 @@ using VelraNo.Shared.AppEnums;
 namespace VelraNo.Tests.Receptions;
 
 /// <summary>
-/// The settings of I5 that are created and edited from a request (reception groups, reception
+/// The reception settings that are created and edited from a request (reception groups, reception
 /// service groups, payment types, card devices and coupon settings), each in an office of its own.
 /// </summary>
 [Collection("Receptions")]

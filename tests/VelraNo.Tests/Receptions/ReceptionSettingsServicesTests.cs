@@ -10,8 +10,8 @@ using VelraNo.Shared.AppEnums;
 namespace VelraNo.Tests.Receptions;
 
 /// <summary>
-/// The reception's settings services of I5 (result approvers, reception groups, payment types and
-/// the done-service statuses), through the start's container on I5's own database.
+/// The reception's settings services (result approvers, reception groups, payment types and
+/// the done-service statuses), through the start's container on the reception tests' own database.
 /// </summary>
 [Collection("Receptions")]
 public class ReceptionSettingsServicesTests(ReceptionsFixture fixture)

@@ -17,7 +17,7 @@ using VelraNo.Shared.AppEnums;
 namespace VelraNo.Tests.Receptions;
 
 /// <summary>
-/// Daily reception jobs through the start's container on I16's own database, each test in an office
+/// Daily reception jobs through the start's container on a database of its own, each test in an office
 /// of its own, its accounting server the outside servers' stand-in.
 /// </summary>
 [Collection("ReceptionSweep")]

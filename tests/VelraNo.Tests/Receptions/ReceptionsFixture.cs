@@ -1,7 +1,7 @@
 namespace VelraNo.Tests.Receptions;
 
 /// <summary>
-/// The start on I5's own database, dropped once so the start creates it with the current model.
+/// The start on the reception tests' own database, dropped once so the start creates it with the current model.
 /// </summary>
 public sealed class ReceptionsFixture() : GroupFixture("velrano_receptions");
 

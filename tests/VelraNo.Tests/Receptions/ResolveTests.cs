@@ -3,7 +3,7 @@ using VelraNo.Application.Contracts.Services;
 
 namespace VelraNo.Tests.Receptions;
 
-/// <summary>Every I5 service in the build resolves from the start's container under its contract.</summary>
+/// <summary>Every reception, payment and wallet service in the build resolves from the start's container under its contract.</summary>
 [Collection("Receptions")]
 public class ResolveTests(ReceptionsFixture fixture)
 {

@@ -12,7 +12,7 @@ namespace VelraNo.Tests.Receptions;
 
 /// <summary>
 /// A patient's wallet postings and the coupons made from the patient's reception scores, through
-/// the start's container on I5's own database.
+/// the start's container on the reception tests' own database.
 /// </summary>
 [Collection("Receptions")]
 public class WalletAndCouponServicesTests(ReceptionsFixture fixture)

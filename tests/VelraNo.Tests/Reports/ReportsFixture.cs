@@ -12,7 +12,7 @@ using VelraNo.Tests.ExternalServices;
 namespace VelraNo.Tests.Reports;
 
 /// <summary>
-/// The start on a database of its own, created empty once for the I1 tests, with the SMS server's
+/// The start on a database of its own, created empty once for the report tests, with the SMS server's
 /// address pointed at a loopback server that logs in and accepts every send.
 /// </summary>
 public sealed class ReportsFixture : IAsyncLifetime

@@ -59,7 +59,7 @@ public sealed class ReserveTimeDeleteScenario(ReserveTimesFixture fx, Office off
         InsuranceContract = new InsuranceContract { MainCenterTariff = new CenterTariff { Title = "Base" }, StartDate = Day, EndDate = Day.AddYears(1) }
     })).Id;
 
-    /// <summary>A request of the assistant in the office, on the group's start or on the given one.</summary>
+    /// <summary>A request of the assistant in the office, on the fixture's start or on the given one.</summary>
     public IServiceScope Scope(WebApplicationFactory<Program> start = null)
     {
         var scope = fx.Scope(assistant.Id, office.Id);

@@ -30,7 +30,7 @@ public class ReserveTimeGroupsAndWeekSmsTests(ReserveTimesFixture fx)
     private static Doctor NewDoctor() =>
         new() { MedicalSystemCode = "5", User = new User { FirstName = "Dr", LastName = "Amini", UniqueId = Guid.NewGuid() }, Expertise = new Expertise { Title = "e" } };
 
-    /// <summary>The start on the given database (the group's when none) with the SMS server pointed at a loopback that accepts every send.</summary>
+    /// <summary>The start on the given database (the fixture's when none) with the SMS server pointed at a loopback that accepts every send.</summary>
     private static async Task<(Loopback Sms, WebApplicationFactory<Program> Factory)> StartAsync(WebApplicationFactory<Program> start, string database = null)
     {
         var sms = new Loopback();

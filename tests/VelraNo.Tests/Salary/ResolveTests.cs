@@ -6,7 +6,7 @@ namespace VelraNo.Tests.Salary;
 
 public class ResolveTests(WebApplicationFactory<Program> factory) : IClassFixture<WebApplicationFactory<Program>>
 {
-    // The I4 services in the build, by class name.
+    // The salary and payroll services in the build, by class name.
     private static readonly string[] Services =
     [
         "AssistantSalarySettingService", "AttendanceService", "DeductionService", "DoctorFeeService", "DoctorSalarySettingService", "EmployeeSalaryService",

@@ -6,7 +6,7 @@ using Microsoft.Extensions.DependencyInjection;
 namespace VelraNo.Tests.Users;
 
 /// <summary>
-/// IxlaLix's appointment lists through the start's container on I22's own database.
+/// IxlaLix's appointment lists through the start's container on a database of its own.
 /// </summary>
 [Collection("IxlaLixAppointments")]
 public class IxlaLixAppointmentTests(IxlaLixAppointmentsFixture fixture)

@@ -7,7 +7,7 @@ using VelraNo.Tests.Receptions;
 
 namespace VelraNo.Tests.Users;
 
-/// <summary>The doctor's patient record page through the start's container on I16's own database.</summary>
+/// <summary>The doctor's patient record page through the start's container on the reception sweep tests' database.</summary>
 [Collection("ReceptionSweep")]
 public class PatientRecordTests(ReceptionSweepFixture fixture)
 {

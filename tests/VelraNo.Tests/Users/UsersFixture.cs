@@ -9,7 +9,7 @@ using VelraNo.Shared.Common;
 namespace VelraNo.Tests.Users;
 
 /// <summary>
-/// The start on a database of its own, created empty once for the I8 tests.
+/// The start on a database of its own, created empty once for the user tests.
 /// </summary>
 public sealed class UsersFixture() : GroupFixture("velrano_users")
 {
