@@ -16,7 +16,7 @@ using VelraNo.Shared.AppEnums;
 namespace VelraNo.Tests.Accounting;
 
 /// <summary>
-/// The accounting service's jobs of pieces .13, .14, .20 and .24 (documents by custom id, object ids
+/// The accounting service's jobs of the pieces DocumentsByCustomId, AccountingObjectIdsByType, UnlinkedAccountingObjects and ReceiptAndPaymentVoucher (documents by custom id, object ids
 /// by kind, pruning lost objects, the bank voucher with its wallet credit) and the installment payer.
 /// </summary>
 [Collection("Accounting")]

@@ -11,7 +11,7 @@ using VelraNo.Shared.AppEnums;
 namespace VelraNo.Tests.Accounting;
 
 /// <summary>
-/// The sale jobs of AlbenorAccountingService.10: a pharmacy's or a center's sale posted with its
+/// The sale jobs of AlbenorAccountingService.SalesRefundsAndAdds: a pharmacy's or a center's sale posted with its
 /// rows, the netting of a refund (the earlier invoice returned, the sale posted again on the returned
 /// stock) and the return of an invoice with the codes of the original sale.
 /// </summary>

@@ -7,7 +7,7 @@ using VelraNo.Shared.Common;
 namespace VelraNo.Tests.DynamicReports;
 
 /// <summary>
-/// The start on a database of its own for the tests of DynamicReportService's pieces .8, .10 and .11.
+/// The start on a database of its own for the tests of DynamicReportService's pieces SecondServiceSendToQuadruple, DoctorSalaryReport and DynamicSalary.
 /// </summary>
 public sealed class DynamicReportPiecesFixture() : GroupFixture("velrano_dynamic_report_pieces")
 {

@@ -7,7 +7,7 @@ using VelraNo.Tests.Reports;
 namespace VelraNo.Tests.DynamicReports;
 
 /// <summary>
-/// DynamicReportService.8: the monthly per-doctor report of receptions sent on to the insurers.
+/// DynamicReportService.SecondServiceSendToQuadruple: the monthly per-doctor report of receptions sent on to the insurers.
 /// </summary>
 [Collection("DynamicReportPieces")]
 public class DynamicReportPiecesQuadrupleTests(DynamicReportPiecesFixture fx)

@@ -8,7 +8,7 @@ using VelraNo.Tests.Reports;
 namespace VelraNo.Tests.DynamicReports;
 
 /// <summary>
-/// DynamicReportService.10 (DoctorSalaryReportAsync) and .11 (GetDynamicSalaryReportAsync): one
+/// DynamicReportService.DoctorSalaryReport (DoctorSalaryReportAsync) and .DynamicSalary (GetDynamicSalaryReportAsync): one
 /// row per doctor of the year's done services, a cell per leaf column of the setting, a total row.
 /// </summary>
 [Collection("DynamicReportPieces")]

@@ -11,7 +11,7 @@ using VelraNo.Tests.Reports;
 namespace VelraNo.Tests.DynamicReports;
 
 /// <summary>
-/// DynamicReportService .8, .10 and .11: a layout child column that the chosen setting has no
+/// DynamicReportService.SecondServiceSendToQuadruple, .DoctorSalaryReport and .DynamicSalary: a layout child column that the chosen setting has no
 /// column for is titled by its own type.
 /// </summary>
 public class DynamicReportUnsetColumnTests(DynamicReportUnsetColumnTests.Fixture fx) : IClassFixture<DynamicReportUnsetColumnTests.Fixture>

@@ -18,7 +18,7 @@ using VelraNo.Tests.ExternalServices;
 namespace VelraNo.Tests.ReserveTimes;
 
 /// <summary>
-/// The jobs of ReserveTimeService.3: a center's shift days, the bookings between two dates, dissolving a booking
+/// The jobs of ReserveTimeService.GroupsAndWeekSms: a center's shift days, the bookings between two dates, dissolving a booking
 /// group and the weekly schedule SMS (texts go to a loopback SMS server and are kept in the Sms table).
 /// </summary>
 [Collection("ReserveTimes")]

@@ -8,7 +8,7 @@ using VelraNo.Shared.AppEnums;
 
 namespace VelraNo.Tests.Users;
 
-/// <summary>The patient jobs of PatientService.4/.6: merging duplicates and a patient's payments.</summary>
+/// <summary>The patient jobs of PatientService.SmsExportAndMerge/.FinanceAndImport: merging duplicates and a patient's payments.</summary>
 [Collection("Users")]
 public class PatientServiceMoreJobsTests(UsersFixture fixture)
 {

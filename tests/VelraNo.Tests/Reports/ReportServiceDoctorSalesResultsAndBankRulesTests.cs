@@ -6,11 +6,11 @@ using VelraNo.Services.Dto.Requests;
 namespace VelraNo.Tests.Reports;
 
 /// <summary>
-/// The jobs of ReportService.15: a doctor's sale report, the present/absent count and the
+/// The jobs of ReportService.DoctorSalesResultsAndBankRules: a doctor's sale report, the present/absent count and the
 /// center's bank rules.
 /// </summary>
 [Collection("Reports")]
-public class ReportService15Tests(ReportsFixture fx)
+public class ReportServiceDoctorSalesResultsAndBankRulesTests(ReportsFixture fx)
 {
     [Fact]
     public async Task The_doctor_sale_report_sums_the_services_of_the_doctor_whose_national_code_is_given()

@@ -4,11 +4,11 @@ using VelraNo.Domain.Entities;
 namespace VelraNo.Tests.Reports;
 
 /// <summary>
-/// ReportService.16's daily reception report: receptions counted and payments summed per doctor
+/// ReportService.ReceptionDailyReport's daily reception report: receptions counted and payments summed per doctor
 /// and the user who registered them.
 /// </summary>
 [Collection("Reports")]
-public class ReportService16Tests(ReportsFixture fx)
+public class ReportServiceReceptionDailyReportTests(ReportsFixture fx)
 {
     [Fact]
     public async Task The_daily_reception_report_gives_one_row_per_doctor_and_creator()

@@ -7,11 +7,11 @@ using VelraNo.Shared.AppEnums;
 namespace VelraNo.Tests.Reports;
 
 /// <summary>
-/// ReportService.25: the doctors' and the insurances' reception summaries and the center's users
+/// ReportService.InsuranceUsersAndDoctorSummaries: the doctors' and the insurances' reception summaries and the center's users
 /// with their roles.
 /// </summary>
 [Collection("Reports")]
-public class ReportService25Tests(ReportsFixture fx)
+public class ReportServiceInsuranceUsersAndDoctorSummariesTests(ReportsFixture fx)
 {
     private static Reception Another(ReportScenario s, Action<Reception> change)
     {

@@ -9,7 +9,7 @@ using VelraNo.Domain.Entities.SalarySetting;
 namespace VelraNo.Tests.Salary;
 
 [Collection("Salary")]
-public class DoctorSalarySetting12Tests(SalaryFixture fx)
+public class DoctorSalarySettingAddOrUpdateMonthTests(SalaryFixture fx)
 {
     private Task<Doctor> NewDoctorAsync(string name) =>
         fx.SaveAsync(new Doctor { User = SalaryFixture.NewUser(name), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });

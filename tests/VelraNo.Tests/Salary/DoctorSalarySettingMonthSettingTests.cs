@@ -6,7 +6,7 @@ using VelraNo.Domain.Entities.SalarySetting;
 namespace VelraNo.Tests.Salary;
 
 [Collection("Salary")]
-public class DoctorSalarySetting5Tests(SalaryFixture fx)
+public class DoctorSalarySettingMonthSettingTests(SalaryFixture fx)
 {
     private Task<Doctor> NewDoctorAsync(string name) =>
         fx.SaveAsync(new Doctor { User = SalaryFixture.NewUser(name), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } });

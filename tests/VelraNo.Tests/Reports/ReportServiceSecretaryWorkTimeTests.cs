@@ -9,11 +9,11 @@ using VelraNo.Shared.Common;
 namespace VelraNo.Tests.Reports;
 
 /// <summary>
-/// ReportService.31's shift summary of the logged-in user: the receptions they registered, their
+/// ReportService.SecretaryWorkTime's shift summary of the logged-in user: the receptions they registered, their
 /// new patients, services done and the time between their start and end of work.
 /// </summary>
 [Collection("Reports")]
-public class ReportService31Tests(ReportsFixture fx)
+public class ReportServiceSecretaryWorkTimeTests(ReportsFixture fx)
 {
     private IServiceScope UserScope(int clinicId, int userId)
     {

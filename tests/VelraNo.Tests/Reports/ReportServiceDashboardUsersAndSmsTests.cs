@@ -6,11 +6,11 @@ using VelraNo.Domain.Entities.RecentlyAdded;
 namespace VelraNo.Tests.Reports;
 
 /// <summary>
-/// ReportService.21's admin dashboard: the center's SMS credit and its users (licensed, active,
+/// ReportService.DashboardUsersAndSms's admin dashboard: the center's SMS credit and its users (licensed, active,
 /// with login access).
 /// </summary>
 [Collection("Reports")]
-public class ReportService21Tests(ReportsFixture fx)
+public class ReportServiceDashboardUsersAndSmsTests(ReportsFixture fx)
 {
     [Fact]
     public async Task The_dashboard_reads_the_sms_credit_and_counts_the_center_s_users()

@@ -6,11 +6,11 @@ using VelraNo.Shared.AppEnums;
 namespace VelraNo.Tests.Reports;
 
 /// <summary>
-/// ReportService.34: the daily receipts and balance-sheet totals over the filtered receptions and
+/// ReportService.DailyReceiptsAndBalanceSheet: the daily receipts and balance-sheet totals over the filtered receptions and
 /// the last send of the daily report.
 /// </summary>
 [Collection("Reports")]
-public class ReportService34Tests(ReportsFixture fx)
+public class ReportServiceDailyReceiptsAndBalanceSheetTests(ReportsFixture fx)
 {
     private static readonly PersianCalendar Calendar = new();
 
