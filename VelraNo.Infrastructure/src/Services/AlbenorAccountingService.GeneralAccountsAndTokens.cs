@@ -25,7 +25,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     public async Task<AccountingCreateGeneralAccount.Response> CreateGeneralAccountAsync(AccountingCreateGeneralAccount.Request request)
     {
 
-        return await _accountingApiService.CreateGeneralAccountAsync(request);
+        return await _accountingApi.CreateGeneralAccountAsync(request);
     }
 
     public async Task UpdateGeneralAccountAsync(AccountingUpdateGeneralAccount.Request request)
@@ -34,7 +34,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
         await SetAccessToken(request);
 
-        await _accountingApiService.UpdateGeneralAccountAsync(request);
+        await _accountingApi.UpdateGeneralAccountAsync(request);
     }
 
     public async Task DeleteGeneralAccountAsync(AccountingDeleteGeneralAccount.Request request)
@@ -43,40 +43,40 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
         await SetAccessToken(request);
 
-        await _accountingApiService.DeleteGeneralAccountAsync(request);
+        await _accountingApi.DeleteGeneralAccountAsync(request);
     }
 
 
     public async Task<List<AccountingGetAccountTypes.Response>> GetAccountTypes()
     {
 
-        return await _accountingApiService.GetAccountTypes(new AccountingGetAccountTypes.Request());
+        return await _accountingApi.GetAccountTypes(new AccountingGetAccountTypes.Request());
     }
 
     public async Task<List<AccountingGetGeneralAccountGroupType.Response>> GetGeneralAccountGroupTypes()
     {
 
-        return await _accountingApiService.GetGeneralAccountGroupTypes(new AccountingGetGeneralAccountGroupType.Request());
+        return await _accountingApi.GetGeneralAccountGroupTypes(new AccountingGetGeneralAccountGroupType.Request());
     }
 
     public async Task<AccountingCreateGeneralAccountGroupModel.Response> CreateGeneralAccountGroupAsync(AccountingCreateGeneralAccountGroupModel.Request request)
     {
 
-        return await _accountingApiService.CreateGeneralAccountGroupAsync(request);
+        return await _accountingApi.CreateGeneralAccountGroupAsync(request);
     }
 
     public async Task UpdateGeneralAccountGroupAsync(AccountingUpdateGeneralAccountGroupModel.Request request)
     {
         await SetAccessToken(request);
 
-        await _accountingApiService.UpdateGeneralAccountGroupAsync(request);
+        await _accountingApi.UpdateGeneralAccountGroupAsync(request);
     }
 
     public async Task DeleteGeneralAccountGroupAsync(AccountingDeleteGeneralAccountGroupModel.Request request)
     {
         await SetAccessToken(request);
 
-        await _accountingApiService.DeleteGeneralAccountGroupAsync(request);
+        await _accountingApi.DeleteGeneralAccountGroupAsync(request);
     }
 
     /// <summary>
@@ -129,7 +129,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         var centerInfo = _centerService.GetCenterId();
         if (accType == AccountingObjectType.Bank)
         {
-            var banksList = await _dbContext.Banks.AsNoTracking()
+            var banksList = await _context.Banks.AsNoTracking()
                 .FilterCenter(centerInfo)
             .Select(x => x.Id)
             .ToListAsync();
@@ -138,7 +138,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
         if (accType == AccountingObjectType.AdministrativeCost)
         {
-            var AdministrativeCostsList = await _dbContext.AdministrativeCosts
+            var AdministrativeCostsList = await _context.AdministrativeCosts
                 .AsNoTracking()
                 .FilterCenter(centerInfo)
                 .Select(x => x.Id)
@@ -151,7 +151,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             // Secretaries, assistants and doctors are scoped through their department's clinic and
             // office, not through FilterCenter. Someone linked to several departments of the same
             // center can appear more than once in the list.
-            var secretaryIds = await _dbContext.SecretaryDepartments
+            var secretaryIds = await _context.SecretaryDepartments
                  .Where(x => x.Department.ClinicId == centerInfo.ClinicId && x.Department.OfficeId == centerInfo.OfficeId)
                 .Select(x => x.SecretaryId)
             .ToListAsync();
@@ -159,7 +159,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         }
         if (accType == AccountingObjectType.Assistant)
         {
-            var assistantIds = await _dbContext.AssistantDepartments
+            var assistantIds = await _context.AssistantDepartments
                .Where(x => x.Department.ClinicId == centerInfo.ClinicId && x.Department.OfficeId == centerInfo.OfficeId)
 
                .Select(x => x.AssistantId)
@@ -168,7 +168,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         }
         if (accType == AccountingObjectType.Doctor)
         {
-            var doctorIds = await _dbContext.DoctorDepartments
+            var doctorIds = await _context.DoctorDepartments
                 .Where(x => x.Department.ClinicId == centerInfo.ClinicId && x.Department.OfficeId == centerInfo.OfficeId)
                .Select(x => x.DoctorId)
            .ToListAsync();
@@ -196,7 +196,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         // Only one of InsuranceId, PatientId and SupplementInsuranceId is set, the one that
         // matches AccType. For the other types all three stay null and only Type filters the
         // query.
-        return await _accountingApiService.GetAccountingObjectsListAsync(
+        return await _accountingApi.GetAccountingObjectsListAsync(
             new AccountingGetAccountingObjectsModel.Request
             {
                 AccessToken = await GetAccessTokenAsync(),
@@ -228,7 +228,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             // Every source table below is queried whatever accType is, but only the list matching
             // accType is passed on.
             var GetAccObjectsBanks = await
-                    _dbContext.Banks
+                    _context.Banks
                     .AsNoTracking()
                     .FilterCenter(centerInfo)
                      .Select(x => new NoneGeneratedAccObjectResponseDto
@@ -241,7 +241,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
                      .ToListAsync();
             // All accounting objects of the center are loaded once and shared by the
             // CreateAccountingObject calls below.
-            var AccObjects = await _dbContext.AccountingObjects
+            var AccObjects = await _context.AccountingObjects
                 .AsNoTracking()
                 .FilterCenter(centerInfo)
                 .ToListAsync();
@@ -251,7 +251,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
                 await CreateAccountingObject(AccObjects, validResult, GetAccObjectsBanks, AccountingObjectType.Bank);
             }
             var GetAccObjectsAdministrationCost = await
-                     _dbContext.AdministrativeCosts
+                     _context.AdministrativeCosts
                      .AsNoTracking()
                      .FilterCenter(centerInfo)
                       .Select(x => new NoneGeneratedAccObjectResponseDto
@@ -271,9 +271,9 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             // and "Karimi" give "SaraKarimi". DoctorId is copied from Id because the create step
             // reads DoctorId.
             var GetAccObjectsDoctors = await
-                     _dbContext.Doctors
+                     _context.Doctors
                      .AsNoTracking()
-                     .Where(x => _dbContext.DoctorDepartments.Any(d => d.DoctorId == x.Id && d.Department.ClinicId == centerInfo.ClinicId && d.Department.OfficeId == centerInfo.OfficeId))
+                     .Where(x => _context.DoctorDepartments.Any(d => d.DoctorId == x.Id && d.Department.ClinicId == centerInfo.ClinicId && d.Department.OfficeId == centerInfo.OfficeId))
                       .Select(x => new NoneGeneratedAccObjectResponseDto
                       {
                           Id = x.Id,
@@ -290,7 +290,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             // Patients are the one source not filtered by center, so the 20 rows can come from any
             // center.
             var GetAccObjectsPatient = await
-            _dbContext.Patients
+            _context.Patients
             .AsNoTracking()
             .Select(x => new NoneGeneratedAccObjectResponseDto
             {
@@ -305,7 +305,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
             }
             // No source entity holds an initial code, so InitCode stays empty for every kind.
             var GetAccObjectsInsurance = await
-                _dbContext.Insurances
+                _context.Insurances
                 .AsNoTracking()
                  .Select(x => new NoneGeneratedAccObjectResponseDto
                  {
@@ -321,7 +321,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
                 await CreateAccountingObject(AccObjects, validResult, GetAccObjectsInsurance, AccountingObjectType.Insurance);
             }
             var GetAccObjectsSecretaries = await
-                _dbContext.SecretaryDepartments
+                _context.SecretaryDepartments
                 .AsNoTracking()
                 .Where(x => x.Department.ClinicId == centerInfo.ClinicId && x.Department.OfficeId == centerInfo.OfficeId)
                 .Select(x => new NoneGeneratedAccObjectResponseDto
@@ -337,7 +337,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
                 await CreateAccountingObject(AccObjects, validResult, GetAccObjectsSecretaries, AccountingObjectType.Secretary);
             }
             var GetAccObjectsAssistances = await
-                _dbContext.AssistantDepartments
+                _context.AssistantDepartments
                 .AsNoTracking()
                 .Where(x => x.Department.ClinicId == centerInfo.ClinicId && x.Department.OfficeId == centerInfo.OfficeId)
                 .Select(x => new NoneGeneratedAccObjectResponseDto
@@ -353,7 +353,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
                 await CreateAccountingObject(AccObjects, validResult, GetAccObjectsAssistances, AccountingObjectType.Assistant);
             }
             var GetAccObjectsSupplementInsurance = await
-                _dbContext.SupplementaryInsurances
+                _context.SupplementaryInsurances
                 .AsNoTracking()
                  .Select(x => new NoneGeneratedAccObjectResponseDto
                  {
@@ -448,7 +448,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     {
         var centerInfo = _centerService.GetCenterId();
 
-        var accessToken = await _dbContext.CenterAccountingTokens
+        var accessToken = await _context.CenterAccountingTokens
            .Where(x => centerInfo.ClinicId != null ? x.ClinicId == centerInfo.ClinicId : x.OfficeId == centerInfo.OfficeId)
            .Select(x => x.AccessToken)
            .FirstOrDefaultAsync();
@@ -470,7 +470,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     private async Task<AccountingObjectType> GetAccountingObjectTypeByIdAsync(int accountingObjectId)
     {
         var centerInfo = _centerService.GetCenterId();
-        var accObject = await _dbContext.AccountingObjects
+        var accObject = await _context.AccountingObjects
             .FilterCenter(centerInfo)
             .FirstOrDefaultAsync(x => x.AccountingObjectId == accountingObjectId);
         // An id that has no object for this center gives Unspecific. An object that matches none
@@ -483,13 +483,13 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         // assistant user types. A user that is both doctor and patient is reported as Doctor.
         if (accObject.UserId.HasValue)
         {
-            if (await _dbContext.Doctors.AnyAsync(x => x.UserId == accObject.UserId))
+            if (await _context.Doctors.AnyAsync(x => x.UserId == accObject.UserId))
                 return AccountingObjectType.Doctor;
-            if (await _dbContext.Patients.AnyAsync(x => x.UserId == accObject.UserId))
+            if (await _context.Patients.AnyAsync(x => x.UserId == accObject.UserId))
                 return AccountingObjectType.Patient;
-            if (await _dbContext.Users.AnyAsync(x => x.Id == accObject.UserId && x.UserTypes.Any(t => t.UserTypeId == AppUserType.Secretary)))
+            if (await _context.Users.AnyAsync(x => x.Id == accObject.UserId && x.UserTypes.Any(t => t.UserTypeId == AppUserType.Secretary)))
                 return AccountingObjectType.Secretary;
-            if (await _dbContext.Users.AnyAsync(x => x.Id == accObject.UserId && x.UserTypes.Any(t => t.UserTypeId == AppUserType.Assistant)))
+            if (await _context.Users.AnyAsync(x => x.Id == accObject.UserId && x.UserTypes.Any(t => t.UserTypeId == AppUserType.Assistant)))
                 return AccountingObjectType.Assistant;
         }
         // These are reached when UserId is null or the user matched none of the checks above.
@@ -514,7 +514,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
         await SetAccessToken(request);
 
-        await _accountingApiService.UpdateSubsidiaryAccountLedgerAsync(request);
+        await _accountingApi.UpdateSubsidiaryAccountLedgerAsync(request);
     }
 
     public async Task<List<AccountingGetSubsidiaryAccountLedgerModel.Response>?> GetSubsidiaryAccountLedgerAsync(AccountingGetSubsidiaryAccountLedgerModel.Request request)
@@ -523,7 +523,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
         await SetAccessToken(request);
 
-        return await _accountingApiService.GetSubsidiaryAccountLedgerAsync(request);
+        return await _accountingApi.GetSubsidiaryAccountLedgerAsync(request);
     }
 
     public async Task DeleteSubsidiaryAccountLedgerAsync(AccountingDeleteSubsidiaryAccountLedgerModel.Request request)
@@ -532,7 +532,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
         await SetAccessToken(request);
 
-        await _accountingApiService.DeleteSubsidiaryAccountLedgerAsync(request);
+        await _accountingApi.DeleteSubsidiaryAccountLedgerAsync(request);
     }
     #endregion
 
@@ -542,7 +542,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     {
         await SetAccessToken(request);
 
-        await _accountingApiService.UpdateTaxInfoAsync(request);
+        await _accountingApi.UpdateTaxInfoAsync(request);
     }
 
     /// <summary>
@@ -550,7 +550,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
     /// </summary>
     public async Task<AccountingGetTaxInfoModel.Response?> GetTaxInfoAsync()
     {
-        return await _accountingApiService.GetTaxInfoAsync(new AccountingGetTaxInfoModel.Request());
+        return await _accountingApi.GetTaxInfoAsync(new AccountingGetTaxInfoModel.Request());
     }
 
 

@@ -58,7 +58,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
         // The bank side must be an accounting object of this clinic and office with a BankId set;
         // any other id, including one from another clinic, is rejected before anything is posted.
-        var bankLedger = await _dbContext.AccountingObjects.AnyAsync(x =>
+        var bankLedger = await _context.AccountingObjects.AnyAsync(x =>
             x.AccountingObjectId == request.BankAccountingObjectId &&
             x.ClinicId == request.ClinicId && x.OfficeId == request.OfficeId && x.BankId != null);
 
@@ -127,7 +127,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
         // untouched.
         if (request.PayToBank)
         {
-            var userId = await _dbContext.AccountingObjects
+            var userId = await _context.AccountingObjects
                 .Where(x => x.UserId != null && x.AccountingObjectId == request.AccountingObjectId).Select(x =>
                     new
                     {
@@ -140,7 +140,7 @@ public partial class AlbenorAccountingService : IAlbenorAccountingService, IScop
 
             // BankId can come back null here only if the object was removed after the ledger
             // check, since that check required BankId to be set.
-            var bankId = await _dbContext.AccountingObjects
+            var bankId = await _context.AccountingObjects
                 .Where(x => x.AccountingObjectId == request.BankAccountingObjectId)
                 .Select(x => x.BankId)
                 .FirstOrDefaultAsync();

@@ -29,7 +29,7 @@ namespace VelraNo.Infrastructure.Services
             // Each remote call is preceded by SetAccessToken on its request object, and the call
             // is made with that same object afterwards.
             await SetAccessToken(request);
-            var response = await AlbenorApi.GetWareHouseRotationByIdAsync(request);
+            var response = await _accountingApi.GetWareHouseRotationByIdAsync(request);
             return response;
         }
 
@@ -50,7 +50,7 @@ namespace VelraNo.Infrastructure.Services
 
             };
             await SetAccessToken(request);
-            var response = await AlbenorApi.GetWareHouseRotationsAsync(request);
+            var response = await _accountingApi.GetWareHouseRotationsAsync(request);
             return response;
         }
 
@@ -69,7 +69,7 @@ namespace VelraNo.Infrastructure.Services
         public async Task DeleteWareHouseRotationAsync(AccountingDeleteWareHouseRotationModel.Request request)
         {
             await SetAccessToken(request);
-            await AlbenorApi.DeleteWareHouseRotationAsync(request);
+            await _accountingApi.DeleteWareHouseRotationAsync(request);
 
 
         }
@@ -98,7 +98,7 @@ namespace VelraNo.Infrastructure.Services
                 });
             }
             await SetAccessToken(request);
-            var response = await AlbenorApi.AddWareHouseReleaseAsync(request);
+            var response = await _accountingApi.AddWareHouseReleaseAsync(request);
             return response;
         }
 
@@ -108,7 +108,7 @@ namespace VelraNo.Infrastructure.Services
         public async Task UpdateWareHouseReleaseAsync(AccountingUpdateWareHouseReleaseModel.Request request)
         {
             await SetAccessToken(request);
-            await AlbenorApi.UpdateWareHouseReleaseAsync(request);
+            await _accountingApi.UpdateWareHouseReleaseAsync(request);
         }
 
         /// <summary>
@@ -133,7 +133,7 @@ namespace VelraNo.Infrastructure.Services
                 });
             }
             await SetAccessToken(request);
-            await AlbenorApi.UpdateWareHouseReleaseAsync(request);
+            await _accountingApi.UpdateWareHouseReleaseAsync(request);
         }
 
         /// <summary>
@@ -153,14 +153,14 @@ namespace VelraNo.Infrastructure.Services
 
             };
             await SetAccessToken(request);
-            var response = await AlbenorApi.GetWareHouseReleasesAsync(request);
+            var response = await _accountingApi.GetWareHouseReleasesAsync(request);
             return response;
         }
 
         public async Task<AccountingGetWareHouseReleaseByIdModel.Response?> GetWareHouseReleaseByIdAsync(AccountingGetWareHouseReleaseByIdModel.Request request)
         {
             await SetAccessToken(request);
-            var response = await AlbenorApi.GetWareHouseReleaseByIdAsync(request);
+            var response = await _accountingApi.GetWareHouseReleaseByIdAsync(request);
             return response;
         }
 
@@ -194,7 +194,7 @@ namespace VelraNo.Infrastructure.Services
         public async Task DeleteWareHouseReleaseAsync(AccountingDeleteWareHouseReleaseModel.Request request)
         {
             await SetAccessToken(request);
-            await AlbenorApi.DeleteWareHouseReleaseAsync(request);
+            await _accountingApi.DeleteWareHouseReleaseAsync(request);
 
 
         }
@@ -278,7 +278,7 @@ namespace VelraNo.Infrastructure.Services
 
             };
             await SetAccessToken(request);
-            var response = await AlbenorApi.AddMaterialAsync(request);
+            var response = await _accountingApi.AddMaterialAsync(request);
             return response;
         }
         /// <summary>
@@ -289,19 +289,19 @@ namespace VelraNo.Infrastructure.Services
         {
             var request = _mapper.Map< AccountingUpdateMaterialModel.Request >(model);
             await SetAccessToken(request);
-            await AlbenorApi.UpdateMaterialAsync(request);
+            await _accountingApi.UpdateMaterialAsync(request);
         }
         public async Task<List<AccountingGetMaterialsModel.Response>> GetMaterialsAsync(AccountingGetMaterialsModel.Request request)
         {
             await SetAccessToken(request);
-            var response = await AlbenorApi.GetMaterialsAsync(request);
+            var response = await _accountingApi.GetMaterialsAsync(request);
             return response;
         }
 
         public async Task<List<AccountingGetMaterialsModel.Response>> GetWarehouseMaterialsAsync(AccountingGetMaterialsModel.Request request)
         {
             await SetAccessToken(request);
-            var response = await AlbenorApi.GetWarehouseMaterialsAsync(request);
+            var response = await _accountingApi.GetWarehouseMaterialsAsync(request);
             return response;
         }
 
@@ -333,14 +333,14 @@ namespace VelraNo.Infrastructure.Services
                 EndDate = model.EndDate,
             };
             await SetAccessToken(request);
-            var response = await AlbenorApi.GetWarehouseMaterialsAsync(request);
+            var response = await _accountingApi.GetWarehouseMaterialsAsync(request);
             return response;
         }
         
         public async Task<List<AccountingGetMaterialsModel.Response>> GetDepartmentMaterialsAsync(AccountingGetMaterialsModel.Request request)
         {
             await SetAccessToken(request);
-            var response = await AlbenorApi.GetDepartmentMaterialsAsync(request);
+            var response = await _accountingApi.GetDepartmentMaterialsAsync(request);
             return response;
         }
 
@@ -359,27 +359,27 @@ namespace VelraNo.Infrastructure.Services
                 EndDate = model.EndDate,
             };
             await SetAccessToken(request);
-            var response = await AlbenorApi.GetDepartmentMaterialsAsync(request);
+            var response = await _accountingApi.GetDepartmentMaterialsAsync(request);
             return response;
         }
 
         public async Task<List<AccountingGetMaterialsModel.Response>> GetWareHouseMaterialsSelectList(AccountingGetMaterialsModel.Request request)
         {
             await SetAccessToken(request);
-            var response = await AlbenorApi.GetWareHouseMaterialsSelectList(request);
+            var response = await _accountingApi.GetWareHouseMaterialsSelectList(request);
             return response;
         }
 
         public async Task<AccountingGetMaterialByIdModel.Response> GetMaterialByIdAsync(AccountingGetMaterialByIdModel.Request request)
         {
             await SetAccessToken(request);
-            var response = await AlbenorApi.GetMaterialByIdAsync(request);
+            var response = await _accountingApi.GetMaterialByIdAsync(request);
             return response;
         }
         public async Task<List<AccountingUpdateOrderLimitModel.Response>> UpdateOrderLimit(AccountingUpdateOrderLimitModel.Request request)
         {
             await SetAccessToken(request);
-            var response = await AlbenorApi.UpdateOrderLimit(request);
+            var response = await _accountingApi.UpdateOrderLimit(request);
             return response;
         }
 
@@ -395,18 +395,18 @@ namespace VelraNo.Infrastructure.Services
                 EmergencyOrderPoint = model.EmergencyOrderPoint
             };
             await SetAccessToken(request);
-            var response = await AlbenorApi.UpdateOrderLimit(request);
+            var response = await _accountingApi.UpdateOrderLimit(request);
             return response;
         }
         public async Task DeleteMaterialAsync(AccountingDeleteMaterialModel.Request request)
         {
             await SetAccessToken(request);
-            await AlbenorApi.DeleteMaterialAsync(request);
+            await _accountingApi.DeleteMaterialAsync(request);
         }
         public async Task<AccountingAddMaterialUnitTypeModel.Response> AddMaterialUnitTypeAsync(AccountingAddMaterialUnitTypeModel.Request request)
         {
             await SetAccessToken(request);
-            var response = await AlbenorApi.AddMaterialUnitTypeAsync(request);
+            var response = await _accountingApi.AddMaterialUnitTypeAsync(request);
             return response;
         }
 
@@ -422,7 +422,7 @@ namespace VelraNo.Infrastructure.Services
                 IsEditable=model.IsEditable,
             };
             await SetAccessToken(request);
-            var response = await AlbenorApi.AddMaterialUnitTypeAsync(request);
+            var response = await _accountingApi.AddMaterialUnitTypeAsync(request);
             return response;
         }
         /// <summary>
@@ -434,12 +434,12 @@ namespace VelraNo.Infrastructure.Services
 
             var request = _mapper.Map< AccountingUpdateMaterialUnitTypeModel.Request>(model);
             await SetAccessToken(request);
-            await AlbenorApi.UpdateMaterialUnitTypeAsync(request);
+            await _accountingApi.UpdateMaterialUnitTypeAsync(request);
         }
         public async Task ToggleMaterialUnitTypeAsync(AccountingToggleMaterialUnitTypeModel.Request request)
         {
             await SetAccessToken(request);
-            await AlbenorApi.ToggleMaterialUnitTypeAsync(request);
+            await _accountingApi.ToggleMaterialUnitTypeAsync(request);
         }
         /// <summary>
         /// This overload takes no request object, so the token is set through the parameterless
@@ -449,13 +449,13 @@ namespace VelraNo.Infrastructure.Services
         {
             var request = new AccountingGetMaterialUnitTypesModel.Request();
             await SetAccessToken(request);
-            var response = await AlbenorApi.GetMaterialUnitTypesAsync(request);
+            var response = await _accountingApi.GetMaterialUnitTypesAsync(request);
             return response;
         }
         public async Task<List<AccountingGetMaterialUnitTypesModel.Response>> GetMaterialUnitTypesAsync(AccountingGetMaterialUnitTypesModel.Request request)
         {
             await SetAccessToken(request);
-            var response = await AlbenorApi.GetMaterialUnitTypesAsync(request);
+            var response = await _accountingApi.GetMaterialUnitTypesAsync(request);
             return response;
         }
     }

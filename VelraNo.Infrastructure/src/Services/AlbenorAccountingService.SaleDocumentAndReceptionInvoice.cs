@@ -284,7 +284,7 @@ namespace VelraNo.Infrastructure.Services
             {
                 Transactions = transactions,
                 Type = AccountingDocumentType.PermanentDocument,
-                CreatorId = _httpContextAccessor.HttpContext.User.Identity.GetUserId().ToString(),
+                CreatorId = _contextAccessor.HttpContext.User.Identity.GetUserId().ToString(),
                 CustomType = (int)AccountingDocumentCustomType.Sale,
                 RegisterDate = DateTime.Now,
                 Status = AccountDocumentStatus.IsFinal,

@@ -68,7 +68,7 @@ namespace VelraNo.Infrastructure.Services
             // Every outgoing request gets an access token before it is sent. The same pattern is
             // used throughout this class.
             await SetAccessToken(sendInvoiceRequest);
-            await _albenorAccountingApiService.SendTaxInvoiceAsync(sendInvoiceRequest);
+            await _accountingApi.SendTaxInvoiceAsync(sendInvoiceRequest);
         }
 
         public IEnumerable<SelectListItemDto> GetAccountingActions()
@@ -90,14 +90,14 @@ namespace VelraNo.Infrastructure.Services
                 DepartmentId = model.DepartmentId
             };
             await SetAccessToken(request);
-            return await _albenorAccountingApiService.AddWareHouseAsync(request);
+            return await _accountingApi.AddWareHouseAsync(request);
         }
 
         public async Task<AccountingAddWareHouseModel.Response> AddWareHouseAsync(
             AccountingAddWareHouseModel.Request request)
         {
             await SetAccessToken(request);
-            return await _albenorAccountingApiService.AddWareHouseAsync(request);
+            return await _accountingApi.AddWareHouseAsync(request);
         }
 
         public async Task UpdateWareHouseAsync(EditWareHouseDto model)
@@ -112,7 +112,7 @@ namespace VelraNo.Infrastructure.Services
                 DepartmentId = model.DepartmentId
             };
             await SetAccessToken(request);
-            await _albenorAccountingApiService.UpdateWareHouseAsync(request);
+            await _accountingApi.UpdateWareHouseAsync(request);
         }
 
         public async Task<AccountingGetWareHouseByIdModel.Response?> GetWareHouseByIdAsync(int id)
@@ -122,7 +122,7 @@ namespace VelraNo.Infrastructure.Services
                 Id = id
             };
             await SetAccessToken(request);
-            return await _albenorAccountingApiService.GetWareHousesByIdAsync(request);
+            return await _accountingApi.GetWareHousesByIdAsync(request);
         }
 
         public async Task<PagedList<AccountingGetWareHousesModel.Response>> GetWareHousesAsync(
@@ -137,7 +137,7 @@ namespace VelraNo.Infrastructure.Services
             await SetAccessToken(request);
             // Paging is handled by the accounting service. Page number and size travel beside the
             // filter request rather than inside it.
-            return await _albenorAccountingApiService.GetWareHousesAsync(request, model.PageNumber, model.PageSize);
+            return await _accountingApi.GetWareHousesAsync(request, model.PageNumber, model.PageSize);
         }
 
         public async Task<decimal> GetWareHouseInventoryByWareHouse(
@@ -146,7 +146,7 @@ namespace VelraNo.Infrastructure.Services
             // A null request is rejected before a token is attached.
             Ensure.ArgumentNotNull(request, nameof(request));
             await SetAccessToken(request);
-            return await _albenorAccountingApiService.GetWareHouseInventoryByWareHouse(request);
+            return await _accountingApi.GetWareHouseInventoryByWareHouse(request);
         }
 
         public async Task<decimal> GetWareHouseInventoryInquiryByDepartment(
@@ -154,7 +154,7 @@ namespace VelraNo.Infrastructure.Services
         {
             Ensure.ArgumentNotNull(request, nameof(request));
             await SetAccessToken(request);
-            return await _albenorAccountingApiService.InventoryInquiryByDepartment(request);
+            return await _accountingApi.InventoryInquiryByDepartment(request);
         }
 
         public async Task<decimal> GetWareHouseInventoryInquiryByCenter(
@@ -162,7 +162,7 @@ namespace VelraNo.Infrastructure.Services
         {
             Ensure.ArgumentNotNull(request, nameof(request));
             await SetAccessToken(request);
-            return await _albenorAccountingApiService.InventoryInquiryByCenter(request);
+            return await _accountingApi.InventoryInquiryByCenter(request);
         }
 
         public async Task DeleteWareHouseAsync(int id)
@@ -172,7 +172,7 @@ namespace VelraNo.Infrastructure.Services
                 Id = id
             };
             await SetAccessToken(request);
-            await _albenorAccountingApiService.DeleteWareHouseAsync(request);
+            await _accountingApi.DeleteWareHouseAsync(request);
         }
 
         /// <summary>
@@ -234,7 +234,7 @@ namespace VelraNo.Infrastructure.Services
                     Count = item.Count
                 });
             await SetAccessToken(request);
-            return await _albenorAccountingApiService.AddWareHouseTransferAsync(request);
+            return await _accountingApi.AddWareHouseTransferAsync(request);
         }
 
         public async Task UpdateWareHouseTransferAsync(UpdateWarehouseTransferDto model)
@@ -257,14 +257,14 @@ namespace VelraNo.Infrastructure.Services
                     Count = item.Count
                 });
             await SetAccessToken(request);
-            await _albenorAccountingApiService.UpdateWareHouseTransferAsync(request);
+            await _accountingApi.UpdateWareHouseTransferAsync(request);
         }
 
         public async Task<AccountingGetWareHouseTransferByIdModel.Response?> GetWareHouseTransferByIdAsync(
             AccountingGetWareHouseTransferByIdModel.Request request)
         {
             await SetAccessToken(request);
-            return await _albenorAccountingApiService.GetWareHouseTransfersByIdAsync(request);
+            return await _accountingApi.GetWareHouseTransfersByIdAsync(request);
         }
 
         public async Task<AccountingGetWareHouseTransferByIdModel.Response?> GetWareHouseTransferByIdAsync(int id)
@@ -276,7 +276,7 @@ namespace VelraNo.Infrastructure.Services
 
             await SetAccessToken(request);
 
-            return await _albenorAccountingApiService.GetWareHouseTransfersByIdAsync(request);
+            return await _accountingApi.GetWareHouseTransfersByIdAsync(request);
         }
 
         public async Task<List<AccountingGetWareHouseTransfersModel.Response>> GetWareHouseTransfersAsync(
@@ -290,7 +290,7 @@ namespace VelraNo.Infrastructure.Services
                 ToDate = model.ToDate
             };
             await SetAccessToken(request);
-            return await _albenorAccountingApiService.GetWareHouseTransfersAsync(request);
+            return await _accountingApi.GetWareHouseTransfersAsync(request);
         }
 
         public async Task<MemoryStream> ExportWareHouseTransferToExcelAsync(GetWareHouseTransferParams request)
@@ -299,7 +299,7 @@ namespace VelraNo.Infrastructure.Services
 
             // The transfer list is fetched in full with the same filters and then exported. The
             // 500 argument is passed through to the export service.
-            return await _exportToExcelService.ExportReportToExcelAsync<AccountingGetWareHouseTransfersModel.Response,
+            return await _documentService.ExportReportToExcelAsync<AccountingGetWareHouseTransfersModel.Response,
                 GetWarehouseTransferExportResponse>(data.AsQueryable(), new ExportToExcelBaseModel
             {
                 SheetName = "WarehouseTransfer",
@@ -310,7 +310,7 @@ namespace VelraNo.Infrastructure.Services
         public async Task DeleteWareHouseTransferAsync(AccountingDeleteWareHouseTransferModel.Request request)
         {
             await SetAccessToken(request);
-            await _albenorAccountingApiService.DeleteWareHouseTransferAsync(request);
+            await _accountingApi.DeleteWareHouseTransferAsync(request);
         }
 
         /// <summary>
@@ -409,13 +409,13 @@ namespace VelraNo.Infrastructure.Services
                     UnitPrice = item.UnitPrice
                 });
             await SetAccessToken(request);
-            return await _albenorAccountingApiService.AddWareHouseRotationAsync(request);
+            return await _accountingApi.AddWareHouseRotationAsync(request);
         }
 
         public async Task UpdateWareHouseRotationAsync(AccountingUpdateWareHouseRotationModel.Request request)
         {
             await SetAccessToken(request);
-            await _albenorAccountingApiService.UpdateWareHouseRotationAsync(request);
+            await _accountingApi.UpdateWareHouseRotationAsync(request);
         }
 
         public async Task UpdateWareHouseRotationAsync(UpdateWareHouseRotationDto model)
@@ -440,7 +440,7 @@ namespace VelraNo.Infrastructure.Services
                     UnitPrice = item.UnitPrice
                 });
             await SetAccessToken(request);
-            await _albenorAccountingApiService.UpdateWareHouseRotationAsync(request);
+            await _accountingApi.UpdateWareHouseRotationAsync(request);
         }
     }
 }

@@ -85,7 +85,7 @@ namespace VelraNo.Infrastructure.Services
             // API; each method below follows the same order.
             await SetAccessToken(accountDocument);
 
-            var accountDocumentData = await _accountingApiService.AddAccountDocumentAsync(accountDocument);
+            var accountDocumentData = await _accountingApi.AddAccountDocumentAsync(accountDocument);
 
             return accountDocumentData.AccountDocumentId;
         }
@@ -159,7 +159,7 @@ namespace VelraNo.Infrastructure.Services
             ];
             await SetAccessToken(accountDocument);
 
-            var accountDocumentData = await _accountingApiService.AddAccountDocumentAsync(accountDocument);
+            var accountDocumentData = await _accountingApi.AddAccountDocumentAsync(accountDocument);
 
 
 
@@ -207,7 +207,7 @@ namespace VelraNo.Infrastructure.Services
         public async Task<AccountingCreateInstallmentModel.Response> CreateInstallmentAsync(AccountingCreateInstallmentModel.Request request)
         {
             await SetAccessToken(request);
-            return await _accountingApiService.CreateInstallmentAsync(request);
+            return await _accountingApi.CreateInstallmentAsync(request);
         }
 
         public async Task UpdateInstallmentAsync(AccountingUpdateInstallmentModel.Request request)
@@ -216,7 +216,7 @@ namespace VelraNo.Infrastructure.Services
 
             await SetAccessToken(request);
 
-            await _accountingApiService.UpdateInstallmentAsync(request);
+            await _accountingApi.UpdateInstallmentAsync(request);
         }
 
         public async Task DeleteInstallmentAsync(AccountingDeleteInstallmentModel.Request request)
@@ -225,7 +225,7 @@ namespace VelraNo.Infrastructure.Services
 
             await SetAccessToken(request);
 
-            await _accountingApiService.DeleteInstallmentAsync(request);
+            await _accountingApi.DeleteInstallmentAsync(request);
         }
 
         public async Task<PagedList<AccountingGetInstallmentModel.Response>> GetInstallmentsAsync(
@@ -233,7 +233,7 @@ namespace VelraNo.Infrastructure.Services
         {
             await SetAccessToken(request);
 
-            var data = await _accountingApiService.GetInstallmentsAsync(request);
+            var data = await _accountingApi.GetInstallmentsAsync(request);
 
 
             return data;
@@ -245,7 +245,7 @@ namespace VelraNo.Infrastructure.Services
             await SetAccessToken(request);
             request.CreatorId = _userService.CurrentUserId().ToString();
 
-            return await _accountingApiService.PayInstallmentAsync(request);
+            return await _accountingApi.PayInstallmentAsync(request);
         }
 
         public async Task<List<AccountingGetFeatureInstallmentModel.Response>> GetFeatureInstallmentsAsync(
@@ -253,7 +253,7 @@ namespace VelraNo.Infrastructure.Services
         {
             await SetAccessToken(request);
 
-            return await _accountingApiService.GetFeatureInstallmentsAsync(request);
+            return await _accountingApi.GetFeatureInstallmentsAsync(request);
         }
 
         public async Task<List<AccountingGetOverdoueInstallmentModel.Response>> GetOverdueInstallmentsAsync(
@@ -261,7 +261,7 @@ namespace VelraNo.Infrastructure.Services
         {
             await SetAccessToken(request);
 
-            return await _accountingApiService.GetOverdueInstallmentsAsync(request);
+            return await _accountingApi.GetOverdueInstallmentsAsync(request);
         }
 
         #region Check
@@ -271,21 +271,21 @@ namespace VelraNo.Infrastructure.Services
         {
             await SetAccessToken(request);
 
-            return await _accountingApiService.CreateCheckAsync(request);
+            return await _accountingApi.CreateCheckAsync(request);
         }
 
         public async Task UpdateCheckAsync(AccountingUpdateCheckModel.Request request)
         {
             await SetAccessToken(request);
 
-            await _accountingApiService.UpdateCheckAsync(request);
+            await _accountingApi.UpdateCheckAsync(request);
         }
 
         public async Task DeleteCheckAsync(AccountingDeleteCheckModel.Request request)
         {
             await SetAccessToken(request);
 
-            await _accountingApiService.DeleteCheckAsync(request);
+            await _accountingApi.DeleteCheckAsync(request);
         }
 
         public async Task<PagedList<AccountingGetCheckModel.Response>> GetChecksAsync(
@@ -293,7 +293,7 @@ namespace VelraNo.Infrastructure.Services
         {
             await SetAccessToken(request);
 
-            return await _accountingApiService.GetChecksAsync(request);
+            return await _accountingApi.GetChecksAsync(request);
         }
 
         public async Task<List<AccountingGetCheckStatusModel.Response>> GetCheckStatusAsync()
@@ -303,7 +303,7 @@ namespace VelraNo.Infrastructure.Services
             var request = new AccountingGetCheckStatusModel.Request();
             await SetAccessToken(request);
 
-            return await _accountingApiService.GetCheckStatusAsync(request);
+            return await _accountingApi.GetCheckStatusAsync(request);
         }
 
         #endregion
@@ -315,7 +315,7 @@ namespace VelraNo.Infrastructure.Services
         public async Task<AccountingCreateAccountingPerson.Response> CreateAccountingPersonAsync(AccountingCreateAccountingPerson.Request request)
         {
             await SetAccessToken(request);
-            var accountingPersonId = await _accountingApiService.CreateAccountingPersonAsync(request);
+            var accountingPersonId = await _accountingApi.CreateAccountingPersonAsync(request);
 
             // A phone is added only when Mobile is non-null. An empty string is still sent.
             if (request.Mobile != null)
@@ -326,7 +326,7 @@ namespace VelraNo.Infrastructure.Services
                     PhoneType = PhoneType.Mobile,
                     AccessToken = request.AccessToken,
                 };
-                await _accountingApiService.CreateAccountingPersonPhoneAsync(accountingPersonId.Id, phone);
+                await _accountingApi.CreateAccountingPersonPhoneAsync(accountingPersonId.Id, phone);
             }
 
             // The address is added only when Address is set. Province and City are sent as given
@@ -344,7 +344,7 @@ namespace VelraNo.Infrastructure.Services
                     Street = request.Address,
                     AccessToken = request.AccessToken,
                 };
-                await _accountingApiService.CreateAccountingPersonAddressAsync(accountingPersonId.Id, addressRequest);
+                await _accountingApi.CreateAccountingPersonAddressAsync(accountingPersonId.Id, addressRequest);
             }
 
             return accountingPersonId;
@@ -354,7 +354,7 @@ namespace VelraNo.Infrastructure.Services
         {
             Ensure.ArgumentNotNull(request, nameof(request));
             await SetAccessToken(request);
-            await _accountingApiService.UpdateAccountingPersonAsync(request);
+            await _accountingApi.UpdateAccountingPersonAsync(request);
         }
 
         /// <summary>
@@ -372,7 +372,7 @@ namespace VelraNo.Infrastructure.Services
                 await _context.SaleFactors.FilterCenter(centerInfo).AnyAsync(x => x.AccountingPersonId == request.Id) == false)
             {
                 await SetAccessToken(request);
-                await _accountingApiService.DeleteAccountingPersonAsync(request);
+                await _accountingApi.DeleteAccountingPersonAsync(request);
             }
             else
             {
@@ -383,13 +383,13 @@ namespace VelraNo.Infrastructure.Services
         public async Task<PagedList<AccountingGetAccountingPersons.Response>> GetAccountingPersonsAsync(AccountingGetAccountingPersons.Request request)
         {
             await SetAccessToken(request);
-            return await _accountingApiService.GetAccountingPersonsAsync(request);
+            return await _accountingApi.GetAccountingPersonsAsync(request);
         }
 
         public async Task<AccountingGetAccountingPersonById.Response> GetAccountingPersonByIdAsync(AccountingGetAccountingPersonById.Request request)
         {
             await SetAccessToken(request);
-            return await _accountingApiService.GetAccountingPersonByIdAsync(request);
+            return await _accountingApi.GetAccountingPersonByIdAsync(request);
         }
 
         public async Task<List<AccountingGetAccountingPersonBaseType.Response>> GetGetAccountingPersonBaseTypesAsync()
@@ -397,7 +397,7 @@ namespace VelraNo.Infrastructure.Services
             // Same pattern: an empty request exists only to carry the token.
             var request = new AccountingGetAccountingPersonBaseType.Request();
             await SetAccessToken(request);
-            return await _accountingApiService.GetGetAccountingPersonBaseTypesAsync(request);
+            return await _accountingApi.GetGetAccountingPersonBaseTypesAsync(request);
         }
 
         public async Task<List<AccountingGetAccountingPersonSubType.Response>> GetGetAccountingPersonSubTypesAsync()
@@ -405,7 +405,7 @@ namespace VelraNo.Infrastructure.Services
             // Same pattern: an empty request exists only to carry the token.
             var request = new AccountingGetAccountingPersonSubType.Request();
             await SetAccessToken(request);
-            return await _accountingApiService.GetGetAccountingPersonSubTypesAsync(request);
+            return await _accountingApi.GetGetAccountingPersonSubTypesAsync(request);
         }
     }
 }

@@ -44,12 +44,6 @@ private readonly IBankTransactionService _bankTransactionService;
 private readonly IDocumentService _documentService;
 private readonly IHttpContextAccessor _contextAccessor;
 private readonly ICenterSettingService _centerSettingService;
-// The other pieces name the same dependencies differently; they all point at the fields above.
-private ApplicationDbContext _dbContext => _context;
-private IAlbenorAccountingApiService AlbenorApi => _accountingApi;
-private IAlbenorAccountingApiService _accountingApiService => _accountingApi; private IAlbenorAccountingApiService _albenorAccountingApiService => _accountingApi;
-private IDocumentService _exportToExcelService => _documentService;
-private IHttpContextAccessor _httpContextAccessor => _contextAccessor;
 
 public AlbenorAccountingService(ApplicationDbContext context, IAlbenorAccountingApiService accountingApi,
                                ICenterAccountingTokenService accountingTokenService, IMapper mapper,

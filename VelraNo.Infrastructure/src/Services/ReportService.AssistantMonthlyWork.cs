@@ -52,7 +52,7 @@ public partial class ReportService : IReportService, IScopedDependency
     {
         Ensure.ArgumentNotNull(parameters, nameof(parameters));
         
-        var centerInfo = centerService.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
 
         var month = _jalaliCalender.GetPersianMonth(parameters.Year, parameters.Month);
 

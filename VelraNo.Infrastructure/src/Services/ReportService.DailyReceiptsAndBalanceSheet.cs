@@ -112,7 +112,7 @@ TotalPendingAmount = receptionData.Sum(x => x.TotalPendingAmount),
 /// </summary>
 public async Task<LastSendDailyReportResponse> GetLastSendDailyReportAsync()
 {
-LastSendDailyReport? data = await dbContext.LastSendDailyReports.QueryObject().FirstOrDefaultAsync();
+LastSendDailyReport? data = await _context.LastSendDailyReports.QueryObject().FirstOrDefaultAsync();
 
 if (data is null)
 return new LastSendDailyReportResponse() { LastSendDate = DateTime.UtcNow.AddDays(-1) };
@@ -128,10 +128,10 @@ LastSendDate = data.LastSendDate,
 /// </summary>
 public async Task SetLastSendDailyReportAsync(LastSendDailyReportRequest req)
 {
-LastSendDailyReport? data = await dbContext.LastSendDailyReports.QueryObject().FirstOrDefaultAsync();
+LastSendDailyReport? data = await _context.LastSendDailyReports.QueryObject().FirstOrDefaultAsync();
 if (data is null)
 {
-dbContext.LastSendDailyReports.Add(new LastSendDailyReport
+_context.LastSendDailyReports.Add(new LastSendDailyReport
 {
 LastSendDate = req.LastSendDate,
 });
@@ -141,7 +141,7 @@ else
 data.LastSendDate = req.LastSendDate;
 }
 
-await dbContext.SaveChangesAsync();
+await _context.SaveChangesAsync();
 }
 
 
@@ -158,7 +158,7 @@ private static long Online(Reception x) => x.ReceptionPayments.Where(p => p.Bank
 /// </summary>
 private async Task<List<Reception>> GetReceptions(ReportFilterDto filters)
 {
-BaseCenterDto? centerInfo = centerService.GetCenterId();
+BaseCenterDto? centerInfo = _centerService.GetCenterId();
 
 IQueryable<Reception> filteredQuery = ApplyCommonFilters(centerInfo, filters);
 
@@ -167,9 +167,9 @@ return await filteredQuery.Include(x => x.ReceptionPayments).ThenInclude(x => x.
 
 private async Task<List<int>> GetExRequests(ReportFilterDto filters)
 {
-BaseCenterDto? centerInfo = centerService.GetCenterId();
+BaseCenterDto? centerInfo = _centerService.GetCenterId();
 
-IQueryable<ExRequest> filteredQuery = dbContext.ExRequests.QueryObject().FilterCenter(centerInfo);
+IQueryable<ExRequest> filteredQuery = _context.ExRequests.QueryObject().FilterCenter(centerInfo);
 
 Ensure.ArgumentNotNull(filters.FromDate, "لطفا تاریخ مورد درخواستی را ارسال کنید.");
 Ensure.ArgumentNotNull(filters.ToDate, "لطفا تاریخ مورد درخواستی را ارسال کنید.");
@@ -181,7 +181,7 @@ DateTime endDate = filters.ToDate.ToMiladiDateTime();
 // other users are filtered by receipt date.
 if (filters.UserId != 0)
 {
-User userData = await dbContext.Users.QueryObject().FirstAsync(x => x.Id == filters.UserId);
+User userData = await _context.Users.QueryObject().FirstAsync(x => x.Id == filters.UserId);
 if (userData.Center == UserCenterEnum.Center)
 filteredQuery = filteredQuery.Where(x =>
 x.Reception.Hospitalization != null && x.Reception.Hospitalization.CreateDate >= startDate &&
@@ -210,19 +210,19 @@ private IQueryable<Reception> ApplyCommonFilters(BaseCenterDto? centerInfo, Repo
 // below.
 List<int> serviceIds = filters.ServiceType switch
 {
-ReportServiceTypeEnum.LaboratoryService => serviceDetailService.GetLaboratoryServices().Result,
-ReportServiceTypeEnum.ImagingService => serviceDetailService.GetImagingServices().Result,
-ReportServiceTypeEnum.UltrasoundService => serviceDetailService.GetUltrasoundServices().Result,
-ReportServiceTypeEnum.EndoscopyService => serviceDetailService.GetEndoscopyServices().Result,
-ReportServiceTypeEnum.AngiographyService => serviceDetailService.GetAngiographyServices().Result,
-ReportServiceTypeEnum.ActionService => serviceDetailService.GetActionServices().Result,
+ReportServiceTypeEnum.LaboratoryService => _serviceDetailService.GetLaboratoryServices().Result,
+ReportServiceTypeEnum.ImagingService => _serviceDetailService.GetImagingServices().Result,
+ReportServiceTypeEnum.UltrasoundService => _serviceDetailService.GetUltrasoundServices().Result,
+ReportServiceTypeEnum.EndoscopyService => _serviceDetailService.GetEndoscopyServices().Result,
+ReportServiceTypeEnum.AngiographyService => _serviceDetailService.GetAngiographyServices().Result,
+ReportServiceTypeEnum.ActionService => _serviceDetailService.GetActionServices().Result,
 
 _ => new List<int>()
 };
 
 // Drops receptions that have a hospitalization but come from any source other than hospital daily
 // services.
-IQueryable<Reception> query = dbContext.Receptions.QueryObject().FilterCenter(centerInfo)
+IQueryable<Reception> query = _context.Receptions.QueryObject().FilterCenter(centerInfo)
 .Where(x => !(x.Hospitalization != null && x.SourceType != ReceptionSourceTypeEnum.HospitalDailyServices)); // غیر از بخش ویزیت هرجای دیگری شرکت کرده باشه رو نیاز نداریم
 
 query = filters.TreatmentPlanDay switch
@@ -262,7 +262,7 @@ query = query.Where(x => x.ReceptionPayments.Any() && x.Balance < 0);
 else if (filters.UserId != 0)
 {
 // A synchronous query that throws if the user id does not exist.
-var userData = dbContext.Users.QueryObject().First(x=>x.Id == filters.UserId);
+var userData = _context.Users.QueryObject().First(x=>x.Id == filters.UserId);
 if (userData.Center == UserCenterEnum.Center)
 query = query.Where(x =>
 x.Hospitalization != null && x.Hospitalization.CreateDate >= startDate &&

@@ -31,7 +31,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
         var centerInfo = _centerService.GetCenterId();
 
-        var getSmsReportForMessage = smsService.GetSmsReportAsync(new GetSmsApiTokenDto
+        var getSmsReportForMessage = _smsService.GetSmsReportAsync(new GetSmsApiTokenDto
         {
             ClinicId = centerInfo.ClinicId,
             OfficeId = centerInfo.OfficeId
@@ -43,14 +43,14 @@ public partial class ReportService : IReportService, IScopedDependency
 
         // One row per department link: a doctor in three departments of this center appears three
         // times until the merge is deduplicated.
-        var doctors = await applicationDbContext.DoctorDepartments
+        var doctors = await _context.DoctorDepartments
            .Where(x => x.Department.ClinicId == centerInfo.ClinicId && x.Department.OfficeId == centerInfo.OfficeId)
            .Include(x => x.Doctor.User)
            .Select(x => new { x.Doctor, x.IsDelete })
            .AsNoTracking()
            .ToListAsync();
 
-        var assistants = await applicationDbContext.AssistantDepartments
+        var assistants = await _context.AssistantDepartments
             .Where(x => x.Department.ClinicId == centerInfo.ClinicId && x.Department.OfficeId == centerInfo.OfficeId)
             .Include(x => x.Assistant)
             .Include(x => x.Assistant.UserDetail)
@@ -59,7 +59,7 @@ public partial class ReportService : IReportService, IScopedDependency
             .AsNoTracking()
             .ToListAsync();
 
-        var secretaries = await applicationDbContext.SecretaryDepartments
+        var secretaries = await _context.SecretaryDepartments
              .Where(x => x.Department.ClinicId == centerInfo.ClinicId && x.Department.OfficeId == centerInfo.OfficeId)
              .Include(x => x.Secretary)
              .Include(x => x.Secretary.UserDetail)

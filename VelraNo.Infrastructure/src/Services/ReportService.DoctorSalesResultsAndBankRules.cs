@@ -23,7 +23,7 @@ namespace VelraNo.Infrastructure.Services
         public async Task<List<GetDoctorSaleFactorReportResponse>> GetDoctorSaleFactorReport(GetSaleFactorReportParameters request)
         {
 
-            var response = await context.DoneServices
+            var response = await _context.DoneServices
                 .Where(x => x.ReceptionId != null &&
                 request.From.Value.Date <= x.CreateDate.Date &&
                 x.CreateDate.Date <= DateTime.Now.Date &&
@@ -56,11 +56,11 @@ namespace VelraNo.Infrastructure.Services
             int?[] contractIds;
 
             if (request.CenterId is not null && request.CenterId != 0) { centerIds.Add(request.CenterId.Value); }
-            else centerIds = await context.Clinics.Select(x => x.Id).ToListAsync();
+            else centerIds = await _context.Clinics.Select(x => x.Id).ToListAsync();
 
             if (request.PersonContractedTypeId is not null && request.PersonContractedTypeId != 0)
             {
-                contractIds = await context.InsuranceContracts
+                contractIds = await _context.InsuranceContracts
         .Where(x => request.PersonContractedTypeId == 1 || x.CreateDate < request.endValue && request.beginValue < x.EndDate)
         .Select(x => (int?)x.ContractType).ToArrayAsync();
             }
@@ -69,7 +69,7 @@ namespace VelraNo.Infrastructure.Services
                 contractIds = null;
             }
 
-            var response = await context.Receptions.Where(x => request.CenterId == null || request.CenterId == 0 || centerIds.Contains(x.ClinicId.Value) &&
+            var response = await _context.Receptions.Where(x => request.CenterId == null || request.CenterId == 0 || centerIds.Contains(x.ClinicId.Value) &&
                  request.beginValue < x.CreateDate && x.CreateDate < request.endValue &&
                  (request.PersonContractedTypeId == null || request.PersonContractedTypeId == 0 || contractIds.Contains((int?)x.InsuranceContract.ContractType)) ||
                  request.CenterId == null || request.CenterId == 0 || centerIds.Contains(x.ClinicId.Value) &&
@@ -88,7 +88,7 @@ namespace VelraNo.Infrastructure.Services
 
         public async Task<List<GetCenterBankAccountRulesReportResponse>> GetCenterBankAccountRulesReport(GetCenterBankAccountRulesReportRequest request, BaseCenterDto centerInfo)
         {
-            var result = await context.CenterBankAccountRules.Where(x => x.CenterId == (request.CenterId ?? centerInfo.CenterId)
+            var result = await _context.CenterBankAccountRules.Where(x => x.CenterId == (request.CenterId ?? centerInfo.CenterId)
             && (request.LowerLimit == null || x.RequestedAmount >= request.LowerLimit.Value)
             && (request.UpperLimit == null || x.RequestedAmount <= request.UpperLimit.Value)).Select(x => new GetCenterBankAccountRulesReportResponse
             {
@@ -112,7 +112,7 @@ namespace VelraNo.Infrastructure.Services
 
         public async Task<List<GetCenterBankAccountRulesReportResponse>> GetCenterBankCardRulesReport(GetCenterBankCardRulesReportRequest request, BaseCenterDto centerInfo)
         {
-            var result = await context.CenterBankAccountRules.Where(x => x.CenterId == (request.CenterId ?? centerInfo.CenterId)
+            var result = await _context.CenterBankAccountRules.Where(x => x.CenterId == (request.CenterId ?? centerInfo.CenterId)
             && (request.LowerLimit == null || x.RequestedAmount >= request.LowerLimit.Value)
             && (request.UpperLimit == null || x.RequestedAmount <= request.UpperLimit.Value)).Select(x => new GetCenterBankAccountRulesReportResponse
             {

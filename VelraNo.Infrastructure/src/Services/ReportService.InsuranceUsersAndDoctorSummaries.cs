@@ -54,7 +54,7 @@ public partial class ReportService : IReportService, IScopedDependency
         var userIds = await _centerService.GetCenterUsers().ToArrayAsync();
         var center = _centerService.GetCenterId();
 
-        return await dbContext.Users
+        return await _context.Users
                               .AsNoTracking()
                               .Where(x => userIds.Contains(x.Id))
                               .Select(x => new GetUserReportResponse
@@ -74,7 +74,7 @@ public partial class ReportService : IReportService, IScopedDependency
     /// </summary>
     public async Task<DoctorReceptionSummaryReportResponse> GetDoctorReceptionSummaryReport(GetDoctorReportParams request)
     {
-        var list = await dbContext.Receptions.Include(x => x.Doctor.User)
+        var list = await _context.Receptions.Include(x => x.Doctor.User)
                                              .Include(x => x.ReceptionPayments)
                                              .Include(x => x.DoneServices)
                                              .Include(x => x.Insurance)

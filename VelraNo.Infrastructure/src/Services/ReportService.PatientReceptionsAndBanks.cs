@@ -21,8 +21,8 @@ public partial class ReportService : IReportService, IScopedDependency
     {
         Ensure.ArgumentNotNull(request, nameof(request));
 
-        var centerDto = centerService.GetCenterId();
-        var query = applicationDbContext
+        var centerDto = _centerService.GetCenterId();
+        var query = _context
                           .Receptions
                           .Include(x => x.ReceptionPayments)
                           .Include(x => x.Patient)
@@ -103,9 +103,9 @@ public partial class ReportService : IReportService, IScopedDependency
     {
         var data = await GetPatientReceptionReportAsync(request);
 
-        return documentService.ExportReportToExcel<GetPatientReceptionReportResponseExportDto>(new()
+        return _documentService.ExportReportToExcel<GetPatientReceptionReportResponseExportDto>(new()
         {
-            Items = mapper.Map<List<GetPatientReceptionReportResponseExportDto>>(data.Data),
+            Items = _mapper.Map<List<GetPatientReceptionReportResponseExportDto>>(data.Data),
             Title = "بیماران پذیرش شده ",
             SheetName = "Sheet1"
         });
@@ -119,7 +119,7 @@ public partial class ReportService : IReportService, IScopedDependency
         // totals and the print list. Each run reads the database again, so all of them see only
         // the filters built here.
         var query = GetBanksReportQuery(request);
-        var data = await query.ToPagedList<ReceptionPayment, BanksReportResponse.PaymentsListResponse>(mapper, request.PageNumber, request.PageSize);
+        var data = await query.ToPagedList<ReceptionPayment, BanksReportResponse.PaymentsListResponse>(_mapper, request.PageNumber, request.PageSize);
 
         // Totals are per bank over every matching payment, not just the current page. Payments
         // with no bank fall under the patient-account label.
@@ -156,7 +156,7 @@ public partial class ReportService : IReportService, IScopedDependency
         return new BanksReportResponse
         {
             Data = data,
-            DataForPrint = mapper.Map<List<BanksReportResponse.PaymentsListResponse>>(await query.ToListAsync()),
+            DataForPrint = _mapper.Map<List<BanksReportResponse.PaymentsListResponse>>(await query.ToListAsync()),
             ExtraData = new
             {
                 BanksSummaryReport,

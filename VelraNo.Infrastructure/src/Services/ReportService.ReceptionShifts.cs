@@ -19,10 +19,10 @@ public partial class ReportService : IReportService, IScopedDependency
     public async Task<ReceptionShiftReportPagedList> GetReceptionShiftReportAsync(GetReceptionShiftReportParams request)
     {
         var centerId = _centerService.GetCenterId();
-        var query = _applicationDbContext.Receptions.AsQueryable();
+        var query = _context.Receptions.AsQueryable();
         query = GetReceptionReportsQuery(query, _mapper.Map<GetReceptionReportParams>(request));
         // The center's shifts are loaded once, untracked, and reused for every reception.
-        var dataShift = await _applicationDbContext.ShiftTimes.FilterCenter(centerId).AsNoTracking().ToListAsync();
+        var dataShift = await _context.ShiftTimes.FilterCenter(centerId).AsNoTracking().ToListAsync();
         // Split queries keep the collection include of DoneServices from multiplying the rows of
         // the joined people.
         query = query.Include(x => x.DoneServices).Include(x => x.Creator).Include(x => x.Assistant).Include(x => x.Doctor.User).AsSplitQuery();

@@ -14,11 +14,11 @@ public partial class ReportService
     {
         Ensure.ArgumentNotNull(request, nameof(request));
 
-        var centerInfo = centerService.GetCenterId();
+        var centerInfo = _centerService.GetCenterId();
 
         // Every report row is limited to the current clinic and office, and then to the requested
         // date range.
-        var query = context.SaleFactorDetails
+        var query = _context.SaleFactorDetails
             .Include(x => x.Factor)
             .Include(x => x.Factor.Patient.User)
             .Include(x => x.Factor.Secretary)

@@ -22,11 +22,11 @@ public partial class ReportService : IReportService, IScopedDependency
     {
         Ensure.ArgumentNotNull(request, nameof(request));
 
-        var centerId = centerProviderService.GetCenterId();
+        var centerId = _centerService.GetCenterId();
 
-        var userId = currentUser.CurrentUserId();
+        var userId = _userService.CurrentUserId();
 
-        var receptions = await uow.Receptions
+        var receptions = await _context.Receptions
             .AsNoTracking()
             .AsSplitQuery()
             .Include(x => x.Doctor)
@@ -40,12 +40,12 @@ public partial class ReportService : IReportService, IScopedDependency
 
         var doctorServices = receptions.GroupBy(x => x.DoctorId).ToList();
 
-        var newPatientRegisteredCount = await uow.CenterPatients
+        var newPatientRegisteredCount = await _context.CenterPatients
             .FilterByDateTime(request, s => s.CreateDate)
             .FilterCenter(centerId)
             .Where(x => x.CreatorId == userId).CountAsync();
 
-        var secLogs = await uow.History
+        var secLogs = await _context.History
             .FilterByDateTime(request, s => s.CreateDate)
             .FilterCenter(centerId)
             .Where(x => (x.LogType == PrilalorLogType.StartTime || x.LogType == PrilalorLogType.EndTime) && x.SecretaryId == userId)

@@ -28,7 +28,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
         // A done service qualifies when any of its users is the requested assistant, and only
         // within the current clinic and office.
-        var query = _dbContext.DoneServices.Where(x=>x.DoneServiceUsers.Any(d=>d.AssistantId==request.AssistantId) && x.Reception.ClinicId == centerInfo.ClinicId
+        var query = _context.DoneServices.Where(x=>x.DoneServiceUsers.Any(d=>d.AssistantId==request.AssistantId) && x.Reception.ClinicId == centerInfo.ClinicId
         && x.Reception.OfficeId == centerInfo.OfficeId)
         .Include(w=>w.CenterServiceDetail).ThenInclude(w=>w.ServiceDetail).Include(w=>w.Reception)
         .ThenInclude(w=>w.ReceptionPayments).Include(q=>q.DoneServiceUsers)
@@ -53,7 +53,7 @@ public partial class ReportService : IReportService, IScopedDependency
         {
             // The assistant's setting is looked up once per group, scoped to the same assistant,
             // clinic and office as the main query.
-            var centerServiceSetting = await _dbContext.AssistantCenterServices.AsNoTracking()
+            var centerServiceSetting = await _context.AssistantCenterServices.AsNoTracking()
                 .FirstOrDefaultAsync(x => x.ServiceDetailId == item.Key.ServiceDetailId
                                           && x.AssistantId == request.AssistantId
                                           && x.ClinicId == centerInfo.ClinicId
@@ -150,7 +150,7 @@ public partial class ReportService : IReportService, IScopedDependency
         var centerInfo = _centerService.GetCenterId();
 
         // Center and date filters are shared by the bank totals and both counts below.
-        var query = _dbContext.Receptions.FilterCenter(centerInfo).FilterByDateTime(request, s => s.ReceptionDate);
+        var query = _context.Receptions.FilterCenter(centerInfo).FilterByDateTime(request, s => s.ReceptionDate);
 
         // Only non-deleted receptions created by the requested user contribute payments. The
         // payments from all such receptions are flattened into one list.
@@ -185,7 +185,7 @@ public partial class ReportService : IReportService, IScopedDependency
         var centerInfo = _centerService.GetCenterId();
         return new DoctorDeliveredServicesReportResponse
         {
-            Data = (await _dbContext.Receptions.FilterCenter(centerInfo)
+            Data = (await _context.Receptions.FilterCenter(centerInfo)
                  .FilterSecretary(request.SecretaryId)
                  .FilterDoctors(request.DoctorId)
                  .FilterByDateTime(request, s => s.ReceptionDate)
@@ -213,7 +213,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
         return new DoctorReceptionSummaryReportResponse
         {
-            Data = (await _dbContext.Receptions
+            Data = (await _context.Receptions
                  .FilterCenter(centerInfo)
                  .FilterSecretary(request.SecretaryId)
                  .Where(x => x.DoctorId == request.DoctorId).Include(r => r.Patient)
@@ -245,7 +245,7 @@ public partial class ReportService : IReportService, IScopedDependency
         var response = new GetReceptionDailyReportResponseDto();
 
         // Retrieve filtered data
-        var query = _dbContext.Receptions
+        var query = _context.Receptions
             .FilterCenter(centerInfo)
             .FilterByDateTime(request, s => s.ReceptionDate.Date)
             .AsNoTracking();
@@ -285,7 +285,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
         return new AssisatntReceptionSummaryReportResponse
         {
-            Data = (await _dbContext.Receptions
+            Data = (await _context.Receptions
                  .FilterCenter(centerInfo)
                  .FilterSecretary(request.SecretaryId)
                  .Where(x => x.AssistantId == request.AssistantId || x.ReceptionAssistantSelected.Any(a => a.AssistantId == request.AssistantId)).Include(r => r.Patient)
@@ -314,7 +314,7 @@ public partial class ReportService : IReportService, IScopedDependency
         var centerInfo = _centerService.GetCenterId();
         return new AssistantDeliveredServicesReportResponse
         {
-            Data = (await _dbContext.Receptions.FilterCenter(centerInfo)
+            Data = (await _context.Receptions.FilterCenter(centerInfo)
                  .FilterSecretary(request.SecretaryId)
                  .FilterDoctors(request.DoctorId)
                  .FilterByDateTime(request, s => s.ReceptionDate)

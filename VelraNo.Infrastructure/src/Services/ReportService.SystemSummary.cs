@@ -24,10 +24,10 @@ namespace VelraNo.Infrastructure.Services
             
             var centerInfo= _centerService.GetCenterId();
             
-            var queryReception = dbContext.Receptions.FilterCenter(centerInfo).Where(x=>!x.IsDelete).AsNoTracking();
+            var queryReception = _context.Receptions.FilterCenter(centerInfo).Where(x=>!x.IsDelete).AsNoTracking();
             // Done services are scoped through their reception's clinic and office, not through
             // FilterCenter. Services whose reception is deleted are excluded.
-            var queryDoneService = dbContext.DoneServices.Where(x =>
+            var queryDoneService = _context.DoneServices.Where(x =>
                x.Reception.ClinicId == centerInfo.ClinicId && x.Reception.OfficeId == centerInfo.OfficeId && !x.Reception.IsDelete
             ).AsNoTracking();
 
@@ -47,11 +47,11 @@ namespace VelraNo.Infrastructure.Services
             // Patient gender counts are scoped only by center and ignore DoctorId, so they stay
             // the same when a doctor filter is given.
             result.TotalPatients.Male =
-                await dbContext.CenterPatients.FilterCenter(centerInfo)
+                await _context.CenterPatients.FilterCenter(centerInfo)
                     .CountAsync(x => x.Patient.User.Gender == Gender.Male);
             
             result.TotalPatients.Female =
-                await dbContext.CenterPatients.FilterCenter(centerInfo)
+                await _context.CenterPatients.FilterCenter(centerInfo)
                     .CountAsync(x => x.Patient.User.Gender == Gender.Female);
             
             // A reception counts as electronic when any one of the three prescription ids is set.

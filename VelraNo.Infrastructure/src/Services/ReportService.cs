@@ -43,20 +43,6 @@ public partial class ReportService : IReportService, IScopedDependency
         _serviceDetailService = serviceDetailService;
     }
 
-    // The other names under which the pieces of this class read the same dependencies.
-    private IServiceDetailService serviceDetailService => _serviceDetailService;
-    private ApplicationDbContext _dbContext => _context;
-    private ApplicationDbContext _applicationDbContext => _context;
-    private ApplicationDbContext applicationDbContext => _context;
-    private ApplicationDbContext context => _context;
-    private ICenterService centerService => _centerService;
-    private IDocumentService documentService => _documentService;
-    private IMapper mapper => _mapper;
-    private ApplicationDbContext dbContext => _context;
-    private ApplicationDbContext uow => _context;
-    private IUserService currentUser => _userService;
-    private ICenterService centerProviderService => _centerService;
-    private ISmsService smsService => _smsService;
 
 
     #region Reception

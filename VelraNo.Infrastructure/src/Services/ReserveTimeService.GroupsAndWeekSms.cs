@@ -17,14 +17,10 @@ namespace VelraNo.Infrastructure.Services;
 
 public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
 {
-    // This piece's names for the class's dependencies; the SMS goes out through the program's SMS service.
-    private ApplicationDbContext dbContext => _context;
-    private ISmsService appSmsService => _smsService;
-    private ISmsService centerSmsPanelService => _smsService;
 
     public async Task<List<DateTime>?> GetCenterShiftDays(BaseCenterDto requestDto, CancellationToken cancellationToken)
     {
-        var dates = await dbContext.CenterDoctorShiftRanges
+        var dates = await _context.CenterDoctorShiftRanges
             .AsNoTracking()
             .Where(x => x.CenterDoctorShift.Department.ClinicId == requestDto.ClinicId && x.CenterDoctorShift.Department.OfficeId == requestDto.OfficeId)
             .Select(x => x.Date)
@@ -41,18 +37,18 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
         // cleared in memory and nothing is saved here.
         if (patientId == null)
         {
-            var userId = await dbContext.DoctorReserveTimes
+            var userId = await _context.DoctorReserveTimes
                 .Where(x => x.GroupId == groupId)
                 .Select(x => x.GroupCreatorUserId)
                 .FirstOrDefaultAsync(cancellationToken);
 
             // A group with no creator id looks up user id zero; a missing user throws before any
             // booking changes.
-            user = await dbContext.Users.Include(x => x.Patients).FirstOrDefaultAsync(x => x.Id == userId.GetValueOrDefault(), cancellationToken)
+            user = await _context.Users.Include(x => x.Patients).FirstOrDefaultAsync(x => x.Id == userId.GetValueOrDefault(), cancellationToken)
                    ?? throw new NotFoundException(nameof(User));
         }
 
-        var times = await dbContext.DoctorReserveTimes
+        var times = await _context.DoctorReserveTimes
             .Where(x => x.GroupId == groupId)
             .ToListAsync(cancellationToken);
 
@@ -68,9 +64,9 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
                 time.Patient = user.Patients.First();
                 time.GuestFirstName = null;
                 time.GuestLastName = null;
-                await appSmsService.ReceptionSmsToPatient(new AppSmsDto(time, time.ClinicId, time.OfficeId,
+                await _smsService.ReceptionSmsToPatient(new AppSmsDto(time, time.ClinicId, time.OfficeId,
                     AppUserType.Doctor));
-                await dbContext.SaveChangesAsync(cancellationToken);
+                await _context.SaveChangesAsync(cancellationToken);
             }
         }
     }
@@ -78,13 +74,13 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
     public async Task<List<DoctorReserveTime>> GetReserveTimesForDate(DateTime startDate, DateTime endDate,
         CancellationToken cancellationToken)
     {
-        return await dbContext.DoctorReserveTimes.Where(x => x.Date >= startDate && x.Date <= endDate)
+        return await _context.DoctorReserveTimes.Where(x => x.Date >= startDate && x.Date <= endDate)
             .ToListAsync(cancellationToken);
     }
 
     public async Task RunWeekScheduleSms(DateTime startDate, DateTime endDate, string? type, CancellationToken cancellationToken,int createdByUserId)
     {
-        var lastPatients = await dbContext
+        var lastPatients = await _context
             .DoctorReserveTimes.AsNoTracking()
             .Where(x => x.Date >= startDate && x.Date <= endDate && !x.Receptions.Any() &&
                         x.ReceptionType != ReceptionType.DoctorNote)
@@ -114,12 +110,12 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
                 }).FirstOrDefault()
             }).ToArrayAsync(cancellationToken);
 
-        var centerSetting = await dbContext.CenterSettings.FirstOrDefaultAsync(cancellationToken);
+        var centerSetting = await _context.CenterSettings.FirstOrDefaultAsync(cancellationToken);
         if (centerSetting == null) throw new NotFoundException(nameof(centerSetting));
 
         var messageTemplate = centerSetting.SmsTextWeekSchedule;
-        var currentUser =await dbContext.Users.Where(x=> x.Id == createdByUserId).FirstOrDefaultAsync(cancellationToken);
-        var senderLine = await dbContext.SenderPanelSettings.FirstOrDefaultAsync(x=> x.Id == centerSetting.DefaultSmsPanel,cancellationToken);
+        var currentUser =await _context.Users.Where(x=> x.Id == createdByUserId).FirstOrDefaultAsync(cancellationToken);
+        var senderLine = await _context.SenderPanelSettings.FirstOrDefaultAsync(x=> x.Id == centerSetting.DefaultSmsPanel,cancellationToken);
 
         var dto = new CommunicationDto
         {
@@ -197,12 +193,12 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
             });
         }
 
-        await centerSmsPanelService.SendSmsWeekSchedule(dto);
+        await _smsService.SendSmsWeekSchedule(dto);
 
         // The last-send time is saved only after the panel call returns; if sending throws, it
         // keeps its previous value.
         centerSetting.LastSmsSendDateWeekSchedule = DateTime.Now;
-        await dbContext.SaveChangesAsync(cancellationToken);
+        await _context.SaveChangesAsync(cancellationToken);
     }
 
 }
