@@ -19,7 +19,7 @@ namespace VelraNo.Tests.Clinics;
 /// service groups, on the inputs that went wrong before.
 /// </summary>
 [Collection("Clinics")]
-public class ClinicRecordMendTests(ClinicsFixture fx)
+public class ClinicRecordRegressionTests(ClinicsFixture fx)
 {
     [Fact]
     public async Task Health_answers_outlive_a_rejected_update_and_a_removed_option_is_left_out_of_the_names()

@@ -1,6 +1,6 @@
 namespace VelraNo.Tests.Receptions;
 
-public sealed class ReceptionSweepFixture() : GroupFixture("velrano_reception_sweep");
+public sealed class DailyReceptionFixture() : GroupFixture("velrano_daily_reception");
 
-[CollectionDefinition("ReceptionSweep")]
-public class ReceptionSweepCollection : ICollectionFixture<ReceptionSweepFixture>;
+[CollectionDefinition("DailyReception")]
+public class DailyReceptionCollection : ICollectionFixture<DailyReceptionFixture>;

@@ -20,8 +20,8 @@ namespace VelraNo.Tests.Receptions;
 /// Daily reception jobs through the start's container on a database of its own, each test in an office
 /// of its own, its accounting server the outside servers' stand-in.
 /// </summary>
-[Collection("ReceptionSweep")]
-public class ReceptionSweepTests(ReceptionSweepFixture fixture, OutsideApis outside) : IClassFixture<OutsideApis>, IAsyncLifetime
+[Collection("DailyReception")]
+public class DailyReceptionJobsTests(DailyReceptionFixture fixture, OutsideApis outside) : IClassFixture<OutsideApis>, IAsyncLifetime
 {
     private WebApplicationFactory<Program> _factory;
 

@@ -12,7 +12,7 @@ public sealed class SalaryEditsFixture() : GroupFixture("velrano_salary_edits")
     /// An office of its own, so a test's center holds only the rows it saves.
     /// </summary>
     public Task<Office> NewOfficeAsync() =>
-        SaveAsync(new Office { Title = "Sweep " + Guid.NewGuid(), City = new City { Name = "Yazd", State = new State { Name = "Yazd", Organization = new Organization { Name = "Health" } } } });
+        SaveAsync(new Office { Title = "Salary " + Guid.NewGuid(), City = new City { Name = "Yazd", State = new State { Name = "Yazd", Organization = new Organization { Name = "Health" } } } });
 }
 
 [CollectionDefinition("SalaryEdits")]

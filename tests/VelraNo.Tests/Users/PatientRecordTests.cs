@@ -7,9 +7,9 @@ using VelraNo.Tests.Receptions;
 
 namespace VelraNo.Tests.Users;
 
-/// <summary>The doctor's patient record page through the start's container on the reception sweep tests' database.</summary>
-[Collection("ReceptionSweep")]
-public class PatientRecordTests(ReceptionSweepFixture fixture)
+/// <summary>The doctor's patient record page through the start's container on the daily reception tests' database.</summary>
+[Collection("DailyReception")]
+public class PatientRecordTests(DailyReceptionFixture fixture)
 {
     [Fact]
     public async Task The_record_page_labels_each_lab_parameter_under_the_key_of_its_value()
