@@ -39,13 +39,13 @@ public partial class SaleFactorService : ISaleFactorService, IScopedDependency
                 WareHouseName = x.Warehouse.Title,
                 AccountingPersonId = x.PurchaseFactor.AccountingPersonId,
                 AccountingPersonName = "",
-                InputFirstUnitPrice = (int)x.TransactionType == 1 ? x.UnitPrice ?? 0 : 0,
+                InputFirstUnitPrice = x.TransactionType == WareHouseTransactionType.Incoming ? x.UnitPrice ?? 0 : 0,
                 InputSecondUnitPrice = 0,
-                InputFirstUnitCount = (int)x.TransactionType == 1 ? x.Count : 0,
+                InputFirstUnitCount = x.TransactionType == WareHouseTransactionType.Incoming ? x.Count : 0,
                 InputSecondUnitCount = 0,
-                OutputFirstUnitPrice = (int)x.TransactionType == 2 ? x.UnitPrice ?? 0 : 0,
+                OutputFirstUnitPrice = x.TransactionType == WareHouseTransactionType.Outgoing ? x.UnitPrice ?? 0 : 0,
                 OutputSecondUnitPrice = 0,
-                OutputFirstUnitCount = (int)x.TransactionType == 2 ? x.Count : 0,
+                OutputFirstUnitCount = x.TransactionType == WareHouseTransactionType.Outgoing ? x.Count : 0,
                 OutputSecondUnitCount = 0,
             }).ToListAsync();
 
