@@ -39,7 +39,7 @@ public partial class AssistantCenterServiceService : IAssistantCenterServiceServ
                 throw new BadRequestException("کد قرارداد صحیح نمی باشد");
         }
         
-        // The request passes only if some user has this id and holds user type 4. Otherwise
+        // The request passes only if some user has this id and is an assistant. Otherwise
         // AllAsync is true and the request is rejected.
         var assistantExistFilter = await _context.Users.AllAsync(x => x.Id != request.AssistantId || !x.UserTypes.Any(t => t.UserTypeId == AppUserType.Assistant));
         if (assistantExistFilter)
