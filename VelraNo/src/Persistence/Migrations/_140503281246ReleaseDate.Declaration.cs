@@ -1,0 +1,6 @@
+namespace VelraNo.Persistence.Migrations;
+
+/// <inheritdoc />
+public partial class _140503281246ReleaseDate : Microsoft.EntityFrameworkCore.Migrations.Migration
+{
+}
