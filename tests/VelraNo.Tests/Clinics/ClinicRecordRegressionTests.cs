@@ -1,3 +1,4 @@
+using System.ComponentModel.DataAnnotations;
 using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.GeneralHealthInfo;
@@ -48,6 +49,18 @@ public class ClinicRecordRegressionTests(ClinicsFixture fx)
 
         await Assert.ThrowsAsync<BadRequestException>(() => scope.Get<IGeneralHealthInfoAttributeService>().UpdateAsync(new UpdateGeneralHealthInfoAttributeDto { GroupId = group.Id, Child = [],
             Properties = [new() { Id = smoker.Id, Name = "Smoker", Order = 1 }, new() { Id = elsewhere.Id, Name = "Sport", Order = 2 }] }));
+    }
+
+    [Fact]
+    public void A_number_or_money_question_takes_its_scales_and_a_text_question_none()
+    {
+        static bool Valid(GeneralHealthInfoAttributeType type)
+        {
+            var question = new UpdateGeneralHealthInfoAttributeBodyDto { AttributeType = type, Name = "Weight", Order = 1, DecimalScale = 2, IntegerScale = 3 };
+            return Validator.TryValidateObject(question, new ValidationContext(question), new List<ValidationResult>(), true);
+        }
+
+        Assert.Equal([true, true, false], new[] { GeneralHealthInfoAttributeType.Number, GeneralHealthInfoAttributeType.Price, GeneralHealthInfoAttributeType.Text }.Select(Valid));
     }
 
     [Fact]

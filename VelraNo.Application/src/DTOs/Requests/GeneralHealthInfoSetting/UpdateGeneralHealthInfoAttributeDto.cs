@@ -82,7 +82,7 @@ public class UpdateGeneralHealthInfoAttributeBodyDto : IValidatableObject
         if (AttributeType is GeneralHealthInfoAttributeType.RadioButton or GeneralHealthInfoAttributeType.Select && Options?.Any() != true)
             yield return new ValidationResult("مقدار options نمی تواند خالی باشد");
 
-        if ((DecimalScale.HasValue || (IntegerScale.HasValue && AttributeType != GeneralHealthInfoAttributeType.Price)))
+        if ((DecimalScale.HasValue || IntegerScale.HasValue) && AttributeType is not (GeneralHealthInfoAttributeType.Number or GeneralHealthInfoAttributeType.Price))
             yield return new ValidationResult(
                 $"وارد کردن تعداد ارقام صحیح و اعشار برای نوع {AttributeType.GetDisplayName()} مجاز نمی باشد");
     }
