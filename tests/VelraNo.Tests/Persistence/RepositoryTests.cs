@@ -1,6 +1,8 @@
+using System.ComponentModel.DataAnnotations;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Domain.Entities;
+using VelraNo.Domain.Entities.DrSite;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Domain.Repository;
 using VelraNo.Services.Dto.Requests;
@@ -51,5 +53,18 @@ public class RepositoryTests(RepositoriesFixture fixture)
 
         Assert.Equal(["Melli", "Melli"], payments.Select(x => x.Bank.Name));
         Assert.False(await fixture.Context(scope).ReceptionPayments.AnyAsync(x => x.ReceptionId == reception.Id));
+    }
+
+    [Fact]
+    public async Task A_site_gallery_image_of_a_kilobyte_is_valid_and_kept_whole()
+    {
+        var picture = new DrSiteImageGallery { Image = Enumerable.Range(0, 1024).Select(i => (byte)i).ToArray(), ImageType = DrSiteGalleryImageType.Center };
+        Assert.True(Validator.TryValidateObject(picture, new ValidationContext(picture), new List<ValidationResult>(), true));
+        await fixture.SaveAsync(picture);
+        using var scope = fixture.Scope();
+        var context = fixture.Context(scope);
+
+        Assert.Null(context.Model.FindEntityType(typeof(DrSiteImageGallery))!.FindProperty(nameof(DrSiteImageGallery.Image))!.GetMaxLength());
+        Assert.Equal(picture.Image, (await context.DrSiteImageGallery.SingleAsync(x => x.Id == picture.Id)).Image);
     }
 }

@@ -9,11 +9,7 @@ namespace VelraNo.Domain.Entities.DrSite;
 /// </summary>
 public class DrSiteImageGallery : BaseEntity
 {
-    /// <summary>
-    /// For a byte array this caps the image at 200 bytes, while the message text says 800.
-    /// </summary>
     [DisplayName("تصویر")]
-    [MaxLength(200, ErrorMessage = "{0} نمی تواند بیشتر از 800 کاراکتر باشد")]
     public byte[]? Image { get; set; }
 
     [DisplayName("نوع تصویر")]
