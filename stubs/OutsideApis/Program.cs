@@ -67,8 +67,8 @@ var documents = new ConcurrentDictionary<int, JsonObject>();
 var objects = new ConcurrentDictionary<int, JsonObject>();
 var lastId = 0;
 var kept = new Dictionary<string, ConcurrentDictionary<int, JsonObject>> { ["FinancialYear"] = new(), ["Installment"] = new(), ["generalAccountGroup"] = new(), ["AccountType"] = new() };
-string[] pagedRoutes = ["GetAll", "GetDocuments", "GetNewsPaperReport", "GeneralLedger", "AccountBookReport", "WareHouse/list", "Installment", "AccountingPerson"];
-string[] listRoutes = ["list", "List", "table", "Types", "Status", "Tree", "Transactions/Get", "OrderLimit", "WidelyUsed", "GetAccountingObjects"];
+string[] pagedRoutes = ["GetAll", "Transactions/Get", "GetDocuments", "GetNewsPaperReport", "GeneralLedger", "AccountBookReport", "WareHouse/list", "Installment", "AccountingPerson"];
+string[] listRoutes = ["list", "List", "table", "Types", "Status", "Tree", "OrderLimit", "WidelyUsed", "GetAccountingObjects"];
 app.Use(async (context, next) =>
 {
     if (context.Connection.LocalPort != accountingPort)

@@ -113,7 +113,7 @@ public class AccountingApiClientTests(AccountingApiFixture fx) : IClassFixture<A
     [Fact]
     public async Task Transactions_and_reports_are_asked_of_their_routes()
     {
-        Assert.Single(await Ask("POST", "/api/Transactions/Get", DataList, c => c.GetTransactionTypes(new())));
+        Assert.Single(await Ask("GET", "/api/TransactionType/GetTransactionTypes/3", DataList, c => c.GetTransactionTypes(new() { TransactionGroupId = 3 })));
         Assert.Equal(7, (await Ask("POST", "/api/Transactions/Get", DataPage, c => c.GetTransactionsAsync(new()))).List.Single().Id);
         Assert.Single((await Ask("POST", "/api/Transactions/GetAll", DataPage, c => c.GetTransactionsAsync(new(), skipPagination: true))).List);
         Assert.NotNull(await Ask("POST", "/api/Report/GetBrowseAccountReport", Data, c => c.BrowseAccountAsync(new())));

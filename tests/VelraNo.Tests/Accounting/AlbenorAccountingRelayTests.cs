@@ -49,7 +49,7 @@ public class AlbenorAccountingRelayTests(AccountingFixture fx)
         { "UpdateAccountDocumentAsync", "/api/AccountDocument", true, """{}""", s => s.UpdateAccountDocumentAsync(new AccountingUpdateAccountDocumentModel.Request()) },
         { "GetAccountDocumentTypes", "/api/AccountDocument/GetDocumentTypes", true, """[]""", s => s.GetAccountDocumentTypes(new AccountingGetAccountDocumentTypeModel.Request()) },
         { "GetAccountDocumentStatuses", "/api/AccountDocument/GetAccountingDocumentStatus", true, """[]""", s => s.GetAccountDocumentStatuses(new AccountingGetAccountDocumentStatusModel.Request()) },
-        { "GetTransactionTypes", "/api/Transactions/Get", true, """[]""", s => s.GetTransactionTypes(new AccountingGetTransactionTypeModel.Request()) },
+        { "GetTransactionTypes", "/api/TransactionType/GetTransactionTypes/0", true, """[]""", s => s.GetTransactionTypes(new AccountingGetTransactionTypeModel.Request()) },
         { "GetAccountingDocuments", "/api/AccountDocument/GetDocuments", true, """{"list":[]}""", s => s.GetAccountingDocuments(new AccountingGetAccountDocumentsModel.Request()) },
         { "RevokeAccountingDocumentAsync", "/api/AccountDocument/Revoke", true, """{}""", s => s.RevokeAccountingDocumentAsync(new AccountingRevokeAccountDocumentModel.Request()) },
         { "CreateSubsidiaryAccountAsync", "/api/subsidiaryAccount", true, """{}""", s => s.CreateSubsidiaryAccountAsync(new AccountingCreateSubsidiaryAccount.Request()) },

@@ -408,9 +408,15 @@ public partial class AlbenorAccountingApiService : IAlbenorAccountingApiService,
     {
         Ensure.ArgumentNotNull(request, nameof(request));
 
-        return await GetListAsync<AccountingGetTransactionTypeModel.Request,
-            AccountingGetTransactionTypeModel.Response>(UriBuilder("Transactions/Get"),
-            request, GetHeaders(request));
+        // The transaction group id goes into the path of the transaction-type route.
+        var response =
+            await _httpService
+                .GetAsync(
+                    UriBuilder($"TransactionType/GetTransactionTypes/{request.TransactionGroupId}"),
+                    headers: GetHeaders(request));
+        CheckResponseStatusCode(response);
+
+        return Deserialize<BaseAlbenorAccountingResponseDto<List<AccountingGetTransactionTypeModel.Response>>>(response.Content).Data;
     }
 
     public async Task<PagedList<AccountingGetTransactionsModel.Response>> GetTransactionsAsync(
