@@ -4,6 +4,7 @@ using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.ExternalServices.AlbenorAccounting;
 using VelraNo.Application.ExternalServices.AlbenorAccounting.DTOs;
 using VelraNo.Persistence.DataContext;
+using VelraNo.Persistence.Extensions;
 using Microsoft.Extensions.Configuration;
 using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Exceptions;
@@ -206,16 +207,19 @@ namespace VelraNo.Infrastructure.Services
         /// </summary>
         public async Task CreateWareHouseReleaseAccountDocumentAsync(int id)
         {
-            _centerService.GetCenterId();
+            var centerInfo = _centerService.GetCenterId();
             // This goes through the int overload, which builds the request and attaches the access
             // token before calling the remote service.
             var entity = await GetWareHouseReleaseByIdAsync(id);
             if (entity == null)
                 throw new BadRequestException("اطلاعات درخواستی یافت نشد");
+            // The remote answer is not tracked by the context, so the document id is kept on the
+            // center's own release of this id.
+            var release = await _context.WareHouseReleases.FilterCenter(centerInfo).FirstOrDefaultAsync(x => x.Id == id);
             // This guard keeps the one-document rule. A release that already has an
-            // AccountDocumentId is rejected before anything is sent, so the accounting service
-            // never gets a second document for the same release.
-            if (entity.AccountDocumentId != null)
+            // AccountDocumentId, remote or kept here, is rejected before anything is sent, so the
+            // accounting service never gets a second document for the same release.
+            if (entity.AccountDocumentId != null || release?.AccountDocumentId != null)
                 throw new BadRequestException("برای این مورد قبلا سند ثبت شده است. جهت ثبت مجدد, ابتدا اقدام به حذف سند مرتبط نمایید");
 
             // The receiver, releaser, warehouse and released materials are carried over into the
@@ -233,7 +237,8 @@ namespace VelraNo.Infrastructure.Services
 
             // The document id is stored only after the remote call returns. If that call throws,
             // the release keeps its previous null value.
-            entity.AccountDocumentId = accountDocumentId;
+            if (release != null)
+                release.AccountDocumentId = accountDocumentId;
             await _context.SaveChangesAsync();
         }
 
@@ -243,11 +248,13 @@ namespace VelraNo.Infrastructure.Services
         /// </summary>
         public async Task DeleteWareHouseReleaseAccountDocumentAsync(int id)
         {
-            _centerService.GetCenterId();
+            var centerInfo = _centerService.GetCenterId();
             var entity = await GetWareHouseReleaseByIdAsync(id);
             if (entity == null)
                 throw new BadRequestException("اطلاعات درخواستی یافت نشد");
-            if (entity.AccountDocumentId == null)
+            var release = await _context.WareHouseReleases.FilterCenter(centerInfo).FirstOrDefaultAsync(x => x.Id == id);
+            var accountDocumentId = entity.AccountDocumentId ?? release?.AccountDocumentId;
+            if (accountDocumentId == null)
                 throw new BadRequestException("برای این مورد سندی ثبت نشده است");
 
             // The remote document is removed first and the local link is cleared afterwards. If
@@ -255,13 +262,14 @@ namespace VelraNo.Infrastructure.Services
             // delete can be retried.
             await DeleteAccountDocumentAsync(new AccountingDeleteAccountDocumentModel.Request
             {
-                AccountDocumentId = entity.AccountDocumentId.Value,
+                AccountDocumentId = accountDocumentId.Value,
 
             });
 
             // Clearing the id re-enables CreateWareHouseReleaseAccountDocumentAsync for this
             // release.
-            entity.AccountDocumentId = null;
+            if (release != null)
+                release.AccountDocumentId = null;
             await _context.SaveChangesAsync();
         }
 

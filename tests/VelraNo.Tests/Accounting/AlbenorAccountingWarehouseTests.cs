@@ -111,6 +111,35 @@ public class AlbenorAccountingWarehouseTests(AccountingFixture fx)
     }
 
     [Fact]
+    public async Task A_release_document_is_kept_on_the_center_s_release_so_posting_again_is_refused_until_it_is_deleted()
+    {
+        var material = await BoughtMaterialAsync();
+        var release = await fx.SaveAsync(new WareHouseRelease
+        {
+            OfficeId = fx.Office.Id,
+            Warehouse = new Warehouse { Title = "Store", Department = new Department { Title = "Ward", OfficeId = fx.Office.Id } },
+            Releaser = new User { FirstName = "Sara", LastName = "Kia", UniqueId = Guid.NewGuid() }
+        });
+        fx.Api.Answer(200, """{"data":{"accountDocumentId":53}}""");
+        await WithFixedAsync(new()
+        {
+            [$"/api/WareHouseRelease/{release.Id}"] = $$$"""{"data":{"id":{{{release.Id}}},"materials":[{"materialId":{{{material.Id}}},"count":1}]}}"""
+        }, async () =>
+        {
+            using (var scope = fx.Scope())
+                await Service(scope).CreateWareHouseReleaseAccountDocumentAsync(release.Id);
+            using (var scope = fx.Scope())
+                await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).CreateWareHouseReleaseAccountDocumentAsync(release.Id));
+            using (var scope = fx.Scope())
+                await Service(scope).DeleteWareHouseReleaseAccountDocumentAsync(release.Id);
+            Assert.Equal(("DELETE", "/api/AccountDocument/53"), (fx.Api.Calls.Last().Method, fx.Api.Calls.Last().Path));
+            using (var scope = fx.Scope())
+                await Service(scope).CreateWareHouseReleaseAccountDocumentAsync(release.Id);
+            Assert.Equal(2, fx.Api.Calls.Count(x => x.Path == "/api/AccountDocument"));
+        });
+    }
+
+    [Fact]
     public async Task A_given_unit_price_prices_a_release_and_a_material_never_bought_cannot_be_priced()
     {
         var unit = await fx.SaveAsync(new MaterialUnitType { Title = "Pack", OfficeId = fx.Office.Id });
