@@ -120,6 +120,7 @@ namespace VelraNo.Infrastructure.Services
         {
             var request = new AccountingUpdateWareHouseReleaseModel.Request()
             {
+                Id = model.Id,
                 ReleaserId = model.ReleaserId,
                 ReceiverId = model.ReceiverId,
                 AccountingObjectReceiverId = model.AccountingObjectReceiverId,

@@ -118,6 +118,7 @@ public class AlbenorAccountingRelayTests(AccountingFixture fx)
         { "AddWareHouseReleaseAsync", "/api/WareHouseRelease", true, """{}""", s => s.AddWareHouseReleaseAsync(new AddWareHouseReleaseDto()) },
         { "UpdateWareHouseReleaseAsync", "/api/WareHouseRelease/0", true, """{}""", s => s.UpdateWareHouseReleaseAsync(new AccountingUpdateWareHouseReleaseModel.Request()) },
         { "UpdateWareHouseReleaseAsync", "/api/WareHouseRelease/0", true, """{}""", s => s.UpdateWareHouseReleaseAsync(new UpdateWareHouseReleaseDto()) },
+        { "UpdateWareHouseReleaseAsync", "/api/WareHouseRelease/5", true, """{}""", s => s.UpdateWareHouseReleaseAsync(new UpdateWareHouseReleaseDto { Id = 5 }) },
         { "DeleteWareHouseReleaseAsync", "/api/WareHouseRelease/0", true, """{}""", s => s.DeleteWareHouseReleaseAsync(new AccountingDeleteWareHouseReleaseModel.Request()) },
         { "GetWareHouseReleasesAsync", "/api/WareHouseRelease/list", true, """[]""", s => s.GetWareHouseReleasesAsync(new GetWareHouseReleaseParams()) },
         { "GetWareHouseReleaseByIdAsync", "/api/WareHouseRelease/0", true, """{}""", s => s.GetWareHouseReleaseByIdAsync(new AccountingGetWareHouseReleaseByIdModel.Request()) },
