@@ -17,8 +17,8 @@ using System.Linq;
 namespace VelraNo.Infrastructure.Services
 {
     /// <summary>
-    /// Manages the per-clinic body organ tree; reads, updates and deletes are scoped to the current
-    /// center via FilterCenter.
+    /// Manages the per-clinic body organ tree; reads, updates, deletes and parent lookups are scoped
+    /// to the current center via FilterCenter.
     /// </summary>
     public class BodyOrganService : IBodyOrganService, IScopedDependency
     {
@@ -37,17 +37,16 @@ namespace VelraNo.Infrastructure.Services
         {
             Ensure.ArgumentNotNull(bodyOrganDto, nameof(bodyOrganDto));
 
+            var centerInfo = _centerService.GetCenterId();
             if (bodyOrganDto.ParentId != null)
             {
-                // The parent lookup is not filtered by center, so any existing organ id passes,
-                // including one from another center.
-                if (await _context.BodyOrgans.AllAsync(x => x.Id != bodyOrganDto.ParentId))
+                // The parent must be an organ of the current center.
+                if (await _context.BodyOrgans.FilterCenter(centerInfo).AllAsync(x => x.Id != bodyOrganDto.ParentId))
                 {
                     throw new BadRequestException("کد والد صحیح نمی باشد");
                 }
             }
 
-            var centerInfo = _centerService.GetCenterId();
             var bodyOrgans = _mapper.Map<BodyOrgan>(bodyOrganDto);
 
             // The center is stamped from the current context, not from the dto, so callers cannot
@@ -85,7 +84,7 @@ namespace VelraNo.Infrastructure.Services
                     throw new BadRequestException("کد عضو و والد نمی تواند یکسان باشد");
                 }
 
-               if (await _context.BodyOrgans.AllAsync(x => x.Id != bodyOrganDto.ParentId))
+               if (await _context.BodyOrgans.FilterCenter(centerInfo).AllAsync(x => x.Id != bodyOrganDto.ParentId))
                 {
                     throw new BadRequestException("کد والد صحیح نمی باشد");
                 }

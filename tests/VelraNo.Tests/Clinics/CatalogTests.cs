@@ -114,6 +114,20 @@ public class CatalogTests(ClinicsFixture fx)
     }
 
     [Fact]
+    public async Task A_body_organ_is_not_added_or_moved_under_an_organ_of_another_center()
+    {
+        BodyOrgan foreign;
+        using (var other = fx.Request((await fx.Office()).Id))
+            foreign = await other.Get<IBodyOrganService>().AddAsync(new AddBodyOrganDto { Name = "Arm" });
+        using var scope = fx.Request((await fx.Office()).Id);
+        var organs = scope.Get<IBodyOrganService>();
+        var hand = await organs.AddAsync(new AddBodyOrganDto { Name = "Hand" });
+
+        await Assert.ThrowsAsync<BadRequestException>(() => organs.AddAsync(new AddBodyOrganDto { Name = "Finger", ParentId = foreign.Id }));
+        await Assert.ThrowsAsync<BadRequestException>(() => organs.UpdateAsync(new UpdateBodyOrganDto { Id = hand.Id, Name = "Hand", ParentId = foreign.Id }));
+    }
+
+    [Fact]
     public async Task A_centers_service_groups_nest_and_a_group_with_services_or_children_is_kept()
     {
         var office = await fx.Office();
