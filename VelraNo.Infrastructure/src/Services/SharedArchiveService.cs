@@ -15,10 +15,11 @@ using System.Threading.Tasks;
 
 namespace VelraNo.Infrastructure.Services;
 
-public class SharedArchiveService(ApplicationDbContext context, IMapper mapper) : ISharedArchiveService, IScopedDependency
+public class SharedArchiveService(ApplicationDbContext context, IMapper mapper, ICenterService centerService) : ISharedArchiveService, IScopedDependency
 {
     private readonly ApplicationDbContext _context = context;
     private readonly IMapper _mapper = mapper;
+    private readonly ICenterService _centerService = centerService;
 
     public async Task SharePatientArchiveAsync(SharePatientArchiveDto patientArchiveDto)
     {
@@ -87,7 +88,9 @@ public class SharedArchiveService(ApplicationDbContext context, IMapper mapper) 
 
     public async Task RemoveSharedArchiveAsync(int id)
     {
-        var sharedPatientArchive = await _context.SharedPatientArchives.FindAsync(id);
+        var centerInfo = _centerService.GetCenterId();
+        var sharedPatientArchive = await _context.SharedPatientArchives
+            .FirstOrDefaultAsync(x => x.Id == id && x.ClinicId == centerInfo.ClinicId && x.OfficeId == centerInfo.OfficeId);
 
         if (sharedPatientArchive == null) throw new BadRequestException("اطلاعات اشتراک گذاری یافت نشد");
 

@@ -1,5 +1,6 @@
 using System.Net;
 using Microsoft.AspNetCore.Http;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.DrugInterference;
@@ -126,7 +127,7 @@ public class NoteAndTextLabTests(ClinicsFixture fx)
         var patient = await fx.SaveAsync(new Patient { User = NewUser(AppUserType.Patient) });
         var office = await fx.SaveAsync(new Office { Title = "Share " + Guid.NewGuid(),
             City = new City { Name = "Qom", State = new State { Name = "Qom", Organization = new Organization { Name = "Health" } } } });
-        using var scope = fx.Scope();
+        using var scope = fx.Scope(owner.UserId, office.Id);
         var service = scope.ServiceProvider.GetRequiredService<ISharedArchiveService>();
         var share = new SharePatientArchiveDto { PatientDoctorId = owner.Id, PatientId = patient.Id, OfficeId = office.Id, ReceiverDoctorIds = [first.Id, second.Id] };
 
@@ -137,6 +138,21 @@ public class NoteAndTextLabTests(ClinicsFixture fx)
         await service.RemoveSharedArchiveAsync(shared.First().Id);
         Assert.Single(await service.GetSharedArchiveAsync(new GetSharedArchiveParams { PatientDoctorId = owner.Id, OfficeId = office.Id }));
         await Assert.ThrowsAsync<BadRequestException>(() => service.RemoveSharedArchiveAsync(shared.First().Id));
+    }
+
+    [Fact]
+    public async Task A_shared_archive_is_not_withdrawn_from_another_center()
+    {
+        var (owner, receiver) = (await NewDoctor(), await NewDoctor());
+        var patient = await fx.SaveAsync(new Patient { User = NewUser(AppUserType.Patient) });
+        var office = await fx.SaveAsync(new Office { Title = "Share " + Guid.NewGuid(),
+            City = new City { Name = "Qom", State = new State { Name = "Qom", Organization = new Organization { Name = "Health" } } } });
+        var other = await fx.SaveAsync(new Office { Title = "Other " + Guid.NewGuid(), CityId = office.CityId });
+        var shared = await fx.SaveAsync(new SharedPatientArchive { PatientDoctorId = owner.Id, PatientId = patient.Id, ReceiverDoctorId = receiver.Id, OfficeId = office.Id });
+        using var scope = fx.Scope(0, other.Id);
+
+        await Assert.ThrowsAsync<BadRequestException>(() => scope.ServiceProvider.GetRequiredService<ISharedArchiveService>().RemoveSharedArchiveAsync(shared.Id));
+        Assert.True(await fx.Context(scope).SharedPatientArchives.AnyAsync(x => x.Id == shared.Id));
     }
 
     [Fact]
