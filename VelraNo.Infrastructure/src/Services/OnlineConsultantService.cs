@@ -131,6 +131,13 @@ namespace VelraNo.Infrastructure.Services
             Ensure.ArgumentNotNull(addConsultantMessageDto, nameof(addConsultantMessageDto));
             int userId = _httpContextAccessor.HttpContext.User.Identity.GetUserId();
 
+            if (!await _context.OnlineConsultants.AnyAsync(x => x.Id == addConsultantMessageDto.OnlineConsultantId &&
+                                                               (x.Reception.Doctor.UserId == userId ||
+                                                                x.Reception.Patient.UserId == userId)))
+            {
+                throw new BadRequestException("اطلاعات مشاوره آنلاین یافت نشد");
+            }
+
             var message = new OnlineConsultantMessage()
             {
                 OnlineConsultantId = addConsultantMessageDto.OnlineConsultantId,
@@ -212,9 +219,13 @@ namespace VelraNo.Infrastructure.Services
 
         public async Task<IEnumerable<GetConsultantMessageResponse>> GetConsultantMessageAsync(int consultantId)
         {
+            var userId = _httpContextAccessor.HttpContext.User.Identity.GetUserId();
+
             var messages = await _context.OnlineConsultantMessages
                                                           .Include(x => x.Sender)
-                                                         .Where(x => x.OnlineConsultantId == consultantId)
+                                                         .Where(x => x.OnlineConsultantId == consultantId &&
+                                                                     (x.OnlineConsultant.Reception.Doctor.UserId == userId ||
+                                                                      x.OnlineConsultant.Reception.Patient.UserId == userId))
                                                          .AsNoTracking()
                                                          .ToListAsync();
 

@@ -88,6 +88,23 @@ public class ReceptionJoinedTests(ClinicsFixture fx)
     }
 
     [Fact]
+    public async Task Only_the_doctor_and_the_patient_of_a_consultation_post_and_read_its_messages()
+    {
+        var office = await NewOffice();
+        var doctor = await fx.SaveAsync(NewDoctor());
+        var patient = await fx.SaveAsync(new Patient { User = NewUser(AppUserType.Patient) });
+        var stranger = await fx.SaveAsync(NewUser(AppUserType.Patient));
+        var consultant = await fx.SaveAsync(new OnlineConsultant { Reception = new Reception { OfficeId = office.Id, DoctorId = doctor.Id, PatientId = patient.Id, CreatorId = patient.UserId } });
+        using var doctorScope = Scope(doctor.UserId, office.Id);
+        await doctorScope.ServiceProvider.GetRequiredService<IOnlineConsultantService>().AddOnlineConsultantMessageAsync(new AddConsultantMessageDto { OnlineConsultantId = consultant.Id, Message = "rest" }, Path.GetTempPath());
+        using var scope = Scope(stranger.Id, office.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IOnlineConsultantService>();
+
+        await Assert.ThrowsAsync<BadRequestException>(() => service.AddOnlineConsultantMessageAsync(new AddConsultantMessageDto { OnlineConsultantId = consultant.Id, Message = "hello" }, Path.GetTempPath()));
+        Assert.Empty(await service.GetConsultantMessageAsync(consultant.Id));
+    }
+
+    [Fact]
     public async Task A_folder_member_is_offered_its_services_lists_grabs_and_delivers_one_and_the_reception_is_visited()
     {
         var office = await NewOffice();
