@@ -360,7 +360,7 @@ public class SmsService : ISmsService, IScopedDependency
                 return (false, null, null);
             
             var options = new MemoryCacheEntryOptions()
-                .SetSlidingExpiration(TimeSpan.FromMinutes(MemoryCacheExpireMinute));
+                .SetAbsoluteExpiration(TimeSpan.FromMinutes(MemoryCacheExpireMinute));
             _cacheService.Set(mobile, code.ToString(), options);
             return (true, code.ToString(), DateTime.Now.AddMinutes(MemoryCacheExpireMinute));
         }
@@ -404,7 +404,7 @@ public class SmsService : ISmsService, IScopedDependency
                 return (false, null, null);
             
             var options = new MemoryCacheEntryOptions()
-                .SetSlidingExpiration(TimeSpan.FromMinutes(MemoryCacheExpireMinute));
+                .SetAbsoluteExpiration(TimeSpan.FromMinutes(MemoryCacheExpireMinute));
             _cacheService.Set(mobile, code.ToString(), options);
             return (true, code.ToString(), DateTime.Now.AddMinutes(MemoryCacheExpireMinute));
         }
@@ -428,6 +428,7 @@ public class SmsService : ISmsService, IScopedDependency
             return false;
         }
 
+        _cacheService.Clear(mobile);
         return true;
     }
 

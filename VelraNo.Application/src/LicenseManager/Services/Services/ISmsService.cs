@@ -35,7 +35,7 @@ public interface ISmsService
     /// </summary>
     Task<(bool result, string confirmationCode, DateTime? expireTime)> SendAnonymousConfirmationCode(string mobile);
     /// <summary>
-    /// Runs synchronously, unlike the send methods.
+    /// Runs synchronously, unlike the send methods. A matching code is removed, so it verifies once.
     /// </summary>
     bool VerifyAnonymousConfirmationCode(string mobile, string confirmationCode);
     Task<PagedList<ReceiveMessgesResponseDto>> GetReceivedMessagesAsync(GetReceiveMessgesParams request);
