@@ -74,8 +74,8 @@ public class PanelAuthService : IPanelAuthService, IScopedDependency
         await using var context = await _contextFactory.CreateDbContextAsync();
 
         // The patient must match on both SMS phone and national code before a code is sent.
-        // Sign-in later looks up by phone alone, so the patient record chosen there may differ
-        // when several patients share a phone.
+        // Sign-in later looks up by both again, so the patient chosen there is this one even when
+        // several patients share a phone.
         if (!await context.Patients.AnyAsync(x => x.SmsPhone == mobile && x.User.NationalCode == nationalCode))
         {
             return (false, "اطلاعات بیمار یافت نشد");
@@ -225,7 +225,7 @@ public class PanelAuthService : IPanelAuthService, IScopedDependency
         }
     }
 
-    public async Task<(ClaimsPrincipal?, string)> LoginPatientWithOtpAsync(string mobile, string otpCode)
+    public async Task<(ClaimsPrincipal?, string)> LoginPatientWithOtpAsync(string mobile, string nationalCode, string otpCode)
     {
         var context = await _contextFactory.CreateDbContextAsync();
 
@@ -244,7 +244,7 @@ public class PanelAuthService : IPanelAuthService, IScopedDependency
                     signInType.ToString())
             ];
             int? patientId = await context.Patients
-                               .Where(d => d.SmsPhone == mobile)
+                               .Where(d => d.SmsPhone == mobile && d.User.NationalCode == nationalCode)
                                .Select(x => (int?)x.Id).FirstOrDefaultAsync();
             if (!patientId.HasValue)
             {

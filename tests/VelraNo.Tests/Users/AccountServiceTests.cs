@@ -175,4 +175,17 @@ public class AccountServiceTests(UsersFixture fixture)
         automation.Answer(401, "");
         await Assert.ThrowsAsync<BadRequestException>(() => service.GetAutomationTokenAsync(new GetAutomationTokenDto { DoctorId = doctor.Id }));
     }
+
+    [Fact]
+    public async Task A_patient_signs_in_to_the_panel_as_the_patient_of_the_national_code_when_two_share_a_phone()
+    {
+        const string mobile = "09135550001";
+        await fixture.SaveAsync(new Patient { SmsPhone = mobile, User = new User { NationalCode = "5550000011" } });
+        var second = await fixture.SaveAsync(new Patient { SmsPhone = mobile, User = new User { NationalCode = "5550000012" } });
+        using var scope = fixture.Scope();
+        scope.ServiceProvider.GetRequiredService<ICacheService>().Set(mobile, "5555", 3);
+
+        var (signedIn, _) = await scope.ServiceProvider.GetRequiredService<IPanelAuthService>().LoginPatientWithOtpAsync(mobile, "5550000012", "5555");
+        Assert.Equal(second.Id.ToString(), signedIn.FindFirst("PatientId")!.Value);
+    }
 }

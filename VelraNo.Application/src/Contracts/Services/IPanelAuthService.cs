@@ -35,9 +35,10 @@ namespace VelraNo.Application.Contracts.Services
         /// ورود بیمار با کد تایید
         /// </summary>
         /// <param name="mobile">شماره موبایل</param>
+        /// <param name="nationalCode">کد ملی</param>
         /// <param name="otpCode">کد تایید</param>
         /// <returns>نتیجه ورود</returns>
-        Task<(ClaimsPrincipal? claimsPrincipal, string message)> LoginPatientWithOtpAsync(string mobile, string otpCode);
+        Task<(ClaimsPrincipal? claimsPrincipal, string message)> LoginPatientWithOtpAsync(string mobile, string nationalCode, string otpCode);
 
         /// <summary>
         /// ارسال کد تایید به شماره موبایل پزشک گزارش دهنده
