@@ -271,14 +271,18 @@ public class OnlineReserveTimeService : IOnlineReserveTimeService, IScopedDepend
 
         if (data != null && data.Any())
         {
-            // Patient details on booked slots are replaced before returning, so this public
-            // endpoint never exposes the name, mobile or national code of the patient who holds a
-            // slot.
-            data.Where(x => x.PatientId.HasValue).ToList().ForEach(item =>
+            // Patient and guest details on booked slots are replaced before returning, so this
+            // public endpoint never exposes the name, mobile or national code of the patient or
+            // guest who holds a slot; a guest slot keeps a non-empty first name, so it still reads
+            // as booked.
+            data.Where(x => x.PatientId.HasValue || !string.IsNullOrEmpty(x.GuestFirstName)).ToList().ForEach(item =>
             {
                 item.PatientFullName = "Reserved";
                 item.PatientMobile = "-";
                 item.PatientNationalCode = "-";
+                item.GuestFirstName = "Reserved";
+                item.GuestLastName = "-";
+                item.GuestMobile = "-";
             });
         }
 
