@@ -23,7 +23,8 @@ public class User : BaseEntity
     [MaxLength(200)]
     public string UserName { get; set; }
     /// <summary>
-    /// SHA-256 hash of the password, never the plain text.
+    /// Salted PBKDF2 (HMAC-SHA256) hash of the password (StringHelper.CreateSha256Hash), never the
+    /// plain text; rows stored earlier may hold its plain SHA-256 in hex, which VerifyPassword reads too.
     /// </summary>
     public string Password { get; set; }
     [MaxLength(10)]

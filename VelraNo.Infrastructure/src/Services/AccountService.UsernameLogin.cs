@@ -205,7 +205,7 @@ public partial class AccountService :IAccountService, IScopedDependency
             throw new BadRequestException("اطلاعات کاربری یافت نشد یا اکانت شما غیر فعال می باشد");
         }
 
-        if (changePasswordDto.OldPassword.CreateSha256Hash() != user.Password)
+        if (!changePasswordDto.OldPassword.VerifyPassword(user.Password))
         {
             throw new BadRequestException("کلمه عبور فعلی صحیح نمی باشد");
         }

@@ -102,7 +102,7 @@ public partial class AccountService : IAccountService, IScopedDependency
     public async Task<LoginResponse> LoginAsync(LoginDto request)
     {
         Ensure.ArgumentNotNull(request, nameof(request));
-        string passwordHash = request.Password.PersianToEnglish().CreateSha256Hash();
+        string password = request.Password.PersianToEnglish();
 
         string username = request.Username.TrimToLower().PersianToEnglish();
 
@@ -124,8 +124,8 @@ public partial class AccountService : IAccountService, IScopedDependency
         }
 
 
-        user ??= await _context.Users.Include(x => x.UserTypes).AsNoTracking()
-                        .FirstOrDefaultAsync(x => x.UserName == username && x.Password == passwordHash);
+        user ??= (await _context.Users.Include(x => x.UserTypes).AsNoTracking()
+                        .Where(x => x.UserName == username).ToListAsync()).FirstOrDefault(x => password.VerifyPassword(x.Password));
         if (user is null)
         {
             await _log.AddLogsAsync(new AddLogDto

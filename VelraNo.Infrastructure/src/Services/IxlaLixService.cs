@@ -120,11 +120,13 @@ public partial class IxlaLixService : IIxlaLixService, IScopedDependency
     public async Task<IxlaLixPatientLoginResponse> PatientLoginAsync(IxlaLixLoginDto request)
     {
         var userName = request.Username.PersianToEnglish().Trim();
-        var password = request.Password.PersianToEnglish().Trim().CreateSha256Hash();
-        var patient = await _context.Patients
-            .Where(x => x.User.UserName == userName && x.User.Password == password)
+        var password = request.Password.PersianToEnglish().Trim();
+        var patient = (await _context.Patients
+            .Where(x => x.User.UserName == userName)
+            .Select(x => new { x.Id, x.User.Password })
+            .ToListAsync()).Where(x => password.VerifyPassword(x.Password))
             .Select(x => new IxlaLixPatientLoginResponse() { Id = x.Id })
-            .FirstOrDefaultAsync();
+            .FirstOrDefault();
 
         if (patient == null)
             throw new BadRequestException("بیماری با اطلاعات  وارد شده یافت نشد");

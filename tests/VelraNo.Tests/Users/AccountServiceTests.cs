@@ -1,3 +1,5 @@
+using System.Security.Cryptography;
+using System.Text;
 using System.Web;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Testing;
@@ -32,12 +34,30 @@ public class AccountServiceTests(UsersFixture fixture)
         await service.ChangePasswordAsync(new ChangePasswordDto { OldPassword = "old", NewPassword = "new" });
 
         var saved = await fixture.Context(scope).Users.AsNoTracking().SingleAsync(x => x.Id == user.Id);
-        Assert.Equal("new".CreateSha256Hash(), saved.Password);
+        Assert.True("new".VerifyPassword(saved.Password));
         await Assert.ThrowsAsync<BadRequestException>(() => service.LoginAsync(new LoginDto { Username = "ACC1", Password = "old" }));
 
         var login = await service.LoginAsync(new LoginDto { Username = "ACC1", Password = "new" });
         Assert.False(string.IsNullOrEmpty(login.Token.Token));
         Assert.NotNull((await fixture.Context(scope).Users.AsNoTracking().SingleAsync(x => x.Id == user.Id)).LastLogin);
+    }
+
+    [Fact]
+    public async Task One_password_set_for_two_users_is_stored_as_two_values_and_both_log_in_as_does_a_user_stored_as_plain_sha256()
+    {
+        var legacy = await fixture.SaveAsync(new User { UserName = "acc-sha", Password = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes("same"))), UserTypes = [new UserType { UserTypeId = AppUserType.SuperAdmin }] });
+        foreach (var name in new[] { "acc-salt1", "acc-salt2" })
+            await fixture.SaveAsync(new User { UserName = name, ConfirmCode = "1234", ConfirmCodeExpireDate = DateTime.Now.AddMinutes(5), UserTypes = [new UserType { UserTypeId = AppUserType.SuperAdmin }] });
+        using var scope = fixture.Scope(legacy.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IAccountService>();
+
+        foreach (var name in new[] { "acc-salt1", "acc-salt2" })
+            await service.ResetPasswordAsync(new ResetPasswordDto { Username = name, ConfirmCode = "1234", NewPassword = "same" });
+
+        var stored = await fixture.Context(scope).Users.AsNoTracking().Where(x => x.UserName.StartsWith("acc-salt")).Select(x => x.Password).ToListAsync();
+        Assert.NotEqual(stored[0], stored[1]);
+        foreach (var name in new[] { "acc-salt1", "acc-salt2", "acc-sha" })
+            Assert.False(string.IsNullOrEmpty((await service.LoginAsync(new LoginDto { Username = name, Password = "same" })).Token.Token));
     }
 
     [Fact]
@@ -113,7 +133,7 @@ public class AccountServiceTests(UsersFixture fixture)
         await service.UpdateAccountInfoAsync(new ChangeUserPasswordDto { UserId = user.Id, Username = " ACC-New ", Password = "pw" });
 
         var saved = await fixture.Context(scope).Users.AsNoTracking().SingleAsync(x => x.Id == user.Id);
-        Assert.Equal(("acc-new", "pw".CreateSha256Hash()), (saved.UserName, saved.Password));
+        Assert.Equal(("acc-new", true), (saved.UserName, "pw".VerifyPassword(saved.Password)));
         await Assert.ThrowsAsync<BadRequestException>(() => service.UpdateAccountInfoAsync(new ChangeUserPasswordDto { UserId = user.Id, Username = "acc-manager", Password = "pw" }));
         await Assert.ThrowsAsync<BadRequestException>(() => service.UpdateAccountInfoAsync(new ChangeUserPasswordDto { UserId = int.MaxValue, Username = "x", Password = "pw" }));
         using var plain = fixture.Scope(user.Id);
@@ -134,7 +154,7 @@ public class AccountServiceTests(UsersFixture fixture)
         await Assert.ThrowsAsync<BadRequestException>(() => service.ResetPasswordAsync(new ResetPasswordDto { Username = "acc-nobody", ConfirmCode = "1234", NewPassword = "n" }));
         await service.ResetPasswordAsync(new ResetPasswordDto { Username = " ACC-RESET ", ConfirmCode = "1234", NewPassword = "n" });
 
-        Assert.Equal("n".CreateSha256Hash(), (await fixture.Context(scope).Users.AsNoTracking().SingleAsync(x => x.Id == user.Id)).Password);
+        Assert.True("n".VerifyPassword((await fixture.Context(scope).Users.AsNoTracking().SingleAsync(x => x.Id == user.Id)).Password));
         Assert.Null((await fixture.Context(scope).Users.AsNoTracking().SingleAsync(x => x.Id == late.Id)).Password);
     }
 

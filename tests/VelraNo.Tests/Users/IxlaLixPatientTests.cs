@@ -1,3 +1,5 @@
+using System.Security.Cryptography;
+using System.Text;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
@@ -41,6 +43,22 @@ public class IxlaLixPatientTests(UsersFixture fixture)
     }
 
     [Fact]
+    public async Task Two_patients_made_with_one_password_are_stored_as_two_values_and_log_in_as_does_one_stored_as_plain_sha256()
+    {
+        using var scope = fixture.Scope();
+        var codes = new[] { Code(), Code() };
+        var ids = new List<int>();
+        foreach (var code in codes)
+            ids.Add(await Service(scope).CreatePatientAsync(new IxlaLixCreatePatientDto { FirstName = "Ali", NationalCode = code, Mobile = "09121111111", Password = "same" }));
+        var legacy = await fixture.SaveAsync(new Patient { User = new User { FirstName = "p", UserName = Code(), Password = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes("same"))) } });
+
+        var stored = await fixture.Context(scope).Patients.Where(x => ids.Contains(x.Id)).Select(x => x.User.Password).ToListAsync();
+        Assert.NotEqual(stored[0], stored[1]);
+        foreach (var (name, id) in codes.Zip(ids).Append((legacy.User.UserName, legacy.Id)))
+            Assert.Equal(id, (await Service(scope).PatientLoginAsync(new IxlaLixLoginDto { Username = name, Password = "same" })).Id);
+    }
+
+    [Fact]
     public async Task Creating_a_patient_adds_user_and_patient_or_a_patient_to_a_known_user_and_refuses_a_known_patient()
     {
         using var scope = fixture.Scope();
@@ -48,7 +66,7 @@ public class IxlaLixPatientTests(UsersFixture fixture)
 
         var id = await Service(scope).CratePatientAsync(new IxlaLixCreatePatientDto { FirstName = "Ali", LastName = "Rad", NationalCode = code, Mobile = "09121111111", Password = "pw" });
         var created = await fixture.Context(scope).Patients.Include(x => x.User).SingleAsync(x => x.Id == id);
-        Assert.Equal((code, code, "pw".CreateSha256Hash(), "09121111111"), (created.User.NationalCode, created.User.UserName, created.User.Password, created.SmsPhone));
+        Assert.Equal((code, code, true, "09121111111"), (created.User.NationalCode, created.User.UserName, "pw".VerifyPassword(created.User.Password), created.SmsPhone));
         Assert.Equal(id, await Service(scope).GetPatientId(code));
         await Assert.ThrowsAsync<BadRequestException>(() => Service(scope).CreatePatientAsync(new IxlaLixCreatePatientDto { NationalCode = code }));
 

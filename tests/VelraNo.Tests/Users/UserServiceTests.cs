@@ -39,11 +39,24 @@ public class UserServiceTests(UsersFixture fixture)
             .Include(x => x.UserTypes).SingleAsync(x => x.Id == user.Id);
         Assert.Equal("adduser", saved.UserName);
         Assert.Equal("127", saved.NationalCode);
-        Assert.Equal("secret".CreateSha256Hash(), saved.Password);
+        Assert.True("secret".VerifyPassword(saved.Password));
         Assert.NotEqual(Guid.Empty, saved.UniqueId);
         var type = Assert.Single(saved.UserTypes);
         Assert.Equal((AppUserType.Secretary, clinic.Id), (type.UserTypeId, type.ClinicId));
         await Assert.ThrowsAsync<BadRequestException>(() => service.AddAsync(NewUser("adduser")));
+    }
+
+    [Fact]
+    public async Task Two_users_added_with_one_password_are_stored_as_two_values_each_read_by_that_password()
+    {
+        var clinic = await fixture.ClinicAsync("users-salt");
+        using var scope = fixture.Scope(clinicId: clinic.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IUserService>();
+
+        var (first, second) = (await service.AddAsync(NewUser("salt")), await service.AddAsync(NewUser("salted")));
+
+        Assert.NotEqual(first.Password, second.Password);
+        Assert.True("secret".VerifyPassword(first.Password) && "secret".VerifyPassword(second.Password));
     }
 
     [Fact]
