@@ -1,3 +1,4 @@
+using System.Security.Cryptography;
 using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
@@ -52,7 +53,7 @@ public partial class AccountService : IAccountService, IScopedDependency
             PhoneNumber = mobileNumber,
             BirthDate = birthDate,
             UserType = userType,
-            Password = mobileNumber.CreateSha256Hash()
+            Password = Convert.ToHexString(RandomNumberGenerator.GetBytes(16))
         };
         var roleIds = await _context.Roles.Select(x => x.Id).ToListAsync();
         var userId = 0;

@@ -15,6 +15,7 @@ using Microsoft.AspNetCore.Http;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using System.Collections.Generic;
+using System.Security.Cryptography;
 
 namespace VelraNo.Infrastructure.Services;
 
@@ -829,7 +830,7 @@ public class DoctorService : IDoctorService, IScopedDependency
                         NationalCode = nationalCode,
                         Mobile = mobile,
                         UserName = nationalCode,
-                        Password = nationalCode,
+                        Password = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)),
                         Gender = _staticDataService.getGender(genderText),
                         UserType = AppUserType.Patient,
                     },

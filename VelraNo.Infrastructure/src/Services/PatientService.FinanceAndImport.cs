@@ -8,6 +8,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 using OfficeOpenXml;
+using System.Security.Cryptography;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
 using VelraNo.Application.DTOs.Requests.Accounting;
@@ -117,7 +118,7 @@ public partial class PatientService : IPatientService, IScopedDependency
                             PhoneNumber = phoneNumber,
                             Mobile = mobile,
                             UserName = nationalCode,
-                            Password = nationalCode,
+                            Password = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)),
                             BirthDate = staticDataService.GetMiladiDate(birthDate),
                             FatherName = fatherName,
                             Gender = staticDataService.getGender(genderText),

@@ -18,6 +18,7 @@ using VelraNo.Services.Dto.Requests;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Threading.Tasks;
 
 namespace VelraNo.Infrastructure.Services;
@@ -69,7 +70,7 @@ namespace VelraNo.Infrastructure.Services;
                     PhoneNumber = request.PhoneNumber,
                     Mobile = request.PhoneNumber,
                     UserName = request.NationalCode,
-                    Password = request.PhoneNumber,
+                    Password = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)),
                     Email = request.Email
                 });
                 data.CustomId = await GetNewCustomtIdAsync();
@@ -119,7 +120,7 @@ namespace VelraNo.Infrastructure.Services;
                     PhoneNumber = request.PhoneNumber,
                     Mobile = request.PhoneNumber,
                     UserName = request.NationalCode,
-                    Password = request.PhoneNumber,
+                    Password = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)),
                     Email = request.Email
                 });
             }

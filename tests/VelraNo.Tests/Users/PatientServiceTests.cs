@@ -8,6 +8,7 @@ using VelraNo.Application.DTOs.Requests.Patient;
 using VelraNo.Application.DTOs.Requests.User;
 using VelraNo.Application.Exceptions;
 using VelraNo.Application.DTOs.Requests.CustomId;
+using VelraNo.Application.DTOs.Requests.IxlaLix;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Domain.Entities.CustomId;
@@ -169,6 +170,27 @@ public class PatientServiceTests(UsersFixture fixture)
         var text = exported.Workbook.Worksheets.First().Cells.Select(x => x.Text).ToList();
         Assert.Contains("6660001111", text);
         Assert.Contains("6660001112", text);
+    }
+
+    [Fact]
+    public async Task A_patient_imported_from_a_sheet_does_not_log_in_with_the_national_code_as_password()
+    {
+        var clinic = await fixture.ClinicAsync("patient-import-login");
+        await fixture.SaveAsync(new Insurance { Name = "import-insurance", CenterCode = "4" });
+        var admin = await fixture.SaveAsync(new User { UserName = "importadmin" });
+        using var scope = fixture.Scope(admin.Id, clinic.Id);
+        var code = IxlaLixPatientTests.Code();
+        using var sheet = new ExcelPackage();
+        var cells = sheet.Workbook.Worksheets.Add("p").Cells;
+        string[] row = ["Lida", "Sadr", "Ali", code, "", "زن", "import-insurance", "", "09120000013", "09120000013"];
+        for (var c = 0; c < row.Length; c++)
+            cells[2, c + 1].Value = row[c];
+        var file = new MemoryStream(sheet.GetAsByteArray());
+
+        Assert.Contains("1", await scope.ServiceProvider.GetRequiredService<IPatientService>().ImportPatientFromExcelAsync(new FormFile(file, 0, file.Length, "file", "patients.xlsx")));
+
+        await Assert.ThrowsAsync<BadRequestException>(() => scope.ServiceProvider.GetRequiredService<IIxlaLixService>()
+            .PatientLoginAsync(new IxlaLixLoginDto { Username = code, Password = code }));
     }
 
     [Fact]

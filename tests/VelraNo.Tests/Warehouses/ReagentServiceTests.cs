@@ -3,6 +3,7 @@ using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.Reagent;
 using VelraNo.Application.Exceptions;
+using VelraNo.Application.Helpers;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Services.Dto.Requests;
@@ -57,5 +58,20 @@ public class ReagentServiceTests(WarehousesFixture fx)
         Assert.False(await service.IsExistsAsync(reagent.Id));
         await Assert.ThrowsAsync<BadRequestException>(() => service.DeleteAsync(reagent.Id));
         await Assert.ThrowsAsync<BadRequestException>(() => service.UpdateAsync(new UpdateReagentDto { Id = reagent.Id }));
+    }
+
+    [Fact]
+    public async Task The_user_made_for_a_reagent_of_a_new_national_code_does_not_take_the_phone_number_as_password()
+    {
+        var office = await NewOfficeAsync();
+        var code = Code();
+        using var scope = fx.Scope(officeId: office.Id);
+
+        // The user is saved before the reagent; its password is checked whatever the call ends in.
+        await Record.ExceptionAsync(() => scope.ServiceProvider.GetRequiredService<IReagentService>()
+            .AddAsync(new AddReagentDto { OfficeId = office.Id, NationalCode = code, FirstName = "Nima", PhoneNumber = "09121234567" }));
+
+        var user = await fx.Context(scope).Users.AsNoTracking().SingleAsync(x => x.NationalCode == code);
+        Assert.False("09121234567".VerifyPassword(user.Password));
     }
 }
