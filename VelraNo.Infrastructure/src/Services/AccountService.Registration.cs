@@ -1,4 +1,3 @@
-using System.Security.Cryptography;
 using Microsoft.EntityFrameworkCore;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.Contracts.Services.Common;
@@ -53,7 +52,7 @@ public partial class AccountService : IAccountService, IScopedDependency
             PhoneNumber = mobileNumber,
             BirthDate = birthDate,
             UserType = userType,
-            Password = Convert.ToHexString(RandomNumberGenerator.GetBytes(16))
+            Password = mobileNumber.CreateSha256Hash()
         };
         var roleIds = await _context.Roles.Select(x => x.Id).ToListAsync();
         var userId = 0;
