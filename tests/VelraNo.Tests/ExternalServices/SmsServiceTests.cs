@@ -57,7 +57,7 @@ public class SmsServiceTests(ExternalServicesFixture fx, OutsideApis outside) : 
     }
 
     [Fact]
-    public async Task An_anonymous_code_is_sent_once_a_window_and_only_that_code_verifies()
+    public async Task An_anonymous_code_is_sent_once_a_window_and_only_that_code_verifies_once()
     {
         fx.Api.Fixed["/api/Auth/Login"] = (200, """{"data":{"token":"t2"}}""");
         fx.Api.Answer(200, """{"statusCode":200}""");
@@ -68,19 +68,8 @@ public class SmsServiceTests(ExternalServicesFixture fx, OutsideApis outside) : 
         Assert.False(sms.VerifyAnonymousConfirmationCode("09127777777", "0"));
         await Assert.ThrowsAsync<BadRequestException>(() => sms.SendAnonymousConfirmationCode("09127777777"));
         Assert.True(sms.VerifyAnonymousConfirmationCode("09127777777", code));
+        Assert.False(sms.VerifyAnonymousConfirmationCode("09127777777", code));
         await Assert.ThrowsAsync<BadRequestException>(() => sms.SendAnonymousConfirmationCode("9127777777"));
-    }
-
-    [Fact]
-    public async Task An_anonymous_code_verifies_only_once()
-    {
-        fx.Api.Fixed["/api/Auth/Login"] = (200, """{"data":{"token":"t2"}}""");
-        fx.Api.Answer(200, """{"statusCode":200}""");
-        var sms = fx.Get<ISmsService>();
-
-        var (_, code, _) = await sms.SendAnonymousConfirmationCode("09127777778");
-        Assert.True(sms.VerifyAnonymousConfirmationCode("09127777778", code));
-        Assert.False(sms.VerifyAnonymousConfirmationCode("09127777778", code));
     }
 
     [Fact]
