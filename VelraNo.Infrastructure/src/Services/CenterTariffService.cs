@@ -118,7 +118,7 @@ public class CenterTariffService(
                     (itemDto.AnesthesiologistKPrice * ((decimal?)akc ?? 0)).ToRoundMoney();
 
                 var dentalKPrice =
-                    itemDto.DentalKPrice * ((decimal?)dkc ?? 0).ToRoundMoney();
+                    (itemDto.DentalKPrice * ((decimal?)dkc ?? 0)).ToRoundMoney();
 
 
                 dto.Services.Add(new CenterTariffServiceEntity
@@ -246,7 +246,7 @@ public class CenterTariffService(
                         (itemDto.AnesthesiologistKPrice * ((decimal?)akc ?? 0)).ToRoundMoney();
 
                     var dentalKPrice =
-                        itemDto.DentalKPrice * ((decimal?)dkc ?? 0).ToRoundMoney();
+                        (itemDto.DentalKPrice * ((decimal?)dkc ?? 0)).ToRoundMoney();
 
                     currentService.TechnicalKCost = techniqueKPrice;
                     currentService.ProfessionalKCost = professionalKPrice;
@@ -314,7 +314,7 @@ public class CenterTariffService(
                     (itemDto.AnesthesiologistKPrice * ((decimal?)akc ?? 0)).ToRoundMoney();
 
                 var dentalKPrice =
-                    itemDto.DentalKPrice * ((decimal?)dkc ?? 0).ToRoundMoney();
+                    (itemDto.DentalKPrice * ((decimal?)dkc ?? 0)).ToRoundMoney();
 
 
                 dto.Services.Add(new CenterTariffServiceEntity
@@ -499,7 +499,7 @@ public class CenterTariffService(
             .ToRoundMoney();
 
         var dentalKPrice =
-            calculateDto.DentalKPrice * ((decimal?)service.DentalKCoefficient ?? 0).ToRoundMoney();
+            (calculateDto.DentalKPrice * ((decimal?)service.DentalKCoefficient ?? 0)).ToRoundMoney();
         var price = techniqueKPrice + professionalKPrice + anesthesiologistKPrice + dentalKPrice;
 
         return new CalulateTraiffServicePriceResponse()
@@ -556,7 +556,7 @@ public class CenterTariffService(
                 .ToRoundMoney();
 
             var dentalKPrice =
-                itemDto.DentalKPrice * ((decimal?)service.DentalKCoefficient ?? 0).ToRoundMoney();
+                (itemDto.DentalKPrice * ((decimal?)service.DentalKCoefficient ?? 0)).ToRoundMoney();
 
 
             var entity = new CenterTariffServiceEntity

@@ -54,6 +54,19 @@ public class TariffTests(ClinicsFixture fx)
     }
 
     [Fact]
+    public async Task A_dental_k_price_is_multiplied_by_the_whole_coefficient_before_rounding()
+    {
+        var dental = await fx.SaveAsync(new ServiceDetail { Title = "Filling " + Guid.NewGuid(), DentalKCoefficient = 1.4 });
+        using var scope = fx.Request(null, (await fx.User()).Id);
+        var service = scope.Get<ICenterTariffService>();
+
+        var tariff = await service.AddTariffAsync(new AddCenterTriffDto { Title = "T", EndDate = DateTime.Today.AddDays(1), Services = [new() { ServiceDetailId = dental.Id, DentalKPrice = 1000 }] });
+        Assert.Equal((1400L, 1400L), (tariff.Services.Single().Price, tariff.Services.Single().DentalKCost));
+        var price = Assert.Single(await service.CalculateServicePriceAsync(new CalculateCenterServicePriceRequestDto { Items = [new() { ServiceDetailId = dental.Id, DentalKPrice = 1000 }] }));
+        Assert.Equal((1400L, 1400L), (price.Price, price.DentalKCost));
+    }
+
+    [Fact]
     public async Task A_tariff_service_used_by_a_contract_stays_and_the_others_are_listed_exported_and_deleted()
     {
         var office = await fx.Office();
