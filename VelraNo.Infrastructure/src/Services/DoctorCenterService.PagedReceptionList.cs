@@ -102,8 +102,8 @@ public partial class DoctorCenterService : IDoctorCenterService, IScopedDependen
                                             CenterServiceDetailId = detailItem.Id,
                                             SystemCode = item.SystemCode
                                         }).ConfigureAwait(false);
-                            if (materialTotalCost > materialTotalCost) {
-                                var interestCost = materialTotalCost - materialTotalCost;
+                            if (materialTotalCost > detailItem.Amount) {
+                                var interestCost = materialTotalCost - detailItem.Amount;
                                 var payableMaterialAmount = interestCost * expectedShare;
                                 resultMaterial.TotalShareAmount = Math.Round(payableMaterialAmount, 0);
                             } else {
