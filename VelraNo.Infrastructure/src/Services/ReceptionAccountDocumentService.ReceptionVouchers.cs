@@ -180,9 +180,8 @@ namespace VelraNo.Infrastructure.Services
                     Description = $"بازگشت وجه به بیمار {patientFullName} بابت ابطال پذیرش",
                 });
 
-                // Here the bank ledger is matched by the admission's own MoneyBackBankId, not by
-                // bankId.
-                var bankAo = aoResult.BanksAcc.FirstOrDefault(x => x.BankId == reception.MoneyBackBankId);
+                // The refund bank's ledger, which the lookup above fetched for bankId.
+                var bankAo = aoResult.BanksAcc.FirstOrDefault(x => x.BankId == bankId);
                 var bankSubsidiary =
                         await context.Banks.Where(x => x.Id == bankId)
                             .Select(x => new { x.Name, x.IsCash })
