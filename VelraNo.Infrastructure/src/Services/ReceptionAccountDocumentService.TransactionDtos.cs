@@ -34,7 +34,8 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
                 }).FirstOrDefaultAsync();
 
         // Uses the reception's own doctor if set, otherwise the first done-service user with a
-        // positive DoctorId. Null means no doctor account is requested.
+        // positive DoctorId; its account is requested with those of every done-service doctor
+        // (the fee lines below post to each). Null means no doctor account is requested.
         int? docId = reception.DoctorId ?? reception.DoneServices.SelectMany(x => x.DoneServiceUsers)
             .FirstOrDefault(x => x.DoctorId > 0)?.DoctorId;
 
@@ -45,8 +46,8 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
         var accountingObjectResult = await accountingService.GetAccountingObjectForAccountDocumentAsync(
             new AddReceptionAccountingObjectDto()
             {
-                AssistantIds = assistId != null ? new[] { assistId.Value } : [],
-                DoctorIds = docId != null ? new[] { docId.Value } : [],
+                AssistantIds = assistId != null ? reception.DoneServices.SelectMany(x => x.DoneServiceUsers).Where(x => x.AssistantId > 0).Select(x => x.AssistantId!.Value).Prepend(assistId.Value).Distinct().ToArray() : [],
+                DoctorIds = docId != null ? reception.DoneServices.SelectMany(x => x.DoneServiceUsers).Where(x => x.DoctorId > 0).Select(x => x.DoctorId!.Value).Prepend(docId.Value).Distinct().ToArray() : [],
                 InsuranceIds = reception.InsuranceId == null ? [] : [reception.InsuranceId.Value],
                 PatientIds = [reception.PatientId],
                 SupplementInsuranceIds = reception.SupplementInsuranceId == null
@@ -223,10 +224,10 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
                     // each share.
                     var docShare = drItem.Value - serviceModifierTotal - reception.ServiceDiscount / 2;
 
-                    // Every doctor's line uses the first doctor accounting object. It was
-                    // requested only for docId, so with several doctors each line posts to that
-                    // one account. First() throws if no doctor account was returned.
-                    var transactionDto = await GetReceptionCostAsync(docShare, accountingObjectResult.DoctorAcc.First().AccountingObjectId, doctorName[drItem.Key]);
+                    // Each doctor's line posts to that doctor's own accounting object, matched by
+                    // the doctor's user id like the consolidated voucher does.
+                    var doctorUserId = await context.Doctors.Where(x => x.Id == drItem.Key).Select(x => x.UserId).FirstOrDefaultAsync();
+                    var transactionDto = await GetReceptionCostAsync(docShare, accountingObjectResult.DoctorAcc.First(x => x.UserId == doctorUserId).AccountingObjectId, doctorName[drItem.Key]);
                     if (transactionDto is not null)
                     {
                         transactionDtos.Add(transactionDto);
@@ -249,9 +250,9 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
 
                     var assistantShare = asItem.Value - hospitalFeeModifierTotal - reception.ServiceDiscount / 2;
 
-                    // Like the doctor lines, every assistant line posts to the first assistant
-                    // account, which was requested only for assistantId.
-                    var transactionDto = await CreateAssistantCreditTransactionAsync(assistantShare, accountingObjectResult.AssistantAcc.First().AccountingObjectId,
+                    // Like the doctor lines, each assistant line posts to that assistant's own
+                    // account; an assistant id is the user id.
+                    var transactionDto = await CreateAssistantCreditTransactionAsync(assistantShare, accountingObjectResult.AssistantAcc.First(x => x.UserId == asItem.Key).AccountingObjectId,
                         assistantName[asItem.Key]);
                     if (transactionDto is not null)
                     {

@@ -9,6 +9,7 @@ using VelraNo.Application.DTOs.Requests.ReceptionAccountDocument;
 using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.Accounting;
+using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Persistence.DataContext;
 using VelraNo.Shared.AppEnums;
@@ -151,6 +152,34 @@ public class ReceptionAccountDocumentServiceTests(ReceptionsFixture fixture) : I
         Assert.Contains(lines, x => (int?)x["accountingObjectId"] == 80 && (long)x["amount"] == 400 && (int)x["transactionType"] == (int)AccountTransactionType.Debtor);
         Assert.Contains(lines, x => (int?)x["accountingObjectId"] == 90 && (long)x["amount"] == 600);
         Assert.DoesNotContain(lines, x => (int?)x["accountingObjectId"] == 70 && (long)x["amount"] != 0);
+    }
+
+    [Fact]
+    public async Task Each_doctor_of_a_receptions_services_has_the_fee_line_posted_to_that_doctors_own_accounting_object()
+    {
+        var saved = await SaveDebtorReceptionAsync();
+        var service = await fixture.SaveAsync(new CenterServiceDetail { ServiceDetail = new ServiceDetail { Title = "Visit" }, ServiceCost = 1000, OfficeId = _office.Id });
+        async Task<Doctor> DoctorAsync(int accountingObjectId, decimal percent)
+        {
+            var doctor = await fixture.SaveAsync(new Doctor { MedicalSystemCode = "7", User = new User { FirstName = "Reza", LastName = "Amini", UniqueId = Guid.NewGuid() }, Expertise = new Expertise { Title = "General" } });
+            await fixture.SaveAsync(new AccountingObject { UserId = doctor.UserId, OfficeId = _office.Id, AccountingObjectId = accountingObjectId, Type = AccountingObjectType.Doctor });
+            await fixture.SaveAsync(new DoctorCenterService { DoctorId = doctor.Id, ServiceDetailId = service.ServiceDetailId, DoctorFinancialPercent = percent, CalculationBasisPercent = 100, OfficeId = _office.Id });
+            return doctor;
+        }
+        var (first, second) = (await DoctorAsync(71, 20), await DoctorAsync(72, 30));
+        await fixture.SaveAsync(new DoneService { ReceptionId = saved.Id, CenterServiceDetailId = service.Id, Count = 1, ServiceCost = 1000,
+            DoneServiceUsers = [new DoneServiceUsers { DoctorId = first.Id }, new DoneServiceUsers { DoctorId = second.Id }] });
+        _api.Reply = """{"data":{"accountDocumentId":16}}""";
+        using var scope = Scope();
+        (await fixture.Context(scope).CenterSettings.SingleAsync(x => x.OfficeId == _office.Id)).Accounting.CalculateEmployeeFee = true;
+        await fixture.Context(scope).SaveChangesAsync();
+        var reception = await fixture.Context(scope).Receptions.Include(x => x.ReceptionPayments).Include(x => x.DoneServices).ThenInclude(x => x.DoneServiceUsers).SingleAsync(x => x.Id == saved.Id);
+
+        await Service(scope).AddAccountDocumentAsync(reception);
+
+        var lines = PostedLines(_api.Calls.Last(x => x.Path == "/api/AccountDocument"));
+        Assert.Contains(lines, x => (int?)x["accountingObjectId"] == 71 && (long)x["amount"] == 200);
+        Assert.Contains(lines, x => (int?)x["accountingObjectId"] == 72 && (long)x["amount"] == 300);
     }
 
     [Fact]
