@@ -61,9 +61,8 @@ namespace VelraNo.Infrastructure.Services
                 centerInfo = _centerService.GetCenterId();
             }
 
-            // This lookup does not filter by center, so any existing wallet for the user counts,
-            // whatever center it belongs to.
-            var existWallet = await _context.Wallets.Where(x => x.UserId == userId).Select(x => new
+            // Only a wallet of this center counts: a user has one wallet in each center.
+            var existWallet = await _context.Wallets.FilterCenter(centerInfo).Where(x => x.UserId == userId).Select(x => new
             {
                 x.Id
             }).FirstOrDefaultAsync();

@@ -134,6 +134,19 @@ public class WalletServiceTests(ReceptionsFixture fixture)
     }
 
     [Fact]
+    public async Task A_user_with_a_wallet_in_one_center_gets_one_of_their_own_in_another_when_charged_there()
+    {
+        var (center, other) = (await SaveCenterAsync(), await SaveCenterAsync());
+        using (var first = fixture.Scope(center.Patient.UserId, center.Office.Id))
+            await Service(first).CreateAsync(center.Patient.UserId);
+        using var scope = fixture.Scope(center.Patient.UserId, other.Office.Id);
+
+        Assert.Equal(100, await Service(scope).UpdateBalanceByUserIdAsync(Posting(center, WalletTransactionType.Increase, 100)));
+        Assert.Equal([(center.Office.Id, 0L), (other.Office.Id, 100L)], await fixture.Context(scope).Wallets.AsNoTracking().Where(x => x.UserId == center.Patient.UserId)
+            .OrderBy(x => x.Id).Select(x => new ValueTuple<int?, long>(x.OfficeId, x.Balance)).ToListAsync());
+    }
+
+    [Fact]
     public async Task Deleting_the_debt_of_some_receptions_rolls_back_only_their_reception_debt_postings()
     {
         var center = await SaveCenterAsync();
