@@ -29,7 +29,7 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
 {
     public async Task UpdateAsync(UpdateTreatmentPeriodDto request)
     {
-        foreach (var item in request.TreatmentPeriodTimes?.ToList() ?? new())
+        foreach (var item in request?.TreatmentPeriodTimes?.ToList() ?? new())
         {
             // A session that already carries a nonzero doctor or assistant shift range keeps its
             // slot as sent. Only sessions without one get a slot assigned here.
@@ -105,7 +105,7 @@ public partial class TreatmentPeriodService : ITreatmentPeriodService, IScopedDe
         {
             var visitedReservingIds = entity.TreatmentPeriodTimes.Where(x => x.Visited == true).Select(x => x.Id);
             var removable = visitedReservingIds
-                 .Except(request.TreatmentPeriodTimes.Select(x => x.Id));
+                 .Except(request.TreatmentPeriodTimes?.Select(x => x.Id) ?? []);
             if (removable.Any())
             {
                 throw new BadRequestException($"مراحل ارائه شده قابل حذف نمی باشند");

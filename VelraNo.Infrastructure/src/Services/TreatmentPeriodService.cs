@@ -42,7 +42,7 @@ public partial class TreatmentPeriodService(
     /// </summary>
     public async Task<TreatmentPeriod> AddAsync(AddTreatmentPeriodDto request)
     {
-        foreach (var item in request.TreatmentPeriodTimes)
+        foreach (var item in request?.TreatmentPeriodTimes ?? new())
         {
             // A session that already names an assistant or doctor shift range, with a nonzero id,
             // is left as sent; zero counts as no shift range.
@@ -91,7 +91,8 @@ public partial class TreatmentPeriodService(
 
         }
         
-        // This check runs after the loop above, which already reads request.TreatmentPeriodTimes.
+        // The loop above reads request.TreatmentPeriodTimes null-safely, so a null request ends at
+        // this check.
         Ensure.ArgumentNotNull(request, nameof(request));
 
         var centerInfo = _centerService.GetCenterId();

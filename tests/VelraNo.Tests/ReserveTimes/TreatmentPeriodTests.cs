@@ -60,6 +60,19 @@ public class TreatmentPeriodTests(ReserveTimesFixture fx)
     }
 
     [Fact]
+    public async Task A_period_sent_without_a_session_list_is_saved_without_sessions()
+    {
+        var s = await SavedDoctorTodayAsync();
+        var contract = await fx.SaveAsync(new InsuranceContract { MainCenterTariff = new CenterTariff { Title = "Base" }, StartDate = DateTime.Today, EndDate = DateTime.Today.AddYears(1) });
+        using var scope = fx.Scope(s.Doctor.UserId, s.Office.Id);
+
+        var period = await scope.ServiceProvider.GetRequiredService<ITreatmentPeriodService>().AddAsync(new AddTreatmentPeriodDto { InsuranceContractId = contract.Id, PatientId = s.Patient.Id, Title = "Back" });
+
+        Assert.Equal("Back", (await fx.Context(scope).TreatmentPeriods.AsNoTracking().SingleAsync(x => x.Id == period.Id)).Title);
+        Assert.False(await fx.Context(scope).DoctorReserveTimes.AnyAsync(x => x.TreatmentPeriodId == period.Id));
+    }
+
+    [Fact]
     public async Task The_doctor_office_is_listed_as_an_online_reserve_center()
     {
         var s = await SavedDoctorTodayAsync();

@@ -84,6 +84,7 @@ public class TreatmentPeriodUpdateTests(ReserveTimesFixture fx)
         TreatmentPeriodTimesDto Kept(int id) => new() { Id = id, Date = Day, Time = new TimeSpan(8, 0, 0), CenterDoctorShiftRangeId = s.Range, TreatmentPeriodTimeServices = [] };
 
         await Assert.ThrowsAsync<BadRequestException>(() => periods.UpdateAsync(Update(s.Period, Kept(s.Plain.Id))));
+        await Assert.ThrowsAsync<BadRequestException>(() => periods.UpdateAsync(new() { Id = s.Period.Id, InsuranceContractId = s.Period.InsuranceContractId, PatientId = s.Period.PatientId }));
         await Assert.ThrowsAsync<BadRequestException>(() => periods.UpdateAsync(Update(s.Period, Kept(s.Visited.Id), Kept(foreign.Id))));
         await Assert.ThrowsAsync<BadRequestException>(() => periods.UpdateAsync(Update(s.Period, Kept(s.Visited.Id), new TreatmentPeriodTimesDto { Date = Day })));
         await Assert.ThrowsAsync<BadRequestException>(() => periods.UpdateAsync(Update(s.Period, Kept(s.Visited.Id), new TreatmentPeriodTimesDto { Date = Day, DoctorId = 1, AssistantId = 1 })));
