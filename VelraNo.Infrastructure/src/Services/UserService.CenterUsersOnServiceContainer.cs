@@ -88,6 +88,7 @@ namespace VelraNo.Infrastructure.Services
             var result = await drList.Select(x => new
             {
                 IsUserOrDoctor = 1,
+                UserId = x.Doctor.User!.Id,
                 x.Doctor.User!.LastUserType,
                 x.Doctor.User!.FirstName,
                 x.Doctor.User!.LastName,
@@ -105,6 +106,7 @@ namespace VelraNo.Infrastructure.Services
             userList.Select(x => new
             {
                 IsUserOrDoctor = 2,
+                UserId = x.User.Id,
                 x.User.LastUserType,
                 x.User.FirstName,
                 x.User.LastName,
@@ -129,18 +131,18 @@ namespace VelraNo.Infrastructure.Services
                 DepartmentName = x.DepartmentName,
                 ExecCenterName = x.ExecCenterName,
                 IsNurse = x.IsNurse,
-                UserId = x.LastUserType,
+                UserId = x.UserId,
                 UserTypes = x.UserTypes,
                 Clinics = x.Clinics.Select(c => new GetCenterUserGeneralResponse
                 {
                     ClinicId = c.ClinicId,
                     ClinicName = c.ClinicName,
                     Departments = x.IsUserOrDoctor == 1
-                    ? a.Where(x => x.Doctor.Hospital_Id == centerInfo.CenterId).Where(y => y.Doctor.User!.LastUserType == x.LastUserType).Select(w => new KeyValuePair<int, string?>(w.Doctor.DepartmentId!.Value, w.Doctor.User!.DepartmentName)).ToList()
-                    : b.Where(y => y.User.LastUserType == x.LastUserType).Select(w => new KeyValuePair<int, string?>(w.User.DepartmentId!.Value, w.User.DepartmentName)).ToList(),
+                    ? a.Where(x => x.Doctor.Hospital_Id == centerInfo.CenterId).Where(y => y.Doctor.User!.Id == x.UserId).Select(w => new KeyValuePair<int, string?>(w.Doctor.DepartmentId!.Value, w.Doctor.User!.DepartmentName)).ToList()
+                    : b.Where(y => y.User.Id == x.UserId).Select(w => new KeyValuePair<int, string?>(w.User.DepartmentId!.Value, w.User.DepartmentName)).ToList(),
                     ExecCenterId = x.IsUserOrDoctor == 1
-                    ? a.Where(x => x.Doctor.Hospital_Id == centerInfo.CenterId).Where(y => y.Doctor.User!.LastUserType == x.LastUserType).Select(w => new KeyValuePair<int?, string?>(w.Doctor.ExecCenter, w.Doctor.User!.ExecCenterName)).ToList()
-                    : b.Where(y => y.User.LastUserType == x.LastUserType).Select(w => new KeyValuePair<int?, string?>(w.User.ExecCenter, w.User.ExecCenterName)).ToList()
+                    ? a.Where(x => x.Doctor.Hospital_Id == centerInfo.CenterId).Where(y => y.Doctor.User!.Id == x.UserId).Select(w => new KeyValuePair<int?, string?>(w.Doctor.ExecCenter, w.Doctor.User!.ExecCenterName)).ToList()
+                    : b.Where(y => y.User.Id == x.UserId).Select(w => new KeyValuePair<int?, string?>(w.User.ExecCenter, w.User.ExecCenterName)).ToList()
                 }).ToList()
             }).AsQueryable().ToPagedListAsync(request, cancellationToken);
 
