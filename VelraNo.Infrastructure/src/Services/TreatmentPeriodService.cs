@@ -61,12 +61,12 @@ public partial class TreatmentPeriodService(
             {
                 var doctorSifts = await _reserveTimeService.GetDoctorShiftTimesAsync(
                     new GetCenterFreeTimesParams { DoctorId = item.DoctorId.Value }, null, true);
-                // Only the first returned day and its first free time are used, so the session
-                // lands on the earliest slot the reservation service lists.
-                var firstTime = doctorSifts.FirstOrDefault();
-                if (doctorSifts == null || doctorSifts.Count == 0 || firstTime.FreeTimes == null || firstTime.FreeTimes.Count == 0)
+                // The session lands on the earliest slot, day by day, that no other session of this
+                // doctor in the request already holds.
+                var (firstTime, shift) = doctorSifts.SelectMany(d => d.FreeTimes ?? new(), (d, t) => (d, t))
+                    .FirstOrDefault(s => !request.TreatmentPeriodTimes.Any(x => x != item && x.DoctorId == item.DoctorId && x.Date == s.d.Date && x.Time == s.t.Time));
+                if (firstTime == null)
                     throw new BadRequestException("نوبت آزاد برای پزشک یافت نشد");
-                var shift = firstTime.FreeTimes.FirstOrDefault();
                 
                 // The chosen shift range, date and time are written back onto the request item so
                 // validation and mapping below see a fully specified session.
@@ -78,10 +78,10 @@ public partial class TreatmentPeriodService(
             {
                 var assistantsSifts = await _assistantReserveTimeService.GetShiftTimesAsync(
                     new GetCenterFreeTimesParams { AssistantId = item.AssistantId.Value }, null, true);
-                var firstTime = assistantsSifts.FirstOrDefault();
-                if (assistantsSifts == null || assistantsSifts.Count == 0 || firstTime.FreeTimes == null || firstTime.FreeTimes.Count == 0)
+                var (firstTime, shift) = assistantsSifts.SelectMany(d => d.FreeTimes ?? new(), (d, t) => (d, t))
+                    .FirstOrDefault(s => !request.TreatmentPeriodTimes.Any(x => x != item && x.AssistantId == item.AssistantId && x.Date == s.d.Date && x.Time == s.t.Time));
+                if (firstTime == null)
                     throw new BadRequestException("نوبت آزاد برای دستار یافت نشد");
-                var shift = firstTime.FreeTimes.FirstOrDefault();
                 
                 item.CenterAssistantShiftRangeId = firstTime.CenterAssistantShiftRangeId;
                 item.Date = firstTime.Date;

@@ -73,6 +73,29 @@ public class TreatmentPeriodTests(ReserveTimesFixture fx)
     }
 
     [Fact]
+    public async Task New_sessions_of_one_doctor_sent_without_a_shift_range_take_different_free_times()
+    {
+        var s = await SavedDoctorTodayAsync();
+        var contract = await fx.SaveAsync(new InsuranceContract { MainCenterTariff = new CenterTariff { Title = "Base" }, StartDate = DateTime.Today, EndDate = DateTime.Today.AddYears(1) });
+        var day = DateTime.Today.AddDays(2);
+        var doctor = await fx.SaveAsync(new Doctor { MedicalSystemCode = "7", DurationOfVisit = 20, User = new User { FirstName = "Dr", LastName = "Free", UniqueId = Guid.NewGuid() }, Expertise = new Expertise { Title = "e" } });
+        await fx.SaveAsync(new CenterDoctorShift
+        {
+            Department = new Department { Title = "physio", OfficeId = s.Office.Id }, StartDate = day, EndDate = day,
+            Ranges = [new CenterDoctorShiftRange { Date = day, StartTime = new TimeSpan(8, 0, 0), EndTime = new TimeSpan(9, 0, 0), Persons = [new CenterDoctorShiftRangePeron { DoctorId = doctor.Id }] }]
+        });
+        using var scope = fx.Scope(s.Doctor.UserId, s.Office.Id);
+
+        var period = await scope.ServiceProvider.GetRequiredService<ITreatmentPeriodService>().AddAsync(new AddTreatmentPeriodDto
+        {
+            InsuranceContractId = contract.Id, PatientId = s.Patient.Id, TreatmentPeriodTimes = [new TreatmentPeriodTimesDto { DoctorId = doctor.Id }, new TreatmentPeriodTimesDto { DoctorId = doctor.Id }]
+        });
+
+        Assert.Equal([(day, 480), (day, 500)], (await fx.Context(scope).DoctorReserveTimes.AsNoTracking().Where(x => x.TreatmentPeriodId == period.Id)
+            .OrderBy(x => x.Time).ToListAsync()).Select(x => (x.Date, (int)x.Time.Value.TotalMinutes)));
+    }
+
+    [Fact]
     public async Task The_doctor_office_is_listed_as_an_online_reserve_center()
     {
         var s = await SavedDoctorTodayAsync();
