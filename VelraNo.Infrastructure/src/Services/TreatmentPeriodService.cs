@@ -42,7 +42,7 @@ public partial class TreatmentPeriodService(
     /// </summary>
     public async Task<TreatmentPeriod> AddAsync(AddTreatmentPeriodDto request)
     {
-        foreach (var item in request.TreatmentPeriodTimes)
+        foreach (var item in request?.TreatmentPeriodTimes ?? new())
         {
             // A session that already names an assistant or doctor shift range, with a nonzero id,
             // is left as sent; zero counts as no shift range.
@@ -61,12 +61,12 @@ public partial class TreatmentPeriodService(
             {
                 var doctorSifts = await _reserveTimeService.GetDoctorShiftTimesAsync(
                     new GetCenterFreeTimesParams { DoctorId = item.DoctorId.Value }, null, true);
-                // Only the first returned day and its first free time are used, so the session
-                // lands on the earliest slot the reservation service lists.
-                var firstTime = doctorSifts.FirstOrDefault();
-                if (doctorSifts == null || doctorSifts.Count == 0 || firstTime.FreeTimes == null || firstTime.FreeTimes.Count == 0)
+                // The session lands on the earliest slot, day by day, that no other session of this
+                // doctor in the request already holds.
+                var (firstTime, shift) = doctorSifts.SelectMany(d => d.FreeTimes ?? new(), (d, t) => (d, t))
+                    .FirstOrDefault(s => !request.TreatmentPeriodTimes.Any(x => x != item && x.DoctorId == item.DoctorId && x.Date == s.d.Date && x.Time == s.t.Time));
+                if (firstTime == null)
                     throw new BadRequestException("نوبت آزاد برای پزشک یافت نشد");
-                var shift = firstTime.FreeTimes.FirstOrDefault();
                 
                 // The chosen shift range, date and time are written back onto the request item so
                 // validation and mapping below see a fully specified session.
@@ -78,10 +78,10 @@ public partial class TreatmentPeriodService(
             {
                 var assistantsSifts = await _assistantReserveTimeService.GetShiftTimesAsync(
                     new GetCenterFreeTimesParams { AssistantId = item.AssistantId.Value }, null, true);
-                var firstTime = assistantsSifts.FirstOrDefault();
-                if (assistantsSifts == null || assistantsSifts.Count == 0 || firstTime.FreeTimes == null || firstTime.FreeTimes.Count == 0)
+                var (firstTime, shift) = assistantsSifts.SelectMany(d => d.FreeTimes ?? new(), (d, t) => (d, t))
+                    .FirstOrDefault(s => !request.TreatmentPeriodTimes.Any(x => x != item && x.AssistantId == item.AssistantId && x.Date == s.d.Date && x.Time == s.t.Time));
+                if (firstTime == null)
                     throw new BadRequestException("نوبت آزاد برای دستار یافت نشد");
-                var shift = firstTime.FreeTimes.FirstOrDefault();
                 
                 item.CenterAssistantShiftRangeId = firstTime.CenterAssistantShiftRangeId;
                 item.Date = firstTime.Date;
@@ -91,7 +91,8 @@ public partial class TreatmentPeriodService(
 
         }
         
-        // This check runs after the loop above, which already reads request.TreatmentPeriodTimes.
+        // The loop above reads request.TreatmentPeriodTimes null-safely, so a null request ends at
+        // this check.
         Ensure.ArgumentNotNull(request, nameof(request));
 
         var centerInfo = _centerService.GetCenterId();
