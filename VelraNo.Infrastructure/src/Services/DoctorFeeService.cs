@@ -365,10 +365,12 @@ public class DoctorFeeService : IDoctorFeeService, IScopedDependency
     {
         if (doctorFeeId is not null)
         {
-            // The fee's earlier settlements are taken off the shares they paid before they go.
-            foreach (var old in await _context.DoneServiceUserSettlements.AsNoTracking().Where(x => x.DoctorFeeId == doctorFeeId).ToListAsync())
+            // The fee's earlier settlements are taken off the shares they paid before they go; those
+            // shares are the stored fee's doctor's, who an edit may have changed.
+            foreach (var old in await _context.DoneServiceUserSettlements.AsNoTracking().Where(x => x.DoctorFeeId == doctorFeeId)
+                         .Select(x => new { x.DoneServiceId, x.PaidAmount, x.DoctorFee.DoctorId }).ToListAsync())
             {
-                var user = await _context.DoneServiceUsers.FirstAsync(x => x.DoneServiceId == old.DoneServiceId && x.DoctorId == doctorId);
+                var user = await _context.DoneServiceUsers.FirstAsync(x => x.DoneServiceId == old.DoneServiceId && x.DoctorId == old.DoctorId);
                 user.PaidToUserAmount -= old.PaidAmount;
                 user.IsSettledWithUser = false;
             }

@@ -56,4 +56,28 @@ public class DoctorFeeEditTests(SalaryEditsFixture fx)
         Assert.False(await fx.Context(scope).DoctorFees.AnyAsync(x => x.Id == fee.Id));
         Assert.Equal([0L, 0L], await paid());
     }
+
+    [Fact]
+    public async Task A_fee_moved_to_another_doctor_gives_the_first_doctor_s_share_back()
+    {
+        var office = await fx.NewOfficeAsync();
+        var (first, second) = (await fx.SaveAsync(new Doctor { User = SalaryEditsFixture.NewUser("DrA"), MedicalSystemCode = "1", Expertise = new Expertise { Title = "e" } }),
+            await fx.SaveAsync(new Doctor { User = SalaryEditsFixture.NewUser("DrB"), MedicalSystemCode = "2", Expertise = new Expertise { Title = "e" } }));
+        var done = await fx.SaveAsync(new DoneService
+        {
+            Reception = new Reception { Patient = new Patient { User = SalaryEditsFixture.NewUser("Kaveh") }, Creator = SalaryEditsFixture.NewUser("Desk"), ReceptionDate = DateTime.Now, DoctorId = first.Id, OfficeId = office.Id },
+            CenterServiceDetail = new CenterServiceDetail { ServiceDetail = new ServiceDetail { Title = "visit" }, ServiceCost = 1_000_000, OfficeId = office.Id },
+            ServiceCost = 1_000_000, Count = 1, DoneServiceUsers = [new() { DoctorId = first.Id, UserShareAmount = 300_000 }, new() { DoctorId = second.Id, UserShareAmount = 200_000 }]
+        });
+        var (bank, card) = (await fx.SaveAsync(new Bank { Name = "Cash", OfficeId = office.Id }), await fx.SaveAsync(new PaymentType { Name = "Card", OfficeId = office.Id }));
+        UpdateDoctorFeeDto Fee(int doctorId) => new() { DoctorId = doctorId, Payments = [new() { BankId = bank.Id, PaymentTypeId = card.Id, Amount = 100_000 }], DoneServices = [new() { DoneServiceId = done.Id, PaidAmount = 100_000 }] };
+
+        using var scope = fx.Scope(officeId: office.Id);
+        var edit = Fee(second.Id);
+        edit.Id = (await scope.ServiceProvider.GetRequiredService<IDoctorFeeService>().CreateAsync(Fee(first.Id))).Id;
+        using (var other = fx.Scope(officeId: office.Id))
+            await other.ServiceProvider.GetRequiredService<IDoctorFeeService>().UpdateAsync(edit);
+
+        Assert.Equal([0L, 100_000L], await fx.Context(scope).DoneServiceUsers.AsNoTracking().Where(x => x.DoneServiceId == done.Id).OrderBy(x => x.DoctorId).Select(x => x.PaidToUserAmount).ToListAsync());
+    }
 }
