@@ -324,7 +324,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
                 && !x.Reception.IsDelete)
             .ToListAsync();
 
-        var users = doneServices.SelectMany(x => x.DoneServiceUsers).ToList();
+        var users = doneServices.SelectMany(x => x.DoneServiceUsers).Where(x => x.DoctorId == doctorId).ToList();
 
         long _serviceCost = 0, _discount = 0;
 

@@ -107,7 +107,7 @@ public partial class DoctorSalarySettingService : IDoctorSalaryService, IScopedD
                         DoctorHolidayCalculatedAmount = holidayAmount,
                         DoctorFinalAmount = doneServiceAmount + holidayAmount - doneService.Discount,
                         CenterShareAmount =
-                            doneService.DoneServiceUsers.Sum(x => x.CenterShareAmount ?? 0),
+                            doneService.DoneServiceUsers.Where(x => x.DoctorId == parameters.DoctorId).Sum(x => x.CenterShareAmount ?? 0),
                     });
                 }
             }

@@ -34,7 +34,7 @@ public class DoctorSalaryTests(SalaryFixture fx)
             Reception = new Reception { Patient = new Patient { User = patient }, Creator = patient, ReceptionDate = InMehr1403, DoctorId = doctor.Id, AssistantId = assistant?.Id, OfficeId = officeId },
             CenterServiceDetail = detail, ServiceCost = 1_000_000, Count = 1, CreateDate = InMehr1403,
             DoneServiceUsers = [new DoneServiceUsers { DoctorId = doctor.Id, UserShareAmount = 300_000, CenterShareAmount = 700_000 },
-                ..(assistant is null ? [] : new[] { new DoneServiceUsers { AssistantId = assistant.Id, UserShareAmount = 50_000 } })]
+                ..(assistant is null ? [] : new[] { new DoneServiceUsers { AssistantId = assistant.Id, UserShareAmount = 50_000, CenterShareAmount = 20_000 } })]
         });
         return detail;
     }
@@ -102,9 +102,11 @@ public class DoctorSalaryTests(SalaryFixture fx)
         await fx.SaveAsync(new DoctorCenterService { DoctorId = doctor.Id, ServiceDetailId = detail.ServiceDetailId, PaymentMethod = CenterServicePaymentMethodForProvider.Percentage, DoctorFinancialPercent = 20 });
 
         using var scope = fx.Scope();
-        var service = scope.ServiceProvider.GetRequiredService<IDoctorSalaryService>();
+        var service = (DoctorSalarySettingService)scope.ServiceProvider.GetRequiredService<IDoctorSalaryService>();
         var day = Assert.Single((await service.GetDoctorSalaryAsync(new() { DoctorId = doctor.Id, Year = 1403, Month = 7 })).Days);
         Assert.Equal(300_000, Assert.Single(day.DoneServices).DoctorFinalAmount);
+        var v2 = Assert.Single((await service.GetDoctorSalaryV2Async(new() { DoctorId = doctor.Id, Year = 1403, Month = 7 })).Days);
+        Assert.Equal(700_000, Assert.Single(v2.DoneServices).CenterShareAmount);
     }
 
     [Fact]
