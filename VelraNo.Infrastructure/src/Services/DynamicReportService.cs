@@ -1012,7 +1012,10 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
                     {
                         Id = x.Id,
                         Title = x.Text,
-                        Value = (await CalculateDoctorSalaryLeafSum(x, null, doneServices, 1155)).SeparateMoneySections()
+                        // The doctor tax is summed over the setting's doctors; the other leaves read no doctor.
+                        Value = (x.CalculationType == CalculationType.DoctorTax
+                            ? (await Task.WhenAll((reportSetting.DoctorIds ?? []).Select(id => CalculateDoctorSalaryLeafSum(x, null, doneServices, id)))).Sum()
+                            : await CalculateDoctorSalaryLeafSum(x, null, doneServices, 0)).SeparateMoneySections()
                     }).Select(t => t.Result).ToList()
                     ?? new List<DynamicReportRowResponse>(),
                 remainingRow?.Cells.Any(x => x is not null && !string.IsNullOrWhiteSpace(x.Value)) == true

@@ -179,25 +179,27 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
     public async Task The_paramedic_salaries_report_sums_the_doctors_shares_of_the_years_lines()
     {
         var clinic = ReportsFixture.NewClinic("dyn-paramedic");
-        var doctor = new Doctor { User = ReportScenario.NewUser("Dr", "P"), MedicalSystemCode = "1", Expertise = new Expertise { Title = "G" } };
+        var doctor = await fx.SaveAsync(new Doctor { User = ReportScenario.NewUser("Dr", "P"), MedicalSystemCode = "1", Expertise = new Expertise { Title = "G" } });
         var service = new CenterServiceDetail { Clinic = clinic, ServiceDetail = new ServiceDetail { Title = "p" } };
         DoneService Line(long share, bool package = false) =>
-            new() { CenterServiceDetail = service, IsPackage = package, DoneServiceUsers = [new DoneServiceUsers { Doctor = doctor, UserShareAmount = share }] };
+            new() { CenterServiceDetail = service, IsPackage = package, DoneServiceUsers = [new DoneServiceUsers { DoctorId = doctor.Id, UserShareAmount = share }] };
         var setting = new DynamicReportSetting
         {
-            Clinic = clinic,
+            Clinic = clinic, DoctorIds = [doctor.Id],
             Columns = [new() { Children = [
-                DynamicReportFixture.Cell(1, CalculationType.Services), DynamicReportFixture.Cell(2, CalculationType.Package)] }]
+                DynamicReportFixture.Cell(1, CalculationType.Services), DynamicReportFixture.Cell(2, CalculationType.Package), DynamicReportFixture.Cell(3, CalculationType.DoctorTax)] }]
         };
-        await fx.SaveAllAsync(setting,
-            DynamicReportFixture.Reception(clinic, ReportScenario.NewUser("C", "P"), DynamicReportFixture.NewPatient("p"), new DateTime(2024, 4, 1), Line(4000), Line(300, package: true)),
+        var reception = DynamicReportFixture.Reception(clinic, ReportScenario.NewUser("C", "P"), DynamicReportFixture.NewPatient("p"), new DateTime(2024, 4, 1), Line(4000), Line(300, package: true));
+        reception.DoctorId = doctor.Id;
+        await fx.SaveAllAsync(setting, reception,
             DynamicReportFixture.Reception(clinic, ReportScenario.NewUser("D", "P"), DynamicReportFixture.NewPatient("q"), new DateTime(2022, 4, 1), Line(50000)));
         var (scope, reports) = fx.At(clinic);
         using var _ = scope;
 
         var report = await reports.ParamedicDoctorSalariesReportAsync(2024, setting.Id);
 
-        Assert.Equal(["4,000", "300"], report.Rows[2].Select(x => x.Value));
+        // The doctor tax counts the lines of the setting's doctor's receptions.
+        Assert.Equal(["4,000", "300", "4,300"], report.Rows[2].Select(x => x.Value));
     }
 
     [Fact]
