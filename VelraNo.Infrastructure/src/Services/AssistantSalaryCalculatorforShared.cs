@@ -4,7 +4,8 @@ namespace VelraNo.Infrastructure.Services;
 
 /// <summary>
 /// Works out an assistant's salary for one day from the day's services: insured shares go to the
-/// contract amount, uninsured ones to cash, and a third-party center's services stay unhandled.
+/// contract amount, uninsured ones to cash, and a third-party center's services stay unhandled,
+/// insured and uninsured apart.
 /// </summary>
 public static class AssistantSalaryCalculatorforShared
 {
@@ -15,7 +16,8 @@ public static class AssistantSalaryCalculatorforShared
         {
             ContractAmount = handled.Where(x => x.HasInsurance).Sum(x => x.SharePercentageAmount),
             CashAmount = handled.Where(x => !x.HasInsurance).Sum(x => x.SharePercentageAmount),
-            UnhandledCashAmount = services.Where(x => x.IsThirdParty).Sum(x => x.SharePercentageAmount)
+            UnhandledCashAmount = services.Where(x => x.IsThirdParty && !x.HasInsurance).Sum(x => x.SharePercentageAmount),
+            UnhandledInsuranceAmount = services.Where(x => x.IsThirdParty && x.HasInsurance).Sum(x => x.SharePercentageAmount)
         };
         result.ResultAmount = result.ContractAmount + result.CashAmount;
         result.CalculationNote = $"{services.Count} خدمت در {workHours} ساعت";

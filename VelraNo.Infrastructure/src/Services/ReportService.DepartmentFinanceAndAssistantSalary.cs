@@ -223,7 +223,7 @@ namespace VelraNo.Infrastructure.Services
                         InsuranceAmount = amount.ContractAmount,
                         CashAmount = amount.CashAmount,
                         UnhandledCashAmount = amount.UnhandledCashAmount,
-                        UnhandledInsuranceAmount = amount.UnhandledCashAmount,
+                        UnhandledInsuranceAmount = amount.UnhandledInsuranceAmount,
                         CalculationNote = amount.CalculationNote,
                         DailyShiftCounter = 1,
                         NightShiftCounter = 0,

@@ -205,6 +205,11 @@ public class ReportServiceSummaryTests(ReportsFixture fx)
                 {
                     CreatedOnShamsi = new ShamsiDate { Y = 1390, M = 2, D = 5 }, Doctor = r.Doctor, Service = r.DoneServices[0].CenterServiceDetail.ServiceDetail,
                     PriceSource = PriceSourceEnum.WithPrice, FinalPrice = 10000
+                },
+                new ReceptionServiceLine
+                {
+                    CreatedOnShamsi = new ShamsiDate { Y = 1390, M = 2, D = 5 }, Doctor = r.Doctor, Service = r.DoneServices[0].CenterServiceDetail.ServiceDetail,
+                    PriceSource = PriceSourceEnum.WithPrice, FinalPrice = 20000, ServiceProvider = ServiceProviderEnum.ThirdPartyCenter
                 }
             ];
             r.DoneServices[0].CenterServiceDetail.ServiceDetail.FollowRole = FollowRoleEnum.Assistant;
@@ -222,7 +227,8 @@ public class ReportServiceSummaryTests(ReportsFixture fx)
         var cells = ReportScenario.Cells(await reports.GetAssistantSalarySummaryExportToExcelAsync(request));
 
         Assert.Equal(1100m, summary.TotalSalary);
-        Assert.Equal((5, 1000m), (summary.List.Single(x => x.ServiceAmount != null).D, summary.List.Single(x => x.ServiceAmount != null).InsuranceAmount.Value));
+        var day = summary.List.Single(x => x.ServiceAmount != null);
+        Assert.Equal((5, 1000m, 0m, 2000m), (day.D, day.InsuranceAmount.Value, day.UnhandledCashAmount.Value, day.UnhandledInsuranceAmount.Value));
         Assert.Equal(100m, summary.List.Single(x => x.FixSalaryAmount != null).FixSalaryAmount);
         Assert.Contains("Sam Helper", cells);
     }

@@ -22,5 +22,6 @@ public class AssistantSalaryCalculationResult
     public decimal ContractAmount { get; set; }
     public decimal CashAmount { get; set; }
     public decimal UnhandledCashAmount { get; set; }
+    public decimal UnhandledInsuranceAmount { get; set; }
     public string CalculationNote { get; set; }
 }
