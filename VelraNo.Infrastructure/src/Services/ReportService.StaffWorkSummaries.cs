@@ -272,7 +272,7 @@ public partial class ReportService : IReportService, IScopedDependency
 
         if (groupedReceptions.Any(x => x.IsNotEndodontic is not null))
         {
-            response.ReceptionRecords = groupedReceptions.Select(r => new ReceptionDailyReportGetResponseDto(r.IsNotEndodontic)).ToList();
+            response.ReceptionRecords = groupedReceptions.Select(r => new ReceptionDailyReportGetResponseDto(r.IsNotEndodontic ?? r.Endodontic)).ToList();
         }
 
         return response;
