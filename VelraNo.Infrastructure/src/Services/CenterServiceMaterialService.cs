@@ -107,7 +107,7 @@ public class CenterServiceMaterialService : ICenterServiceMaterialService, IScop
     }
     public async Task DeleteCenterServiceMaterialAsync(int id)
     {
-        // The id only picks the service detail. Deletion then spans the whole center.
+        // The id picks the service detail and the material. Deletion then spans the whole center.
         var serviceDetailId = await _context.CenterServiceMaterials
                                                      .Where(x => x.Id == id)
                                                      .Select(x => (int?)x.CenterServiceDetail.ServiceDetailId)
@@ -119,11 +119,12 @@ public class CenterServiceMaterialService : ICenterServiceMaterialService, IScop
 
         var centerInfo = _centerService.GetCenterId();
 
-        // This removes every material row on every entry of that service detail in this office and
-        // clinic, across all insurers and all materials, not only the row with this id. It runs
-        // directly in the database, bypassing the change tracker.
+        // This removes the row's material from every entry of that service detail in this office and
+        // clinic, as the add gave it to them, not only the row with this id; other materials stay.
+        // It runs directly in the database, bypassing the change tracker.
         await _context.CenterServiceMaterials
                       .Where(x => x.CenterServiceDetail.ServiceDetailId == serviceDetailId &&
+                                  _context.CenterServiceMaterials.Any(m => m.Id == id && m.MaterialInsuranceAmountId == x.MaterialInsuranceAmountId) &&
                                   x.CenterServiceDetail.OfficeId == centerInfo.OfficeId &&
                                   x.CenterServiceDetail.ClinicId == centerInfo.ClinicId)
                       .ExecuteDeleteAsync();

@@ -80,4 +80,25 @@ public class CenterServiceMaterialServiceTests(WarehousesFixture fx)
         var rows = await fx.Context(scope).CenterServiceMaterials.Where(x => x.MaterialInsuranceAmountId == amount.Id).Select(x => x.CenterServiceDetailId).OrderBy(x => x).ToListAsync();
         Assert.Equal([entry.Id, sibling.Id], rows);
     }
+
+    [Fact]
+    public async Task Deleting_one_material_of_a_service_leaves_its_other_materials()
+    {
+        var office = await fx.SaveAsync(new Office
+        {
+            Title = "Clinic", City = new City { Name = "Rasht", State = new State { Name = "Gilan", Organization = new Organization { Name = "Health" } } }
+        });
+        var insurer = await fx.SaveAsync(new Insurance { Name = "Armed forces", CenterCode = "I-4" });
+        var unit = await fx.SaveAsync(new MaterialUnitType { Title = "Piece", OfficeId = office.Id });
+        MaterialInsuranceAmount Amount(string name) => new() { Material = new Material { Name = name, MaterialUnitTypeId = unit.Id, OfficeId = office.Id }, InsuranceId = insurer.Id, OfficeId = office.Id };
+        var service = await fx.SaveAsync(new ServiceDetail { Title = "Dressing" });
+        var entry = await fx.SaveAsync(new CenterServiceDetail { ServiceDetailId = service.Id, OfficeId = office.Id, InsuranceFunds = new InsuranceFunds { Name = insurer.Name, InsuranceId = insurer.Id } });
+        var gauze = await fx.SaveAsync(new CenterServiceMaterial { CenterServiceDetailId = entry.Id, MaterialInsuranceAmount = Amount("Gauze"), Count = 1 });
+        var suture = await fx.SaveAsync(new CenterServiceMaterial { CenterServiceDetailId = entry.Id, MaterialInsuranceAmount = Amount("Suture"), Count = 1 });
+        using var scope = fx.Scope(officeId: office.Id);
+
+        await scope.ServiceProvider.GetRequiredService<ICenterServiceMaterialService>().DeleteCenterServiceMaterialAsync(gauze.Id);
+
+        Assert.Equal([suture.Id], await fx.Context(scope).CenterServiceMaterials.Where(x => x.CenterServiceDetailId == entry.Id).Select(x => x.Id).ToListAsync());
+    }
 }
