@@ -44,9 +44,19 @@ namespace VelraNo.Infrastructure.Services
             if (editMode)
             {
                 // Only usage rows not tied to a done service are cleared, so materials recorded
-                // against a service survive an edit and are not priced twice.
-                _context.UsedMaterials.RemoveRange(await _context.UsedMaterials.Where(x =>
-                    x.ReceptionId == receptionId && x.DoneServiceId == null).ToListAsync());
+                // against a service survive an edit and are not priced twice. The stock move of
+                // each cleared material is undone, so one dropped from the list goes back to stock.
+                var usedMaterials = await _context.UsedMaterials.Include(x => x.MaterialInsuranceAmount).Where(x =>
+                    x.ReceptionId == receptionId && x.DoneServiceId == null).ToListAsync();
+                _context.UsedMaterials.RemoveRange(usedMaterials);
+                foreach (var materialId in usedMaterials.Select(x => x.MaterialInsuranceAmount.MaterialId).Distinct())
+                {
+                    await _warehouseService.RollBackWareHouseOperationAsync(new RollbackWarehouseOperationDto
+                    {
+                        MaterialId = materialId,
+                        ReceptionId = receptionId
+                    });
+                }
             }
 
 
@@ -64,8 +74,7 @@ namespace VelraNo.Infrastructure.Services
                 {
                     // In edit mode the earlier stock move for this material is undone before
                     // deducting again; without it the same visit would reduce stock twice.
-                    // Materials dropped from the list get no rollback here, since the loop only
-                    // covers materials still sent.
+                    // Materials dropped from the list were rolled back with their cleared rows.
                     await _warehouseService.RollBackWareHouseOperationAsync(new RollbackWarehouseOperationDto
                     {
                         MaterialId = materialInsuranceAmount.MaterialId,
