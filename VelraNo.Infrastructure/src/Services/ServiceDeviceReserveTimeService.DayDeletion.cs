@@ -93,20 +93,21 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
                     PatternValues = [requestDate.ToJalaliDate(), centerName]
                 });
             }
+        }
 
 
-            // Reminder cancellation runs only when cancel texts are enabled in the center setting.
-            foreach (var reserveTime in freeReserveTime.Where(x=>x.ReminderSmsId > 0))
+        // Reminder cancellation runs whether or not cancel texts are enabled, since the slots no
+        // longer exist to be reminded about.
+        foreach (var reserveTime in freeReserveTime.Where(x=>x.ReminderSmsId > 0))
+        {
+            // A failed cancellation is swallowed so the remaining reminders are still
+            // attempted.
+            try
             {
-                // A failed cancellation is swallowed so the remaining reminders are still
-                // attempted.
-                try
-                {
-                    await _smsService.DeleteScheduledSmsAsync(reserveTime.ReminderSmsId ?? 0);
-                }catch
-                {
+                await _smsService.DeleteScheduledSmsAsync(reserveTime.ReminderSmsId ?? 0);
+            }catch
+            {
 
-                }
             }
         }
 

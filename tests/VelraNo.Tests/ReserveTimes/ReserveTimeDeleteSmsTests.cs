@@ -37,4 +37,21 @@ public class ReserveTimeDeleteSmsTests(ReserveTimesFixture fx)
         Assert.Equal([SmsPatternType.CancelAllReserveTime, SmsPatternType.CancelReserveTime, SmsPatternType.CancelReserveTime], sent.Select(x => x.Type));
         Assert.All(sent, x => Assert.Equal("09125550000", x.Receiver));
     }
+
+    [Fact]
+    public async Task Deleting_the_devices_day_cancels_its_scheduled_reminders_though_the_center_sends_no_cancel_texts()
+    {
+        await using var sms = new Loopback();
+        await sms.StartAsync();
+        sms.Fixed["/api/Auth/Login"] = (200, """{"data":{"token":"t1"}}""");
+        await using var start = fx.Factory.WithWebHostBuilder(b => b.UseSetting("Setting:BaseSmsApiUrl", sms.Url));
+        var s = await ReserveTimeDeleteScenario.SaveAsync(fx);
+        await fx.SaveAsync(new CenterSetting { OfficeId = s.Office.Id, SendSmsCancelQueue = false });
+        await s.ReserveAsync(x => { s.Devices(x); x.ReminderSmsId = 77; });
+        using var scope = s.Scope(start);
+
+        await scope.ServiceProvider.GetRequiredService<IServiceDeviceReserveTimeService>().DeleteReserveTime(Day);
+
+        Assert.Contains(sms.Calls, x => x.Path == "/api/sms/DeleteScheduledSms/77");
+    }
 }
