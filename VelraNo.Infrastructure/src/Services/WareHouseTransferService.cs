@@ -76,6 +76,7 @@ public class WareHouseTransferService : IWareHouseTransferService, IScopedDepend
                 data.AccountDocumentId = accDocId;
             }
 
+            await _context.SaveChangesAsync();
             await transaction.CommitAsync();
 
             return data;
@@ -237,11 +238,20 @@ public class WareHouseTransferService : IWareHouseTransferService, IScopedDepend
     {
         var centerInfo = _centerService.GetCenterId();
 
-        var entity = await _context.WarehouseTransfers.Where(x =>
+        var entity = await _context.WarehouseTransfers.Include(x => x.WareHouseTransactions).Where(x =>
                 x.SourceWarehouse.Department.ClinicId == centerInfo.ClinicId &&
                 x.SourceWarehouse.Department.OfficeId == centerInfo.OfficeId)
             .FirstOrDefaultAsync(x => x.Id == id);
         if (entity is null) throw new BadRequestException("اطلاعات انتقال بین انبار یافت نشد");
+        foreach (var wareHouse in entity.WareHouseTransactions)
+        {
+            await _warehouseService.RollBackWareHouseOperationAsync(new RollbackWarehouseOperationDto
+            {
+                MaterialId = wareHouse.MaterialId,
+                WareHouseTransferId = entity.Id,
+            });
+        }
+
         _context.WarehouseTransfers.Remove(entity);
         await _context.SaveChangesAsync();
     }

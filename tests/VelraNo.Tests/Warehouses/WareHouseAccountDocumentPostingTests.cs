@@ -195,6 +195,28 @@ public class WareHouseAccountDocumentPostingTests(WarehousesFixture fx) : IAsync
     }
 
     [Fact]
+    public async Task A_transfer_added_while_its_vouchers_are_automatic_is_linked_to_its_voucher()
+    {
+        var department = await fx.SaveAsync(new Department { Title = "Ward", OfficeId = _office.Id });
+        var source = await fx.SaveAsync(new Warehouse { Title = "Main", DepartmentId = department.Id });
+        var target = await fx.SaveAsync(new Warehouse { Title = "Ward", DepartmentId = department.Id });
+        var unit = await fx.SaveAsync(new MaterialUnitType { Title = "Box", OfficeId = _office.Id });
+        var material = await fx.SaveAsync(new Material { Name = "Gauze", MaterialUnitTypeId = unit.Id, OfficeId = _office.Id });
+        await fx.SaveAsync(new PurchaseFactor { WareHouseId = source.Id, OfficeId = _office.Id, PurchaseDate = DateTime.Today, PurchaseFactorDetails = [new() { MaterialId = material.Id, SubUnitPurchasePrice = 120, SubUnitCount = 4, ExpirationDate = DateTime.Today.AddYears(1) }] });
+        var user = await fx.SaveAsync(new User { FirstName = "Sima", LastName = "Razi", UniqueId = Guid.NewGuid() });
+        await fx.SaveAsync(new WareHouseMaterials { WarehouseId = source.Id, MaterialId = material.Id, InventoryCount = 5 });
+        await fx.SaveAsync(new CenterSetting { OfficeId = _office.Id, Accounting = new AccountingSetting { AutoAddWareHouseTransferAccountDocument = true } });
+        using var scope = Scope();
+
+        var transfer = await scope.ServiceProvider.GetRequiredService<IWareHouseTransferService>().AddAsync(new AddWarehouseTransferDto
+        {
+            SourceWareHouseId = source.Id, DestinationWareHouseId = target.Id, TransfereeUserId = user.Id, DeliveryUserId = user.Id, Materials = [new() { MaterialId = material.Id, Count = 2 }]
+        });
+
+        Assert.Equal(9, await fx.Context(scope).WarehouseTransfers.AsNoTracking().Where(x => x.Id == transfer.Id).Select(x => x.AccountDocumentId).SingleAsync());
+    }
+
+    [Fact]
     public async Task A_count_below_the_stock_releases_the_shortage_and_one_above_it_receives_the_surplus_each_with_its_rotation_voucher()
     {
         var warehouse = await fx.SaveAsync(new Warehouse { Title = "Main", Department = new Department { Title = "Ward", OfficeId = _office.Id } });

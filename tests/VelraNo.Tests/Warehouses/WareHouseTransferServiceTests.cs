@@ -73,4 +73,22 @@ public class WareHouseTransferServiceTests(WarehousesFixture fx)
         await Assert.ThrowsAsync<BadRequestException>(() => service.DeleteAsync(saved.Id));
         Assert.Equal([1, 2], service.GetTransferTypes().Select(x => x.Id));
     }
+
+    [Fact]
+    public async Task Deleting_a_transfer_that_moved_stock_moves_it_back()
+    {
+        var (office, source, target, material, user) = await NewStoresAsync();
+        using var scope = fx.Scope(officeId: office.Id);
+        var service = scope.ServiceProvider.GetRequiredService<IWareHouseTransferService>();
+        var transfer = await service.AddAsync(new AddWarehouseTransferDto
+        {
+            SourceWareHouseId = source.Id, DestinationWareHouseId = target.Id, TransfereeUserId = user.Id, DeliveryUserId = user.Id, Materials = [new() { MaterialId = material.Id, Count = 4 }]
+        });
+
+        await service.DeleteAsync(transfer.Id);
+
+        var stock = await fx.Context(scope).WareHouseMaterials.AsNoTracking().Where(x => x.MaterialId == material.Id).ToDictionaryAsync(x => x.WarehouseId, x => x.InventoryCount);
+        Assert.Equal((10m, 0m), (stock[source.Id], stock[target.Id]));
+        Assert.False(await fx.Context(scope).WarehouseTransfers.AnyAsync(x => x.Id == transfer.Id));
+    }
 }
