@@ -14,7 +14,7 @@ namespace VelraNo.Tests.Warehouses;
 public class CenterServiceMaterialServiceTests(WarehousesFixture fx)
 {
     [Fact]
-    public async Task A_material_joins_the_entries_of_the_service_under_the_same_insurer_is_listed_with_its_price_and_leaves_with_all_of_them()
+    public async Task A_material_joins_the_entries_of_the_service_under_the_same_insurer_is_listed_with_its_price_and_leaves_with_all_of_them_while_its_other_materials_stay()
     {
         var office = await fx.SaveAsync(new Office
         {
@@ -49,8 +49,15 @@ public class CenterServiceMaterialServiceTests(WarehousesFixture fx)
         Assert.Equal((5, "Armed forces"), (one.Count, one.InsuranceName));
         await Assert.ThrowsAsync<BadRequestException>(() => materials.UpdateCenterServiceMaterialAsync(new UpdateCenterServiceMaterialDto { Id = listed.Id + 100000, Count = 1 }));
 
+        // The entry's other material stays when this one leaves.
+        var gauze = await fx.SaveAsync(new CenterServiceMaterial
+        {
+            CenterServiceDetailId = entry.Id, Count = 1,
+            MaterialInsuranceAmount = new() { Material = new Material { Name = "Gauze", MaterialUnitTypeId = unit.Id, OfficeId = office.Id }, InsuranceId = insurer.Id, OfficeId = office.Id }
+        });
         await materials.DeleteCenterServiceMaterialAsync(listed.Id);
         Assert.False(await rows.AnyAsync());
+        Assert.True(await fx.Context(scope).CenterServiceMaterials.AnyAsync(x => x.Id == gauze.Id));
         await Assert.ThrowsAsync<BadRequestException>(() => materials.GetCenterServiceMaterialsAsync(listed.Id));
     }
 
@@ -79,26 +86,5 @@ public class CenterServiceMaterialServiceTests(WarehousesFixture fx)
 
         var rows = await fx.Context(scope).CenterServiceMaterials.Where(x => x.MaterialInsuranceAmountId == amount.Id).Select(x => x.CenterServiceDetailId).OrderBy(x => x).ToListAsync();
         Assert.Equal([entry.Id, sibling.Id], rows);
-    }
-
-    [Fact]
-    public async Task Deleting_one_material_of_a_service_leaves_its_other_materials()
-    {
-        var office = await fx.SaveAsync(new Office
-        {
-            Title = "Clinic", City = new City { Name = "Rasht", State = new State { Name = "Gilan", Organization = new Organization { Name = "Health" } } }
-        });
-        var insurer = await fx.SaveAsync(new Insurance { Name = "Armed forces", CenterCode = "I-4" });
-        var unit = await fx.SaveAsync(new MaterialUnitType { Title = "Piece", OfficeId = office.Id });
-        MaterialInsuranceAmount Amount(string name) => new() { Material = new Material { Name = name, MaterialUnitTypeId = unit.Id, OfficeId = office.Id }, InsuranceId = insurer.Id, OfficeId = office.Id };
-        var service = await fx.SaveAsync(new ServiceDetail { Title = "Dressing" });
-        var entry = await fx.SaveAsync(new CenterServiceDetail { ServiceDetailId = service.Id, OfficeId = office.Id, InsuranceFunds = new InsuranceFunds { Name = insurer.Name, InsuranceId = insurer.Id } });
-        var gauze = await fx.SaveAsync(new CenterServiceMaterial { CenterServiceDetailId = entry.Id, MaterialInsuranceAmount = Amount("Gauze"), Count = 1 });
-        var suture = await fx.SaveAsync(new CenterServiceMaterial { CenterServiceDetailId = entry.Id, MaterialInsuranceAmount = Amount("Suture"), Count = 1 });
-        using var scope = fx.Scope(officeId: office.Id);
-
-        await scope.ServiceProvider.GetRequiredService<ICenterServiceMaterialService>().DeleteCenterServiceMaterialAsync(gauze.Id);
-
-        Assert.Equal([suture.Id], await fx.Context(scope).CenterServiceMaterials.Where(x => x.CenterServiceDetailId == entry.Id).Select(x => x.Id).ToListAsync());
     }
 }

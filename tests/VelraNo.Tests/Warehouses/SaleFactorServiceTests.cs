@@ -113,7 +113,7 @@ public class SaleFactorServiceTests(WarehousesFixture fx)
     }
 
     [Fact]
-    public async Task A_receptions_sale_books_its_materials_to_the_visit_from_the_departments_stock_and_an_edit_replaces_them()
+    public async Task A_receptions_sale_books_its_materials_to_the_visit_from_the_departments_stock_and_an_edit_replaces_them_or_gives_them_back_to_the_store()
     {
         var (office, store, amount, patient) = await NewShopAsync();
         var reception = await fx.SaveAsync(new Reception { PatientId = patient.Id, CreatorId = patient.UserId, OfficeId = office.Id, DepartmentId = store.DepartmentId });
@@ -130,21 +130,8 @@ public class SaleFactorServiceTests(WarehousesFixture fx)
         Assert.Equal(9m, await StockAsync(scope, store, amount));
         var used = Assert.Single(await fx.Context(scope).UsedMaterials.AsNoTracking().Where(x => x.ReceptionId == reception.Id).ToListAsync());
         Assert.Equal((1m, 400L), (used.Count, used.MaterialCost));
-    }
-
-    [Fact]
-    public async Task A_material_dropped_from_a_receptions_sale_goes_back_to_the_store()
-    {
-        var (office, store, amount, patient) = await NewShopAsync();
-        var reception = await fx.SaveAsync(new Reception { PatientId = patient.Id, CreatorId = patient.UserId, OfficeId = office.Id, DepartmentId = store.DepartmentId });
-        using var scope = fx.Scope(officeId: office.Id);
-        var service = scope.ServiceProvider.GetRequiredService<ISaleFactorService>();
-        var sale = Sale(store, amount, patient, 2);
-        sale.ReceptionId = reception.Id;
-        var factor = await service.CreateAsync(sale);
 
         await service.UpdateAsync(new EditSaleFactorDto { Id = factor.Id, ReceptionId = reception.Id, WithoutInsurance = true, WareHouseId = store.Id, SaleFactorDetails = [] });
-
         Assert.Equal(10m, await StockAsync(scope, store, amount));
         Assert.False(await fx.Context(scope).UsedMaterials.AnyAsync(x => x.ReceptionId == reception.Id));
     }

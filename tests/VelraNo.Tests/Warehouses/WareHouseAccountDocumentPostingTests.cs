@@ -168,8 +168,8 @@ public class WareHouseAccountDocumentPostingTests(WarehousesFixture fx) : IAsync
         await Assert.ThrowsAsync<VelraNo.Application.Exceptions.BadRequestException>(() => scope.ServiceProvider.GetRequiredService<IPharmacyFactorService>().CreateAccountDocumentAsync(pharmacy.Id));
     }
 
-    [Fact]
-    public async Task A_transfers_voucher_values_the_moved_count_once_at_the_average_purchase_price_and_is_linked_to_it()
+    /// <summary>Two stores of one department, five of a material bought at 120 in the first, and a transfer of two of it.</summary>
+    private async Task<AddWarehouseTransferDto> TransferOfTwoAsync()
     {
         var department = await fx.SaveAsync(new Department { Title = "Ward", OfficeId = _office.Id });
         var source = await fx.SaveAsync(new Warehouse { Title = "Main", DepartmentId = department.Id });
@@ -179,13 +179,20 @@ public class WareHouseAccountDocumentPostingTests(WarehousesFixture fx) : IAsync
         await fx.SaveAsync(new PurchaseFactor { WareHouseId = source.Id, OfficeId = _office.Id, PurchaseDate = DateTime.Today, PurchaseFactorDetails = [new() { MaterialId = material.Id, SubUnitPurchasePrice = 120, SubUnitCount = 4, ExpirationDate = DateTime.Today.AddYears(1) }] });
         var user = await fx.SaveAsync(new User { FirstName = "Sima", LastName = "Razi", UniqueId = Guid.NewGuid() });
         await fx.SaveAsync(new WareHouseMaterials { WarehouseId = source.Id, MaterialId = material.Id, InventoryCount = 5 });
+        return new AddWarehouseTransferDto
+        {
+            SourceWareHouseId = source.Id, DestinationWareHouseId = target.Id, TransfereeUserId = user.Id, DeliveryUserId = user.Id, Materials = [new() { MaterialId = material.Id, Count = 2 }]
+        };
+    }
+
+    [Fact]
+    public async Task A_transfers_voucher_values_the_moved_count_once_at_the_average_purchase_price_and_is_linked_to_it()
+    {
+        var move = await TransferOfTwoAsync();
         using var scope = Scope();
         var service = scope.ServiceProvider.GetRequiredService<IWareHouseTransferService>();
         // The transfer logs the move out of the source and into the target: the voucher values the move once.
-        var transfer = await service.AddAsync(new AddWarehouseTransferDto
-        {
-            SourceWareHouseId = source.Id, DestinationWareHouseId = target.Id, TransfereeUserId = user.Id, DeliveryUserId = user.Id, Materials = [new() { MaterialId = material.Id, Count = 2 }]
-        });
+        var transfer = await service.AddAsync(move);
 
         await service.CreateAccountDocumentAsync(transfer.Id);
 
@@ -197,21 +204,11 @@ public class WareHouseAccountDocumentPostingTests(WarehousesFixture fx) : IAsync
     [Fact]
     public async Task A_transfer_added_while_its_vouchers_are_automatic_is_linked_to_its_voucher()
     {
-        var department = await fx.SaveAsync(new Department { Title = "Ward", OfficeId = _office.Id });
-        var source = await fx.SaveAsync(new Warehouse { Title = "Main", DepartmentId = department.Id });
-        var target = await fx.SaveAsync(new Warehouse { Title = "Ward", DepartmentId = department.Id });
-        var unit = await fx.SaveAsync(new MaterialUnitType { Title = "Box", OfficeId = _office.Id });
-        var material = await fx.SaveAsync(new Material { Name = "Gauze", MaterialUnitTypeId = unit.Id, OfficeId = _office.Id });
-        await fx.SaveAsync(new PurchaseFactor { WareHouseId = source.Id, OfficeId = _office.Id, PurchaseDate = DateTime.Today, PurchaseFactorDetails = [new() { MaterialId = material.Id, SubUnitPurchasePrice = 120, SubUnitCount = 4, ExpirationDate = DateTime.Today.AddYears(1) }] });
-        var user = await fx.SaveAsync(new User { FirstName = "Sima", LastName = "Razi", UniqueId = Guid.NewGuid() });
-        await fx.SaveAsync(new WareHouseMaterials { WarehouseId = source.Id, MaterialId = material.Id, InventoryCount = 5 });
+        var move = await TransferOfTwoAsync();
         await fx.SaveAsync(new CenterSetting { OfficeId = _office.Id, Accounting = new AccountingSetting { AutoAddWareHouseTransferAccountDocument = true } });
         using var scope = Scope();
 
-        var transfer = await scope.ServiceProvider.GetRequiredService<IWareHouseTransferService>().AddAsync(new AddWarehouseTransferDto
-        {
-            SourceWareHouseId = source.Id, DestinationWareHouseId = target.Id, TransfereeUserId = user.Id, DeliveryUserId = user.Id, Materials = [new() { MaterialId = material.Id, Count = 2 }]
-        });
+        var transfer = await scope.ServiceProvider.GetRequiredService<IWareHouseTransferService>().AddAsync(move);
 
         Assert.Equal(9, await fx.Context(scope).WarehouseTransfers.AsNoTracking().Where(x => x.Id == transfer.Id).Select(x => x.AccountDocumentId).SingleAsync());
     }
