@@ -1,9 +1,12 @@
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Migrations.Operations;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Domain.Repository;
 using VelraNo.Persistence;
 using VelraNo.Persistence.DataContext;
+using VelraNo.Persistence.Migrations;
 
 namespace VelraNo.Tests.Persistence;
 
@@ -26,5 +29,20 @@ public class PersistenceStartTests(WebApplicationFactory<Program> factory) : ICl
         Assert.Same(context, scope.ServiceProvider.GetRequiredService<ApplicationDbContext>());
         foreach (var serviceType in registered)
             Assert.NotNull(scope.ServiceProvider.GetRequiredService(serviceType));
+    }
+
+    [Fact]
+    public void The_migration_creates_the_secretary_services_table_with_the_models_columns_key_and_foreign_keys()
+    {
+        using var scope = factory.Services.CreateScope();
+        var entity = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().Model.GetEntityTypes()
+            .Single(e => e.GetTableName() == "SecretaryCenterServices");
+        var table = new UpdateCenterReceiptSetting().UpOperations.OfType<CreateTableOperation>()
+            .Single(t => t.Name == "SecretaryCenterServices");
+
+        Assert.Equal(entity.GetProperties().Select(p => p.GetColumnName()).Order(), table.Columns.Select(c => c.Name).Order());
+        Assert.Equal(entity.FindPrimaryKey()!.Properties.Select(p => p.GetColumnName()), table.PrimaryKey!.Columns);
+        Assert.Equal(entity.GetForeignKeys().Select(k => k.PrincipalEntityType.GetTableName()).Order(),
+            table.ForeignKeys.Select(k => k.PrincipalTable).Order());
     }
 }

@@ -28,14 +28,20 @@ namespace VelraNo.Data.Migrations
                 oldClrType: typeof(int),
                 oldType: "int");
 
-            // Existing rows receive 0, so the foreign key added below succeeds only once every
-            // such row points at an existing ServiceDetails Id.
+            // Existing rows receive 0 here, then the service of the centre service detail they
+            // point at, so the foreign key added below finds each of them in ServiceDetails.
             migrationBuilder.AddColumn<int>(
                 name: "ServiceDetailId",
                 table: "ReportServiceGroupServices",
                 type: "int",
                 nullable: false,
                 defaultValue: 0);
+
+            migrationBuilder.Sql(@"
+UPDATE r SET ServiceDetailId = c.ServiceDetailId
+FROM ReportServiceGroupServices r
+JOIN CenterServiceDetails c ON c.Id = r.CenterServiceDetailId;
+");
 
             migrationBuilder.CreateIndex(
                 name: "IX_ReportServiceGroupServices_ServiceDetailId",

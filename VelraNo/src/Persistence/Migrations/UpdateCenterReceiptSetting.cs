@@ -170,20 +170,38 @@ namespace VelraNo.Persistence.Migrations
                 table: "CenterSettings",
                 newName: "ReceptionReceipt");
 
-            // The columns are created in the order listed here, so SecretaryId comes before Id.
-            // The "1, 1" identity annotation makes SQL Server fill Id itself, starting at 1 and
-            // stepping by 1. Inserts must therefore leave Id out unless identity insert is
+            // The columns are created in the order listed here, so SecretarySalarySettingId comes
+            // before Id. The "1, 1" identity annotation makes SQL Server fill Id itself, starting
+            // at 1 and stepping by 1. Inserts must therefore leave Id out unless identity insert is
             // switched on. Every other column is non-nullable and needs a value on each insert.
+            // Each row belongs to one salary setting (keyed together with it, as its deductions and
+            // surplusages are) and goes with it or with its service.
             migrationBuilder.CreateTable(
                 name: "SecretaryCenterServices",
                 columns: table => new
                 {
-                    SecretaryId = table.Column<int>(type: "int", nullable: false),
+                    SecretarySalarySettingId = table.Column<int>(type: "int", nullable: false),
                     Id = table.Column<int>(type: "int", nullable: false)
                         .Annotation("SqlServer:Identity", "1, 1"),
                     ServiceDetailId = table.Column<int>(type: "int", nullable: false),
-                    WarehouseId = table.Column<long>(type: "bigint", nullable: false),
-                    StepId = table.Column<float>(type: "real", nullable: false)
+                    FixedAmount = table.Column<long>(type: "bigint", nullable: false),
+                    Percentage = table.Column<float>(type: "real", nullable: false)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("PK_SecretaryCenterServices", x => new { x.SecretarySalarySettingId, x.Id });
+                    table.ForeignKey(
+                        name: "FK_SecretaryCenterServices_SecretarySalarySetting_SecretarySalarySettingId",
+                        column: x => x.SecretarySalarySettingId,
+                        principalTable: "SecretarySalarySetting",
+                        principalColumn: "Id",
+                        onDelete: ReferentialAction.Cascade);
+                    table.ForeignKey(
+                        name: "FK_SecretaryCenterServices_ServiceDetails_ServiceDetailId",
+                        column: x => x.ServiceDetailId,
+                        principalTable: "ServiceDetails",
+                        principalColumn: "Id",
+                        onDelete: ReferentialAction.Cascade);
                 });
 
             // The index is non-unique, so many rows may share one ServiceDetailId. It lets lookups
