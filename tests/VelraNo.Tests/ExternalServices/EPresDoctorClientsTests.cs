@@ -88,6 +88,8 @@ public class EPresDoctorClientsTests(ExternalServicesFixture fx)
     {
         var (clinic, doctor) = await AtClinicAsync("para-2");
         As((clinic, doctor));
+        // The doctor's login at another clinic is not sent here.
+        await SaveAsync(new TaminDoctorSetting { ClinicId = (await AtClinicAsync("para-x")).Clinic.Id, DoctorId = doctor.Id, ServiceDeliveryUsername = "xu", ServiceDeliveryPassword = "xp" });
         await SaveAsync(new TaminDoctorSetting { ClinicId = clinic.Id, DoctorId = doctor.Id, ServiceDeliveryUsername = "du", ServiceDeliveryPassword = "dp" });
         var deliver = fx.Get<IEPresTaminDeliverServiceApi>();
         var v1 = fx.Get<IEPresTaminDeliverServiceApiV1>();

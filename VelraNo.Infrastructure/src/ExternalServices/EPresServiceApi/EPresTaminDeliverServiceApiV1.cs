@@ -7,6 +7,7 @@ using VelraNo.Application.Exceptions;
 using VelraNo.Application.ExternalServices.Tamin.DeliveryServices;
 using VelraNo.Application.Helpers;
 using VelraNo.Persistence.DataContext;
+using VelraNo.Persistence.Extensions;
 using RestSharp;
 using System.Collections.Specialized;
 using Microsoft.AspNetCore.Http;
@@ -249,8 +250,8 @@ public class EPresTaminDeliverServiceApiV1 : BaseEpresApiService, ISingletonDepe
         var centerService = _contextAccessor.HttpContext.RequestServices.GetRequiredService<ICenterService>();
 
 
-        var doctorInfo = await context.TaminDoctorSettings.FirstOrDefaultAsync(x => x.DoctorId == doctorId);
         var centerInfo = centerService.GetCenterId();
+        var doctorInfo = await context.TaminDoctorSettings.FilterCenter(centerInfo).FirstOrDefaultAsync(x => x.DoctorId == doctorId);
 
         var paraId = string.Empty;
         if (centerInfo.IsOffice)
