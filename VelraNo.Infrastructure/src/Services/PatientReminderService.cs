@@ -91,6 +91,8 @@ public class PatientReminderService(
             }
         }
 
+        // Null ShowDeleted hides deleted reminders, matching false; only an explicit true includes
+        // them.
         if (request.ShowDeleted != null)
         {
             if (request.ShowDeleted == false)
@@ -98,20 +100,18 @@ public class PatientReminderService(
                 query = query.Where(x => x.IsDelete == false);
             }
         }
+        else
+        {
+            query = query.Where(x => x.IsDelete == false);
+        }
 
-        // When ShowFinals is null, this branch filters on IsDelete, not IsFinal, so finalized
-        // reminders stay visible and deleted ones are hidden. An explicit ShowFinals=true keeps
-        // both finalized and deleted rows unless ShowDeleted=false.
+        // Null ShowFinals keeps finalized reminders; only an explicit false hides them.
         if (request.ShowFinals != null)
         {
             if (request.ShowFinals == false)
             {
                 query = query.Where(x => x.IsFinal == false);
             }
-        }
-        else
-        {
-            query = query.Where(x => x.IsDelete == false);
         }
 
 

@@ -43,7 +43,8 @@ public class PatientReminderServiceTests(UsersFixture fixture)
 
         await service.DeleteReminderAsync(reminder.Id);
         Assert.Empty(await service.GetRemindersAsync(new GetPatientRemindersParams { PatientId = patient.Id }));
-        Assert.Single(await service.GetRemindersAsync(new GetPatientRemindersParams { PatientId = patient.Id, ShowFinals = true }));
+        Assert.Empty(await service.GetRemindersAsync(new GetPatientRemindersParams { PatientId = patient.Id, ShowFinals = true }));
+        Assert.Single(await service.GetRemindersAsync(new GetPatientRemindersParams { PatientId = patient.Id, ShowDeleted = true }));
         Assert.True((await scope.ServiceProvider.GetRequiredService<ApplicationDbContext>().PatientReminders.AsNoTracking().SingleAsync(x => x.Id == reminder.Id)).IsDelete);
     }
 
