@@ -366,7 +366,8 @@ public class DoctorFeeService : IDoctorFeeService, IScopedDependency
         if (doctorFeeId is not null)
         {
             // The fee's earlier settlements are taken off the shares they paid before they go; those
-            // shares are the stored fee's doctor's, who an edit may have changed.
+            // shares are the stored fee's doctor's, who an edit may have changed. Both are saved
+            // with the fee, so an edit refused below keeps them.
             foreach (var old in await _context.DoneServiceUserSettlements.AsNoTracking().Where(x => x.DoctorFeeId == doctorFeeId)
                          .Select(x => new { x.DoneServiceId, x.PaidAmount, x.DoctorFee.DoctorId }).ToListAsync())
             {
@@ -374,7 +375,7 @@ public class DoctorFeeService : IDoctorFeeService, IScopedDependency
                 user.PaidToUserAmount -= old.PaidAmount;
                 user.IsSettledWithUser = false;
             }
-            await _context.DoneServiceUserSettlements.Where(x => x.DoctorFeeId == doctorFeeId).ExecuteDeleteAsync();
+            _context.DoneServiceUserSettlements.RemoveRange(await _context.DoneServiceUserSettlements.Where(x => x.DoctorFeeId == doctorFeeId).ToListAsync());
         }
 
         var centerInfo = _centerService.GetCenterId();

@@ -2,6 +2,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using VelraNo.Application.Contracts.Services;
 using VelraNo.Application.DTOs.Requests.DoctorFee;
+using VelraNo.Application.Exceptions;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Domain.Entities.RecentlyAdded;
@@ -36,6 +37,13 @@ public class DoctorFeeEditTests(SalaryEditsFixture fx)
         DoctorFee fee;
         using (var first = fx.Scope(officeId: office.Id))
             fee = await Service(first).CreateAsync(Fee(100_000, "first"));
+        // An edit paying more than the 300,000 share is refused and keeps the fee's settlements.
+        using (var refused = fx.Scope(officeId: office.Id))
+        {
+            var edit = Fee(400_000, "refused");
+            edit.Id = fee.Id;
+            await Assert.ThrowsAsync<BadRequestException>(() => Service(refused).UpdateAsync(edit));
+        }
         using (var second = fx.Scope(officeId: office.Id))
         {
             var edit = Fee(300_000, "second");
