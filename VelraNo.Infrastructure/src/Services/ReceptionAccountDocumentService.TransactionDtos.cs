@@ -213,16 +213,16 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
             {
                 foreach (var drItem in doctorFee)
                 {
-                    // This sum does not depend on drItem, so with several doctors the same type-5
-                    // modifier total is subtracted from every doctor's share.
+                    // The reception's type-5 modifier total is shared among the doctors in
+                    // proportion to their fees, so it is taken off the fee lines once.
                     var serviceModifierTotal = reception.DoneServices.Where(x => x.ServiceTypeId == 5)
                         .Sum(x => x.ServiceNetModifier);
 
                     // Fee lines subtract half of the reception's service discount, and the
-                    // assistant share below subtracts the other half. Because this is integer
-                    // division when ServiceDiscount is integral, an odd discount of 7 takes 3 from
-                    // each share.
-                    var docShare = drItem.Value - serviceModifierTotal - reception.ServiceDiscount / 2;
+                    // assistant share below subtracts the other half; that half is shared among
+                    // the doctors like the modifier. Because this is integer division when
+                    // ServiceDiscount is integral, an odd discount of 7 takes 3 from the fees.
+                    var docShare = drItem.Value - (serviceModifierTotal + reception.ServiceDiscount / 2) * drItem.Value / doctorFee.Values.Sum();
 
                     // Each doctor's line posts to that doctor's own accounting object, matched by
                     // the doctor's user id like the consolidated voucher does.
@@ -243,12 +243,12 @@ public partial class ReceptionAccountDocumentService : IReceptionAccountDocument
             {
                 foreach (var asItem in assistantFee)
                 {
-                    // Summed over all done services, not only those involving this assistant, and
-                    // subtracted from each assistant's share.
+                    // Summed over all done services and, with the other half of the discount,
+                    // shared among the assistants in proportion to their shares.
                     var hospitalFeeModifierTotal = reception.DoneServices
                         .Sum(x => x.AssistantHospitalFeeModifier);
 
-                    var assistantShare = asItem.Value - hospitalFeeModifierTotal - reception.ServiceDiscount / 2;
+                    var assistantShare = asItem.Value - (hospitalFeeModifierTotal + reception.ServiceDiscount / 2) * asItem.Value / assistantFee.Values.Sum();
 
                     // Like the doctor lines, each assistant line posts to that assistant's own
                     // account; an assistant id is the user id.
