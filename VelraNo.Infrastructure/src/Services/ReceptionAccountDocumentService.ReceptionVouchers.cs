@@ -19,7 +19,8 @@ namespace VelraNo.Infrastructure.Services
         /// <summary>
         /// Rebuilds the admission's vouchers in the accounting service: payment voucher, removal of
         /// earlier vouchers, and an optional refund voucher when bankId is given. Replaces
-        /// reception.AccountDocuments with only the vouchers created in this call.
+        /// reception.AccountDocuments with the vouchers created in this call and any earlier one
+        /// that failed to delete.
         /// </summary>
         private async Task HandleAccountingObject(Reception reception, int? bankId)
         {
@@ -124,9 +125,13 @@ namespace VelraNo.Infrastructure.Services
                 });
             }
 
-            // Earlier vouchers are deleted one at a time, and a failed delete is only logged. A
-            // voucher that fails to delete still drops out of AccountDocuments at the end, so the
-            // admission loses its link to it.
+            // Only vouchers added in this call are kept, and the earlier ones that failed to delete.
+            // If adding the payment voucher throws, the earlier ones are already deleted and
+            // AccountDocuments is left unchanged.
+            var rAccountDocs = new List<ReceptionAccountDocument>();
+            // Earlier vouchers are deleted one at a time. A failed delete is logged and the voucher
+            // keeps its link, so the admission does not lose the voucher left in accounting and a
+            // later rebuild or revoke deletes it again.
             foreach (var accDocument in reception.AccountDocuments)
             {
                 try
@@ -139,13 +144,10 @@ namespace VelraNo.Infrastructure.Services
                 catch (Exception ex)
                 {
                     logger.LogError(ex, "Error on RevokeNoneConsolidatedReceptionAsync with Request:,{@RequestData}", reception);
+                    rAccountDocs.Add(accDocument);
                 }
             }
 
-
-            // Only vouchers added in this call are kept. If adding the payment voucher throws, the
-            // earlier ones are already deleted and AccountDocuments is left unchanged.
-            var rAccountDocs = new List<ReceptionAccountDocument>();
             // An admission with no payments gets no payment voucher.
             if (paymentDoc.Transactions.Any())
             {

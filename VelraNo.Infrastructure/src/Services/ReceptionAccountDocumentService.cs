@@ -150,8 +150,8 @@ public partial class ReceptionAccountDocumentService(ApplicationDbContext contex
     }
 
     /// <summary>
-    /// Detaches the reception's non-consolidated vouchers and deletes them remotely. Failed deletes
-    /// are only logged, so a voucher may stay while its link is gone. bankId is not used.
+    /// Detaches the reception's non-consolidated vouchers and deletes them remotely. A failed delete
+    /// is logged and its voucher keeps its link. bankId is not used.
     /// </summary>
     public async Task RevokeNoneConsolidatedReceptionAsync(Reception reception, int? bankId)
     {
@@ -175,6 +175,7 @@ public partial class ReceptionAccountDocumentService(ApplicationDbContext contex
             {
                 logger.LogError(e,
                     "Error on DeleteAccountDocumentAsync : with Request:,{@RequestData}", deleteAccRequest);
+                reception.AccountDocuments.Add(doc);
             }
         }
     }

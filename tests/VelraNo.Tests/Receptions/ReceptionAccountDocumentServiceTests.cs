@@ -101,12 +101,14 @@ public class ReceptionAccountDocumentServiceTests(ReceptionsFixture fixture) : I
     [Fact]
     public async Task Revoking_drops_and_deletes_the_receptions_own_vouchers_and_a_vouchers_links_are_removed_by_its_id()
     {
-        var reception = await SaveDebtorReceptionAsync(new ReceptionAccountDocument { AccountDocumentId = 6 }, new ReceptionAccountDocument { AccountDocumentId = 7, IsConsolidated = true });
+        // The accounting fails to delete voucher 8, which keeps its link.
+        var reception = await SaveDebtorReceptionAsync(new ReceptionAccountDocument { AccountDocumentId = 6 }, new ReceptionAccountDocument { AccountDocumentId = 7, IsConsolidated = true }, new ReceptionAccountDocument { AccountDocumentId = 8 });
+        _api.Fixed["/api/AccountDocument/8"] = (500, "{}");
         using var scope = Scope();
         var tracked = await fixture.Context(scope).Receptions.Include(x => x.AccountDocuments).SingleAsync(x => x.Id == reception.Id);
 
         await Service(scope).RevokeNoneConsolidatedReceptionAsync(tracked, null);
-        Assert.Equal([7], tracked.AccountDocuments.Select(x => x.AccountDocumentId));
+        Assert.Equal([7, 8], tracked.AccountDocuments.Select(x => x.AccountDocumentId).Order());
         Assert.Single(_api.Calls, x => (x.Method, x.Path) == ("DELETE", "/api/AccountDocument/6"));
 
         await Service(scope).DeleteReceptionAccountDocumentsAsync(7);
@@ -180,6 +182,13 @@ public class ReceptionAccountDocumentServiceTests(ReceptionsFixture fixture) : I
         var lines = PostedLines(_api.Calls.Last(x => x.Path == "/api/AccountDocument"));
         Assert.Contains(lines, x => (int?)x["accountingObjectId"] == 71 && (long)x["amount"] == 200);
         Assert.Contains(lines, x => (int?)x["accountingObjectId"] == 72 && (long)x["amount"] == 300);
+
+        // The fees' half of a service discount of 100 is taken off them once, shared 20 and 30.
+        reception.ServiceDiscount = 100;
+        await Service(scope).AddAccountDocumentAsync(reception);
+        lines = PostedLines(_api.Calls.Last(x => x.Path == "/api/AccountDocument"));
+        Assert.Contains(lines, x => (int?)x["accountingObjectId"] == 71 && (long)x["amount"] == 180);
+        Assert.Contains(lines, x => (int?)x["accountingObjectId"] == 72 && (long)x["amount"] == 270);
     }
 
     [Fact]
