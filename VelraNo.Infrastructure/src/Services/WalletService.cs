@@ -411,17 +411,11 @@ namespace VelraNo.Infrastructure.Services
 
         /// <summary>
         /// Deletes every wallet and transaction for all centers and rebuilds them from the external
-        /// accounting balances. Everything runs in a single SaveChanges at the end.
+        /// accounting balances. The balances are all read first; the delete and the single
+        /// SaveChanges at the end run in one transaction, so a failure leaves the wallets as they were.
         /// </summary>
         public async Task ConvertAccountingBalanceToWalletAsync()
         {
-            await _context.WalletTransactions.ExecuteDeleteAsync();
-            await _context.Wallets.ExecuteDeleteAsync();
-
-            // This is SQL Server DBCC syntax. After reseeding, the new ids start at 1.
-            await _context.Database.ExecuteSqlRawAsync("DBCC CHECKIDENT ([Wallets], RESEED, 0)");
-            await _context.Database.ExecuteSqlRawAsync("DBCC CHECKIDENT ([WalletTransactions], RESEED, 0)");
-
             var accountingGroup = await _context.AccountingObjects.Where(x => x.UserId != null)
                 .Select(x => new
                 {
@@ -496,7 +490,16 @@ namespace VelraNo.Infrastructure.Services
                 }
             }
 
+            await using var transaction = await _context.Database.BeginTransactionAsync();
+            await _context.WalletTransactions.ExecuteDeleteAsync();
+            await _context.Wallets.ExecuteDeleteAsync();
+
+            // This is SQL Server DBCC syntax. After reseeding, the new ids start at 1.
+            await _context.Database.ExecuteSqlRawAsync("DBCC CHECKIDENT ([Wallets], RESEED, 0)");
+            await _context.Database.ExecuteSqlRawAsync("DBCC CHECKIDENT ([WalletTransactions], RESEED, 0)");
+
             await _context.SaveChangesAsync();
+            await transaction.CommitAsync();
         }
 
         /// <summary>
