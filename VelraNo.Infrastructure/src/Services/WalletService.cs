@@ -593,7 +593,7 @@ namespace VelraNo.Infrastructure.Services
         /// <summary>
         /// Brings a wallet to zero by posting the opposite amount. For example, balance 200 gets a
         /// Refund of 200, and -150 gets an internal Charge of 150. With no wallet, one is created
-        /// and 0 is returned.
+        /// and 0 is returned; a wallet at zero is left as it is.
         /// </summary>
         public async Task<long> RecalculateAndUpdateBalanceAsync(int userId, BaseCenterDto centerInfo = null)
         {
@@ -609,8 +609,11 @@ namespace VelraNo.Infrastructure.Services
                 return 0;
             }
 
-            // A zero balance yields Amount 0, which ValidateUpdateBalanceAsync rejects with an
-            // exception.
+            // A zero balance is settled already; posting its Amount 0 would be rejected by
+            // ValidateUpdateBalanceAsync.
+            if (balance.Balance == 0)
+                return 0;
+
             return await UpdateBalanceByUserIdAsync(new ChangeWalletBalanceByUserId
             {
                 TransactionDate = DateTime.Now,
@@ -629,6 +632,10 @@ namespace VelraNo.Infrastructure.Services
         /// </summary>
         public async Task ConvertReceptionBalanceAsync()
         {
+            // The delete and all postings share one database transaction. On any exception it is
+            // disposed without commit, so the work rolls back, and the exception goes on to the caller.
+            using var transaction = await _context.Database.BeginTransactionAsync();
+
             await _context.WalletTransactions.Where(x => x.Type == WalletTransactionType.Decrease && x.ReceptionId != null)
                 .ExecuteDeleteAsync();
             int superAdminUserId = await _context.Users.Where(x => x.UserName == "superadmin")
@@ -654,10 +661,6 @@ namespace VelraNo.Infrastructure.Services
                 x.ClinicId,
                 x.UserId
             });
-
-            // All postings share one database transaction. On any exception it is disposed without
-            // commit, so the work rolls back, and the exception is not rethrown to the caller.
-            using var transaction = await _context.Database.BeginTransactionAsync();
 
             try
             {
@@ -692,6 +695,7 @@ namespace VelraNo.Infrastructure.Services
             catch (Exception ex)
             {
                 await transaction.DisposeAsync();
+                throw;
             }
         }
 
@@ -792,7 +796,7 @@ namespace VelraNo.Infrastructure.Services
 
         /// <summary>
         /// Runs both rebuilds, the accounting balances and then the reception debts, inside one
-        /// database transaction. It always returns 0. Failures roll back silently.
+        /// database transaction. It returns 0; a failure rolls back and goes on to the caller.
         /// </summary>
         public async Task<long> ResetAsync(ResetWalletDto request)
         {
@@ -929,6 +933,7 @@ namespace VelraNo.Infrastructure.Services
             catch (Exception ex)
             {
                 await transaction.DisposeAsync();
+                throw;
             }
 
             return 0;

@@ -93,9 +93,10 @@ public class WalletRebuildTests(WalletRebuildFixture fixture) : IAsyncLifetime
         Assert.Equal(new Dictionary<int, long> { [creditor.UserId] = 0, [debtor.UserId] = 0 }, await BalancesAsync());
         Assert.Equal([(WalletTransactionType.Initialize, 800L), (WalletTransactionType.Decrease, 200L), (WalletTransactionType.Decrease, 600L)], await PostingsAsync(creditor));
 
-        // A rebuild whose accounting call fails leaves the wallets and their postings as they were.
+        // A rebuild or reset whose accounting call fails is reported and leaves the wallets and their postings as they were.
         _api.Drop = true;
         await Assert.ThrowsAnyAsync<Exception>(() => RunAsync(x => x.ConvertAccountingBalanceToWalletAsync()));
+        await Assert.ThrowsAnyAsync<Exception>(() => RunAsync(x => x.ResetAsync(new ResetWalletDto())));
         Assert.Equal(new Dictionary<int, long> { [creditor.UserId] = 0, [debtor.UserId] = 0 }, await BalancesAsync());
         Assert.Equal(3, (await PostingsAsync(creditor)).Count);
     }

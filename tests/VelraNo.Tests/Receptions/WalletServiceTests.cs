@@ -126,6 +126,8 @@ public class WalletServiceTests(ReceptionsFixture fixture)
         Assert.Equal(0, await Service(scope).RecalculateAndUpdateBalanceAsync(center.Patient.UserId, center.Info));
         var last = await fixture.Context(scope).WalletTransactions.AsNoTracking().Where(x => x.Wallet.UserId == center.Patient.UserId).OrderBy(x => x.Id).LastAsync();
         Assert.Equal((WalletTransactionType.Increase, 250L), (last.Type, last.Amount));
+        // A wallet at zero is settled already.
+        Assert.Equal(0, await Service(scope).RecalculateAndUpdateBalanceAsync(center.Patient.UserId, center.Info));
 
         // A user with no wallet gets an empty one.
         var other = await fixture.SaveAsync(new User { FirstName = "Ali", LastName = "Nouri", UniqueId = Guid.NewGuid() });
