@@ -41,11 +41,12 @@ public partial class AssistantReserveTimeService : IAssistantReserveTimeService,
         #region delete
 
         // The includes are required. Receptions feed the admission check, Patient.User.Name feeds
-        // the log text, and Patient.SmsPhone feeds the messages.
+        // the log text, and Patient.SmsPhone and Doctor.User.Mobile feed the messages.
         var assistantReserves = await _dbContext.DoctorReserveTimes.FilterCenter(centerId)
             .Include(x => x.Receptions)
             .Include(x => x.Patient).ThenInclude(x => x.User)
             .Include(x => x.Assistant)
+            .Include(x => x.Doctor).ThenInclude(x => x.User)
             .Where(x => x.AssistantId != null && x.Date.Date == requestDate.Date).ToListAsync();
         // An empty day is rejected with an error rather than treated as a no-op.
         if (!assistantReserves.Any())
@@ -90,8 +91,7 @@ public partial class AssistantReserveTimeService : IAssistantReserveTimeService,
 
         #endregion
         #region send sms
-        // Both the cancellation texts and the removal of scheduled reminders happen only when this
-        // setting is on.
+        // The cancellation texts are sent only when this setting is on.
         if (centerSetting.SendSmsCancelQueue)
         {
             var centerName = centerSetting.GetCenterName();
@@ -114,24 +114,24 @@ public partial class AssistantReserveTimeService : IAssistantReserveTimeService,
                 {
                     ClinicId = centerSetting.ClinicId,
                     OfficeId = centerSetting.OfficeId,
-                    Mobile = doctorReserveTime.Patient.SmsPhone,
+                    Mobile = doctorReserveTime.Doctor.User.Mobile,
                     PatternType = SmsPatternType.CancelAllReserveTime,
                     PatternValues = [requestDate.ToJalaliDate(), centerName]
                 });
             }
-            //delete sms queue
-            foreach (var reserveTime in assistantReserves.Where(x => x.Patient?.SmsPhone != null).ToList())
+        }
+        //delete sms queue, whether or not cancel texts are on, since the reservations no longer exist
+        foreach (var reserveTime in assistantReserves.Where(x => x.Patient?.SmsPhone != null).ToList())
+        {
+            // Any failure here is swallowed so the remaining reminders are still processed.
+            // That includes ReminderSmsId having no value, since .Value then throws.
+            try
             {
-                // Any failure here is swallowed so the remaining reminders are still processed.
-                // That includes ReminderSmsId having no value, since .Value then throws.
-                try
-                {
-                    await _smsService.DeleteScheduledSmsAsync(reserveTime.ReminderSmsId.Value);
-                }
-                catch
-                {
-                    //ignore
-                }
+                await _smsService.DeleteScheduledSmsAsync(reserveTime.ReminderSmsId.Value);
+            }
+            catch
+            {
+                //ignore
             }
         }
         #endregion

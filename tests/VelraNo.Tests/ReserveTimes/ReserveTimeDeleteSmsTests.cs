@@ -48,10 +48,33 @@ public class ReserveTimeDeleteSmsTests(ReserveTimesFixture fx)
         var s = await ReserveTimeDeleteScenario.SaveAsync(fx);
         await fx.SaveAsync(new CenterSetting { OfficeId = s.Office.Id, SendSmsCancelQueue = false });
         await s.ReserveAsync(x => { s.Devices(x); x.ReminderSmsId = 77; });
+        await s.ReserveAsync(x => { s.Assistants(x); x.ReminderSmsId = 78; });
         using var scope = s.Scope(start);
 
         await scope.ServiceProvider.GetRequiredService<IServiceDeviceReserveTimeService>().DeleteReserveTime(Day);
+        await scope.ServiceProvider.GetRequiredService<IAssistantReserveTimeService>().DeleteAssistantReserveTimes(Day);
 
         Assert.Contains(sms.Calls, x => x.Path == "/api/sms/DeleteScheduledSms/77");
+        Assert.Contains(sms.Calls, x => x.Path == "/api/sms/DeleteScheduledSms/78");
+    }
+
+    [Fact]
+    public async Task Deleting_the_assistants_day_texts_the_doctor_of_its_bookings_on_his_own_mobile()
+    {
+        await using var sms = new Loopback();
+        await sms.StartAsync();
+        sms.Fixed["/api/Auth/Login"] = (200, """{"data":{"token":"t1"}}""");
+        sms.Answer(200, """{"statusCode":200}""");
+        await using var start = fx.Factory.WithWebHostBuilder(b => b.UseSetting("Setting:BaseSmsApiUrl", sms.Url));
+        var s = await ReserveTimeDeleteScenario.SaveAsync(fx);
+        await fx.SaveAsync(new CenterSetting { OfficeId = s.Office.Id, SendSmsCancelQueue = true });
+        var doctor = await fx.SaveAsync(new Doctor { MedicalSystemCode = "9", Expertise = new Expertise { Title = "e" }, User = new User { FirstName = "Dr", LastName = "Nik", Mobile = "09125551111", UniqueId = Guid.NewGuid() } });
+        await s.ReserveAsync(x => { s.Assistants(x); x.DoctorId = doctor.Id; });
+        using var scope = s.Scope(start);
+
+        await scope.ServiceProvider.GetRequiredService<IAssistantReserveTimeService>().DeleteAssistantReserveTimes(Day);
+
+        var receivers = await fx.Context(scope).Sms.AsNoTracking().Where(x => x.OfficeId == s.Office.Id).OrderBy(x => x.Id).Select(x => x.Receiver).ToListAsync();
+        Assert.Equal(["09125550000", "09125551111"], receivers);
     }
 }
