@@ -424,6 +424,7 @@ public class CenterAssistantShiftService : ICenterAssistantShiftService, IScoped
         
         var ranges = await _context.CenterAssistantShiftRanges
             .Include(x => x.Persons)
+            .Include(x => x.CenterAssistantShift)
             .Where(x => x.Date == sourceDate &&
                         x.CenterAssistantShift.Department.ClinicId == centerInfo.ClinicId &&
                         x.CenterAssistantShift.Department.OfficeId == centerInfo.OfficeId)
@@ -438,14 +439,34 @@ public class CenterAssistantShiftService : ICenterAssistantShiftService, IScoped
                         x.CenterAssistantShift.Department.OfficeId == centerInfo.OfficeId)
             .ToListAsync(ct);
 
+        // A copy belongs to its department's shift whose period holds the destination date, which
+        // for a date in another month is not the source shift; a month without one gets its shift.
+        var departmentIds = ranges.Select(x => x.CenterAssistantShift.DepartmentId).Distinct().ToList();
+        var shifts = await _context.CenterAssistantShifts.Where(x => departmentIds.Contains(x.DepartmentId)).ToListAsync(ct);
+
         var newRangesToAdd = new List<CenterAssistantShiftRange>();
 
         foreach (var range in ranges)
         {
             foreach (var destinationDate in destinationDates)
             {
+                var destinationShift = shifts.FirstOrDefault(x => x.DepartmentId == range.CenterAssistantShift.DepartmentId &&
+                                                                  x.StartDate.Date <= destinationDate && x.EndDate.Date >= destinationDate);
+                if (destinationShift == null)
+                {
+                    var (year, month, _, _) = destinationDate.ToShamsi();
+                    var persianMonth = _jalaliCalender.GetPersianMonth(year, month);
+                    destinationShift = new CenterAssistantShift
+                    {
+                        DepartmentId = range.CenterAssistantShift.DepartmentId,
+                        StartDate = persianMonth.StartDate,
+                        EndDate = persianMonth.EndDate
+                    };
+                    shifts.Add(destinationShift);
+                }
+
                 var matchingRange = existingDestRanges.FirstOrDefault(x => 
-                    x.CenterAssistantShiftId == range.CenterAssistantShiftId &&
+                    x.CenterAssistantShiftId == destinationShift.Id &&
                     x.Date == destinationDate && 
                     x.StartTime == range.StartTime && 
                     x.EndTime == range.EndTime && 
@@ -455,7 +476,7 @@ public class CenterAssistantShiftService : ICenterAssistantShiftService, IScoped
                 {
                     newRangesToAdd.Add(new CenterAssistantShiftRange
                     {
-                        CenterAssistantShiftId = range.CenterAssistantShiftId,
+                        CenterAssistantShift = destinationShift,
                         Date = destinationDate,
                         StartTime = range.StartTime,
                         EndTime = range.EndTime,
@@ -470,7 +491,8 @@ public class CenterAssistantShiftService : ICenterAssistantShiftService, IScoped
                 }
                 else
                 {
-                    matchingRange.Persons.AddRange(range.Persons.Select(p => new CenterAssistantShiftRangePerson
+                    matchingRange.Persons.AddRange(range.Persons.Where(p => !matchingRange.Persons.Any(e => e.AssistantId == p.AssistantId))
+                        .Select(p => new CenterAssistantShiftRangePerson
                     {
                         AssistantId = p.AssistantId
                     }));

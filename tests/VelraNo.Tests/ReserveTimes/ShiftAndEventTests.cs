@@ -153,14 +153,33 @@ public class ShiftAndEventTests(ReserveTimesFixture fx)
         await SavedAssistantShiftAsync(new DateTime(2031, 2, 1), assistant);
 
         using var scope = fx.Scope();
-        await scope.ServiceProvider.GetRequiredService<ICenterAssistantShiftService>().CopyDailyAsync(new CopyDailyCenterAssistantShiftRequestDto
-        {
-            SourceDate = new DateOnly(2031, 2, 1), DestinationDate = [new DateOnly(2031, 2, 2), new DateOnly(2031, 2, 3)]
-        });
+        for (var i = 0; i < 2; i++)
+            await scope.ServiceProvider.GetRequiredService<ICenterAssistantShiftService>().CopyDailyAsync(new CopyDailyCenterAssistantShiftRequestDto
+            {
+                SourceDate = new DateOnly(2031, 2, 1), DestinationDate = [new DateOnly(2031, 2, 2), new DateOnly(2031, 2, 3)]
+            });
 
         var copies = await fx.Context(scope).CenterAssistantShiftRanges.Include(x => x.Persons)
             .Where(x => x.Date == new DateTime(2031, 2, 2) || x.Date == new DateTime(2031, 2, 3)).ToListAsync();
         Assert.Equal(2, copies.Count);
         Assert.All(copies, x => Assert.Equal((new TimeSpan(8, 0, 0), new TimeSpan(12, 0, 0), assistant.Id), (x.StartTime, x.EndTime, x.Persons.Single().AssistantId)));
+    }
+
+    [Fact]
+    public async Task CopyDaily_puts_a_copy_in_another_month_under_the_departments_shift_that_holds_its_date()
+    {
+        var source = await SavedAssistantShiftAsync(new DateTime(2036, 3, 1), NewUser("Nazi"));
+        var next = await fx.SaveAsync(new CenterAssistantShift { DepartmentId = source.DepartmentId, StartDate = new DateTime(2036, 4, 1), EndDate = new DateTime(2036, 4, 30) });
+
+        using var scope = fx.Scope();
+        await scope.ServiceProvider.GetRequiredService<ICenterAssistantShiftService>().CopyDailyAsync(new CopyDailyCenterAssistantShiftRequestDto
+        {
+            SourceDate = new DateOnly(2036, 3, 1), DestinationDate = [new DateOnly(2036, 4, 2), new DateOnly(2036, 5, 2)]
+        });
+
+        var copies = await fx.Context(scope).CenterAssistantShiftRanges.Include(x => x.CenterAssistantShift)
+            .Where(x => x.CenterAssistantShift.DepartmentId == source.DepartmentId && x.Date > new DateTime(2036, 3, 1)).OrderBy(x => x.Date).ToListAsync();
+        Assert.Equal([next.Id, copies[1].CenterAssistantShiftId], copies.Select(x => x.CenterAssistantShiftId));
+        Assert.All(copies, x => Assert.InRange(x.Date, x.CenterAssistantShift.StartDate, x.CenterAssistantShift.EndDate));
     }
 }
