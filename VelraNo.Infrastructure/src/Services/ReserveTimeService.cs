@@ -480,8 +480,9 @@ namespace VelraNo.Infrastructure.Services
 
                                 DateTime sDt02 = sDt;
                                 // The loop runs until one visit length past the shift end, so one
-                                // extra slot starting at the end time is listed.
-                                while (sDt02.TimeOfDay < eDt.TimeOfDay.Add(new TimeSpan(0, Convert.ToInt32(eachVisitTime), 0)))
+                                // extra slot starting at the end time is listed; it stops at
+                                // midnight, where the time of day would wrap below that limit.
+                                while (sDt02.Date == sDt.Date && sDt02.TimeOfDay < eDt.TimeOfDay.Add(new TimeSpan(0, Convert.ToInt32(eachVisitTime), 0)))
                                 {
                                     day.ReserveTimes.Add(new CreateDoctorQueueResponse()
                                     {
@@ -505,7 +506,7 @@ namespace VelraNo.Infrastructure.Services
                         else
                         {
                             var sDt02 = sDt;
-                            while (sDt02.TimeOfDay < eDt.TimeOfDay.Add(new TimeSpan(0, Convert.ToInt32(eachVisitTime), 0)))
+                            while (sDt02.Date == sDt.Date && sDt02.TimeOfDay < eDt.TimeOfDay.Add(new TimeSpan(0, Convert.ToInt32(eachVisitTime), 0)))
                             {
                                 day.ReserveTimes.Add(new CreateDoctorQueueResponse()
                                 {
