@@ -590,10 +590,9 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
         var centerInfo = _centerService.GetCenterId();
 
         int start = DateTimeToIntProvider.ConvertToInt(new DateTime(year, month, 1));
-        // The last day comes from PersianCalendar.GetDaysInMonth, while new DateTime(year, month,
-        // …) uses the Gregorian calendar. For example, month 1 gives day 31. If the Persian length
-        // exceeds the Gregorian month, the DateTime constructor throws.
-        int end = DateTimeToIntProvider.ConvertToInt(new DateTime(year, month, new PersianCalendar().GetDaysInMonth(year, month)));
+        // The month is Gregorian, as new DateTime(year, month, …) reads it, so its last day is the
+        // Gregorian month's.
+        int end = DateTimeToIntProvider.ConvertToInt(new DateTime(year, month, DateTime.DaysInMonth(year, month)));
 
         // Unlike the yearly reports, this filter uses an inclusive integer range rather than set
         // membership.
