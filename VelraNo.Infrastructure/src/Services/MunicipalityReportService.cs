@@ -241,10 +241,10 @@ public class MunicipalityReportService : IMunicipalityReportService, IScopedDepe
             receptionQuery = receptionQuery.Where(x => x.CustomId == request.ReceptionCustomId.Value);
 
         if (request.From != null)
-            receptionQuery = receptionQuery.Where(x => x.CreateDate.Date >= request.From);
+            receptionQuery = receptionQuery.Where(x => x.ReceptionDate.Date >= request.From.Value.Date);
 
         if (request.UpTo != null)
-            receptionQuery = receptionQuery.Where(x => x.CreateDate.Date <= request.UpTo);
+            receptionQuery = receptionQuery.Where(x => x.ReceptionDate.Date <= request.UpTo.Value.Date);
 
         var receptions = await receptionQuery.ToListAsync();
 

@@ -14,9 +14,10 @@ public class MunicipalityReportServiceTests(ReportsFixture fx)
 {
     /// <summary>
     /// A clinic with its municipality report setting and one reception of the insurer, by a doctor
-    /// whose medical code starts with zeros, with one visit service; returns the clinic and insurer ids.
+    /// whose medical code starts with zeros, with one visit service (received now unless a day is given);
+    /// returns the clinic and insurer ids.
     /// </summary>
-    private async Task<(int clinicId, int insuranceId)> SaveAsync(string clinicName)
+    private async Task<(int clinicId, int insuranceId)> SaveAsync(string clinicName, DateTime? receptionDate = null)
     {
         var clinic = ReportsFixture.NewClinic(clinicName);
         var insurance = new Insurance { Name = "تامین اجتماعی", CenterCode = "I-1" };
@@ -28,6 +29,7 @@ public class MunicipalityReportServiceTests(ReportsFixture fx)
             new Reception
             {
                 Clinic = clinic, Insurance = insurance, Doctor = doctor, Patient = new Patient { User = user }, Creator = user, ServicesCost = 5000,
+                ReceptionDate = receptionDate ?? DateTime.Now,
                 DoneServices = [new DoneService { CenterServiceDetail = service, Count = 1, ServiceCost = 5000, InsuranceShareAmount = 3500 }]
             });
         return (clinic.Id, insurance.Id);
@@ -50,6 +52,19 @@ public class MunicipalityReportServiceTests(ReportsFixture fx)
         Assert.Contains("<PC>123</PC>", xml);
         Assert.Contains("<SG>21</SG>", xml);
         Assert.Contains("<MI>3500</MI>", xml);
+    }
+
+    [Fact]
+    public async Task A_reception_registered_today_for_an_earlier_day_is_in_the_report_of_that_day()
+    {
+        var day = DateTime.Today.AddDays(-3);
+        var (clinicId, insuranceId) = await SaveAsync("Municipality Dated Clinic", day);
+        using var scope = fx.Scope(clinicId);
+
+        var stream = await scope.ServiceProvider.GetRequiredService<IMunicipalityReportService>()
+            .GetDoneServiceReportAsync(new GetMunicipalityReportParams { InsuranceId = insuranceId, OrderBy = OrderListType.AscendingDate, From = day, UpTo = day });
+
+        Assert.Contains("<SQ>1</SQ>", Encoding.UTF8.GetString(stream.ToArray()));
     }
 
     [Fact]
