@@ -160,11 +160,12 @@ public partial class ReportService : IReportService, IScopedDependency
           .ThenInclude(x => x.Bank)
           .SelectMany(x => x.ReceptionPayments).ToListAsync());
 
-        // Payments are grouped by bank id and name, giving one total per bank.
+        // Payments are grouped by bank id and name, giving one total per bank; those paid from the
+        // patient's account have no bank and form one group with neither.
         var groupedBank = bank.GroupBy(x => new
         {
-            Id = x.Bank.Id,
-            x.Bank.Name
+            Id = x.Bank?.Id,
+            Name = x.Bank?.Name
         });
 
         var response = new GetSecretaryWorkingSummaryResponse

@@ -20,7 +20,8 @@ public class ReportServiceStaffTests(ReportsFixture fx)
 
         var work = await reports.GetSecretaryWorkTimeReportAsync(today);
         var rollCall = await reports.GetSecretaryRollCallReportAsync(s.Creator.Id, today);
-        var summary = await reports.GetWorkingSummaryAsync(new GetDoctorDeliveredServicesReportParams { UserId = s.Creator.Id, From = DateTime.Today, UpTo = DateTime.Today });
+        var summaryRequest = new GetDoctorDeliveredServicesReportParams { UserId = s.Creator.Id, From = DateTime.Today, UpTo = DateTime.Today };
+        var summary = await reports.GetWorkingSummaryAsync(summaryRequest);
 
         Assert.Equal((1, s.Creator.Id), (Assert.Single(work.SecretaryWork).Count, work.SecretaryWork[0].SecretaryId));
         var row = Assert.Single(rollCall.SecretaryWork);
@@ -28,6 +29,11 @@ public class ReportServiceStaffTests(ReportsFixture fx)
         Assert.Equal(("Sara Karimi", "Sara Karimi", "Reza Nazari"), (work.SecretaryWork[0].SecretaryName, row.SecretaryName, row.PatientName));
         Assert.Equal((1, 0), (summary.ReceptionCount, summary.RevokedReceptionCount));
         Assert.Equal(("Secretary Bank", 1000L), (Assert.Single(summary.ReceivedAmount).BankName, summary.ReceivedAmount[0].TotalReceivedAmount));
+
+        // A payment from the patient's account has no bank: it is summed apart, under no bank name.
+        await fx.SaveAsync(new ReceptionPayment { ReceptionId = s.Reception.Id, Amount = 500, PaidFromPatientAccount = true });
+        summary = await reports.GetWorkingSummaryAsync(summaryRequest);
+        Assert.Equal([((string)null, 500L), ("Secretary Bank", 1000L)], summary.ReceivedAmount.OrderBy(x => x.TotalReceivedAmount).Select(x => (x.BankName, x.TotalReceivedAmount)));
     }
 
     [Fact]
