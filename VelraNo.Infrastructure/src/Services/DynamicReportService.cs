@@ -155,11 +155,11 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
     {
         var centerInfo = _centerService.GetCenterId();
 
-        // The year runs from 1 January to 29 December. The dates come from FindDatesInRangeService
+        // The year runs from 1 January to 31 December. The dates come from FindDatesInRangeService
         // in Year mode and are turned into the integer form used by ReceptionDate, so receptions
         // are matched by membership in that set. The same window is built in every yearly report
         // below, so change them together.
-        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 29)));
+        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 31)));
 
         var receptionQuery = _context.Receptions.FilterCenter(centerInfo).Where(x => query.Contains(x.ReceptionDate.Year * 10000 + x.ReceptionDate.Month * 100 + x.ReceptionDate.Day));
 
@@ -180,7 +180,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
     {
         var centerInfo = _centerService.GetCenterId();
 
-        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 29)));
+        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 31)));
 
         var receptionQuery = _context.Receptions.FilterCenter(centerInfo).Where(x => query.Contains(x.ReceptionDate.Year * 10000 + x.ReceptionDate.Month * 100 + x.ReceptionDate.Day));
 
@@ -471,7 +471,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
     {
         var centerInfo = _centerService.GetCenterId();
 
-        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 29)));
+        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 31)));
 
         var receptionQuery = _context.Receptions.FilterCenter(centerInfo).Where(x => query.Contains(x.ReceptionDate.Year * 10000 + x.ReceptionDate.Month * 100 + x.ReceptionDate.Day));
 
@@ -723,7 +723,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
     {
         var centerInfo = _centerService.GetCenterId();
 
-        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 29)));
+        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 31)));
 
         var receptionQuery = _context.Receptions.FilterCenter(centerInfo).Where(x => query.Contains(x.ReceptionDate.Year * 10000 + x.ReceptionDate.Month * 100 + x.ReceptionDate.Day));
 
@@ -737,7 +737,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
     {
         var centerInfo = _centerService.GetCenterId();
 
-        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 29)));
+        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 31)));
 
         var receptionQuery = _context.Receptions.FilterCenter(centerInfo).Where(x => query.Contains(x.ReceptionDate.Year * 10000 + x.ReceptionDate.Month * 100 + x.ReceptionDate.Day));
 
@@ -969,7 +969,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
     {
         var centerInfo = _centerService.GetCenterId();
 
-        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 29)));
+        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 31)));
 
         // AsEnumerable comes before the date filter, so every done service of the centre is loaded
         // and filtered in memory.

@@ -231,11 +231,12 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
         Assert.Equal(["3", "1", "3", "1"], (await service.DoctorMonthlyReportAsync(2024, 3, setting.Id)).Rows[2].Select(x => x.Value));
         Assert.Equal("0", (await service.DoctorMonthlyReportAsync(2024, 5, setting.Id)).Rows[2][0].Value);
 
-        // A month runs to its own last day: 29 February and 31 December count in theirs.
+        // A month and the year run to their own last days: 29 February and 31 December count in theirs.
         Reception Later(DateTime date) => new() { ClinicId = clinic.Id, CreatorId = creator.Id, PatientId = a.Id, ReceptionDate = date };
         await fx.SaveAllAsync(Later(new DateTime(2024, 2, 29)), Later(new DateTime(2024, 12, 31)));
         Assert.Equal("1", (await service.DoctorMonthlyReportAsync(2024, 2, setting.Id)).Rows[2][0].Value);
         Assert.Equal("1", (await service.DoctorMonthlyReportAsync(2024, 12, setting.Id)).Rows[2][0].Value);
+        Assert.Equal("5", (await service.ReceptionBreakdownReportAsync(2024, setting.Id)).Rows[2][0].Value);
     }
 
     [Fact]
