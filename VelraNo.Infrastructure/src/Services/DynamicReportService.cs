@@ -155,11 +155,12 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
     {
         var centerInfo = _centerService.GetCenterId();
 
-        // The year runs from 1 January to 31 December. The dates come from FindDatesInRangeService
+        // The Persian year runs from 1 Farvardin to the last day of Esfand, as the year of the
+        // other reports of this service does. The dates come from FindDatesInRangeService
         // in Year mode and are turned into the integer form used by ReceptionDate, so receptions
         // are matched by membership in that set. The same window is built in every yearly report
         // below, so change them together.
-        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 31)));
+        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1, new PersianCalendar()), new DateTime(year, 12, new PersianCalendar().GetDaysInMonth(year, 12), new PersianCalendar())));
 
         var receptionQuery = _context.Receptions.FilterCenter(centerInfo).Where(x => query.Contains(x.ReceptionDate.Year * 10000 + x.ReceptionDate.Month * 100 + x.ReceptionDate.Day));
 
@@ -180,7 +181,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
     {
         var centerInfo = _centerService.GetCenterId();
 
-        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 31)));
+        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1, new PersianCalendar()), new DateTime(year, 12, new PersianCalendar().GetDaysInMonth(year, 12), new PersianCalendar())));
 
         var receptionQuery = _context.Receptions.FilterCenter(centerInfo).Where(x => query.Contains(x.ReceptionDate.Year * 10000 + x.ReceptionDate.Month * 100 + x.ReceptionDate.Day));
 
@@ -471,7 +472,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
     {
         var centerInfo = _centerService.GetCenterId();
 
-        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 31)));
+        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1, new PersianCalendar()), new DateTime(year, 12, new PersianCalendar().GetDaysInMonth(year, 12), new PersianCalendar())));
 
         var receptionQuery = _context.Receptions.FilterCenter(centerInfo).Where(x => query.Contains(x.ReceptionDate.Year * 10000 + x.ReceptionDate.Month * 100 + x.ReceptionDate.Day));
 
@@ -589,10 +590,10 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
     {
         var centerInfo = _centerService.GetCenterId();
 
-        int start = DateTimeToIntProvider.ConvertToInt(new DateTime(year, month, 1));
-        // The month is Gregorian, as new DateTime(year, month, …) reads it, so its last day is the
-        // Gregorian month's.
-        int end = DateTimeToIntProvider.ConvertToInt(new DateTime(year, month, DateTime.DaysInMonth(year, month)));
+        // The year and month are Persian, as the month's length from PersianCalendar.GetDaysInMonth
+        // is, so both ends are built in that calendar. For example, month 2 runs to its day 31.
+        int start = DateTimeToIntProvider.ConvertToInt(new DateTime(year, month, 1, new PersianCalendar()));
+        int end = DateTimeToIntProvider.ConvertToInt(new DateTime(year, month, new PersianCalendar().GetDaysInMonth(year, month), new PersianCalendar()));
 
         // Unlike the yearly reports, this filter uses an inclusive integer range rather than set
         // membership.
@@ -723,7 +724,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
     {
         var centerInfo = _centerService.GetCenterId();
 
-        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 31)));
+        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1, new PersianCalendar()), new DateTime(year, 12, new PersianCalendar().GetDaysInMonth(year, 12), new PersianCalendar())));
 
         var receptionQuery = _context.Receptions.FilterCenter(centerInfo).Where(x => query.Contains(x.ReceptionDate.Year * 10000 + x.ReceptionDate.Month * 100 + x.ReceptionDate.Day));
 
@@ -737,7 +738,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
     {
         var centerInfo = _centerService.GetCenterId();
 
-        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 31)));
+        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1, new PersianCalendar()), new DateTime(year, 12, new PersianCalendar().GetDaysInMonth(year, 12), new PersianCalendar())));
 
         var receptionQuery = _context.Receptions.FilterCenter(centerInfo).Where(x => query.Contains(x.ReceptionDate.Year * 10000 + x.ReceptionDate.Month * 100 + x.ReceptionDate.Day));
 
@@ -969,7 +970,7 @@ public partial class DynamicReportService : IDynamicReportService, IScopedDepend
     {
         var centerInfo = _centerService.GetCenterId();
 
-        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1), new DateTime(year, 12, 31)));
+        var query = DateTimeToIntProvider.ConvertToIntRange(new FindDatesInRangeService(FindDatesMode.Year).GetDates(new DateTime(year, 1, 1, new PersianCalendar()), new DateTime(year, 12, new PersianCalendar().GetDaysInMonth(year, 12), new PersianCalendar())));
 
         // AsEnumerable comes before the date filter, so every done service of the centre is loaded
         // and filtered in memory.

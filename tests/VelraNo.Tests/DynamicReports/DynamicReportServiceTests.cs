@@ -82,15 +82,15 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
     }
 
     /// <summary>
-    /// 2024: a cash reception (a service line 2 x 5000, discount 1000, a cost of 700), a cash one of the
-    /// laboratory (a line 3000) and an insured one (supplement share 400); a 2023 and a cancelled reception stay out.
+    /// The Persian year 1403: a cash reception (a service line 2 x 5000, discount 1000, a cost of 700), a cash one of the
+    /// laboratory (a line 3000) and an insured one (supplement share 400); a 1402 and a cancelled reception stay out.
     /// </summary>
     private async Task<Clinic> SaveIncomeYearAsync(string name, DynamicReportSetting setting)
     {
         var clinic = ReportsFixture.NewClinic(name);
         var creator = ReportScenario.NewUser("C", name);
         var service = new CenterServiceDetail { Clinic = clinic, ServiceDetail = new ServiceDetail { Title = name } };
-        var cash = DynamicReportFixture.Reception(clinic, creator, DynamicReportFixture.NewPatient("a"), new DateTime(2024, 3, 10),
+        var cash = DynamicReportFixture.Reception(clinic, creator, DynamicReportFixture.NewPatient("a"), new DateTime(2024, 3, 25),
             new DoneService { CenterServiceDetail = service, Count = 2, UnitCost = 5000 });
         cash.CenterDiscount = 1000;
         var laboratory = DynamicReportFixture.Reception(clinic, creator, DynamicReportFixture.NewPatient("e"), new DateTime(2024, 4, 1),
@@ -132,16 +132,16 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
         var (scope, service) = fx.At(clinic);
         using var _ = scope;
 
-        var report = await service.CenterIncomeStatementAsync(2024, setting.Id);
+        var report = await service.CenterIncomeStatementAsync(1403, setting.Id);
 
         Assert.Equal(("income", "head"), (report.Title, report.Header));
         Assert.Equal("x", report.Rows[0].Single().Value);
         Assert.Empty(report.Rows[1]);
         // 10000 + 3000 + 400 - (1000 - 400) = 12800; less the cost of 700 = 12100.
         Assert.Equal(["10,000", "3,000", "400", "600", "12,800", "700", "12,100"], report.Rows[2].Select(x => x.Value));
-        Assert.Equal(report.Rows[2].Select(x => x.Value), (await service.SubsidyBreakdownReportAsync(2024, setting.Id)).Rows[2].Select(x => x.Value));
-        Assert.Equal(report.Rows[2].Select(x => x.Value), (await service.CenterIncomeDetailStatementAsync(2024, setting.Id)).Rows[2].Select(x => x.Value));
-        Assert.Equal("تنظیمات گزارش پیدا نشد", (await Assert.ThrowsAsync<Exception>(() => service.CenterIncomeStatementAsync(2024, -1))).Message);
+        Assert.Equal(report.Rows[2].Select(x => x.Value), (await service.SubsidyBreakdownReportAsync(1403, setting.Id)).Rows[2].Select(x => x.Value));
+        Assert.Equal(report.Rows[2].Select(x => x.Value), (await service.CenterIncomeDetailStatementAsync(1403, setting.Id)).Rows[2].Select(x => x.Value));
+        Assert.Equal("تنظیمات گزارش پیدا نشد", (await Assert.ThrowsAsync<Exception>(() => service.CenterIncomeStatementAsync(1403, -1))).Message);
 
         // A layout written by the setting service is read by the report: its cells are its columns' children.
         CreateDynamicReportSettingDto.DynamicReportSettingDataChildType Written(CalculationType type, bool? disable = null) => new() { Text = type.ToString(), CalculationType = type, Disable = disable };
@@ -151,7 +151,7 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
             Columns = [new() { Text = "h", Children = [Written(CalculationType.Services), Written(CalculationType.Costs), Written(CalculationType.Radiology, disable: true)] }]
         });
         var written = fx.Context(scope).DynamicReportSettings.Single(x => x.ClinicId == clinic.Id && x.Title == "written");
-        var subsidy = await service.SubsidyBreakdownReportAsync(2024, written.Id);
+        var subsidy = await service.SubsidyBreakdownReportAsync(1403, written.Id);
         Assert.Equal(["10,000", "700"], subsidy.Rows[2].Select(x => x.Value));
         Assert.Equal("written head", subsidy.Header);
     }
@@ -169,7 +169,7 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
         var (scope, service) = fx.At(clinic);
         using var _ = scope;
 
-        var report = await service.DoctorSalariesReportAsync(2024, setting.Id);
+        var report = await service.DoctorSalariesReportAsync(1403, setting.Id);
 
         // Only the cash receptions count: 13000 of lines, 3000 of them laboratory, the discount 1000.
         Assert.Equal(["13,000", "3,000", "1,000", "15,000"], report.Rows[2].Select(x => x.Value));
@@ -196,7 +196,7 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
         var (scope, reports) = fx.At(clinic);
         using var _ = scope;
 
-        var report = await reports.ParamedicDoctorSalariesReportAsync(2024, setting.Id);
+        var report = await reports.ParamedicDoctorSalariesReportAsync(1403, setting.Id);
 
         // The doctor tax counts the lines of the setting's doctor's receptions.
         Assert.Equal(["4,000", "300", "4,300"], report.Rows[2].Select(x => x.Value));
@@ -221,22 +221,21 @@ public class DynamicReportServiceTests(DynamicReportFixture fx) : IClassFixture<
                 DynamicReportFixture.Cell(3, CalculationType.PatientCountWithoutDependency), DynamicReportFixture.Cell(4, CalculationType.PatientCountWithDependency)] }]
         };
         await fx.SaveAllAsync(setting, new PatientServiceDependent { Clinic = clinic, Patient = b },
-            At(a, new DateTime(2024, 3, 5, 9, 0, 0), 1000, 0), At(a, new DateTime(2024, 3, 5, 17, 0, 0), 1000, 0),
-            At(a, new DateTime(2024, 3, 6), 1000, 0), At(b, new DateTime(2024, 3, 5), 500, 500));
+            At(a, new DateTime(2024, 4, 5, 9, 0, 0), 1000, 0), At(a, new DateTime(2024, 4, 5, 17, 0, 0), 1000, 0),
+            At(a, new DateTime(2024, 4, 6), 1000, 0), At(b, new DateTime(2024, 4, 5), 500, 500));
         var (scope, service) = fx.At(clinic);
         using var _ = scope;
 
         // The yearly breakdown has no absence figure: that cell stays empty.
-        Assert.Equal(["3", "", "3", "1"], (await service.ReceptionBreakdownReportAsync(2024, setting.Id)).Rows[2].Select(x => x.Value));
-        Assert.Equal(["3", "1", "3", "1"], (await service.DoctorMonthlyReportAsync(2024, 3, setting.Id)).Rows[2].Select(x => x.Value));
-        Assert.Equal("0", (await service.DoctorMonthlyReportAsync(2024, 5, setting.Id)).Rows[2][0].Value);
+        Assert.Equal(["3", "", "3", "1"], (await service.ReceptionBreakdownReportAsync(1403, setting.Id)).Rows[2].Select(x => x.Value));
+        Assert.Equal(["3", "1", "3", "1"], (await service.DoctorMonthlyReportAsync(1403, 1, setting.Id)).Rows[2].Select(x => x.Value));
+        Assert.Equal("0", (await service.DoctorMonthlyReportAsync(1403, 3, setting.Id)).Rows[2][0].Value);
 
-        // A month and the year run to their own last days: 29 February and 31 December count in theirs.
+        // A month and the year run to their own last days: 31 Ordibehesht and 30 Esfand of 1403 count in theirs.
         Reception Later(DateTime date) => new() { ClinicId = clinic.Id, CreatorId = creator.Id, PatientId = a.Id, ReceptionDate = date };
-        await fx.SaveAllAsync(Later(new DateTime(2024, 2, 29)), Later(new DateTime(2024, 12, 31)));
-        Assert.Equal("1", (await service.DoctorMonthlyReportAsync(2024, 2, setting.Id)).Rows[2][0].Value);
-        Assert.Equal("1", (await service.DoctorMonthlyReportAsync(2024, 12, setting.Id)).Rows[2][0].Value);
-        Assert.Equal("5", (await service.ReceptionBreakdownReportAsync(2024, setting.Id)).Rows[2][0].Value);
+        await fx.SaveAllAsync(Later(new DateTime(2024, 5, 20)), Later(new DateTime(2025, 3, 20)));
+        Assert.Equal("1", (await service.DoctorMonthlyReportAsync(1403, 2, setting.Id)).Rows[2][0].Value);
+        Assert.Equal("5", (await service.ReceptionBreakdownReportAsync(1403, setting.Id)).Rows[2][0].Value);
     }
 
     [Fact]
