@@ -229,8 +229,9 @@ public class CenterDoctorShiftService : ICenterDoctorShiftService, IScopedDepend
     }
 
     /// <summary>
-    /// Copies the ranges of one day, with their doctors, to each destination day, in the shift of
-    /// the source range. A destination range of the same hours and type only gets the missing doctors.
+    /// Copies the ranges of one day, with their doctors, to each destination day, in the source
+    /// department's shift whose period holds that day (a new shift of its Persian month if there is
+    /// none). A destination range of that shift with the same hours and type only gets the missing doctors.
     /// </summary>
     public async Task CopyDailyAsync(CopyDailyCenterDoctorShiftRequestDto request, CancellationToken ct = default)
     {
@@ -240,6 +241,7 @@ public class CenterDoctorShiftService : ICenterDoctorShiftService, IScopedDepend
         var ranges = await _context.CenterDoctorShiftRanges
             .Include(x => x.Persons)
             .Include(x => x.CenterServices)
+            .Include(x => x.CenterDoctorShift)
             .Where(x => x.Date == sourceDate && shiftIds.Contains(x.CenterDoctorShiftId))
             .ToListAsync(ct);
 
@@ -250,14 +252,28 @@ public class CenterDoctorShiftService : ICenterDoctorShiftService, IScopedDepend
             .Where(x => destinationDates.Contains(x.Date) && shiftIds.Contains(x.CenterDoctorShiftId))
             .ToListAsync(ct);
 
+        var departmentIds = ranges.Select(x => x.CenterDoctorShift.DepartmentId).Distinct().ToList();
+        var shifts = await _context.CenterDoctorShifts.Where(x => departmentIds.Contains(x.DepartmentId)).ToListAsync(ct);
+
         foreach (var range in ranges)
             foreach (var destinationDate in destinationDates)
-                CopyRange(range, destinationDate, existingRanges, x =>
+            {
+                var shift = shifts.FirstOrDefault(x => x.DepartmentId == range.CenterDoctorShift.DepartmentId && x.StartDate.Date <= destinationDate && x.EndDate.Date >= destinationDate);
+                if (shift == null)
                 {
-                    x.CenterDoctorShiftId = range.CenterDoctorShiftId;
+                    var (year, month, _, _) = destinationDate.ToShamsi();
+                    var persianMonth = _jalaliCalender.GetPersianMonth(year, month);
+                    shift = new CenterDoctorShift { DepartmentId = range.CenterDoctorShift.DepartmentId, StartDate = persianMonth.StartDate, EndDate = persianMonth.EndDate };
+                    shifts.Add(shift);
+                }
+
+                CopyRange(range, destinationDate, existingRanges.Where(x => x.CenterDoctorShift == shift), x =>
+                {
+                    x.CenterDoctorShift = shift;
                     existingRanges.Add(x);
                     _context.CenterDoctorShiftRanges.Add(x);
                 });
+            }
 
         await _context.SaveChangesAsync(ct);
     }

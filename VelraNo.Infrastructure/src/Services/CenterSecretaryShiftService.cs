@@ -307,6 +307,7 @@ public class CenterSecretaryShiftService : ICenterSecretaryShiftService, IScoped
 
         var ranges = await _context.CenterSecretaryShiftRanges
             .Include(x => x.Persons)
+            .Include(x => x.CenterSecretaryShift)
             .Where(x => x.Date == sourceDate && shiftIds.Contains(x.CenterSecretaryShiftId)).ToListAsync(ct);
 
         var destinationDates = request.DestinationDate.Select(d => d.ToDateTime(TimeOnly.MinValue)).ToList();
@@ -315,19 +316,33 @@ public class CenterSecretaryShiftService : ICenterSecretaryShiftService, IScoped
             .Include(x => x.Persons)
             .Where(x => destinationDates.Contains(x.Date) && shiftIds.Contains(x.CenterSecretaryShiftId)).ToListAsync(ct);
 
+        // A copy belongs to its department's shift whose period holds the destination date, which
+        // for a date in another month is not the source shift; a month without one gets its shift.
+        var departmentIds = ranges.Select(x => x.CenterSecretaryShift.DepartmentId).Distinct().ToList();
+        var shifts = await _context.CenterSecretaryShifts.Where(x => departmentIds.Contains(x.DepartmentId)).ToListAsync(ct);
+
         var newRanges = new List<CenterSecretaryShiftRange>();
 
         foreach (var range in ranges)
         {
             foreach (var destinationDate in destinationDates)
             {
-                var existingRange = existingRanges.FirstOrDefault(x => x.CenterSecretaryShiftId == range.CenterSecretaryShiftId && x.Date == destinationDate && x.StartTime == range.StartTime && x.EndTime == range.EndTime && x.ShiftType == range.ShiftType);
+                var destinationShift = shifts.FirstOrDefault(x => x.DepartmentId == range.CenterSecretaryShift.DepartmentId && x.StartDate.Date <= destinationDate && x.EndDate.Date >= destinationDate);
+                if (destinationShift == null)
+                {
+                    var (year, month, _, _) = destinationDate.ToShamsi();
+                    var persianMonth = _jalaliCalender.GetPersianMonth(year, month);
+                    destinationShift = new CenterSecretaryShift { DepartmentId = range.CenterSecretaryShift.DepartmentId, StartDate = persianMonth.StartDate, EndDate = persianMonth.EndDate };
+                    shifts.Add(destinationShift);
+                }
+
+                var existingRange = existingRanges.FirstOrDefault(x => x.CenterSecretaryShiftId == destinationShift.Id && x.Date == destinationDate && x.StartTime == range.StartTime && x.EndTime == range.EndTime && x.ShiftType == range.ShiftType);
 
                 if (existingRange == null)
                 {
                     newRanges.Add(new CenterSecretaryShiftRange
                     {
-                        CenterSecretaryShiftId = range.CenterSecretaryShiftId,
+                        CenterSecretaryShift = destinationShift,
                         Date = destinationDate,
                         StartTime = range.StartTime,
                         EndTime = range.EndTime,

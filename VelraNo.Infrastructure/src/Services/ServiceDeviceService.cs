@@ -245,6 +245,7 @@ public class ServiceDeviceService : IServiceDeviceService, IScopedDependency
 		var sourceDate = request.SourceDate.ToDateTime(TimeOnly.MinValue);
 		var ranges = await centerRanges
 			.Include(x => x.Services)
+			.Include(x => x.CenterServiceShift)
 			.Where(x => x.Date == sourceDate)
 			.ToListAsync();
 
@@ -259,15 +260,31 @@ public class ServiceDeviceService : IServiceDeviceService, IScopedDependency
 			.Where(x => destinationDates.Contains(x.Date))
 			.ToListAsync();
 
+		// A copy belongs to its department's shift whose period holds the destination date, which
+		// for a date in another month is not the source shift; a month without one gets its shift,
+		// named as the source shift, as the monthly copy does.
+		var departmentIds = ranges.Select(x => x.CenterServiceShift.DepartmentId).Distinct().ToList();
+		var shifts = await _context.CenterServiceShifts.Where(x => departmentIds.Contains(x.DepartmentId)).ToListAsync();
+
 		var rangesToInsert = new List<CenterServiceShiftRange>();
 
 		foreach (var range in ranges)
 		{
 			foreach (var destinationDate in destinationDates)
 			{
-				// A destination range counts as the same slot only when date, start time, end time
-				// and shift type all match; any difference creates a new range instead.
+				var destinationShift = shifts.FirstOrDefault(x => x.DepartmentId == range.CenterServiceShift.DepartmentId && x.StartDate.Date <= destinationDate && x.EndDate.Date >= destinationDate);
+				if (destinationShift is null)
+				{
+					var (year, month, _, _) = destinationDate.ToShamsi();
+					var persianMonth = _jalaliCalender.GetPersianMonth(year, month);
+					destinationShift = new CenterServiceShift { Name = range.CenterServiceShift.Name, DepartmentId = range.CenterServiceShift.DepartmentId, StartDate = persianMonth.StartDate, EndDate = persianMonth.EndDate };
+					shifts.Add(destinationShift);
+				}
+
+				// A destination range counts as the same slot only when it is of that shift and date,
+				// start time, end time and shift type all match; any difference creates a new range instead.
 				var existingDestinationRange = existingRanges.FirstOrDefault(x =>
+					x.CenterServiceShiftId == destinationShift.Id &&
 					x.Date == destinationDate &&
 					x.StartTime == range.StartTime &&
 					x.EndTime == range.EndTime &&
@@ -275,11 +292,11 @@ public class ServiceDeviceService : IServiceDeviceService, IScopedDependency
 
 				if (existingDestinationRange == null)
 				{
-					// The new range stays under the source range's shift, with a fresh UniqueId
+					// The new range goes under the destination shift, with a fresh UniqueId
 					// and new service rows that carry the device and service detail ids.
 					rangesToInsert.Add(new CenterServiceShiftRange()
 					{
-						CenterServiceShiftId = range.CenterServiceShiftId,
+						CenterServiceShift = destinationShift,
 						Date = destinationDate,
 						StartTime = range.StartTime,
 						EndTime = range.EndTime,
@@ -296,9 +313,10 @@ public class ServiceDeviceService : IServiceDeviceService, IScopedDependency
 				else
 				{
 					// A matching destination range keeps its own services and gains a new row per
-					// source service, so running the copy twice on the same day adds the same
-					// devices again.
-					existingDestinationRange.Services.AddRange(range.Services.Select(p => new CenterServiceShiftRangeService()
+					// source service (detail and device) it lacks.
+					existingDestinationRange.Services.AddRange(range.Services
+						.Where(p => !existingDestinationRange.Services.Any(e => e.ServiceDetailId == p.ServiceDetailId && e.ServiceDeviceId == p.ServiceDeviceId))
+						.Select(p => new CenterServiceShiftRangeService()
 					{
 						ServiceDeviceId = p.ServiceDeviceId,
 						ServiceDetailId = p.ServiceDetailId

@@ -57,10 +57,11 @@ public class SummaryCopyAndDeleteTests(OfficeRecordsFixture fx)
         });
         using var scope = fx.Scope(officeId: office.Id);
 
-        await scope.ServiceProvider.GetRequiredService<IServiceDeviceService>().CopyDailyAsync(new CopyDailyCenterServiceShiftRequestDto
-        {
-            SourceDate = DateOnly.FromDateTime(from), DestinationDate = [DateOnly.FromDateTime(busy), DateOnly.FromDateTime(free)]
-        });
+        for (var i = 0; i < 2; i++)
+            await scope.ServiceProvider.GetRequiredService<IServiceDeviceService>().CopyDailyAsync(new CopyDailyCenterServiceShiftRequestDto
+            {
+                SourceDate = DateOnly.FromDateTime(from), DestinationDate = [DateOnly.FromDateTime(busy), DateOnly.FromDateTime(free)]
+            });
 
         var listed = Assert.Single(await scope.ServiceProvider.GetRequiredService<ICenterServiceShiftService>().GetAsync(new() { StartDate = shift.StartDate, EndDate = shift.EndDate, DepartmentId = department.Id }));
         var detail = shift.Ranges[0].Services[0].ServiceDetailId;

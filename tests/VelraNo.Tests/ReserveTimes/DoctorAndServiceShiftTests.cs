@@ -140,13 +140,17 @@ public class DoctorAndServiceShiftTests(ReserveTimesFixture fx)
         var department = await SavedDepartmentAsync();
         var (first, second) = (await SavedDoctorAsync("Hosseini"), await SavedDoctorAsync("Moradi"));
         var shift = await fx.SaveAsync(new CenterDoctorShift { DepartmentId = department.Id, StartDate = Day, EndDate = Day.AddDays(2), Ranges = [StoredRange(Day, 8, 12, first.Id, second.Id), StoredRange(Day.AddDays(2), 8, 12, first.Id)] });
+        var next = await fx.SaveAsync(new CenterDoctorShift { DepartmentId = department.Id, StartDate = Day.AddMonths(1), EndDate = Day.AddMonths(1).AddDays(2) });
 
         using var scope = fx.Scope(0, department.OfficeId);
-        await DoctorShifts(scope).BulkCopyDailyAsync([new CopyDailyCenterDoctorShiftRequestDto { SourceDate = DateOnly.FromDateTime(Day), DestinationDate = [DateOnly.FromDateTime(Day.AddDays(1)), DateOnly.FromDateTime(Day.AddDays(2))] }]);
+        await DoctorShifts(scope).BulkCopyDailyAsync([new CopyDailyCenterDoctorShiftRequestDto { SourceDate = DateOnly.FromDateTime(Day), DestinationDate = [DateOnly.FromDateTime(Day.AddDays(1)), DateOnly.FromDateTime(Day.AddDays(2)), DateOnly.FromDateTime(Day.AddMonths(1).AddDays(1)), DateOnly.FromDateTime(Day.AddMonths(2))] }]);
 
         var ranges = await fx.Context(scope).CenterDoctorShiftRanges.Include(x => x.Persons).Where(x => x.CenterDoctorShiftId == shift.Id).OrderBy(x => x.Date).ToListAsync();
         Assert.Equal([Day, Day.AddDays(1), Day.AddDays(2)], ranges.Select(x => x.Date));
         Assert.All(ranges, x => Assert.Equal($"{first.Id},{second.Id}", Doctors(x)));
+        var all = await fx.Context(scope).CenterDoctorShiftRanges.Include(x => x.CenterDoctorShift).Where(x => x.CenterDoctorShift.DepartmentId == department.Id).OrderBy(x => x.Date).ToListAsync();
+        Assert.Equal((Day.AddMonths(1).AddDays(1), next.Id), (all[3].Date, all[3].CenterDoctorShiftId));
+        Assert.All(all, x => Assert.InRange(x.Date, x.CenterDoctorShift.StartDate, x.CenterDoctorShift.EndDate));
     }
 
     private async Task<(Department, ServiceDetail, ServiceDetail, ServiceDevice)> SavedServicesAsync()

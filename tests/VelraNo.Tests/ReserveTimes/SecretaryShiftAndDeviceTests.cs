@@ -22,7 +22,7 @@ public class SecretaryShiftAndDeviceTests(ReserveTimesFixture fx)
     private async Task<CenterSecretaryShift> SavedSecretaryShiftAsync(DateTime day, params User[] secretaries) =>
         await fx.SaveAsync(new CenterSecretaryShift
         {
-            Department = new Department { Title = "front desk" }, StartDate = day, EndDate = day,
+            Department = new Department { Title = "front desk" }, StartDate = day, EndDate = day.AddDays(2),
             Ranges = [new CenterSecretaryShiftRange { Date = day, StartTime = new TimeSpan(8, 0, 0), EndTime = new TimeSpan(14, 0, 0), Persons = secretaries.Select(s => new CenterSecretaryShiftRangePerson { Secretary = s }).ToList() }]
         });
 
@@ -67,14 +67,18 @@ public class SecretaryShiftAndDeviceTests(ReserveTimesFixture fx)
         var (first, second) = (NewUser("Roya"), NewUser("Tara"));
         var shift = await SavedSecretaryShiftAsync(new DateTime(2031, 4, 1), first, second);
         await fx.SaveAsync(new CenterSecretaryShiftRange { CenterSecretaryShiftId = shift.Id, Date = new DateTime(2031, 4, 3), StartTime = new TimeSpan(8, 0, 0), EndTime = new TimeSpan(14, 0, 0), Persons = [new CenterSecretaryShiftRangePerson { SecretaryId = first.Id }] });
+        var next = await fx.SaveAsync(new CenterSecretaryShift { DepartmentId = shift.DepartmentId, StartDate = new DateTime(2031, 5, 1), EndDate = new DateTime(2031, 5, 31) });
 
         using var scope = fx.Scope();
-        await Secretaries(scope).BulkCopyDailyAsync([new CopyDailyCenterSecretaryShiftRequestDto { SourceDate = new DateOnly(2031, 4, 1), DestinationDate = [new DateOnly(2031, 4, 2), new DateOnly(2031, 4, 3)] }]);
+        await Secretaries(scope).BulkCopyDailyAsync([new CopyDailyCenterSecretaryShiftRequestDto { SourceDate = new DateOnly(2031, 4, 1), DestinationDate = [new DateOnly(2031, 4, 2), new DateOnly(2031, 4, 3), new DateOnly(2031, 5, 2), new DateOnly(2031, 6, 2)] }]);
 
         var copies = await fx.Context(scope).CenterSecretaryShiftRanges.Include(x => x.Persons)
             .Where(x => x.Date == new DateTime(2031, 4, 2) || x.Date == new DateTime(2031, 4, 3)).ToListAsync();
         Assert.Equal(2, copies.Count);
         Assert.All(copies, x => Assert.Equal([first.Id, second.Id], x.Persons.Select(p => p.SecretaryId).Order()));
+        var all = await fx.Context(scope).CenterSecretaryShiftRanges.Include(x => x.CenterSecretaryShift).Where(x => x.CenterSecretaryShift.DepartmentId == shift.DepartmentId).OrderBy(x => x.Date).ToListAsync();
+        Assert.Equal((new DateTime(2031, 5, 2), next.Id), (all[3].Date, all[3].CenterSecretaryShiftId));
+        Assert.All(all, x => Assert.InRange(x.Date, x.CenterSecretaryShift.StartDate, x.CenterSecretaryShift.EndDate));
     }
 
     [Fact]
@@ -118,15 +122,19 @@ public class SecretaryShiftAndDeviceTests(ReserveTimesFixture fx)
             Name = "imaging", Department = new Department { Title = "imaging" }, StartDate = new DateTime(2031, 5, 1), EndDate = new DateTime(2031, 5, 31),
             Ranges = [new CenterServiceShiftRange { Date = new DateTime(2031, 5, 1), StartTime = new TimeSpan(9, 0, 0), EndTime = new TimeSpan(11, 0, 0) }]
         });
+        var next = await fx.SaveAsync(new CenterServiceShift { Name = "imaging", DepartmentId = shift.DepartmentId, StartDate = new DateTime(2031, 6, 1), EndDate = new DateTime(2031, 6, 30) });
 
         using var scope = fx.Scope();
         await scope.ServiceProvider.GetRequiredService<IServiceDeviceService>().CopyDailyAsync(new CopyDailyCenterServiceShiftRequestDto
         {
-            SourceDate = new DateOnly(2031, 5, 1), DestinationDate = [new DateOnly(2031, 5, 2), new DateOnly(2031, 5, 3)]
+            SourceDate = new DateOnly(2031, 5, 1), DestinationDate = [new DateOnly(2031, 5, 2), new DateOnly(2031, 5, 3), new DateOnly(2031, 6, 2), new DateOnly(2031, 7, 2)]
         });
 
         var copies = await fx.Context(scope).CenterServiceShiftRanges.Where(x => x.CenterServiceShiftId == shift.Id && x.Date != new DateTime(2031, 5, 1)).ToListAsync();
         Assert.Equal([new DateTime(2031, 5, 2), new DateTime(2031, 5, 3)], copies.Select(x => x.Date).Order());
         Assert.All(copies, x => Assert.Equal((new TimeSpan(9, 0, 0), new TimeSpan(11, 0, 0)), (x.StartTime, x.EndTime)));
+        var all = await fx.Context(scope).CenterServiceShiftRanges.Include(x => x.CenterServiceShift).Where(x => x.CenterServiceShift.DepartmentId == shift.DepartmentId).OrderBy(x => x.Date).ToListAsync();
+        Assert.Equal((new DateTime(2031, 6, 2), next.Id), (all[3].Date, all[3].CenterServiceShiftId));
+        Assert.All(all, x => Assert.InRange(x.Date, x.CenterServiceShift.StartDate, x.CenterServiceShift.EndDate));
     }
 }
