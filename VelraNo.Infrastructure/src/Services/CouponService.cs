@@ -64,8 +64,6 @@ public class CouponService : ICouponService, IScopedDependency
         var transaction = await _context.Database.BeginTransactionAsync();
         try
         {
-            var couponCode = GenerateCouponCode();
-
             var couponCodesList = new List<Coupon>();
 
             for (var i = 0; i < setting.CouponCount; i++)
@@ -73,7 +71,7 @@ public class CouponService : ICouponService, IScopedDependency
                 var couponCodes = new Coupon
                 {
                     PatientId = patientId,
-                    Code = couponCode,
+                    Code = GenerateCouponCode(),
                     IsSpent = false,
                     CouponSettingId = setting.Id,
                     DiscountPercent = setting.DiscountPercent

@@ -60,6 +60,8 @@ public class WalletAndCouponServicesTests(ReceptionsFixture fixture)
         var coupons = await context.Coupons.AsNoTracking().Where(x => x.PatientId == patient.Id).ToListAsync();
         Assert.Equal(2, coupons.Count);
         Assert.All(coupons, x => Assert.True(x.CouponSettingId == setting.Id && x.DiscountPercent == 15 && !x.IsSpent && x.Code.Length == 5));
+        // Each coupon has its own code, by which it is looked up.
+        Assert.Equal(2, coupons.Select(x => x.Code).Distinct().Count());
         var spent = await context.Receptions.AsNoTracking().Where(x => x.PatientId == patient.Id).ToDictionaryAsync(x => x.Score, x => x.IsScoreSpent);
         Assert.True(spent[3000] && spent[4500] && !spent[900]);
     }
