@@ -240,6 +240,7 @@ public partial class PatientService : IPatientService, IScopedDependency
             .Include(x => x.Patient)
             .ThenInclude(x => x.User)
             .Where(x => x.Patient.DisableSmsNotifications == false && x.Patient.SmsPhone != null && x.Patient.SmsPhone != "")
+            .Where(x => doctorId == null || x.DoneServices.Any(d => d.DoneServiceUsers.Any(u => u.DoctorId == doctorId)))
             .GroupBy(x => new { x.Patient.Id })
             .Select(x => new GetAllSmsPatientResponseDto
             {

@@ -46,6 +46,10 @@ public partial class PatientService : IPatientService, IScopedDependency
                            WHERE
                              (OfficeId IS NULL OR OfficeId=@OfficeId) AND
                              (ClinicId IS NULL OR ClinicId=@ClinicId) AND
+                             (@DoctorId IS NULL OR EXISTS (SELECT 1 FROM Receptions AS R
+                               INNER JOIN DoneServices AS D ON D.ReceptionId=R.Id
+                               INNER JOIN DoneServiceUsers AS U ON U.DoneServiceId=D.Id
+                               WHERE R.PatientId=P.Id AND U.DoctorId=@DoctorId)) AND
                              SmsPhone IS NOT NULL AND 
                              LEN(SmsPhone)=11 AND
                              SmsPhone LIKE '09%'";

@@ -12,6 +12,7 @@ using VelraNo.Application.DTOs.Requests.IxlaLix;
 using VelraNo.Domain.Entities;
 using VelraNo.Domain.Entities.RecentlyAdded;
 using VelraNo.Domain.Entities.CustomId;
+using VelraNo.Domain.Entities.CenterService;
 using VelraNo.Infrastructure.Services;
 using VelraNo.Services.Dto.Requests;
 using VelraNo.Shared.AppEnums;
@@ -112,6 +113,9 @@ public class PatientServiceTests(UsersFixture fixture)
             await fixture.SaveAsync(new CenterPatient { PatientId = p.Id, ClinicId = clinic.Id });
             await fixture.SaveAsync(new Reception { PatientId = p.Id, CreatorId = p.UserId, ClinicId = clinic.Id });
         }
+        var doctor = await fixture.SaveAsync(new Doctor { User = new User(), MedicalSystemCode = "7", Expertise = new Expertise { Title = "e" } });
+        await fixture.SaveAsync(new Reception { PatientId = taking.Id, CreatorId = taking.UserId, ClinicId = clinic.Id, DoneServices = [new DoneService { Count = 1,
+            CenterServiceDetail = new CenterServiceDetail { ClinicId = clinic.Id, ServiceDetail = new ServiceDetail { Title = "sms visit" } }, DoneServiceUsers = [new DoneServiceUsers { DoctorId = doctor.Id }] }] });
         using var scope = fixture.Scope(clinicId: clinic.Id);
         var service = scope.ServiceProvider.GetRequiredService<IPatientService>();
 
@@ -122,6 +126,7 @@ public class PatientServiceTests(UsersFixture fixture)
         var patients = (await service.GetAllSmsPatients(center, null)).ToList();
         Assert.Equal([taking.Id, landline.Id], patients.Select(x => x.PatientId).Order());
         Assert.Contains(patients, x => x.FirstName == "Reza" && x.SmsPhoneNumber == "09121110001");
+        Assert.Equal([taking.Id], (await service.GetAllSmsPatients(center, doctor.Id)).Select(x => x.PatientId));
         var error = await Assert.ThrowsAsync<BadRequestException>(() => service.SendBulkSmsAsync(new SendBulkSmsDto { Text = "hi", PageSize = 10, PageNumber = 1 }));
         Assert.Equal("تنظیمات پیامک مرکز انجام نشده است", error.Message);
     }
