@@ -55,10 +55,15 @@ public partial class AssistantReserveTimeService : IAssistantReserveTimeService,
             throw new BadRequestException("  نوبت هایی که از طریق طول درمان ایجاد شده اند تنها از همان بخش قابل حذف و یا ویرایش می باشند");
 
         // A grouped appointment is deleted together with every appointment that shares its
-        // GroupId, and this appointment is one of them.
+        // GroupId, and this appointment is one of them; an admission or treatment plan behind any
+        // of them refuses the whole delete.
         if (queue.GroupId != null)
         {
-            var list = await context.DoctorReserveTimes.Where(x => x.GroupId == queue.GroupId).ToListAsync();
+            var list = await context.DoctorReserveTimes.Include(x => x.Receptions).Where(x => x.GroupId == queue.GroupId).ToListAsync();
+            if (list.Any(x => x.Receptions.Any()))
+                throw new BadRequestException("نوبت هایی که منجر به پذیرش شده اند قابل حذف نمی باشند");
+            if (list.Any(x => x.TreatmentPeriodId != null))
+                throw new BadRequestException("  نوبت هایی که از طریق طول درمان ایجاد شده اند تنها از همان بخش قابل حذف و یا ویرایش می باشند");
             context.DoctorReserveTimes.RemoveRange(list);
         }
         else

@@ -41,12 +41,18 @@ public partial class CenterServiceReserveTimeService : ICenterServiceReserveTime
             throw new BadRequestException("  نوبت هایی که از طریق طول درمان ایجاد شده اند تنها از همان بخش قابل حذف و یا ویرایش می باشند");
 
         // A grouped visit takes every visit sharing its GroupId with it, including itself, so a
-        // sequence is never left half cancelled.
+        // sequence is never left half cancelled; any admitted or plan-created visit among them
+        // refuses the whole deletion.
         if (queue.GroupId != null)
         {
             var sequentialQueues = await context.DoctorReserveTimes
+                .Include(x => x.Receptions)
                 .Where(x => x.GroupId == queue.GroupId)
                 .ToListAsync();
+            if (sequentialQueues.Any(x => x.Receptions.Any()))
+                throw new BadRequestException("نوبت هایی که منجر به پذیرش شده اند قابل حذف نمی باشند");
+            if (sequentialQueues.Any(x => x.TreatmentPeriodId != null))
+                throw new BadRequestException("  نوبت هایی که از طریق طول درمان ایجاد شده اند تنها از همان بخش قابل حذف و یا ویرایش می باشند");
             context.DoctorReserveTimes.RemoveRange(sequentialQueues);
         }
         else context.DoctorReserveTimes.Remove(queue);

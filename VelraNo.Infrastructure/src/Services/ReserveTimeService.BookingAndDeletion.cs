@@ -229,11 +229,23 @@ public partial class ReserveTimeService : IReserveTimeService, IScopedDependency
                 "  نوبت هایی که از طریق طول درمان ایجاد شده اند تنها از همان بخش قابل حذف و یا ویرایش می باشند");
         }
 
-        // Deleting any slot of a group removes all of its slots.
+        // Deleting any slot of a group removes all of its slots, and is refused when any of them
+        // led to a reception or came from a treatment period.
         if (queue.GroupId != null)
         {
-            var grouped = await _context.DoctorReserveTimes.Where(x => x.GroupId == queue.GroupId)
+            var grouped = await _context.DoctorReserveTimes.Include(x => x.Receptions).Where(x => x.GroupId == queue.GroupId)
                 .ToListAsync();
+            if (grouped.Any(x => x.Receptions.Any()))
+            {
+                throw new BadRequestException("نوبت هایی که منجر به پذیرش شده اند قابل حذف نمی باشند");
+            }
+
+            if (grouped.Any(x => x.TreatmentPeriodId != null))
+            {
+                throw new BadRequestException(
+                    "  نوبت هایی که از طریق طول درمان ایجاد شده اند تنها از همان بخش قابل حذف و یا ویرایش می باشند");
+            }
+
             _context.DoctorReserveTimes.RemoveRange(grouped);
         }
         else

@@ -45,13 +45,19 @@ public partial class ServiceDeviceReserveTimeService : IServiceDeviceReserveTime
             throw new BadRequestException("  نوبت هایی که از طریق طول درمان ایجاد شده اند تنها از همان بخش قابل حذف و یا ویرایش می باشند");
 
         // A grouped appointment is cancelled as a whole: every reservation sharing the GroupId in
-        // this center is removed, not just the requested one.
+        // this center is removed, not just the requested one, and none is when any of them was
+        // admitted or created by a treatment plan.
         if (queue.GroupId != null)
         {
             var entities = await _context.DoctorReserveTimes
                 .FilterCenter(_centerService.GetCenterId())
+                .Include(x => x.Receptions)
                 .Where(x =>
                 x.GroupId == queue.GroupId).ToListAsync();
+            if (entities.Any(x => x.Receptions.Any()))
+                throw new BadRequestException("نوبت هایی که منجر به پذیرش شده اند قابل حذف نمی باشند");
+            if (entities.Any(x => x.TreatmentPeriodId != null))
+                throw new BadRequestException("  نوبت هایی که از طریق طول درمان ایجاد شده اند تنها از همان بخش قابل حذف و یا ویرایش می باشند");
             _context.DoctorReserveTimes.RemoveRange(entities);
         }
         else

@@ -31,18 +31,23 @@ public class AssistantReserveTimeDeleteTests(ReserveTimesFixture fx)
     public async Task A_received_or_treatment_period_booking_keeps_the_assistants_day_and_itself()
     {
         var s = await ReserveTimeDeleteScenario.SaveAsync(fx);
-        var received = await s.ReserveAsync(s.Assistants);
+        Guid receivedGroup = Guid.NewGuid(), plannedGroup = Guid.NewGuid();
+        var received = await s.ReserveAsync(s.Assistants, group: receivedGroup);
+        var receivedMate = await s.ReserveAsync(x => { s.Assistants(x); x.Date = Day.AddDays(1); }, group: receivedGroup);
         await s.ReceiveAsync(received);
         using var scope = s.Scope();
         var reserves = scope.ServiceProvider.GetRequiredService<IAssistantReserveTimeService>();
 
         await Assert.ThrowsAsync<BadRequestException>(() => reserves.DeleteAssistantReserveTimes(Day));
         await Assert.ThrowsAsync<BadRequestException>(() => reserves.DeleteDoctorReserveTimeAsync(received.Id));
+        await Assert.ThrowsAsync<BadRequestException>(() => reserves.DeleteDoctorReserveTimeAsync(receivedMate.Id));
         var period = await s.PeriodAsync();
-        var planned = await s.ReserveAsync(x => { s.Assistants(x); x.TreatmentPeriodId = period; x.Time = new TimeSpan(9, 0, 0); });
+        var planned = await s.ReserveAsync(x => { s.Assistants(x); x.TreatmentPeriodId = period; x.Time = new TimeSpan(9, 0, 0); }, group: plannedGroup);
+        var plannedMate = await s.ReserveAsync(x => { s.Assistants(x); x.Date = Day.AddDays(1); x.Time = new TimeSpan(9, 0, 0); }, group: plannedGroup);
         await Assert.ThrowsAsync<BadRequestException>(() => reserves.DeleteDoctorReserveTimeAsync(planned.Id));
+        await Assert.ThrowsAsync<BadRequestException>(() => reserves.DeleteDoctorReserveTimeAsync(plannedMate.Id));
 
-        Assert.Equal([received.Id, planned.Id], await s.LeftAsync(scope, received, planned));
+        Assert.Equal([received.Id, receivedMate.Id, planned.Id, plannedMate.Id], await s.LeftAsync(scope, received, receivedMate, planned, plannedMate));
     }
 
     [Fact]

@@ -29,19 +29,25 @@ public class CenterServiceReserveTimeDeleteTests(ReserveTimesFixture fx)
     public async Task A_received_or_treatment_period_booking_is_kept_by_the_day_and_by_id()
     {
         var s = await ReserveTimeDeleteScenario.SaveAsync(fx);
-        var received = await s.ReserveAsync(s.Services);
+        Guid receivedGroup = Guid.NewGuid(), plannedGroup = Guid.NewGuid();
+        var received = await s.ReserveAsync(s.Services, group: receivedGroup);
+        var receivedMate = await s.ReserveAsync(x => { s.Services(x); x.Time = new TimeSpan(9, 0, 0); }, group: receivedGroup);
         await s.ReceiveAsync(received);
         var period = await s.PeriodAsync();
-        var planned = await s.ReserveAsync(x => { s.Services(x); x.TreatmentPeriodId = period; x.Date = Day.AddDays(1); });
+        var planned = await s.ReserveAsync(x => { s.Services(x); x.TreatmentPeriodId = period; x.Date = Day.AddDays(1); }, group: plannedGroup);
+        var plannedMate = await s.ReserveAsync(x => { s.Services(x); x.Date = Day.AddDays(1); x.Time = new TimeSpan(9, 0, 0); }, group: plannedGroup);
         using var scope = s.Scope();
         var reserves = scope.ServiceProvider.GetRequiredService<ICenterServiceReserveTimeService>();
+        var queues = scope.ServiceProvider.GetRequiredService<CenterServiceReserveTimeService>();
 
         await Assert.ThrowsAsync<BadRequestException>(() => reserves.CancelReserveTimeAsync(Day));
         await Assert.ThrowsAsync<BadRequestException>(() => reserves.CancelReserveTimeAsync(Day.AddDays(1)));
         await Assert.ThrowsAsync<BadRequestException>(() => reserves.DeleteReserveTimeAsync(received.Id));
         await Assert.ThrowsAsync<BadRequestException>(() => reserves.DeleteReserveTimeAsync(planned.Id));
+        await Assert.ThrowsAsync<BadRequestException>(() => queues.DeleteQueueAsync(receivedMate.Id));
+        await Assert.ThrowsAsync<BadRequestException>(() => queues.DeleteQueueAsync(plannedMate.Id));
 
-        Assert.Equal([received.Id, planned.Id], await s.LeftAsync(scope, received, planned));
+        Assert.Equal([received.Id, receivedMate.Id, planned.Id, plannedMate.Id], await s.LeftAsync(scope, received, receivedMate, planned, plannedMate));
     }
 
     [Fact]

@@ -75,6 +75,13 @@ public class ReserveTimeTests(ReserveTimesFixture fx)
         await reserves.DeleteAllReservedTimeAsync(deleteAll);
         Assert.Empty(await reserves.GetPatientReserveTimesAsync(new GetPatientReserveTimesPrams { PatientId = s.Patient.Id }));
         await Assert.ThrowsAsync<BadRequestException>(() => reserves.DeleteAllReservedTimeAsync(deleteAll));
+
+        var group = Guid.NewGuid();
+        var grouped = await fx.SaveAsync(new DoctorReserveTime { OfficeId = s.Office.Id, DoctorId = s.Doctor.Id, PatientId = s.Patient.Id, Date = Day, Time = new TimeSpan(8, 0, 0), GroupId = group });
+        var received = await fx.SaveAsync(new DoctorReserveTime { OfficeId = s.Office.Id, DoctorId = s.Doctor.Id, PatientId = s.Patient.Id, Date = Day, Time = new TimeSpan(8, 20, 0), GroupId = group });
+        await fx.SaveAsync(new Reception { OfficeId = s.Office.Id, PatientId = s.Patient.Id, CreatorId = s.Patient.UserId, QueueId = received.Id });
+        await Assert.ThrowsAsync<BadRequestException>(() => reserves.DeleteReservedTimeAsync(grouped.Id));
+        Assert.Equal(2, await fx.Context(scope).DoctorReserveTimes.CountAsync(x => x.GroupId == group && !x.IsDelete));
     }
 
     [Fact]

@@ -30,10 +30,13 @@ public class ServiceDeviceReserveTimeDeleteTests(ReserveTimesFixture fx)
     public async Task A_received_or_treatment_period_booking_keeps_the_devices_day_and_itself()
     {
         var s = await ReserveTimeDeleteScenario.SaveAsync(fx);
-        var received = await s.ReserveAsync(s.Devices);
+        Guid receivedGroup = Guid.NewGuid(), plannedGroup = Guid.NewGuid();
+        var received = await s.ReserveAsync(s.Devices, group: receivedGroup);
+        var receivedMate = await s.ReserveAsync(x => { s.Devices(x); x.Time = new TimeSpan(9, 0, 0); }, group: receivedGroup);
         await s.ReceiveAsync(received);
         var period = await s.PeriodAsync();
-        var planned = await s.ReserveAsync(x => { s.Devices(x); x.TreatmentPeriodId = period; x.Date = Day.AddDays(1); });
+        var planned = await s.ReserveAsync(x => { s.Devices(x); x.TreatmentPeriodId = period; x.Date = Day.AddDays(1); }, group: plannedGroup);
+        var plannedMate = await s.ReserveAsync(x => { s.Devices(x); x.Date = Day.AddDays(1); x.Time = new TimeSpan(9, 0, 0); }, group: plannedGroup);
         using var scope = s.Scope();
         var reserves = scope.ServiceProvider.GetRequiredService<IServiceDeviceReserveTimeService>();
 
@@ -41,8 +44,10 @@ public class ServiceDeviceReserveTimeDeleteTests(ReserveTimesFixture fx)
         await Assert.ThrowsAsync<BadRequestException>(() => reserves.DeleteReserveTime(Day.AddDays(1)));
         await Assert.ThrowsAsync<BadRequestException>(() => reserves.DeleteAsync(received.Id));
         await Assert.ThrowsAsync<BadRequestException>(() => reserves.DeleteAsync(planned.Id));
+        await Assert.ThrowsAsync<BadRequestException>(() => reserves.DeleteAsync(receivedMate.Id));
+        await Assert.ThrowsAsync<BadRequestException>(() => reserves.DeleteAsync(plannedMate.Id));
 
-        Assert.Equal([received.Id, planned.Id], await s.LeftAsync(scope, received, planned));
+        Assert.Equal([received.Id, receivedMate.Id, planned.Id, plannedMate.Id], await s.LeftAsync(scope, received, receivedMate, planned, plannedMate));
     }
 
     [Fact]
