@@ -580,11 +580,13 @@ public class CenterTariffService(
 
         if (oldTariff is { IsActive: true })
         {
+            await using var transaction = await context.Database.BeginTransactionAsync();
             var entity = context.CenterTariffs.Add(dto);
             await context.CenterTariffServices.Where(x => x.CenterTariffId == oldTariff.Id)
                 .ExecuteDeleteAsync();
             await context.CenterTariffs.Where(x => x.Id == oldTariff.Id).ExecuteDeleteAsync();
             await context.SaveChangesAsync();
+            await transaction.CommitAsync();
             await albenorLogService.AddLogsAsync(new AddLogDto()
             {
                 LogType = PrilalorLogType.CenterTariffDefaultUpdate,

@@ -113,6 +113,19 @@ public class TariffTests(ClinicsFixture fx)
         Assert.Equal(20, made.Services.Single().Price);
         Assert.Equal(0, (await service.GetDefaultTariffAsync()).Id);
 
+        // While a contract holds the default, its replacement fails whole: the default keeps its services. Freed, it is replaced again.
+        await fx.Context(scope).CenterTariffs.Where(x => x.ClinicId == null && x.OfficeId == null && x.Id != made.Id).ExecuteDeleteAsync();
+        var contract = await fx.SaveAsync(new InsuranceContract { Title = "Holds it", MainCenterTariff = new CenterTariff { Title = "Main", OfficeId = (await fx.Office()).Id },
+            WithoutInsuranceCenterTariffId = made.Id, EndDate = DateTime.Today.AddYears(1) });
+        using (var failed = fx.Request(null, superAdmin.Id))
+            await Assert.ThrowsAnyAsync<System.Data.Common.DbException>(() => failed.Get<ICenterTariffService>().UpdateDefaultTariffAsync(request));
+        Assert.Equal(20, Assert.Single((await service.GetDefaultTariffAsync()).Services).Price);
+        await fx.Context(scope).InsuranceContracts.Where(x => x.Id == contract.Id).ExecuteDeleteAsync();
+        request.Services.Single().TechnicalKPrice = 30;
+        using (var again = fx.Request(null, superAdmin.Id))
+            await again.Get<ICenterTariffService>().UpdateDefaultTariffAsync(request);
+        Assert.Equal(60, Assert.Single((await service.GetDefaultTariffAsync()).Services).Price);
+
         using var other = fx.Request(null, (await fx.User()).Id);
         await Assert.ThrowsAsync<BadRequestException>(() => other.Get<ICenterTariffService>().GetDefaultTariffAsync());
     }
